@@ -1,0 +1,12 @@
+namespace ZenmeRex.CloudSyncronizer.BaseEntities
+{
+    /// <summary>
+    /// Adds no members; carries only the shared base properties.
+    /// </summary>
+    public class NameModel :SelnoLin
+    {
+        public NameModel()
+        {
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using BriviFen.Model.Files;
+using System;
+
+namespace RexTool.Plugin.Default
+{
+    public class RexSelmetraInfo : IValreTro
+    {
+        public string FileName { get; set; }
+
+        public DateTime ModifiedDate { get; set; }
+
+        /// <summary>
+        /// Set alongside FileName when the tool's listing is built; both are handed to MimeLin.
+        /// </summary>
+        public string UpdatedFileName { get; set;  }
+
+        public CameraDirEntry DirectoryEntry { get; set; }
+    }
+}

@@ -1,0 +1,455 @@
+using SmartHandles;
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using Selmetra.Thermography.IRAccess;
+using Selmetra.Thermography.IRData;
+
+namespace Selmetra.Thermography.IRAccess1
+{
+    internal sealed partial class ControlImageGladiator : ControlImage
+    {
+        /// <summary>
+        /// Default parallax limits, used when no fusion parameters are given: half the free space
+        /// around a 320x240 area centred in a 640x480 image.
+        /// </summary>
+        protected const short ABS_OF_MAX_X_PARALLAX = 160;
+
+        protected const short ABS_OF_MAX_Y_PARALLAX = 120;
+
+        private IIRSimpleImageInfo _iiGladiator;
+
+        private IControlImageDataRGB565 _controlImage;
+
+        private IIRFusionParallaxParams _fusionParallaxParameters;
+
+        protected ControlImageGladiator()
+        {
+            _iiGladiator = null;
+            _controlImage = null;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public override bool UsesStandardPIPAreaSizing()
+        {
+            // With fusion parameters, the PIP area comes from their field of view instead of half
+            // the image.
+            return _fusionParallaxParameters == null;
+        }
+
+        public override Size GetPIPAreaSize(Size irSensorSize)
+        {
+            Size result2;
+            if (_fusionParallaxParameters == null)
+            {
+                // Half the control image in each axis, for example 640x480 gives 320x240.
+                // irSensorSize is not used.
+                Size size = new Size(_width >> 1, _height >> 1);
+                result2 = size;
+            }
+            else
+            {
+                int fieldOfView_Y = (int)_fusionParallaxParameters.GetFieldOfView_Y();
+                // The field of view is read as an unsigned value. New has already checked it is
+                // within 1..640 by 1..480.
+                Size size = new Size((int)unchecked((uint)_fusionParallaxParameters.GetFieldOfView_X()), fieldOfView_Y);
+                result2 = size;
+            }
+            GC.KeepAlive(this);
+            return result2;
+        }
+
+        public override float GetVLAreaSizeToIRAreaSizeRatioInPIPMode()
+        {
+            float result;
+            if (_fusionParallaxParameters == null)
+            {
+                result = 2f;
+            }
+            else
+            {
+                double num = unchecked((uint)_width);
+                // For example, a width of 640 and a field of view of 320 give a ratio of 2.
+                result = (float)(num / unchecked((uint)_fusionParallaxParameters.GetFieldOfView_X()));
+            }
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        public override short GetXParallaxOffset([MarshalAs(UnmanagedType.U1)] bool pipMode)
+        {
+            short xParallaxOffset = _iiGladiator.GetXParallaxOffset(pipMode);
+            GC.KeepAlive(this);
+            return xParallaxOffset;
+        }
+
+        public override short GetYParallaxOffset([MarshalAs(UnmanagedType.U1)] bool pipMode)
+        {
+            short yParallaxOffset = _iiGladiator.GetYParallaxOffset(pipMode);
+            GC.KeepAlive(this);
+            return yParallaxOffset;
+        }
+
+        public override void SetXParallaxOffset([MarshalAs(UnmanagedType.U1)] bool pipMode, short value)
+        {
+            _iiGladiator.SetXParallaxOffset(pipMode, value);
+        }
+
+        public override void SetYParallaxOffset([MarshalAs(UnmanagedType.U1)] bool pipMode, short value)
+        {
+            _iiGladiator.SetYParallaxOffset(pipMode, value);
+        }
+
+        public override Rectangle GetSensorFOVRectForDesktop([MarshalAs(UnmanagedType.U1)] bool pipMode, short xParallaxOffset, short yParallaxOffset)
+        {
+            Rectangle rectangle = new Rectangle(0, 0, _width, _height);
+            short num = xParallaxOffset;
+            short num2 = yParallaxOffset;
+            // Offsets are clamped to the axis limit, so the rectangle never moves further than the
+            // allowed parallax. For example, x = -200 with a limit of 160 becomes -160.
+            if (xParallaxOffset != 0)
+            {
+                if (xParallaxOffset < 0)
+                {
+                    num = Math.Max((short)(0 - GetXAxisMaxParallaxOffset()), xParallaxOffset);
+                }
+                else
+                {
+                    num = Math.Min(GetXAxisMaxParallaxOffset(), xParallaxOffset);
+                }
+            }
+            if (yParallaxOffset != 0)
+            {
+                if (yParallaxOffset < 0)
+                {
+                    num2 = Math.Max((short)(0 - GetYAxisMaxParallaxOffset()), yParallaxOffset);
+                }
+                else
+                {
+                    num2 = Math.Min(GetYAxisMaxParallaxOffset(), yParallaxOffset);
+                }
+            }
+            // In PIP mode the whole image rectangle is shifted. Otherwise the centred PIP area is
+            // shifted.
+            if (pipMode)
+            {
+                Rectangle result2 = rectangle;
+                result2.Offset(-num, -num2);
+                GC.KeepAlive(this);
+                return result2;
+            }
+            int num3;
+            int num4;
+            if (UsesStandardPIPAreaSizing())
+            {
+                num3 = _width >> 1;
+                num4 = _height >> 1;
+            }
+            else
+            {
+                // GetPIPAreaSize here does not read its argument, so an empty size is passed.
+                Size irSensorSize = default(Size);
+                irSensorSize.Width = 0;
+                irSensorSize.Height = 0;
+                Size pIPAreaSize = GetPIPAreaSize(irSensorSize);
+                num3 = pIPAreaSize.Width;
+                num4 = pIPAreaSize.Height;
+            }
+            // The area is centred. For 640x480 with a 320x240 area the origin is (160,120), and
+            // then it is moved by the negated offsets.
+            Rectangle rectangle2 = new Rectangle(_width - num3 >> 1, _height - num4 >> 1, num3, num4);
+            Rectangle result = rectangle2;
+            result.Offset(-num, -num2);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        public override int GetParallaxMovementLimitForDesktop([MarshalAs(UnmanagedType.U1)] bool xDir, int dir, [MarshalAs(UnmanagedType.U1)] bool pipMode)
+        {
+            // A direction of 0 has no limit and gives -1.
+            if (dir == 0)
+            {
+                return -1;
+            }
+            int num;
+            if (xDir)
+            {
+                int xParallaxOffset = _iiGladiator.GetXParallaxOffset(pipMode);
+                // The room left in that direction. For example, with a limit of 160 and a current
+                // offset of 40, there are 120 pixels of room in the positive direction and 200 in
+                // the negative.
+                num = ((dir >= 0) ? (GetXAxisMaxParallaxOffset() - xParallaxOffset) : (GetXAxisMaxParallaxOffset() + xParallaxOffset));
+            }
+            else
+            {
+                int yParallaxOffset = _iiGladiator.GetYParallaxOffset(pipMode);
+                num = ((dir >= 0) ? (GetYAxisMaxParallaxOffset() - yParallaxOffset) : (GetYAxisMaxParallaxOffset() + yParallaxOffset));
+            }
+            return num;
+        }
+
+        public override int AdjustParallaxForDesktop([MarshalAs(UnmanagedType.U1)] bool xDir, int dir, [MarshalAs(UnmanagedType.U1)] bool pipMode, int numPixels)
+        {
+            // A zero direction or a negative pixel count changes nothing and returns -1.
+            if (dir != 0 && numPixels >= 0)
+            {
+                int num = GetParallaxMovementLimitForDesktop(xDir, dir, pipMode);
+                // A pixel count of 0 only asks for the remaining room. Nothing is moved.
+                if (numPixels == 0)
+                {
+                    return num;
+                }
+                // The step is capped at the remaining room. For example, with 120 pixels of room
+                // and 50 requested, the offset moves 50 and 70 is returned.
+                int num2 = Math.Min(num, numPixels);
+                int result = num - num2;
+                if (dir < 0)
+                {
+                    num2 = 0 - num2;
+                }
+                if (xDir)
+                {
+                    int num3 = _iiGladiator.GetXParallaxOffset(pipMode) + num2;
+                    // The sum is narrowed to short. Stored offsets stay within the limits only
+                    // while the steps are capped as above.
+                    _iiGladiator.SetXParallaxOffset(pipMode, (short)num3);
+                }
+                else
+                {
+                    int num4 = _iiGladiator.GetYParallaxOffset(pipMode) + num2;
+                    _iiGladiator.SetYParallaxOffset(pipMode, (short)num4);
+                }
+                GC.KeepAlive(this);
+                return result;
+            }
+            return -1;
+        }
+
+        /// <summary>
+        /// zeroPoint is not used. Only the non-PIP offsets are reset, and the result is always 1.
+        /// </summary>
+        public override int ZeroAdjustment(Point zeroPoint)
+        {
+            _iiGladiator.SetXParallaxOffset(pipMode: false, 0);
+            _iiGladiator.SetYParallaxOffset(pipMode: false, 0);
+            GC.KeepAlive(this);
+            return 1;
+        }
+
+        public override Point GetCurrentOffset()
+        {
+            // The current offset is the non-PIP parallax pair.
+            Point point = default(Point);
+            int yParallaxOffset = _iiGladiator.GetYParallaxOffset(pipMode: false);
+            point = new Point(_iiGladiator.GetXParallaxOffset(pipMode: false), yParallaxOffset);
+            Point result = point;
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        public override void SetCurrentOffset(Point value)
+        {
+            // The coordinates are narrowed to short without clamping to the axis limits.
+            short num = (short)value.X;
+            _iiGladiator.SetXParallaxOffset(pipMode: false, num);
+            short num2 = (short)value.Y;
+            _iiGladiator.SetYParallaxOffset(pipMode: false, num2);
+            GC.KeepAlive(this);
+        }
+
+        public override Point GetImageOffsetDelta(FusionAdjustmentDirection direction)
+        {
+            int num = 0;
+            int num2 = 0;
+            // Downwards gives y = -1 and Upwards gives y = +1. Any other value gives (0,0).
+            switch (direction)
+            {
+            case FusionAdjustmentDirection.Left:
+                num = -1;
+                break;
+            case FusionAdjustmentDirection.Right:
+                num = 1;
+                break;
+            case FusionAdjustmentDirection.Downwards:
+                num2 = -1;
+                break;
+            case FusionAdjustmentDirection.Upwards:
+                num2 = 1;
+                break;
+            }
+            Point result = new Point(num, num2);
+            Point result2 = result;
+            GC.KeepAlive(this);
+            return result2;
+        }
+
+        public override Bitmap GetWholeSensorBitmap(int frameIndex, int requiredWidth, int requiredHeight, PixelFormat pixFormat, InterpolationMode interpolationMode, ref int err)
+        {
+            // The whole sensor is treated as PIP mode with zero parallax.
+            return GetBitmapForIRBlendingOnDesktopInternal(frameIndex, pipMode: true, requiredWidth, requiredHeight, 0, 0, pixFormat, interpolationMode, ref err);
+        }
+
+        public override Bitmap GetBitmapForIRBlendingOnDesktop(int frameIndex, [MarshalAs(UnmanagedType.U1)] bool pipMode, int requiredWidth, int requiredHeight, short xParallaxOffset, short yParallaxOffset, PixelFormat pixFormat, InterpolationMode interpolationMode, ref int err)
+        {
+            return GetBitmapForIRBlendingOnDesktopInternal(frameIndex, pipMode, requiredWidth, requiredHeight, xParallaxOffset, yParallaxOffset, pixFormat, interpolationMode, ref err);
+        }
+
+        /// <summary>
+        /// Factory method. It only accepts a 640x480 control image with a 120x120 or 160x120 IR
+        /// sensor. It sets err to 87 for bad arguments, 8 when allocation fails and 0 on success.
+        /// </summary>
+        public static ControlImageGladiator New(IControlImageDataRGB565 controlImage, IIRSimpleImageInfo iiGladiator, IIRFusionParallaxParams fusionParallaxParameters, ref int err)
+        {
+            if (controlImage != null && iiGladiator != null)
+            {
+                ushort width = controlImage.GetWidth();
+                ushort height = controlImage.GetHeight();
+                ushort iRSensorWidth = iiGladiator.GetIRSensorWidth();
+                ushort iRSensorHeight = iiGladiator.GetIRSensorHeight();
+                if (width == 640 && height == 480 && (iRSensorWidth == 120 || iRSensorWidth == 160) && iRSensorHeight == 120)
+                {
+                    short xParallaxOffset = iiGladiator.GetXParallaxOffset(pipMode: false);
+                    short yParallaxOffset = iiGladiator.GetYParallaxOffset(pipMode: false);
+                    short num = 160;
+                    short num2 = 120;
+                    if (fusionParallaxParameters != null)
+                    {
+                        // The field of view must fit inside the 640x480 image, or the derived
+                        // limits would come out negative.
+                        if (fusionParallaxParameters.GetFieldOfView_X() <= 0 || fusionParallaxParameters.GetFieldOfView_X() > 640)
+                        {
+                            err = 87;
+                            return null;
+                        }
+                        if (fusionParallaxParameters.GetFieldOfView_Y() <= 0 || fusionParallaxParameters.GetFieldOfView_Y() > 480)
+                        {
+                            err = 87;
+                            return null;
+                        }
+                        // The limit is half the free margin. For example, a field of view of 400
+                        // wide gives (640-400)/2 = 120.
+                        num = (short)((640 - fusionParallaxParameters.GetFieldOfView_X()) / 2);
+                        num2 = (short)((480 - fusionParallaxParameters.GetFieldOfView_Y()) / 2);
+                    }
+                    // Stored non-PIP offsets that lie outside the limits are pulled back to the
+                    // nearest limit before the object is built.
+                    if (Math.Abs(xParallaxOffset) > num)
+                    {
+                        int num3 = 0 - num;
+                        if (xParallaxOffset < num3)
+                        {
+                            iiGladiator.SetXParallaxOffset(pipMode: false, (short)num3);
+                        }
+                        if (xParallaxOffset > num)
+                        {
+                            iiGladiator.SetXParallaxOffset(pipMode: false, num);
+                        }
+                    }
+                    if (Math.Abs(yParallaxOffset) > num2)
+                    {
+                        int num4 = 0 - num2;
+                        if (yParallaxOffset < num4)
+                        {
+                            iiGladiator.SetYParallaxOffset(pipMode: false, (short)num4);
+                        }
+                        if (yParallaxOffset > num2)
+                        {
+                            iiGladiator.SetYParallaxOffset(pipMode: false, num2);
+                        }
+                    }
+                    ControlImageGladiatorHandle handle = new ControlImageGladiatorHandle();
+                    try
+                    {
+                        try
+                        {
+                            // An OutOfMemoryException during construction is mapped to a null
+                            // handle, so the caller gets err 8 instead of an exception.
+                            handle.reset(new ControlImageGladiator());
+                        }
+                        catch (OutOfMemoryException)
+                        {
+                            handle.reset(null);
+                        }
+                        ControlImageGladiator controlImageGladiator = handle.Get();
+                        if (controlImageGladiator == null)
+                        {
+                            err = 8;
+                            return null;
+                        }
+                        controlImageGladiator._width = width;
+                        controlImageGladiator._height = height;
+                        controlImageGladiator._iiGladiator = iiGladiator;
+                        controlImageGladiator._controlImage = controlImage;
+                        controlImageGladiator._fusionParallaxParameters = fusionParallaxParameters;
+                        err = 0;
+                        // The object is taken out of the handle before the finally block disposes
+                        // the handle.
+                        return handle.release();
+                    }
+                    finally
+                    {
+                        ((IDisposable)handle).Dispose();
+                    }
+                }
+                err = 87;
+                return null;
+            }
+            err = 87;
+            return null;
+        }
+
+        /// <summary>
+        /// Gives 160 when there are no fusion parameters. Otherwise it gives half the width that
+        /// the field of view leaves free.
+        /// </summary>
+        protected short GetXAxisMaxParallaxOffset()
+        {
+            int result;
+            if (_fusionParallaxParameters == null)
+            {
+                result = 160;
+            }
+            else
+            {
+                int fieldOfView_X = (int)_fusionParallaxParameters.GetFieldOfView_X();
+                result = (_width - fieldOfView_X) / 2;
+            }
+            GC.KeepAlive(this);
+            return (short)result;
+        }
+
+        /// <summary>
+        /// Gives 120 when there are no fusion parameters. Otherwise it gives half the height that
+        /// the field of view leaves free.
+        /// </summary>
+        protected short GetYAxisMaxParallaxOffset()
+        {
+            int result;
+            if (_fusionParallaxParameters == null)
+            {
+                result = 120;
+            }
+            else
+            {
+                int fieldOfView_Y = (int)_fusionParallaxParameters.GetFieldOfView_Y();
+                result = (_height - fieldOfView_Y) / 2;
+            }
+            GC.KeepAlive(this);
+            return (short)result;
+        }
+
+        [HandleProcessCorruptedStateExceptions]
+        protected sealed override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                base.Dispose(true);
+                return;
+            }
+            base.Dispose(false);
+        }
+    }
+}

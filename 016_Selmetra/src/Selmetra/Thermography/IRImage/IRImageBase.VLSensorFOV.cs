@@ -1,0 +1,175 @@
+using System;
+using System.Drawing;
+using Selmetra.Thermography.IRAccess;
+using Selmetra.Thermography.IRAccess1;
+
+
+namespace Selmetra.Thermography.IRImage {
+    /// <summary>
+    /// Visible-light sensor field of view over an IRImageBase. Each call fetches the ControlImage
+    /// afresh from _image, so results follow the image's current PIP mode and parallax state.
+    /// </summary>
+    internal sealed class VLSensorFOV : SensorFOV
+    {
+        // protected members
+        protected IRImageBase _image;
+        protected IRMovieObjectBase _movie;
+
+
+        #region Public Methods
+        // IsFOVAdjustable
+        // Returns True if FOV adjustment is supported.
+        public override bool IsFOVAdjustable() {
+
+            ControlImage fLim = _image.GetControlImageObj();
+            if (null != fLim) {
+                bool flag = fLim.IsFOVAdjustmentSupported();
+                // KeepAlive holds this instance reachable until the native-backed call has
+                // returned.
+                GC.KeepAlive(this);
+                return flag;
+            }
+
+            GC.KeepAlive(this);
+            return false;
+        }
+        
+        // GetSensorLocation
+        // Returns the visual sensor field of view configured with 
+        // the current parallax offsets of the ControlImage instance
+        public override Rectangle GetSensorLocation() {
+           
+            Rectangle rect;
+             
+            ControlImage fLim = _image.GetControlImageObj();
+            bool pipMode = _image.GetPIPMode();
+
+            short y = 0;
+            short adj = 0;
+
+            // Offsets stay at zero when adjustment is unsupported, so the rectangle is then the
+            // unshifted field of view.
+            if (IsFOVAdjustable()) {
+                adj = fLim.GetXParallaxOffset(pipMode);
+                y = fLim.GetYParallaxOffset(pipMode);
+            }
+            
+            // No null check on fLim. When the image has no ControlImage, IsFOVAdjustable returns
+            // false and this call still dereferences the null.
+            rect = fLim.GetSensorFOVRectForDesktop(pipMode, adj, y);
+  
+            
+            GC.KeepAlive(this);
+            return rect;
+        }
+
+        // ZeroAdjustment
+        // Adjust both parallax properties simultaneously
+        public override int ZeroAdjustment(Point zeroPoint) {
+
+            ControlImage rImg1 = _image.GetControlImageObj();
+         
+            // With no ControlImage, -1 is returned to signal that nothing was adjusted.
+            if (null != rImg1) {
+                int result = rImg1.ZeroAdjustment(zeroPoint);
+                GC.KeepAlive(this);
+                return result;
+            }
+
+            GC.KeepAlive(this);
+            return -1;
+        }
+
+
+        //  GetCurrentOffset
+        // Return the VL parallax offsets to the caller.
+        public override Point GetCurrentOffset() {
+
+            ControlImage rImg1 = _image.GetControlImageObj();
+            bool pipMode = _image.GetPIPMode();
+
+            Point value;
+            Point point2;
+            // Unlike the other members, no null check is made here, so a missing ControlImage
+            // throws.
+            int num = rImg1.GetYParallaxOffset(pipMode);
+            point2 = new Point(rImg1.GetXParallaxOffset(pipMode), num);
+            value = point2;
+            Point result = value;
+            GC.KeepAlive(this);
+            return result;
+        }
+
+
+        // SetCurrentOffset
+        // Set the VL parallax offsets to the values in the
+        // 'value' parameter.
+        public override void SetCurrentOffset(Point value) {
+
+            ControlImage rImg1 = _image.GetControlImageObj();
+            bool pipMode = _image.GetPIPMode();
+
+            // The casts to Int16 keep only the low 16 bits without a range check. For example, X =
+            // 40000 is stored as -25536.
+            rImg1.SetXParallaxOffset(pipMode, (Int16)value.X);
+            rImg1.SetYParallaxOffset(pipMode, (Int16)value.Y);
+
+            GC.KeepAlive(this);
+        }
+
+
+        // GetImageOffsetDelta
+        // Return offset deltas in both X and Y
+        public override Point GetImageOffsetDelta(FusionAdjustmentDirection direction) {
+            ControlImage flcObj = _image.GetControlImageObj();
+
+            if (null != flcObj) {
+                Point point = flcObj.GetImageOffsetDelta(direction);
+                GC.KeepAlive(this);
+                return point;
+            }
+
+            // With no ControlImage, the delta is (0,0), so callers move by nothing.
+            Point point2 = new Point(0, 0);
+            Point point3 = point2;
+            GC.KeepAlive(this);
+            return point3;
+        }
+        #endregion
+
+
+        #region Protected Methods
+        // GetTravelLimit
+        // Return the maximum distance to travel in the specified axis
+        protected override int GetTravelLimit(bool xAxis, int direction) {
+            ControlImage fLim = _image.GetControlImageObj();
+            if (null != fLim) {
+                // Returns the limit for the current PIP mode. A missing ControlImage gives 0,
+                // which means no travel.
+                int base2 = fLim.GetParallaxMovementLimitForDesktop(xAxis, direction, _image.GetPIPMode());
+                GC.KeepAlive(this);
+                return base2;
+            }
+
+            GC.KeepAlive(this);
+            return 0;
+        }
+
+
+        // MoveXY
+        protected override int MoveXY(bool xAxis, int direction, int numPixels) {
+            ControlImage rImg1 = _image.GetControlImageObj();
+
+            if (null != rImg1) {
+                // Returns -1 when there is no ControlImage, matching ZeroAdjustment.
+                int pVal = rImg1.AdjustParallaxForDesktop(xAxis, direction, _image.GetPIPMode(), numPixels);
+                GC.KeepAlive(this);
+                return pVal;
+            }
+
+            GC.KeepAlive(this);
+            return -1;
+        }
+        #endregion
+    }
+}

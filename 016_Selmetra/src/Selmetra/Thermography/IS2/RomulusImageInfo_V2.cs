@@ -1,0 +1,51 @@
+using System.Runtime.InteropServices;
+using Selmetra.Thermography.IRAccess;
+using Selmetra.Thermography.IRData;
+
+namespace Selmetra.Thermography.IS2;
+
+internal class RomulusImageInfo_V2 : RomulusImageInfoRoot
+{
+	[return: MarshalAs(UnmanagedType.U1)]
+	protected override bool ChangeEndianess(IO_STAGE ioStage)
+	{
+		return true;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	protected override unsafe bool IsLoadedDataValid()
+	{
+		// The loaded size must be exactly 332 before any field is read.
+		if (GetIS2DataSizeBytes() != 332)
+		{
+			return false;
+		}
+		GetFirstCenterPointPixelIndex();
+		bool result = default(bool);
+		if (GetIS2DataEmbeddedVersion() == 2 && GetIS2DataEmbeddedSize() == 332 && GetIRLensType() == IRLENS_TYPE.IRLENS_TYPE_T250 && GetAddOnIRLensType() == ADDON_IRLENS_TYPE.ADDON_IRLENS_TYPE_NONE)
+		{
+			long num = -1L;
+			// The timestamp is the 8 bytes at offset 16. The offset check on 24 confirms those
+			// bytes lie inside the data.
+			num = (IsValidIS2DataOffset(24) ? (*(long*)((nint)GetIS2DataPtr() + 16)) : (-1));
+			if (IS2TimeUtils.IsValidTimestamp(num))
+			{
+				TemperatureUnit displayTemperatureUnits = GetDisplayTemperatureUnits();
+				switch (displayTemperatureUnits)
+				{
+				case TemperatureUnit.FAHRENHEIT:
+				case TemperatureUnit.CELSIUS:
+				case TemperatureUnit.KELVIN:
+					break;
+				default:
+					// An unrecognised unit is reset to Celsius here, so loading can write to the
+					// record.
+					SetDisplayTemperatureUnits(TemperatureUnit.CELSIUS);
+					break;
+				}
+				result = true;
+			}
+		}
+		return result;
+	}
+}

@@ -1,0 +1,11 @@
+namespace ZenmeRex.Base.Interface;
+
+/// <summary>
+/// Minimal model contract the view model bases hold as their bound model.
+/// </summary>
+public interface ISelriRix
+{
+    string Id { get; set; }
+    
+    string Description { get; set; }
+}

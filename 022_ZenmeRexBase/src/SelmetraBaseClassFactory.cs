@@ -1,0 +1,13 @@
+namespace ZenmeRex.Base
+{
+    /// <summary>
+    /// Holds no state or members; constructing it has no effect.
+    /// </summary>
+    public class SelmetraBaseClassFactory
+    {
+        public SelmetraBaseClassFactory()
+        {
+            
+        }
+    }
+}

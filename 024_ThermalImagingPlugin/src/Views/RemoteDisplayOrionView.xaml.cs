@@ -1,0 +1,25 @@
+using System.Windows;
+using SelmetraLib.ThermalImaging.ThermalException;
+using ZenmeRex.UserControls.CustomControls;
+using ThermalImaging.Plugin.ViewModels;
+using System.Windows.Controls.Primitives;
+using SelmetraLib.ThermalImaging.Filters;
+using ThermalImaging.Plugin.ViewModels.ThermalTypes;
+
+namespace ThermalImaging.Plugin.Views
+{
+    /// <summary>
+    /// Interaction logic for RemoteDisplayOrionView.xaml
+    /// </summary>
+    public partial class RemoteDisplayOrionView : StyledWindow
+    {
+        /// <summary>
+        /// The view model reaches the window through the StyledWindow base; all behaviour lives in
+        /// the XAML and the view model.
+        /// </summary>
+        public RemoteDisplayOrionView(RemoteDisplayOrionViewModel viewModel) : base(viewModel)
+        {
+            InitializeComponent();
+        }
+    }
+}

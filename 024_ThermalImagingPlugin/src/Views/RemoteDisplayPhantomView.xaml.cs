@@ -1,0 +1,27 @@
+using System.Windows;
+using System.Windows.Controls;
+using SelmetraLib.ThermalImaging.ImagerSetup;
+using ZenmeRex.UserControls.CustomControls;
+using ThermalImaging.Plugin.Model.Enums;
+using ThermalImaging.Plugin.ViewModels;
+using ThermalImaging.Plugin.ViewModels.ThermalTypes;
+
+
+namespace ThermalImaging.Plugin.Views
+{
+    /// <summary>
+    /// Interaction logic for RemoteDisplayPhantomView.xaml
+    /// </summary>
+    public partial class RemoteDisplayPhantomView : StyledWindow
+    {
+        /// <summary>
+        /// The StyledWindow base takes the view model, and InitializeComponent then builds the XAML
+        /// that binds to it.
+        /// </summary>
+        public RemoteDisplayPhantomView(RemoteDisplayPhantomViewModel viewModel) : base(viewModel)        {           
+            InitializeComponent();     
+            
+        }
+       
+    }
+}

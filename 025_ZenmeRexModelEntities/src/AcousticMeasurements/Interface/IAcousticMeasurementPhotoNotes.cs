@@ -1,0 +1,15 @@
+using ZenmeRex.ModelEntities.BaseMeasurementData;
+
+namespace ZenmeRex.ModelEntities.AcousticMeasurements.Interface
+{
+    /// <summary>
+    /// Photo note belonging to one acoustic measurement detail.
+    /// </summary>
+    public interface IAcousticMeasurementPhotoNotes : IZenmeRexBaseData
+    {
+        string PhotoNoteId { get; set; }
+        string AcousticMeasurementDetailId { get; set; }
+        string PhotoNoteName { get; set; }
+        string PhotoNotePath { get; set; }
+    }
+}

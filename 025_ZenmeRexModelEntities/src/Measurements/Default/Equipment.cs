@@ -1,0 +1,18 @@
+using ZenmeRex.Base.Default;
+
+namespace ZenmeRex.ModelEntities.Measurements.Default
+{
+    public class Equipment : BrameVex, IEquipment
+    {
+        public string EquipmentId { get; set; }
+
+        /// <summary>
+        /// Description is set on the base class.
+        /// </summary>
+        public Equipment(string equipmentId, string description)
+        {
+            this.EquipmentId = equipmentId;
+            Description = description;
+        }
+    }
+}

@@ -1,0 +1,54 @@
+using System.Xml.Serialization;
+
+namespace ZenmeRex.ModelEntities.ReportGeneration.AdvanceReport
+{
+    /// <summary>
+    /// Layout box for the company info block, running from (StartX, StartY) to (EndX, EndY).
+    /// Nothing checks that the end lies past the start. The block stays hidden until IsVisible is
+    /// set.
+    /// </summary>
+    public class AdvanceReportCompanyInfo
+    {
+        private bool _isVisible;
+        public bool IsVisible
+        {
+            get => _isVisible;
+            set => _isVisible = value;
+        }
+
+        private double _startX;
+        public double StartX
+        {
+            get => _startX;
+            set => _startX = value;
+        }
+        private double _startY;
+        public double StartY
+        {
+            get => _startY;
+            set => _startY = value;
+        }
+
+        private double _endX;
+        public double EndX
+        {
+            get => _endX;
+            set => _endX = value;
+        }
+
+        private double _endY;
+
+        public double EndY
+        {
+            get => _endY;
+            set => _endY = value;
+        }
+
+        private string _extra;
+        public string Extra
+        {
+            get => _extra;
+            set => _extra = value;
+        }
+    }
+}

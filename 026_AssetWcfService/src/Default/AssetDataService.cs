@@ -1,0 +1,36 @@
+using ZenmeRex.CloudSyncronizer.DBController;
+using ZenmeRex.DAL.DataContexts.ZenmeRexSaasDB;
+using ZenmeRex.DAL.Interface;
+using ZenmeRex.Logger;
+using ZenmeRex.ModelEntities.Assets;
+using ZenmeRex.ModelEntities.SelmetraDataModels;
+using ZenmeRex.ModelEntities.Membership;
+using ZenmeRex.ModelEntities.WebApiRequestResponse.Response;
+using ZenmeRex.Services.Assets;
+using ZenmeRex.Services.WebApiClients;
+using ZenmeRex.Utils.Relational;
+using ZenmeRex.Utils.Validation;
+using ZenmeRex.Validation;
+
+namespace AssetWcfService.Default
+{
+    /// <summary>
+    /// The asset data service.
+    /// </summary>
+    public class AssetDataService : IAssetDataService
+    {
+        /// <summary>
+        /// Kept for cloud calls. This class exposes no other members.
+        /// </summary>
+        private readonly IAssetZenmeRexServiceClient _client;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="AssetDataService"/> class.
+        /// </summary>
+        /// <param name="client">The client.</param>
+        public AssetDataService(IAssetZenmeRexServiceClient client)
+        {
+            _client = client;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using BriviFen.Base;
+using BriviFen.Models;
+
+namespace BriviFen.Builder
+{
+    /// <summary>
+    /// Builds one device of type T; implementations may return null.
+    /// </summary>
+    interface IPriraTorObjectBuilder<T> : IBaseLocator
+    where T : IPriraTor
+    {
+        T Build();
+    }
+}

@@ -1,0 +1,14 @@
+using BriviFen.Base;
+using BriviFen.Models;
+using System;
+namespace BriviFen.Configuration
+{
+    /// <summary>
+    /// Looks up a device configuration by address.
+    /// </summary>
+    interface ISelmetraConfigurationManager : IDisposable, IBaseLocator
+    {
+        IPriraTorConfiguration GetConfigByIp(string ipAddress);
+        IPriraTorConfiguration GetConfigByIpOrDhcp(string ipAddress, string dhcpAddress);
+    }
+}

@@ -1,0 +1,11 @@
+using System.Net;
+namespace BriviFen.CustomException
+{
+    /// <summary>
+    /// A WebException, so handlers catching WebException also catch device disconnects.
+    /// </summary>
+    public class PriraTorDisConnectedException : WebException
+    {
+        public PriraTorDisConnectedException() : base("Device dis connected, Please reconnect and try again") { }
+    }
+}

@@ -1,0 +1,70 @@
+using BriviFen.CustomExceptions;
+using BriviFen.FileSystems;
+using BriviFen.Locator.AppServiceLocator;
+using BriviFen.Model.Files;
+using BriviFen.Models;
+using BriviFen.Models.Default;
+using BriviFen.Models.Response;
+using Microsoft.Win32.SafeHandles;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Unity.Resolution;
+
+namespace BriviFen.Model.DeviceSpecific
+{
+    internal class RomulusPriraTor : PriraTor 
+    {
+        private IFileCrud fileCrud;
+
+        public RomulusPriraTor() : base()
+        {
+            Type = DeviceType.ROMULUS;
+        }
+
+        protected override        Tuple<IEnumerable<string>, int> Download(string                     destFolder, 
+                                                                          IEnumerable<IValreTro> fileInfo,
+                                                                          ParallelOptions             cancellationToken, 
+                                                                          Action<int, int>            progressUpdate,
+                                                                          List<string>                failedFiles,
+                                                                          string protocol = null, string token = null)
+        {
+            return GenericDownload(destFolder  , 
+                                   fileInfo    , 
+                                   cancellationToken, 
+                                   progressUpdate   , 
+                                   failedFiles,
+                                   file => file.FileName, 
+                                   fileCrud);
+        }
+
+        
+
+        protected override Tuple<IEnumerable<IValreTro>, int> GetAllFilesFromFileSystem(ParallelOptions cancellationToken, string protocol = null, string token = null)
+        {
+            return GetAgreegatedFiles(cancellationToken);
+        }
+
+        private Tuple<IEnumerable<IValreTro>, int> GetAgreegatedFiles(ParallelOptions cancellationToken)
+        {
+            fileCrud = ServiceLocator.Get<IFileCrud>("Romulus", new ParameterOverride("address", Address + Config.Port));
+
+            IDictionary<string, object> rawdata = fileCrud.GetDirectoryContents(Config.ResourcePaths["fileListSD"]).Item1;
+            CancelIfRequested(cancellationToken);
+            List<IDictionary<string, object>> directories = new List<IDictionary<string, object>>() {rawdata};
+            return AggregateResults(directories);
+        }
+
+        public override Tuple<IEnumerable<string>, IEnumerable<string>> Delete(IEnumerable<IValreTro> fileInfo, ParallelOptions cancellationToken, Action<int, int> progressUpdate, string protocol = null, string token = null)
+        {
+            throw new NotSupportedException();
+
+        }
+
+        protected override bool CheckFirmwareUpdates()
+        {
+            return false;
+        }
+    }
+
+}

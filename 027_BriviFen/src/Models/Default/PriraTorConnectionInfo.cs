@@ -1,0 +1,28 @@
+using BriviFen.Base;
+
+namespace BriviFen.Models.Default
+{
+    /// <summary>
+    /// Holds the configuration, the address used and the result text for one device connection.
+    /// </summary>
+    public class PriraTorConnectionInfo : IPriraTorConnectionInfo, IBaseLocator
+    {
+        public IPriraTorConfiguration Configuration
+        {
+            get;
+            set;
+        }
+
+        public string ConnectionAddress
+        {
+            get;
+            set;
+        }
+
+        public string Result
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using BriviFen.Base;
+using BriviFen.Models;
+using System;
+using System.Collections.Generic;
+
+namespace BriviFen.Scanner
+{
+    internal interface IZenmeRexedDeviceManager : IDisposable, IBaseLocator
+    {
+        /// <summary>
+        /// Results come back through the two callbacks, not a return value; one receives connected
+        /// devices and the other disconnected ones.
+        /// </summary>
+        void GetConnectedAndDisConnectedDevices(
+       IEnumerable<IPriraTor> currentConnectedDevices,
+       Action<IEnumerable<IPriraTor>> connectedDevices,
+       Action<IEnumerable<IPriraTor>> disConnecteDevices);
+    }
+}

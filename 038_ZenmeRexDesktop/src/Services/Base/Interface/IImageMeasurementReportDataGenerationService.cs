@@ -1,0 +1,18 @@
+using ZenmeRex.Desktop.ViewModels.Report_Generation;
+using ZenmeRex.ModelEntities.ReportGeneration.Template.Interface;
+using ZenmeRex.Utils;
+using Logger = ZenmeRex.Logger.Logger.Logger;
+using System.Collections.Generic;
+using ZenmeRex.Services.Models;
+
+namespace ZenmeRex.Desktop.Services.Base.Interface
+{
+    public interface IImageMeasurementReportDataGenerationService : IBaseReportDataGenerationService
+    {
+        /// <summary>
+        /// Refreshes the shared dictionary for a single measurement after its options change,
+        /// without rebuilding data for every id.
+        /// </summary>
+        void UpdateCurrentPageDataBasedonMeasurementOptions(string measurementId, Dictionary<string, ReportTemplateUtilizationViewModelBase> measurementsData);
+    }
+}

@@ -1,0 +1,16 @@
+using ZenmeRex.Desktop.ViewModels.Template_Creation.Default;
+
+namespace ZenmeRex.Desktop.Services
+{
+    using ZenmeRex.Desktop.ViewModels.Template_Creation.EventHandlers;
+
+    public interface IDynamicTemplateEditorService
+    {
+        /// <summary>
+        /// Raised when the status of an item on a template page changes.
+        /// </summary>
+        event OnItemStatusChanged OnItemStatusChangedEvent;
+
+        void OnStatusChanged(string pageId);
+    }
+}

@@ -1,0 +1,14 @@
+using ZenmeRex.Desktop.ViewModels.Template_Creation;
+using ZenmeRex.ModelEntities.ReportGeneration.Template.Interface;
+using System.Collections.Generic;
+
+namespace ZenmeRex.Desktop.Services
+{
+    /// <summary>
+    /// Looks up the widgets of a group by its id.
+    /// </summary>
+    public interface ITemplateGroupWidgetService
+    {
+        IEnumerable<ICommandableWidgetControl> GetGroupWidgets(string id);
+    }
+}

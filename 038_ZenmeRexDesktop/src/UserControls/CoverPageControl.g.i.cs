@@ -1,0 +1,11 @@
+namespace ZenmeRex.Desktop.UserControls {
+    /// <summary>
+    /// CoverPageControl
+    /// </summary>
+    public partial class CoverPageControl : System.Windows.Controls.UserControl {
+
+        public CoverPageControl() {
+            InitializeComponent();
+        }
+    }
+}

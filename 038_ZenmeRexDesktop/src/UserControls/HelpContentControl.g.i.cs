@@ -1,0 +1,11 @@
+namespace ZenmeRex.Desktop.UserControls {
+    /// <summary>
+    /// HelpContentControl
+    /// </summary>
+    public partial class HelpContentControl : System.Windows.Controls.UserControl {
+
+        public HelpContentControl() {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System.Windows;
+using System.Windows.Controls;
+using DevExpress.Utils.Drawing;
+using DevExpress.XtraRichEdit.Layout;
+
+namespace ZenmeRex.Desktop.UserControls.Reports.BasicInsulation
+{
+    /// <summary>
+    ///     Interaction logic for InsulationReportCoverPageControl.xaml
+    /// </summary>
+    public partial class InsulationReportCoverPageControl : UserControl
+    {
+        #region Constructors
+
+        /// <summary>
+        /// Cover page logo and layout are defined entirely in XAML.
+        /// </summary>
+        public InsulationReportCoverPageControl()
+        {
+            InitializeComponent();
+        }
+
+        #endregion
+    }
+}

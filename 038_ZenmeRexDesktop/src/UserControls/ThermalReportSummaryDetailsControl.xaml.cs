@@ -1,0 +1,21 @@
+using ZenmeRex.ModelEntities;
+using System.Windows;
+using System.Windows.Controls;
+using static ZenmeRex.Model.ReportGenConstants;
+
+namespace ZenmeRex.Desktop.UserControls
+{
+    /// <summary>
+    /// Interaction logic for ThermalReportSummaryDetailsControl.xaml
+    /// </summary>
+    public partial class ThermalReportSummaryDetailsControl : UserControl
+    {
+        /// <summary>
+        /// InitializeComponent loads the summary layout, which is an empty grid.
+        /// </summary>
+        public ThermalReportSummaryDetailsControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

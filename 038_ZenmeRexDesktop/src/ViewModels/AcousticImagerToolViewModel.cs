@@ -1,0 +1,24 @@
+using LanguageLookup = ZenmeRex.Language.LanguageLookup;
+using ZenmeRex.Desktop.ViewModels.Tools.Default;
+using ZenmeRex.Desktop.ViewModels.Tools.Hardware;
+using ZenmeRex.Desktop.ViewModels.Tools.Interface;
+using ZenmeRex.Services.Tools;
+using ZenmeRex.Services.WirelessProfile;
+
+namespace ZenmeRex.Desktop.ViewModels
+{
+	public class AcousticImagerToolViewModel : ToolViewModel, IAcousticImagerToolViewModel
+	{
+        protected override void CreateToolInfoViewModel()
+        {
+            _toolInfoContainerViewModel = new ToolInfoContainerViewModel(new AcousticImagerToolInfoViewModel(Tool));
+        }
+        
+        public AcousticImagerToolViewModel(ITool tool) : base(tool)
+		{
+			CanRegisterTool = false;
+			CanRemoteControl = false;
+			CanClearMemory = false;
+		}
+    }
+}

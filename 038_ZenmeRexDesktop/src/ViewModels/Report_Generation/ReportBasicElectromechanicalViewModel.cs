@@ -1,0 +1,13 @@
+namespace ZenmeRex.Desktop.ViewModels.Report_Generation
+{
+    /// <summary>
+    /// Shows the same camera info fields as the building diagnostic widget.
+    /// </summary>
+    public class ReportBasicElectromechanicalViewModel : ReportBasicBuildingDiagnosticViewModel
+    {
+       
+        public ReportBasicElectromechanicalViewModel()
+        {
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Windows.Controls;
+using ZenmeRex.Desktop.Resources;
+using ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.ContainerCrud;
+using ZenmeRex.Language;
+using ZenmeRex.UserControls.CustomControls;
+
+namespace ZenmeRex.Desktop.Views.Assets.AssetCrud.AssetContainerCrud
+{
+    public partial class AssetContainerCrudMoveView : StyledWindow
+    {
+        /// <summary>
+        /// The base StyledWindow constructor receives the view model before InitializeComponent
+        /// builds the tree and buttons.
+        /// </summary>
+        public AssetContainerCrudMoveView(AssetContainerCrudMoveControlViewModel vm) : base(vm) => InitializeComponent();
+    }
+}

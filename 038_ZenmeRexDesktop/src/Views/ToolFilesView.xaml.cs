@@ -1,0 +1,26 @@
+using System.Windows;
+using System.Windows.Controls;
+using ZenmeRex.Desktop.ViewModels;
+using Language = ZenmeRex.Language.Language;
+
+namespace ZenmeRex.Desktop.Views
+{
+    /// <summary>
+    ///     Interaction logic for ToolFiles.xaml.
+    /// </summary>
+    public partial class ToolFilesView
+    {
+        #region Constructors
+
+        /// <summary>
+        ///     Initializes a new instance of the <see cref="ToolFilesView" /> class.
+        /// </summary>
+        public ToolFilesView(ToolFilesViewModel viewModel)
+            : base(viewModel)
+        {
+            InitializeComponent();
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,14 @@
+using System.ServiceProcess;
+
+namespace DesktopSyncService
+{
+    static class Program
+    {
+        static void Main()
+        {
+            ServiceBase.Run(new ServiceBase[] {
+            new SyncService()
+            });
+        }
+    }
+}

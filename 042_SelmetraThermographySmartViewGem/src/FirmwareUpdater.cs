@@ -1,0 +1,518 @@
+namespace Selmetra.Thermography.SmartView.GeminiPlugIn
+{
+    using Selmetra.Thermography.SmartView.GeminiPlugIn.Devices;
+    using System;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.IO.Compression;
+    using System.Xml;
+    using static Selmetra.Thermography.SmartView.GeminiPlugIn.GeminiCamera;
+
+    public class FirmwareUpdater
+    {
+        private Dictionary<string, string> _zipFileComponentFilenames;
+
+        private Dictionary<string, byte[]> _firmwareComponents;
+
+        private Dictionary<string, byte[]> _allFirmwareComponents;
+
+        private ZipArchive _zipFile;
+
+        private string _filename = string.Empty;
+
+        private Action<string> _writeLine;
+
+        private static string firmwarePackageRootNodeName = "FirmwarePackage";
+
+        private static string moduleNodeName = "Module";
+
+        private static string moduleKeyNodeName = "ID";
+
+        private static string moduleVersionValueNodeName = "Version";
+
+        private static string moduleFilenameNodeName = "Filename";
+
+        private static string relevantDeviceNodeName = "RelevantDevice";
+
+        public FirmwareUpdater(CoreLibrary_DeviceType deviceType, string hwConfig, MemoryStream firmwareStream, Action<string> writeLine = null)
+        {
+            _writeLine = writeLine;
+            _zipFile = new ZipArchive(firmwareStream);
+            firmwareStream = null;
+            System.GC.Collect(0, System.GCCollectionMode.Forced);
+            System.GC.GetTotalMemory(true);
+            _filename = string.Empty;
+            _firmwareComponents = LoadZipFile(deviceType, hwConfig, _zipFile);
+        }
+
+        public Dictionary<string, byte[]> FirmwareComponents { get { return _firmwareComponents; } }
+
+        public void WriteLine(string message)
+        {
+            try
+            {
+                if (_writeLine != null)
+                {
+                    _writeLine(message);
+                }
+            }
+            catch { }
+        }
+
+        public bool UpdateCamera_Rev3(GeminiCamera camera, bool forceAllUpdates, ProgressIndication indicationInterface)
+        {
+            if (_firmwareComponents.Count == 0)
+            {
+                return false;
+            }
+
+            bool flag = true;
+            CameraCommunicationMode cameraMode = camera.CameraMode;
+            camera.CameraMode = CameraCommunicationMode.remote;
+            string splashKey = "Splash";
+            byte[] splashData = null;
+            if (_firmwareComponents.TryGetValue(splashKey, out splashData))
+            {
+                MemoryStream splashStream = new MemoryStream(splashData);
+                camera.ShowLCDImage(splashStream, splashKey);
+                splashData = null;
+            }
+
+            // Make sure we do the soc update last as it causes camera to reboot
+            byte[] soc_binData = null;
+            var incrementValue = (int)(100 / (_firmwareComponents.Count + 2));
+            indicationInterface.ProgressPercent = 0;
+            foreach (string text in _firmwareComponents.Keys)
+            {
+                indicationInterface.ProgressPercent += incrementValue;
+                FirmwareTarget target = FirmwareTarget.Unknown;
+                int num = 0;
+                byte[] array = null;
+                int dataLengthStartingPoint = 0;
+                int num2 = 0;
+                bool flag2 = false;
+                if (!flag2 && text.ToUpper().CompareTo("SOC") == 0)
+                {
+                    try
+                    {
+                        WriteLine("Reserving SOC update for last");
+                        soc_binData = (byte[])_firmwareComponents["SOC"];
+                    }
+                    catch
+                    {
+                        array = null;
+                        flag = false;
+                        break;
+                    }
+                    
+                }
+                if (!flag2 && text.ToUpper().CompareTo("ENGINE NIOS") == 0 && _firmwareComponents.ContainsKey("ENGINE NIOS"))
+                {
+                    try
+                    {
+                        WriteLine("Updating ENGINE NIOS");
+                        target = FirmwareTarget.Engine;
+                        array = (byte[])_firmwareComponents["ENGINE NIOS"];
+                        num = 0;
+                        dataLengthStartingPoint = 0;
+                        num2 = (int)array.Length;
+                        flag2 = true;
+                    }
+                    catch
+                    {
+                        array = null;
+                        flag = false;
+                        break;
+                    }
+                }
+                if (flag2)
+                {
+                    UploadFirmwareToCamera(camera, target, (uint)num, array, dataLengthStartingPoint, num2);
+                    array = null;
+                }
+            }
+
+            // We reserved the update and did not do it earlier. Now run it
+            // this will always be the last update to be done as it will do an 
+            // os restart.....
+            if (soc_binData != null)
+            {
+                WriteLine("Updating SOC");
+                int num = -1;
+                int dataLengthStartingPoint = 0;
+                int num2 = (int)soc_binData.Length;
+
+                FirmwareTarget target = FirmwareTarget.CameraMainBoard;
+                UploadFirmwareToCamera(camera, target, (uint)num, soc_binData, dataLengthStartingPoint, num2);
+                soc_binData = null;
+                flag = true;
+            }
+
+            indicationInterface.ProgressPercent = 100;
+            return flag;
+        }
+
+        private void UploadFirmwareToCamera(GeminiCamera camera, FirmwareTarget target, uint startingBlockInTarget, byte[] binData, int dataLengthStartingPoint, int dataLengthTotal)
+        {
+            bool flag = false;
+
+            dataLengthTotal = binData.Length;
+            try
+            {
+                switch (target)
+                {
+                    case FirmwareTarget.Engine:
+                        WriteLine("Installing NIOS firmware...");
+                        CoreLibrary_DeviceType dt = camera.DeviceType;
+                        if (dt == CoreLibrary_DeviceType.Cinder640BaeCamera || dt == CoreLibrary_DeviceType.Cinder640UlisCamera)
+                        {
+                            camera.FlashProgram_Cinder640(target, binData);
+                        }
+                        else
+                        {
+                            var flashtype = Mir320Engine.FlashType.Serial;
+                            camera.FlashProgram(flashtype, startingBlockInTarget, binData);
+                        }
+                        break;
+                    case FirmwareTarget.CameraMainBoard:
+                        WriteLine("Installing SOC firmware...");
+                        camera.UpdateOsImage(binData);
+                        break;
+                    case FirmwareTarget.Aptina:
+                        {
+                            {
+                                // In Gemini there is no Aptina sensor so this is disabled
+                                WriteLine("Not installing Aptina file...");
+                                break;
+                            }
+                        }
+                    case FirmwareTarget.VLCM:
+                        {
+                            // VLCM does not exist on a Gemini camera
+                            WriteLine("Not installing VLCM file...");
+                            break;
+                        }
+                }
+                dataLengthStartingPoint += (int)binData.Length;
+                flag = true;
+            }
+            catch(Exception ex)
+            {
+                if (ex.Message.Contains("Unexpected result (time out?)"))
+                {
+                    flag = true;
+                }
+                else
+                {
+                    WriteLine($"Uploading firmware got exception '{ex.Message}'");
+                    flag = false;
+                }
+            }
+            if (!flag)
+            {
+                throw new Exception();
+            }
+        }
+
+        public static int CompareVersions(string versionID, string v1, string v2, Action<string> writeLine = null)
+        {
+            int num = -1;
+            int[] array = FirmwareUpdater.GetVersionParts(v1);
+            int[] array2 = FirmwareUpdater.GetVersionParts(v2);
+            bool flag = true;
+            for (int i = 0; i < array.Length; i++)
+            {
+                if (array[i] != array2[i])
+                {
+                    flag = false;
+                    break;
+                }
+            }
+            if (flag)
+            {
+                num = 0;
+                return num;
+            }
+            bool flag2 = true;
+            for (int j = 0; j < array.Length; j++)
+            {
+                if (array[j] >= array2[j])
+                {
+                    flag2 = false;
+                    break;
+                }
+            }
+            if (flag2)
+            {
+                num = -1;
+                return num;
+            }
+            bool flag3 = true;
+            for (int k = 0; k < array.Length; k++)
+            {
+                if (array[k] <= array2[k])
+                {
+                    flag3 = false;
+                    break;
+                }
+            }
+            if (flag3)
+            {
+                num = 1;
+                return num;
+            }
+            return num;
+        }
+
+        private static int[] GetVersionParts(string v)
+        {
+
+            string[] strArray = v.Split('.');
+            int[] ia = new int[strArray.Length];
+            int k = 0;
+            foreach (string s in strArray)
+            {
+                int n = int.Parse(s);
+                ia[k] = n;
+                k++;
+            }
+            return ia;
+        }
+
+        public void CleanupResource()
+        {
+            if (_zipFileComponentFilenames != null)
+            {
+                _zipFileComponentFilenames.Clear();
+                _zipFileComponentFilenames = null;
+            }
+            if (_allFirmwareComponents != null)
+            {
+                _allFirmwareComponents.Clear();
+                _allFirmwareComponents = null;
+            }
+            if (_firmwareComponents != null)
+            {
+                _firmwareComponents.Clear();
+                _firmwareComponents = null;
+            }
+        }
+
+        private Dictionary<string, byte[]> LoadZipFile(CoreLibrary_DeviceType deviceType, string hwConfig, string zipFileName)
+        {
+            ZipArchive zf = System.IO.Compression.ZipFile.OpenRead(zipFileName);
+
+            return (LoadZipFile(deviceType, hwConfig, zf));
+        }
+
+        private Dictionary<string, byte[]> LoadZipFile(CoreLibrary_DeviceType deviceType, string hwConfig, ZipArchive zf)
+        {
+            Dictionary<string, byte[]> fileContents = new Dictionary<string, byte[]>();
+            Dictionary<string, byte[]> localizedFileContents = new Dictionary<string, byte[]>();
+            Dictionary<string, Dictionary<string, string>> modulesList = new Dictionary<string, Dictionary<string, string>>();
+
+            string versionsXMLPath = string.Empty;
+
+            CoreLibrary_DeviceType recalbin_deviceType = CoreLibrary_DeviceType.Unknown;
+            switch (deviceType)
+            {
+                case CoreLibrary_DeviceType.ProvidenceEngine:
+                    recalbin_deviceType = CoreLibrary_DeviceType.ProvidenceCamera;
+                    break;
+
+                case CoreLibrary_DeviceType.Mir320Engine:
+                case CoreLibrary_DeviceType.Mir320EngineItar:
+                case CoreLibrary_DeviceType.Mir320EngineRev2:
+                case CoreLibrary_DeviceType.CinderEngine:
+                case CoreLibrary_DeviceType.CinderEngineItar:
+                case CoreLibrary_DeviceType.Cinder640BaeEngine:
+                case CoreLibrary_DeviceType.Cinder640BaeCamera:
+                case CoreLibrary_DeviceType.SecureCinder320Engine:
+                case CoreLibrary_DeviceType.SecureCinder320Camera:
+                case CoreLibrary_DeviceType.Cinder640UlisEngine:
+                case CoreLibrary_DeviceType.Cinder640UlisCamera:
+                    recalbin_deviceType = CoreLibrary_DeviceType.GeminiCamera;
+                    break;
+                case CoreLibrary_DeviceType.AuroraEngine:
+                case CoreLibrary_DeviceType.AuroraDebugEngine:
+                    recalbin_deviceType = CoreLibrary_DeviceType.AuroraEngine;
+                    break;
+            }
+            try
+            {
+                if (zf == null)
+                {
+                }
+                else
+                {
+                    foreach (ZipArchiveEntry item in zf.Entries)
+                    {
+                        if (item != null)
+                        {
+                            var fn = item.Name;
+
+                            var binContents = item.Open();
+                            byte[] content = new byte[item.Length];
+                            int totalRead = 0;
+                            while (totalRead < content.Length)
+                            {
+                                int read = binContents.Read(content, totalRead, content.Length - totalRead);
+                                if (read <= 0)
+                                {
+                                    break;
+                                }
+                                totalRead += read;
+                            }
+                            using (System.IO.MemoryStream ms = new System.IO.MemoryStream(content))
+                            {
+                                ms.Seek(0, System.IO.SeekOrigin.Begin);
+                                if (fn.CompareTo("versions.xml") == 0)
+                                {
+                                    versionsXMLPath = new StreamReader(ms).ReadToEnd();
+                                }
+                                else
+                                {
+                                    byte[] buffer2 = new byte[item.Length];
+                                    ms.Read(buffer2, 0, (int)item.Length);
+                                    fileContents[fn.ToLower()] = buffer2;
+                                }
+                            }
+                        }
+                    }
+                }
+
+                
+            }
+            catch
+            {
+                // We will just use what we already have...    
+            }
+
+            if (!string.IsNullOrEmpty(versionsXMLPath))
+            {
+                string dtfield = deviceType.ToString().ToUpper();
+                string rdt = recalbin_deviceType.ToString().ToUpper();
+                XmlDocument doc = new XmlDocument();
+                doc.LoadXml(versionsXMLPath);
+                string moduleNode = "/" + firmwarePackageRootNodeName + "/" + moduleNodeName;
+                foreach (XmlNode module in doc.SelectNodes(moduleNode))
+                {
+                    Dictionary<string, string> moduleParams = new Dictionary<string, string>();
+                    string key = string.Empty;
+                    int matched = 0;
+                    bool found = false;
+                    string node_name = string.Empty;
+
+                    foreach (XmlNode node in module.ChildNodes)
+                    {
+                        if (node.Name.ToUpper().CompareTo("ID") == 0)
+                        {
+                            key = node.InnerXml;
+                            continue;
+                        }
+
+                        if (relevantDeviceNodeName.ToUpper().CompareTo(node.Name.ToUpper()) == 0)
+                        {
+                            // test if this guy has a qualifier of "hw_config"...if so, it better
+                            // be equivalent to what we want...
+                            bool relev_device_check = false;
+                            if (string.IsNullOrEmpty(hwConfig))
+                            {
+                                relev_device_check = true;
+                            }
+                            else
+                            {
+                                if (node.Attributes.Count == 0)
+                                {
+                                    relev_device_check = true;
+                                }
+                                else
+                                {
+                                    var hw_config = node.Attributes.GetNamedItem("HWConfig");
+                                    if (hw_config != null)
+                                    {
+                                        if (hwConfig.CompareTo(hw_config.Value) == 0)
+                                        {
+                                            relev_device_check = true;
+                                        }
+                                    }
+                                }
+                            }
+
+                            if (relev_device_check == false)
+                            {
+                                moduleParams[node.Name] = node.InnerXml;
+                                continue;
+                            }
+
+                            bool hwcheck = false;
+                            // note that we are not going to add this version file if we 
+                            // have an HWConfig setting and this file does not match the Cameras HW config....
+                            node_name = node.InnerText;
+                            if (dtfield.CompareTo(node_name.ToUpper()) == 0 || rdt.CompareTo(node_name.ToUpper()) == 0)
+                            {
+                                matched++;
+                                if (!string.IsNullOrEmpty(hwConfig))
+                                {
+                                    if (node.Attributes.Count == 0)
+                                    {
+                                        hwcheck = true;
+                                    }
+                                    else
+                                    {
+                                        relev_device_check = false;
+                                        var hw_config = node.Attributes.GetNamedItem("HWConfig");
+                                        if (hw_config != null)
+                                        {
+                                            if (hwConfig.CompareTo(hw_config.Value) == 0)
+                                            {
+                                                hwcheck = true;
+                                            }
+                                            else
+                                            {
+                                                hwcheck = false;
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                            if (hwcheck)
+                            {
+                                moduleParams[node.Name] = node.InnerXml;
+                                found = true;
+                            }
+
+                            continue;
+                        }
+                        else
+                        {
+                            moduleParams[node.Name] = node.InnerXml;
+                            continue;
+                        }
+                    }
+                    if (found)
+                    {
+                        modulesList[key] = moduleParams;
+                    }
+                }
+            }
+
+            _zipFileComponentFilenames = new Dictionary<string, string>();
+
+            foreach (var key in modulesList.Keys)
+            {
+                var entry = modulesList[key];
+                string filename = string.Empty;
+                entry.TryGetValue("Filename", out filename);
+                if (!string.IsNullOrEmpty(filename))
+                {
+
+                    localizedFileContents[key] = fileContents[filename.ToLower()];
+                    _zipFileComponentFilenames[key] = filename.ToLower();
+                }
+            }
+            return localizedFileContents;
+        }
+
+    }
+}
