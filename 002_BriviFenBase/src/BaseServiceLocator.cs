@@ -24,7 +24,7 @@ namespace BriviFen.Base
         /// </summary>
         public T Get<T>(string id, ParameterOverride parameterOverride)
         {
-            return (T)_container.Resolve(typeof(T), id, parameterOverride);
+            return (T)((IUnityContainer)_container).Resolve(typeof(T), id, parameterOverride);
         }
 
         public T Get<T>(ResolverOverride[] resolverOverride)

@@ -32,7 +32,7 @@ namespace ZenmeRex.Logger
                 var json = JsonConvert.SerializeObject(logData, Formatting.Indented);
 
                 // Turns "text\r\n", into "text",<newline> so each exception field ends its line.
-                json = json.Replace(@"\r\n"",", ",\"\r\n");
+                json = json.Replace(@"\r\n"",", "\",\r\n");
 
                 // Replaces escaped line breaks with real ones so stack traces read as lines; the
                 // output is then no longer strict JSON.
