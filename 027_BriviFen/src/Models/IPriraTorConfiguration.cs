@@ -1,5 +1,4 @@
 using BriviFen.Base;
-using BriviFen.Helpers;
 using BriviFen.Model;
 using BriviFen.Model.Response;
 using BriviFen.Models.Response;

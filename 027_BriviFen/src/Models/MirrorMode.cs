@@ -13,6 +13,8 @@ namespace BriviFen.Models
         [Description("blended")]
         BLENDED,
         [Description("graphics")]
-        GRAPHICS
+        GRAPHICS,
+        GUI,
+        FullScreenview
     }
 }

@@ -72,6 +72,8 @@ namespace BriviFen.Configuration.Default
         {
             string json = GetFromResources(path);
             _configRoot = PriraTorConfiguration.FromJson(json);
+            // A family's fixed address can be replaced by the "CameraIpAddress.<family>" setting.
+            foreach (var item in _configRoot) item.IpAddress = System.Configuration.ConfigurationManager.AppSettings["CameraIpAddress." + item.Family] ?? item.IpAddress;
         }
         internal static string GetFromResources(string resourceName)
         {

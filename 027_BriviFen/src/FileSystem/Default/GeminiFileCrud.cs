@@ -1,7 +1,6 @@
-using BriviFen.Cache;
 using BriviFen.CustomException;
 using BriviFen.FileSystems;
-using BriviFen.Locator.AppServiceLocator;
+using BriviFen.Locator;
 using BriviFen.Model.Files;
 using BriviFen.Models;
 using BriviFen.Models.Default;
@@ -9,6 +8,7 @@ using BriviFen.Models.Response;
 using BriviFen.Services;
 using BriviFen.Utils;
 using Newtonsoft.Json;
+using JsonConverter = BriviFen.Utils.JsonConverter;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

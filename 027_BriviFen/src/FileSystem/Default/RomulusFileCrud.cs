@@ -1,4 +1,4 @@
-using BriviFen.Locator.AppServiceLocator;
+using BriviFen.Locator;
 using BriviFen.Model.Files;
 using BriviFen.Model.Response;
 using BriviFen.Services;

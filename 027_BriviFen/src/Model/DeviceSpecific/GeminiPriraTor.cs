@@ -7,7 +7,7 @@ using System;
 using BriviFen.FileSystems;
 using BriviFen.Model.Files;
 using BriviFen.Firmware;
-using BriviFen.Locator.AppServiceLocator;
+using static BriviFen.Locator.AppServiceLocator;
 using BriviFen.Models.CameraEngines;
 using Unity.Resolution;
 using System.Linq;
@@ -997,7 +997,7 @@ namespace BriviFen.Model.DeviceSpecific
             return Task.Factory.StartNew(() =>
             {
                 string resourcePath = String.Format(Config.ResourcePaths["authenticate"], Protocol);
-                IDictionary<string, string> header = new Dictionary<string, string>
+                Dictionary<string, string> header = new Dictionary<string, string>
                 {
                     {"Authenticate", pin}
                 };

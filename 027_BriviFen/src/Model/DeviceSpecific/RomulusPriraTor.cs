@@ -1,6 +1,6 @@
 using BriviFen.CustomExceptions;
 using BriviFen.FileSystems;
-using BriviFen.Locator.AppServiceLocator;
+using static BriviFen.Locator.AppServiceLocator;
 using BriviFen.Model.Files;
 using BriviFen.Models;
 using BriviFen.Models.Default;
@@ -64,6 +64,21 @@ namespace BriviFen.Model.DeviceSpecific
         protected override bool CheckFirmwareUpdates()
         {
             return false;
+        }
+
+        protected override Task UpdateFirmwareForTool(System.Threading.CancellationToken cancelToken, Action<long, long, int> onUpdatingDelegete)
+        {
+            throw new NotSupportedException();
+        }
+
+        protected override Task AuthenticateCameraPin(string pin, string lockIdentifier, Action<AuthenticateResponse> value)
+        {
+            throw new NotSupportedException();
+        }
+
+        protected override Task VerifyCameraLockStatus(string lockIdentifier, Action<LockStatusResponse> value)
+        {
+            throw new NotSupportedException();
         }
     }
 

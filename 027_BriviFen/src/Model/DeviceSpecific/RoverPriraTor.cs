@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using BriviFen.CustomException;
 using BriviFen.CustomExceptions;
 using BriviFen.FileSystems;
-using BriviFen.Locator.AppServiceLocator;
+using static BriviFen.Locator.AppServiceLocator;
 using BriviFen.Model.Files;
 using BriviFen.Models;
 using BriviFen.Models.Default;
@@ -130,6 +130,16 @@ namespace BriviFen.Model.DeviceSpecific
             }, cancelToken);
 
             return t;
+        }
+
+        protected override Task AuthenticateCameraPin(string pin, string lockIdentifier, Action<AuthenticateResponse> value)
+        {
+            throw new NotSupportedException();
+        }
+
+        protected override Task VerifyCameraLockStatus(string lockIdentifier, Action<LockStatusResponse> value)
+        {
+            throw new NotSupportedException();
         }
 
         private void InitilaizeFileCrud()

@@ -1,10 +1,8 @@
 using BriviFen.CustomException;
 using BriviFen.FileSystems;
-using BriviFen.Locator.AppServiceLocator;
+using static BriviFen.Locator.AppServiceLocator;
 using BriviFen.Model.Files;
-using BriviFen.Models.Enums;
 using BriviFen.Models.Response;
-using BriviFen.Serialize;
 using BriviFen.Utils;
 using Newtonsoft.Json;
 using System;

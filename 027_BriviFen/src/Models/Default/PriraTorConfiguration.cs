@@ -38,6 +38,6 @@ namespace BriviFen.Models.Default
             return this.MemberwiseClone();
         }
 
-        public static PriraTorConfiguration[] FromJson(string json) => JsonConvert.DeserializeObject<PriraTorConfiguration[]>(json, Serialize.Converter.Settings);
+        public static PriraTorConfiguration[] FromJson(string json) => JsonConvert.DeserializeObject<PriraTorConfiguration[]>(json, Converter.Settings);
     }
 }

@@ -5,12 +5,10 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using BriviFen.FileSystems;
-using BriviFen.Locator.AppServiceLocator;
+using static BriviFen.Locator.AppServiceLocator;
 using BriviFen.Models.Default;
-using BriviFen.Models.Enums;
 using BriviFen.Models.Response;
 using BriviFen.Model.Files;
-using BriviFen.Serialize;
 using Newtonsoft.Json;
 
 namespace BriviFen.Models.DeviceSpecifics

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using BriviFen.Locator.AppServiceLocator;
+using static BriviFen.Locator.AppServiceLocator;
 using BriviFen.Models.DeviceSpecifics;
 using BriviFen.Models;
 using BriviFen.Models.Response;
@@ -74,7 +74,7 @@ namespace BriviFen.Plugins.Default
                 // The SSID is queried only over WIFI; the URL is IpAddress and Port joined
                 // directly, then "/" and the configured wifi_ssid path.
                 if (type == ConnectionType.WIFI)
-                    return JsonConvert.DeserializeObject<SsidResponse>(_networkManager.Get(config.IpAddress + config.Port + DELIMITER + config.ResourcePaths[WIFI_SSID_INFO]), Converter.Settings).WifiSsid;
+                    return JsonConvert.DeserializeObject<SsidResponse>(_networkManager.Get(config.IpAddress + config.Port + DELIMITER + config.ResourcePaths[WIFI_SSID_INFO]), Models.Response.Converter.Settings).WifiSsid;
                 else
                     return string.Empty;
             }

@@ -81,9 +81,9 @@ namespace BriviFen.Scanner.Default
             {
                 ConnectionType conntype = GetConnectionType(item.Value);
 
-                var devInstance = AppServiceLocator.ServiceLocator.Get<IPriraTorObjectBuilder<IPriraTor>>(
+                var devInstance = AppServiceLocator.ServiceLocator.Get<IPriraTorObjectBuilder<IPriraTor>>(new ResolverOverride[] {
                                                     new ParameterOverride("devicConnectionInfo", item.Key),
-                                                    new ParameterOverride("connectionType", conntype))
+                                                    new ParameterOverride("connectionType", conntype) })
                                                     .Build();
                 if (devInstance != null)
                 {

@@ -1,11 +1,9 @@
-using BriviFen.Locator.AppServiceLocator;
+using static BriviFen.Locator.AppServiceLocator;
 using BriviFen.Logger;
-using BriviFen.Controls;
 using System;
 using BriviFen.Models;
 using BriviFen.Models.Response;
 using BriviFen.Base;
-using BriviFen.Tools;
 using Newtonsoft.Json;
 using System.Linq;
 using System.IO;

@@ -1,0 +1,51 @@
+using BriviFen.Models;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace BriviFen.Scanner.Default
+{
+    /// <summary>
+    /// Keeps the devices seen on the last scan, keyed by DeviceId, and tells which are new and
+    /// which are gone on the next one. A device still present keeps its first object.
+    /// </summary>
+    internal class ZenmeRexedDeviceManager : IZenmeRexedDeviceManager
+    {
+        private Dictionary<string, IPriraTor> _knownDevices = new Dictionary<string, IPriraTor>();
+        private readonly object _lock = new object();
+
+        public void GetConnectedAndDisConnectedDevices(IEnumerable<IPriraTor> currentConnectedDevices,
+            Action<IEnumerable<IPriraTor>> connectedDevices, Action<IEnumerable<IPriraTor>> disConnecteDevices)
+        {
+            List<IPriraTor> connected;
+            List<IPriraTor> disconnected;
+            lock (_lock)
+            {
+                var current = new Dictionary<string, IPriraTor>();
+                foreach (var device in currentConnectedDevices ?? Enumerable.Empty<IPriraTor>())
+                {
+                    if (device?.DeviceId != null && !current.ContainsKey(device.DeviceId))
+                    {
+                        current[device.DeviceId] = _knownDevices.TryGetValue(device.DeviceId, out var known) ? known : device;
+                    }
+                }
+                connected = current.Where(d => !_knownDevices.ContainsKey(d.Key)).Select(d => d.Value).ToList();
+                disconnected = _knownDevices.Where(d => !current.ContainsKey(d.Key)).Select(d => d.Value).ToList();
+                _knownDevices = current;
+            }
+            connectedDevices?.Invoke(connected);
+            disConnecteDevices?.Invoke(disconnected);
+        }
+
+        /// <summary>
+        /// Forgets every known device, so the next scan reports all devices as new.
+        /// </summary>
+        public void Dispose()
+        {
+            lock (_lock)
+            {
+                _knownDevices = new Dictionary<string, IPriraTor>();
+            }
+        }
+    }
+}
