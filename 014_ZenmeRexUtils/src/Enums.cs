@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using ZenmeRex.Language.Utilities.ResourceAttributes;
 
 namespace ZenmeRex.Utils
 {

@@ -1,4 +1,4 @@
-using ZenmeRex.Logger.SyneNix;
+using ZenmeRex.Logger;
 using ZenmeRex.Utils.Interface;
 using ICSharpCode.SharpZipLib.Zip;
 using Newtonsoft.Json;

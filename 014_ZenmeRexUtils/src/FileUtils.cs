@@ -451,9 +451,7 @@ namespace ZenmeRex.Utils
 
             try
             {
-                // CopyAndOverwrite catches its own exceptions and returns false, so this catch
-                // never runs and Copy returns true even when the copy fails.
-                CopyAndOverwrite(src, dest, false);
+                success = CopyAndOverwrite(src, dest, false);
             }
             catch
             {
@@ -969,9 +967,14 @@ namespace ZenmeRex.Utils
         {
             var fileLocation = GetLocalDbFilePath();
 
-            // Expects the path to end in "\\ZenmeRex.sqlite". If that text is missing, IndexOf
-            // returns -1 and Substring throws.
-            return fileLocation.Substring(0, fileLocation.IndexOf(@"\" + ZENMEREX_DB_NAME, StringComparison.InvariantCulture));
+            // Expects the path to end in "\\ZenmeRex.sqlite" (or the platform's separator before the
+            // name). If that text is missing, IndexOf returns -1 and Substring throws.
+            int index = fileLocation.IndexOf(@"\" + ZENMEREX_DB_NAME, StringComparison.InvariantCulture);
+            if (index < 0)
+            {
+                index = fileLocation.IndexOf(Path.DirectorySeparatorChar + ZENMEREX_DB_NAME, StringComparison.InvariantCulture);
+            }
+            return fileLocation.Substring(0, index);
         }
 
         public static string GetAssetLocation(string currentUser = "")

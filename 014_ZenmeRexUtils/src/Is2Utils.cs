@@ -9,6 +9,7 @@ using Selmetra.Thermography.IRAccess;
 using Selmetra.Thermography.SmartView.Components;
 using Selmetra.Thermography.SmartView.OpenAccessPlugIn;
 using ZenmeRex.Logger;
+using ProtocolBuffers = Selmetra.Thermography.IRAccess.ProtocolBuffers;
 namespace ZenmeRex.Utils;
 public static partial class Is2Utils
 {
@@ -84,6 +85,31 @@ public static partial class Is2Utils
 	{
 		_isCameraModelTi100 = isCameraModelTi100;
 		return GetIs2Bitmap(image, includeTemperatureScale, tempUnit, isTempvaluesToBeShown);
+	}
+
+	/// <summary>
+	/// With the temperature scale the image's own composite is drawn; without it only the image
+	/// and its markers. When temperature values are shown, the markers show them in tempUnit for
+	/// this drawing and get their previous unit back afterwards.
+	/// </summary>
+	public static Bitmap GetIs2Bitmap(IsiImage image, bool includeTemperatureScale, ProtocolBuffers.TEMP_UNIT tempUnit, bool isTempValuesToBeShown = false)
+	{
+		TemperatureUnit currentUnit = GetCurrentTemperatureUnit(image);
+		if (isTempValuesToBeShown)
+		{
+			SetMarkerPropertiesInImage(image, GetSmartViewTempratureUnit(tempUnit));
+		}
+		try
+		{
+			return includeTemperatureScale ? image.GetCompositeBitmap() : GetCompositeBitmap(image);
+		}
+		finally
+		{
+			if (isTempValuesToBeShown)
+			{
+				SetMarkerPropertiesInImage(image, currentUnit);
+			}
+		}
 	}
 
 	public static BitmapSource GetBitmapSourceFromIs2Bitmap(IsiImage image, bool includeTemperatureScale, ProtocolBuffers.TEMP_UNIT tempUnit, bool isCameraModelTi100 = false, bool isTempValuesToBeShown = false)

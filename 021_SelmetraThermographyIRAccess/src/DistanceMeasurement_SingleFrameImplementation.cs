@@ -1,4 +1,3 @@
-using Selmetra.Thermography.LowerLevelWrapper;
 using Selmetra.Thermography.IRAccess;
 using Selmetra.Thermography.IRAccess.ProtocolBuffers;
 

@@ -150,7 +150,7 @@ namespace Selmetra.Thermography.IRAccess.Utilities
                     //
                     // Convert to latest structure
                     //
-                    var romulusData = (ROMULUS_CALIBRATION_DATA_V3)buffer;
+                    var romulusData = (ROMULUS_CALIBRATION_DATA_V2)buffer;
                     var cdata = new CALIBRATION_DATA_SUPER();
                     var cameraInfo = Selmetra.Thermography.IRAccess.OAImageImplementation.DictionaryBufferHelpers.GetCameraInfo(sourceData);
                     var calRange = new CALIBRATION_RANGE_INFO_VGPB();

@@ -227,7 +227,7 @@ namespace Selmetra.Thermography.IRAccess.Utilities
 		/// <param name="s"></param>
 		/// <param name="patternList"></param>
 		/// <returns></returns>
-		public static bool StringMatchesRegularExpression(string s, string[] patternList)
+		public static bool StringMatchesRegularExpression(string s, params string[] patternList)
 		{
 			bool found = false;
 

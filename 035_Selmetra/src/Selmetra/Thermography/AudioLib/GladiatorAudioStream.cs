@@ -836,13 +836,13 @@ namespace Selmetra.Thermography.AudioLib {
 
         /// <summary>
         /// Allows amplitudes from 0 (or from MIN_HARDWARE_AUDIO_SAMPLE_AMPLITUDE when zero is not
-        /// allowed) up to MAX_HARDWARE_AUDIO_SAMPLE_AMPLITUDE. Any other value throws
-        /// ArgumentException.
+        /// allowed) up to MAX_HARDWARE_AUDIO_SAMPLE_AMPLITUDE, where a maximum of 0 means the
+        /// largest value of the sample size. Any other value throws ArgumentException.
         /// </summary>
         private static void CheckMaxAudioSampleAmplitude(short amplitude, [MarshalAs(UnmanagedType.U1)] bool allowZero) {
             short minAmplitude = (short)(allowZero ? 0 : MIN_HARDWARE_AUDIO_SAMPLE_AMPLITUDE);
 
-            if (amplitude < minAmplitude || amplitude > MAX_HARDWARE_AUDIO_SAMPLE_AMPLITUDE)
+            if (amplitude < minAmplitude || (MAX_HARDWARE_AUDIO_SAMPLE_AMPLITUDE != 0 && amplitude > MAX_HARDWARE_AUDIO_SAMPLE_AMPLITUDE))
             throw new ArgumentException("Invalid maximum audio sample amplitude value");
         }
     }

@@ -21,6 +21,12 @@ namespace Selmetra.Thermography.AudioLib
         /// </summary>
         private int _audioLengthBytes;
 
+        internal PCMAudioPlayerPlaybackControl(PCMAudioPlayer player)
+        {
+            _player = player;
+            _audioLengthBytes = -1;
+        }
+
         /// <summary>Makes this instance aware of the audio data to be played back.</summary>
         /// <param name="audioStream">The audio to be played back.</param>
         internal void Init(AudioDataStream audioStream)
@@ -87,6 +93,15 @@ namespace Selmetra.Thermography.AudioLib
                 int rv = _player.EstimatedAudioLengthMs;
                 GC.KeepAlive(this);
                 return rv;
+            }
+        }
+
+        public override int AudioLengthBytes
+        {
+            get
+            {
+                ThrowIfDisposed();
+                return _audioLengthBytes;
             }
         }
 

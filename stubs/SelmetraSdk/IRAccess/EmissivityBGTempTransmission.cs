@@ -1,0 +1,42 @@
+// Stand-in for the maker's thermal-image SDK (not served): the radiometric-settings contract that
+// images and movies implement.
+namespace Selmetra.Thermography.IRAccess
+{
+    public partial interface EmissivityBGTempTransmission
+    {
+        double GetEmissivity();
+        double SetEmissivity(double newEmissivity);
+        double GetBackgroundTemp(TemperatureUnit desiredTempUnits);
+        double SetBackgroundTemp(double newBgTemp, TemperatureUnit newBgTempUnits);
+        float GetTransmissionCorrectionCoefficient();
+        float SetTransmissionCorrectionCoefficient(float transmissionCorrectionCoeff);
+        double GetTemperatureValueUnderDifferentAssumptions(double temperatureC, double origEmiss, double origBGTemp, double origTransmission, double newEmiss, double newBGTemp, double newTransmission);
+        double ConvertSensorValue2TempC(int frameIndex, float sensorValue, float em, float bgTempC, float transmissionCoeff);
+        double ConvertTempC2SensorValue(int frameIndex, float tempC, float em, float bgTempC, float transmissionCoeff);
+        int GetHumidityPercent();
+        int SetHumidityPercent(int humidityPercent);
+        int GetDistanceMeters();
+        int SetDistanceMeters(int distanceMeters);
+        float GetHumidityTransmission();
+    }
+
+    public partial interface DistanceMeasurementData
+    {
+        bool DistanceMeasurementValid { get; }
+        double DistanceMeasurementInMillimeters { get; }
+    }
+
+    public partial interface CalibrationInfo
+    {
+        double GetCalibrationRangeMinTemp(TemperatureUnit desiredTempUnits);
+        double GetCalibrationRangeMaxTemp(TemperatureUnit desiredTempUnits);
+        double GetDisplayRangeMinTemp(TemperatureUnit desiredTempUnits);
+        double GetDisplayRangeMaxTemp(TemperatureUnit desiredTempUnits);
+    }
+
+    public enum IR_CAMERA_FAMILY
+    {
+        IR_CAMERA_FAMILY_UNKNOWN = 0,
+        IR_CAMERA_FAMILY_REX
+    }
+}

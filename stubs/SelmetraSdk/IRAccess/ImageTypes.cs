@@ -1,0 +1,16 @@
+// Stand-in for the maker's thermal-image SDK (not served): image kinds and the logger contract
+// the image loaders take.
+using System;
+
+namespace Selmetra.Thermography.IRAccess
+{
+    public enum ImageTypes
+    {
+        SMARTVIEW_DEFAULT = 0
+    }
+
+    public partial interface IDebuggingLogger
+    {
+        void Log(string message);
+    }
+}
