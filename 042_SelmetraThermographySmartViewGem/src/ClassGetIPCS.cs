@@ -1,4 +1,3 @@
-using Selmetra.Thermography.IRFiles;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -331,9 +330,14 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             }
             return localIpAddressList;
         }
+        /// <summary>The camera's own address on its USB network (appSetting GeminiCameraIPAddress, default 172.31.32.33).</summary>
+        public static string GeminiCameraAddress
+        {
+            get { return System.Configuration.ConfigurationManager.AppSettings["GeminiCameraIPAddress"] ?? "172.31.32.33"; }
+        }
         public static bool isSelmetraCameraDHCPServerAddress(string ipAddress, bool forceCommunicationCheck)
         {
-            return ((ipAddress.ToUpper().CompareTo("172.31.32.33") == 0) && (!forceCommunicationCheck || isCameraConnected(ipAddress)));
+            return ((ipAddress.ToUpper().CompareTo(GeminiCameraAddress) == 0) && (!forceCommunicationCheck || isCameraConnected(ipAddress)));
         }
         public static bool isCameraConnected(string ipAddress)
         {

@@ -2,9 +2,9 @@ using System;
 using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
-using Selmetra.Thermography.IRAccess.Components;
 using Selmetra.Thermography.IRAccess.Language;
 using PgpCore;
+using BriviFen.Models.Default;
 
 namespace Selmetra.Thermography.SmartView.GeminiPlugIn
 {

@@ -1,4 +1,3 @@
-using Selmetra.Thermography.SmartView.CommProtocols.Gemini_Comms;
 using Selmetra.Thermography.SmartView.Components;
 using System;
 using System.Collections.ObjectModel;

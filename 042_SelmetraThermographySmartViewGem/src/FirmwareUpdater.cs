@@ -170,7 +170,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                         }
                         else
                         {
-                            var flashtype = Mir320Engine.FlashType.Serial;
+                            var flashtype = Devices.Mir320Engine.FlashType.Serial;
                             camera.FlashProgram(flashtype, startingBlockInTarget, binData);
                         }
                         break;

@@ -15,11 +15,12 @@ using System.IO;
 using System.Net.Security;
 using Selmetra.Thermography.IRAccess;
 using Microsoft.Win32;
-using IrCameraInfo;
 using System.Diagnostics;
 using Selmetra.Thermography.IRAccess.Utilities;
 using Selmetra.Thermography.SmartView.GeminiPlugIn.Devices.Mir320Engine;
 using System.Security.Cryptography;
+using BriviFen.Models.Default;
+using BriviFen.Utils;
 
 namespace Selmetra.Thermography.SmartView.GeminiPlugIn
 {

@@ -1,16 +1,8 @@
 using Selmetra.Thermography.IRAccess;
-using Selmetra.Thermography.IRAccess.ExecutionEvents;
-using Selmetra.Thermography.IRAccess.Interfaces;
 using Selmetra.Thermography.IRAccess.Language;
-using Selmetra.Thermography.IRAccess.ThermalDataFormat;
-using Selmetra.Thermography.IRAccess.ThermalDataFormat.TDF;
-using Selmetra.Thermography.IRAccess.ThermalDataFormat.TDF.Measurements;
 using Selmetra.Thermography.IRAccess.Utilities;
-using Selmetra.Thermography.RawIRFileFormat;
 using Selmetra.Thermography.SmartView.Components;
-using Selmetra.Thermography.SmartView.GeminiPlugIn.Interfaces;
 using Selmetra.Thermography.SmartView.GeminiPlugIn.Properties;
-using Selmetra.Thermography.SmartView.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -33,6 +25,7 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Xsl;
 using PgpCore;
+using BriviFen.Models.Default;
 
 namespace Selmetra.Thermography.SmartView.GeminiPlugIn
 {
@@ -1347,7 +1340,7 @@ sa85gEEy
 
             VersionInfo niosVersion = device.CameraFirmwareVersion.EngineNIOSVersion;
 
-            VersionInfo vlcmVersion = device.CameraFirmwareVersion.VLIB_FPGA_Version;
+            VersionInfo vlcmVersion = device.CameraFirmwareVersion.VLCMVersion;
             foreach (var knownFW in _knownFirmwareVersions)
             {
                 if (knownFW.SOC.Major == cameraOverallFirmwareVersion.Major &&
@@ -2848,7 +2841,7 @@ sa85gEEy
 
                     {
                         DateTime processStart = DateTime.Now;
-                        Dictionary<string, object> fileEntries = Manager.Engine.GetDirectoryContents(GeminiCamera.FilesystemRoot.eMMC, "/");
+                        var fileEntries = Manager.Engine.GetDirectoryContents(GeminiCamera.FilesystemRoot.eMMC, "/");
                         foreach (var fileEntry in fileEntries.Values)
                         {
                             GeminiCamera.CameraDirEntry camFileEntry = fileEntry as GeminiCamera.CameraDirEntry;
@@ -2880,7 +2873,7 @@ sa85gEEy
                 {
                     {
                         DateTime processStart = DateTime.Now;
-                        Dictionary<string, object> fileEntries = Manager.Engine.GetDirectoryContents(GeminiCamera.FilesystemRoot.eMMC, "/");
+                        var fileEntries = Manager.Engine.GetDirectoryContents(GeminiCamera.FilesystemRoot.eMMC, "/");
                         foreach (var fileEntry in fileEntries.Values)
                         {
                             GeminiCamera.CameraDirEntry camFileEntry = fileEntry as GeminiCamera.CameraDirEntry;

@@ -14,6 +14,8 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Net.Http;
 using System.Net.NetworkInformation;
+using JsonResponse = Selmetra.Thermography.SmartView.GeminiPlugIn.GeminiCamera.JsonResponse;
+using BriviFen.Utils;
 
 namespace Selmetra.Thermography.SmartView.GeminiPlugIn
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
+using BriviFen.Models.Default;
 
 namespace Selmetra.Thermography.SmartView.GeminiPlugIn
 {

@@ -1,5 +1,4 @@
 using Selmetra.Thermography.IRAccess;
-using SMARTVIEW.Extensibility.Common;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -7,7 +6,6 @@ using System.Text;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
-using SMARTVIEW.Core.IRImagers;
 using Selmetra.Thermography.IRAccess.Utilities;
 using Selmetra.Thermography.SmartView.GeminiPlugIn.Properties;
 using System.Reflection;
@@ -168,7 +166,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             {
                 if (_engine != null)
                 {
-                    if (_engine.EngineState == GeminiCamera.GeminiCameraState.InLocalMode)
+                    if (_engine.EngineState == EngineState.InLocalMode)
                     {
                         cameraInLocalMode = true;
                     }

@@ -198,7 +198,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             {
                 if (_engine != null)
                 {
-                    if (_engine.EngineState == GeminiCamera.EngineStates.canceled)
+                    if (_engine.EngineState == EngineState.canceled)
                     {
                         doFormClose = true;
                     }

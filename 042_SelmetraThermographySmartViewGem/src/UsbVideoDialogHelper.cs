@@ -1,4 +1,3 @@
-using Selmetra.Thermography.IRAccess.General;
 using Selmetra.Thermography.IRAccess.Utilities;
 using Selmetra.Thermography.SmartView.GeminiPlugIn;
 using System;

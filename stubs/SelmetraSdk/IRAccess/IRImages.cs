@@ -1,33 +1,148 @@
 // Stand-in for the maker's thermal-image SDK (not served): infrared images, movies and frames as
 // the image models hold them. They carry the values they were given; nothing is decoded.
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+
 namespace Selmetra.Thermography.IRAccess
 {
-    public partial class IRImg
-    {
-    }
-
-    public partial class IRMovie
+    /// <summary>An object the SDK loaded from a file (image or movie).</summary>
+    public partial interface IRLoadable : IDisposable
     {
     }
 
     public partial interface IRImageInfo
     {
+        string Severity { get; set; }
+        Size ModelIRSensorSize { get; }
+    }
+
+    /// <summary>The parts images and movies share.</summary>
+    public partial interface IRImageCommonAttributes
+    {
+        int BlendingLevel { get; set; }
+        bool PIPMode { get; set; }
+        bool HasEmbeddedControlImage { get; }
+        IRCameraInfo CameraInfo { get; }
+        EmissivityBGTempTransmission EBT { get; }
+        IRSensorFieldOfView IRSensorFOV { get; }
+        IRImageInfo ImageInfo { get; }
+        MarkersCollection Markers { get; }
+        ISelmetraWirelessMeterData MeterData { get; }
+        IRPalette Palette { get; }
+    }
+
+    public enum IR_LENS_TYPE
+    {
+        UNKNOWN = 0,
+        IR_LENS_TYPE_SELMETRA_Wide2X_German
+    }
+
+    public partial class IRCameraInfo
+    {
+        public IR_CAMERA_FAMILY IRCameraFamily { get; set; }
+        public IR_LENS_TYPE IRLensType { get; set; }
+        public string IRLensDescription { get; set; } = string.Empty;
+        public string ModelName { get; set; } = string.Empty;
+        public string DSPSoftwareVersion { get; set; }
+        public string OCASoftwareVersion { get; set; }
+    }
+
+    public partial class IRSensorFieldOfView
+    {
+        public Rectangle SensorLocation { get; set; }
+    }
+
+    public enum BITMAP_OBJECT_TYPE
+    {
+        IR_BITMAP_OBJECT_IR = 0
+    }
+
+    /// <summary>What images and movies share: attributes, markers and the picture they were given.</summary>
+    public abstract partial class IRImageBase : IRLoadable, IRImageCommonAttributes, IRImageInfo, MarkersCollection
+    {
+        public int BlendingLevel { get; set; }
+        public bool PIPMode { get; set; }
+        public bool IsPIPModeSupported { get; set; }
+        public bool HasEmbeddedControlImage { get; set; }
+        public IRCameraInfo CameraInfo { get; set; } = new IRCameraInfo();
+        public EmissivityBGTempTransmission EBT { get; set; }
+        public IRSensorFieldOfView IRSensorFOV { get; set; } = new IRSensorFieldOfView();
+        public IRImageInfo ImageInfo => this;
+        public MarkersCollection Markers => this;
+        public ISelmetraWirelessMeterData MeterData { get; set; }
+        public IRPalette Palette { get; set; } = new IRPalette();
+        public string Severity { get; set; }
+        public Size ModelIRSensorSize { get; set; }
+        public Size IRBitmapSize { get; set; }
+
+        /// <summary>The infrared picture; the bitmaps below are drawn from it.</summary>
+        public Bitmap IRBitmap { get; set; }
+
+        public Image GetIRBitmap(BITMAP_OBJECT_TYPE type, int width, int height)
+        {
+            return Scale(width, height);
+        }
+
+        public Bitmap GetFusedBitmap(int width, int height, int blendingLevel, bool pipMode, int frameIndex, string annotation,
+            PixelFormat pixelFormat, InterpolationMode irInterpolation, InterpolationMode visibleInterpolation, float angle)
+        {
+            return Scale(width, height);
+        }
+
+        private Bitmap Scale(int width, int height)
+        {
+            var bitmap = new Bitmap(Math.Max(1, width), Math.Max(1, height));
+            if (IRBitmap != null)
+            {
+                using (var g = Graphics.FromImage(bitmap))
+                {
+                    g.DrawImage(IRBitmap, new Rectangle(0, 0, bitmap.Width, bitmap.Height));
+                }
+            }
+            return bitmap;
+        }
+
+        public void Dispose()
+        {
+            IRBitmap?.Dispose();
+            IRBitmap = null;
+        }
+    }
+
+    /// <summary>A still infrared image.</summary>
+    public partial class IRImg : IRImageBase
+    {
+    }
+
+    /// <summary>An infrared movie: the same parts as an image, frame by frame.</summary>
+    public partial class IRMovie : IRImageBase
+    {
     }
 
     public partial class IRDataFrame
     {
+        public int FrameIndex { get; set; }
+        public DateTime FrameReceivedTime { get; set; } = DateTime.Now;
+        /// <summary>The pixel grid, [row, column].</summary>
+        public int[,] PixelData { get; set; }
     }
 
     public partial class VisibleDataFrame
     {
-    }
+        public int[,] PixelData { get; set; }
+        public Bitmap Bitmap { get; set; }
 
-    public partial class IRPalette
-    {
+        public Bitmap GetBitmap()
+        {
+            return Bitmap;
+        }
     }
 
     public partial class IRImageRenderingInfo
     {
+        public int BlendingLevel { get; set; }
     }
 
     public enum FusionAdjustmentDirection

@@ -1,29 +1,187 @@
 // Stand-in for the maker's thermal-image SDK (not served): the markers of an infrared image and
-// their collection. Readings are those the marker was given.
+// their collection. A marker carries the readings it was given (kept in Celsius) and reads them in
+// any unit; nothing is measured from pixels.
+using System.Collections.Generic;
+using System.Drawing;
+using Selmetra.Thermography.IRAccess.OAImageImplementation;
+using Selmetra.Thermography.IRAccess.ProtocolBuffers;
+
 namespace Selmetra.Thermography.IRAccess
 {
-    public partial class IRMarker
-    {
-    }
-
-    public partial class IRMarker2 : IRMarker
-    {
-    }
-
-    public partial class MarkersCollection
-    {
-    }
-
     public enum IR_MARKER_TYPE
     {
         IR_MARKER_HOTSPOT = 0,
         IR_MARKER_COLDSPOT,
         IR_MARKER_CENTERSPOT,
         IR_MARKER_CENTERBOX,
+        IR_MARKER_POINT,
         POINT_MARKER,
         RECTANGLE_MARKER,
         POLYGON_MARKER,
         POINT_LINE_MARKER,
-        POINT_ELLIPSE_MARKER
+        POINT_ELLIPSE_MARKER,
+        LINE,
+        ELLIPSE,
+        HOT = IR_MARKER_HOTSPOT,
+        HOTSPOT_MARKER = IR_MARKER_HOTSPOT,
+        COLD = IR_MARKER_COLDSPOT,
+        COLDSPOT_MARKER = IR_MARKER_COLDSPOT,
+        CENTER = IR_MARKER_CENTERSPOT,
+        CENTERPOINT_MARKER = IR_MARKER_CENTERSPOT,
+        CENTER_BOX = IR_MARKER_CENTERBOX,
+        CENTERBOX_MARKER = IR_MARKER_CENTERBOX
+    }
+
+    public partial class IRMarker
+    {
+        public string Name { get; set; }
+        public IR_MARKER_TYPE Type { get; set; }
+        public bool Visible { get; set; } = true;
+        public ConfigData_Implementation ConfigData { get; } = ConfigData_Implementation.New(string.Empty);
+
+        /// <summary>The readings, in Celsius.</summary>
+        public double MinTempC { get; set; }
+        public double MaxTempC { get; set; }
+        public double AvgTempC { get; set; }
+        public double StdDevC { get; set; }
+        public double BackgroundTempC { get; set; }
+        public double Emissivity { get; set; } = 0.95;
+
+        private static double As(double celsius, TemperatureUnit unit)
+        {
+            return TemperatureMath.ConvertTemperatureUnits(celsius, TemperatureUnit.Celsius, unit);
+        }
+
+        public double GetMinTemp(int frameIndex, TemperatureUnit unit) => As(MinTempC, unit);
+        public double GetMaxTemp(int frameIndex, TemperatureUnit unit) => As(MaxTempC, unit);
+        public double GetAvgTemp(int frameIndex, TemperatureUnit unit) => As(AvgTempC, unit);
+        public double GetAvgTemp(TemperatureUnit unit) => As(AvgTempC, unit);
+        /// <summary>A spread: the same in Celsius and Kelvin, 9/5 of it in Fahrenheit.</summary>
+        public double GetStdDev(TemperatureUnit unit) => unit == TemperatureUnit.Fahrenheit ? StdDevC * 9.0 / 5.0 : StdDevC;
+        public double GetStdDev(int frameIndex, TemperatureUnit unit) => GetStdDev(unit);
+        public double GetBackgroundTemp(TemperatureUnit unit) => As(BackgroundTempC, unit);
+        public double GetEmissivity() => Emissivity;
+
+        public double GetMinTemp(int frameIndex, TEMP_UNIT unit) => GetMinTemp(frameIndex, unit.ToTemperatureUnit());
+        public double GetMaxTemp(int frameIndex, TEMP_UNIT unit) => GetMaxTemp(frameIndex, unit.ToTemperatureUnit());
+        public double GetAvgTemp(int frameIndex, TEMP_UNIT unit) => GetAvgTemp(frameIndex, unit.ToTemperatureUnit());
+        public double GetAvgTemp(TEMP_UNIT unit) => GetAvgTemp(unit.ToTemperatureUnit());
+        public double GetStdDev(TEMP_UNIT unit) => GetStdDev(unit.ToTemperatureUnit());
+        public double GetStdDev(int frameIndex, TEMP_UNIT unit) => GetStdDev(unit.ToTemperatureUnit());
+        public double GetBackgroundTemp(TEMP_UNIT unit) => GetBackgroundTemp(unit.ToTemperatureUnit());
+    }
+
+    /// <summary>A marker whose place and settings can be changed.</summary>
+    public partial class IRMarker2 : IRMarker
+    {
+        public Rectangle Bounds { get; private set; }
+        public Point[] Points { get; private set; } = new Point[0];
+
+        public double SetEmissivity(double emissivity)
+        {
+            Emissivity = emissivity;
+            return Emissivity;
+        }
+
+        public double SetBackgroundTemp(double value, TemperatureUnit unit)
+        {
+            BackgroundTempC = TemperatureMath.ConvertTemperatureUnits(value, unit, TemperatureUnit.Celsius);
+            return value;
+        }
+
+        public double SetBackgroundTemp(double value, TEMP_UNIT unit) => SetBackgroundTemp(value, unit.ToTemperatureUnit());
+
+        public void SetPointRectEllipseCoordinates(bool pixelCoordinates, Rectangle bounds)
+        {
+            Bounds = bounds;
+        }
+
+        public void SetLineCoordinates(bool pixelCoordinates, Point start, Point end)
+        {
+            Points = new[] { start, end };
+        }
+
+        public void SetPolygonCoordinates(bool pixelCoordinates, Point[] points)
+        {
+            Points = points;
+        }
+    }
+
+    /// <summary>The standard and user-defined markers of an image.</summary>
+    public partial interface MarkersCollection
+    {
+        IRMarker GetStdMarker(IR_MARKER_TYPE type);
+        IRMarker GetUserDefinedMarkerByIndex(int index);
+        int GetUserDefinedMarkerCount();
+    }
+
+    public partial class IRImageBase
+    {
+        /// <summary>Standard markers by type; a type not set here has none.</summary>
+        public Dictionary<IR_MARKER_TYPE, IRMarker> StandardMarkers { get; } = new Dictionary<IR_MARKER_TYPE, IRMarker>();
+        public List<IRMarker> UserDefinedMarkers { get; } = new List<IRMarker>();
+
+        public IRMarker GetStdMarker(IR_MARKER_TYPE type) => StandardMarkers.TryGetValue(type, out var marker) ? marker : null;
+        public IRMarker GetUserDefinedMarkerByIndex(int index) => index >= 0 && index < UserDefinedMarkers.Count ? UserDefinedMarkers[index] : null;
+        public int GetUserDefinedMarkerCount() => UserDefinedMarkers.Count;
+    }
+
+    public static partial class TemperatureUnitConversion
+    {
+        /// <summary>The protocol-buffer unit as an IRAccess unit (same order: Celsius, Fahrenheit, Kelvin).</summary>
+        public static TemperatureUnit ToTemperatureUnit(this TEMP_UNIT unit)
+        {
+            return (TemperatureUnit)(int)unit;
+        }
+    }
+}
+
+namespace Selmetra.Thermography.IRAccess.OAImageImplementation
+{
+    public partial class IRMarker_Implementation : IRMarker2
+    {
+    }
+
+    /// <summary>Key/value settings of a marker, serialized as XML.</summary>
+    public partial class ConfigData_Implementation
+    {
+        private readonly Dictionary<string, string> _items = new Dictionary<string, string>();
+
+        public static ConfigData_Implementation New(string serializedState)
+        {
+            var config = new ConfigData_Implementation();
+            if (!string.IsNullOrEmpty(serializedState))
+            {
+                foreach (var item in System.Xml.Linq.XElement.Parse(serializedState).Elements("Item"))
+                {
+                    config._items[(string)item.Attribute("Key")] = (string)item.Attribute("Value");
+                }
+            }
+            return config;
+        }
+
+        public void ClearConfig()
+        {
+            _items.Clear();
+        }
+
+        /// <summary>Adds or replaces the item; result is 0.</summary>
+        public void AddConfigItem(string key, string value, ref int result)
+        {
+            _items[key] = value;
+            result = 0;
+        }
+
+        public string GetConfigItem(string key) => _items.TryGetValue(key, out var value) ? value : null;
+
+        public string GetSerializedState()
+        {
+            var root = new System.Xml.Linq.XElement("Config");
+            foreach (var item in _items)
+            {
+                root.Add(new System.Xml.Linq.XElement("Item", new System.Xml.Linq.XAttribute("Key", item.Key), new System.Xml.Linq.XAttribute("Value", item.Value ?? string.Empty)));
+            }
+            return root.ToString(System.Xml.Linq.SaveOptions.DisableFormatting);
+        }
     }
 }

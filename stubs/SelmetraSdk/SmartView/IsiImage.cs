@@ -109,6 +109,11 @@ namespace Selmetra.Thermography.SmartView.Components
         {
             return false;
         }
+
+        public static bool ImportIRBFile(string sourceFilename, ref string destinationFileName, IDebuggingLogger log, bool showProgressBar)
+        {
+            return ImportIRBFile(sourceFilename, ref destinationFileName, log);
+        }
     }
 }
 

@@ -1,6 +1,8 @@
-// Stand-in for the maker's SmartView SDK (not served): palette and attribute types of an image and
-// the attribute marking marker properties that go to the device.
+// Stand-in for the maker's SmartView SDK (not served): palette types of an image and the attribute
+// marking the marker properties that go to the device.
 using System;
+using System.Collections.Generic;
+using System.Drawing;
 
 namespace Selmetra.Thermography.SmartView.Components
 {
@@ -9,20 +11,29 @@ namespace Selmetra.Thermography.SmartView.Components
     {
     }
 
-    public partial interface IRImageCommonAttributes
-    {
-    }
-
     public partial class PaletteColorScheme
     {
     }
 
+    /// <summary>Saturation colours of a palette. The image models name each kind in up to three
+    /// ways; the aliases keep one value per kind.</summary>
     public enum PaletteSaturationType
     {
-        None = 0
+        None = 0,
+        Standard,
+        Custom,
+        Grayscale,
+        Off = None,
+        PAL_SATURATION_OFF = None,
+        BelowAndAboveRange = Standard,
+        PAL_SATURATION_STANDARD = Standard,
+        AboveRangeOnly = Custom,
+        PAL_SATURATION_RED_BLUE = Custom,
+        BelowRangeOnly = Grayscale,
+        PAL_SATURATION_WHITE_BLACK = Grayscale
     }
 
-    public partial class PointFCollection
+    public partial class PointFCollection : List<PointF>
     {
     }
 }

@@ -17,6 +17,13 @@ namespace Selmetra.Thermography.SmartView.Components
 
         /// <summary>The IRAccess object the image was loaded from, when there is one.</summary>
         public object LoadableObject { get; set; }
+
+        /// <summary>An image's colour alarm setting.</summary>
+        public partial class TemperatureAlarm
+        {
+            public ColorAlarmMode AlarmMode { get; set; }
+            public ColorAlarmRangeSelection AlarmRange { get; set; }
+        }
     }
 
     public static partial class ImageLoader
@@ -143,9 +150,4 @@ namespace Selmetra.Thermography.SmartView.Components
         void RemoveVisible(IReferenceImage referenceImage);
     }
 
-    public partial class TemperatureAlarm
-    {
-        public ColorAlarmMode AlarmMode { get; set; }
-        public ColorAlarmRangeSelection AlarmRange { get; set; }
-    }
 }

@@ -36,7 +36,7 @@ namespace Selmetra.Thermography.SmartView.OpenAccessPlugIn
         public string GpsReading { get; set; }
         public double? CompassBearing { get; set; }
         public List<string> AssetTags { get; } = new List<string>();
-        public TemperatureAlarm ColorAlarm { get; set; }
+        public IsiImage.TemperatureAlarm ColorAlarm { get; set; }
         public bool SupportsFusion { get; set; }
         public bool AreAudioAnnotationsSupported { get; set; }
         public int DurationMs { get; set; }

@@ -1,0 +1,140 @@
+// Stand-in for the maker's thermal-image SDK (not served): the palette of an infrared image with
+// its scale, isotherm and colour-alarm settings. The settings keep what they are given.
+using System.Drawing;
+
+namespace Selmetra.Thermography.IRAccess
+{
+    public enum IR_PALETTE
+    {
+        IR_PALETTE_DEFAULT = 0
+    }
+
+    /// <summary>Low and high boundary temperatures (Celsius) and the alarm mode applied to them.</summary>
+    public partial class IRTemperatureBoundaries
+    {
+        private double _low;
+        private double _high;
+
+        public ColorAlarmRangeSelection AlarmMode { get; private set; }
+
+        public double GetLowBoundaryTemp() => _low;
+        public double GetHighBoundaryTemp() => _high;
+        public void SetLowBoundaryTemp(double value) => _low = value;
+        public void SetHighBoundaryTemp(double value) => _high = value;
+        public void SetAlarmMode(ColorAlarmRangeSelection mode) => AlarmMode = mode;
+    }
+
+    public partial class IRPaletteSettings
+    {
+        public bool AutoscaleMode { get; set; } = true;
+        public bool UltraContrastMode { get; set; }
+        public IR_PALETTE PaletteScheme { get; set; }
+        public bool SaturationColorsEnabled { get; private set; }
+        public Color BelowRangeColor { get; private set; }
+        public Color AboveRangeColor { get; private set; }
+        public IRTemperatureBoundaries TempRange { get; } = new IRTemperatureBoundaries();
+
+        public void EnableSaturationColors(bool enable) => SaturationColorsEnabled = enable;
+
+        /// <summary>The standard saturation colours: black below, white above.</summary>
+        public void SelectStdSaturationColors() => SetSaturationColors(Color.Black, Color.White);
+
+        public void SetSaturationColors(Color belowRange, Color aboveRange)
+        {
+            BelowRangeColor = belowRange;
+            AboveRangeColor = aboveRange;
+        }
+    }
+
+    public partial class IRIsothermSettings
+    {
+        public Color IsothermColor { get; set; } = Color.Red;
+        public IRTemperatureBoundaries TempRange { get; } = new IRTemperatureBoundaries();
+    }
+
+    public partial class IRColorAlarmSettings
+    {
+        public IRTemperatureBoundaries TempRange { get; } = new IRTemperatureBoundaries();
+    }
+
+    public partial class IRPalette
+    {
+        public IRPaletteSettings Settings { get; } = new IRPaletteSettings();
+        public IRIsothermSettings IsothermSettings { get; } = new IRIsothermSettings();
+        public IRColorAlarmSettings ColorAlarmSettings { get; } = new IRColorAlarmSettings();
+        public Selmetra.Thermography.SmartView.Components.PaletteSaturationType SaturationColorType { get; set; }
+        public bool IsothermsEnabled { get; private set; }
+        public bool ColorAlarmsEnabled { get; private set; }
+        /// <summary>The temperature range the palette spans.</summary>
+        public TemperatureRange Range { get; set; }
+
+        public void EnableIsotherms(bool enable) => IsothermsEnabled = enable;
+        public void EnableColorAlarms(bool enable) => ColorAlarmsEnabled = enable;
+    }
+
+    /// <summary>Readings of wireless meters attached to an image.</summary>
+    public partial interface ISelmetraWirelessMeterData
+    {
+        SelmetraWirelessDeviceInfo[] GetDeviceInfoList();
+        SelmetraWirelessMeterMeasurement[] GetMeasurementList(int frameIndex);
+    }
+
+    public partial class SelmetraWirelessDeviceInfo
+    {
+        public int DeviceNumber { get; set; }
+        public string DeviceUserString { get; set; } = string.Empty;
+    }
+
+    public partial class SelmetraWirelessMeterMeasurement
+    {
+        public int DeviceNumber { get; set; }
+        public string PrettifiedMeasurementString { get; set; } = string.Empty;
+    }
+}
+
+namespace Selmetra.Thermography.IRAccess.ProtocolBuffers
+{
+    /// <summary>The colours of a palette scheme; this stand-in gives a grey ramp for every scheme.</summary>
+    public partial class IRPaletteDef
+    {
+        public PaletteSchemes Scheme { get; private set; }
+        public int Size { get; private set; }
+
+        /// <summary>The standard saturation colours: black below the range, white above.</summary>
+        public Color StandardSaturationLowColor => Color.Black;
+        public Color StandardSaturationHighColor => Color.White;
+
+        /// <summary>The saturation colours in use; the standard ones until set.</summary>
+        public Color SaturationLowColor { get; set; } = Color.Black;
+        public Color SaturationHighColor { get; set; } = Color.White;
+
+        public static IRPaletteDef GetIRPaletteDefinition(PaletteSchemes scheme, int size)
+        {
+            return new IRPaletteDef { Scheme = scheme, Size = size };
+        }
+
+        /// <summary>The palette drawn as a strip: length entries along, thickness across (-1: as long as the palette).</summary>
+        public Bitmap GetPaletteImage(bool vertical, int thickness, int length)
+        {
+            int count = length > 0 ? length : System.Math.Max(1, Size);
+            var bitmap = vertical ? new Bitmap(thickness, count) : new Bitmap(count, thickness);
+            for (int i = 0; i < count; i++)
+            {
+                int level = count == 1 ? 255 : i * 255 / (count - 1);
+                var color = Color.FromArgb(level, level, level);
+                for (int j = 0; j < thickness; j++)
+                {
+                    if (vertical)
+                    {
+                        bitmap.SetPixel(j, count - 1 - i, color);
+                    }
+                    else
+                    {
+                        bitmap.SetPixel(i, j, color);
+                    }
+                }
+            }
+            return bitmap;
+        }
+    }
+}
