@@ -37,6 +37,18 @@ namespace Selmetra.Thermography.IRAccess
     public enum IR_CAMERA_FAMILY
     {
         IR_CAMERA_FAMILY_UNKNOWN = 0,
-        IR_CAMERA_FAMILY_REX
+        IR_CAMERA_FAMILY_REX,
+        IR_CAMERA_FAMILY_TI,
+        IR_CAMERA_FAMILY_TIR,
+        IR_CAMERA_FAMILY_TIRANGER,
+        IR_CAMERA_FAMILY_TIX,
+        IR_CAMERA_FAMILY_TInNOVARAZOR,
+        IR_CAMERA_FAMILY_VT,
+        TS,
+        SX,
+        CT,
+        FLIRPATIENCE,
+        TI = IR_CAMERA_FAMILY_TI,
+        TIX = IR_CAMERA_FAMILY_TIX
     }
 }

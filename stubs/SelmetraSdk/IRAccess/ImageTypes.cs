@@ -6,7 +6,8 @@ namespace Selmetra.Thermography.IRAccess
 {
     public enum ImageTypes
     {
-        SMARTVIEW_DEFAULT = 0
+        SMARTVIEW_DEFAULT = 0,
+        ItMovie
     }
 
     public partial interface IDebuggingLogger

@@ -14,7 +14,10 @@ namespace Selmetra.Thermography.IRAccess
         F = Fahrenheit,
         FAHRENHEIT = Fahrenheit,
         K = Kelvin,
-        KELVIN = Kelvin
+        KELVIN = Kelvin,
+        celsius = Celsius,
+        fahrenheit = Fahrenheit,
+        kelvin = Kelvin
     }
 
     public static partial class TemperatureMath

@@ -55,7 +55,14 @@ namespace Selmetra.Thermography.SmartView.Components
         }
     }
 
-    public partial class MarkerRadiometric : IsiImage
+    public partial class Marker
+    {
+        public bool DisplayAverageOnLabel { get; set; }
+        public bool DisplayMaxOnLabel { get; set; }
+        public bool DisplayMinOnLabel { get; set; }
+    }
+
+    public partial class MarkerRadiometric : Marker
     {
         public TemperatureUnit TemperatureUnit { get; set; }
     }
@@ -67,10 +74,6 @@ namespace Selmetra.Thermography.SmartView.Components
 
     public partial class MarkerShape : MarkerRadiometric
     {
-        public string Name { get; set; }
-        public bool DisplayAverageOnLabel { get; set; }
-        public bool DisplayMaxOnLabel { get; set; }
-        public bool DisplayMinOnLabel { get; set; }
     }
 
     /// <summary>Keeps the images loaded by file name until they are unloaded.</summary>
@@ -89,7 +92,7 @@ namespace Selmetra.Thermography.SmartView.Components
                 IsiImage image;
                 if (!_loaded.TryGetValue(filename, out image))
                 {
-                    image = new IsiImage { FileName = filename };
+                    image = new Selmetra.Thermography.SmartView.OpenAccessPlugIn.OANemesisImage { FileName = filename };
                     _loaded[filename] = image;
                 }
                 return image;
