@@ -162,7 +162,13 @@ namespace ZenmeRex.ModelEntities
         [ResourceValue("CELSIUS")]
         CELSIUS,
         [ResourceValue("KELVIN")]
-        KELVIN
+        KELVIN,
+        [ResourceValue("FAHRENHEIT")]
+        Fahrenheit = FAHRENHEIT,
+        [ResourceValue("CELSIUS")]
+        Celsius = CELSIUS,
+        [ResourceValue("KELVIN")]
+        Kelvin = KELVIN
     }
     public enum ResolveConflictCommand
     {

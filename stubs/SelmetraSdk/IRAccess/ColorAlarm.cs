@@ -5,13 +5,39 @@ namespace Selmetra.Thermography.IRAccess
     public enum ColorAlarmMode
     {
         None = 0,
-        Reference2 = 1
+        Reference2 = 1,
+        Isotherm = 2,
+        Color = 3,
+        NONE = None,
+        Off = None,
+        ISOTHERM = Isotherm,
+        ColorAlarm = Color,
+        PALETTE = Color
     }
 
     public enum ColorAlarmRangeSelection
     {
         Off = 0,
-        Ref2 = 1
+        Ref2 = 1,
+        Above = 2,
+        Below = 3,
+        Inside = 4,
+        Outside = 5,
+        DewPoint = 6,
+        ColorAlarmAbove = Above,
+        AboveAlarmUpperBound = Above,
+        AboveRange = Above,
+        ColorAlarmBelow = Below,
+        BelowAlarmLowerBound = Below,
+        BelowRange = Below,
+        ColorAlarmInsideRange = Inside,
+        BetweenUpperAndLowerBounds = Inside,
+        InsideRange = Inside,
+        ColorAlarmOutsideRange = Outside,
+        OutsideUpperAndLowerBounds = Outside,
+        AboveOrBelowRange = Outside,
+        ColorAlarmAboveDewPoint = DewPoint,
+        AboveAndBelowBounds = DewPoint
     }
 
     public enum MeasurementUnitSystem

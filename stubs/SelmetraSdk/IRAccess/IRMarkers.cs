@@ -172,8 +172,6 @@ namespace Selmetra.Thermography.IRAccess.OAImageImplementation
             result = 0;
         }
 
-        public string GetConfigItem(string key) => _items.TryGetValue(key, out var value) ? value : null;
-
         public string GetSerializedState()
         {
             var root = new System.Xml.Linq.XElement("Config");

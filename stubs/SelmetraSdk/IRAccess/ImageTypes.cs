@@ -7,7 +7,10 @@ namespace Selmetra.Thermography.IRAccess
     public enum ImageTypes
     {
         SMARTVIEW_DEFAULT = 0,
-        ItMovie
+        ItMovie,
+        ROMULUS,
+        ROMULUSOPENACCESS = 4,
+        None = SMARTVIEW_DEFAULT
     }
 
     public partial interface IDebuggingLogger

@@ -4,16 +4,28 @@ namespace Selmetra.Thermography.IRAccess
 {
     public partial class Temperature
     {
+        public Temperature()
+        {
+        }
+
         public Temperature(double celsius)
         {
             Celsius = celsius;
         }
 
-        public double Celsius { get; }
+        public double Celsius { get; set; }
 
-        public double Fahrenheit => TemperatureMath.ConvertTemperatureUnits(Celsius, TemperatureUnit.Celsius, TemperatureUnit.Fahrenheit);
+        public double Fahrenheit
+        {
+            get { return GetAs(TemperatureUnit.Fahrenheit); }
+            set { Celsius = TemperatureMath.ConvertTemperatureUnits(value, TemperatureUnit.Fahrenheit, TemperatureUnit.Celsius); }
+        }
 
-        public double Kelvin => TemperatureMath.ConvertTemperatureUnits(Celsius, TemperatureUnit.Celsius, TemperatureUnit.Kelvin);
+        public double Kelvin
+        {
+            get { return GetAs(TemperatureUnit.Kelvin); }
+            set { Celsius = TemperatureMath.ConvertTemperatureUnits(value, TemperatureUnit.Kelvin, TemperatureUnit.Celsius); }
+        }
 
         public double GetAs(TemperatureUnit unit)
         {

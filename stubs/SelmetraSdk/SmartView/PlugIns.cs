@@ -12,7 +12,8 @@ namespace Selmetra.Thermography.SmartView.Components
         NONE = 0,
         LOW,
         MEDIUM,
-        HIGH
+        HIGH,
+        Sure
     }
 
     public partial interface IPlugInTool

@@ -10,7 +10,7 @@ namespace ZenmeRex.ModelEntities.AcousticMeasurements.Interface
     /// results. LocalFilePath and ServerFilePath point to the same measurement in two places. Only
     /// some of LeaQ, PdQ and MecQ may be filled in for a given measurement.
     /// </summary>
-    public interface IAcousticMeasurementDetail : IBaseMeasurementDetail, IZenmeRexBaseData
+    public interface IAcousticMeasurementDetail : IBaseMeasurementDetail, IZenmeRexBaseData, IDisposable
     {
         FcCloudMeasurement FcCloudMeasurement { get; set; }
         string ModelName { get; set; }

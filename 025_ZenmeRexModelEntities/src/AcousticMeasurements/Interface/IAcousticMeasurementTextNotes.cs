@@ -5,7 +5,7 @@ namespace ZenmeRex.ModelEntities.AcousticMeasurements.Interface
     /// <summary>
     /// Text note for a detail, together with its author.
     /// </summary>
-    public interface IAcousticMeasurementTextNotes : IZenmeRexBaseData
+    public interface IAcousticMeasurementTextNotes : IZenmeRexBaseData, System.IDisposable
     {
         string TextNoteId { get; set; }
         string AcousticMeasurementDetailId { get; set; }

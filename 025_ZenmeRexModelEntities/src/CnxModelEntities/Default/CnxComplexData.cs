@@ -39,25 +39,25 @@ namespace ZenmeRex.ModelEntities.CnxModelEntities.Default
 
             switch (StateCode)
             {
-                case EeVeeStateCode.Undefined:
+                case EeVeeStateCode.NotAssigned:
                     DisplayValue = string.Empty;
                     break;
 
-                case EeVeeStateCode.OK:
+                case EeVeeStateCode.Valid:
                     DisplayValue = formatedValueString;
                     break;
 
-                case EeVeeStateCode.Underflow:
+                case EeVeeStateCode.ActualValueLessThanSupplied:
                     // Out-of-range readings keep their number but are marked, for example "<0.05"
                     // or ">5,000.00".
                     DisplayValue = "<" + formatedValueString;
                     break;
 
-                case EeVeeStateCode.Overflow:
+                case EeVeeStateCode.ActualValueGreaterThanSupplied:
                     DisplayValue = ">" + formatedValueString;
                     break;
 
-                case EeVeeStateCode.NotAvailable:
+                case EeVeeStateCode.Invalid:
                     DisplayValue = "----";
                     // A state code not listed here leaves DisplayValue null.
                     break;

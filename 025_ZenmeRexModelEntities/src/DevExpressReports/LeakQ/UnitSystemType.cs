@@ -8,9 +8,9 @@ namespace ZenmeRex.ModelEntities.DevExpressReports.LeakQ
     public enum UnitSystemType
     {
         [ResourceValue("METRIC")]
-        METRIC = 0,
+        Metric = 0,
 
         [ResourceValue("IMPERIAL")]
-        IMPERIAL = 1
+        Imperial = 1
     }
 }

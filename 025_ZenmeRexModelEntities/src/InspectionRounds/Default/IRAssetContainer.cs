@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using ZenmeRex.ModelEntities.InspectionRounds.Interface;
 
 namespace ZenmeRex.ModelEntities.InspectionRounds.Default
 {

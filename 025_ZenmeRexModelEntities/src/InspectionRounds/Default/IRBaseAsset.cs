@@ -1,4 +1,3 @@
-using ZenmeRex.ModelEntities.InspectionRounds.Interface;
 
 namespace ZenmeRex.ModelEntities.InspectionRounds.Default
 {

@@ -1,5 +1,4 @@
 using System;
-using ZenmeRex.ModelEntities.InspectionRounds.Interface;
 
 namespace ZenmeRex.ModelEntities.InspectionRounds.Default
 {

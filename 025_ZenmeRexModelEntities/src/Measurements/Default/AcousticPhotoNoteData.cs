@@ -1,4 +1,3 @@
-using ZenmeRex.ModelEntities.Mappers;
 using System.Windows.Media.Imaging;
 
 namespace ZenmeRex.ModelEntities.Measurements.Default

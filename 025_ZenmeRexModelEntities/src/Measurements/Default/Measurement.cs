@@ -1,5 +1,4 @@
 using ZenmeRex.Base.Default;
-using ZenmeRex.ModelEntities.Mappers;
 using System;
 using System.Collections.Generic;
 

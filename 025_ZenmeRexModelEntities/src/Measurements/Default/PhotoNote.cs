@@ -1,5 +1,4 @@
 using ZenmeRex.Base.Default;
-using ZenmeRex.ModelEntities.Mappers;
 using System;
 
 namespace ZenmeRex.ModelEntities.Measurements.Default

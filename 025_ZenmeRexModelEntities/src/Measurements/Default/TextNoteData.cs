@@ -1,4 +1,3 @@
-using ZenmeRex.Base.Mappers;
 using ZenmeRex.Utils;
 using System;
 

@@ -1,6 +1,5 @@
 using ZenmeRex.Base.Default;
 using ZenmeRex.ModelEntities.BaseMeasurementData.Default;
-using ZenmeRex.ModelEntities.Mappers;
 
 namespace ZenmeRex.ModelEntities.Measurements.Default
 {

@@ -11,7 +11,6 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin
     using Selmetra.Thermography.AudioLib;
     using Selmetra.Thermography.SmartView;
     using Selmetra.Thermography.SmartView.Components;
-    using Selmetra.Thermography.SmartView.Presenter;
     using Language;
     using Tools.Default;
     using System.ComponentModel;

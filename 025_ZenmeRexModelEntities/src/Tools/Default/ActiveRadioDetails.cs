@@ -2,8 +2,6 @@ using ZenmeRex.Utils;
 
 namespace ZenmeRex.ModelEntities.Tools.Default
 {
-    using ModelEntities.Utilities;
-
     /// <summary>
     /// Model entity class
     /// </summary>

@@ -1,6 +1,5 @@
 // Stand-in for the maker's streaming camera SDK (not served): streamed frames, the stream modes and
-// the camera interfaces the image models take. No camera is reached: a camera streams the frames
-// handed to it through Deliver.
+// the camera interfaces the image models take. No camera is reached.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -105,7 +104,7 @@ namespace Selmetra.Thermography.IRAccess.Streaming
         public IRImageRenderingInfo ImageRendering { get; set; } = new IRImageRenderingInfo();
     }
 
-    /// <summary>A streaming camera: its ranges and modes, and the frames it is given to stream.</summary>
+    /// <summary>A streaming camera: its ranges, mode and window.</summary>
     public partial class StreamingCamera_Interface : Camera_Interface
     {
         public EngineState EngineState { get; set; } = EngineState.CONNECTED;
@@ -125,23 +124,6 @@ namespace Selmetra.Thermography.IRAccess.Streaming
         public void StartStreaming()
         {
             IsStreaming = true;
-        }
-
-        /// <summary>Streams a frame to the listeners, as the camera would; ignored until streaming starts.</summary>
-        public void Deliver(IRDataFrame frame)
-        {
-            if (IsStreaming)
-            {
-                IRImageReceived?.Invoke(this, frame.FrameIndex, CurrentStreamMode, frame);
-            }
-        }
-
-        public void Deliver(int frameIndex, VisibleDataFrame frame)
-        {
-            if (IsStreaming)
-            {
-                VisibleImageReceived?.Invoke(this, frameIndex, CurrentStreamMode, frame);
-            }
         }
     }
 

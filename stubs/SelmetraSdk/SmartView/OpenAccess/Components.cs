@@ -16,7 +16,7 @@ namespace Selmetra.Thermography.SmartView.Components
         public int MovieFrameIndex { get; set; }
 
         /// <summary>The IRAccess object the image was loaded from, when there is one.</summary>
-        public object LoadableObject { get; set; }
+        public IRLoadable LoadableObject { get; set; }
 
         /// <summary>An image's colour alarm setting.</summary>
         public partial class TemperatureAlarm

@@ -132,7 +132,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             _tempUnit = tempUnit;
             // The label temperature unit starts as the constructor's unit. It is kept apart from
             // _tempUnit and used for all marker label and delta values.
-            _tempImageUnit = tempUnit;
+            _tempImageUnit = (TemperatureUnit)tempUnit;
 
 
             // This subscribes to a static event, which keeps the instance reachable until Dispose

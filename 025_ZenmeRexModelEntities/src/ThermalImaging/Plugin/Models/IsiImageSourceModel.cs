@@ -16,19 +16,13 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
   using System.Windows.Media.Imaging;
   using System.Windows.Threading;
 
-  using ZenmeRex.Base.MultiLanguage;
   using ZenmeRex.Language;
   using ZenmeRex.Logger;
-  using ZenmeRex.ModelEntities.Extensions;
   using ZenmeRex.ModelEntities.Measurements;
   using ZenmeRex.ModelEntities.ReportGeneration.Default;
-  using ZenmeRex.ModelEntities.Services;
-  using ZenmeRex.ModelEntities.Services.Common;
-  using ZenmeRex.ModelEntities.Services.Pairing;
   using ZenmeRex.ModelEntities.ThermalImaging.Plugin.Common;
   using ZenmeRex.ModelEntities.ThermalImaging.Plugin.Markers;
   using ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models.Interface;
-  using ZenmeRex.ModelEntities.Utilities;
   using ZenmeRex.Utils;
 
   using Selmetra.Thermography.IRAccess;
@@ -2637,8 +2631,8 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
 
     public override BitmapSource SaveThermalImage(bool isTempValuesToBeShown = false, bool isImageLoadRequired = true, IsiImage isiImage = null)
     {
-      // Only Original data becomes Modified, so other statuses are kept.
-      if (this._measurementDetail.DataStatus == LocalDataStatus.Original)
+      // Only Clean data becomes Modified, so other statuses are kept.
+      if (this._measurementDetail.DataStatus == LocalDataStatus.Clean)
       {
         this._measurementDetail.DataStatus = LocalDataStatus.Modified;
       }

@@ -49,6 +49,8 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
 
         private Dictionary<IR_MARKER_TYPE, Dictionary<int, Marker>> _userDefMarkersMap;// map that connects plugin user defined markers and is2 user defined markers
         private double _blendingLevel;
+        private double _lowRange;
+        private double _highRange;
 
         #region events
         // occurs when a is2 frame is received from live streaming
@@ -183,6 +185,57 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             // Only the queues are drained here. Event handlers stay attached and streaming is not
             // stopped.
             _processedFrames = 0;
+        }
+
+        // Runs on the processing thread until Dispose asks it to halt. When frames come in faster
+        // than they are processed, only the newest queued frame is shown and the older ones are dropped.
+        private void StartProcessing()
+        {
+            while (!_processingHaltRequested)
+            {
+                IRDataFrame_Streaming frame = null;
+                IRDataFrame_Streaming next;
+                while (_queuedUpFrames != null && _queuedUpFrames.TryDequeue(out next))
+                {
+                    frame = next;
+                }
+
+                VisibleDataFrame_Streaming visibleFrame = null;
+                VisibleDataFrame_Streaming nextVisible;
+                while (_queuedUpFrames_Visible != null && _queuedUpFrames_Visible.TryDequeue(out nextVisible))
+                {
+                    visibleFrame = nextVisible;
+                }
+
+                try
+                {
+                    if (frame != null)
+                    {
+                        if (_frameStorage == null)
+                        {
+                            _frameStorage = new ImageEnergySource_Streaming_Realtime();
+                        }
+                        _irImg = _frameStorage.AddFrame(frame);
+                        FillMarkerData(frame, frame.IrHeader.IrWidth, frame.IrHeader.IrHeight);
+                        _processedFrames++;
+                        OnRenderFrameReceived(new FrameEventArgs { PixelData = frame.PixelData, MarkerStatistics = frame.MarkerStats });
+                    }
+
+                    if (visibleFrame != null)
+                    {
+                        OnRenderVisibleFrameReceived(new VisibleFrameEventArgs { PixelData = visibleFrame.PixelData });
+                    }
+                }
+                catch (Exception ex)
+                {
+                    SyneNix.Logger.LogException("StartProcessing", ex);
+                }
+
+                if (frame == null && visibleFrame == null)
+                {
+                    Thread.Sleep(10);
+                }
+            }
         }
 
         private byte[] GetSerializedFrameData(IRDataFrame_Streaming irFrame)

@@ -1,8 +1,6 @@
 using System;
 using System.Threading;
 using Selmetra.Thermography.IRAccess.Streaming;
-using ZenmeRex.ModelEntities.ThermalImaging.Types;
-using ZenmeRex.ModelEntities.ThermalImaging.Models;
 using Selmetra.Thermography.IRAccess.ProtocolBuffers;
 
 namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models

@@ -58,7 +58,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             _irMovieImageInfo = Image.LoadableObject as IRImageInfo;
             _irMovieMarkerCollection = Image.LoadableObject as MarkersCollection;
             _tempUnit = tempUnit;
-            _temperatureUnit = tempUnit;
+            _temperatureUnit = (TemperatureUnit)tempUnit;
             // This hard cast fails if the image is not an OANemesisImage. Later code such as
             // SetCalibration and InitializeSource relies on oAImage being set.
             oAImage = (OANemesisImage)Image;
@@ -68,7 +68,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             _fusion = Image as IFusion;
             if (_fusion != null)
             {
-                IsPipModeSet = _fusion.DisplayMode != FusionDisplayModes.Normal;
+                IsPipModeSet = _fusion.DisplayMode != FusionDisplayMode.Alpha;
             }
         }
 
@@ -1528,6 +1528,17 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
                 }
             }
             return correspondingMarker;
+        }
+
+        // The movie comes with the image; it is read from there, as IsiImageSourceModel.LoadFile
+        // reads the still image.
+        private void LoadFile(string filename)
+        {
+            IrMovieDisplay = Image.LoadableObject as IRMovie;
+            if (IrMovieDisplay == null)
+            {
+                SyneNix.Logger.LogDebug("Couldn't open file '" + filename + "' as a movie");
+            }
         }
 
         private void SetInitParameters()

@@ -7,7 +7,6 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models.Interface
     using System.Windows.Media.Imaging;
 
     using Selmetra.Thermography.IRAccess;
-    using Selmetra.Thermography.IRAccess.Markers;
     using Selmetra.Thermography.IRAccess.OAImageImplementation;
     using Selmetra.Thermography.IRAccess.ProtocolBuffers;
     using Selmetra.Thermography.IRAccess.Streaming;
@@ -19,6 +18,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models.Interface
     using ZenmeRex.Utils;
 
     using MarkersCollection = Selmetra.Thermography.IRAccess.MarkersCollection;
+    using Marker = ZenmeRex.ModelEntities.ThermalImaging.Plugin.Markers.Marker;
 
     /// <summary>
     /// Interface for Ir Image Source Model

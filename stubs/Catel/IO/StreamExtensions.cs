@@ -1,0 +1,25 @@
+// Stand-in for Catel's stream extensions (not served by the registry): the whole content of a
+// stream as a byte array.
+using System.IO;
+
+namespace Catel.IO
+{
+    public static partial class StreamExtensions
+    {
+        public static byte[] ToByteArray(this Stream stream)
+        {
+            var memoryStream = stream as MemoryStream;
+            if (memoryStream != null)
+            {
+                return memoryStream.ToArray();
+            }
+
+            using (var copy = new MemoryStream())
+            {
+                stream.Position = 0;
+                stream.CopyTo(copy);
+                return copy.ToArray();
+            }
+        }
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for Catel's view model closing arguments (not served by the registry).
+using System;
+
+namespace Catel.MVVM
+{
+    public partial class ViewModelClosedEventArgs : EventArgs
+    {
+        public ViewModelClosedEventArgs(ViewModelBase viewModel, bool? result)
+        {
+            ViewModel = viewModel;
+            Result = result;
+        }
+
+        public ViewModelBase ViewModel { get; }
+
+        public bool? Result { get; }
+    }
+}

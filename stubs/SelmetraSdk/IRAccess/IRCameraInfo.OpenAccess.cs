@@ -1,0 +1,11 @@
+// Stand-in for the maker's thermal-image SDK (not served): the visible-light sensor size the camera
+// info was given.
+using System.Drawing;
+
+namespace Selmetra.Thermography.IRAccess
+{
+    public partial class IRCameraInfo
+    {
+        public Size VLSensorSize { get; set; }
+    }
+}
