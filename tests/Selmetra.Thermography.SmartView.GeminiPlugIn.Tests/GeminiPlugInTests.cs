@@ -1,5 +1,13 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading;
+using BriviFen.Utils;
 using Selmetra.Thermography.SmartView.GeminiPlugIn;
 using Xunit;
 
@@ -29,6 +37,85 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn.Tests
             AvailableWifiCameras.Add(SSDPListener.ParseResponse(answer));
             Assert.Single(AvailableWifiCameras.getAvailableWifiCameras().Where(d => d.CameraSerial == "T-TEST-42"));
             AvailableWifiCameras.Remove(device);
+        }
+
+        [Fact]
+        public void EndianReader_ReadsBigEndian_CompressedRows_AndReportsShortRow()
+        {
+            var data = new byte[] { 0x12, 0x34, 0x00, 0x00, 0x01, 0x02, 0x00, 0x41, 0x00, 0x00,
+                                    0xF2, 0x05, 0xFE, 0xA1, 0x01, 0x00, 0x34, 0x12 };
+            using (var reader = new EndianBinaryReader(data))
+            {
+                Assert.Equal(0x1234, reader.ReadUInt16());
+                Assert.Equal(0x102, reader.ReadInt32());
+                Assert.Equal("A", reader.ReadCString());
+                Assert.Equal(new[] { 5, 3, 259 }, reader.ReadCompressedIntRow(3, true));
+                reader.LittleEndian = true;
+                Assert.Equal(0x1234, reader.ReadUInt16());
+            }
+            using (var reader = new EndianBinaryReader(new byte[] { 0xF1, 0x07 }))
+            {
+                var ex = Assert.Throws<EndOfStreamException>(() => reader.ReadCompressedInt32Array(new Size(1, 2), false));
+                Assert.Contains("row 1", ex.Message);
+            }
+        }
+
+        [Fact]
+        public void FirmwareUpdate_FlashesThisCamerasModules_SocLast()
+        {
+            var zip = new MemoryStream();
+            using (var z = new ZipArchive(zip, ZipArchiveMode.Create, true))
+            {
+                foreach (var entry in new[] { new[] { "versions.xml", "<FirmwarePackage>" +
+                    "<Module><ID>SOC</ID><Filename>soc.bin</Filename><RelevantDevice>GeminiCamera</RelevantDevice></Module>" +
+                    "<Module><ID>ENGINE NIOS</ID><Filename>nios.bin</Filename><RelevantDevice HWConfig=\"HW1\">Mir320Engine</RelevantDevice></Module>" +
+                    "<Module><ID>Splash</ID><Filename>s.png</Filename><RelevantDevice HWConfig=\"HW2\">GeminiCamera</RelevantDevice></Module></FirmwarePackage>" },
+                    new[] { "soc.bin", "soc-image" }, new[] { "nios.bin", "nios-image" }, new[] { "s.png", "splash" } })
+                    using (var w = new StreamWriter(z.CreateEntry(entry[0]).Open())) w.Write(entry[1]);
+            }
+            zip.Position = 0;
+            var seen = new List<string>();
+            using (Camera(seen, "GET /engine/:get platform", "Mir320 Engine", "GET /engine/:get hwconfig", "HW1", "GET /camera/mode", "{\"mode\":\"local\"}",
+                "PUT /camera/mode", "Success", "GET /camera/hash_salt", "{\"salt\":\"s\"}", "POST /engine/:flash prog", "{\"returnString\":\"ACK\"}"))
+            {
+                var camera = new GeminiCamera();
+                camera.Open(new SsdpDevice { Location = ClassGetIPCS.GeminiCameraAddress });
+                var progress = new FirmwareUploader();
+                Assert.True(new FirmwareUpdater(camera.DeviceType, camera.GetHWConfigFullString(), zip).UpdateCamera_Rev3(camera, true, progress));
+                var writes = seen.Where(r => r.StartsWith("POST")).ToList();
+                Assert.Equal(2, writes.Count);
+                Assert.StartsWith("POST /engine/:flash prog", writes[0]);
+                Assert.Contains("nios-image", writes[0]);
+                Assert.StartsWith("POST /camera/firmware", writes[1]);
+                Assert.Contains("soc-image", writes[1]);
+                Assert.Equal(100, progress.ProgressPercent);
+            }
+        }
+
+        /// <summary>A camera on port 80 of the configured address: answers each "METHOD path" with its given text.</summary>
+        static HttpListener Camera(List<string> seen, params string[] answers)
+        {
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://" + ClassGetIPCS.GeminiCameraAddress + ":80/");
+            listener.Start();
+            new Thread(() =>
+            {
+                for (HttpListenerContext ctx; (ctx = Next(listener)) != null; ctx.Response.Close())
+                {
+                    string key = ctx.Request.HttpMethod + " " + Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath);
+                    lock (seen) seen.Add(key + " " + new StreamReader(ctx.Request.InputStream).ReadToEnd());
+                    int i = Array.IndexOf(answers, key);
+                    var body = Encoding.ASCII.GetBytes(i >= 0 ? answers[i + 1] : "");
+                    ctx.Response.ContentLength64 = body.Length;
+                    ctx.Response.OutputStream.Write(body, 0, body.Length);
+                }
+            }) { IsBackground = true }.Start();
+            return listener;
+        }
+
+        static HttpListenerContext Next(HttpListener listener)
+        {
+            try { return listener.GetContext(); } catch { return null; }
         }
     }
 }

@@ -32,7 +32,7 @@ namespace VirtualizationFramework.Default
 
             var databaseAccessFactory = this.GetServiceLocator().ResolveType<IDatabaseAccessFactory>();
 
-            if (dALEnum == DALEnum.Application)
+            if (dALEnum == DALEnum.MeasurementsOrReport)
             {
                 IDataAccessLayer dataAccessLayer = databaseAccessFactory.GetDataAccessLayer<IDataAccessLayer>();
 

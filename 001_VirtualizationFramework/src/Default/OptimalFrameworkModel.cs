@@ -33,13 +33,13 @@ namespace VirtualizationFramework.Default
 
             var databaseAccessFactory = this.GetServiceLocator().ResolveType<IDatabaseAccessFactory>();
 
-            if (dALEnum == DALEnum.Application)
+            if (dALEnum == DALEnum.MeasurementsOrReport)
             {
                 IDataAccessLayer dataAccessLayer = databaseAccessFactory.GetDataAccessLayer<IDataAccessLayer>();
 
                 this._frameworkReadDataAccessLayer = dataAccessLayer as IFrameworkReadDataAccessLayer;
             }
-            else if (dALEnum == DALEnum.Assets)
+            else if (dALEnum == DALEnum.Asset)
             {
                 IAssetDataAccessLayer assetDataAccessLayer = databaseAccessFactory.GetDataAccessLayer<IAssetDataAccessLayer>();
 

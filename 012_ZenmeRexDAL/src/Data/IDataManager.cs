@@ -648,7 +648,7 @@ namespace ZenmeRex.DAL.Data
         /// caller passes that instance in instead of the method creating one.
         /// InsertDefaultNonThermalTemplate follows the same pattern for the non-thermal template.
         /// </summary>
-        bool InsertDefaultInsulationTemplate(SQLite.SQLiteCommand cmd, Default.DataSeedManager dataSeedManagerInstance);
+        bool InsertDefaultInsulationTemplate(SQLite.SQLiteCommand cmd, DAL.Default.DataSeedManager dataSeedManagerInstance);
 
         /// <summary>
         /// Records that a measurement of the given type variant, within the given organization,
@@ -665,7 +665,7 @@ namespace ZenmeRex.DAL.Data
         /// <param name="cmd">The command.</param>
         /// <param name="dataSeedManagerInstance">The data seed manager instance.</param>
         /// <returns></returns>
-        bool InsertDefaultNonThermalTemplate(SQLite.SQLiteCommand cmd, Default.DataSeedManager dataSeedManagerInstance);
+        bool InsertDefaultNonThermalTemplate(SQLite.SQLiteCommand cmd, DAL.Default.DataSeedManager dataSeedManagerInstance);
 
         /// <summary>
         /// Creates the thermal image detail.

@@ -15,6 +15,7 @@ using ZenmeRex.ModelEntities.Measurements.DevExpressReports;
 using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.ModelEntities.VirtualizationFramework;
 using ZenmeRex.ModelEntities.ReportGeneration;
+using ISelectedMeasurements = ZenmeRex.ModelEntities.BaseMeasurementData.ISelectedMeasurements;
 using ZenmeRex.ModelEntities.ReportGeneration.MeasurementSelectionForReportGeneration.Default;
 using ZenmeRex.Utils;
 

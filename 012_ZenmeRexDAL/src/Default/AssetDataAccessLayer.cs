@@ -1258,7 +1258,7 @@ namespace ZenmeRex.DAL.Default
             {
                 // Saved measurements are returned in descending sort order and are keyed only by
                 // the model id.
-                return _assetDataReadManager.RetrieveSavedCnxMeasurementsByAssetId<T>(model.Id, recordsFrom, noOfRecords, SortType.Descending);
+                return _assetDataReadManager.RetrieveSavedCnxMeasurementsByAssetId<T>(model.Id, recordsFrom, noOfRecords, SortType.NewestToOldest);
             }
 
             if (typeof(T) == typeof(IAssetNamePathModel))

@@ -8,9 +8,7 @@ using ZenmeRex.Utils;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.DAL.Interface;
 using ZenmeRex.DAL.Data.Default;
-using ZenmeRex.ModelEntities.Scada;
 using ZenmeRex.DAL.Data;
-using ZenmeRex.ModelEntities.ReportGeneration.DeviceSelection. Default;
 using ZenmeRex.ModelEntities.ReportGeneration.MeasurementSelectionForReportGeneration.Default;
 using ZenmeRex.ModelEntities.BaseMeasurementData;
 
@@ -685,7 +683,7 @@ namespace ZenmeRex.DAL.Default
         /// Creates a text note and then marks its group and the measurement detail as modified. The
         /// three writes share one transaction, so the note never appears without the status change.
         /// </summary>
-        public bool CreateTextNoteAndUpdateMeasurementGroup(ITextNote textNote, string measurementDetailId, MeasurementTypeVariants measurementType = MeasurementTypeVariants.ThermalImage)
+        public bool CreateTextNoteAndUpdateMeasurementGroup(ITextNote textNote, string measurementDetailId, MeasurementTypeVariants measurementType = MeasurementTypeVariants.Thermal)
         {
             using (ITransactionManager transactionManager = new TransactionManager())
             {
@@ -932,7 +930,7 @@ namespace ZenmeRex.DAL.Default
                             {
                                 success = _sqliteDataManager.CreateTextNote(command, textNote);
                             }
-                            else if (textNote.DataStatus == LocalDataStatus.DataUpdated)
+                            else if (textNote.DataStatus == LocalDataStatus.Modified)
                             {
                                 success = _sqliteDataManager.UpdateTextNote(command, textNote);
                             }

@@ -13,10 +13,8 @@ using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Linq;
-using Measurement = ZenmeRex.ModelEntities.FenlaZaPatchModels.Measurement;
 //user
 using User = ZenmeRex.ModelEntities.Membership.Default.User;
-using ZenmeRex.DAL.Interface.Default.ZenmeRex.DAL.Interface.Default;
 using IReadDataAccessLayer = ZenmeRex.DAL.Interface.IReadDataAccessLayer;
 
 namespace ZenmeRex.DAL.Default
@@ -56,21 +54,21 @@ namespace ZenmeRex.DAL.Default
                         // own pass so the data manager can target the right table for that
                         // category.
                         IList<string> detailIds =
-                            measurementDetailIds.Where(x => x.Value == MeasurementCategory.ACVolt).Select(x => x.Key)
+                            measurementDetailIds.Where(x => x.Value == MeasurementCategory.DiscreteMeasurement).Select(x => x.Key)
                                 .ToList();
                         // An empty group is skipped and leaves status true, so a list with no
                         // ACVolt entries still lets the later blocks run.
                         if (detailIds.Count > 0)
                         {
                             status = _sqliteDataManager.AssignAssetToMeasurementList(sqlCommand, detailIds, assetId,
-                                assetDescription, containerPath, modifiedDateTime, MeasurementCategory.ACVolt);
+                                assetDescription, containerPath, modifiedDateTime, MeasurementCategory.DiscreteMeasurement);
 
                             // The header status is only touched once the detail rows were linked;
                             // a false result stops every later block and reaches
                             // CompleteTransaction as false.
                             if (status)
                                 status = _sqliteDataManager.UpdateMeasurementHeaderListDataStatus(sqlCommand, detailIds,
-                                    modifiedDateTime, MeasurementCategory.ACVolt);
+                                    modifiedDateTime, MeasurementCategory.DiscreteMeasurement);
                         }
 
                         #endregion
@@ -85,18 +83,18 @@ namespace ZenmeRex.DAL.Default
                             // written with the AcPlusDcVolt category, so the two are stored
                             // through the same path.
                             detailIds = measurementDetailIds.Where(x =>
-                                x.Value == MeasurementCategory.DCVolt ||
-                                x.Value == MeasurementCategory.AcPlusDcVolt).Select(x => x.Key).ToList();
+                                x.Value == MeasurementCategory.Cnx ||
+                                x.Value == MeasurementCategory.Cnx).Select(x => x.Key).ToList();
                             if (detailIds.Count > 0)
                             {
                                 // The category passed is always AcPlusDcVolt, even for keys tagged
                                 // DCVolt.
                                 status = _sqliteDataManager.AssignAssetToMeasurementList(sqlCommand, detailIds, assetId,
-                                    assetDescription, containerPath, modifiedDateTime, MeasurementCategory.AcPlusDcVolt);
+                                    assetDescription, containerPath, modifiedDateTime, MeasurementCategory.Cnx);
 
                                 if (status)
                                     status = _sqliteDataManager.UpdateMeasurementHeaderListDataStatus(sqlCommand,
-                                        detailIds, modifiedDateTime, MeasurementCategory.AcPlusDcVolt);
+                                        detailIds, modifiedDateTime, MeasurementCategory.Cnx);
                             }
                         }
 
@@ -109,7 +107,7 @@ namespace ZenmeRex.DAL.Default
                         if (status)
                         {
                             detailIds = measurementDetailIds
-                                .Where(x => x.Value == MeasurementCategory.Acoustic)
+                                .Where(x => x.Value == MeasurementCategory.AcousticMeasurement)
                                 .Select(x => x.Key).ToList();
                             // No header status update follows for acoustic entries; only the
                             // detail assignment call is made.
@@ -878,9 +876,9 @@ namespace ZenmeRex.DAL.Default
             LocalDataStatus localStatus = localDataStatus;
             // This status lookup runs before and outside the write transaction, as a separate
             // read.
-            if(GetLocalDataStatusById(id, MeasurementTables.Measurement) == LocalDataStatus.Downloaded)
+            if(GetLocalDataStatusById(id, MeasurementTables.InsulationMeasurementDetail) == LocalDataStatus.Clean)
             {
-                localStatus = LocalDataStatus.Downloaded;
+                localStatus = LocalDataStatus.Clean;
             }
 
             using (ITransactionManager transactionManager = new TransactionManager())
@@ -912,9 +910,9 @@ namespace ZenmeRex.DAL.Default
         public bool UpdateHumidityInfo(double humidity, string id, DateTime modifiedDate, LocalDataStatus localDataStatus)
         {
             LocalDataStatus localStatus = localDataStatus;
-            if (GetLocalDataStatusById(id, MeasurementTables.Measurement) == LocalDataStatus.Downloaded)
+            if (GetLocalDataStatusById(id, MeasurementTables.InsulationMeasurementDetail) == LocalDataStatus.Clean)
             {
-                localStatus = LocalDataStatus.Downloaded;
+                localStatus = LocalDataStatus.Clean;
             }
 
             using (ITransactionManager transactionManager = new TransactionManager())

@@ -427,7 +427,7 @@ namespace ZenmeRex.DAL.Default
         {
             try
             {
-                return this._readManager.RetrieveModifiedMeasurementsByUserIdAndStatus(userAccountId, SortType.DescendingOrder, status, startElement, pageSize, supportedMeasurementTypes);
+                return this._readManager.RetrieveModifiedMeasurementsByUserIdAndStatus(userAccountId, SortType.NewestToOldest, status, startElement, pageSize, supportedMeasurementTypes);
             }
             catch (Exception exce)
             {
@@ -452,7 +452,7 @@ namespace ZenmeRex.DAL.Default
         {
             try
             {
-                return this._readManager.RetrieveNewMeasurementsByUserIdAndStatus(userAccountId, SortType.DescendingOrder, status, startElement, pageSize, supportedMeasurementTypes);
+                return this._readManager.RetrieveNewMeasurementsByUserIdAndStatus(userAccountId, SortType.NewestToOldest, status, startElement, pageSize, supportedMeasurementTypes);
             }
             catch (Exception exce)
             {
@@ -505,7 +505,7 @@ namespace ZenmeRex.DAL.Default
         {
             try
             {
-                return _readManager.RetrieveNewCnxMeasurementsByUserIdAndStatus(userAccountId, SortType.DescendingOrder, status, startElement, pageSize);
+                return _readManager.RetrieveNewCnxMeasurementsByUserIdAndStatus(userAccountId, SortType.NewestToOldest, status, startElement, pageSize);
             }
             catch (Exception exce)
             {
@@ -899,7 +899,7 @@ namespace ZenmeRex.DAL.Default
                     {
                         // Deleted records are recognised by this mapped status id, so it must be
                         // resolved before the records are filtered below.
-                        _deletedObjectStatusId = this._enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.DELETED);
+                        _deletedObjectStatusId = this._enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Deleted);
                         var result = false;
                         // The hierarchy ids are read before any change is made, so they show each
                         // path's rows as they were on entry.
@@ -919,7 +919,7 @@ namespace ZenmeRex.DAL.Default
                             // unsupported type is still passed to the bulk delete.
                             var deletedStatusRecords = measurementHeirarchyIds
                                   .Where(x => x.ObjectStatusId == _deletedObjectStatusId
-                                             && x.LocalDataStatus == LocalDataStatus.Deleted
+                                             && x.LocalDataStatus == LocalDataStatus.Modified
                                              && supportedMeasurementTypes.Contains(x.MeasurementTypeId))
                                   .ToList();
 

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Linq;
-using ZenmeRex.CommonServices.ErrorAndResilience;
-using ZenmeRex.CommonServices.LanguageTranslation;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.AcousticMeasurements.Interface;
 using ZenmeRex.ModelEntities.Assets;
@@ -15,7 +13,6 @@ using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities.CloudSyncronization;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.ModelEntities.Measurements.DevExpressReports;
-using ZenmeRex.ModelEntities.Measurements.Interface;
 using ZenmeRex.Utils;
 using ZenmeRex.CommonServices.EnumMapping;
 
@@ -954,7 +951,7 @@ namespace ZenmeRex.DAL.Default
                 // The sortOrder parameter is not forwarded. The read always uses DateDescending.
                 return _readManager.GetNewAcousticMeasurementsByUserIdAndStatus(
                     userAccountId,
-                    SortType.DateDescending,
+                    SortType.NewestToOldest,
                     status,
                     startElement,
                     pageSize, supportedMeasurementTypes);
@@ -1003,7 +1000,7 @@ namespace ZenmeRex.DAL.Default
                 // sortOrder is.
                 return _readManager.GetModifiedAcousticMeasurementsByUserIdAndStatus(
                     userAccountId,
-                    ZenmeRex.ModelEntities.SortType.DateDescending,
+                    ZenmeRex.ModelEntities.SortType.NewestToOldest,
                     status,
                     startElement,
                     pageSize, supportedMeasurementTypes);

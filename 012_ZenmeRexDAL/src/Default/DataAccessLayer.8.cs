@@ -4,44 +4,16 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;
 using System.Linq;
-using ZenmeRex.CommonServices.Configuration.Interface;
 using ZenmeRex.CommonServices.EnumMapping;
-using ZenmeRex.CommonServices.EnumMapping.EnumMapper;
-using ZenmeRex.CommonServices.User;
 using ZenmeRex.DAL.Interface;
 using ZenmeRex.DAL.Data.Default;
-using ZenmeRex.DAL.Data.Interface;
 using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.Utils;
 using System.Collections;
-using ZenmeRex.ModelEntities.Analysis;
-using ZenmeRex.ModelEntities.AssetLibrary;
-using ZenmeRex.ModelEntities.SyncPoint;
 using ZenmeRex.ModelEntities.Membership;
-using ZenmeRex.ModelEntities.SyncPointAndLocation;
-using ZenmeRex.ModelEntities.LocationLibrary;
-using ZenmeRex.ModelEntities.LocationLibraryHierarchy;
-using ZenmeRex.ModelEntities.ImportExport;
 using Newtonsoft.Json;
-using ZenmeRex.ModelEntities.CloudData;
-using ZenmeRex.DAL.Exceptions;
-using ZenmeRex.ModelEntities.Acoustic;
-using ZenmeRex.ModelEntities.SyncData;
-using ZenmeRex.ModelEntities.Dashboard;
-using ZenmeRex.ModelEntities.FeatureTracking;
-using ZenmeRex.DAL.Entities;
-using ZenmeRex.UserInteraction.NotificationService;
-using ZenmeRex.ModelEntities.FeatureFlag;
-using ZenmeRex.ModelEntities.Metrics;
-using ZenmeRex.ModelEntities.Gateway;
-using ZenmeRex.ModelEntities.Widgets;
-using ZenmeRex.CommonServices.Sync.Facade;
-using ZenmeRex.CommonServices.Sync.Facade.Dao;
-using ZenmeRex.Utils.Json;
-using ZenmeRex.ModelEntities.AssemblyVerification;
-using ZenmeRex.CommonServices.MeasurementsDataAccess.LegacyClasses;
 #endregion
 
 namespace ZenmeRex.DAL.Default
@@ -247,7 +219,7 @@ namespace ZenmeRex.DAL.Default
                             // locally are dropped from the list, so the bulk hierarchy delete
                             // never touches them. Any other status or local data status stays in
                             // the list and is deleted.
-                            var deletedItems = measurementList.Where(x => x.ObjectStatusId == _deletedObjectStatusId && x.LocalDataStatus == LocalDataStatus.OnlyForLocal).ToList();
+                            var deletedItems = measurementList.Where(x => x.ObjectStatusId == _deletedObjectStatusId && x.LocalDataStatus == LocalDataStatus.New).ToList();
 
                             if (deletedItems != null && deletedItems.Any())
                             {

@@ -4,71 +4,16 @@ using ZenmeRex.DAL.Data;
 using ZenmeRex.DAL.Data.Default;
 using ZenmeRex.DAL.Interface;
 using ZenmeRex.DAL.Interface.Assets;
-using ZenmeRex.DAL.Interface.EmployeeTimecard;
-using ZenmeRex.DAL.Anel;
-using ZenmeRex.Language.Helpers;
 using ZenmeRex.ModelEntities;
-using ZenmeRex.ModelEntities.ActivationWizard;
-using ZenmeRex.ModelEntities.AnelMeasModels;
-using ZenmeRex.ModelEntities.Application;
-using ZenmeRex.ModelEntities.Communication.Default;
-using ZenmeRex.ModelEntities.Communication.Interface;
-using ZenmeRex.ModelEntities.CustomCategory;
-using ZenmeRex.ModelEntities.Custom_Attributes;
-using ZenmeRex.ModelEntities.Custom_Category;
-using ZenmeRex.ModelEntities.DataTransfer.Default;
-using ZenmeRex.ModelEntities.DataTransfer.Interface;
 using ZenmeRex.ModelEntities.DevExpressReports;
 using ZenmeRex.ModelEntities.DevExpressReports.Interface;
-using ZenmeRex.ModelEntities.EmployeeTimecard.Default;
-using ZenmeRex.ModelEntities.Events.Interface;
-using ZenmeRex.ModelEntities.Export.Data.Default;
 using ZenmeRex.ModelEntities.FenlaZaPatchModels;
 using ZenmeRex.ModelEntities.FenlaZaPatchModels.Default;
 using ZenmeRex.ModelEntities.FenlaZaPatchModels.Interface;
-using ZenmeRex.ModelEntities.Feature_Toggle;
-using ZenmeRex.ModelEntities.Feature_Toggle.Default;
-using ZenmeRex.ModelEntities.FlexJson.Default;
-using ZenmeRex.ModelEntities.FlexJson.Interface;
-using ZenmeRex.ModelEntities.GenericInspection;
-using ZenmeRex.ModelEntities.GenericInspection.Interface;
-using ZenmeRex.ModelEntities.LedgerDB.Interface;
-using ZenmeRex.ModelEntities.Materials;
-using ZenmeRex.ModelEntities.Materials.Interface;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.ModelEntities.Measurements.Default;
-using ZenmeRex.ModelEntities.Measurements.Interface;
 using ZenmeRex.ModelEntities.Membership;
-using ZenmeRex.ModelEntities.MetaData;
-using ZenmeRex.ModelEntities.MetaData.Default;
-using ZenmeRex.ModelEntities.MetaData.Interface;
-using ZenmeRex.ModelEntities.ModalSettings;
-using ZenmeRex.ModelEntities.MyReadings;
-using ZenmeRex.ModelEntities.MyReadings.Interface;
-using ZenmeRex.ModelEntities.Office;
-using ZenmeRex.ModelEntities.R3DMetaData;
-using ZenmeRex.ModelEntities.R3DMetaData.Interface;
 using ZenmeRex.ModelEntities.ReportGeneration;
-using ZenmeRex.ModelEntities.RestModels;
-using ZenmeRex.ModelEntities.RestModels.Baseline;
-using ZenmeRex.ModelEntities.SettingsModels;
-using ZenmeRex.ModelEntities.SettingsModels.Interface;
-using ZenmeRex.ModelEntities.ShareWidget.Ther;
-using ZenmeRex.ModelEntities.ShareWidget.Ther.Interface;
-using ZenmeRex.ModelEntities.Sync_Status;
-using ZenmeRex.ModelEntities.Sync_Status.Interface;
-using ZenmeRex.ModelEntities.Task.Interface;
-using ZenmeRex.ModelEntities.TestPoints;
-using ZenmeRex.ModelEntities.TestPoints.Interface;
-using ZenmeRex.ModelEntities.Thermal;
-using ZenmeRex.ModelEntities.TherThermalAngelo.Default;
-using ZenmeRex.ModelEntities.TherThermalAngelo.Interface;
-using ZenmeRex.ModelEntities.ThermalTransferJsonModel;
-using ZenmeRex.ModelEntities.ThermalTransferJsonModel.Interface;
-using ZenmeRex.ModelEntities.Tool;
-using ZenmeRex.ModelEntities.User;
-using ZenmeRex.ModelEntities.WeatherWidget;
-using ZenmeRex.ModelEntities.WeatherWidget.Interface;
 using ZenmeRex.Utils;
 using System;
 using System.Collections.Generic;
@@ -76,13 +21,11 @@ using System.Data.SQLite;
 using System.Linq;
 using System.Text;
 using System.Windows.Documents;
-using ZenmeRex.ModelEntities.Office.Interface;
 using System.IO;
 using System.Configuration;
 using ZenmeRex.Logger;
 using Newtonsoft.Json;
 using System.Collections;
-using ZenmeRex.ModelEntities.Measurements.Interface.Meter;
 using System.Data;
 
 namespace ZenmeRex.DAL.Default
@@ -533,22 +476,22 @@ namespace ZenmeRex.DAL.Default
         {
             try
             {
-                IList<string> headerIds = _readManager.GetIdsBasedOnLocalDataStatus(LocalDataStatus.UPLOADED, MeasurementTables.MEASUREMENT_HEADER);
+                IList<string> headerIds = _readManager.GetIdsBasedOnLocalDataStatus(LocalDataStatus.Clean, MeasurementTables.MeasurementHeaders);
                 if (headerIds.Count > 0)
                 {
-                    UpdateMeasurementDataStatus(MeasurementTables.MEASUREMENT_DETAIL, headerIds, LocalDataStatus.UPLOADED);
+                    UpdateMeasurementDataStatus(MeasurementTables.MeasurementDetails, headerIds, LocalDataStatus.Clean);
                 }
 
-                IList<string> measDetailIds = _readManager.GetIdsBasedOnLocalDataStatus(LocalDataStatus.UPLOADED, MeasurementTables.MEASUREMENT_DETAIL);
+                IList<string> measDetailIds = _readManager.GetIdsBasedOnLocalDataStatus(LocalDataStatus.Clean, MeasurementTables.MeasurementDetails);
                 if (measDetailIds.Count > 0)
                 {
-                    UpdateMeasurementDataStatus(MeasurementTables.MEASUREMENT, measDetailIds, LocalDataStatus.UPLOADED);
+                    UpdateMeasurementDataStatus(MeasurementTables.InsulationMeasurementDetail, measDetailIds, LocalDataStatus.Clean);
                 }
 
-                IList<string> measGroupIds = _readManager.GetMeasurementGroupIdsFromHeaderBasedOnLocalDataStatus(LocalDataStatus.UPLOADED);
+                IList<string> measGroupIds = _readManager.GetMeasurementGroupIdsFromHeaderBasedOnLocalDataStatus(LocalDataStatus.Clean);
                 if (measGroupIds.Count > 0)
                 {
-                    UpdateMeasurementDataStatus(MeasurementTables.MEASUREMENT_HEADER, measGroupIds, LocalDataStatus.UPLOADED);
+                    UpdateMeasurementDataStatus(MeasurementTables.MeasurementHeaders, measGroupIds, LocalDataStatus.Clean);
                 }
             }
             catch (Exception ex)
@@ -608,7 +551,7 @@ namespace ZenmeRex.DAL.Default
                 fenlaZaAssetMappingPatchModel.Content = Encoding.UTF32.GetBytes(json);
                 fenlaZaAssetMappingPatchModel.OrganizationId = user.Item1.OrganizationId;
                 fenlaZaAssetMappingPatchModel.UserId = user.Item1.UserId;
-                fenlaZaAssetMappingPatchModel.PatchType = FenlaZaPatchType.MEASUREMENT_ASSET_MAPPING;
+                fenlaZaAssetMappingPatchModel.PatchType = FenlaZaPatchType.AssetMapping;
                 // The skip offset moves forward by the chunk size after each chunk is built. The
                 // Take above is deferred and has already been enumerated into fcList, so this
                 // change does not affect the current chunk.

@@ -41,15 +41,15 @@ namespace ZenmeRex.DAL.Default
        private const string ZENMEREX_BUILD_DEBUG = "DEBUG";
        private const string ZENMEREX_BUILD_PROD = "PRODUCTION";
        private const string ZENMEREX_BUILD_RELEASE = "RELEASE";
-       private const string BASICTHERMAL_FILE_PATH = @"DefaultTemplates\BasicThermalImagingTemplate.txt";
-       private const string BASICBUILDDIAGNOSTICS_FILE_PATH = @"DefaultTemplates\BasicBuildingDiagnosticTemplate.txt";
-       private const string BASICELECTROMECHANICAL_FILE_PATH = @"DefaultTemplates\BasicElectromechanicalTemplate.txt";
-       private const string BASICINSULATION_TEMPLATE_FILEPATH = @"DefaultTemplates\BasicInsulationTemplate.txt";
-       private const string BASIC_NON_THERMAL_TEMPLATE_FILEPATH = @"DefaultTemplates\BasicNonThermalTemplate.txt";
-       private const string DEFAULT_FEATURE_TOGGLES = @"DefaultTemplates\DefaultFeatureToggles.txt";
-       private const string DEFAULT_MEASUREMENT_TYPES = @"DefaultTemplates\MeasurementType.txt";
-       private const string BASICACOUSTIC_TEMPLATE_FILE_PATH = @"DefaultTemplates\BasicAcousticTemplate.txt";
-       private const string COMPARISON_REPORT_TEMPLATE_FILE_PATH = @"DefaultTemplates\ComparisonReport.txt";
+       private const string BASICTHERMAL_FILE_PATH = "DefaultTemplates/BasicThermalImagingTemplate.txt";
+       private const string BASICBUILDDIAGNOSTICS_FILE_PATH = "DefaultTemplates/BasicBuildingDiagnosticTemplate.txt";
+       private const string BASICELECTROMECHANICAL_FILE_PATH = "DefaultTemplates/BasicElectromechanicalTemplate.txt";
+       private const string BASICINSULATION_TEMPLATE_FILEPATH = "DefaultTemplates/BasicInsulationTemplate.txt";
+       private const string BASIC_NON_THERMAL_TEMPLATE_FILEPATH = "DefaultTemplates/BasicNonThermalTemplate.txt";
+       private const string DEFAULT_FEATURE_TOGGLES = "DefaultTemplates/DefaultFeatureToggles.txt";
+       private const string DEFAULT_MEASUREMENT_TYPES = "DefaultTemplates/MeasurementType.txt";
+       private const string BASICACOUSTIC_TEMPLATE_FILE_PATH = "DefaultTemplates/BasicAcousticTemplate.txt";
+       private const string COMPARISON_REPORT_TEMPLATE_FILE_PATH = "DefaultTemplates/ComparisonReport.txt";
        private readonly IEnumMappingService _enumMappingService;
        private readonly SqliteDataManager _sqliteDataManager;
 
@@ -67,10 +67,10 @@ namespace ZenmeRex.DAL.Default
                Title = "Basic Non Thermal",
                SubTitle = "Basic Non Thermal",
                LastModified = DateTime.Now,
-               Type = TemplateType.NonThermal,
+               Type = TemplateType.BASIC_NON_THERMAL,
                Content = content,
                LastModifiedBy = null,
-               SyncStatus = SyncStatus.DeviceUnsyced,
+               SyncStatus = (int)SyncStatus.OFF,
                ObjectStatus = ObjectStatus.Active,
                ObjectStatusId = _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active),
 
@@ -90,10 +90,10 @@ namespace ZenmeRex.DAL.Default
               Title = "Comparison Report",
               SubTitle = "Comparison Report",
               LastModified = DateTime.Now,
-              Type = TemplateType.Comparison,
+              Type = TemplateType.COMPARISON_REPORT,
               Content = content,
               LastModifiedBy = null,
-              SyncStatus = SyncStatus.DeviceUnsyced,
+              SyncStatus = (int)SyncStatus.OFF,
               ObjectStatus = ObjectStatus.Active,
               ObjectStatusId =
                   _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active),
@@ -138,10 +138,10 @@ namespace ZenmeRex.DAL.Default
                           Title = "Basic Thermal imaging",
                           SubTitle = "Basic Thermal imaging",
                           LastModified = DateTime.Now,
-                          Type = TemplateType.Basic,
+                          Type = TemplateType.BASIC_THERMAL,
                           Content = content,
                           LastModifiedBy = null,
-                          SyncStatus = SyncStatus.DeviceUnsyced,
+                          SyncStatus = (int)SyncStatus.OFF,
                           ObjectStatus = ObjectStatus.Active,
                           ObjectStatusId = _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active),
                       
@@ -157,10 +157,10 @@ namespace ZenmeRex.DAL.Default
                Title = "Basic Acoustic",
                SubTitle = "Basic Acoustic",
                LastModified = DateTime.Now,
-               Type = TemplateType.Acoustic,
+               Type = TemplateType.BASIC_ACOUSTIC,
                Content = content,
                LastModifiedBy = null,
-               SyncStatus = SyncStatus.DeviceUnsyced,
+               SyncStatus = (int)SyncStatus.OFF,
                ObjectStatus = ObjectStatus.Active,
                ObjectStatusId = _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active),
            };
@@ -176,10 +176,10 @@ namespace ZenmeRex.DAL.Default
                          Title = "Basic Building Diagnostic",
                          SubTitle = "Basic Building Diagnostic",
                          LastModified = DateTime.Now,
-                         Type = TemplateType.Basic,
+                         Type = TemplateType.BASIC_THERMAL,
                          Content = content,
                          LastModifiedBy = null,
-                         SyncStatus = SyncStatus.DeviceUnsyced,
+                         SyncStatus = (int)SyncStatus.OFF,
                          ObjectStatus = ObjectStatus.Active,
                          ObjectStatusId = _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active),
                       
@@ -196,10 +196,10 @@ namespace ZenmeRex.DAL.Default
                           Title = "Basic Electromechanical",
                           SubTitle = "Basic Electromechanical",
                           LastModified = DateTime.Now,
-                          Type = TemplateType.Basic,
+                          Type = TemplateType.BASIC_THERMAL,
                           Content = content,
                           LastModifiedBy = null,
-                          SyncStatus = SyncStatus.DeviceUnsyced,
+                          SyncStatus = (int)SyncStatus.OFF,
                           ObjectStatus = ObjectStatus.Active,
                           ObjectStatusId = _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active),
                       };
@@ -243,10 +243,10 @@ namespace ZenmeRex.DAL.Default
         {
             string fluekConnectBuild = ConfigurationManager.AppSettings[ZENMEREX_BUILD];
 
-            if (fluekConnectBuild == ZENMEREX_BUILD_DEBUG) return UserDeployment.DEBUG;
-            if (fluekConnectBuild == ZENMEREX_BUILD_PROD) return UserDeployment.PROD;
-            if (fluekConnectBuild == ZENMEREX_BUILD_RELEASE) return UserDeployment.RELEASE;
-            return UserDeployment.NOT_SET;
+            if (fluekConnectBuild == ZENMEREX_BUILD_DEBUG) return UserDeployment.Develop;
+            if (fluekConnectBuild == ZENMEREX_BUILD_PROD) return UserDeployment.Production;
+            if (fluekConnectBuild == ZENMEREX_BUILD_RELEASE) return UserDeployment.PreProduction;
+            return UserDeployment.UnKnown;
         }
 
        private void InsertDefaultTemplateData(ITemplate data, SQLiteCommand cmd)
@@ -429,10 +429,10 @@ namespace ZenmeRex.DAL.Default
                Title = "Basic Insulation Report",
                SubTitle = "Basic Insulation",
                LastModified = DateTime.Now,
-               Type = TemplateType.Insulation,
+               Type = TemplateType.BASIC_INSULATION,
                Content = content,
                LastModifiedBy = null,
-               SyncStatus = SyncStatus.DeviceUnsyced,
+               SyncStatus = (int)SyncStatus.OFF,
                ObjectStatus = ObjectStatus.Active,
                ObjectStatusId = _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active),
             };

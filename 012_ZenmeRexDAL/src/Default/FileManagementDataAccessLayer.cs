@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using Catel.IoC;
-using ZenmeRex.CommonServices.Log;
 using ZenmeRex.DAL.Data;
 using ZenmeRex.DAL.Data.Default;
 using ZenmeRex.DAL.Interface;
-using ZenmeRex.DAL.Utils;
 using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.FileManagement.Interface;

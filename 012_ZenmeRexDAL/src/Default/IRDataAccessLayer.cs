@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Catel.IoC;
 using ZenmeRex.CommonServices.EnumMapping;
-using ZenmeRex.CommonServices.Log;
 using ZenmeRex.DAL.Data;
 using ZenmeRex.DAL.Data.Default;
 using ZenmeRex.DAL.Interface;

@@ -50,7 +50,7 @@ namespace ZenmeRex.DAL.Default
         {
             var transactionStatus = true;
             // The result of this call is discarded.
-            _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.CreatedOnDevice);
+            _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Pending);
 
             using (ITransactionManager transactionManager = new TransactionManager())
             {
@@ -85,7 +85,7 @@ namespace ZenmeRex.DAL.Default
         public bool UpdateNonDevExpressReport(INonDevExpressReportData reportData)
         {
             var transactionStatus = true;
-            _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.CreatedOnDevice);
+            _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Pending);
 
             using (ITransactionManager transactionManager = new TransactionManager())
             {

@@ -10,7 +10,6 @@ using ZenmeRex.Utils;
 using ZenmeRex.ModelEntities.FeatureToggle;
 using ZenmeRex.ModelEntities.Membership.Default;
 using System.Collections;
-using ZenmeRex.DAL.Services;
 using ZenmeRex.ModelEntities.CloudSyncronization;
 using ZenmeRex.ModelEntities.CnxModelEntities.Default;
 using ZenmeRex.ModelEntities.CnxModelEntities.Interface;

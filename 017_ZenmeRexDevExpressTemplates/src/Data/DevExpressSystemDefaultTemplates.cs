@@ -27,13 +27,13 @@ namespace ZenmeRex.DevExpressTemplates.Data
         /// </summary>
         private readonly IDictionary<ReportType, Version> _reportVersions = new Dictionary<ReportType, Version>
         {
-            { ReportType.BasicThermalImagingReport, new Version("0.0.29") },
-            { ReportType.BasicNonThermalImagingReport, new Version("0.0.12") },
-            { ReportType.BasicAcousticImagingReport, new Version("0.0.30") },
-            { ReportType.BasicInsulationReport, new Version("0.0.13") },
-            { ReportType.BasicBuildingInspectionReport, new Version("0.0.15") },
-            { ReportType.BasicElectromechanicalReport, new Version("0.0.12") },
-            { ReportType.ComparisonReports, new Version("0.0.14") }
+            { ReportType.DevExpress_BASIC_THERMAL, new Version("0.0.29") },
+            { ReportType.DevExpress_BASIC_NON_THERMAL, new Version("0.0.12") },
+            { ReportType.DevExpress_BASIC_ACOUSTIC, new Version("0.0.30") },
+            { ReportType.DevExpress_BASIC_INSULATION, new Version("0.0.13") },
+            { ReportType.DevExpress_BASIC_BUILDING_DIAGNOSTIC, new Version("0.0.15") },
+            { ReportType.DevExpress_BASIC_ELECTROMECHANICAL, new Version("0.0.12") },
+            { ReportType.DevExpress_COMPARISON_REPORT, new Version("0.0.14") }
         };
 
         /// <summary>
@@ -42,13 +42,13 @@ namespace ZenmeRex.DevExpressTemplates.Data
         /// </summary>
         private readonly Dictionary<ReportType, string> _devExpressTemplateNames = new Dictionary<ReportType, string>
         {
-            {ReportType.BasicThermalImagingReport, BasicThermalImaging },
-            {ReportType.BasicNonThermalImagingReport, BasicNonThermalImaging },
-            {ReportType.BasicAcousticImagingReport, BasicAcoustic },
-            {ReportType.BasicInsulationReport, BasicInsulation },
-            {ReportType.BasicBuildingInspectionReport, BasicBuildingDiagnostic },
-            {ReportType.BasicElectromechanicalReport, BasicElectromechanical },
-            {ReportType.ComparisonReports, ComparisonReport }
+            {ReportType.DevExpress_BASIC_THERMAL, BasicThermalImaging },
+            {ReportType.DevExpress_BASIC_NON_THERMAL, BasicNonThermalImaging },
+            {ReportType.DevExpress_BASIC_ACOUSTIC, BasicAcoustic },
+            {ReportType.DevExpress_BASIC_INSULATION, BasicInsulation },
+            {ReportType.DevExpress_BASIC_BUILDING_DIAGNOSTIC, BasicBuildingDiagnostic },
+            {ReportType.DevExpress_BASIC_ELECTROMECHANICAL, BasicElectromechanical },
+            {ReportType.DevExpress_COMPARISON_REPORT, ComparisonReport }
         };
 
         private const string BasicThermalImaging = "BasicThermalImaging";
@@ -80,7 +80,7 @@ namespace ZenmeRex.DevExpressTemplates.Data
             // Id, audit fields and version are filled before the layout is serialized. The same
             // steps repeat in each Get...Template method below.
             IDevExpressTemplateData template = new DevExpressTemplateData();
-            FillTemplateContents(template, ReportType.BasicThermalImagingReport);
+            FillTemplateContents(template, ReportType.DevExpress_BASIC_THERMAL);
 
             // The layout name is set before serializing, so it is part of the stored content and
             // is also copied to template.Name.
@@ -90,7 +90,7 @@ namespace ZenmeRex.DevExpressTemplates.Data
 
             // Default selected fields are resolved through this class's own GetService. The parser
             // is created on first use and reused afterwards.
-            IDictionary<string, string[]> paramList = this.GetService<ITemplateParametersParser>().GetDefaultCheckedParameters(ReportType.BasicThermalImagingReport);
+            IDictionary<string, string[]> paramList = this.GetService<ITemplateParametersParser>().GetDefaultCheckedParameters(ReportType.DevExpress_BASIC_THERMAL);
             template.MetaData = ReportSerializationHelper.SerializeMetaData(paramList);
 
             // The report is disposed only after its content and name are copied. An exception
@@ -106,13 +106,13 @@ namespace ZenmeRex.DevExpressTemplates.Data
         private IDevExpressTemplateData GetBasicNonThermalImagingTemplate()
         {
             IDevExpressTemplateData template = new DevExpressTemplateData();
-            FillTemplateContents(template, ReportType.BasicNonThermalImagingReport);
+            FillTemplateContents(template, ReportType.DevExpress_BASIC_NON_THERMAL);
 
             XtraReport xtraReport = new BasicNonThermalImaging { Name = BasicNonThermalImaging };
             template.TemplateContent = ReportSerializationHelper.SerializeTemplateContent(xtraReport);
             template.Name = xtraReport.Name;
 
-            IDictionary<string, string[]> paramList = this.GetService<ITemplateParametersParser>().GetDefaultCheckedParameters(ReportType.BasicNonThermalImagingReport);
+            IDictionary<string, string[]> paramList = this.GetService<ITemplateParametersParser>().GetDefaultCheckedParameters(ReportType.DevExpress_BASIC_NON_THERMAL);
             template.MetaData = ReportSerializationHelper.SerializeMetaData(paramList);
 
             xtraReport.Dispose();
@@ -126,13 +126,13 @@ namespace ZenmeRex.DevExpressTemplates.Data
         private IDevExpressTemplateData GetAcousticTemplate()
         {
             IDevExpressTemplateData template = new DevExpressTemplateData();
-            FillTemplateContents(template, ReportType.BasicAcousticImagingReport);
+            FillTemplateContents(template, ReportType.DevExpress_BASIC_ACOUSTIC);
 
             XtraReport xtraReport = new BasicAcoustic { Name = BasicAcoustic };
             template.TemplateContent = ReportSerializationHelper.SerializeTemplateContent(xtraReport);
             template.Name = xtraReport.Name;
 
-            IDictionary<string, string[]> paramList = this.GetService<ITemplateParametersParser>().GetDefaultCheckedParameters(ReportType.BasicAcousticImagingReport);
+            IDictionary<string, string[]> paramList = this.GetService<ITemplateParametersParser>().GetDefaultCheckedParameters(ReportType.DevExpress_BASIC_ACOUSTIC);
             template.MetaData = ReportSerializationHelper.SerializeMetaData(paramList);
 
             xtraReport.Dispose();
@@ -146,13 +146,13 @@ namespace ZenmeRex.DevExpressTemplates.Data
         private IDevExpressTemplateData GetInsulationTemplate()
         {
             IDevExpressTemplateData template = new DevExpressTemplateData();
-            FillTemplateContents(template, ReportType.BasicInsulationReport);
+            FillTemplateContents(template, ReportType.DevExpress_BASIC_INSULATION);
 
             XtraReport xtraReport = new BasicInsulation { Name = BasicInsulation };
             template.TemplateContent = ReportSerializationHelper.SerializeTemplateContent(xtraReport);
             template.Name = xtraReport.Name;
 
-            IDictionary<string, string[]> paramList = this.GetService<ITemplateParametersParser>().GetDefaultCheckedParameters(ReportType.BasicInsulationReport);
+            IDictionary<string, string[]> paramList = this.GetService<ITemplateParametersParser>().GetDefaultCheckedParameters(ReportType.DevExpress_BASIC_INSULATION);
             template.MetaData = ReportSerializationHelper.SerializeMetaData(paramList);
 
             xtraReport.Dispose();
@@ -166,13 +166,13 @@ namespace ZenmeRex.DevExpressTemplates.Data
         private IDevExpressTemplateData GetBuildingDiagnosticTemplate()
         {
             IDevExpressTemplateData template = new DevExpressTemplateData();
-            FillTemplateContents(template, ReportType.BasicBuildingInspectionReport);
+            FillTemplateContents(template, ReportType.DevExpress_BASIC_BUILDING_DIAGNOSTIC);
 
             XtraReport xtraReport = new BasicBuildingDiagnostic { Name = BasicBuildingDiagnostic };
             template.TemplateContent = ReportSerializationHelper.SerializeTemplateContent(xtraReport);
             template.Name = xtraReport.Name;
 
-            IDictionary<string, string[]> paramList = this.GetService<ITemplateParametersParser>().GetDefaultCheckedParameters(ReportType.BasicBuildingInspectionReport);
+            IDictionary<string, string[]> paramList = this.GetService<ITemplateParametersParser>().GetDefaultCheckedParameters(ReportType.DevExpress_BASIC_BUILDING_DIAGNOSTIC);
             template.MetaData = ReportSerializationHelper.SerializeMetaData(paramList);
 
             xtraReport.Dispose();
@@ -186,13 +186,13 @@ namespace ZenmeRex.DevExpressTemplates.Data
         private IDevExpressTemplateData GetElectromechanicalTemplate()
         {
             IDevExpressTemplateData template = new DevExpressTemplateData();
-            FillTemplateContents(template, ReportType.BasicElectromechanicalReport);
+            FillTemplateContents(template, ReportType.DevExpress_BASIC_ELECTROMECHANICAL);
 
             XtraReport xtraReport = new BasicElectromechanical { Name = BasicElectromechanical };
             template.TemplateContent = ReportSerializationHelper.SerializeTemplateContent(xtraReport);
             template.Name = xtraReport.Name;
 
-            IDictionary<string, string[]> paramList = this.GetService<ITemplateParametersParser>().GetDefaultCheckedParameters(ReportType.BasicElectromechanicalReport);
+            IDictionary<string, string[]> paramList = this.GetService<ITemplateParametersParser>().GetDefaultCheckedParameters(ReportType.DevExpress_BASIC_ELECTROMECHANICAL);
             template.MetaData = ReportSerializationHelper.SerializeMetaData(paramList);
 
             xtraReport.Dispose();
@@ -206,7 +206,7 @@ namespace ZenmeRex.DevExpressTemplates.Data
         private IDevExpressTemplateData GetComparisonReportTemplate()
         {
             IDevExpressTemplateData template = new DevExpressTemplateData();
-            FillTemplateContents(template, ReportType.ComparisonReports);
+            FillTemplateContents(template, ReportType.DevExpress_COMPARISON_REPORT);
 
             // This report's class name differs from its layout name. The stored name is
             // ComparisonReport, matching the entry in DevExpressTemplateNames.
@@ -214,7 +214,7 @@ namespace ZenmeRex.DevExpressTemplates.Data
             template.TemplateContent = ReportSerializationHelper.SerializeTemplateContent(xtraReport);
             template.Name = xtraReport.Name;
 
-            IDictionary<string, string[]> paramList = this.GetService<ITemplateParametersParser>().GetDefaultCheckedParameters(ReportType.ComparisonReports);
+            IDictionary<string, string[]> paramList = this.GetService<ITemplateParametersParser>().GetDefaultCheckedParameters(ReportType.DevExpress_COMPARISON_REPORT);
             template.MetaData = ReportSerializationHelper.SerializeMetaData(paramList);
 
             xtraReport.Dispose();
@@ -298,25 +298,25 @@ namespace ZenmeRex.DevExpressTemplates.Data
             IDevExpressTemplateData template = null;
             switch (reportType)
             {
-                case ReportType.BasicThermalImagingReport:
+                case ReportType.DevExpress_BASIC_THERMAL:
                     template = GetBasicThermalImagingTemplate();
                     break;
-                case ReportType.BasicNonThermalImagingReport:
+                case ReportType.DevExpress_BASIC_NON_THERMAL:
                     template = GetBasicNonThermalImagingTemplate();
                     break;
-                case ReportType.BasicAcousticImagingReport:
+                case ReportType.DevExpress_BASIC_ACOUSTIC:
                     template = GetAcousticTemplate();
                     break;
-                case ReportType.BasicInsulationReport:
+                case ReportType.DevExpress_BASIC_INSULATION:
                     template = GetInsulationTemplate();
                     break;
-                case ReportType.BasicBuildingInspectionReport:
+                case ReportType.DevExpress_BASIC_BUILDING_DIAGNOSTIC:
                     template = GetBuildingDiagnosticTemplate();
                     break;
-                case ReportType.BasicElectromechanicalReport:
+                case ReportType.DevExpress_BASIC_ELECTROMECHANICAL:
                     template = GetElectromechanicalTemplate();
                     break;
-                case ReportType.ComparisonReports:
+                case ReportType.DevExpress_COMPARISON_REPORT:
                     template = GetComparisonReportTemplate();
                     break;
                 // Any other report type falls through and the method returns null.

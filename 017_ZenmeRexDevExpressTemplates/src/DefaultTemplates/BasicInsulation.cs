@@ -1,8 +1,6 @@
-using DevExpress.Data.Filtering;
 using DevExpress.XtraReports.UI;
 using DevExpress.XtraReports.Parameters;
 using DevExpress.XtraPrinting;
-using DevExpress.XtraCharts;
 
 namespace ZenmeRex.DevExpressTemplates.DefaultTemplates
 {

@@ -21,13 +21,13 @@ namespace ZenmeRex.DevExpressTemplates.ParameterParser
         private readonly IDictionary<ReportType, string> _reportParametersFiles =
             new Dictionary<ReportType, string>
             {
-                { ReportType.Thermal, "BasicThermalImaging.txt" },
-                { ReportType.NonThermal, "BasicNonThermalImaging.txt" },
-                { ReportType.Acoustic, "BasicAcoustic.txt" },
-                { ReportType.Insulation, "BasicInsulation.txt" },
-                { ReportType.Diagnostic, "BasicBuildingDiagnostic.txt" },
-                { ReportType.Electromechanic, "BasicElectromechanical.txt" },
-                { ReportType.Comparison, "ComparisonReport.txt" }
+                { ReportType.DevExpress_BASIC_THERMAL, "BasicThermalImaging.txt" },
+                { ReportType.DevExpress_BASIC_NON_THERMAL, "BasicNonThermalImaging.txt" },
+                { ReportType.DevExpress_BASIC_ACOUSTIC, "BasicAcoustic.txt" },
+                { ReportType.DevExpress_BASIC_INSULATION, "BasicInsulation.txt" },
+                { ReportType.DevExpress_BASIC_BUILDING_DIAGNOSTIC, "BasicBuildingDiagnostic.txt" },
+                { ReportType.DevExpress_BASIC_ELECTROMECHANICAL, "BasicElectromechanical.txt" },
+                { ReportType.DevExpress_COMPARISON_REPORT, "ComparisonReport.txt" }
             };
 
         private XDocument LoadTemplateParameters(ReportType reportType)
@@ -37,9 +37,8 @@ namespace ZenmeRex.DevExpressTemplates.ParameterParser
             // path is built.
             _reportParametersFiles.TryGetValue(reportType, out reportParamsFile);
             FileUtilInstance fileUtil = FileUtilInstance.Instance;
-            // CodeBase is a URI-style path. The combined path depends on how
-            // FileUtilInstance.GetDirectoryName treats that form.
-            string thisAssemblyPath = fileUtil.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase);
+            // CodeBase is a URI, so its local path is taken before the folder is read from it.
+            string thisAssemblyPath = fileUtil.GetDirectoryName(new System.Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
             // XDocument.Load throws when the file is missing. It never returns null, so the null
             // checks in callers never take effect for a missing file.
             return XDocument.Load(fileUtil.Combine(thisAssemblyPath, TemplateParamsFolder, reportParamsFile));

@@ -1,5 +1,5 @@
 // Stand-in for Catel's stream extensions (not served by the registry): the whole content of a
-// stream as a byte array.
+// stream as bytes.
 using System.IO;
 
 namespace Catel.IO
@@ -13,10 +13,8 @@ namespace Catel.IO
             {
                 return memoryStream.ToArray();
             }
-
             using (var copy = new MemoryStream())
             {
-                stream.Position = 0;
                 stream.CopyTo(copy);
                 return copy.ToArray();
             }

@@ -147,6 +147,10 @@ namespace Selmetra.Thermography.IRAccess
 
     public enum FusionAdjustmentDirection
     {
-        FusionAdjustmentDirection_Autocenter = 0
+        FusionAdjustmentDirection_Autocenter = 0,
+        FusionAdjustmentDirection_LEFT,
+        FusionAdjustmentDirection_RIGHT,
+        FusionAdjustmentDirection_TOP,
+        FusionAdjustmentDirection_BOTTOM
     }
 }

@@ -6,7 +6,16 @@ namespace Selmetra.Thermography.IRAccess
 {
     public enum IR_PALETTE
     {
-        IR_PALETTE_DEFAULT = 0
+        IR_PALETTE_DEFAULT = 0,
+        IR_PALETTE_GRAYSCALE,
+        IR_PALETTE_BLUERED,
+        IR_PALETTE_FRUSA,
+        IR_PALETTE_HOT_METAL,
+        IR_PALETTE_IRON,
+        IR_PALETTE_AMBER,
+        IR_PALETTE_RAINBOW,
+        IR_PALETTE_TEMPERATURE,
+        IR_PALETTE_USER_DEFINED
     }
 
     /// <summary>Low and high boundary temperatures (Celsius) and the alarm mode applied to them.</summary>

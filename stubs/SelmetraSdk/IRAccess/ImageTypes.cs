@@ -10,7 +10,11 @@ namespace Selmetra.Thermography.IRAccess
         ItMovie,
         ROMULUS,
         ROMULUSOPENACCESS = 4,
-        None = SMARTVIEW_DEFAULT
+        None = SMARTVIEW_DEFAULT,
+        InfraRed = ROMULUSOPENACCESS + 1,
+        VisibleLight,
+        Fusion,
+        Panorama
     }
 
     public partial interface IDebuggingLogger

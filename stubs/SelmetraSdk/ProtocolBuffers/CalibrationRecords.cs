@@ -118,6 +118,9 @@ namespace Selmetra.Thermography.IRAccess.ProtocolBuffers
         TU_KELVIN = TEMP_UNIT_KELVIN,
         i_TEMP_UNIT_Celsius = TEMP_UNIT_CELSIUS,
         i_TEMP_UNIT_Fahrenheit = TEMP_UNIT_FAHRENHEIT,
-        i_TEMP_UNIT_Kelvin = TEMP_UNIT_KELVIN
+        i_TEMP_UNIT_Kelvin = TEMP_UNIT_KELVIN,
+        TEMP_C = TEMP_UNIT_CELSIUS,
+        TEMP_F = TEMP_UNIT_FAHRENHEIT,
+        TEMP_K = TEMP_UNIT_KELVIN
     }
 }

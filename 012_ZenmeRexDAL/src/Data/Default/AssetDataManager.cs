@@ -573,7 +573,7 @@ namespace ZenmeRex.DAL.Data.Default
                     foreach (ICompositeView compositeView in asset.CompositeViews)
                     {
                         // Views are written as OnlyRemoteData because they come from the server.
-                        transactionStatus = CreateCompositeViewTable(cmd, compositeView, asset.AssetId, LocalDataStatus.OnlyRemoteData);
+                        transactionStatus = CreateCompositeViewTable(cmd, compositeView, asset.AssetId, LocalDataStatus.Clean);
                         if (!transactionStatus)
                         {
                             break;
@@ -628,7 +628,7 @@ namespace ZenmeRex.DAL.Data.Default
                 {
                     foreach (ICompositeView compositeView in asset.CompositeViews)
                     {
-                        transactionStatus = CreateCompositeViewTable(cmd, compositeView, asset.AssetId, LocalDataStatus.OnlyRemoteData);
+                        transactionStatus = CreateCompositeViewTable(cmd, compositeView, asset.AssetId, LocalDataStatus.Clean);
                         if (!transactionStatus)
                         {
                             break;
@@ -1146,7 +1146,7 @@ namespace ZenmeRex.DAL.Data.Default
                 query1.Parameters.Add(new SQLiteParameter("@ModifiedDate", now));
                 query1.Parameters.Add(new SQLiteParameter("@LastModified", now));
                 query1.Parameters.Add(new SQLiteParameter("@LastLocallyModified", now));
-                query1.Parameters.Add(new SQLiteParameter("@DataStatusId", LocalDataStatus.ConflictLocalNewer));
+                query1.Parameters.Add(new SQLiteParameter("@DataStatusId", LocalDataStatus.Modified));
                 query1.CommandText = @"UPDATE AssetContainers 
                         SET AdminDesc=@AdminDesc,ModifiedDate=@ModifiedDate,LastModified=@LastModified,LastLocallyModified=@LastLocallyModified,DataStatusId = CASE WHEN DataStatusId = 2 THEN 2 ELSE 1 END 
                         WHERE ContainerId=@ContainerId"; return query1.ExecuteNonQuery() > 0;
@@ -1535,7 +1535,7 @@ namespace ZenmeRex.DAL.Data.Default
         public bool UpdateDbChangesOnAssetImageUpload(SQLiteCommand cmd, ICompositeView compositeView, string assetId)
         {
             CheckAndUpdateCurrentImageToDefault(cmd, compositeView.CompositeViewId, assetId);
-            return UpdateCompositeViewTable(cmd, compositeView, assetId, LocalDataStatus.OnlyLocalData)
+            return UpdateCompositeViewTable(cmd, compositeView, assetId, LocalDataStatus.New)
                 && UpdateAssetDataStatusAndModifiedDate(cmd, assetId, DateTime.UtcNow);
         }
 
@@ -1546,7 +1546,7 @@ namespace ZenmeRex.DAL.Data.Default
         public bool AddDbChangesOnAssetImageUpload(SQLiteCommand cmd, ICompositeView compositeView, string assetId)
         {
             CheckAndUpdateCurrentImageToDefault(cmd, compositeView.CompositeViewId, assetId);
-            return CreateCompositeViewTable(cmd, compositeView, assetId, LocalDataStatus.OnlyLocalData)
+            return CreateCompositeViewTable(cmd, compositeView, assetId, LocalDataStatus.New)
                 && UpdateAssetDataStatusAndModifiedDate(cmd, assetId, DateTime.UtcNow);
         }
 

@@ -1,4 +1,3 @@
-using ZenmeRex.CommonServices.Localization;
 using ZenmeRex.Logger;
 
 namespace ZenmeRex.DAL.Data.Default
@@ -105,7 +104,7 @@ namespace ZenmeRex.DAL.Data.Default
         {
             // The active status id is resolved once here. Several methods still look it up again
             // on each call.
-            _objectStatusActive = enumMapService.GuessObjectStatusIdFromEnum(ObjectStatus.ACTIVE);
+            _objectStatusActive = enumMapService.GuessObjectStatusIdFromEnum(ObjectStatus.Active);
         }
 
         #region SyncInformation
@@ -310,7 +309,7 @@ namespace ZenmeRex.DAL.Data.Default
 
             QueryDatabaseWithNewConnection(delegate (DbCommand query)
             {
-                var objectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.ACTIVE);
+                var objectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Active);
                 query.Parameters.Add(new SQLiteParameter("@ordID", orgID));
                 query.Parameters.Add(new SQLiteParameter("@fromIndex", fromIndex));
                 query.Parameters.Add(new SQLiteParameter("@rowsTobeFetched", rowsTobeFetched));
@@ -352,7 +351,7 @@ namespace ZenmeRex.DAL.Data.Default
             {
 
                 var builder = new StringBuilder();
-                var objectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.ACTIVE);
+                var objectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Active);
                 query.Parameters.Add(new SQLiteParameter("@ContainerId", model.Id));
                 query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", objectStatusId));
                 query.Parameters.Add(new SQLiteParameter("@limit", limit));
@@ -394,7 +393,7 @@ namespace ZenmeRex.DAL.Data.Default
                             builder.Append(") ");
                         }
                     }
-                    else if (filter.FilterType == AssetFilterTypes.SeverityId)
+                    else if (filter.FilterType == AssetFilterTypes.AssetSeverityStatus)
                     {
                         builder.AppendFormat(" AND b.SeverityId IN ({0}) ", CommonUtils.FormatValues(filter.FilterIds));
                     }
@@ -402,19 +401,19 @@ namespace ZenmeRex.DAL.Data.Default
 
                 // Any other SortType adds no ORDER BY. In that case LIMIT and OFFSET page over
                 // SQLite's unspecified row order.
-                if (model.SortType == SortType.DESC)
+                if (model.SortType == SortType.NewestToOldest)
                 {
                     builder.Append(" ORDER BY a.ModifiedDate desc");
                 }
-                else if (model.SortType == SortType.ASC)
+                else if (model.SortType == SortType.OldestToNewest)
                 {
                     builder.Append(" ORDER BY a.ModifiedDate asc");
                 }
-                else if (model.SortType == SortType.Z_A)
+                else if (model.SortType == SortType.NameZtoA)
                 {
                     builder.Append(" ORDER BY a.AdminDesc COLLATE NOCASE desc");
                 }
-                else if (model.SortType == SortType.A_Z)
+                else if (model.SortType == SortType.NameAtoZ)
                 {
                     builder.Append(" ORDER BY a.AdminDesc COLLATE NOCASE asc");
                 }
@@ -910,7 +909,7 @@ namespace ZenmeRex.DAL.Data.Default
                 {
                     string tableName;
                     string idColumn;
-                    if (measurementTypeVariants == MeasurementTypeVariants.Insulation)
+                    if (measurementTypeVariants == MeasurementTypeVariants.Cnx)
                     {
                         tableName = "InsulationMeasurementDetail";
                         idColumn = "Id";
@@ -1094,7 +1093,7 @@ namespace ZenmeRex.DAL.Data.Default
 
             QueryDatabaseWithNewConnection(delegate (DbCommand query)
             {
-                var objectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.ACTIVE);
+                var objectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Active);
                 query.Parameters.Add(new SQLiteParameter("@assetId", assetId));
                 query.Parameters.Add(new SQLiteParameter("@fromIndex", fromIndex));
                 query.Parameters.Add(new SQLiteParameter("@rowsTobeFetched", rowsTobeFetched));
@@ -1131,7 +1130,7 @@ namespace ZenmeRex.DAL.Data.Default
             IList<string> assetTestPointIdlist = new List<string>();
             QueryDatabaseWithNewConnection(delegate (DbCommand query)
             {
-                var objectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.ACTIVE);
+                var objectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Active);
                 query.Parameters.Add(new SQLiteParameter("@assetId", assetId));
                 query.Parameters.Add(new SQLiteParameter("@fromIndex", fromIndex));
                 query.Parameters.Add(new SQLiteParameter("@rowsTobeFetched", rowsTobeFetched));
@@ -1164,7 +1163,7 @@ namespace ZenmeRex.DAL.Data.Default
 
             QueryDatabaseWithNewConnection(delegate (DbCommand query)
             {
-                var objectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.ACTIVE);
+                var objectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Active);
                 query.Parameters.Add(new SQLiteParameter("@assetId", assetId));
                 query.Parameters.Add(new SQLiteParameter("@fromIndex", fromIndex));
                 query.Parameters.Add(new SQLiteParameter("@rowsTobeFetched", rowsTobeFetched));
@@ -1217,11 +1216,11 @@ namespace ZenmeRex.DAL.Data.Default
                 builder.Append("SELECT * FROM AssetFeed WHERE AssetId=@AssetId");
 
                 // SortTypes other than DESC and ASC add no ORDER BY.
-                if (model.SortType == SortType.DESC)
+                if (model.SortType == SortType.NewestToOldest)
                 {
                     builder.Append(" ORDER BY EventCreatedDate desc");
                 }
-                else if (model.SortType == SortType.ASC)
+                else if (model.SortType == SortType.OldestToNewest)
                 {
                     builder.Append(" ORDER BY EventCreatedDate asc");
                 }
@@ -1323,11 +1322,11 @@ namespace ZenmeRex.DAL.Data.Default
             measurements.ModifiedDateTime = SafelyGetDateTime(reader, "CaptureDate", DateTime.MinValue);
             measurements.CenterPointTemperature = SafelyGetDouble(reader, "MeasurementValue");
 
-            if (temparatureUnit == TemparatureUnit.C)
+            if (temparatureUnit == TemparatureUnit.CELSIUS)
             {
                 measurements.Preview = DataManagerUtils.SafelyGetByteArray(reader, "CelsiusPreview");
             }
-            else if (temparatureUnit == TemparatureUnit.F)
+            else if (temparatureUnit == TemparatureUnit.FAHRENHEIT)
             {
                 measurements.Preview = DataManagerUtils.SafelyGetByteArray(reader, "FahrenheitPreview");
 
@@ -1670,7 +1669,7 @@ namespace ZenmeRex.DAL.Data.Default
 
         public LocalDataStatus GetDataStatusForContainer(string containerId)
         {
-            LocalDataStatus dataStatus = LocalDataStatus.NEW;
+            LocalDataStatus dataStatus = LocalDataStatus.New;
             QueryDatabaseWithNewConnection(delegate (DbCommand query)
             {
                 query.Parameters.Add(new SQLiteParameter("@ContainerId", containerId));
@@ -1689,7 +1688,7 @@ namespace ZenmeRex.DAL.Data.Default
 
         public LocalDataStatus GetDataStatusForAssets(string assetId)
         {
-            LocalDataStatus dataStatus = LocalDataStatus.NEW;
+            LocalDataStatus dataStatus = LocalDataStatus.New;
             QueryDatabaseWithNewConnection(delegate (DbCommand query)
             {
                 query.Parameters.Add(new SQLiteParameter("@AssetId", assetId));
@@ -1861,7 +1860,7 @@ namespace ZenmeRex.DAL.Data.Default
 
             QueryDatabaseWithNewConnection(delegate (DbCommand query)
             {
-                var objectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.ACTIVE);
+                var objectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Active);
                 query.Parameters.Add(new SQLiteParameter("@ordID", currentUserOrganizationId));
                 query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", objectStatusId));
                 query.Parameters.Add(new SQLiteParameter("@NewAssetAvailability", 1));
@@ -2008,7 +2007,7 @@ namespace ZenmeRex.DAL.Data.Default
                             sb.Append(") ");
                         }
                     }
-                    else if (filter.FilterType == AssetFilterTypes.SeverityId)
+                    else if (filter.FilterType == AssetFilterTypes.AssetSeverityStatus)
                     {
                         sb.AppendFormat(" AND b.SeverityId IN ({0}) ", CommonUtils.FormatValues(filter.FilterIds));
                     }
@@ -2061,7 +2060,7 @@ namespace ZenmeRex.DAL.Data.Default
                             sb.Append(") ");
                         }
                     }
-                    else if (filter.FilterType == AssetFilterTypes.SeverityId)
+                    else if (filter.FilterType == AssetFilterTypes.AssetSeverityStatus)
                     {
                         sb.AppendFormat(" AND b.SeverityId IN ({0}) ", CommonUtils.FormatValues(filter.FilterIds));
                     }
@@ -2319,7 +2318,7 @@ namespace ZenmeRex.DAL.Data.Default
 
             QueryDatabaseWithNewConnection(delegate (DbCommand query)
             {
-                var objectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.ACTIVE);
+                var objectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Active);
                 query.Parameters.Add(new SQLiteParameter("@assetId", assetId));
                 query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", objectStatusId));
 
@@ -2349,7 +2348,7 @@ namespace ZenmeRex.DAL.Data.Default
 
             QueryDatabaseWithNewConnection(delegate (DbCommand query)
             {
-                var objectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.ACTIVE);
+                var objectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Active);
                 query.Parameters.Add(new SQLiteParameter("@containerId", containerId));
                 query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", objectStatusId));
 
@@ -2471,11 +2470,11 @@ namespace ZenmeRex.DAL.Data.Default
                     query.Parameters.Add(new SQLiteParameter("@limit", limit));
                     query.Parameters.Add(new SQLiteParameter("@offset", offset));
 
-                    if (searchByType == SearchByType.ASSET)
+                    if (searchByType == SearchByType.Assets)
                     {
                         selectQuery.Append(" SELECT a.*,b.SeverityId as AssetSeverityColorId ,c.TotalRows FROM Assets a, AssetSeverity b , (\r\n                                        SELECT count(*) TotalRows FROM Assets a, AssetSeverity b ");
                     }
-                    else if (searchByType == SearchByType.LOCATION)
+                    else if (searchByType == SearchByType.Groups)
                     {
                         selectQuery.Append(" SELECT a.* ,c.TotalRows FROM AssetContainers a , (\r\n                                    SELECT count(*) TotalRows FROM AssetContainers a ");
                     }
@@ -2524,7 +2523,7 @@ namespace ZenmeRex.DAL.Data.Default
         {
             var searchByType = model.SearchByType;
             var selectedFilter = model.Filter;
-            var objectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.ACTIVE);
+            var objectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Active);
 
             query.Parameters.Add(new SQLiteParameter("@OrganizationId", model.OrganizationId));
             // Wrapping the text in % on both sides turns the search into a "contains" match. For
@@ -2533,12 +2532,12 @@ namespace ZenmeRex.DAL.Data.Default
             query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", objectStatusId));
             // Only asset searches join AssetSeverity "b", so the type and severity filters can be
             // added only in this branch.
-            if (searchByType == SearchByType.ASSET)
+            if (searchByType == SearchByType.Assets)
             {
                 sb.Append(" WHERE a.OrganizationId=@OrganizationId AND\r\n                                    a.ObjectStatusId=@ObjectStatusId AND\r\n                                    a.assetId = b.assetId");
                 QueryForSelectedFilters(sb, selectedFilter);
             }
-            else if (searchByType == SearchByType.LOCATION)
+            else if (searchByType == SearchByType.Groups)
             {
                 sb.Append(" WHERE a.OrganizationId=@OrganizationId AND\r\n                                    a.ObjectStatusId=@ObjectStatusId");
             }
@@ -2584,7 +2583,7 @@ namespace ZenmeRex.DAL.Data.Default
                         sb.Append(") ");
                     }
                 }
-                else if (filter.FilterType == AssetFilterTypes.SeverityId)
+                else if (filter.FilterType == AssetFilterTypes.AssetSeverityStatus)
                 {
                     sb.AppendFormat(" AND b.SeverityId IN ({0}) ", CommonUtils.FormatValues(filter.FilterIds));
                 }

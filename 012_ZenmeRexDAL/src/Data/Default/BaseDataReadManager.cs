@@ -112,7 +112,7 @@ namespace ZenmeRex.DAL.Data.Default
             return DataManagerUtils.SafelyGetDouble(reader, columnName, defaultValue);
         }
 
-        protected double? SafelyGetDoubleNullable(DbDataReader reader, string columnName, double? defaultValue)
+        protected double? SafelyGetDoubleNullable(DbDataReader reader, string columnName, double? defaultValue = null)
         {
             return DataManagerUtils.SafelyGetDoubleNullable(reader, columnName, defaultValue);
         }

@@ -4,12 +4,9 @@ using System.Data.Common;
 using System.Data.SQLite;
 using System.Linq;
 using System.Text;
-using ZenmeRex.DAL.Data.Interfaces;
 using ZenmeRex.DAL.Default;
 using ZenmeRex.ModelEntities;
-using ZenmeRex.DAL.Queries;
 using System.Runtime.InteropServices;
-using ZenmeRex.ModelEntities.Enums;
 using ZenmeRex.Utils;
 using ZenmeRex.ModelEntities.FileManagement.Interface;
 using ZenmeRex.ModelEntities.Measurements;
@@ -57,7 +54,7 @@ namespace ZenmeRex.DAL.Data.Default
                         query.CommandText = "UPDATE CoachMarkDetails SET GroupActions = GroupActions + 1, GroupActionsAction=@isActionPerformed WHERE UserId=@userId";
                         return ExecuteNonQuery(query);
                     });
-                case Coachmarks.DownloadMeasurement:
+                case Coachmarks.DownloadMeasurementFromTool:
                     return QueryDatabase(cmd, query =>
                     {
                         query.Parameters.Add(new SQLiteParameter("@userId", userId));
@@ -73,7 +70,7 @@ namespace ZenmeRex.DAL.Data.Default
                         query.CommandText = "UPDATE CoachMarkDetails SET CreateReport = CreateReport + 1, CreateReportAction=@isActionPerformed WHERE UserId=@userId";
                         return ExecuteNonQuery(query);
                     });
-                case Coachmarks.ResetAll:
+                case Coachmarks.EndTour:
                     return QueryDatabase(cmd, query =>
                     {
                         query.Parameters.Add(new SQLiteParameter("@userId", userId));

@@ -1,14 +1,7 @@
 using ZenmeRex.ModelEntities;
-using ZenmeRex.ModelEntities.AcousticMeasurements.Implementation;
 using ZenmeRex.ModelEntities.AcousticMeasurements.Interface;
-using ZenmeRex.ModelEntities.Auth;
 using ZenmeRex.ModelEntities.CloudSyncronization;
-using ZenmeRex.ModelEntities.CloudSyncronization.ResponseData;
 using ZenmeRex.ModelEntities.Measurements;
-using ZenmeRex.ModelEntities.MeasurementModels;
-using ZenmeRex.ModelEntities.Monitor.ResponseData;
-using ZenmeRex.ModelEntities.WP505;
-using ZenmeRex.ModelEntities.WT600;
 using ZenmeRex.CommonServices.EnumMapping;
 using ZenmeRex.Utils;
 using System;
@@ -17,7 +10,6 @@ using System.Data;
 using System.Data.SQLite;
 using System.Data.Common;
 using System.Linq;
-using ZenmeRex.ModelEntities.MeasurementModels.Test;
 using Newtonsoft.Json;
 using System.Text;
 using ZenmeRex.Logger;
@@ -139,7 +131,7 @@ namespace ZenmeRex.DAL.Data.Default
                     query.Parameters.Add(new SQLiteParameter("@DownloadedDataCount", data.DownloadedDataCount));
                     // DataType is always acoustic here, whatever data.DataType holds. The row must
                     // match ID, user, type, task and status all at once, or nothing is updated.
-                    query.Parameters.Add(new SQLiteParameter("@DataType", (int)SyncDataType.acoustic));
+                    query.Parameters.Add(new SQLiteParameter("@DataType", (int)SyncStatusInfoDataType.Acoustic));
                     query.Parameters.Add(new SQLiteParameter("@taskType", (int)data.TaskType));
                     query.Parameters.Add(new SQLiteParameter("@dataStatusType", (int)data.DataStatusType));
 
@@ -310,7 +302,7 @@ namespace ZenmeRex.DAL.Data.Default
             return QueryDatabase(cmd, query =>
             {
                 string deletedObjectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Deleted);
-                int dataStatus = (int)LocalDataStatus.NotSynced;
+                int dataStatus = (int)LocalDataStatus.Modified;
                 query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", deletedObjectStatusId));
                 query.Parameters.Add(new SQLiteParameter("@AcousticMeasurementGroupId", groupId));
                 // UTC keeps ModifiedDate comparable with the other timestamps sent to the cloud.

@@ -4,12 +4,9 @@ using System.Data.Common;
 using System.Data.SQLite;
 using System.Linq;
 using System.Text;
-using ZenmeRex.DAL.Data.Cloud;
 using ZenmeRex.ModelEntities;
-using ZenmeRex.ModelEntities.User;
 using ZenmeRex.ModelEntities.AcousticMeasurements;
 using ZenmeRex.ModelEntities.AcousticMeasurements.Interface;
-using ZenmeRex.ModelEntities.User.Interface;
 using ZenmeRex.Services.Utils;
 
 namespace ZenmeRex.DAL.Data.Default

@@ -4,7 +4,6 @@ using System.Data.SQLite;
 using System.Linq;
 using System.Text;
 
-using Catel.Logging;
 using Catel.Data;
 
 using ZenmeRex.ModelEntities;
@@ -29,7 +28,7 @@ namespace ZenmeRex.DAL.Data.Default
                 // The status is mapped to the id the database stores, not written as the enum
                 // number. DataStatus, by contrast, is written as the plain integer value of the
                 // enum.
-                string value = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.RequestDelete);
+                string value = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Deleted);
                 query.Parameters.Add(new SQLiteParameter("@MeasurementDetailId", detail.MeasDetailId));
                 query.Parameters.Add(new SQLiteParameter("@ModifiedDate", detail.ModifiedDate));
 
@@ -80,7 +79,7 @@ namespace ZenmeRex.DAL.Data.Default
             {
                 // @ObjectStatusId is bound here but none of the DELETE statements below reference
                 // it.
-                string value = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.RequestDelete);
+                string value = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Deleted);
                 query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", value));
                 query.Parameters.Add(new SQLiteParameter("@MeasurementDetailId", measurementDetailId));
                 query.CommandText =
@@ -121,7 +120,7 @@ namespace ZenmeRex.DAL.Data.Default
             //Set modifiedDate and MeasurementDetails.ObjectsStatusId
             return QueryDatabase(cmd, query =>
             {
-                string value = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.RequestDelete);
+                string value = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Deleted);
                 // The value 0 is written to all three tables through the shared @DataStatusId
                 // parameter.
                 int dataStatus = 0;

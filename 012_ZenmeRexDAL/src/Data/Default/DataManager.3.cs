@@ -1,7 +1,6 @@
 using System;
 using System.Data.Common;
 using System.Globalization;
-using ZenmeRex.DAL.CommandBuilders.Default;
 using ZenmeRex.DAL.Default;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Assets;
@@ -10,16 +9,11 @@ using ZenmeRex.ModelEntities.CnxModelEntities.Interface;
 using ZenmeRex.ModelEntities.FenlaZaPatchModels.Interface;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.ModelEntities.Membership.Default;
-using ZenmeRex.ModelEntities.Membership.Enum;
-using ZenmeRex.ModelEntities.Membership.Organization.Interface;
-using ZenmeRex.ModelEntities.Sync;
-using ZenmeRex.ModelEntities.VeeMeasurements;
 using ZenmeRex.Services.Utils;
 using ZenmeRex.Utils;
 using System.Data.SQLite;
 using ZenmeRex.Logger;
 using Newtonsoft.Json;
-using ZenmeRex.ModelEntities.Common;
 
 namespace ZenmeRex.DAL.Data.Default
 {
@@ -115,7 +109,7 @@ namespace ZenmeRex.DAL.Data.Default
                     query.Parameters.Add(new SQLiteParameter("@countryId", SecurityUtils.Instance.Protect(countryId, string.Empty, true)));
                     query.Parameters.Add(new SQLiteParameter("@Deployment", (int)deployment));
                     query.Parameters.Add(new SQLiteParameter("@organizationId", organizationID));
-                    query.Parameters.Add(new SQLiteParameter("@TemperatureUnit", temperatureUnit));
+                    query.Parameters.Add(new SQLiteParameter("@temperatureUnit", temperatureUnit));
                     query.CommandText = @"INSERT OR REPLACE INTO Users (UserAccountId, Username, RoleId, JobRoleId, MeasurementsFolder, SyncLastRunTime,Password,FullName,PhoneNumber,CountryId, Deployment,OrganizationID,TemperatureUnit,ServicePassword)
                                     VALUES (@userAccountId, @username, @roleId, @jobRoleId, @measurementsFolder, @syncLastRunTime, @password,@fullName,@phoneNumber,@countryId,@Deployment,@organizationId,@temperatureUnit,@servicePassword)";
                     return ExecuteNonQuery(query);

@@ -1,5 +1,4 @@
 using Catel.IoC;
-using ZenmeRex.DAL.Resource;
 using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.AcousticMeasurements.Interface;
@@ -10,9 +9,6 @@ using System.Linq;
 using System.Data.Common;
 using System.Data.SQLite;
 using ZenmeRex.ModelEntities.Assets;
-using ZenmeRex.CommonServices.Messages.Default;
-using ZenmeRex.CommonServices.Messages.DataManager.Arguments;
-using ZenmeRex.ModelEntities.ThermalImages.Interface;
 using ZenmeRex.Language;
 
 namespace ZenmeRex.DAL.Data.Default

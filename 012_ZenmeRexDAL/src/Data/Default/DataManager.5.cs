@@ -1,41 +1,17 @@
 using System;
 using System.IO;
 using System.Xml.Serialization;
-using ZenmeRex.ModelEntities.Acoustic;
-using ZenmeRex.ModelEntities.Location.Interface;
-using ZenmeRex.ModelEntities.Measurements.Interface;
 using System.Linq;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Data.SQLite;
-using ZenmeRex.DAL.AcousticMeasurements;
-using ZenmeRex.DAL.Measurements;
 using ZenmeRex.ModelEntities;
-using ZenmeRex.ModelEntities.Asset.Interface;
-using ZenmeRex.ModelEntities.BaseAconData.Interface;
-using ZenmeRex.ModelEntities.BaseMeasurementData.Interface;
-using ZenmeRex.ModelEntities.FileHandling;
-using ZenmeRex.ModelEntities.HomeScreen.Interface;
-using ZenmeRex.ModelEntities.Jobs.Interface;
-using ZenmeRex.ModelEntities.Thermal.Interface;
 using ZenmeRex.ModelEntities.Measurements;
-using ZenmeRex.ModelEntities.Sync.Interface;
-using ZenmeRex.ModelEntities.Thermal;
-using ZenmeRex.ModelEntities.Ct.Default;
-using ZenmeRex.ModelEntities.Ct.Interface;
-using ZenmeRex.ModelEntities.Thermal.Enum;
 using AcousticMeasurementPdQDischargeTypeLikelyhoodEntity = ZenmeRex.ModelEntities.AcousticMeasurements.Default.AcousticMeasurementPdQDischargeTypeLikelyhood;
 using AcousticMeasurementPdQDischargeTypeLikelyhoodInterface = ZenmeRex.ModelEntities.AcousticMeasurements.Interface.IAcousticMeasurementPdQDischargeTypeLikelyhood;
 using ZenmeRex.ModelEntities.AcousticMeasurements.Interface;
-using ZenmeRex.ModelEntities.Filters.Interface;
 
-using ZenmeRex.ModelEntities.UserRole.Interface;
 using ZenmeRex.ModelEntities.AcousticMeasurements.Default;
-using ZenmeRex.Utils.Extensions;
-using ZenmeRex.Utils.SqLite;
-using ZenmeRex.ModelEntities.Reports.Interface;
-using ZenmeRex.ModelEntities.Abc.Default;
-using ZenmeRex.DAL.Thermal;
 
 namespace ZenmeRex.DAL.Data.Default
 {

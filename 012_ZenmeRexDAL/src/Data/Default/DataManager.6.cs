@@ -1,38 +1,8 @@
-using ZenmeRex.DAL.Data.Default.CompiledQueries;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.AcousticMeasurements.Interface;
 using ZenmeRex.ModelEntities.BaseMeasurementData;
 using ZenmeRex.ModelEntities.CnxModelEntities;
 using ZenmeRex.ModelEntities.CnxModelEntities.Interface;
-using ZenmeRex.ModelEntities.EN50154Converter.EN50154DataBaseModel.DB;
-using ZenmeRex.ModelEntities.EN50154Converter.EN50154DataBaseModel.Interface;
-using ZenmeRex.ModelEntities.EquipmentList.DB;
-using ZenmeRex.ModelEntities.EquipmentList.Interface;
-using ZenmeRex.ModelEntities.HeadwallModelData;
-using ZenmeRex.ModelEntities.HeadwallModelData.Interface;
-using ZenmeRex.ModelEntities.InsulationModelData;
-using ZenmeRex.ModelEntities.InsulationModelData.Interface;
-using ZenmeRex.ModelEntities.Interface.AC4450.Interface;
-using ZenmeRex.ModelEntities.Interface.AC4450.Interface.Measurements;
-using ZenmeRex.ModelEntities.MieAcceptableLevels;
-using ZenmeRex.ModelEntities.MieAcceptableLevels.Interface;
-using ZenmeRex.ModelEntities.MieCompanyData;
-using ZenmeRex.ModelEntities.MieCompanyData.Interface;
-using ZenmeRex.ModelEntities.MieData;
-using ZenmeRex.ModelEntities.MieMeasurementData;
-using ZenmeRex.ModelEntities.MieMeasurementData.Interface;
-using ZenmeRex.ModelEntities.MieMeasurementData.Interface.AC4450;
-using ZenmeRex.ModelEntities.QualityInspection;
-using ZenmeRex.ModelEntities.QualityInspection.DB;
-using ZenmeRex.ModelEntities.QualityInspection.Interface;
-using ZenmeRex.ModelEntities.RithmModelData;
-using ZenmeRex.ModelEntities.RithmModelData.Interface;
-using ZenmeRex.ModelEntities.UltrasonicModelData;
-using ZenmeRex.ModelEntities.UltrasonicModelData.Interface;
-using ZenmeRex.ModelEntities.UserModelData;
-using ZenmeRex.ModelEntities.UserModelData.Interface;
-using ZenmeRex.TransferJob.ModelEntities.TransferJob;
-using ZenmeRex.TransferJob.ModelEntities.TransferJob.Interface;
 using ZenmeRex.Utils;
 using System;
 using System.Data.Common;
@@ -43,7 +13,6 @@ using System.Security.Cryptography;
 #else
 #endif
 using Models = global::ZenmeRex.ModelEntities.CnxModelEntities.Interface;
-using ModelsLog = global::ZenmeRex.ModelEntities.HeadwallModelData.ErrorLog;
 
 namespace ZenmeRex.DAL.Data.Default
 {

@@ -5,16 +5,7 @@ using System.Linq;
 using System.Text;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.BaseMeasurementData;
-using ZenmeRex.ModelEntities.BaseMeasurementData.Interface;
-using ZenmeRex.ModelEntities.BaseMeasurementData.Interface.Readings;
-using ZenmeRex.ModelEntities.CnxModelEntities.Implementation;
 using ZenmeRex.ModelEntities.CnxModelEntities.Interface;
-using ZenmeRex.ModelEntities.ModelEquipment;
-using ZenmeRex.ModelEntities.ModelUserAccount;
-using ZenmeRex.ModelEntities.REF2000ModelEntities.Implementation;
-using ZenmeRex.ModelEntities.REF2000ModelEntities.Interface;
-using ZenmeRex.Utils.Logging;
-using ZenmeRex.Utils.Legacy;
 using ZenmeRex.CommonServices.EnumMapping;
 using ZenmeRex.CommonServices;
 

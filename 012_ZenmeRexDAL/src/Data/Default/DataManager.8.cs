@@ -4,73 +4,15 @@ using System.Data;
 using System.Data.Common;
 using System.Data.SQLite;
 using System.Text;
-using ZenmeRex.Common.Service;
 using ZenmeRex.DAL.Default;
-using ZenmeRex.DAL.Properties;
 using ZenmeRex.Language;
 using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
-using ZenmeRex.ModelEntities.ActiveFilterData.Interface;
-using ZenmeRex.ModelEntities.AdvertisementInterface;
 using ZenmeRex.ModelEntities.BaseMeasurementData;
-using ZenmeRex.ModelEntities.BaseStartMeasurementOptions;
-using ZenmeRex.ModelEntities.CalMap;
-using ZenmeRex.ModelEntities.CalMap.Interface;
 using ZenmeRex.ModelEntities.CnxModelEntities.Interface;
-using ZenmeRex.ModelEntities.CnxModelEntities.Interface.Common;
-using ZenmeRex.ModelEntities.CnxModelEntities.Interface.StartMeasurementOptions;
-using ZenmeRex.ModelEntities.CnxModelEntities.Thermo;
-using ZenmeRex.ModelEntities.EeVee;
-using ZenmeRex.ModelEntities.EeVee.Interface;
-using ZenmeRex.ModelEntities.EventCounter.Interface;
-using ZenmeRex.ModelEntities.FE.standard.initiate;
-using ZenmeRex.ModelEntities.FE.standard.start;
 using ZenmeRex.ModelEntities.FeatureToggle;
-using ZenmeRex.ModelEntities.BrimeMex.Interface;
-using ZenmeRex.ModelEntities.LocateTone.Interface;
-using ZenmeRex.ModelEntities.ModelViewEntities;
-using ZenmeRex.ModelEntities.Notes.Interface;
-using ZenmeRex.ModelEntities.RemoteControl.Request;
-using ZenmeRex.ModelEntities.ReportAProblem.Interface;
-using ZenmeRex.ModelEntities.RetryData.Interface;
-using ZenmeRex.ModelEntities.ScanTool;
-using ZenmeRex.ModelEntities.ScanTool.Interface;
-using ZenmeRex.ModelEntities.SensorPairing.Interface;
-using ZenmeRex.ModelEntities.SensorPairingInterface;
-using ZenmeRex.ModelEntities.ServiceInputOutput.RetryData.Base;
-using ZenmeRex.ModelEntities.ServiceInputOutput.ServiceOutput.Base;
-using ZenmeRex.ModelEntities.SettingData;
-using ZenmeRex.ModelEntities.SettingData.Interface;
-using ZenmeRex.ModelEntities.ShareMeasurement.Interface;
-using ZenmeRex.ModelEntities.Smartvue.Interface;
-using ZenmeRex.ModelEntities.SummaryEntity;
-using ZenmeRex.ModelEntities.SummaryScreen.Interface;
-using ZenmeRex.ModelEntities.SyncReports;
-using ZenmeRex.ModelEntities.Sync_In_Out_args.Namspace_Interface;
-using ZenmeRex.ModelEntities.Sync_In_Out_args.Namspace_Interface.Common;
-using ZenmeRex.ModelEntities.Sync_In_Out_args.Namspace_Interface.Interface;
-using ZenmeRex.ModelEntities.Sync_In_Out_args.Namspace_Interface.Interface.bo;
-using ZenmeRex.ModelEntities.Sync_In_Out_args.Namspace_Interface.Interface.bo.Base;
-using ZenmeRex.ModelEntities.TestInstruments.Interface;
-using ZenmeRex.ModelEntities.TestInstruments.Network.Interface;
-using ZenmeRex.ModelEntities.TestInstruments.Wavetek;
-using ZenmeRex.ModelEntities.Updater;
-using ZenmeRex.ModelEntities.WebLink.EditWebLink.Interface.ExtraEntitities;
-using ZenmeRex.ModelEntities.WebLink.EditWebLink.Interface.Input;
-using ZenmeRex.ModelEntities.WebLink.EditWebLink.Interface.Output;
-using ZenmeRex.ModelEntities.WebLink.ParseWebLink.Interface.InputOutput;
-using ZenmeRex.ModelEntities.WebLog;
-using ZenmeRex.ModelEntities.WiFiModedata;
-using ZenmeRex.ModelEntities.WiFiModedata.Interface.Base;
-using ZenmeRex.ModelEntities.WiFiModedata.Interface.input;
-using ZenmeRex.ModelEntities.WiFiModedata.Interface.output;
-using ZenmeRex.ModelEntities.WiFiSmartModedata.Input;
-using ZenmeRex.ModelEntities.WiFiSmartModedata.Interface.input;
 using ZenmeRex.Services.Utils;
 using ZenmeRex.Utils;
-using ZenmeRexCloudService.DataAccess.Interface;
-using TorlaTro.ModelEntities;
-using IDataReader = ZenmeRex.ModelEntities.IDataReader;
 
 namespace ZenmeRex.DAL.Data.Default
 {
@@ -382,7 +324,7 @@ namespace ZenmeRex.DAL.Data.Default
                 query.Parameters.Add(new SQLiteParameter("@containerPath", containerPath));
                 string tableName;
                 string MeasurementDetailTableSaveColum;
-                if (measurementCategory == MeasurementCategory.EeVeeMeasurement)
+                if (measurementCategory == MeasurementCategory.Cnx)
                 {
                     // Insulation readings live in their own table, keyed by Id instead of
                     // MeasurementDetailId. The table and column names are picked only from these
@@ -410,7 +352,7 @@ namespace ZenmeRex.DAL.Data.Default
             {
                 string tableName;
                 string MeasurementDetailTableSaveColum;
-                if (measurementCategory == MeasurementCategory.EeVeeMeasurement)
+                if (measurementCategory == MeasurementCategory.Cnx)
                 {
                     tableName = "InsulationMeasurementDetail";
                     MeasurementDetailTableSaveColum = "Id";
@@ -461,7 +403,7 @@ namespace ZenmeRex.DAL.Data.Default
                 query.Parameters.Add(new SQLiteParameter("@ModifiedDate", modifiedDateTime));
                 string tableName;
                 string MeasurementDetailTableSaveColum;
-                if (measurementCategory == MeasurementCategory.EeVeeMeasurement)
+                if (measurementCategory == MeasurementCategory.Cnx)
                 {
                     tableName = "InsulationMeasurementDetail";
                     MeasurementDetailTableSaveColum = "Id";
@@ -484,7 +426,7 @@ namespace ZenmeRex.DAL.Data.Default
                 query.Parameters.Add(new SQLiteParameter("@ModifiedDate", modifiedDateTime));
                 string tableName;
                 string MeasurementDetailTableSaveColum;
-                if (measurementCategory == MeasurementCategory.EeVeeMeasurement)
+                if (measurementCategory == MeasurementCategory.Cnx)
                 {
                     tableName = "InsulationMeasurementDetail";
                     MeasurementDetailTableSaveColum = "Id";
@@ -508,7 +450,7 @@ namespace ZenmeRex.DAL.Data.Default
             {
                 string tableName;
                 string MeasurementDetailTableSaveColum;
-                if (measurementCategory == MeasurementCategory.EeVeeMeasurement)
+                if (measurementCategory == MeasurementCategory.Cnx)
                 {
                     tableName = "InsulationMeasurementDetail";
                     MeasurementDetailTableSaveColum = "Id";

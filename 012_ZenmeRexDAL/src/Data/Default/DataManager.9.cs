@@ -7,14 +7,11 @@ using System.Linq;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.CloudSyncronization;
 using ZenmeRex.ModelEntities.DevExpressReports.Interface;
-using ZenmeRex.ModelEntities.InspectionTemplate.Cnx;
 using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.ModelEntities.Membership.Default;
 using ZenmeRex.Services.Utils;
 using ZenmeRex.Utils;
-using Catel.Collections;
 using ZenmeRex.DAL.Default;
-using ZenmeRex.Utils.Patterns;
 
 namespace ZenmeRex.DAL.Data.Default
 {
@@ -29,7 +26,7 @@ namespace ZenmeRex.DAL.Data.Default
        /// InsulationMeasurementDetail.Id, and every other variant uses
        /// MeasurementDetails.MeasurementDetailId.
        /// </summary>
-       public bool UpdateModifiedDateForMeasurementDetails(SQLiteCommand cmd, string id, MeasurementTypeVariants measurementType = MeasurementTypeVariants.MainMeasurementVariant)
+       public bool UpdateModifiedDateForMeasurementDetails(SQLiteCommand cmd, string id, MeasurementTypeVariants measurementType = MeasurementTypeVariants.Thermal)
         {
             return QueryDatabase(cmd, query =>
             {
@@ -37,7 +34,7 @@ namespace ZenmeRex.DAL.Data.Default
                 // convert.
                 query.Parameters.Add(new SQLiteParameter("@ModifiedTime", DateTime.UtcNow));
                 query.Parameters.Add(new SQLiteParameter("@Id", id));
-                if (measurementType == MeasurementTypeVariants.InsulationMeasurementVariant)
+                if (measurementType == MeasurementTypeVariants.Cnx)
                 {
                     query.CommandText = "UPDATE InsulationMeasurementDetail SET ModifiedDate=@ModifiedTime WHERE Id=@Id";
                 }
@@ -119,7 +116,7 @@ namespace ZenmeRex.DAL.Data.Default
                     query.Parameters.Add(new SQLiteParameter("@DownloadedDataCount", data.DownloadedDataCount));
                     // The data type is always CnxSync here, whatever data.DataType holds, so only
                     // CnxSync rows can match.
-                    query.Parameters.Add(new SQLiteParameter("@DataType", (int)SyncStatusInfoDataType.CnxSync));
+                    query.Parameters.Add(new SQLiteParameter("@DataType", (int)SyncStatusInfoDataType.Cnx));
                     query.Parameters.Add(new SQLiteParameter("@taskType", (int)data.TaskType));
                     query.Parameters.Add(new SQLiteParameter("@dataStatusType", (int)data.DataStatusType));
                     // Only the two counts and ModifiedTime change. The row must match the ID and
@@ -630,7 +627,7 @@ namespace ZenmeRex.DAL.Data.Default
             // columns. A value not listed here writes nothing and still returns true.
             switch (coachMarkType)
             {
-                case Coachmarks.ConnectToolCoachmark:
+                case Coachmarks.ConnectTool:
                     return QueryDatabase(cmd, query =>
                     {
                         query.Parameters.Add(new SQLiteParameter("@userId", userId));
@@ -640,7 +637,7 @@ namespace ZenmeRex.DAL.Data.Default
                         return ExecuteNonQuery(query);
                     });
 
-                case Coachmarks.ExplorerViewCoachmark:
+                case Coachmarks.ExplorerView:
                     return QueryDatabase(cmd, query =>
                     {
                         query.Parameters.Add(new SQLiteParameter("@userId", userId));
@@ -650,7 +647,7 @@ namespace ZenmeRex.DAL.Data.Default
                         return ExecuteNonQuery(query);
                     });
 
-                case Coachmarks.GroupActionsCoachmark:
+                case Coachmarks.GroupActions:
                     return QueryDatabase(cmd, query =>
                     {
                         query.Parameters.Add(new SQLiteParameter("@userId", userId));
@@ -660,7 +657,7 @@ namespace ZenmeRex.DAL.Data.Default
                         return ExecuteNonQuery(query);
                     });
 
-                case Coachmarks.DownloadMeasurementCoachmark:
+                case Coachmarks.DownloadMeasurementFromTool:
                     return QueryDatabase(cmd, query =>
                     {
                         query.Parameters.Add(new SQLiteParameter("@userId", userId));
@@ -670,7 +667,7 @@ namespace ZenmeRex.DAL.Data.Default
                         return ExecuteNonQuery(query);
                     });
 
-                case Coachmarks.CreateReportsCoachmark:
+                case Coachmarks.CreateReport:
                     return QueryDatabase(cmd, query =>
                     {
                         query.Parameters.Add(new SQLiteParameter("@userId", userId));
@@ -682,7 +679,7 @@ namespace ZenmeRex.DAL.Data.Default
 
                 // This starting case marks all five coachmarks at once by binding the same
                 // @coachMarkType value to five columns. It sets none of the *Action columns.
-                case Coachmarks.StartCoachmarks:
+                case Coachmarks.None:
                     return QueryDatabase(cmd, query =>
                     {
                         query.Parameters.Add(new SQLiteParameter("@userId", userId));

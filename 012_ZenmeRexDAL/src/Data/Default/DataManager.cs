@@ -9,17 +9,11 @@ using Catel;
 using Catel.Data;
 using Catel.IoC;
 using ZenmeRex.CommonServices.EnumMapping;
-using ZenmeRex.DAL.Serialization;
 using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Assets;
-using ZenmeRex.ModelEntities.Assets.LicenseManagement;
 using ZenmeRex.ModelEntities.CloudSyncronization;
 using ZenmeRex.ModelEntities.Measurements;
-using ZenmeRex.ModelEntities.Measurements.Annunciators;
-using ZenmeRex.ModelEntities.Trend;
-using ZenmeRex.ModelEntities.Users;
-using ZenmeRex.ModelEntities.WorkOrders;
 
 namespace ZenmeRex.DAL.Data.Default
 {
@@ -672,7 +666,7 @@ namespace ZenmeRex.DAL.Data.Default
                  // Insulation and Consolidated measurements are stored in
                  // InsulationMeasurementDetail, keyed by "Id". Every other category is stored in
                  // MeasurementDetails, keyed by "MeasurementDetailId".
-                 if (measurementCategory == MeasurementCategory.Insulation || measurementCategory == MeasurementCategory.Consolidated)
+                 if (measurementCategory == MeasurementCategory.Cnx || measurementCategory == MeasurementCategory.Cnx)
                  {
                      tableName = "InsulationMeasurementDetail";
                      measurementDetailIdCoumn = "Id";

@@ -1,5 +1,4 @@
 using ZenmeRex.CommonServices.EnumMapping;
-using ZenmeRex.DAL.Data.Interfaces;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.CloudSyncronization;
 using ZenmeRex.ModelEntities.CnxModelEntities.Default;
@@ -74,7 +73,7 @@ namespace ZenmeRex.DAL.Data.Default
             var offset = 0;
             var result = QueryDatabaseWithNewConnection(query =>
             {
-                query.Parameters.Add(new SQLiteParameter("@userId", userId));
+                query.Parameters.Add(new SQLiteParameter("@userID", userId));
                 query.Parameters.Add(new SQLiteParameter("@DataType", (Int32)syncStatusInfoDataType));
                 // If several rows match, only the first one read is used.
                 query.CommandText = @"SELECT UpdatedMeasurementsOffset FROM SYNCSTATUSINFORMATION WHERE UserID=@userID 
@@ -337,12 +336,12 @@ namespace ZenmeRex.DAL.Data.Default
                 {
                     // Both modified-date sorting and the default sort by CreatedDate newest first.
                     // The modified date is not used.
-                    case SortType.SortByModifiedDate:
+                    case SortType.NewestToOldest:
                         sb.Append(" ORDER BY MD.CreatedDate desc");
                         break;
 
                     // Oldest first.
-                    case SortType.SortByCreatedDate:
+                    case SortType.OldestToNewest:
                         sb.Append(" ORDER BY MD.CreatedDate");
                         break;
 
@@ -399,13 +398,13 @@ namespace ZenmeRex.DAL.Data.Default
         {
             switch (tableName)
             {
-                case MeasurementTables.MeasurementGroupTable:
+                case MeasurementTables.MeasurementGroups:
                     Ids.Add(SafelyGetString(reader, "MeasurementGroupId", string.Empty));
                     break;
-                case MeasurementTables.MeasurementHeaderTable:
+                case MeasurementTables.MeasurementHeaders:
                     Ids.Add(SafelyGetString(reader, "MeasurementHeaderId", string.Empty));
                     break;
-                case MeasurementTables.MeasurementDetailsTable:
+                case MeasurementTables.MeasurementDetails:
                     Ids.Add(SafelyGetString(reader, "MeasurementDetailId", string.Empty));
                     break;
             }
@@ -415,12 +414,12 @@ namespace ZenmeRex.DAL.Data.Default
         {
             switch (tableName)
             {
-                case MeasurementTables.MeasurementGroupTable:
+                case MeasurementTables.MeasurementGroups:
                     query.CommandText = @"SELECT MG.MeasurementGroupId FROM MeasurementGroups MG 
                                         JOIN MeasurementHeaders MH ON MH.MeasurementGroupId = MG.MeasurementGroupId  
                         WHERE MG.DataStatusId=@DataStatusId and MH.DataStatusId!=@DataStatusId ";
                     break;
-                case MeasurementTables.MeasurementHeaderTable:
+                case MeasurementTables.MeasurementHeaders:
                     query.CommandText = @"SELECT MH.MeasurementHeaderId FROM MeasurementHeaders MH
                                           JOIN MeasurementDetails MD ON MD.MeasurementHeaderId = MH.MeasurementHeaderId 
                                           WHERE MH.DataStatusId=@DataStatusId and MD.DataStatusId!=@DataStatusId";
@@ -555,7 +554,7 @@ namespace ZenmeRex.DAL.Data.Default
 
             // Value is compared with NearlyEqual rather than ==, so a tiny floating-point residue
             // still counts as zero.
-            if (evCodeData == 0 && unit == null && magnitude == null && value.NearlyEqual(0))
+            if (evCodeData == 0 && unit == null && magnitude == null && CommonUtils.NearlyEqual(value, 0))
             {
                 return null;
             }
@@ -573,7 +572,7 @@ namespace ZenmeRex.DAL.Data.Default
             var magnitude = SafelyGetString(reader, "CTR_Magnitude", null);
             var value = SafelyGetDouble(reader, "CTR_Value", 0);
 
-            if (evCodeData == 0 && unit == null && magnitude == null && value.NearlyEqual(0))
+            if (evCodeData == 0 && unit == null && magnitude == null && CommonUtils.NearlyEqual(value, 0))
             {
                 return null;
             }
@@ -591,7 +590,7 @@ namespace ZenmeRex.DAL.Data.Default
             var magnitude = SafelyGetString(reader, "CSR_Magnitude", null);
             var value = SafelyGetDouble(reader, "CSR_Value", 0);
 
-            if (evCodeData == 0 && unit == null && magnitude == null && value.NearlyEqual(0))
+            if (evCodeData == 0 && unit == null && magnitude == null && CommonUtils.NearlyEqual(value, 0))
             {
                 return null;
             }
@@ -609,7 +608,7 @@ namespace ZenmeRex.DAL.Data.Default
             var magnitude = SafelyGetString(reader, "CPR_Magnitude", null);
             var value = SafelyGetDouble(reader, "CPR_Value", 0);
 
-            if (evCodeData == 0 && unit == null && magnitude == null && value.NearlyEqual(0))
+            if (evCodeData == 0 && unit == null && magnitude == null && CommonUtils.NearlyEqual(value, 0))
             {
                 return null;
             }

@@ -1,11 +1,8 @@
-using ZenmeRex.Base.Utils.Logging;
 using ZenmeRex.CommonServices.EnumMapping;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.CloudSyncronization;
 using ZenmeRex.ModelEntities.CnxModelEntities;
 using ZenmeRex.ModelEntities.CnxModelEntities.Interface;
-using ZenmeRex.ModelEntities.CnxModelEntities.MeasurementModel;
-using ZenmeRex.ModelEntities.ExceptionModels.LoggingException;
 using ZenmeRex.ModelEntities.FenlaZaPatchModels;
 using ZenmeRex.ModelEntities.FenlaZaPatchModels.Interface;
 using ZenmeRex.Utils;
@@ -40,7 +37,7 @@ namespace ZenmeRex.DAL.Data.Default
             eeVeeMeasurementDetail.ObjectStatus = _enumMappingService.GuessObjectStatusFromId(eeVeeMeasurementDetail.ObjectStatusId);
             // This is a plain cast with no range check. A NULL column becomes UnKnown, but an
             // integer that is not a defined member still comes through as that number.
-            eeVeeMeasurementDetail.DataStatus = (LocalDataStatus)(SafelyGetInt(reader, "DataStatusId", (int)LocalDataStatus.UnKnown));
+            eeVeeMeasurementDetail.DataStatus = (LocalDataStatus)(SafelyGetInt(reader, "DataStatusId", (int)LocalDataStatus.Clean));
             eeVeeMeasurementDetail.ReadingNumber = SafelyGetInt(reader, "ReadingNumber");
             eeVeeMeasurementDetail.ReadingTag = SafelyGetString(reader, "ReadingTag", string.Empty);
             eeVeeMeasurementDetail.TimeLimit = SafelyGetString(reader, "TimeLimit", "00:00:00");
@@ -81,30 +78,30 @@ namespace ZenmeRex.DAL.Data.Default
         /// </summary>
         public LocalDataStatus GetLocalDataStatusById(string id, MeasurementTables tableName)
         {
-            int status = (int)LocalDataStatus.UnKnown;
+            int status = (int)LocalDataStatus.Clean;
             QueryDatabaseWithNewConnection(query =>
             {
                 switch (tableName)
                 {
-                    case MeasurementTables.MEASUREMENTHEADERS:
+                    case MeasurementTables.MeasurementHeaders:
                         // Each table names its key column differently, so both the parameter and
                         // the WHERE clause are chosen per table.
                         query.Parameters.Add(new SQLiteParameter("@MeasurementHeaderId", id));
                         query.CommandText = "SELECT DataStatusId FROM MeasurementHeaders WHERE MeasurementHeaderId=@MeasurementHeaderId";
                         break;
-                    case MeasurementTables.MEASUREMENTGROUPS:
+                    case MeasurementTables.MeasurementGroups:
                         query.Parameters.Add(new SQLiteParameter("@MeasurementGroupId", id));
                         query.CommandText = "SELECT DataStatusId FROM MeasurementGroups WHERE MeasurementGroupId=@MeasurementGroupId";
                         break;
-                    case MeasurementTables.MEASUREMENTDETAILS:
+                    case MeasurementTables.MeasurementDetails:
                         query.Parameters.Add(new SQLiteParameter("@MeasurementDetailId", id));
                         query.CommandText = "SELECT DataStatusId FROM MeasurementDetails WHERE MeasurementDetailId=@MeasurementDetailId";
                         break;
-                    case MeasurementTables.INSULATIONMEASUREMENTDETAIL:
+                    case MeasurementTables.InsulationMeasurementDetail:
                         query.Parameters.Add(new SQLiteParameter("@Id", id));
                         query.CommandText = "SELECT DataStatusId FROM InsulationMeasurementDetail WHERE Id=@Id";
                         break;
-                    case MeasurementTables.ACOUSTICMEASUREMENTGROUP:
+                    case MeasurementTables.AcousticMeasurementGroup:
                         query.Parameters.Add(new SQLiteParameter("@Id", id));
                         query.CommandText = "SELECT DataStatusId FROM AcousticMeasurementGroup WHERE AcousticMeasurementGroupId=@Id";
                         break;
@@ -131,7 +128,7 @@ namespace ZenmeRex.DAL.Data.Default
         /// </summary>
         public LocalDataStatus GetTextNoteLocalDataStatusById(string id)
         {
-            int status = (int)LocalDataStatus.UnKnown;
+            int status = (int)LocalDataStatus.Clean;
             QueryDatabaseWithNewConnection(query =>
             {
                 query.Parameters.Add(new SQLiteParameter("@Id", id));
@@ -235,16 +232,16 @@ namespace ZenmeRex.DAL.Data.Default
                 query.Parameters.Add(new SQLiteParameter("@Id", id));
                 switch (tableName)
                 {
-                    case MeasurementTables.MEASUREMENTHEADERS:
+                    case MeasurementTables.MeasurementHeaders:
                         query.CommandText = "SELECT ModifiedDate FROM MeasurementHeaders WHERE MeasurementHeaderId=@Id";
                         break;
-                    case MeasurementTables.MEASUREMENTGROUPS:
+                    case MeasurementTables.MeasurementGroups:
                         query.CommandText = "SELECT ModifiedDate FROM MeasurementGroups WHERE MeasurementGroupId=@Id";
                         break;
-                    case MeasurementTables.MEASUREMENTDETAILS:
+                    case MeasurementTables.MeasurementDetails:
                         query.CommandText = "SELECT ModifiedDate FROM MeasurementDetails WHERE MeasurementDetailId=@Id";
                         break;
-                    case MeasurementTables.ACOUSTICMEASUREMENTGROUP:
+                    case MeasurementTables.AcousticMeasurementGroup:
                         query.CommandText = "SELECT ModifiedDate FROM AcousticMeasurementGroup WHERE AcousticMeasurementGroupId=@Id";
                         break;
                     default:
@@ -343,7 +340,7 @@ namespace ZenmeRex.DAL.Data.Default
 
             QueryDatabaseWithNewConnection(query =>
             {
-                query.Parameters.Add(new SQLiteParameter("@userId", userId));
+                query.Parameters.Add(new SQLiteParameter("@userID", userId));
                 query.Parameters.Add(new SQLiteParameter("@DataType", (int)syncStatusInfoDataType));
                 query.Parameters.Add(new SQLiteParameter("@taskType", (int)taskType));
                 query.Parameters.Add(new SQLiteParameter("@DataStatusType", (int)dataStatusType));
@@ -387,7 +384,7 @@ namespace ZenmeRex.DAL.Data.Default
         /// </summary>
         public LocalDataStatus RetrieveCnxLocalDataStatusByGroupIdHeaderIdDetailId(string groupid, string headerId, string detailId)
         {
-            int status = (int)LocalDataStatus.UnKnown;
+            int status = (int)LocalDataStatus.Clean;
             QueryDatabaseWithNewConnection(query =>
             {
                 query.Parameters.Add(new SQLiteParameter("@MeasurementGroupId", groupid));
@@ -545,7 +542,7 @@ namespace ZenmeRex.DAL.Data.Default
 
             QueryDatabaseWithNewConnection(query =>
             {
-                query.Parameters.Add(new SQLiteParameter("@DataStatusId", LocalDataStatus.FinishedTest));
+                query.Parameters.Add(new SQLiteParameter("@DataStatusId", LocalDataStatus.New));
                 query.Parameters.Add(new SQLiteParameter("@userId", userAccountId));
                 query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active)));
                 StringBuilder measurementsCountSql = new StringBuilder();
@@ -554,13 +551,13 @@ namespace ZenmeRex.DAL.Data.Default
                 // Acoustic data has its own group table, so the group name is overridden in that
                 // branch only.
                 string groupTableName =  "MeasurementGroups";
-                if (syncStatusInfoDataType == SyncStatusInfoDataType.MEASUREMENTS)
+                if (syncStatusInfoDataType == SyncStatusInfoDataType.ThermalImage)
                 {
                     detailsTableName = "MeasurementDetails";
-                } else if (syncStatusInfoDataType == SyncStatusInfoDataType.INSULATIONMEASUREMENTS)
+                } else if (syncStatusInfoDataType == SyncStatusInfoDataType.Cnx)
                 {
                     detailsTableName = "InsulationMeasurementDetail";
-                } else if (syncStatusInfoDataType == SyncStatusInfoDataType.ACOUSTICMEASUREMENTS)
+                } else if (syncStatusInfoDataType == SyncStatusInfoDataType.Acoustic)
                 {
                     detailsTableName = "AcousticMeasurementDetail";
                     groupTableName = "AcousticMeasurementGroup";
@@ -570,7 +567,7 @@ namespace ZenmeRex.DAL.Data.Default
                     // false.
                     return false;
                 }
-                if (syncStatusInfoDataType == SyncStatusInfoDataType.MEASUREMENTS || syncStatusInfoDataType == SyncStatusInfoDataType.INSULATIONMEASUREMENTS)
+                if (syncStatusInfoDataType == SyncStatusInfoDataType.ThermalImage || syncStatusInfoDataType == SyncStatusInfoDataType.Cnx)
                 {
                     // Table names are concatenated into the SQL, but they only ever come from the
                     // fixed literals above; the values themselves are passed as parameters.
@@ -579,7 +576,7 @@ namespace ZenmeRex.DAL.Data.Default
                                         "WHERE MH.UserAccountId=@userId and (MH.DataStatusId=@DataStatusId or MG.DataStatusId=@DataStatusId or MD.DataStatusId =@DataStatusId)");
                     measurementsCountSql.Append(" AND (MH.ObjectStatusId=@ObjectStatusId AND MD.ObjectStatusId=@ObjectStatusId AND MG.ObjectStatusId=@ObjectStatusId)");
                 }
-                else if (syncStatusInfoDataType == SyncStatusInfoDataType.ACOUSTICMEASUREMENTS)
+                else if (syncStatusInfoDataType == SyncStatusInfoDataType.Acoustic)
                 {
                     measurementsCountSql.Append("SELECT count(*) FROM " + detailsTableName + " MD JOIN " + groupTableName + " MG ON MG.AcousticMeasurementGroupId = MD.AcousticMeasurementGroupId " +
                     "WHERE MG.UserAccountId=@userId and MG.DataStatusId=@DataStatusId");
@@ -606,22 +603,22 @@ namespace ZenmeRex.DAL.Data.Default
 
             QueryDatabaseWithNewConnection(query =>
             {
-                query.Parameters.Add(new SQLiteParameter("@DataStatusId", LocalDataStatus.UnFinishedTest));
+                query.Parameters.Add(new SQLiteParameter("@DataStatusId", LocalDataStatus.Modified));
                 query.Parameters.Add(new SQLiteParameter("@userId", userAccountId));
                 query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active)));
                 StringBuilder measurementSql = new StringBuilder();
 
                 string detailsTableName;
                 string groupTableName = "MeasurementGroups";
-                if (syncStatusInfoDataType == SyncStatusInfoDataType.MEASUREMENTS)
+                if (syncStatusInfoDataType == SyncStatusInfoDataType.ThermalImage)
                 {
                     detailsTableName = "MeasurementDetails";
                 }
-                else if (syncStatusInfoDataType == SyncStatusInfoDataType.INSULATIONMEASUREMENTS)
+                else if (syncStatusInfoDataType == SyncStatusInfoDataType.Cnx)
                 {
                     detailsTableName = "InsulationMeasurementDetail";
                 }
-                else if (syncStatusInfoDataType == SyncStatusInfoDataType.ACOUSTICMEASUREMENTS)
+                else if (syncStatusInfoDataType == SyncStatusInfoDataType.Acoustic)
                 {
                     detailsTableName = "AcousticMeasurementDetail";
                     groupTableName = "AcousticMeasurementGroup";
@@ -631,14 +628,14 @@ namespace ZenmeRex.DAL.Data.Default
                     return false;
                 }
 
-                if (syncStatusInfoDataType == SyncStatusInfoDataType.MEASUREMENTS || syncStatusInfoDataType == SyncStatusInfoDataType.INSULATIONMEASUREMENTS)
+                if (syncStatusInfoDataType == SyncStatusInfoDataType.ThermalImage || syncStatusInfoDataType == SyncStatusInfoDataType.Cnx)
                 {
                     measurementSql.Append("SELECT count(*) FROM " + detailsTableName + " MD JOIN MeasurementHeaders MH ON MH.MeasurementHeaderId = MD.MeasurementHeaderId " +
                                         "JOIN MeasurementGroups MG ON MG.MeasurementGroupId = MH.MeasurementGroupId " +
                                         "WHERE MH.UserAccountId=@userId and (MH.DataStatusId=@DataStatusId or MG.DataStatusId=@DataStatusId or MD.DataStatusId =@DataStatusId)");
                     measurementSql.Append(" AND (MH.ObjectStatusId=@ObjectStatusId AND MD.ObjectStatusId=@ObjectStatusId AND MG.ObjectStatusId=@ObjectStatusId)");
                 }
-                else if (syncStatusInfoDataType == SyncStatusInfoDataType.ACOUSTICMEASUREMENTS)
+                else if (syncStatusInfoDataType == SyncStatusInfoDataType.Acoustic)
                 {
                     measurementSql.Append("SELECT count(*) FROM " + detailsTableName + " MD JOIN " + groupTableName + " MG ON MG.AcousticMeasurementGroupId = MD.AcousticMeasurementGroupId " +
                     "WHERE MG.UserAccountId=@userId and MG.DataStatusId=@DataStatusId");
@@ -662,7 +659,7 @@ namespace ZenmeRex.DAL.Data.Default
 
             QueryDatabaseWithNewConnection(query =>
             {
-                query.Parameters.Add(new SQLiteParameter("@DataStatusId", LocalDataStatus.FinishedTest));
+                query.Parameters.Add(new SQLiteParameter("@DataStatusId", LocalDataStatus.New));
                 query.Parameters.Add(new SQLiteParameter("@userId", userAccountId));
                 query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active)));
                 StringBuilder measurementsCountSql = new StringBuilder();

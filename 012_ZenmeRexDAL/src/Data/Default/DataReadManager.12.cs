@@ -10,39 +10,17 @@ using System.Text;
 using ZenmeRex.Utils;
 using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
-using ZenmeRex.ModelEntities.AssetModelEntities;
-using ZenmeRex.ModelEntities.AssetModelEntities.Interface;
-using ZenmeRex.ModelEntities.CloudConnectivity;
 using ZenmeRex.ModelEntities.CloudSyncronization;
 using ZenmeRex.ModelEntities.CnxModelEntities;
 using ZenmeRex.ModelEntities.CnxModelEntities.Interface;
 using ZenmeRex.ModelEntities.CnxModelEntities.Default;
-using ZenmeRex.ModelEntities.DataSelectionStatus;
-using ZenmeRex.ModelEntities.DataSelectionStatus.Default;
-using ZenmeRex.ModelEntities.DataSelectionStatus.Interface;
 using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.ModelEntities.Membership.Default;
-using ZenmeRex.ModelEntities.Membership.Interface;
 using ZenmeRex.ModelEntities.ReportGeneration.Default;
 using ZenmeRex.ModelEntities.ReportGeneration.MeasurementSelectionForReportGeneration.Default;
-using ZenmeRex.ModelEntities.ReportGeneration.MeasurementSelectionForReportGeneration.Interface;
-using ZenmeRex.ModelEntities.ReportGeneration.ReportFormat.Default;
-using ZenmeRex.ModelEntities.ReportGeneration.ReportFormat.Interface;
-using ZenmeRex.ModelEntities.ResistorDescriptor.Interface;
-using ZenmeRex.ModelEntities.ServerConnectivity;
-using ZenmeRex.ModelEntities.ServerConnectivity.Default;
-using ZenmeRex.ModelEntities.ServerConnectivity.Interface;
-using ZenmeRex.ModelEntities.Settings;
-using ZenmeRex.ModelEntities.Settings.Default;
-using ZenmeRex.ModelEntities.Settings.Interface;
-using ZenmeRex.ModelEntities.TemplateMeasurementSetup;
-using ZenmeRex.ModelEntities.TemplateMeasurementSetup.Default;
-using ZenmeRex.ModelEntities.TemplateMeasurementSetup.Interface;
-using ZenmeRex.ModelEntities.Thermography;
 
 using ZenmeRex.Language;
 using ZenmeRex.CommonServices.EnumMapping;
-using ZenmeRex.Utils.Defaults;
 
 namespace ZenmeRex.DAL.Data.Default
 {
@@ -75,7 +53,7 @@ namespace ZenmeRex.DAL.Data.Default
                     query.Parameters.Add(new SQLiteParameter("@DataStatusId", LocalDataStatus.Modified));
                     query.Parameters.Add(new SQLiteParameter("@userId", userAccountId));
                     query.Parameters.Add(new SQLiteParameter("@ObjectStatusId",
-                        _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.PendingInsert)));
+                        _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Pending)));
                 }
 
                 StringBuilder selectQueryStr = new StringBuilder();
@@ -555,7 +533,7 @@ SELECT Assets.AssetId,Assets.AdminDesc FROM ancestor_of_container, Assets
                 if (query.Parameters != null)
                 {
                     query.Parameters.Add(new SQLiteParameter("@ObjectStatusId",
-                        _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.PendingInsert)));
+                        _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Pending)));
                     query.Parameters.Add(new SQLiteParameter("@searchText", "%" + searchText + "%"));
                 }
 

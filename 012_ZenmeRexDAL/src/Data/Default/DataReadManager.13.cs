@@ -34,7 +34,7 @@ namespace ZenmeRex.DAL.Data.Default
                     {
                         coachmarkDetails.Add(Coachmarks.ConnectTool, SafelyGetBoolean(dbDataReader, "ConnectToolAction"));
                         coachmarkDetails.Add(Coachmarks.CreateReport, SafelyGetBoolean(dbDataReader, "CreateReportAction"));
-                        coachmarkDetails.Add(Coachmarks.DownloadMeasurement, SafelyGetBoolean(dbDataReader, "DownloadMeasurementAction"));
+                        coachmarkDetails.Add(Coachmarks.DownloadMeasurementFromTool, SafelyGetBoolean(dbDataReader, "DownloadMeasurementAction"));
                         coachmarkDetails.Add(Coachmarks.GroupActions, SafelyGetBoolean(dbDataReader, "GroupActionsAction"));
                         coachmarkDetails.Add(Coachmarks.ExplorerView, SafelyGetBoolean(dbDataReader, "ExplorerViewAction"));
                     }
@@ -73,10 +73,10 @@ namespace ZenmeRex.DAL.Data.Default
                 // Any sort order other than Ascending falls back to newest first.
                 switch (sortOrder)
                 {
-                    case SortType.Descending:
+                    case SortType.NewestToOldest:
                         stringBuilder.Append(" ORDER BY MD.CreatedDate desc");
                         break;
-                    case SortType.Ascending:
+                    case SortType.OldestToNewest:
                         stringBuilder.Append(" ORDER BY MD.CreatedDate");
                         break;
                     default:
@@ -131,10 +131,10 @@ namespace ZenmeRex.DAL.Data.Default
                 FormatMeasurementTypes(supportedMeasurementTypes, stringBuilder);
                 switch (sortOrder)
                 {
-                    case SortType.Descending:
+                    case SortType.NewestToOldest:
                         stringBuilder.Append(" ORDER BY MD.CreatedDate desc");
                         break;
-                    case SortType.Ascending:
+                    case SortType.OldestToNewest:
                         stringBuilder.Append(" ORDER BY MD.CreatedDate");
                         break;
                     default:
@@ -186,10 +186,10 @@ namespace ZenmeRex.DAL.Data.Default
                 stringBuilder.Append("SELECT MG.* FROM InsulationMeasurementDetail MD\r\n                      JOIN MeasurementHeaders MH ON MH.MeasurementHeaderId = MD.MeasurementHeaderId\r\n                      JOIN MeasurementGroups MG ON MG.MeasurementGroupId = MH.MeasurementGroupId\r\n                      JOIN CnxPrimaryMeasurement CPR ON CPR.CnxMeasurementDetailId = MD.ID\r\n                      WHERE \r\n                        MH.UserAccountId=@userId and (MH.DataStatusId=@DataStatusId AND MG.DataStatusId=@DataStatusId AND MD.DataStatusId =@DataStatusId) \r\n                        AND MD.UploadRetryCount <3 ");
                 switch (sortOrder)
                 {
-                    case SortType.Descending:
+                    case SortType.NewestToOldest:
                         stringBuilder.Append(" ORDER BY MD.CreatedDate desc");
                         break;
-                    case SortType.Ascending:
+                    case SortType.OldestToNewest:
                         stringBuilder.Append(" ORDER BY MD.CreatedDate");
                         break;
                     default:
@@ -243,7 +243,7 @@ namespace ZenmeRex.DAL.Data.Default
                     {
                         coachmarkDetailsCount.Add(Coachmarks.ConnectTool, SafelyGetInt(dbDataReader, "ConnectTool"));
                         coachmarkDetailsCount.Add(Coachmarks.CreateReport, SafelyGetInt(dbDataReader, "CreateReport"));
-                        coachmarkDetailsCount.Add(Coachmarks.DownloadMeasurement, SafelyGetInt(dbDataReader, "DownloadMeasurement"));
+                        coachmarkDetailsCount.Add(Coachmarks.DownloadMeasurementFromTool, SafelyGetInt(dbDataReader, "DownloadMeasurement"));
                         coachmarkDetailsCount.Add(Coachmarks.GroupActions, SafelyGetInt(dbDataReader, "GroupActions"));
                         coachmarkDetailsCount.Add(Coachmarks.ExplorerView, SafelyGetInt(dbDataReader, "ExplorerView"));
                     }
@@ -376,7 +376,7 @@ namespace ZenmeRex.DAL.Data.Default
             {
                 query.Parameters.Add(new SQLiteParameter("@path", path));
                 query.Parameters.Add(new SQLiteParameter("@ActiveStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active)));
-                query.Parameters.Add(new SQLiteParameter("@DeleteStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.InActive)));
+                query.Parameters.Add(new SQLiteParameter("@DeleteStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Inactive)));
                 // Deleted rows match whatever FcCloudMeasurement is, because AND binds tighter
                 // than OR; cloud rows match only while active.
                 query.CommandText = "SELECT MH.MeasurementGroupId, MH.MeasurementTypeId, MD.CaptureDate, MD.ModifiedDate, MD.Preview,\r\n                 MD.MeasurementDetailId, MD.OriginalName, MD.ModelName, MD.AssetId, MD.FcCloudMeasurement, \r\n                 TP.CelsiusPreview as CelsiusPreview,TP.FahrenheitPreview as FahrenheitPreview,TP.KelvinPreview as KelvinPreview,MD.MeasurementFilePath\r\n                FROM MeasurementDetails MD LEFT JOIN ThermalImagePreviewDetails TP ON TP.MeasurementDetailId = MD.MeasurementDetailId\r\n                JOIN MeasurementHeaders MH ON MH.MeasurementHeaderId = MD.MeasurementHeaderId\r\n                where MD.MeasurementFilePath=@path AND\r\n                ((MD.FcCloudMeasurement=0 AND MD.ObjectStatusId=@ActiveStatusId OR MD.ObjectStatusId=@DeleteStatusId)\r\n                OR(MD.FcCloudMeasurement=1 AND MD.ObjectStatusId = @ActiveStatusId))";
@@ -399,7 +399,7 @@ namespace ZenmeRex.DAL.Data.Default
             {
                 query.Parameters.Add(new SQLiteParameter("@LocalFilePath", path));
                 query.Parameters.Add(new SQLiteParameter("@ActiveStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active)));
-                query.Parameters.Add(new SQLiteParameter("@DeleteStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.InActive)));
+                query.Parameters.Add(new SQLiteParameter("@DeleteStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Inactive)));
                 // Same active or deleted rule as GetMeasurementData, but checked on the group's
                 // status, not the detail's.
                 query.CommandText = "SELECT AMG.AcousticMeasurementGroupId, AMG.MeasurementTypeId,AMD.Preview, AMD.AcousticMeasurementDetailId,AMD.ModelName,AMS.MeasurementName,AMS.SurveyDate FROM AcousticMeasurementDetail AMD JOIN AcousticMeasurementGroup AMG ON AMD.AcousticMeasurementGroupId = AMG.AcousticMeasurementGroupId  JOIN AcousticMeasurementSurvey AMS ON AMS.AcousticMeasurementDetailId=AMD.AcousticMeasurementDetailId where AMD.LocalFilePath=@LocalFilePath AND((AMD.FcCloudMeasurement=0 AND AMG.ObjectStatusId=@ActiveStatusId OR AMG.ObjectStatusId=@DeleteStatusId) OR(AMD.FcCloudMeasurement=1 AND AMG.ObjectStatusId = @ActiveStatusId))";
@@ -462,7 +462,7 @@ namespace ZenmeRex.DAL.Data.Default
             QueryDatabaseWithNewConnection(delegate (DbCommand query)
             {
                 query.Parameters.Add(new SQLiteParameter("@ActiveStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active)));
-                query.Parameters.Add(new SQLiteParameter("@DeleteStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.InActive)));
+                query.Parameters.Add(new SQLiteParameter("@DeleteStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Inactive)));
                 StringBuilder stringBuilder = new StringBuilder();
                 // Same status rule as the tile queries: local rows match when active or deleted,
                 // cloud rows only when active.

@@ -1,12 +1,11 @@
 using ZenmeRex.CommonServices.EnumMapping;
-using ZenmeRex.CommonServices.Generation.EntityGenerationServices;
-using ZenmeRex.DAL.Data.Interfaces;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.FileManagement.Default;
 using ZenmeRex.ModelEntities.FileManagement.Interface;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.ModelEntities.Measurements.Default;
-using ZenmeRex.ModelEntities.WorkOrder.Default;
+using ObjectStatus = ZenmeRex.ModelEntities.ObjectStatus;
+using MeasurementCategory = ZenmeRex.ModelEntities.MeasurementCategory;
 using ZenmeRex.Utils;
 using System;
 using System.IO;
@@ -15,12 +14,8 @@ using System.Data.Common;
 using System.Data.SQLite;
 using System.Linq;
 using System.Text;
-using ZenmeRex.DAL.DataManager;
 using ZenmeRex.Logger;
-using Catel.Reflection;
 using System.Data;
-using ZenmeRex.ModelEntities.Images.Default;
-using ZenmeRex.ModelEntities.Images.Interface;
 using System.Collections;
 using ZenmeRex.ModelEntities.ReportGeneration;
 using ZenmeRex.ModelEntities.DevExpressReports;
@@ -573,7 +568,7 @@ namespace ZenmeRex.DAL.Data.Default
                 {
                     // Dictionary.Add throws on a duplicate key. An id present in both tables, or
                     // repeated in one, raises an exception instead of being overwritten.
-                    mesurementInfo.Add(SafelyGetString(dataReader, "MeasurementDetailId", ""), MeasurementCategory.StandardMeasurement);
+                    mesurementInfo.Add(SafelyGetString(dataReader, "MeasurementDetailId", ""), MeasurementCategory.DiscreteMeasurement);
                 }
                 // The first reader is closed before the command runs again, because the command's
                 // connection is still in use while a reader is open.

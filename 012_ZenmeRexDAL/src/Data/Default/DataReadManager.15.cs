@@ -8,7 +8,6 @@ using System.Data.Common;
 using System.Data;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Assets;
-using ZenmeRex.ModelEntities.Assets.Default;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.Utils;
 using ZenmeRex.ModelEntities.CloudSyncronization;
@@ -17,14 +16,13 @@ using ZenmeRex.ModelEntities.CloudSyncronization.Default;
 using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.ModelEntities.Membership.Default;
 using ZenmeRex.ModelEntities.Measurements.Default;
+using ObjectStatus = ZenmeRex.ModelEntities.ObjectStatus;
 using ZenmeRex.Logger;
 using ZenmeRex.DAL.Data;
 using ZenmeRex.Base;
 using ZenmeRex.ModelEntities.AcousticMeasurements;
 using ZenmeRex.ModelEntities.AcousticMeasurements.Interface;
-using ZenmeRex.ModelEntities.AcousticMeasurements.Defaults;
 using ZenmeRex.ModelEntities.VirtualizationFramework;
-using ZenmeRex.ModelEntities.DocumentationView;
 using ZenmeRex.Services;
 using ZenmeRex.ModelEntities.VirtualizationFramework.Default;
 using ZenmeRex.Services.Utils;
@@ -286,10 +284,10 @@ namespace ZenmeRex.DAL.Data.Default
 
                         switch (sortOrder)
                         {
-                            case SortType.OldestFirst:
+                            case SortType.OldestToNewest:
                                 strBuilder.Append(@" ORDER BY MG.CreatedDate desc");
                                 break;
-                            case SortType.RecentFirst:
+                            case SortType.NewestToOldest:
                                 strBuilder.Append(@" ORDER BY MG.CreatedDate");
                                 break;
                             default:
@@ -346,10 +344,10 @@ namespace ZenmeRex.DAL.Data.Default
 
                         switch (sortOrder)
                         {
-                            case SortType.OldestFirst:
+                            case SortType.OldestToNewest:
                                 strBuilder.Append(@" ORDER BY MG.CreatedDate desc");
                                 break;
-                            case SortType.RecentFirst:
+                            case SortType.NewestToOldest:
                                 strBuilder.Append(@" ORDER BY MG.CreatedDate");
                                 break;
                             default:
@@ -762,7 +760,7 @@ namespace ZenmeRex.DAL.Data.Default
                     {
                         // The ids are formatted by FormatValues and placed straight into the IN
                         // list rather than bound as parameters.
-                        var value = measurementIds.ToList().FormatValues();
+                        var value = CommonUtils.FormatValues(measurementIds.ToList());
                         StringBuilder strBuilder = new StringBuilder();
                         // This counts only details with FcCloudMeasurement = 0, so ids that belong
                         // to cloud measurements or are not found add nothing to the count.

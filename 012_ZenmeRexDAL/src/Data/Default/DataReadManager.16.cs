@@ -5,31 +5,12 @@ using System.Data.SQLite;
 using System.Linq;
 using System.Text;
 using Catel;
-using ZenmeRex.DAL.Database;
-using ZenmeRex.DAL.Database.Data;
-using ZenmeRex.DAL.Database.Data.QueryProvider;
 using ZenmeRex.DevExpressTemplates;
-using ZenmeRex.DevExpress.Describability;
 using ZenmeRex.ModelEntities;
-using ZenmeRex.ModelEntities.AcousticMeasurementOrvieza;
-using ZenmeRex.ModelEntities.Asset;
-using ZenmeRex.ModelEntities.AssetCondition;
-using ZenmeRex.ModelEntities.AssetHealth;
-using ZenmeRex.ModelEntities.Equipment;
-using ZenmeRex.ModelEntities.ZenmeRex;
-using ZenmeRex.ModelEntities.SelmetraDirect;
-using ZenmeRex.ModelEntities.INFORM;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.ModelEntities.ReportGeneration.MeasurementSelectionForReportGeneration.Default;
-using ZenmeRex.ModelEntities.Sound;
-using ZenmeRex.ModelEntities.Space;
-using ZenmeRex.ModelEntities.Temperature;
-using ZenmeRex.ModelEntities.Torque;
-using ZenmeRex.ModelEntities.VibrationMeasurement;
 using ZenmeRex.ModelEntities.VirtualizationFramework;
 using ZenmeRex.Utils;
-using ZenmeRex.Utils.Discovery;
-using VeracodeAttributes;
 
 namespace ZenmeRex.DAL.Data.Default
 {

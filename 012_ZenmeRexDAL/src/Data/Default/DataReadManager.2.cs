@@ -1,51 +1,20 @@
 using System;
 using System.Data.Common;
 using System.Globalization;
-using ZenmeRex.BusinessLogic.Models.Enums.Survey;
-using ZenmeRex.CommonServices.DateUtils.Interface;
 using ZenmeRex.CommonServices.EnumMapping;
-using ZenmeRex.CommonServices.LanguageService.Interface;
-using ZenmeRex.CommonServices.PathResolver.Interface;
-using ZenmeRex.CommonServices.ServiceLocator.Interface;
-using ZenmeRex.CommonServices.UserProperties.Interface;
-using ZenmeRex.DAL.Data.DataProviders;
 using ZenmeRex.DAL.Data.Default;
-using ZenmeRex.DAL.Manager;
-using ZenmeRex.DAL.Properties;
-using ZenmeRex.DAL.Util;
 using ZenmeRex.Language;
 using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.AcousticMeasurements.Default;
 using ZenmeRex.ModelEntities.AcousticMeasurements.Interface;
-using ZenmeRex.ModelEntities.Asset;
-using ZenmeRex.ModelEntities.Asset.Path.Default;
-using ZenmeRex.ModelEntities.Asset.Path.Interface;
 using ZenmeRex.ModelEntities.CloudSyncronization;
 using ZenmeRex.ModelEntities.CloudSyncronization.Default;
-using ZenmeRex.ModelEntities.CloudSyncronization.Interface;
-using ZenmeRex.ModelEntities.DataManager.Parameter;
-using ZenmeRex.ModelEntities.Forms;
-using ZenmeRex.ModelEntities.Forms.Interface;
-using ZenmeRex.ModelEntities.Forms.V2;
-using ZenmeRex.ModelEntities.Forms.V2.Requests;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.ModelEntities.Measurements.Default;
 using ZenmeRex.ModelEntities.Measurements.DevExpressReports;
-using ZenmeRex.ModelEntities.Measurements.Interface;
-using ZenmeRex.ModelEntities.Profile;
-using ZenmeRex.ModelEntities.Profile.Interface;
-using ZenmeRex.ModelEntities.Projects;
-using ZenmeRex.ModelEntities.Projects.Interface;
-using ZenmeRex.ModelEntities.SurveyPointLocations;
-using ZenmeRex.ModelEntities.SurveyPointLocations.Interface;
 using ZenmeRex.ModelEntities.ThermalImaging.Plugin.Common;
-using ZenmeRex.ModelEntities.ThermalImaging.Plugin.Entities;
 using ZenmeRex.Utils;
-using ZenmeRex.Utils.CsvUtils;
-using IRListAccess;
-using Attribute = ZenmeRex.ModelEntities.Forms.Attribute;
-using DataType = ZenmeRex.ModelEntities.Attribute.DataType;
 
 namespace ZenmeRex.DAL.Data.Default;
 
@@ -356,7 +325,7 @@ public partial class DataReadManager : BaseDataReadManager, IDataReadManager
             masurementData.MeasuredCurrentUnit = SafelyGetString(reader, "CTR_Magnitude", "") + SafelyGetString(reader, "CTR_Unit", "");
             masurementData.ReadingTag = SafelyGetFileName(reader, "OriginalName", "");
             masurementData.TestDuration = SafelyGetString(reader, "TestDuration", "");
-            masurementData.MeasurementType = MeasurementTypeVariants.CombinedMeasurement;
+            masurementData.MeasurementType = MeasurementTypeVariants.Cnx;
             masurementData.ModelName = SafelyGetString(reader, "ModelName", "");
 
             //Asset Info

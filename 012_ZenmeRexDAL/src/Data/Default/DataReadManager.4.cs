@@ -6,8 +6,6 @@ using ZenmeRex.ModelEntities.FeatureToggle;
 using ZenmeRex.ModelEntities.FeatureToggle.Default;
 using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities.ReportGeneration;
-using ZenmeRex.ModelEntities.SubScriptionModels;
-using ZenmeRex.ModelEntities.UpdateStatus;
 using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.ModelEntities.Membership.Default;
 using ZenmeRex.ModelEntities.FenlaZaPatchModels.Interface;
@@ -27,7 +25,6 @@ using System.Text;
 using ZenmeRex.ModelEntities.ReportGeneration.MeasurementSelectionForReportGeneration.Default;
 using ZenmeRex.ModelEntities.CnxModelEntities.Default;
 using ZenmeRex.ModelEntities.CnxModelEntities.Interface;
-using ZenmeRex.ModelEntities.WorkAuthenticationForm;
 using ZenmeRex.ModelEntities.DevExpressReports;
 using ZenmeRex.ModelEntities.DevExpressReports.Interface;
 using ZenmeRex.Language;
@@ -35,8 +32,8 @@ using ZenmeRex.ModelEntities.CloudSyncronization;
 using ZenmeRex.ModelEntities.AcousticMeasurements.Interface;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.ModelEntities.Measurements.Default;
+using MeasurementCategory = ZenmeRex.ModelEntities.MeasurementCategory;
 using ZenmeRex.ModelEntities.BaseMeasurementData;
-using ZenmeRex.ModelEntities.AFMConfiguration;
 
 namespace ZenmeRex.DAL.Data.Default
 {
@@ -60,11 +57,11 @@ namespace ZenmeRex.DAL.Data.Default
             Feature feature = new Feature();
             if (reader != null && reader.HasRows)
             {
-                feature.FeatureDescription = SecurityUtils.Instance.Unprotect(SafelyGetString(reader, "FeatureDesc"), "<feature-toggle-key>", false);
-                feature.FeatureVersion = SecurityUtils.Instance.Unprotect(SafelyGetString(reader, "Version"), "<feature-toggle-key>", false);
+                feature.FeatureDescription = SecurityUtils.Instance.Unprotect(SafelyGetString(reader, "FeatureDesc"), "<feature-toggle-entropy>", false);
+                feature.FeatureVersion = SecurityUtils.Instance.Unprotect(SafelyGetString(reader, "Version"), "<feature-toggle-entropy>", false);
                 // The decrypted flag must be a "True"/"False" string. A null result converts to
                 // false, and any other text throws a FormatException.
-                feature.IsEnable = Convert.ToBoolean(SecurityUtils.Instance.Unprotect(SafelyGetString(reader, "FeatureActiveFlag"), "<feature-toggle-key>", false));
+                feature.IsEnable = Convert.ToBoolean(SecurityUtils.Instance.Unprotect(SafelyGetString(reader, "FeatureActiveFlag"), "<feature-toggle-entropy>", false));
                 // The numeric id is stored as its string form, for example 12 becomes "12".
                 feature.FeatureId = Convert.ToString(SafelyGetInt(reader, "FeatureToggleId"));
             }
@@ -384,7 +381,7 @@ namespace ZenmeRex.DAL.Data.Default
             ISyncStatusInformation acousticSyncStatusInformation = new SyncStatusInformation(
                                     SafelyGetInt(reader, "ID"),
                                     SafelyGetString(reader, "UserID"),
-                                    (SyncStatusInfoDataType)SafelyGetInt(reader, "DataType", (int)SyncStatusInfoDataType.AcousticMeasurementDetail),
+                                    (SyncStatusInfoDataType)SafelyGetInt(reader, "DataType", (int)SyncStatusInfoDataType.Acoustic),
                                     (TaskType)SafelyGetInt(reader, "TaskType"),
                                     (DataStatusType)SafelyGetInt(reader, "DataStatusType"));
             acousticSyncStatusInformation.CreatedTime = SafelyGetDateTime(reader, "CreatedTime", DateTime.MinValue);
@@ -407,7 +404,7 @@ namespace ZenmeRex.DAL.Data.Default
         {
             IAcousticMeasurementDetail acousticMeasurementDetail = new AcousticMeasurementDetail();
             acousticMeasurementDetail.MeasurementDetailId = SafelyGetString(reader, "AcousticMeasurementDetailId");
-            acousticMeasurementDetail.FcCloudMeasurement = (FcCloudMeasurement)SafelyGetInt(reader, "FcCloudMeasurement", (int)FcCloudMeasurement.NotSaved);
+            acousticMeasurementDetail.FcCloudMeasurement = (FcCloudMeasurement)SafelyGetInt(reader, "FcCloudMeasurement", (int)FcCloudMeasurement.No);
             acousticMeasurementDetail.ModelName = SafelyGetString(reader, "ModelName");
             acousticMeasurementDetail.LocalFilePath = SafelyGetString(reader, "LocalFilePath");
             acousticMeasurementDetail.Preview = DataManagerUtils.SafelyGetByteArray(reader, "Preview");
@@ -435,7 +432,7 @@ namespace ZenmeRex.DAL.Data.Default
             acousticMeasurementDetail.ObjectStatus = _enumMappingService.GuessObjectStatusFromId(acousticMeasurementDetail.ObjectStatusId);
             // A missing status is taken as Success.
             acousticMeasurementDetail.DataStatus = (LocalDataStatus)SafelyGetInt(reader, "MG_DataStatusId",
-                                                                                     (int)LocalDataStatus.Success);
+                                                                                     (int)LocalDataStatus.Clean);
             acousticMeasurementDetail.CaptureDate = SafelyGetDateTime(reader, "CaptureDate", DateTime.MinValue);
 
             return acousticMeasurementDetail;
@@ -452,7 +449,7 @@ namespace ZenmeRex.DAL.Data.Default
         private IMeasurementType ReadAcousticMeasurementType(DbDataReader reader)
         {
             IMeasurementType measurementType = new MeasurementType(SafelyGetString(reader, "MeasurementTypeId"), string.Empty, string.Empty, string.Empty, string.Empty);
-            measurementType.MeasurementCategory = MeasurementCategory.Acoustic;
+            measurementType.MeasurementCategory = MeasurementCategory.AcousticMeasurement;
             return measurementType;
         }
         /// -------------------------------------------------------------------------------------------------
@@ -492,7 +489,7 @@ namespace ZenmeRex.DAL.Data.Default
             acousticMeasGroup.ObjectStatusId = SafelyGetString(reader, "MG_ObjectStatusId");
             acousticMeasGroup.ObjectStatus = _enumMappingService.GuessObjectStatusFromId(acousticMeasGroup.ObjectStatusId);
             acousticMeasGroup.DataStatus = (LocalDataStatus)SafelyGetInt(reader, "MG_DataStatusId",
-                                                                                (int)LocalDataStatus.Success);
+                                                                                (int)LocalDataStatus.Clean);
             string assetId = SafelyGetString(reader, "AssetId", "");
             // The asset and container lookups run only when an asset id is present. Otherwise
             // AssetId and both descriptions stay at their defaults.

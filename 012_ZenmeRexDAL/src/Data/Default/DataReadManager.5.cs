@@ -8,29 +8,19 @@ using System.Text;
 using ZenmeRex.CommonServices.EnumMapping;
 using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
-using ZenmeRex.ModelEntities.Impactor;
-using ZenmeRex.ModelEntities.Impactor.Default;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.ModelEntities.Membership;
-using ZenmeRex.ModelEntities.Search;
 using ZenmeRex.ModelEntities.Membership.Default;
 using ZenmeRex.ModelEntities.Measurements.Default;
+using ObjectStatus = ZenmeRex.ModelEntities.ObjectStatus;
+using MeasurementCategory = ZenmeRex.ModelEntities.MeasurementCategory;
 using ZenmeRex.ModelEntities.VirtualizationFramework;
 using ZenmeRex.ModelEntities.ReportGeneration.MeasurementSelectionForReportGeneration.Default;
 using ZenmeRex.ModelEntities.ReportGeneration;
 using ZenmeRex.Services.Utils;
 using ZenmeRex.Utils;
-using ZenmeRex.ModelEntities.Calibration;
 using ZenmeRex.ModelEntities.ReportGeneration.Default;
 using ZenmeRex.ModelEntities.VirtualizationFramework.Default;
-using ZenmeRex.ModelEntities.SavedReports;
-using ZenmeRex.ModelEntities.SavedReports.Default;
-using ZenmeRex.ModelEntities.DataSync;
-using ZenmeRex.ModelEntities.DataSync.Default;
-using ZenmeRex.ModelEntities.Background;
-using ZenmeRex.ModelEntities.User;
-using ZenmeRex.Utils.Constants;
-using ZenmeRex.ModelEntities.User.Default;
 
 namespace ZenmeRex.DAL.Data.Default
 {
@@ -39,9 +29,8 @@ namespace ZenmeRex.DAL.Data.Default
     /// SQLite database. Every public read opens its own connection through
     /// QueryDatabaseWithNewConnection, so no call shares a connection or a reader with another.
     /// </summary>
-    public class DataReadManager : BaseDataReadManager, IDataReadManager
+    public partial class DataReadManager : BaseDataReadManager, IDataReadManager
     {
-        protected readonly IEnumMappingService _enumMappingService;
 
 
         /// <summary>
@@ -57,9 +46,7 @@ namespace ZenmeRex.DAL.Data.Default
                 User user = null;
                 QueryDatabaseWithNewConnection(query =>
                 {
-                    // SQLite matches parameter names without regard to case, so "@UserAccountId"
-                    // here binds to "@userAccountId" in the command text.
-                    query.Parameters.Add(new SQLiteParameter("@UserAccountId", userAccountId));
+                    query.Parameters.Add(new SQLiteParameter("@userAccountId", userAccountId));
                     query.CommandText = "SELECT * FROM Users WHERE UserAccountId=@userAccountId";
                     var reader = ExecuteReader(query);
                     while (reader.Read())
@@ -258,7 +245,7 @@ namespace ZenmeRex.DAL.Data.Default
             int countDetails = 0;
             QueryDatabaseWithNewConnection(query =>
             {
-                query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.ACTIVE)));
+                query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active)));
                 var sb = new StringBuilder();
 
                 sb.Append(@"SELECT Distinct Count(*) 
@@ -303,8 +290,8 @@ namespace ZenmeRex.DAL.Data.Default
             var temparatureUnit =
                 (model as MeasurementReportVirtualizationFrameworkModelEntity).SpecifiedTemparatureUnit;
             var sortOrder = model.SortType;
-            var startDate = model.StartDate;
-            var endDate = model.EndDate;           
+            var startDate = string.IsNullOrEmpty(model.StartDate) ? DateTime.MinValue : DateTime.Parse(model.StartDate);
+            var endDate = string.IsNullOrEmpty(model.EndDate) ? DateTime.MinValue : DateTime.Parse(model.EndDate);           
             // Detail rows are the UNION of three sources: MeasurementDetails,
             // InsulationMeasurementDetail and AcousticMeasurementDetail. All three SELECT lists
             // must keep the same column count and order, because UNION matches columns by
@@ -314,7 +301,7 @@ namespace ZenmeRex.DAL.Data.Default
             {
                 QueryDatabaseWithNewConnection(query =>
                 {
-                    query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.ACTIVE)));
+                    query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active)));
                     var sb = new StringBuilder();
 
                     // DisplayName is taken from the detail's name column for vibration, bearing
@@ -388,12 +375,12 @@ namespace ZenmeRex.DAL.Data.Default
                         foreach (var measType in measTypes)
                         {
                             ++index;
-                            sb.AppendFormat(measType.Equals(MeasurementCategory.EntirePlantAsset) ? "MH.MeasurementTypeId <> '{0}' and " :
+                            sb.AppendFormat(measType.Equals(MeasurementCategory.Unknown) ? "MH.MeasurementTypeId <> '{0}' and " :
                             "MH.MeasurementTypeId = '{0}' {1}", measType, index == measTypes.Count ? "" : " or ");
                         }
                         // Stethoscope measurements are excluded whenever a temperature unit is set
                         // or Vibration is among the requested types.
-                        sb.Append((temparatureUnit != TemparatureUnit.N_A || measTypes.Contains(MeasurementCategory.Vibration)) ? ")AND MH.MeasurementTypeId <> 'MeasurementStethoscope'" : ")");
+                        sb.Append((temparatureUnit != (TemparatureUnit)(-1) || measTypes.Contains(MeasurementCategory.Video.ToString())) ? ")AND MH.MeasurementTypeId <> 'MeasurementStethoscope'" : ")");
                     }
 
                     // Insulation rows fill columns that the table does not have with constants,
@@ -433,11 +420,11 @@ namespace ZenmeRex.DAL.Data.Default
                         foreach (var measType in measTypes)
                         {
                             ++index;
-                            sb.AppendFormat(measType.Equals(MeasurementCategory.EntirePlantAsset) ? "IMH.MeasurementTypeId <> '{0}' and " :
+                            sb.AppendFormat(measType.Equals(MeasurementCategory.Unknown) ? "IMH.MeasurementTypeId <> '{0}' and " :
                             "IMH.MeasurementTypeId = '{0}' {1}", measType, index == measTypes.Count ? "" : " or ");
                         }
-                        sb.Append((temparatureUnit != TemparatureUnit.N_A ||
-                                   measTypes.Contains(MeasurementCategory.Vibration))
+                        sb.Append((temparatureUnit != (TemparatureUnit)(-1) ||
+                                   measTypes.Contains(MeasurementCategory.Video.ToString()))
                             ? ")AND IMH.MeasurementTypeId <> 'MeasurementStethoscope'"
                             : ")");
                     }
@@ -478,7 +465,7 @@ namespace ZenmeRex.DAL.Data.Default
                         foreach (var measType in measTypes)
                         {
                             ++index;
-                            sb.AppendFormat(measType.Equals(MeasurementCategory.EntirePlantAsset) ? "AMG.MeasurementTypeId <> '{0}' and " :
+                            sb.AppendFormat(measType.Equals(MeasurementCategory.Unknown) ? "AMG.MeasurementTypeId <> '{0}' and " :
                             "AMG.MeasurementTypeId = '{0}' {1}", measType, index == measTypes.Count ? "" : " or ");
                         }
                         sb.Append(")");
@@ -505,7 +492,7 @@ namespace ZenmeRex.DAL.Data.Default
                 // deleted and is not a preview.
                 QueryDatabaseWithNewConnection(query =>
                 {
-                    query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.ACTIVE)));
+                    query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active)));
 
                     var sb = new StringBuilder();
                     // DISTINCT collapses the one-row-per-header result of the join down to one row
@@ -566,7 +553,7 @@ namespace ZenmeRex.DAL.Data.Default
                         foreach (var measType in measTypes)
                         {
                             ++index;
-                            if (measType.Equals(MeasurementCategory.EntirePlantAsset))
+                            if (measType.Equals(MeasurementCategory.Unknown))
                             {
                                 break;
                             }
@@ -663,7 +650,7 @@ namespace ZenmeRex.DAL.Data.Default
             IList<string> measurementDetailIds = new List<string>();
             QueryDatabaseWithNewConnection(query =>
             {
-                query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.ACTIVE)));
+                query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active)));
                 query.Parameters.Add(new SQLiteParameter("@searchText", "%" + searchText + "%"));
                 // The trailing % makes modifiedDate a prefix match against the text produced by
                 // datetime(...,'localtime'), which has the form "YYYY-MM-DD HH:MM:SS".
@@ -871,7 +858,7 @@ namespace ZenmeRex.DAL.Data.Default
             IList<IMeasurement> mGs = new List<IMeasurement>();
             QueryDatabaseWithNewConnection(query =>
             {
-                query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.ACTIVE)));
+                query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active)));
                 query.Parameters.Add(new SQLiteParameter("@measGroupId", measGroupId));
                 query.Parameters.Add(new SQLiteParameter("@searchText", "%" + searchText + "%"));
                 // Both paging values are sent as Int16. The parameters are bound positionally to
@@ -915,14 +902,14 @@ namespace ZenmeRex.DAL.Data.Default
                     sb.AppendFormat(" AND MD.OriginalName like @searchText or MD.Severity like @searchText");
                 }
                 sb.Append(" GROUP BY MG.MeasurementGroupId");
-                // SortType.Ascending and the default both order newest first. Descending orders
+                // SortType.OldestToNewest and the default both order newest first. Descending orders
                 // oldest first.
                 switch (sortOrder)
                 {
-                    case SortType.Ascending:
+                    case SortType.OldestToNewest:
                         sb.Append(" ORDER BY MD.CreatedDate desc");
                         break;
-                    case SortType.Descending:
+                    case SortType.NewestToOldest:
                         sb.Append(" ORDER BY MD.CreatedDate");
                         break;
                     default:
@@ -961,7 +948,7 @@ namespace ZenmeRex.DAL.Data.Default
                 // _enumMappingService.
                 query.Parameters.Add(new SQLiteParameter("@DataStatusId", status));
                 query.Parameters.Add(new SQLiteParameter("@userId", userAccountId));
-                query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.ACTIVE)));
+                query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active)));
                 query.Parameters.Add(new SQLiteParameter("@measGroupId", measGroupId));
                 query.Parameters.Add(new SQLiteParameter("@fromRecord")
                 {
@@ -992,10 +979,10 @@ namespace ZenmeRex.DAL.Data.Default
                 sb.Append(" GROUP BY MG.MeasurementGroupId");
                 switch (sortOrder)
                 {
-                    case SortType.Ascending:
+                    case SortType.OldestToNewest:
                         sb.Append(" ORDER BY MD.CreatedDate desc");
                         break;
-                    case SortType.Descending:
+                    case SortType.NewestToOldest:
                         sb.Append(" ORDER BY MD.CreatedDate");
                         break;
                     default:

@@ -8,10 +8,8 @@ using System.Text;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.ModelEntities.Assets;
-using ZenmeRex.ModelEntities.Network;
 using ZenmeRex.ModelEntities.ReportGeneration;
 using System.Xml.Linq;
-using ZenmeRex.ModelEntities.Notes.ThermalImages;
 using ZenmeRex.ModelEntities.Measurements.DevExpressReports;
 using ZenmeRex.CommonServices.EnumMapping;
 using ZenmeRex.Logger;
@@ -87,7 +85,7 @@ namespace ZenmeRex.DAL.Data.Default
             QueryDatabaseWithNewConnection(query =>
             {
                 query.Parameters.Add(new SQLiteParameter("@userId", userAccountId));
-                query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Dirty)));
+                query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Pending)));
                 // Both paging values are bound as Int16. SQLite's LIMIT offset,count takes the
                 // offset first and the row count second, so @fromRecord is the number of rows to
                 // skip and @toRecord is the page size. For example, startElement 40 and pageSize

@@ -3,19 +3,18 @@ using System.Collections.Generic;
 using System.Data.Common;
 using System.Data.SQLite;
 using ZenmeRex.DAL.Interface;
-using ZenmeRex.DAL.SQLite;
 using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.FeatureToggle;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.ModelEntities.Measurements.Default;
+using ObjectStatus = ZenmeRex.ModelEntities.ObjectStatus;
 using ZenmeRex.Services.Utils;
 using ZenmeRex.Utils;
 using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.CommonServices.EnumMapping;
 using System.IO;
 using ZenmeRex.ModelEntities.Measurements.DevExpressReports;
-using ZenmeRex.Utils.Helpers;
 
 namespace ZenmeRex.DAL.Data.Default
 {
@@ -134,7 +133,7 @@ namespace ZenmeRex.DAL.Data.Default
                     // time.
                     textNoteData.ModifiedDate = SafelyGetDateTime(reader, "ModifiedDate", DateTime.MinValue).ToLocalTime();
                     // Full names are stored protected and are unprotected here before display.
-                    textNoteData.CreatedByName = SecurityUtils.Instance.Unprotect(SafelyGetString(reader, "FullName"), "", isNModMigration: false);
+                    textNoteData.CreatedByName = SecurityUtils.Instance.Unprotect(SafelyGetString(reader, "FullName"), "", false);
                     result.Add(textNoteData);
                 }
                 return true;
@@ -163,7 +162,7 @@ namespace ZenmeRex.DAL.Data.Default
                     textNoteData.Note = SafelyGetString(reader, "TextNote");
                     var userAccountId = SafelyGetString(reader, "CreatedBy");
                     textNoteData.ModifiedDate = SafelyGetDateTime(reader, "ModifiedDate", DateTime.MinValue).ToLocalTime();
-                    textNoteData.CreatedByName = SecurityUtils.Instance.Unprotect(SafelyGetString(reader, "FullName"), "", isNModMigration: false);
+                    textNoteData.CreatedByName = SecurityUtils.Instance.Unprotect(SafelyGetString(reader, "FullName"), "", false);
                     result.Add(textNoteData);
                 }
                 return true;
@@ -302,7 +301,7 @@ namespace ZenmeRex.DAL.Data.Default
 
                     while (reader.Read())
                     {
-                        var usernameBuffer = SecurityUtils.Instance.Unprotect(reader.GetString(reader.GetOrdinal("Username")), string.Empty, isNModMigration: false);
+                        var usernameBuffer = SecurityUtils.Instance.Unprotect(reader.GetString(reader.GetOrdinal("Username")), string.Empty, false);
                         if (usernameBuffer.Equals(email, StringComparison.InvariantCultureIgnoreCase))
                         {
                             userId = reader.GetString(reader.GetOrdinal("UserAccountId"));

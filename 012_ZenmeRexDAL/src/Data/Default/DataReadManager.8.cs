@@ -10,9 +10,9 @@ using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.BaseMeasurementData;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.ModelEntities.Measurements.Default;
+using ObjectStatus = ZenmeRex.ModelEntities.ObjectStatus;
 using ZenmeRex.ModelEntities.ReportGeneration.MeasurementSelectionForReportGeneration;
 using ZenmeRex.ModelEntities.ReportGeneration.MeasurementSelectionForReportGeneration.Default;
-using ZenmeRex.ModelEntities.Session;
 using ZenmeRex.Utils;
 
 namespace ZenmeRex.DAL.Data.Default

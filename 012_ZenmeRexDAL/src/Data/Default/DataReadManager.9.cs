@@ -10,20 +10,12 @@ using System.Data;
 using System.Data.Common;
 using ZenmeRex.ModelEntities.CloudSyncronization;
 using System.Linq;
-using ZenmeRex.ModelEntities.Account.Default;
-using ZenmeRex.ModelEntities.Transfer.Default;
 using System.Windows;
-using ZenmeRex.DAL.Data.DU3400;
 using ZenmeRex.ModelEntities.Assets;
-using ZenmeRex.ModelEntities.Assets.Default;
-using ZenmeRex.ModelEntities.Tagging;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.ModelEntities.Measurements.Default;
-using ZenmeRex.CommonServices.EnumMapping.Default;
-using ZenmeRex.ModelEntities.Measurements.SafetyCheck.Default;
+using ObjectStatus = ZenmeRex.ModelEntities.ObjectStatus;
 using ZenmeRex.CommonServices.EnumMapping;
-using ZenmeRex.ModelEntities.CloudEdit;
-using ZenmeRex.ModelEntities.CloudEdit.Default;
 
 namespace ZenmeRex.DAL.Data.Default
 {
@@ -40,7 +32,7 @@ namespace ZenmeRex.DAL.Data.Default
             {
                 // All three tables in the thermal and insulation branches must carry the Local
                 // status to be returned.
-                query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", this._enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Local)));
+                query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", this._enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active)));
                 // The search text is wrapped in % for a contains match. The parameter is always
                 // added, but it is only referenced in the SQL when searchText is non-empty.
                 query.Parameters.Add(new SQLiteParameter("@searchText", "%" + searchText + "%"));
@@ -159,7 +151,7 @@ namespace ZenmeRex.DAL.Data.Default
             IList<KeyValuePair<string, string>> measurementDetailIds = new List<KeyValuePair<string, string>>();
             this.QueryDatabaseWithNewConnection(query =>
             {
-                query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", this._enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Local)));
+                query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", this._enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active)));
                 query.Parameters.Add(new SQLiteParameter("@searchText", "%" + searchText + "%"));
                 StringBuilder stb = new StringBuilder();
                 stb.Append("SELECT MD.MeasurementDetailId,  MH.MeasurementTypeId FROM MeasurementDetails MD\r\n                      JOIN MeasurementHeaders MH ON MH.MeasurementHeaderId = MD.MeasurementHeaderId\r\n                      JOIN MeasurementGroups MG ON MG.MeasurementGroupId = MH.MeasurementGroupId WHERE ");
@@ -267,7 +259,7 @@ namespace ZenmeRex.DAL.Data.Default
             IList<KeyValuePair<string, string>> measurementDetailIds = new List<KeyValuePair<string, string>>();
             this.QueryDatabaseWithNewConnection(query =>
             {
-                query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", this._enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Local)));
+                query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", this._enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active)));
                 query.Parameters.Add(new SQLiteParameter("@searchText", "%" + searchText + "%"));
                 StringBuilder stb = new StringBuilder();
                 // Thermal rows must have FcCloudMeasurement equal to '1'. The insulation branch
@@ -393,7 +385,7 @@ namespace ZenmeRex.DAL.Data.Default
             IList<string> measurementDetailIds = new List<string>();
             this.QueryDatabaseWithNewConnection(query =>
             {
-                query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", this._enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Local)));
+                query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", this._enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active)));
                 query.Parameters.Add(new SQLiteParameter("@searchText", "%" + searchText + "%"));
                 query.Parameters.Add(new SQLiteParameter("@modifiedDate", modifiedDate + "%"));
                 StringBuilder stb = new StringBuilder();
@@ -469,14 +461,14 @@ namespace ZenmeRex.DAL.Data.Default
                     IMeasurementDetail measurementDetail = ReadMeasurementDetail(reader);
                     // Any unit other than Celsius or Fahrenheit falls through to the Kelvin
                     // preview.
-                    if (temparatureUnit == TemparatureUnit.CELSUIS)
+                    if (temparatureUnit == TemparatureUnit.CELSIUS)
                     {
                         // SafelyGetByteArray reads the preview column by name, so the alias in the
                         // SELECT must stay the same.
                         measurementDetail.Preview = GetImageFromPreviewBytes(DataManagerUtils.SafelyGetByteArray(reader, "CelsiusPreview"));
 
                     }
-                    else if (temparatureUnit == TemparatureUnit.FARENHIET)
+                    else if (temparatureUnit == TemparatureUnit.FAHRENHEIT)
                     {
                         measurementDetail.Preview = GetImageFromPreviewBytes(DataManagerUtils.SafelyGetByteArray(reader, "FahrenheitPreview"));
 

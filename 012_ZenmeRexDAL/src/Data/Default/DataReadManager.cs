@@ -13,7 +13,6 @@ using ZenmeRex.Utils;
 using ZenmeRex.Language;
 using ZenmeRex.ModelEntities.AcousticMeasurements.Default;
 using ZenmeRex.ModelEntities.AcousticMeasurements.Interface;
-using ZenmeRex.DAL.Helper;
 
 namespace ZenmeRex.DAL.Data.Default
 {
@@ -176,7 +175,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
 
             // Acoustic rows also end up tagged thermal here.
-            measurementData.MeasurementType = MeasurementTypeVariants.thermal;
+            measurementData.MeasurementType = MeasurementTypeVariants.Thermal;
             FillAssetInfoForReportMeasurementSelectionPage(measurementData, reader);
             return measurementData;
         }
@@ -228,7 +227,7 @@ namespace ZenmeRex.DAL.Data.Default
                 measurementData.Preview = DataManagerUtils.SafelyGetByteArray(reader, "Preview");
             }
 
-            measurementData.MeasurementType = MeasurementTypeVariants.thermal;
+            measurementData.MeasurementType = MeasurementTypeVariants.Thermal;
             return measurementData;
         }
 
@@ -255,7 +254,7 @@ namespace ZenmeRex.DAL.Data.Default
                 result.MeasuredCurrentUnit = SafelyGetString(reader, "CTR_Magnitude", "") + SafelyGetString(reader, "CTR_Unit", "");
                 result.ReadingTag = SafelyGetFileName(reader, "OriginalName", "");
                 result.TestDuration = SafelyGetString(reader, "TestDuration", "");
-                result.MeasurementType = MeasurementTypeVariants.eevee;
+                result.MeasurementType = MeasurementTypeVariants.Cnx;
                 result.ModelName = SafelyGetString(reader, "ModelName", "");
                 FillAssetInfoForReportMeasurementSelectionPage(result, reader);
                 return result;
@@ -369,7 +368,7 @@ namespace ZenmeRex.DAL.Data.Default
                     Preview = DataManagerUtils.SafelyGetByteArray(reader, "Preview"),
                     MeasurementFileName = SafelyGetFileName(reader, "OriginalName", ""),
                     ModelName = SafelyGetString(reader, "ModelName"),
-                    MeasurementType = MeasurementTypeVariants.acoustic,
+                    MeasurementType = MeasurementTypeVariants.Acoustic,
                     FcCloudMeasurement = (FcCloudMeasurement)SafelyGetInt(reader, "FcCloudMeasurement", 0)
                 };
                 // The stored asset and container descriptions are copied as they are, and the
@@ -452,7 +451,7 @@ namespace ZenmeRex.DAL.Data.Default
                 DateCaptured = SafelyGetLocalDateTime(reader, "SurveyDate", DateTime.MinValue),
                 MeasurementFileName = reader.GetString(reader.GetOrdinal("MeasurementName")),
                 MeasurementTypeId = reader.GetString(reader.GetOrdinal("MeasurementTypeId")),
-                MeasurementType = MeasurementTypeVariants.acoustic,
+                MeasurementType = MeasurementTypeVariants.Acoustic,
                 MeasurementDetailId = reader.GetString(reader.GetOrdinal("AcousticMeasurementDetailId")),
                 Preview = DataManagerUtils.SafelyGetByteArray(reader, "Preview"),
                 ModelName = SafelyGetString(reader, "ModelName")

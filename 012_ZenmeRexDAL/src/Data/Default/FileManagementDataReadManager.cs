@@ -5,7 +5,6 @@ using System.Data.SQLite;
 using System.IO;
 using ZenmeRex.CommonServices.EnumMapping;
 using ZenmeRex.ModelEntities.CloudSyncronization.Default;
-using ZenmeRex.ModelEntities.CloudSyncronization.Interface;
 using ZenmeRex.ModelEntities.FileManagement.Default;
 using ZenmeRex.ModelEntities.FileManagement.Interface;
 using ZenmeRex.ModelEntities.Membership;

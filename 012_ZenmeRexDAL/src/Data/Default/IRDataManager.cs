@@ -32,7 +32,7 @@ namespace ZenmeRex.DAL.Data.Default
             {
                 query.Parameters.Add(new SQLiteParameter("@Id", inspectionId));
                 query.Parameters.Add(new SQLiteParameter("@ModifiedDate", DateTime.UtcNow));
-                query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", _iNAMarkForDeletion));
+                query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", vm));
                 query.Parameters.Add(new SQLiteParameter("@DataStatusId", 1));//Modified DataStatus to '1'
                 query.Parameters.Add(new SQLiteParameter("@ModifiedBy", modifiedBy));
 

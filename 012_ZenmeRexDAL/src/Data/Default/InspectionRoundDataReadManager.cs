@@ -80,7 +80,7 @@ namespace ZenmeRex.DAL.Data.Default
                     break;
                 }
 
-                testPoint = new IRTestPoint(assetId, SafelyGetString(reader, "AdminDesc", string.Empty));
+                testPoint = new IRTestPoint(assetId, SafelyGetString(reader, "AdminDesc", string.Empty), false);
                 break;
             }
             reader.Close();

@@ -203,7 +203,7 @@ namespace ZenmeRex.DAL.Data.Default
 			return QueryDatabase(cmd, delegate (DbCommand query)
 			{
 				query.Parameters.Add(new SQLiteParameter("@dataStatusId", (int) dataStatus));
-				query.Parameters.Add(new SQLiteParameter("@reportId", reportId));
+				query.Parameters.Add(new SQLiteParameter("@ReportId", reportId));
 				query.CommandText = @"UPDATE Report SET DataStatusId = @dataStatusId WHERE ReportId = @ReportId";
 				return query.ExecuteNonQuery() > 0;
 			});

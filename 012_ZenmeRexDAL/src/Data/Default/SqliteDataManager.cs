@@ -8,7 +8,7 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using ZenmeRex.Utils;
-using ZenmeRex.Logger.SyneNix;
+using ZenmeRex.Logger;
 
 namespace ZenmeRex.DAL.Data.Default
 {

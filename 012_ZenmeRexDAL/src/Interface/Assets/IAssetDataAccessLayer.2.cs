@@ -10,6 +10,9 @@ using ZenmeRex.Utils;
 
 namespace ZenmeRex.DAL.Interface.Assets
 {
+    // An older copy of IAssetDataAccessLayer (IAssetDataAccessLayer.cs is the fuller one, which
+    // also holds GetUpdatedAssetListOffset); kept out of the build. IAssetSyncStatusInfoDal below is built.
+#if OLDER_ASSET_DAL_INTERFACE
     /// <summary>
     /// IAssetDataAccessLayer
     /// </summary>
@@ -809,6 +812,7 @@ namespace ZenmeRex.DAL.Interface.Assets
         /// <returns>Returns true if asset name,asset type updates successfully</returns>
         bool UpdateAssetNameAndType(string name, string assetTypeId, string assetId);
     }
+#endif
 
     /// <summary>
     /// IAssetSyncStatusInfoDAL

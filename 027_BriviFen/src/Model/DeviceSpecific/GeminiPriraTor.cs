@@ -6,9 +6,8 @@ using Newtonsoft.Json;
 using System;
 using BriviFen.FileSystems;
 using BriviFen.Model.Files;
-using BriviFen.Firmware;
 using static BriviFen.Locator.AppServiceLocator;
-using BriviFen.Models.CameraEngines;
+using Selmetra.Thermography.SmartView.GeminiPlugIn;
 using Unity.Resolution;
 using System.Linq;
 using BriviFen.Models;
@@ -315,6 +314,7 @@ namespace BriviFen.Model.DeviceSpecific
         protected override Task UpdateFirmwareForTool(CancellationToken cancelToken, Action<long, long, int> downlodProgressDlgt)
         {
             _camera = new GeminiCamera();
+            _camera.Open(new SsdpDevice { Location = new Uri(Address).Host });
             ShowAndConfirmFirmwareDownload(_firmwareBinaryFilename, _geminiUpdateLocations);
             return Task.FromResult(0);
         }
@@ -366,9 +366,9 @@ namespace BriviFen.Model.DeviceSpecific
 
             // Begin the firmware upgrade with the factory
 
-            _fwUpdater = new FirmwareUpdater(_deviceType, _zipFilestream,null);
+            _fwUpdater = new FirmwareUpdater((GeminiCamera.CoreLibrary_DeviceType)_deviceType, _camera.GetHWConfigFullString(), _zipFilestream,null);
 
-            _fwUpdater.UpdateCamera_Rev3(_camera, true, ((PriraTor)_priraTor).Address);
+            _fwUpdater.UpdateCamera_Rev3(_camera, true, new FirmwareUploader());
                 
             
             // Finished. The user can watch the progress bar at the bottom of the
