@@ -1219,7 +1219,8 @@ namespace ZenmeRex.Utils
         /// Represents if user wants apply the report settings or not
         /// </summary>
         [ResourceValue("APPLY_REPORT_SETTINGS")]
-        ApplyReportSettings
+        ApplyReportSettings,
+        MetaData
     }
 
     /// <summary>
@@ -1455,7 +1456,10 @@ namespace ZenmeRex.Utils
         /// <summary>
         /// Represents measurement is installed sucessfully.
         /// </summary>
-        Installed
+        Installed,
+        Started,
+        Interrupted,
+        NotCompleted
     }
 
     /// <summary>

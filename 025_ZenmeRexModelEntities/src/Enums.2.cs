@@ -66,7 +66,11 @@ namespace ZenmeRex.ModelEntities
         [ResourceValue("NONTHERMALVIDEO")]
         NonThermalVideo,
         [ResourceValue("ACOUSTICMEASUREMENTS")]
-        AcousticMeasurement
+        AcousticMeasurement,
+        Resistance,
+        Document,
+        HistoryToolsnDevices,
+        Rotating
     }
 
     public enum RegistrationResult

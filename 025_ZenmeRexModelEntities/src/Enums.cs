@@ -311,7 +311,8 @@ namespace ZenmeRex.ModelEntities
         FIRMWARE_UPDATE,
         CREATE_THERMAL_REPORT,
         SAVE_REPORT,
-        SAVE_EXISTING_REPORT
+        SAVE_EXISTING_REPORT,
+        LogLatest
     }
 
     public enum MeasurementAlreadyExistsCommand

@@ -8,6 +8,8 @@ namespace ZenmeRex.ModelEntities.CloudSyncronization
         None = 0,
         ThermalImage = 1,
         Cnx = 2,
-        Acoustic = 3
+        Acoustic = 3,
+        Asset = 4,
+        AssetContainer = 5
     }
 }

@@ -31,6 +31,20 @@ namespace ZenmeRex.ModelEntities.ReportGeneration
         [ResourceValue("COMPARISON_REPORT")] DevExpress_COMPARISON_REPORT = 12,
         [ResourceValue("BASIC")] NonDevExpress_BASIC = 13,
         [ResourceValue("THERMAL")] NonDevExpress_THERMAL = 14,
-        [ResourceValue("ASSET_REPORT")] NonDevExpress_ASSET_REPORT = 15
+        [ResourceValue("ASSET_REPORT")] NonDevExpress_ASSET_REPORT = 15,
+        Leakq,
+        MultiTspThermalReport,
+        MultiDispThermalReport,
+        VoltageDropSummary,
+        TestResults,
+        PowerQualityReport,
+        PowerQualityDocumentation,
+        OhmCalculationDocumentation,
+        NetraterDocumentation,
+        DrmlDocumentation,
+        BacTestingDocumentation,
+        IRAreaReportDocReport,
+        EeveTestResults,
+        DNVoltageTestResults
     }
 }

@@ -23,5 +23,10 @@ namespace ZenmeRex.ModelEntities.ReportGeneration
         [ResourceValue("DEFAULT_NON_THERMAL")] BASIC_NON_THERMAL = 6,
         [ResourceValue("DEFAULT_ACOUSTIC")] BASIC_ACOUSTIC = 7,
         [ResourceValue("COMPARISON_REPORT")] COMPARISON_REPORT = 8,
+        SpecificRowsAndObjectsTemplate,
+        OhmTemplate,
+        NetraterTemplate,
+        IrTemplate,
+        DrmlTemplate
     }
 }

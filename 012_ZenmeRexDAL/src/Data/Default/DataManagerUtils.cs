@@ -13,7 +13,7 @@ namespace ZenmeRex.DAL.Data.Default
     {
         #region Get Data From Reader
 
-        public static String SafelyGetString(DbDataReader reader, String columnName, string defaultValue = null)
+        public static String SafelyGetString(this DbDataReader reader, String columnName, string defaultValue = null)
         {
             return reader.IsDBNull(reader.GetOrdinal(columnName)) ? defaultValue : reader.GetString(reader.GetOrdinal(columnName));
         }
@@ -34,7 +34,7 @@ namespace ZenmeRex.DAL.Data.Default
             return reader.IsDBNull(reader.GetOrdinal(columnName)) ? defaultValue : reader.GetDateTime(reader.GetOrdinal(columnName));
         }
 
-        public static int SafelyGetInt(DbDataReader reader, String columnName, Int32 defaultValue = 0)
+        public static int SafelyGetInt(this DbDataReader reader, String columnName, Int32 defaultValue = 0)
         {
             return reader.IsDBNull(reader.GetOrdinal(columnName)) ? defaultValue : reader.GetInt32(reader.GetOrdinal(columnName));
         }
@@ -44,7 +44,7 @@ namespace ZenmeRex.DAL.Data.Default
             return reader.IsDBNull(reader.GetOrdinal(columnName)) ? defaultValue : reader.GetInt32(reader.GetOrdinal(columnName));
         }
 
-        public static byte[] SafelyGetByteArray(DbDataReader reader, String columnName)
+        public static byte[] SafelyGetByteArray(this DbDataReader reader, String columnName)
         {
             // A DBNull field gives an empty array, never null. SafelyGetImage depends on this when
             // it checks the length.
@@ -67,7 +67,7 @@ namespace ZenmeRex.DAL.Data.Default
         /// <summary>
         /// There is no optional default, so every caller must choose what a DBNull flag means.
         /// </summary>
-        public static Boolean SafelyGetBoolean(DbDataReader reader, String columnName, Boolean defaultValue)
+        public static Boolean SafelyGetBoolean(this DbDataReader reader, String columnName, Boolean defaultValue)
         {
             return reader.IsDBNull(reader.GetOrdinal(columnName)) ? defaultValue : reader.GetBoolean(reader.GetOrdinal(columnName));
         }

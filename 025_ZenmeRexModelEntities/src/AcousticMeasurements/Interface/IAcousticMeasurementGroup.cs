@@ -8,7 +8,7 @@ namespace ZenmeRex.ModelEntities.AcousticMeasurements.Interface
     /// Groups one acoustic measurement detail with its notes. Each note list is read-only, and its
     /// matching Count gives the number of items. The Add methods take a batch and return an int.
     /// </summary>
-    public interface IAcousticMeasurementGroup : IBaseMeasurementGroup, IZenmeRexBaseData
+    public interface IAcousticMeasurementGroup : IBaseMeasurementGroup, IZenmeRexBaseData, System.IDisposable
     {
         string UserAccountId { get; set; }
         IMeasurementType MeasurementType { get; set; }
