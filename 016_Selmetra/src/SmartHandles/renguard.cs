@@ -168,6 +168,7 @@ namespace SmartHandles
 		}
 
 		public Selmetra.Thermography.LibSupport1.MemoryBlock GetBlock() { return m_handle; }
+		public Selmetra.Thermography.LibSupport1.MemoryBlock get() { return m_handle; }
 		public Selmetra.Thermography.LibSupport1.MemoryBlock op_MemberSelection() { return m_handle; }
 		public void reset() { reset(null); }
 		#pragma warning disable CA1030

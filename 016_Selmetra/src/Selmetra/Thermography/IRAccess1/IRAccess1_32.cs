@@ -69,20 +69,20 @@ namespace Selmetra.Thermography.IRAccess1
                         // Passing -1 for both sizes leaves the fused bitmap at whatever size
                         // GetFusedBitmap chooses; the mismatch check below then brings it to the
                         // thumbnail's own size and pixel format.
-                        fusedBmp_.reset(this.GetFusedBitmap(-1, -1, this.BlendingLevel, this.PIPMode, 0, overlayCaption, Selmetra.Thermography.IRData.IThumbnailImageData.GetPixelFormat(tid_), System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor, System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor, 0F));
+                        fusedBmp_.reset(this.GetFusedBitmap(-1, -1, this.BlendingLevel, this.PIPMode, 0, overlayCaption, Selmetra.Thermography.IRData.IThumbnailImageDataHelpers.GetPixelFormat(tid_), System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor, System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor, 0F));
                         int destWidth = fusedBmp_.op_MemberSelection().Width;
                         int destHeight = fusedBmp_.op_MemberSelection().Height;
                         // A new bitmap is needed when either dimension or the pixel format
                         // differs, because the blob handed to the thumbnail must match its stored
                         // layout exactly.
-                        if ((origWidth != destWidth) || (origHeight != destHeight) || (fusedBmp_.op_MemberSelection().PixelFormat != Selmetra.Thermography.IRData.IThumbnailImageData.GetPixelFormat(tid_)))
+                        if ((origWidth != destWidth) || (origHeight != destHeight) || (fusedBmp_.op_MemberSelection().PixelFormat != Selmetra.Thermography.IRData.IThumbnailImageDataHelpers.GetPixelFormat(tid_)))
                         {
                             SmartHandles.BitmapHandle resizedFusedBmp_ = new SmartHandles.BitmapHandle();
                             try
                             {
                                 try
                                 {
-                                    resizedFusedBmp_.reset(new System.Drawing.Bitmap(origWidth, origHeight, Selmetra.Thermography.IRData.IThumbnailImageData.GetPixelFormat(tid_)));
+                                    resizedFusedBmp_.reset(new System.Drawing.Bitmap(origWidth, origHeight, Selmetra.Thermography.IRData.IThumbnailImageDataHelpers.GetPixelFormat(tid_)));
                                 }
                                 catch (System.OutOfMemoryException)
                                 {
@@ -313,7 +313,7 @@ namespace Selmetra.Thermography.IRAccess1
                         string overlayCaption = "";
                         // Unlike the other types, the thumbnail size is requested directly with
                         // default interpolation, and the pixel format is not rechecked afterwards.
-                        fusedBmp_.reset(this.GetFusedBitmap(origWidth, origHeight, this.BlendingLevel, this.PIPMode, 0, overlayCaption, Selmetra.Thermography.IRData.IThumbnailImageData.GetPixelFormat(tid_), System.Drawing.Drawing2D.InterpolationMode.Default, System.Drawing.Drawing2D.InterpolationMode.Default, 0F));
+                        fusedBmp_.reset(this.GetFusedBitmap(origWidth, origHeight, this.BlendingLevel, this.PIPMode, 0, overlayCaption, Selmetra.Thermography.IRData.IThumbnailImageDataHelpers.GetPixelFormat(tid_), System.Drawing.Drawing2D.InterpolationMode.Default, System.Drawing.Drawing2D.InterpolationMode.Default, 0F));
                         int destWidth = fusedBmp_.op_MemberSelection().Width;
                         int destHeight = fusedBmp_.op_MemberSelection().Height;
                         if ((origWidth != destWidth) || (origHeight != destHeight))
@@ -536,17 +536,17 @@ namespace Selmetra.Thermography.IRAccess1
                         int origHeight = tid_.GetThumbnailImageHeight();
                         // The argument order differs from the image GetFusedBitmap: the frame
                         // index comes first, then -1 and -1 for the size.
-                        fusedBmp_.reset(this.GetFusedBitmap(0, -1, -1, this.BlendingLevel, this.PIPMode, Selmetra.Thermography.IRData.IThumbnailImageData.GetPixelFormat(tid_), System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor, System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor, 0F));
+                        fusedBmp_.reset(this.GetFusedBitmap(0, -1, -1, this.BlendingLevel, this.PIPMode, Selmetra.Thermography.IRData.IThumbnailImageDataHelpers.GetPixelFormat(tid_), System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor, System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor, 0F));
                         int destWidth = fusedBmp_.op_MemberSelection().Width;
                         int destHeight = fusedBmp_.op_MemberSelection().Height;
-                        if ((origWidth != destWidth) || (origHeight != destHeight) || (fusedBmp_.op_MemberSelection().PixelFormat != Selmetra.Thermography.IRData.IThumbnailImageData.GetPixelFormat(tid_)))
+                        if ((origWidth != destWidth) || (origHeight != destHeight) || (fusedBmp_.op_MemberSelection().PixelFormat != Selmetra.Thermography.IRData.IThumbnailImageDataHelpers.GetPixelFormat(tid_)))
                         {
                             SmartHandles.BitmapHandle resizedFusedBmp_ = new SmartHandles.BitmapHandle();
                             try
                             {
                                 try
                                 {
-                                    resizedFusedBmp_.reset(new System.Drawing.Bitmap(origWidth, origHeight, Selmetra.Thermography.IRData.IThumbnailImageData.GetPixelFormat(tid_)));
+                                    resizedFusedBmp_.reset(new System.Drawing.Bitmap(origWidth, origHeight, Selmetra.Thermography.IRData.IThumbnailImageDataHelpers.GetPixelFormat(tid_)));
                                 }
                                 catch (System.OutOfMemoryException)
                                 {

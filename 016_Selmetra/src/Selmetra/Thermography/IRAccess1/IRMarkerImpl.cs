@@ -239,13 +239,13 @@ namespace Selmetra.Thermography.IRAccess1
                     IRImgISI img3 = _irImg;
                     if (null != img3)
                     {
-                        float newBackgroundTempC = (float)img3.GetBackgroundTemp(TemperatureUnit.TempUnitCelsius);
+                        float newBackgroundTempC = (float)img3.GetBackgroundTemp(TemperatureUnit.Celsius);
                         _markerSetup.SetBgTempC(newBackgroundTempC);
                     }
                     IRMovieObjectISI irMovieObject3 = _IRMovieObject;
                     if (null != irMovieObject3)
                     {
-                        float newBackgroundTempC2 = (float)irMovieObject3.GetBackgroundTemp(TemperatureUnit.TempUnitCelsius);
+                        float newBackgroundTempC2 = (float)irMovieObject3.GetBackgroundTemp(TemperatureUnit.Celsius);
                         _markerSetup.SetBgTempC(newBackgroundTempC2);
                     }
                 }
@@ -267,9 +267,9 @@ namespace Selmetra.Thermography.IRAccess1
             // unit. When both owners are set, the movie's unit wins because it is applied last.
             switch (desiredTempUnits)
             {
-                case TemperatureUnit.TempUnitCelsius:
-                case TemperatureUnit.TempUnitFahrenheit:
-                case TemperatureUnit.TempUnitKelvin:
+                case TemperatureUnit.Celsius:
+                case TemperatureUnit.Fahrenheit:
+                case TemperatureUnit.Kelvin:
                     break;
                 default:
                     {
@@ -294,16 +294,16 @@ namespace Selmetra.Thermography.IRAccess1
                 IRImgISI img2 = _irImg;
                 if (null != img2)
                 {
-                    bgTempC = img2.GetBackgroundTemp(TemperatureUnit.TempUnitCelsius);
+                    bgTempC = img2.GetBackgroundTemp(TemperatureUnit.Celsius);
                 }
                 IRMovieObjectISI irMovieObject2 = _IRMovieObject;
                 if (null != irMovieObject2)
                 {
-                    bgTempC = irMovieObject2.GetBackgroundTemp(TemperatureUnit.TempUnitCelsius);
+                    bgTempC = irMovieObject2.GetBackgroundTemp(TemperatureUnit.Celsius);
                 }
             }
             double result = bgTempC;
-            TempHelpers.ConvertTemp(ref result, TemperatureUnit.TempUnitCelsius, tempUnits);
+            TempHelpers.ConvertTemp(ref result, TemperatureUnit.Celsius, tempUnits);
             GC.KeepAlive(this);
             return result;
         }
@@ -327,9 +327,9 @@ namespace Selmetra.Thermography.IRAccess1
             var bgTempUnits = newBgTempUnits;
             switch (newBgTempUnits)
             {
-                case TemperatureUnit.TempUnitCelsius:
-                case TemperatureUnit.TempUnitFahrenheit:
-                case TemperatureUnit.TempUnitKelvin:
+                case TemperatureUnit.Celsius:
+                case TemperatureUnit.Fahrenheit:
+                case TemperatureUnit.Kelvin:
                     break;
                 default:
                     {
@@ -354,21 +354,21 @@ namespace Selmetra.Thermography.IRAccess1
                 return 0.0;
             }
             double newBgTempC = newBgTemp;
-            TempHelpers.ConvertTemp(ref newBgTempC, bgTempUnits, TemperatureUnit.TempUnitCelsius);
+            TempHelpers.ConvertTemp(ref newBgTempC, bgTempUnits, TemperatureUnit.Celsius);
             var newAdjBgTempC = newBgTempC;
             IRImgISI img2 = _irImg;
             double displayRangeMinTemp = 0.0;
             double displayRangeMaxTemp = 0.0;
             if (null != img2)
             {
-                displayRangeMinTemp = img2.GetDisplayRangeMinTemp(TemperatureUnit.TempUnitCelsius);
-                displayRangeMaxTemp = _irImg.GetDisplayRangeMaxTemp(TemperatureUnit.TempUnitCelsius);
+                displayRangeMinTemp = img2.GetDisplayRangeMinTemp(TemperatureUnit.Celsius);
+                displayRangeMaxTemp = _irImg.GetDisplayRangeMaxTemp(TemperatureUnit.Celsius);
             }
             IRMovieObjectISI irMovieObject2 = _IRMovieObject;
             if (null != irMovieObject2)
             {
-                displayRangeMinTemp = irMovieObject2.GetDisplayRangeMinTemp(TemperatureUnit.TempUnitCelsius);
-                displayRangeMaxTemp = _IRMovieObject.GetDisplayRangeMaxTemp(TemperatureUnit.TempUnitCelsius);
+                displayRangeMinTemp = irMovieObject2.GetDisplayRangeMinTemp(TemperatureUnit.Celsius);
+                displayRangeMaxTemp = _IRMovieObject.GetDisplayRangeMaxTemp(TemperatureUnit.Celsius);
             }
             // The background is clamped to the owner's display range. With a range of 20..120 °C,
             // a request of 150 °C is stored as 120 °C. With no owner both limits stay 0, so any
@@ -392,27 +392,27 @@ namespace Selmetra.Thermography.IRAccess1
                 IRImgISI img3 = _irImg;
                 if (null != img3)
                 {
-                    newAdjBgTempC = (float)img3.GetBackgroundTemp(TemperatureUnit.TempUnitCelsius);
+                    newAdjBgTempC = (float)img3.GetBackgroundTemp(TemperatureUnit.Celsius);
                     float emissivity = (float)_irImg.GetEmissivity();
                     _markerSetup.SetEmissivity(emissivity);
                 }
                 IRMovieObjectISI irMovieObject3 = _IRMovieObject;
                 if (null != irMovieObject3)
                 {
-                    newAdjBgTempC = (float)irMovieObject3.GetBackgroundTemp(TemperatureUnit.TempUnitCelsius);
+                    newAdjBgTempC = (float)irMovieObject3.GetBackgroundTemp(TemperatureUnit.Celsius);
                     float emissivity2 = (float)_IRMovieObject.GetEmissivity();
                     _markerSetup.SetEmissivity(emissivity2);
                 }
             }
             // The stored value is compared in Celsius. Only a real change writes the setup and
             // invalidates statistics, and the result is converted back to the caller's unit.
-            if (GetBackgroundTemp(TemperatureUnit.TempUnitCelsius) != newAdjBgTempC)
+            if (GetBackgroundTemp(TemperatureUnit.Celsius) != newAdjBgTempC)
             {
                 _markerSetup.SetBgTempC((float)newAdjBgTempC);
                 newAdjBgTempC = _markerSetup.GetBgTempC();
                 InvalidateTempStatistics();
                 double result = newAdjBgTempC;
-                TempHelpers.ConvertTemp(ref result, TemperatureUnit.TempUnitCelsius, bgTempUnits);
+                TempHelpers.ConvertTemp(ref result, TemperatureUnit.Celsius, bgTempUnits);
                 GC.KeepAlive(this);
                 return result;
             }
@@ -662,9 +662,9 @@ namespace Selmetra.Thermography.IRAccess1
             TemperatureUnit temperatureUnit = desiredTempUnits;
             switch (desiredTempUnits)
             {
-                case TemperatureUnit.TempUnitCelsius:
-                case TemperatureUnit.TempUnitFahrenheit:
-                case TemperatureUnit.TempUnitKelvin:
+                case TemperatureUnit.Celsius:
+                case TemperatureUnit.Fahrenheit:
+                case TemperatureUnit.Kelvin:
                     break;
                 default:
                     {
@@ -686,7 +686,7 @@ namespace Selmetra.Thermography.IRAccess1
                 CacheMinMaxAvg(frameIndex);
             }
             double result;
-            if (temperatureUnit == TemperatureUnit.TempUnitFahrenheit)
+            if (temperatureUnit == TemperatureUnit.Fahrenheit)
             {
                 // A temperature difference scales by 1.8 in Fahrenheit and has no offset. Kelvin
                 // and Celsius differences are equal, so both return the cached value unchanged.
@@ -1110,13 +1110,13 @@ namespace Selmetra.Thermography.IRAccess1
                         IRImgISI img = _irImg;
                         if (null != img)
                         {
-                            float newBackgroundTempC = (float)img.GetBackgroundTemp(TemperatureUnit.TempUnitCelsius);
+                            float newBackgroundTempC = (float)img.GetBackgroundTemp(TemperatureUnit.Celsius);
                             _markerSetup.SetBgTempC(newBackgroundTempC);
                         }
                         IRMovieObjectISI irMovieObject = _IRMovieObject;
                         if (null != irMovieObject)
                         {
-                            float newBackgroundTempC2 = (float)irMovieObject.GetBackgroundTemp(TemperatureUnit.TempUnitCelsius);
+                            float newBackgroundTempC2 = (float)irMovieObject.GetBackgroundTemp(TemperatureUnit.Celsius);
                             _markerSetup.SetBgTempC(newBackgroundTempC2);
                         }
                     }
@@ -1379,9 +1379,9 @@ namespace Selmetra.Thermography.IRAccess1
             TemperatureUnit temperatureUnit = desiredTempUnits;
             switch (desiredTempUnits)
             {
-                case TemperatureUnit.TempUnitCelsius:
-                case TemperatureUnit.TempUnitFahrenheit:
-                case TemperatureUnit.TempUnitKelvin:
+                case TemperatureUnit.Celsius:
+                case TemperatureUnit.Fahrenheit:
+                case TemperatureUnit.Kelvin:
                     break;
                 default:
                     {
@@ -1406,7 +1406,7 @@ namespace Selmetra.Thermography.IRAccess1
             }
             double temp = cachedTempValue;
             // Cached statistics are always kept in Celsius and converted only on the way out.
-            TempHelpers.ConvertTemp(ref temp, TemperatureUnit.TempUnitCelsius, temperatureUnit);
+            TempHelpers.ConvertTemp(ref temp, TemperatureUnit.Celsius, temperatureUnit);
             GC.KeepAlive(this);
             return temp;
         }

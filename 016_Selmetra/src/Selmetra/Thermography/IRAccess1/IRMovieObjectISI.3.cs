@@ -659,9 +659,9 @@ namespace Selmetra.Thermography.IRAccess1
             TemperatureUnit		saveDesiredTempUnits = desiredTempUnits;
 
             switch (desiredTempUnits) {
-            case TemperatureUnit.celcius:
-            case TemperatureUnit.fahrenheit:
-            case TemperatureUnit.kelvin:
+            case TemperatureUnit.Celsius:
+            case TemperatureUnit.Fahrenheit:
+            case TemperatureUnit.Kelvin:
                 break;
             default:
                 saveDesiredTempUnits = localCopy.GetDefaultTempUnits();

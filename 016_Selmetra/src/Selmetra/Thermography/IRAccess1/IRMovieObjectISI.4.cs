@@ -727,14 +727,14 @@ internal abstract partial class IRMovieObjectISI :
 
 					switch (units)
 					{
-					case TemperatureUnit.Celcius:
+					case TemperatureUnit.Celsius:
 						break;
-					case TemperatureUnit.Farenheit:
+					case TemperatureUnit.Fahrenheit:
 						break;
 					case TemperatureUnit.Kelvin:
 						break;
 					default:
-						_iiFlexCam.get().SetDisplayTemperatureUnits(TemperatureUnit.Celcius);
+						_iiFlexCam.get().SetDisplayTemperatureUnits(TemperatureUnit.Celsius);
 						break;
 					}
 
@@ -986,7 +986,7 @@ internal abstract partial class IRMovieObjectISI :
                 overlayBitmap.reset(null);
             }
 
-            if (units == TemperatureUnit.None)
+            if (units == TemperatureUnit.UnknownTempUnit)
             {
                 units = _imageObj.GetDefaultTempUnits();
             }

@@ -301,28 +301,28 @@ namespace Selmetra.Thermography.IRAccess1
             // The display range is read in Celsius and converted afterwards. The calibration range
             // below instead asks the image object for the caller's units directly.
             double returnee = _imageObj.GetMinDisplayTempC(-1);
-            IRImage.TempHelpers.ConvertTemp(ref returnee, TemperatureUnit.DegreesCelsius, desiredTempUnits);
+            IRImage.TempHelpers.ConvertTemp(ref returnee, TemperatureUnit.Celsius, desiredTempUnits);
             GC.KeepAlive(this);
             return returnee;
         }
         public virtual double GetDisplayRangeMaxTemp(TemperatureUnit desiredTempUnits)
         {
             double returnee = _imageObj.GetMaxDisplayTempC(-1);
-            IRImage.TempHelpers.ConvertTemp(ref returnee, TemperatureUnit.DegreesCelsius, desiredTempUnits);
+            IRImage.TempHelpers.ConvertTemp(ref returnee, TemperatureUnit.Celsius, desiredTempUnits);
             GC.KeepAlive(this);
             return returnee;
         }
         public virtual double GetBackgroundTemp_Min(TemperatureUnit desiredTempUnits)
         {
             double returnee = _imageObj.GetBackgroundTemp_MinTempC(-1);
-            IRImage.TempHelpers.ConvertTemp(ref returnee, TemperatureUnit.DegreesCelsius, desiredTempUnits);
+            IRImage.TempHelpers.ConvertTemp(ref returnee, TemperatureUnit.Celsius, desiredTempUnits);
             GC.KeepAlive(this);
             return returnee;
         }
         public virtual double GetBackgroundTemp_Max(TemperatureUnit desiredTempUnits)
         {
             double returnee = _imageObj.GetBackgroundTemp_MaxTempC(-1);
-            IRImage.TempHelpers.ConvertTemp(ref returnee, TemperatureUnit.DegreesCelsius, desiredTempUnits);
+            IRImage.TempHelpers.ConvertTemp(ref returnee, TemperatureUnit.Celsius, desiredTempUnits);
             GC.KeepAlive(this);
             return returnee;
         }

@@ -170,7 +170,7 @@ namespace Selmetra.Thermography.IRAccess1
             {
                 return null;
             }
-            TextDataSegment segment = loader.AddTextDataSegment(SegmentType.ST_PROPERTY_TEXTSTRING, ref idx);
+            TextDataSegment segment = loader.AddTextDataSegment(SegmentType.SEGMENT_TEXT, ref idx);
             if (segment == null)
             {
                 throw new IRAccessLibException();

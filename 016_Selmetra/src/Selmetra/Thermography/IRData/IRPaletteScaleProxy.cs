@@ -234,32 +234,32 @@ namespace Selmetra.Thermography.IRData
         {
             // The static helper calls back into this proxy's Read...Field methods, which in turn
             // forward to the wrapped data.
-            return IIRPaletteData.GetPaletteSize(this);
+            return IIRPaletteDataHelpers.GetPaletteSize(this);
         }
 
         public virtual float GetMinPaletteRangeSpanC(PaletteScaleMode scaleMode)
         {
-            return IIRPaletteData.GetMinPaletteRangeSpanC(this, scaleMode);
+            return IIRPaletteDataHelpers.GetMinPaletteRangeSpanC(this, scaleMode);
         }
 
         public virtual bool GetAutoScaleMode()
         {
-            return IIRPaletteData.GetAutoScaleMode(this);
+            return IIRPaletteDataHelpers.GetAutoScaleMode(this);
         }
 
         public virtual void SetAutoScaleMode(bool autoScaleModeFlag)
         {
-            IIRPaletteData.SetAutoScaleMode(this, autoScaleModeFlag);
+            IIRPaletteDataHelpers.SetAutoScaleMode(this, autoScaleModeFlag);
         }
 
         public virtual IR_PALETTE GetPaletteScheme()
         {
-            return IIRPaletteData.GetPaletteScheme(this);
+            return IIRPaletteDataHelpers.GetPaletteScheme(this);
         }
 
         public virtual int SetPaletteScheme(IR_PALETTE scheme)
         {
-            return IIRPaletteData.SetPaletteScheme(this, scheme);
+            return IIRPaletteDataHelpers.SetPaletteScheme(this, scheme);
         }
 
         /// <summary>
@@ -267,60 +267,60 @@ namespace Selmetra.Thermography.IRData
         /// </summary>
         public virtual float GetScaleMin()
         {
-            return IIRPaletteData.GetPaletteRangeMinTempC(this);
+            return IIRPaletteDataHelpers.GetPaletteRangeMinTempC(this);
         }
 
         public virtual int SetScaleMin(float scaleMin)
         {
-            return IIRPaletteData.SetPaletteRangeMinTempC(this, scaleMin);
+            return IIRPaletteDataHelpers.SetPaletteRangeMinTempC(this, scaleMin);
         }
 
         public virtual float GetScaleMax()
         {
-            return IIRPaletteData.GetPaletteRangeMaxTempC(this);
+            return IIRPaletteDataHelpers.GetPaletteRangeMaxTempC(this);
         }
 
         public virtual int SetScaleMax(float scaleMax)
         {
-            return IIRPaletteData.SetPaletteRangeMaxTempC(this, scaleMax);
+            return IIRPaletteDataHelpers.SetPaletteRangeMaxTempC(this, scaleMax);
         }
 
         public virtual PaletteSaturationColorChoice GetSaturationColorChoice()
         {
-            return IIRPaletteData.GetSaturationColorChoice(this);
+            return IIRPaletteDataHelpers.GetSaturationColorChoice(this);
         }
 
         public virtual uint GetMinSaturationColor(bool argbFormat)
         {
-            return IIRPaletteData.GetMinSaturationColor(this, argbFormat);
+            return IIRPaletteDataHelpers.GetMinSaturationColor(this, argbFormat);
         }
 
         public virtual uint GetMaxSaturationColor(bool argbFormat)
         {
-            return IIRPaletteData.GetMaxSaturationColor(this, argbFormat);
+            return IIRPaletteDataHelpers.GetMaxSaturationColor(this, argbFormat);
         }
 
         public virtual uint GetStdMinSaturationColor(bool argbFormat)
         {
-            return IIRPaletteData.GetStdMinSaturationColor(this, argbFormat);
+            return IIRPaletteDataHelpers.GetStdMinSaturationColor(this, argbFormat);
         }
 
         public virtual uint GetStdMaxSaturationColor(bool argbFormat)
         {
-            return IIRPaletteData.GetStdMaxSaturationColor(this, argbFormat);
+            return IIRPaletteDataHelpers.GetStdMaxSaturationColor(this, argbFormat);
         }
 
         public virtual PaletteSaturationColorChoice DetermineSaturationColorChoice(
             uint lowSaturationColor, uint highSaturationColor, bool argbFormat)
         {
-            return IIRPaletteData.DetermineSaturationColorChoice(this, lowSaturationColor, highSaturationColor, argbFormat);
+            return IIRPaletteDataHelpers.DetermineSaturationColorChoice(this, lowSaturationColor, highSaturationColor, argbFormat);
         }
 
         public virtual int SetSaturationColors(PaletteSaturationColorChoice pscc,
             uint minSatColor, uint maxSatColor, 
             bool setMin, bool setMax, bool argbFormat)
         {
-            return IIRPaletteData.SetSaturationColors(this, pscc, minSatColor, maxSatColor, setMin, setMax, argbFormat);
+            return IIRPaletteDataHelpers.SetSaturationColors(this, pscc, minSatColor, maxSatColor, setMin, setMax, argbFormat);
         }
 
         #endregion

@@ -168,12 +168,12 @@ namespace Selmetra.Thermography.IRData
 
         public virtual bool IsEnabled()
         {
-            return ITempAlarmData.IsTempAlarmEnabled(this);
+            return ITempAlarmDataHelpers.IsTempAlarmEnabled(this);
         }
 
         public virtual void Enable(bool enable)
         {
-            ITempAlarmData.EnableTempAlarm(this, enable);
+            ITempAlarmDataHelpers.EnableTempAlarm(this, enable);
         }
         
         /// <summary>
@@ -182,7 +182,7 @@ namespace Selmetra.Thermography.IRData
         /// </summary>
         public virtual bool GetInsideRange() 
         {
-            return ITempAlarmData.IsTempAlarmRangeInverted(this) == false;
+            return ITempAlarmDataHelpers.IsTempAlarmRangeInverted(this) == false;
         }
 
         public virtual void SetInsideRange(bool insideRange)
@@ -190,67 +190,67 @@ namespace Selmetra.Thermography.IRData
             // Converts inside to inverted: true gives 0, so not inverted, and false gives 1, so
             // inverted.
             byte bInsideRange = (byte)(insideRange ? 0 : 1);
-            ITempAlarmData.SetTempAlarmRangeInverted(this, bInsideRange != 0);
+            ITempAlarmDataHelpers.SetTempAlarmRangeInverted(this, bInsideRange != 0);
         }
 
         public virtual bool IsScaleMinEnabled()
         {
-            return ITempAlarmData.IsTempAlarmRangeMinEnabled(this);
+            return ITempAlarmDataHelpers.IsTempAlarmRangeMinEnabled(this);
         }
 
         public virtual void EnableScaleMin(bool enable)
         {
-            ITempAlarmData.EnableTempAlarmRangeMin(this, enable);
+            ITempAlarmDataHelpers.EnableTempAlarmRangeMin(this, enable);
         }
         
         public virtual float GetScaleMin()
         {
-            return ITempAlarmData.GetTempAlarmRangeMinTempC(this);
+            return ITempAlarmDataHelpers.GetTempAlarmRangeMinTempC(this);
         }
 
         public virtual int SetScaleMin(float scaleMin)
         {
-            return ITempAlarmData.SetTempAlarmRangeMinTempC(this, scaleMin);
+            return ITempAlarmDataHelpers.SetTempAlarmRangeMinTempC(this, scaleMin);
         }
 
         public virtual bool IsScaleMaxEnabled()
         {
-            return ITempAlarmData.IsTempAlarmRangeMaxEnabled(this);
+            return ITempAlarmDataHelpers.IsTempAlarmRangeMaxEnabled(this);
         }
 
         public virtual void EnableScaleMax(bool enable)
         {
-            ITempAlarmData.EnableTempAlarmRangeMax(this, enable);
+            ITempAlarmDataHelpers.EnableTempAlarmRangeMax(this, enable);
         }
         
         public virtual float GetScaleMax()
         {
-            return ITempAlarmData.GetTempAlarmRangeMaxTempC(this);
+            return ITempAlarmDataHelpers.GetTempAlarmRangeMaxTempC(this);
         }
 
         public virtual int SetScaleMax(float scaleMax)
         {
-            return ITempAlarmData.SetTempAlarmRangeMaxTempC(this, scaleMax);
+            return ITempAlarmDataHelpers.SetTempAlarmRangeMaxTempC(this, scaleMax);
         }
 
         public virtual bool IsIsothermModeEnabled()
         {
-            return ITempAlarmData.IsIsothermModeEnabled(this);
+            return ITempAlarmDataHelpers.IsIsothermModeEnabled(this);
         }
 
         public virtual void EnableIsothermMode(bool isothermModeFlag)
         {
-            ITempAlarmData.EnableIsothermMode(this, isothermModeFlag);
+            ITempAlarmDataHelpers.EnableIsothermMode(this, isothermModeFlag);
         }
 
         public virtual uint GetIsothermModeColor(bool argbColorRequired)
         {
-            return ITempAlarmData.GetIsothermModeColor(this, argbColorRequired);
+            return ITempAlarmDataHelpers.GetIsothermModeColor(this, argbColorRequired);
         }
 
         public virtual void SetIsothermModeColor(uint argbColor)
         {
-            ITempAlarmData.SetIsothermModeColor(this, argbColor);
+            ITempAlarmDataHelpers.SetIsothermModeColor(this, argbColor);
         }
         
         #endregion

@@ -126,47 +126,47 @@ namespace Selmetra.Thermography.IRData
 
         public virtual bool IsEnabled()
         {
-            return ITempIsothermData.IsTempIsothermEnabled(this);
+            return ITempIsothermDataHelpers.IsTempIsothermEnabled(this);
         }        
 
         public virtual void Enable(bool enable)
         {
-            ITempIsothermData.EnableTempIsotherm(this, enable);
+            ITempIsothermDataHelpers.EnableTempIsotherm(this, enable);
         }
         
         public virtual float GetScaleMin()
         {
-            return ITempIsothermData.GetTempIsothermRangeMinTempC(this);
+            return ITempIsothermDataHelpers.GetTempIsothermRangeMinTempC(this);
         }
 
         public virtual int SetScaleMin(float scaleMin)
         {
-            return ITempIsothermData.SetTempIsothermRangeMinTempC(this,scaleMin);
+            return ITempIsothermDataHelpers.SetTempIsothermRangeMinTempC(this,scaleMin);
         }
 
         public virtual float GetScaleMax()
         {
-            return ITempIsothermData.GetTempIsothermRangeMaxTempC(this);
+            return ITempIsothermDataHelpers.GetTempIsothermRangeMaxTempC(this);
         }
 
         public virtual int SetScaleMax(float scaleMax)
         {
-            return ITempIsothermData.SetTempIsothermRangeMaxTempC(this,scaleMax);
+            return ITempIsothermDataHelpers.SetTempIsothermRangeMaxTempC(this,scaleMax);
         }
 
         public virtual IsothermColorChoice GetColorChoice()
         {
-            return ITempIsothermData.GetTempIsothermColorChoice(this);
+            return ITempIsothermDataHelpers.GetTempIsothermColorChoice(this);
         }
 
         public virtual uint GetColor(bool argbFormat)
         {
-            return ITempIsothermData.GetTempIsothermColor(this, argbFormat);
+            return ITempIsothermDataHelpers.GetTempIsothermColor(this, argbFormat);
         }
 
         public virtual int SetColorChoice(IsothermColorChoice icc, uint colorValue, bool argbFormat)
         {
-            return ITempIsothermData.SetTempIsothermColorChoice(this, icc, colorValue, argbFormat);
+            return ITempIsothermDataHelpers.SetTempIsothermColorChoice(this, icc, colorValue, argbFormat);
         }
         
         #endregion

@@ -76,7 +76,7 @@ namespace Selmetra.Thermography.IRImage
             // Adjustment needs a control image and two different end values for full IR and full
             // VL, and both end values must be valid blending levels. In this class the ends are 0
             // and 31.
-            supported = this.ContainsEmbeddedControlImage() && (fullIRValue != fullVLValue) && IBlendingLevelControl.IsValidBlendingLevelValue(fullIRValue) && IBlendingLevelControl.IsValidBlendingLevelValue(fullVLValue);
+            supported = this.ContainsEmbeddedControlImage() && (fullIRValue != fullVLValue) && IBlendingLevelControlHelpers.IsValidBlendingLevelValue(fullIRValue) && IBlendingLevelControlHelpers.IsValidBlendingLevelValue(fullVLValue);
             // KeepAlive keeps this object reachable until the handle calls above complete, so
             // finalization cannot release the members mid-call.
             System.GC.KeepAlive(this);

@@ -173,15 +173,15 @@ namespace Selmetra.Thermography.IRImage
             switch (unit)
             {
                 // Supported
-                case AccessPrivate.TemperatureUnit.IR_TEMPERATURE_CELSIUS:
-                case AccessPrivate.TemperatureUnit.IR_TEMPERATURE_FAHRENHEIT:
-                case AccessPrivate.TemperatureUnit.IR_TEMPERATURE_KELVIN:
+                case AccessPrivate.TemperatureUnit.Celsius:
+                case AccessPrivate.TemperatureUnit.Fahrenheit:
+                case AccessPrivate.TemperatureUnit.Kelvin:
                     break;
 
                 // Not supported
                 default:
                     // An unknown display unit is replaced with Celsius rather than rejected.
-                    _iiFlexCam.op_MemberSelection().SetDisplayTemperatureUnits(AccessPrivate.TemperatureUnit.IR_TEMPERATURE_CELSIUS);
+                    _iiFlexCam.op_MemberSelection().SetDisplayTemperatureUnits(AccessPrivate.TemperatureUnit.Celsius);
                     break;
             }
 

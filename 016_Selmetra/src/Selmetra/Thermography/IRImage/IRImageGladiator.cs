@@ -90,14 +90,14 @@ namespace Selmetra.Thermography.IRImage
             switch (unit)
             {
                 // Supported
-                case AccessPrivate.TemperatureUnit.IR_TEMPERATURE_CELSIUS:
-                case AccessPrivate.TemperatureUnit.IR_TEMPERATURE_FAHRENHEIT:
-                case AccessPrivate.TemperatureUnit.IR_TEMPERATURE_KELVIN:
+                case AccessPrivate.TemperatureUnit.Celsius:
+                case AccessPrivate.TemperatureUnit.Fahrenheit:
+                case AccessPrivate.TemperatureUnit.Kelvin:
                     break;
 
                 // Not supported
                 default:
-                    _iiGladiator.SetDisplayTemperatureUnits(AccessPrivate.TemperatureUnit.IR_TEMPERATURE_CELSIUS);
+                    _iiGladiator.SetDisplayTemperatureUnits(AccessPrivate.TemperatureUnit.Celsius);
                     break;
             }
 

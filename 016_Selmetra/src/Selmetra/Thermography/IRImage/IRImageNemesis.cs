@@ -150,12 +150,12 @@ namespace Selmetra.Thermography.IRImage
             // Any unit other than Celsius, Fahrenheit or Kelvin is replaced with Fahrenheit.
             switch (_imageInfoNemesis.GetDisplayTemperatureUnits())
             {
-                case TemperatureUnit.TEMPERATURE_UNIT_CELSIUS:
-                case TemperatureUnit.TEMPERATURE_UNIT_FAHRENHEIT:
-                case TemperatureUnit.TEMPERATURE_UNIT_KELVIN:
+                case TemperatureUnit.Celsius:
+                case TemperatureUnit.Fahrenheit:
+                case TemperatureUnit.Kelvin:
                     break;
                 default:
-                    _imageInfoNemesis.SetDisplayTemperatureUnits (TemperatureUnit.TEMPERATURE_UNIT_FAHRENHEIT);
+                    _imageInfoNemesis.SetDisplayTemperatureUnits (TemperatureUnit.Fahrenheit);
                     break;
             }
 

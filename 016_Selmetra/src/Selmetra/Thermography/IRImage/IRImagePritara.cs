@@ -64,7 +64,7 @@ namespace Selmetra.Thermography.IRImage
             point = this.GetCalibratedMeasurementPoint(SegmentType.T_DATA_IMAGER_MARKERS, null);
             if (null != point)
             {
-                num = point.GetValue(TemperatureUnit.TEMPERATURE_UNIT_CELSIUS);
+                num = point.GetValue(TemperatureUnit.Celsius);
             }
             GC.KeepAlive(this);
             return (float)num;

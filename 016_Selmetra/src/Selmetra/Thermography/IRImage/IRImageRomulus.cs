@@ -175,12 +175,12 @@ namespace Selmetra.Thermography.IRImage
 			}
 			switch (imageInfoRomulus.GetDisplayTemperatureUnits())
 			{
-			case TemperatureUnit.TemperatureUnitCelsius:
-			case TemperatureUnit.TemperatureUnitFahrenheit:
-			case TemperatureUnit.TemperatureUnitKelvin:
+			case TemperatureUnit.Celsius:
+			case TemperatureUnit.Fahrenheit:
+			case TemperatureUnit.Kelvin:
 				break;
 			default:
-				_imageInfoRomulus.SetDisplayTemperatureUnits(TemperatureUnit.TemperatureUnitFahrenheit);
+				_imageInfoRomulus.SetDisplayTemperatureUnits(TemperatureUnit.Fahrenheit);
 				break;
 			}
 			float emissivity = _imageInfoRomulus.GetEmissivity();

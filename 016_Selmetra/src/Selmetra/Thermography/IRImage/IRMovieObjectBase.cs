@@ -96,8 +96,8 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
         int  blImageTypeSpecificValueFullVL = this.GetImageTypeCompatibleBlendingLevelValueForFullVL();
         if( this.ContainsEmbeddedControlMovie() && 
                 blImageTypeSpecificValueFullIR != blImageTypeSpecificValueFullVL && 
-                IBlendingLevelControl.IsValidBlendingLevelValue( blImageTypeSpecificValueFullIR ) && 
-                IBlendingLevelControl.IsValidBlendingLevelValue( blImageTypeSpecificValueFullVL )) {
+                IBlendingLevelControlHelpers.IsValidBlendingLevelValue( blImageTypeSpecificValueFullIR ) && 
+                IBlendingLevelControlHelpers.IsValidBlendingLevelValue( blImageTypeSpecificValueFullVL )) {
             result = true;
         } else {
             result = false;
@@ -622,9 +622,9 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
     public static bool IsValidTU( bool throwIfInvalid, TemperatureUnit tu )
     {
         switch( tu ) {
-            case TemperatureUnit.TU_CELSIUS:
-            case TemperatureUnit.TU_FAHRENHEIT:
-            case TemperatureUnit.TU_KELVIN:
+            case TemperatureUnit.Celsius:
+            case TemperatureUnit.Fahrenheit:
+            case TemperatureUnit.Kelvin:
                 return true;
             default:
                 if( throwIfInvalid ) {
@@ -660,12 +660,12 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
         GC.KeepAlive( this );
         float tempC = localSensor.GetMinCalibratedTempC( selectedRange );
         TemperatureUnit tu = this.GetTemperatureDataUnits( desiredTempUnits );
-        if( TemperatureUnit.TU_CELSIUS == tu ) {
+        if( TemperatureUnit.Celsius == tu ) {
             GC.KeepAlive( this );
             return tempC;
         } else {
             float convertedTemp = tempC;
-            TempHelpers.ConvertTemp( ref convertedTemp, TemperatureUnit.TU_CELSIUS, tu );
+            TempHelpers.ConvertTemp( ref convertedTemp, TemperatureUnit.Celsius, tu );
             GC.KeepAlive( this );
             return convertedTemp;
         }
@@ -679,12 +679,12 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
         GC.KeepAlive( this );
         float tempC = localSensor.GetMaxCalibratedTempC( selectedRange );
         TemperatureUnit tu = this.GetTemperatureDataUnits( desiredTempUnits );
-        if( TemperatureUnit.TU_CELSIUS == tu ) {
+        if( TemperatureUnit.Celsius == tu ) {
             GC.KeepAlive( this );
             return tempC;
         } else {
             float convertedTemp = tempC;
-            TempHelpers.ConvertTemp( ref convertedTemp, TemperatureUnit.TU_CELSIUS, tu );
+            TempHelpers.ConvertTemp( ref convertedTemp, TemperatureUnit.Celsius, tu );
             GC.KeepAlive( this );
             return convertedTemp;
         }
@@ -693,13 +693,13 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
     public float GetMinCalibratedTempC( int selectedRange )
     {
         return this.GetMinCalibratedTemp( selectedRange, 
-                                          TemperatureUnit.TU_CELSIUS );
+                                          TemperatureUnit.Celsius );
     }
 
     public float GetMaxCalibratedTempC( int selectedRange )
     {
         return this.GetMaxCalibratedTemp( selectedRange,
-                                          TemperatureUnit.TU_CELSIUS );
+                                          TemperatureUnit.Celsius );
     }
 
     public CAL_RANGE_CLASSIFIER GetCalRangeClassifier( int selectedRange )
@@ -1007,9 +1007,9 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
     {
         float bgTemp;
         TemperatureUnit tu = this.GetTemperatureDataUnits( desiredTempUnits );
-        if( TemperatureUnit.TU_CELSIUS != tu ) {
+        if( TemperatureUnit.Celsius != tu ) {
             float bgTempC = this.GetBackgroundTempC_ImageTypeSpecific();
-            TempHelpers.ConvertTemp( ref bgTempC, TemperatureUnit.TU_CELSIUS, tu );
+            TempHelpers.ConvertTemp( ref bgTempC, TemperatureUnit.Celsius, tu );
             bgTemp = bgTempC;
         } else {
             bgTemp = this.GetBackgroundTempC_ImageTypeSpecific();
@@ -1033,7 +1033,7 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
         }
 
         float newBgTempC = newBgTemp;
-        TempHelpers.ConvertTemp( ref newBgTempC, tu, TemperatureUnit.TU_CELSIUS );
+        TempHelpers.ConvertTemp( ref newBgTempC, tu, TemperatureUnit.Celsius );
         retValC = this.GetBackgroundTempC();
         {
             float minVal = this.GetMinDisplayTempC( -1 );
@@ -1043,9 +1043,9 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
                 retValC = this.SetBackgroundTempC_ImageTypeSpecific( (float) newBgTempC );
             }
         }
-        if( TemperatureUnit.TU_CELSIUS != tu ) {
+        if( TemperatureUnit.Celsius != tu ) {
             retValTU = retValC;
-            TempHelpers.ConvertTemp( ref retValTU, TemperatureUnit.TU_CELSIUS, tu );
+            TempHelpers.ConvertTemp( ref retValTU, TemperatureUnit.Celsius, tu );
         } else {
             retValTU = retValC;
         }
@@ -1055,7 +1055,7 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
 
     public override float GetBackgroundTempC()
     {
-        return this.GetBackgroundTemp( TemperatureUnit.TU_CELSIUS );
+        return this.GetBackgroundTemp( TemperatureUnit.Celsius );
     }
 
     /// <summary>
@@ -1235,7 +1235,7 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
         GC.KeepAlive( this );
         // The returned map memory is released when the using block ends; only the scalar result is
         // kept.
-        using( MemoryBlockHandle tempMap = new MemoryBlockHandle( localSensor.GetTempMap( frameIndex, false, false, TemperatureUnit.TU_CELSIUS, 
+        using( MemoryBlockHandle tempMap = new MemoryBlockHandle( localSensor.GetTempMap( frameIndex, false, false, TemperatureUnit.Celsius, 
                                                                     ref sensorRect, ref status, ref tempC, 
                                                                     ref emissCorrTransm, ref imgDim, ref imgDim ))) {
             if( status != 0 ) {
@@ -1254,7 +1254,7 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
         int            status = 0;
         IRSensor localSensor = this._irSensor.get();
         GC.KeepAlive( this );
-        using( MemoryBlockHandle tempMap = new MemoryBlockHandle( localSensor.GetTempMap( frameIndex, false, false, TemperatureUnit.TU_CELSIUS,
+        using( MemoryBlockHandle tempMap = new MemoryBlockHandle( localSensor.GetTempMap( frameIndex, false, false, TemperatureUnit.Celsius,
                                                                     ref status, ref tempC, ref emissCorrTransm, 
                                                                     ref imgDim, ref imgDim ))) {
             if( status != 0 ) {
@@ -1283,11 +1283,11 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
         int retValue;
         float midCen, max, diff, minSpan, coldtempC, hottempC;
 
-        float minCal = this.GetMinCalibratedTemp( -1, TemperatureUnit.TU_CELSIUS );
+        float minCal = this.GetMinCalibratedTemp( -1, TemperatureUnit.Celsius );
         // The clamp limits use the lower of the calibrated and display minimums and the higher of
         // the two maximums, so the allowed band covers both ranges.
         float calMinAndDisplayMin = Math.Min( minCal, this.GetMinDisplayTempC( -1 ));
-        float maxCal = this.GetMaxCalibratedTemp( -1, TemperatureUnit.TU_CELSIUS );
+        float maxCal = this.GetMaxCalibratedTemp( -1, TemperatureUnit.Celsius );
         float calMaxAndDisplayMax = Math.Max( maxCal, this.GetMaxDisplayTempC( -1 ));
         const float DEFAULT_MIN_SPAN_C = 0.001f;
 
@@ -1346,12 +1346,12 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
         }
         // Conversion happens last, so a minimum span passed in Celsius is still enforced in
         // Celsius even when the caller asks for Fahrenheit or Kelvin.
-        if( TemperatureUnit.TU_CELSIUS != desiredTempUnits ) {
+        if( TemperatureUnit.Celsius != desiredTempUnits ) {
             midCen = (float) rangeMin;
-            TempHelpers.ConvertTemp( ref midCen, TemperatureUnit.TU_CELSIUS, desiredTempUnits );
+            TempHelpers.ConvertTemp( ref midCen, TemperatureUnit.Celsius, desiredTempUnits );
             rangeMin = (float) midCen;
             max = (float) rangeMax;
-            TempHelpers.ConvertTemp( ref max, TemperatureUnit.TU_CELSIUS, desiredTempUnits );
+            TempHelpers.ConvertTemp( ref max, TemperatureUnit.Celsius, desiredTempUnits );
             rangeMax = (float) max;
         }
         GC.KeepAlive( this );
@@ -2415,7 +2415,7 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
             throw new System.ArgumentException();
         }
         irSensorTemp = tempC;
-        TempHelpers.ConvertTemp( ref irSensorTemp, TemperatureUnit.TU_CELSIUS, tu );
+        TempHelpers.ConvertTemp( ref irSensorTemp, TemperatureUnit.Celsius, tu );
         GC.KeepAlive( this );
         return irSensorTemp;
     }
@@ -2468,7 +2468,7 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
             throw new System.ArgumentException();
         }
         irBitmapTemp = tempC;
-        TempHelpers.ConvertTemp( ref irBitmapTemp, TemperatureUnit.TU_CELSIUS, tu );
+        TempHelpers.ConvertTemp( ref irBitmapTemp, TemperatureUnit.Celsius, tu );
         GC.KeepAlive( this );
         return irBitmapTemp;
     }

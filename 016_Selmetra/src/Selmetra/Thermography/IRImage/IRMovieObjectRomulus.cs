@@ -280,15 +280,15 @@ namespace Selmetra.Thermography.IRImage
 			// later reads always get a valid unit.
 			switch (units)
 			{
-				case TemperatureUnit.TEMP_TYPE_CELSIUS:
-				case TemperatureUnit.TEMP_TYPE_FAHRENHEIT:
-				case TemperatureUnit.TEMP_TYPE_KELVIN:
+				case TemperatureUnit.Celsius:
+				case TemperatureUnit.Fahrenheit:
+				case TemperatureUnit.Kelvin:
 					{
 						break;
 					}
 				default:
 					{
-						imageInfo.SetDisplayTemperatureUnits(TemperatureUnit.TEMP_TYPE_FAHRENHEIT);
+						imageInfo.SetDisplayTemperatureUnits(TemperatureUnit.Fahrenheit);
 						break;
 					}
 			}

@@ -118,7 +118,7 @@ namespace Selmetra.Thermography.IRImage
 
 		public virtual TemperatureUnit GetNativeTemperatureUnits()
 		{
-			return TemperatureUnit.CELSIUS;
+			return TemperatureUnit.Celsius;
 		}
 
 		public virtual CAL_RANGE_CLASSIFIER GetCalRangeClassifier(int selectedRange)

@@ -114,7 +114,7 @@ namespace Selmetra.Thermography.IRImage
 
         public override TemperatureUnit GetNativeTemperatureUnits()
         {
-            return TemperatureUnit.C;
+            return TemperatureUnit.Celsius;
         }
 
         // Gets the minimum radiometrically calibrated temperature for the selected span in degrees Celsius

@@ -31,7 +31,7 @@ namespace Selmetra.Thermography.IRImage
 
         public override Selmetra.Thermography.IRAccess.TemperatureUnit GetNativeTemperatureUnits()
         {
-            return TemperatureUnit.CELSIUS;
+            return TemperatureUnit.Celsius;
         }
 
         public override float GetMinCalibratedTempC(int selectedRange)

@@ -206,9 +206,9 @@ namespace Selmetra.Thermography.IRImage
             // Only Fahrenheit, Celsius and Kelvin are accepted; any other unit returns 0x57.
             switch (desiredTempUnits)
             {
-                case TemperatureUnit.TemperatureUnit_F:
-                case TemperatureUnit.TemperatureUnit_C:
-                case TemperatureUnit.TemperatureUnit_K:
+                case TemperatureUnit.Fahrenheit:
+                case TemperatureUnit.Celsius:
+                case TemperatureUnit.Kelvin:
                 {
                     if (!TempHelpers.IsValidTempC(bgTempC))
                     {
@@ -258,7 +258,7 @@ namespace Selmetra.Thermography.IRImage
                                     // The map is built in Celsius; other units are converted in
                                     // place, with the element count taken from the byte size (>>2
                                     // for float, >>3 for double).
-                                    if (desiredTempUnits != TemperatureUnit.TemperatureUnit_C)
+                                    if (desiredTempUnits != TemperatureUnit.Celsius)
                                     {
                                         if (!tempInDoubles)
                                         {

@@ -3,7 +3,7 @@ namespace Selmetra.Thermography.IS2 {
   /// Sensor's usable pixel rectangle. The stored corners are inclusive, and the segment is a fixed
   /// 10 bytes: version, then upper-left X, Y and lower-right X, Y as 16-bit values.
   /// </summary>
-  internal class CameraAvailablePData: Selmetra.Thermography.IS2.DataSegment,
+  internal partial class CameraAvailablePData: Selmetra.Thermography.IS2.DataSegment,
     Selmetra.Thermography.IRData.ICameraAvailableIRData {
     protected ushort m_segmentVersion;
 
@@ -58,7 +58,7 @@ namespace Selmetra.Thermography.IS2 {
       return Selmetra.Thermography.IS2.SegmentType.CameraAvailableIRData;
     }
 
-    protected override int GetSegmentSize(int fileOffset) {
+    public override int GetSegmentSize(int fileOffset) {
       return ((int) (0x0A));
     }
 

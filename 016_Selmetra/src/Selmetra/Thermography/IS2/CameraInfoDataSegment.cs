@@ -1,5 +1,5 @@
 namespace Selmetra.Thermography.IS2 {
-  internal class CameraInfoDataSegment: Selmetra.Thermography.IS2.DataSegment,
+  internal partial class CameraInfoDataSegment: Selmetra.Thermography.IS2.DataSegment,
     Selmetra.Thermography.IRData.IIRCameraInfo2 {
     protected readonly SmartHandles.StringHandle m_CompanyName;
 
@@ -23,7 +23,7 @@ namespace Selmetra.Thermography.IS2 {
     /// Size is the 18-byte fixed header plus the four strings. The strings are sized from the live
     /// handles so the buffer matches exactly what serialization writes.
     /// </summary>
-    protected override int GetSegmentSize(int fileOffset) {
+    public override int GetSegmentSize(int fileOffset) {
       int ret = (CalcSegmentSizeForStrings(this.m_CompanyName.get(),
         this.m_ModelName.get(), this.m_LensDescription.get(), this.m_LensModelSerialNumber.get()) + 18);
       // Keeps this object reachable until the handle reads above have finished.

@@ -11,7 +11,7 @@ namespace Selmetra.Thermography.IS2
 	/// <summary>
 	/// Serialization implementation for the Control image segment
 	/// </summary>
-	internal class ControlImageSegmentFlexCam : DataSegment, IControlImageFlexCam
+	internal partial class ControlImageSegmentFlexCam : DataSegment, IControlImageFlexCam
 	{
 		/// <summary>
 		/// The control image always has a fixed 1280 x 1024 size; the loader rejects any other size
@@ -466,7 +466,7 @@ namespace Selmetra.Thermography.IS2
 	/// <summary>
 	/// Serialization implementation for the Gladiator center box data
 	/// </summary>
-	internal class GladiatorCenterBoxDataSegment : DataSegment, IGladiatorCenterbox
+	internal partial class GladiatorCenterBoxDataSegment : DataSegment, IGladiatorCenterbox
 	{
 		protected ushort m_MinWidth;
 
@@ -483,7 +483,7 @@ namespace Selmetra.Thermography.IS2
 		/// <summary>
 		/// The center box record is always 24 bytes: twelve 16-bit fields.
 		/// </summary>
-		protected override int GetSegmentSize(int fileOffset)
+		public override int GetSegmentSize(int fileOffset)
 		{
 			return 24;
 		}
@@ -656,7 +656,7 @@ namespace Selmetra.Thermography.IS2
 	/// <summary>
 	/// Serialization implementation for the Gladiator CameraInfo segment
 	/// </summary>
-	internal class GladiatorCameraInfoDataSegment : CameraInfoDataSegment
+	internal partial class GladiatorCameraInfoDataSegment : CameraInfoDataSegment
 	{
 		protected long m_CalibrationDate64 = -1L;
 
@@ -669,7 +669,7 @@ namespace Selmetra.Thermography.IS2
 		/// The fixed part is 22 bytes: version 2, calibration date 8, serial number 4, and two
 		/// versions of 4 bytes each. The four strings follow it.
 		/// </summary>
-		protected override int GetSegmentSize(int fileOffset)
+		public override int GetSegmentSize(int fileOffset)
 		{
 			int size = CalcSegmentSizeForStrings(m_CompanyName.get(), m_ModelName.get(), m_LensDescription.get(), m_LensModelSerialNumber.get()) + 22;
 			GC.KeepAlive(this);

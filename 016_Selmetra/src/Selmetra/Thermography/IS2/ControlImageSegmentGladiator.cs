@@ -7,7 +7,7 @@ using SmartHandles;
 
 namespace Selmetra.Thermography.IS2;
 
-internal class ControlImageSegmentGladiator : DataSegment, IControlImageDataRGB565
+internal partial class ControlImageSegmentGladiator : DataSegment, IControlImageDataRGB565
 {
   public const int CONTROL_IMAGE_WIDTH = 640;
   public const int CONTROL_IMAGE_HEIGHT = 480;

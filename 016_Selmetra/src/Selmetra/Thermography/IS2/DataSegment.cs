@@ -39,7 +39,7 @@ namespace Selmetra.Thermography.IS2
             return 50;
         }
 
-        protected virtual int GetSegmentSize(int fileOffset)
+        public virtual int GetSegmentSize(int fileOffset)
         {
             return 0;
         }

@@ -9,7 +9,7 @@ namespace Selmetra.Thermography.IS2
     /// Segment with an optional ConfigData, created lazily on the first AddConfigItem. Until then,
     /// reads give 0, null or a warning instead of failing.
     /// </summary>
-    internal abstract class DataSegmentWithConfiguration : DataSegment, IConfigDataContainerIRData
+    internal abstract partial class DataSegmentWithConfiguration : DataSegment, IConfigDataContainerIRData
     {
         protected readonly SmartHandles.ConfigDataHandle m_ConfigData;
 

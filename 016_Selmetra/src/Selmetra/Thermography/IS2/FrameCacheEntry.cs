@@ -5,7 +5,7 @@ using SmartHandles;
 
 namespace Selmetra.Thermography.IS2
 {
-    internal class FrameCacheEntry : IDisposable
+    internal partial class FrameCacheEntry : IDisposable
     {
         public int frameNum;
 

@@ -13,7 +13,7 @@ namespace Selmetra.Thermography.IS2
     /// Common base for measurement markers, holding emissivity, background temperature, visibility
     /// and a label. Subclasses add the geometry and the byte layout.
     /// </summary>
-    internal abstract class IRMarkerSegment : DataSegmentWithConfiguration, IIRMarkerSetup
+    internal abstract partial class IRMarkerSegment : DataSegmentWithConfiguration, IIRMarkerSetup
     {
         #region data_members
         protected Single m_Emissivity;
@@ -30,7 +30,7 @@ namespace Selmetra.Thermography.IS2
         /// </summary>
         protected override DataSerializer GetImageTypeSpecificSerializer()
         {
-            if (m_loader.GetDetectedTIDeviceFamily() == Selmetra.Thermography.IRAccess.TI_FAMILY.INFRARED_SENSING_BIG_ENDIAN)
+            if (m_loader.GetDetectedTIDeviceFamily() == Selmetra.Thermography.IRAccess.TI_FAMILY.TI_FAMILY_DM642)
             {
                 GC.KeepAlive(this);
                 return DataSerializer.bigEndianDataSerializer;
@@ -155,7 +155,7 @@ namespace Selmetra.Thermography.IS2
             {
                 switch(st)
                 {
-                    case SegmentType.IRMARKER_POINT:      
+                    case SegmentType.ST_IRPOINT_MARKER:      
                         try
                         {
                             newObj.reset(new PointMarkerSegment(loader));
@@ -164,7 +164,7 @@ namespace Selmetra.Thermography.IS2
                         catch (OutOfMemoryException) { newObj.reset(null); }
                         break;
 
-                    case SegmentType.IRMARKER_RECT:      
+                    case SegmentType.ST_IRRECT_MARKER:      
                         try
                         {
                             newObj.reset(new RectMarkerSegment(loader));
@@ -173,7 +173,7 @@ namespace Selmetra.Thermography.IS2
                         catch (OutOfMemoryException) { newObj.reset(null); }
                         break;
 
-                    case SegmentType.IRMARKER_LINE:      
+                    case SegmentType.ST_IRLINE_MARKER:      
                         try
                         {                    
                             newObj.reset(new LineMarkerSegment(loader));
@@ -182,7 +182,7 @@ namespace Selmetra.Thermography.IS2
                         catch (OutOfMemoryException) { newObj.reset(null); }
                         break;    
 
-                    case SegmentType.IRMARKER_ELLIPSE:      
+                    case SegmentType.ST_IRELLIPSE_MARKER:      
                         try
                         {                      
                               newObj.reset(new EllipseMarkerSegment(loader));
@@ -191,7 +191,7 @@ namespace Selmetra.Thermography.IS2
                         catch (OutOfMemoryException) { newObj.reset(null); }
                         break;
 
-                    case SegmentType.IRMARKER_POLYGON:      
+                    case SegmentType.ST_IRPOLYGON_MARKER:      
                         try
                         {                
                             newObj.reset(new PolygonMarkerSegment(loader));
@@ -298,7 +298,7 @@ namespace Selmetra.Thermography.IS2
         }
         public override SegmentType GetSegmentType()
         {
-            return SegmentType.IRMARKER_POINT;
+            return SegmentType.ST_IRPOINT_MARKER;
         }
 
         public override unsafe MemoryBlock GetSerializedSegmentData(Int32 fileOffset, ref Int32 err)
@@ -417,7 +417,7 @@ namespace Selmetra.Thermography.IS2
             return base.SetLabel(label);
         }
         
-        public override SegmentType   GetRadiometricAnnotationType() {return SegmentType.IRMARKER_POINT;}
+        public override SegmentType   GetRadiometricAnnotationType() {return SegmentType.ST_IRPOINT_MARKER;}
         #endregion
 
         #region  IIRPointMarkerSetup
@@ -529,7 +529,7 @@ namespace Selmetra.Thermography.IS2
 
         public override SegmentType GetSegmentType()
         {
-            return SegmentType.IRMARKER_LINE;
+            return SegmentType.ST_IRLINE_MARKER;
         }
         public override unsafe MemoryBlock GetSerializedSegmentData(Int32 fileOffset, ref Int32 err)
         {
@@ -647,7 +647,7 @@ namespace Selmetra.Thermography.IS2
             return base.SetLabel(label);
         }
         
-        public override SegmentType   GetRadiometricAnnotationType() {return SegmentType.IRMARKER_LINE;}
+        public override SegmentType   GetRadiometricAnnotationType() {return SegmentType.ST_IRLINE_MARKER;}
         #endregion
 
         #region  IIRLineMarkerSetup

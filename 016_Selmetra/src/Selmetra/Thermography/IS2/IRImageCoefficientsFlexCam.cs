@@ -10,7 +10,7 @@ namespace Selmetra.Thermography.IS2
     /// Calibration segment for the FlexCam model: a computation ID plus a variable-length array of
     /// float coefficients.
     /// </summary>
-    internal class IRImageCoefficientsFlexCam : DataSegment, IIRImageCoefficientsFlexCam
+    internal partial class IRImageCoefficientsFlexCam : DataSegment, IIRImageCoefficientsFlexCam
     {
         #region data_elements
         protected int                                                  m_computationID;
@@ -23,7 +23,7 @@ namespace Selmetra.Thermography.IS2
         /// The size is 4 bytes per coefficient plus an 8-byte header. For example, 10 coefficients
         /// give 10*4+8 = 48 bytes.
         /// </summary>
-        protected override int GetSegmentSize(int fileOffset)
+        public override int GetSegmentSize(int fileOffset)
         {
             //If the segment is not initialized, report the size is 0
             if(IsInitialized() == false)

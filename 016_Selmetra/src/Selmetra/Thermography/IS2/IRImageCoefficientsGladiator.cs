@@ -10,7 +10,7 @@ namespace Selmetra.Thermography.IS2
     /// Calibration segment for the Gladiator model: sensor readings, display range and a table of
     /// inverse segments, each holding a temperature span and three coefficients.
     /// </summary>
-    internal class IRImageCoefficientsGladiator : DataSegment, IIRImageCoefficientsGladiator
+    internal partial class IRImageCoefficientsGladiator : DataSegment, IIRImageCoefficientsGladiator
     {
         #region data_memebers
         protected int           m_ComputationId;
@@ -47,7 +47,7 @@ namespace Selmetra.Thermography.IS2
         // Generalized segment access
         //////////////////////////////
 
-        protected override int GetSegmentSize(int fileOffset)
+        public override int GetSegmentSize(int fileOffset)
         {
             // The size depends only on the computation ID and the segment count. See
             // CalcSegmentSize.

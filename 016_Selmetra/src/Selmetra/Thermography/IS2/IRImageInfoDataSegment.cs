@@ -14,7 +14,7 @@ namespace Selmetra.Thermography.IS2
 	/// <summary>
 	/// Summary description for IRImageInfoDataSegment.
 	/// </summary>
-	internal class IRImageInfoDataSegment : DataSegment, IIRImageInfo
+	internal partial class IRImageInfoDataSegment : DataSegment, IIRImageInfo
 	{
 		private const int NO_ERROR = 0;
 		private const int ERROR_NOT_ENOUGH_MEMORY = 8;
@@ -58,7 +58,7 @@ namespace Selmetra.Thermography.IS2
 			// cannot release the handles while they are still in use. The same reason applies to
 			// every later GC.KeepAlive(this).
 			GC.KeepAlive(this);
-			if (tiDeviceFamily != TI_FAMILY.TI_OMAP)
+			if (tiDeviceFamily != TI_FAMILY.TI_FAMILY_OMAP)
 				return m_loader.GetDataSerializer();
 			//-- for the OMAP the floating point and byte ordering is that of a big endian machine.
 			return DataSerializer.bigEndianDataSerializer;
@@ -70,7 +70,7 @@ namespace Selmetra.Thermography.IS2
 		/// standard segments of 20 bytes each give 6 * 24 = 144, plus 41 for the header and 3 for
 		/// deltaT, which is 188.
 		/// </summary>
-		protected override int GetSegmentSize(int fileOffset)
+		public override int GetSegmentSize(int fileOffset)
 		{
 			//-- if we aren't initialized then don't return a size
 			if (!this.IsInitialized())
@@ -634,13 +634,13 @@ namespace Selmetra.Thermography.IS2
 		public virtual TemperatureUnit GetTemperatureUnits()
 		{
 			// Temperatures held here are always in Celsius.
-			return TemperatureUnit.UNIT_CELSIUS;
+			return TemperatureUnit.Celsius;
 		}
 
 		/// <summary>This call will returns the display units to the caller.</summary>
 		public virtual TemperatureUnit GetDisplayTemperatureUnits()
 		{
-			return TemperatureUnit.UNIT_CELSIUS;
+			return TemperatureUnit.Celsius;
 		}
 
 		/// <summary>This call will set the display temperature units.</summary>
@@ -1490,7 +1490,7 @@ namespace Selmetra.Thermography.IS2
 			m_dateStamp = 0;
 			m_displayFilename = false;
 			m_zoomFactor = 0;
-			m_displayTemperatureUnits = TemperatureUnit.UNIT_CELSIUS;
+			m_displayTemperatureUnits = TemperatureUnit.Celsius;
 			m_deltaTReferenceIndex = (short) (2);
 			m_deltaTActive = false;
 			//-- delete standard markers

@@ -12,7 +12,7 @@ using Selmetra.Thermography.IRData;
 using Selmetra.Thermography.IRImage;
 namespace Selmetra.Thermography.IS2
 {
-	internal class IRSimpleImageInfoDataSegment : DataSegment, IIRSimpleImageInfo
+	internal partial class IRSimpleImageInfoDataSegment : DataSegment, IIRSimpleImageInfo
 	{
 		protected ushort m_irSensorWidth;
 
@@ -72,7 +72,7 @@ namespace Selmetra.Thermography.IS2
 
 		protected ICameraAvailableIRData m_availableIRData;
 
-		protected override int GetSegmentSize(int fileOffset)
+		public override int GetSegmentSize(int fileOffset)
 		{
 			// An uninitialized segment reports size zero, so it takes no room when the file is
 			// laid out.
@@ -226,7 +226,7 @@ namespace Selmetra.Thermography.IS2
 		{
 			// Stored temperatures are always reported as Fahrenheit here, independent of the
 			// display unit below.
-			return TemperatureUnit.FAHR;
+			return TemperatureUnit.Fahrenheit;
 		}
 
 		public virtual TemperatureUnit GetDisplayTemperatureUnits()
@@ -240,9 +240,9 @@ namespace Selmetra.Thermography.IS2
 			// keeps the current unit.
 			switch (tuc)
 			{
-			case TemperatureUnit.CENT:
-			case TemperatureUnit.FAHR:
-			case TemperatureUnit.KELVIN:
+			case TemperatureUnit.Celsius:
+			case TemperatureUnit.Fahrenheit:
+			case TemperatureUnit.Kelvin:
 				m_displayTemperatureUnits = tuc;
 				return 0;
 			default:
@@ -403,12 +403,12 @@ namespace Selmetra.Thermography.IS2
 
 		public virtual int PopulatePropertiesTo(IS2Loader loader, IIRImageInfo imageInfo, ICameraAvailableIRData cameraAvailablePData, IGladiatorCenterbox centerboxData, [MarshalAs(UnmanagedType.U1)] bool initialPropertiesMigration)
 		{
-			return IIRImageInfoV1.PopulatePropertiesTo(loader, this, imageInfo, cameraAvailablePData, centerboxData, initialPropertiesMigration);
+			return IIRImageInfoV1Helpers.PopulatePropertiesTo(loader, this, imageInfo, cameraAvailablePData, centerboxData, initialPropertiesMigration);
 		}
 
 		public virtual int PopulatePropertiesFrom(IS2Loader loader, IIRImageInfo imageInfo, ICameraAvailableIRData cameraAvailablePData, IGladiatorCenterbox centerboxData)
 		{
-			return IIRImageInfoV1.PopulatePropertiesFrom(loader, imageInfo, this, cameraAvailablePData, centerboxData);
+			return IIRImageInfoV1Helpers.PopulatePropertiesFrom(loader, imageInfo, this, cameraAvailablePData, centerboxData);
 		}
 
 		public virtual byte GetCenterPointWidth()

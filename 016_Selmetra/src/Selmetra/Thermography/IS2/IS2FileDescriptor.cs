@@ -119,7 +119,7 @@ namespace Selmetra.Thermography.IS2
 
         public unsafe virtual void* GetFileHandle()
         {
-            void* retVal = m_fileHandle.get();
+            void* retVal = m_fileHandle.GetHandle() == null ? null : (void*)m_fileHandle.GetHandle().DangerousGetHandle();
             GC.KeepAlive(this);
             return retVal;
         }

@@ -146,7 +146,7 @@ namespace Selmetra.Thermography.IS2
                 {
                     // The pixel blob starts m_thumbnailDataBlobOffset bytes into the IS2 data.
                     byte* imagePtr = ((IS2DataProxy)this).GetIS2DataPtr() + (int)m_thumbnailDataBlobOffset;
-                    if (dataOrientation == DATA_ORIENT.Landscape)
+                    if (dataOrientation == DATA_ORIENT.DATA_ORIENT_UPRIGHT)
                     {
                         using (BitmapDataHandle tgtBmpDataWrap = new BitmapDataHandle())
                         {
@@ -178,7 +178,7 @@ namespace Selmetra.Thermography.IS2
                             bmpRes.op_MemberSelection().UnlockBits(tgtBmpDataWrap.Get());
                         }
                     }
-                    else if (dataOrientation == DATA_ORIENT.Portrait)
+                    else if (dataOrientation == DATA_ORIENT.DATA_ORIENT_PORTRAIT)
                     {
                         using (BitmapDataHandle srcBmpDataWrap = new BitmapDataHandle())
                         {
@@ -340,7 +340,7 @@ namespace Selmetra.Thermography.IS2
         public override unsafe int SerializeToFile(BufferedIO outStream, int outStreamOffset, ref int err)
         {
             // outStream is in big endian format, the calls to ChangeEndianess are made so as to swap content accordingly per platform
-            ChangeEndianess(IO_STAGE.Write);
+            ChangeEndianess(IO_STAGE.Serialize);
             int retVal = 0;
             int tgtStrmBufOfs = outStreamOffset;
             uint imgHdrSize;
@@ -352,7 +352,7 @@ namespace Selmetra.Thermography.IS2
             MemoryBlockHandle tmbnlHeader;
             tmbnlHeader = m_thumbnailDataHeader;
             err = outStream.Write((byte*)tmbnlHeader.op_MemberSelection().GetMemoryPtrDirect(), (int)tmbnlDatahdrWrapTemp.op_MemberSelection().GetNumAllocatedBytes(), outStreamOffset, true);
-            ChangeEndianess(IO_STAGE.IntData);
+            ChangeEndianess(IO_STAGE.Serialize2);
             if (0 != err)
             {
                 return -1;

@@ -10,7 +10,7 @@ namespace Selmetra.Thermography.IS2
     /// Colour alarm block with a fixed 25-byte layout: byte 0 is the version, bytes 1 to 8 are
     /// flags, then four 4-byte floats at offsets 9, 13, 17 and 21.
     /// </summary>
-    internal class ImageColorAlarm : DataSegment, ITempAlarmData
+    internal partial class ImageColorAlarm : DataSegment, ITempAlarmData
     {
         protected bool m_enabled;
         protected bool m_insideRange;
@@ -33,7 +33,7 @@ namespace Selmetra.Thermography.IS2
         /// The size is always 25 whatever the file offset, so the layout never grows and
         /// GetMinSegmentSize must stay equal to it.
         /// </summary>
-        protected override Int32 GetSegmentSize(Int32 fileOffset)
+        public override Int32 GetSegmentSize(Int32 fileOffset)
         {
             GC.KeepAlive(this);
             return 25;

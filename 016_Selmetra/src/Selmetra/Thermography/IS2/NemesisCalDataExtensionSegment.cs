@@ -18,7 +18,7 @@ namespace Selmetra.Thermography.IS2
 	/// Segment wrapper that builds and owns the version 1 calibration extension when the loaded
 	/// block matches it.
 	/// </summary>
-	internal class NemesisCalDataExtensionSegment : DataSegment
+	internal partial class NemesisCalDataExtensionSegment : DataSegment
 	{
 
 		private readonly CalDataHandle m_calDataExtension;
@@ -104,7 +104,7 @@ namespace Selmetra.Thermography.IS2
 			err = 13;
 			// The data must hold more than 8 bytes because the version and size words are read
 			// from offsets 0 and 4.
-			if (loader_GetDetectedTIDeviceFamilyMemberSelection == TI_FAMILY.TI_FAMILY_NEMESIS && dataSize > 0 && dataSize > 8)
+			if (loader_GetDetectedTIDeviceFamilyMemberSelection == TI_FAMILY.TI_FAMILY_OMAP && dataSize > 0 && dataSize > 8)
 			{
 				uint embeddedVersion;
 				uint embeddedSize;
@@ -115,7 +115,7 @@ namespace Selmetra.Thermography.IS2
 				{
 					try
 					{
-						m_calDataExtension.reset(new NemesisCalDataExtension_V1(this, TI_FAMILY.TI_FAMILY_NEMESIS, data));
+						m_calDataExtension.reset(new NemesisCalDataExtension_V1(this, TI_FAMILY.TI_FAMILY_OMAP, data));
 					}
 					catch(OutOfMemoryException)
 					{

@@ -14,7 +14,7 @@ namespace Selmetra.Thermography.IS2
 	/// <summary>
 	/// Version 1 calibration extension block, fixed at 56 bytes.
 	/// </summary>
-	internal class NemesisCalDataExtension_V1 : NemesisCalDataExtensionRoot
+	internal partial class NemesisCalDataExtension_V1 : NemesisCalDataExtensionRoot
 	{
 
 		[HandleProcessCorruptedStateExceptions]

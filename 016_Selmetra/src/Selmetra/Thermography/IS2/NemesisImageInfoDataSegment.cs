@@ -12,7 +12,7 @@ using SmartHandles;
 
 namespace Selmetra.Thermography.IS2;
 
-internal class NemesisImageInfoDataSegment : DataSegment
+internal partial class NemesisImageInfoDataSegment : DataSegment
 {
 	private readonly SmartHandle m_imageInfo;
 

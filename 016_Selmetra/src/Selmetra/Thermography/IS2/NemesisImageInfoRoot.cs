@@ -12,7 +12,7 @@ namespace Selmetra.Thermography.IS2
 {
 	// Note:  This class replaces and implements "Type 1" IS2 image file properties functinality.
 
-	internal abstract class NemesisImageInfoRoot : IS2DataProxy, IIRImageInfoV1
+	internal abstract partial class NemesisImageInfoRoot : IS2DataProxy, IIRImageInfoV1
 	{
 		// Common constructor.
 		protected NemesisImageInfoRoot(IS2DataHost dataHost, TI_FAMILY tiDeviceFamily, MemoryBlockHandle imageInfoData) : base(dataHost, tiDeviceFamily, imageInfoData)
@@ -158,7 +158,7 @@ namespace Selmetra.Thermography.IS2
 				return 5023;
 			// The temperature is checked in Celsius before it is stored. A rejected value returns
 			// 87 and leaves the header unchanged.
-			if(!TempHelpers.IsValidTemp(false, bgTempC, TemperatureUnit.TEMPERATURE_UNIT_CELSIUS))
+			if(!TempHelpers.IsValidTemp(false, bgTempC, TemperatureUnit.Celsius))
 			{
 				GC.KeepAlive(this);
 				return 87;
@@ -194,7 +194,7 @@ namespace Selmetra.Thermography.IS2
 				return 5023;
 			// Kelvin is accepted here as well as Celsius and Fahrenheit. Any other unit returns 87
 			// before the flags are touched.
-			if(!(dispTU == TemperatureUnit.TEMPERATURE_UNIT_CELSIUS || dispTU == TemperatureUnit.TEMPERATURE_UNIT_FAHRENHEIT || dispTU == TemperatureUnit.TEMPERATURE_UNIT_KELVIN))
+			if(!(dispTU == TemperatureUnit.Celsius || dispTU == TemperatureUnit.Fahrenheit || dispTU == TemperatureUnit.Kelvin))
 			{
 				GC.KeepAlive(this);
 				return 87;
@@ -626,7 +626,7 @@ namespace Selmetra.Thermography.IS2
 		/// <returns>If successful, returns 0. Otherwise, if stream property retrieval fails, returns 5041; if image info or PData is null, returns 8; if an unknown error occurs, returns 1.</returns>
 		public virtual int PopulatePropertiesTo(IS2Loader loader, IIRImageInfo imageInfo, ICameraAvailableIRData cameraAvailablePData, IGladiatorCenterbox centerboxData, [MarshalAs(UnmanagedType.U1)] bool initialPropertiesMigration)
 		{
-			return IIRImageInfoV1.PopulatePropertiesTo(loader, (IIRImageInfoV1) this, imageInfo, cameraAvailablePData, centerboxData, initialPropertiesMigration);
+			return IIRImageInfoV1Helpers.PopulatePropertiesTo(loader, (IIRImageInfoV1) this, imageInfo, cameraAvailablePData, centerboxData, initialPropertiesMigration);
 		}
 
 		/// <summary>
@@ -637,7 +637,7 @@ namespace Selmetra.Thermography.IS2
 		/// <param name="cameraAvailablePData">Pointer to ICameraAvailableIRData to populate properties to. Caller keeps the pointer.</param>
 		/// <param name="centerboxData">Pointer to IGladiatorCenterbox to populate properties to. Caller keeps the pointer.</param>
 		/// <returns>If successful, returns 0. Otherwise, if stream property retrieval fails, returns 5041; if image info or PData is null, returns 8; if an unknown error occurs, returns 1.</returns>
-		public virtual int PopulatePropertiesFrom(IS2Loader loader, IIRImageInfo imageInfo, ICameraAvailableIRData cameraAvailablePData, IGladiatorCenterbox centerboxData) { return IIRImageInfoV1.PopulatePropertiesFrom(loader, imageInfo, (IIRImageInfoV1) this, cameraAvailablePData, centerboxData); }
+		public virtual int PopulatePropertiesFrom(IS2Loader loader, IIRImageInfo imageInfo, ICameraAvailableIRData cameraAvailablePData, IGladiatorCenterbox centerboxData) { return IIRImageInfoV1Helpers.PopulatePropertiesFrom(loader, imageInfo, (IIRImageInfoV1) this, cameraAvailablePData, centerboxData); }
 
 		/// <summary>Gets minimum Gladiator CenterBox width.</summary>
 		/// <returns>Minimum Gladiator CenterBox width.</returns>

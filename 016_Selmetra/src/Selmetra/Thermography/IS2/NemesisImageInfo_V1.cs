@@ -11,7 +11,7 @@ using Selmetra.Thermography.LibSupport1;
 
 namespace Selmetra.Thermography.IS2;
 
-internal class NemesisImageInfo_V1 : NemesisImageInfoRoot
+internal partial class NemesisImageInfo_V1 : NemesisImageInfoRoot
 {
 	[return: MarshalAs(UnmanagedType.U1)]
 	protected unsafe override bool ChangeEndianess(IO_STAGE ioStage)
@@ -77,7 +77,7 @@ internal class NemesisImageInfo_V1 : NemesisImageInfoRoot
 			&& GetVLDataWidth() == 640 && GetVLDataHeight() == 480 && GetIRLensType() == IRLENS_TYPE.IRLENS_TYPE_NEMESIS_FOV_16DEG && TempHelpers.NormalizeEmissivity(ref emissivity) == 0 && TempHelpers.NormalizeTransmissionCorrectionCoefficient(ref transmissionCorrectionCoefficient) == 0 && TempHelpers.IsValidTempC(bgTempC))
 		{
 			ADDON_IRLENS_TYPE addOnIRLensType = GetAddOnIRLensType();
-			if (addOnIRLensType == ADDON_IRLENS_TYPE.ADDON_IRLENS_TYPE_NONE || addOnIRLensType == ADDON_IRLENS_TYPE.ADDON_IRLENS_TYPE_NEMESIS_FOV_9DEG || addOnIRLensType == ADDON_IRLENS_TYPE.ADDON_IRLENS_TYPE_NEMESIS_WIDE_ANGLE)
+			if (addOnIRLensType == ADDON_IRLENS_TYPE.ADDON_IRLENS_NONE || addOnIRLensType == ADDON_IRLENS_TYPE.ADDON_IRLENS_TYPE_NEMESIS_FOV_9DEG || addOnIRLensType == ADDON_IRLENS_TYPE.ADDON_IRLENS_TYPE_NEMESIS_WIDE_ANGLE)
 			{
 				// The 8-byte value is read only if offset 24 is inside the section; otherwise -1
 				// is passed on.
@@ -89,11 +89,11 @@ internal class NemesisImageInfo_V1 : NemesisImageInfoRoot
 					switch (GetDisplayTemperatureUnits())
 					{
 					default:
-						SetDisplayTemperatureUnits(TemperatureUnit.TemperatureUnit_DegreeCelsius);
+						SetDisplayTemperatureUnits(TemperatureUnit.Celsius);
 						break;
-					case TemperatureUnit.TemperatureUnit_DegreeCelsius:
-					case TemperatureUnit.TemperatureUnit_DegreeFahrenheit:
-					case TemperatureUnit.TemperatureUnit_Kelvin:
+					case TemperatureUnit.Celsius:
+					case TemperatureUnit.Fahrenheit:
+					case TemperatureUnit.Kelvin:
 						break;
 					}
 					// Emissivity and transmission coefficient were normalised by reference above;
@@ -113,9 +113,9 @@ internal class NemesisImageInfo_V1 : NemesisImageInfoRoot
 					uint num2;
 					// An out-of-range centre point index is replaced with the first possible index
 					// for the image size, written at offset 64.
-					if (IIRImageInfoBase.IsValidCenterPointPixelIndex((uint)num, iRDataWidth, iRDataHeight, 4) == 0)
+					if (IIRImageInfoBaseHelpers.IsValidCenterPointPixelIndex((uint)num, iRDataWidth, iRDataHeight, 4) == 0)
 					{
-						num2 = (uint)IIRImageInfoBase.GetFirstPossibleCenterPointPixelIndex(iRDataWidth, iRDataHeight, 4);
+						num2 = (uint)IIRImageInfoBaseHelpers.GetFirstPossibleCenterPointPixelIndex(iRDataWidth, iRDataHeight, 4);
 						if (IsValidIS2DataOffset(68u))
 						{
 							*(int*)(GetIS2DataPtr() + 64) = (int)num2;

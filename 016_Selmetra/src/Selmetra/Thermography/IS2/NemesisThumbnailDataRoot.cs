@@ -17,7 +17,7 @@ namespace Selmetra.Thermography.IS2
 	/// Base for thumbnail blocks: the header may live in its own memory block or at the start of
 	/// the loaded data.
 	/// </summary>
-	internal abstract class NemesisThumbnailDataRoot : IS2DataProxy, IThumbnailImageData
+	internal abstract partial class NemesisThumbnailDataRoot : IS2DataProxy, IThumbnailImageData
 	{
 
 		protected uint m_thumbnailDataBlobOffset;

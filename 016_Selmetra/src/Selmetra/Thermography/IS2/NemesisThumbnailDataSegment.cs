@@ -19,7 +19,7 @@ namespace Selmetra.Thermography.IS2
 	/// Segment wrapper that builds and owns the version 1 thumbnail when the loaded block matches
 	/// it.
 	/// </summary>
-	internal class NemesisThumbnailDataSegment : DataSegment
+	internal partial class NemesisThumbnailDataSegment : DataSegment
 	{
 
 		protected readonly ThumbnailDataHandle m_thumbnailData;
@@ -106,7 +106,7 @@ namespace Selmetra.Thermography.IS2
 			{
 				// More than 8 bytes are needed because the version and size words are read from
 				// offsets 0 and 4.
-				if (loader_GetDetectedTIDeviceFamilyMemberSelection == TI_FAMILY.TI_FAMILY_NEMESIS && dataSize > 0 && dataSize > 8)
+				if (loader_GetDetectedTIDeviceFamilyMemberSelection == TI_FAMILY.TI_FAMILY_OMAP && dataSize > 0 && dataSize > 8)
 				{
 					uint embeddedVersion;
 					uint embeddedSize;
@@ -116,7 +116,7 @@ namespace Selmetra.Thermography.IS2
 					{
 						try
 						{
-							m_thumbnailData.reset(new NemesisThumbnailData_V1(this, TI_FAMILY.TI_FAMILY_NEMESIS, data));
+							m_thumbnailData.reset(new NemesisThumbnailData_V1(this, TI_FAMILY.TI_FAMILY_OMAP, data));
 						}
 						catch(OutOfMemoryException)
 						{

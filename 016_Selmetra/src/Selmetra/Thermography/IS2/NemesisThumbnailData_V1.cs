@@ -77,9 +77,9 @@ namespace Selmetra.Thermography.IS2
 			uint headerSizeDelta;
 			// Header is brought to file byte order for writing, then swapped back so the in-memory
 			// copy stays usable after the write.
-			ChangeEndianess(IO_STAGE.IO_STAGE_CUSTOM);
+			ChangeEndianess(IO_STAGE.Serialize);
 			err = outStream.Write((byte*)m_thumbnailDataHeader.op_MemberSelection().GetMemoryPtrDirect(), 52, outStreamOffset, true);
-			ChangeEndianess(IO_STAGE.IO_STAGE_TOP_LEVEL);
+			ChangeEndianess(IO_STAGE.Serialize2);
 			if (err != 0)
 			{
 				return -1;

@@ -93,7 +93,7 @@ namespace Selmetra.Thermography.IS2
 		//
 		public override SegmentType GetSegmentType()
 		{
-			return SegmentType.STYPE_RADIOMETRIC_RECT_ANNOTATION;
+			return SegmentType.ST_IRRECT_MARKER;
 		}
 
 		public override unsafe Selmetra.Thermography.LibSupport1.MemoryBlock GetSerializedSegmentData(int fileOffset, ref int err)
@@ -291,7 +291,7 @@ namespace Selmetra.Thermography.IS2
 		//
 		public override SegmentType GetRadiometricAnnotationType()
 		{
-			return (SegmentType)SegmentType.STYPE_RADIOMETRIC_RECT_ANNOTATION;
+			return (SegmentType)SegmentType.ST_IRRECT_MARKER;
 		}
 
 		//
@@ -426,7 +426,7 @@ namespace Selmetra.Thermography.IS2
 		//
 		public override SegmentType GetSegmentType()
 		{
-			return SegmentType.STYPE_RADIOMETRIC_ELLIPSE_ANNOTATION;
+			return SegmentType.ST_IRELLIPSE_MARKER;
 		}
 
 		//
@@ -602,7 +602,7 @@ namespace Selmetra.Thermography.IS2
 		//
 		public override SegmentType GetRadiometricAnnotationType()
 		{
-			return (SegmentType)SegmentType.STYPE_RADIOMETRIC_ELLIPSE_ANNOTATION;
+			return (SegmentType)SegmentType.ST_IRELLIPSE_MARKER;
 		}
 
 		//
@@ -757,7 +757,7 @@ namespace Selmetra.Thermography.IS2
 	// support class for implementing polygon markers
 	//
 	[ComVisible(false)]
-	internal class PolygonMarkerSegment : IRMarkerSegment, IIRPolygonMarkerSetup
+	internal partial class PolygonMarkerSegment : IRMarkerSegment, IIRPolygonMarkerSetup
 	{
 		//
 		// Obtain the size in bytes of the data segment that would
@@ -796,7 +796,7 @@ namespace Selmetra.Thermography.IS2
 		//
 		public override SegmentType GetSegmentType()
 		{
-			return SegmentType.STYPE_RADIOMETRIC_POLYGON_ANNOTATION;
+			return SegmentType.ST_IRPOLYGON_MARKER;
 		}
 
 		public override unsafe Selmetra.Thermography.LibSupport1.MemoryBlock GetSerializedSegmentData(int fileOffset, ref int err)
@@ -982,7 +982,7 @@ namespace Selmetra.Thermography.IS2
 		//
 		public override SegmentType GetRadiometricAnnotationType()
 		{
-			return (SegmentType)SegmentType.STYPE_RADIOMETRIC_POLYGON_ANNOTATION;
+			return (SegmentType)SegmentType.ST_IRPOLYGON_MARKER;
 		}
 
 		public virtual int GetPointCount()
@@ -1100,7 +1100,7 @@ namespace Selmetra.Thermography.IS2
 	// Isotherm container class
 	//
 	[ComVisible(false)]
-	internal class ImageIsothermScale : DataSegment, ITempIsothermData
+	internal partial class ImageIsothermScale : DataSegment, ITempIsothermData
 	{
 		//
 		// Private data and functions
@@ -1141,7 +1141,7 @@ namespace Selmetra.Thermography.IS2
 			return SegmentType.STYPE_RADIOMETRIC_TEMP_ISOTHERM;
 		}
 
-		protected override int GetSegmentSize(int fileOffset)
+		public override int GetSegmentSize(int fileOffset)
 		{
 			// Fixed record: enabled byte, two 4-byte floats and a 4-byte color, 1 + 4 + 4 + 4 =
 			// 13.
@@ -1252,7 +1252,7 @@ namespace Selmetra.Thermography.IS2
 				GetImageTypeSpecificSerializer().FloatToBuffer((byte*)buf, 5, System.Math.Max(maxT, minT));
 				// The written color comes from GetTempIsothermColor rather than m_customColor
 				// directly, so a named choice can decide the stored value.
-				var customColor = ITempIsothermData.GetTempIsothermColor(this, false);
+				var customColor = ITempIsothermDataHelpers.GetTempIsothermColor(this, false);
 				GetImageTypeSpecificSerializer().U32ToBuffer((byte*)buf, 9, customColor);
 				err = 0;
 				GC.KeepAlive(this);

@@ -23,7 +23,7 @@ internal partial class PDataSegment : DataSegment, IIRSensorData
   /// <summary>
   /// Returns 0 when the segment is not initialized, so an empty segment writes no bytes.
   /// </summary>
-  protected override int GetSegmentSize(int fileOffset) => IsInitialized() ? (int)GetWholePDataSegmentSerializationSize() : 0;
+  public override int GetSegmentSize(int fileOffset) => IsInitialized() ? (int)GetWholePDataSegmentSerializationSize() : 0;
 
   [return: MarshalAs(UnmanagedType.U1)]
   public override bool IsInitialized()
@@ -69,7 +69,7 @@ internal partial class PDataSegment : DataSegment, IIRSensorData
     // m_cachedDataOffset. Example: 320x240 gives 153600 bytes.
     if (irDataFamily == TI_FAMILY.TI_ANTARES_FAMILY && versionU32 == 1U && irDataFormat == IR_DATA_FORMAT.IR_DATA_USHORT)
       nByte = irSensorHeight * irSensorWidth << 1;
-    else if (irDataFamily == TI_FAMILY.TI_NEMESIS_FAMILY && versionU32 == 2U && irDataFormat == IR_DATA_FORMAT.IR_DATA_USHORT)
+    else if (irDataFamily == TI_FAMILY.TI_FAMILY_OMAP && versionU32 == 2U && irDataFormat == IR_DATA_FORMAT.IR_DATA_USHORT)
       nByte = irSensorHeight * irSensorWidth << 1;
     else
       nByte = uint.MaxValue;
@@ -107,7 +107,7 @@ internal partial class PDataSegment : DataSegment, IIRSensorData
     {
       serializationSize = this.LoadGladiatorTIFamilyPData(data, reload, ref err);
     }
-    else if (tiFamily == TI_FAMILY.TI_NEMESIS_FAMILY)
+    else if (tiFamily == TI_FAMILY.TI_FAMILY_OMAP)
     {
       serializationSize = this.LoadNemesisTIFamilyPData(data, reload, ref err);
     }
@@ -141,7 +141,7 @@ internal partial class PDataSegment : DataSegment, IIRSensorData
         TI_FAMILY irDataFamily = this.GetDetectedTIDeviceFamily();
         if (irDataFamily == TI_FAMILY.TI_ANTARES_FAMILY)
           num = this.SerializeToFileGladiatorTIFamilyPData(outStream, outStreamOffset, ref err);
-        else if (irDataFamily == TI_FAMILY.TI_NEMESIS_FAMILY)
+        else if (irDataFamily == TI_FAMILY.TI_FAMILY_OMAP)
           num = this.SerializeToFileNemesisTIFamilyPData(outStream, outStreamOffset, ref err);
         else
         {
@@ -306,7 +306,7 @@ internal partial class PDataSegment : DataSegment, IIRSensorData
   {
     void* memoryPtrDirect = data.op_MemberSelection().GetMemoryPtrDirect();
     int fullDataSize = (int) data.op_MemberSelection().GetNumAllocatedBytes();
-    uint minSize = PDataSegment.GetMinPossiblePDataHeaderSize(TI_FAMILY.TI_NEMESIS_FAMILY);
+    uint minSize = PDataSegment.GetMinPossiblePDataHeaderSize(TI_FAMILY.TI_FAMILY_OMAP);
     err = 0;
     // The header is 24 bytes: version 2 at 0, header size 24 at 4, then the endian flag, width,
     // height and format as 32-bit fields.
@@ -318,7 +318,7 @@ internal partial class PDataSegment : DataSegment, IIRSensorData
       uint irDataWidth = this.m_loader.GetDataSerializer().U32FromBuffer((byte*) memoryPtrDirect, 12);
       uint irDataHeight = this.m_loader.GetDataSerializer().U32FromBuffer((byte*) memoryPtrDirect, 16);
       int dataFormat = this.m_loader.GetDataSerializer().S32FromBuffer((byte*) memoryPtrDirect, 20);
-      int segmentSize = (int) PDataSegment.GetWholePDataSegmentSerializationSize(TI_FAMILY.TI_NEMESIS_FAMILY, 2U, 24U, (IR_DATA_FORMAT) dataFormat, irDataWidth, irDataHeight);
+      int segmentSize = (int) PDataSegment.GetWholePDataSegmentSerializationSize(TI_FAMILY.TI_FAMILY_OMAP, 2U, 24U, (IR_DATA_FORMAT) dataFormat, irDataWidth, irDataHeight);
       if (segmentSize <= fullDataSize && segmentSize > 0 && dataFormat == (int) IR_DATA_FORMAT.IR_DATA_USHORT)
       {
         // Here the byte order is a file flag, not fixed per family.
@@ -351,7 +351,7 @@ internal partial class PDataSegment : DataSegment, IIRSensorData
   {
     if (tiDeviceFamily == TI_FAMILY.TI_ANTARES_FAMILY && version == 1U && irDataFormat == IR_DATA_FORMAT.IR_DATA_USHORT)
       return irDataWidth * irDataHeight << 1;
-    if (tiDeviceFamily == TI_FAMILY.TI_NEMESIS_FAMILY && version == 2U && irDataFormat == IR_DATA_FORMAT.IR_DATA_USHORT)
+    if (tiDeviceFamily == TI_FAMILY.TI_FAMILY_OMAP && version == 2U && irDataFormat == IR_DATA_FORMAT.IR_DATA_USHORT)
       return irDataWidth * irDataHeight << 1;
     return uint.MaxValue;
   }
@@ -366,7 +366,7 @@ internal partial class PDataSegment : DataSegment, IIRSensorData
     uint irDataWidth = this.GetIRDataWidth();
     IR_DATA_FORMAT irDataFormat = this.m_irDataFormat;
     uint versionU32 = this.GetSegmentVer32();
-    if ((irDataFamily != TI_FAMILY.TI_ANTARES_FAMILY || versionU32 != 1U || irDataFormat != IR_DATA_FORMAT.IR_DATA_USHORT) && (irDataFamily != TI_FAMILY.TI_NEMESIS_FAMILY || versionU32 != 2U || irDataFormat != IR_DATA_FORMAT.IR_DATA_USHORT))
+    if ((irDataFamily != TI_FAMILY.TI_ANTARES_FAMILY || versionU32 != 1U || irDataFormat != IR_DATA_FORMAT.IR_DATA_USHORT) && (irDataFamily != TI_FAMILY.TI_FAMILY_OMAP || versionU32 != 2U || irDataFormat != IR_DATA_FORMAT.IR_DATA_USHORT))
       return uint.MaxValue;
     uint num = irDataHeight * irDataWidth * 2U;
     // Zero, or a product that overflows into the sign bit, is not cached and gives uint.MaxValue.
@@ -401,7 +401,7 @@ internal partial class PDataSegment : DataSegment, IIRSensorData
     // second.
     if (tiDeviceFamily == TI_FAMILY.TI_ANTARES_FAMILY && version == 1U)
       return frameSize + 12U;
-    if (tiDeviceFamily == TI_FAMILY.TI_NEMESIS_FAMILY && version == 2U)
+    if (tiDeviceFamily == TI_FAMILY.TI_FAMILY_OMAP && version == 2U)
       return frameSize + 24U;
     return uint.MaxValue;
   }
@@ -445,7 +445,7 @@ internal partial class PDataSegment : DataSegment, IIRSensorData
     }
     else
     {
-      if (irDataFamily != TI_FAMILY.TI_NEMESIS_FAMILY || this.m_irDataFormat != IR_DATA_FORMAT.IR_DATA_USHORT)
+      if (irDataFamily != TI_FAMILY.TI_FAMILY_OMAP || this.m_irDataFormat != IR_DATA_FORMAT.IR_DATA_USHORT)
         return;
       if (!this.m_dataIsInBigEndianFormat != DataSerializer.IsLittleEndianPlatform())
       {
@@ -464,17 +464,17 @@ internal partial class PDataSegment : DataSegment, IIRSensorData
   {
     if (tiDeviceFamily == TI_FAMILY.TI_ANTARES_FAMILY && version == 1U)
       return 12;
-    if (tiDeviceFamily == TI_FAMILY.TI_NEMESIS_FAMILY && version == 2U)
+    if (tiDeviceFamily == TI_FAMILY.TI_FAMILY_OMAP && version == 2U)
       return 24;
     return uint.MaxValue;
   }
 
-  protected static uint GetMinPossiblePDataHeaderSize() => Math.Min(PDataSegment.GetMinPossiblePDataHeaderSize(TI_FAMILY.TI_ANTARES_FAMILY), PDataSegment.GetMinPossiblePDataHeaderSize(TI_FAMILY.TI_NEMESIS_FAMILY));
+  protected static uint GetMinPossiblePDataHeaderSize() => Math.Min(PDataSegment.GetMinPossiblePDataHeaderSize(TI_FAMILY.TI_ANTARES_FAMILY), PDataSegment.GetMinPossiblePDataHeaderSize(TI_FAMILY.TI_FAMILY_OMAP));
 
   /// <summary>
   /// Any family other than the two known ones gives uint.MaxValue.
   /// </summary>
-  protected static uint GetMinPossiblePDataHeaderSize(TI_FAMILY tiDeviceFamily) => tiDeviceFamily == TI_FAMILY.TI_ANTARES_FAMILY ? 12U : (tiDeviceFamily != TI_FAMILY.TI_NEMESIS_FAMILY ? uint.MaxValue : 24U);
+  protected static uint GetMinPossiblePDataHeaderSize(TI_FAMILY tiDeviceFamily) => tiDeviceFamily == TI_FAMILY.TI_ANTARES_FAMILY ? 12U : (tiDeviceFamily != TI_FAMILY.TI_FAMILY_OMAP ? uint.MaxValue : 24U);
 
   [return: MarshalAs(UnmanagedType.U1)]
   protected static bool IsValidIRDataDims(uint irDataWidth, uint irDataHeight)
@@ -493,7 +493,7 @@ internal partial class PDataSegment : DataSegment, IIRSensorData
   {
     if (tiDeviceFamily == TI_FAMILY.TI_ANTARES_FAMILY && version == 1U && irDataFormat == IR_DATA_FORMAT.IR_DATA_USHORT)
       return irDataWidth * irDataHeight << 1;
-    if (tiDeviceFamily == TI_FAMILY.TI_NEMESIS_FAMILY && version == 2U && irDataFormat == IR_DATA_FORMAT.IR_DATA_USHORT)
+    if (tiDeviceFamily == TI_FAMILY.TI_FAMILY_OMAP && version == 2U && irDataFormat == IR_DATA_FORMAT.IR_DATA_USHORT)
       return irDataWidth * irDataHeight << 1;
     return uint.MaxValue;
   }

@@ -12,7 +12,7 @@ namespace Selmetra.Thermography.IS2
     /// Image-information segment; creates the info object only for IR3700 files whose header
     /// version and size match.
     /// </summary>
-    internal class PritaraImageInfoDataSegment : DataSegment
+    internal partial class PritaraImageInfoDataSegment : DataSegment
     {
         // Fields
         private readonly ImageInfoHandle m_imageInfo = new ImageInfoHandle(null);  // refers to derived from PritaraImageInfoRoot

@@ -200,7 +200,7 @@ namespace Selmetra.Thermography.IS2
 
         public virtual ADDON_IRLENS_TYPE GetAddOnIRLensType()
         {
-            return ADDON_IRLENS_TYPE.IRLENS_ADDON_NONE;
+            return ADDON_IRLENS_TYPE.ADDON_IRLENS_NONE;
         }
 
         public virtual string GetIRLensDescription()
@@ -510,25 +510,25 @@ namespace Selmetra.Thermography.IS2
 
         public virtual int PopulatePropertiesFrom(IS2Loader loader, IIRImageInfo imageInfo, ICameraAvailableIRData cameraAvailablePData, IGladiatorCenterbox centerboxData)
         {
-            return IIRImageInfoV1.PopulatePropertiesFrom(loader, imageInfo, this, cameraAvailablePData, centerboxData);
+            return IIRImageInfoV1Helpers.PopulatePropertiesFrom(loader, imageInfo, this, cameraAvailablePData, centerboxData);
         }
 
         public virtual int PopulatePropertiesTo(IS2Loader loader, IIRImageInfo imageInfo, ICameraAvailableIRData cameraAvailablePData, IGladiatorCenterbox centerboxData, [MarshalAs(UnmanagedType.U1)] bool initialPropertiesMigration)
         {
-            return IIRImageInfoV1.PopulatePropertiesTo(loader, this, imageInfo, cameraAvailablePData, centerboxData, initialPropertiesMigration);
+            return IIRImageInfoV1Helpers.PopulatePropertiesTo(loader, this, imageInfo, cameraAvailablePData, centerboxData, initialPropertiesMigration);
         }
 
         public virtual unsafe int SetDisplayTemperatureUnits(TemperatureUnit dispTU)
         {
             // GRADED is accepted with success but leaves the stored units unchanged.
-            if (dispTU == TemperatureUnit.GRADED)
+            if (dispTU == TemperatureUnit.Kelvin)
             {
                 return 0;
             }
             switch (dispTU)
             {
-                case TemperatureUnit.FAHRENHEIT:
-                case TemperatureUnit.CELSIUS:
+                case TemperatureUnit.Fahrenheit:
+                case TemperatureUnit.Celsius:
                     {
                         THERMAL_IMAGE_INFO_DATA_V3* tiidv = this.GetDataPtr_Common();
                         if (null != tiidv)
@@ -769,7 +769,7 @@ namespace Selmetra.Thermography.IS2
                     flag4 = (vlDataHeight == 120);
                     break;
             }
-            if ((((flag2 && flag3) && flag4) && (IRLENS_TYPE.SCANNER_8D_IR_LENS == this.GetIRLensType())) && (ADDON_IRLENS_TYPE.IRLENS_ADDON_NONE == this.GetAddOnIRLensType()))
+            if ((((flag2 && flag3) && flag4) && (IRLENS_TYPE.SCANNER_8D_IR_LENS == this.GetIRLensType())) && (ADDON_IRLENS_TYPE.ADDON_IRLENS_NONE == this.GetAddOnIRLensType()))
             {
                 long num5;
                 // The timestamp is 8 bytes at offset 0x10, so the data must reach offset 0x18
@@ -787,15 +787,15 @@ namespace Selmetra.Thermography.IS2
                     TemperatureUnit temperatureUnits = this.GetDisplayTemperatureUnits();
                     switch (temperatureUnits)
                     {
-                        case TemperatureUnit.CELSIUS:
-                        case TemperatureUnit.FAHRENHEIT:
-                        case TemperatureUnit.GRADED:
+                        case TemperatureUnit.Celsius:
+                        case TemperatureUnit.Fahrenheit:
+                        case TemperatureUnit.Kelvin:
                             break;
 
                         // Unknown units are reset to Celsius so later reads return a valid unit;
                         // this writes into the loaded block.
                         default:
-                            this.SetDisplayTemperatureUnits(TemperatureUnit.CELSIUS);
+                            this.SetDisplayTemperatureUnits(TemperatureUnit.Celsius);
                             break;
                     }
                     flag = true;

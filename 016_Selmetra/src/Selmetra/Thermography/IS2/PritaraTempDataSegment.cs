@@ -6,9 +6,7 @@ using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using Selmetra.Thermography.IRAccess;
 using Selmetra.Thermography.IRData;
-using Selmetra.Thermography.EMath1;
 using Selmetra.Thermography.LibSupport1;
-using Selmetra.Thermography.IRSegments1;
 using SmartHandles;
 
 namespace Selmetra.Thermography.IS2
@@ -31,7 +29,7 @@ namespace Selmetra.Thermography.IS2
         /// file; otherwise it reports the header-plus-pixel size that this version's header should
         /// give.
         /// </summary>
-        protected override int GetSegmentSize(int fileOffset)
+        public override int GetSegmentSize(int fileOffset)
         {
             if (!IsInitialized())
             {
@@ -183,7 +181,7 @@ namespace Selmetra.Thermography.IS2
                     return -1;
                 }
 
-                ((DataSegment)(object)this.m_dataHost).m_loader.GetDataSerializer();
+                ((DataSegment)(object)this.m_dataHost).GetLoader().GetDataSerializer();
 
                 Int32 amtWritten;
                 unsafe

@@ -12,7 +12,7 @@ namespace Selmetra.Thermography.IS2;
 /// accessor that touches the record first checks that the embedded size is 332 and the pointer is
 /// non-null, and falls back to a default when either check fails.
 /// </summary>
-internal abstract class RomulusImageInfoRoot : IS2DataProxy, IIRImageInfoV1
+internal abstract partial class RomulusImageInfoRoot : IS2DataProxy, IIRImageInfoV1
 {
 	protected float _emissivity;
 
@@ -144,15 +144,15 @@ internal abstract class RomulusImageInfoRoot : IS2DataProxy, IIRImageInfoV1
 		THERMAL_IMAGE_INFO_DATA_V2* dataPtr_V = (THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr();
 		switch (dispTU)
 		{
-		case TemperatureUnit.FAHRENHEIT:
+		case TemperatureUnit.Fahrenheit:
 			// -7340033 is ~0x700000, so it clears bits 20 to 22 before the new unit is written.
 			// All other flag bits keep their values.
 			dataPtr_V->flags = ((int)dispTU << 20) | (dataPtr_V->flags & -7340033);
 			return 0;
-		case TemperatureUnit.CELSIUS:
+		case TemperatureUnit.Celsius:
 			dataPtr_V->flags = ((int)dispTU << 20) | (dataPtr_V->flags & -7340033);
 			return 0;
-		case TemperatureUnit.KELVIN:
+		case TemperatureUnit.Kelvin:
 			dataPtr_V->flags = ((int)dispTU << 20) | (dataPtr_V->flags & -7340033);
 			return 0;
 		default:
@@ -460,7 +460,7 @@ internal abstract class RomulusImageInfoRoot : IS2DataProxy, IIRImageInfoV1
 
 	public virtual ADDON_IRLENS_TYPE GetAddOnIRLensType()
 	{
-		return ADDON_IRLENS_TYPE.ADDON_IRLENS_TYPE_NONE;
+		return ADDON_IRLENS_TYPE.ADDON_IRLENS_NONE;
 	}
 
 	public virtual unsafe int GetLanguageCode()
@@ -593,12 +593,12 @@ internal abstract class RomulusImageInfoRoot : IS2DataProxy, IIRImageInfoV1
 
 	public virtual int PopulatePropertiesTo(IS2Loader loader, IIRImageInfo imageInfo, ICameraAvailableIRData cameraAvailablePData, IGladiatorCenterbox centerboxData, [MarshalAs(UnmanagedType.U1)] bool initialPropertiesMigration)
 	{
-		return IIRImageInfoV1.PopulatePropertiesTo(loader, this, imageInfo, cameraAvailablePData, centerboxData, initialPropertiesMigration);
+		return IIRImageInfoV1Helpers.PopulatePropertiesTo(loader, this, imageInfo, cameraAvailablePData, centerboxData, initialPropertiesMigration);
 	}
 
 	public virtual int PopulatePropertiesFrom(IS2Loader loader, IIRImageInfo imageInfo, ICameraAvailableIRData cameraAvailablePData, IGladiatorCenterbox centerboxData)
 	{
-		return IIRImageInfoV1.PopulatePropertiesFrom(loader, imageInfo, this, cameraAvailablePData, centerboxData);
+		return IIRImageInfoV1Helpers.PopulatePropertiesFrom(loader, imageInfo, this, cameraAvailablePData, centerboxData);
 	}
 
 	public virtual uint GetMinimumCenterBoxWidth()

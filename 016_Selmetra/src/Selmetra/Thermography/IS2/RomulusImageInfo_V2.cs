@@ -4,7 +4,7 @@ using Selmetra.Thermography.IRData;
 
 namespace Selmetra.Thermography.IS2;
 
-internal class RomulusImageInfo_V2 : RomulusImageInfoRoot
+internal partial class RomulusImageInfo_V2 : RomulusImageInfoRoot
 {
 	[return: MarshalAs(UnmanagedType.U1)]
 	protected override bool ChangeEndianess(IO_STAGE ioStage)
@@ -22,7 +22,7 @@ internal class RomulusImageInfo_V2 : RomulusImageInfoRoot
 		}
 		GetFirstCenterPointPixelIndex();
 		bool result = default(bool);
-		if (GetIS2DataEmbeddedVersion() == 2 && GetIS2DataEmbeddedSize() == 332 && GetIRLensType() == IRLENS_TYPE.IRLENS_TYPE_T250 && GetAddOnIRLensType() == ADDON_IRLENS_TYPE.ADDON_IRLENS_TYPE_NONE)
+		if (GetIS2DataEmbeddedVersion() == 2 && GetIS2DataEmbeddedSize() == 332 && GetIRLensType() == IRLENS_TYPE.IRLENS_TYPE_T250 && GetAddOnIRLensType() == ADDON_IRLENS_TYPE.ADDON_IRLENS_NONE)
 		{
 			long num = -1L;
 			// The timestamp is the 8 bytes at offset 16. The offset check on 24 confirms those
@@ -33,14 +33,14 @@ internal class RomulusImageInfo_V2 : RomulusImageInfoRoot
 				TemperatureUnit displayTemperatureUnits = GetDisplayTemperatureUnits();
 				switch (displayTemperatureUnits)
 				{
-				case TemperatureUnit.FAHRENHEIT:
-				case TemperatureUnit.CELSIUS:
-				case TemperatureUnit.KELVIN:
+				case TemperatureUnit.Fahrenheit:
+				case TemperatureUnit.Celsius:
+				case TemperatureUnit.Kelvin:
 					break;
 				default:
 					// An unrecognised unit is reset to Celsius here, so loading can write to the
 					// record.
-					SetDisplayTemperatureUnits(TemperatureUnit.CELSIUS);
+					SetDisplayTemperatureUnits(TemperatureUnit.Celsius);
 					break;
 				}
 				result = true;

@@ -7,7 +7,7 @@ namespace Selmetra.Thermography.IS2
     /// Key/value entry of a config item. Lengths count UTF-16 chars, so storage is twice the total
     /// length plus the length prefixes.
     /// </summary>
-    internal struct StringPair
+    internal partial struct StringPair
     {
         public StringPair(Boolean bigMode)
         {
@@ -78,9 +78,7 @@ namespace Selmetra.Thermography.IS2
                 if (lenWritten < 0)
                     return -1;
                 String valueString = m_strData;
-                // The pointer is cast through int, so this address arithmetic assumes 32-bit
-                // pointers.
-                int valueLenWritten = MarshalHelper.SerializeStringIntoBuffer((void*)((int)dataBuffer + lenWritten), bufferSizeBytes - lenWritten, valueString, lenSize, dataSerializer.IsLittleEndianSerializer(), false, ref err);
+                int valueLenWritten = MarshalHelper.SerializeStringIntoBuffer((void*)((byte*)dataBuffer + lenWritten), bufferSizeBytes - lenWritten, valueString, lenSize, dataSerializer.IsLittleEndianSerializer(), false, ref err);
                 if (valueLenWritten < 0)
                     return -1;
                 else

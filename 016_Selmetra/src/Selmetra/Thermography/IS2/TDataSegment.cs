@@ -24,7 +24,7 @@ namespace Selmetra.Thermography.IS2
 
         protected readonly LookupTable m_EnergyTable;
 
-        protected override int GetSegmentSize(int fileOffset)
+        public override int GetSegmentSize(int fileOffset)
         {
             if (!IsInitialized())
             {
@@ -132,7 +132,7 @@ namespace Selmetra.Thermography.IS2
                     err = 5023;
                     return -1;
                 }
-                ((DataSegment)(object)m_dataHost).m_loader.GetDataSerializer();
+                ((DataSegment)(object)m_dataHost).GetLoader().GetDataSerializer();
                 int dataSize = (int)((IS2DataHost)this).GetIS2DataSizeBytes();
                 // The header and pixels are written as stored, as one block, so edits made to the
                 // header through the setters are written too.

@@ -229,7 +229,7 @@ namespace Selmetra.Thermography.IS2
 		protected unsafe FrameLookupEntry* m_frameLookupTable;
 		protected readonly LookupTable m_TemperatureTable;
 		protected readonly LookupTable m_EnergyTable;
-		protected override Int32 GetSegmentSize(Int32 fileOffset)
+		public override Int32 GetSegmentSize(Int32 fileOffset)
 		{
 			if (!IsInitialized())
 			{
@@ -260,9 +260,9 @@ namespace Selmetra.Thermography.IS2
 		{
 			return true;
 		}
-		public override IRData.SegmentType GetSegmentType()
+		public override SegmentType GetSegmentType()
 		{
-			return IRData.SegmentType.TDataMovie;
+			return SegmentType.TDataMovie;
 		}
 		public override IRData.IIRRelatedData GetDataInterface()
 		{
@@ -342,9 +342,9 @@ namespace Selmetra.Thermography.IS2
 		{
 			if (GetHeaderDataPtr_V1() == null)
 			{
-				return IRData.T_DATA_FORMAT.INVALID;
+				return IRData.T_DATA_FORMAT.TEMP_DATA_FORMAT_UNDEFINED;
 			}
-			return IRData.T_DATA_FORMAT.SINT16;
+			return IRData.T_DATA_FORMAT.TEMP_DATA_FORMAT_SINT16;
 		}
 		public virtual unsafe System.UInt32 GetPixelCount()
 		{

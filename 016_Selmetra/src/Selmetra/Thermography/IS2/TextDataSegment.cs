@@ -9,7 +9,7 @@ namespace Selmetra.Thermography.IS2
     /// <summary>
     /// A single name/value text pair stored as one segment.
     /// </summary>
-    internal class TextDataSegment : DataSegment, IStringProperty
+    internal partial class TextDataSegment : DataSegment, IStringProperty
     {
         protected StringPair m_keyAndData;
 
@@ -27,7 +27,7 @@ namespace Selmetra.Thermography.IS2
             return result;
         }
 
-        protected override int GetSegmentSize(int fileOffset)
+        public override int GetSegmentSize(int fileOffset)
         {
             int requiredStorageSizeBytes = m_keyAndData.GetRequiredStorageSizeBytes();
             GC.KeepAlive(this);

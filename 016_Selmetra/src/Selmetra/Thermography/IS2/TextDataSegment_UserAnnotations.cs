@@ -4,7 +4,7 @@ namespace Selmetra.Thermography.IS2
     /// <summary>
     /// Text segment that reports _segmentType instead of SEGMENT_TEXT.
     /// </summary>
-    internal class TextDataSegment_UserAnnotations : TextDataSegment
+    internal partial class TextDataSegment_UserAnnotations : TextDataSegment
     {
         private SegmentType _segmentType;
         public override SegmentType GetSegmentType()

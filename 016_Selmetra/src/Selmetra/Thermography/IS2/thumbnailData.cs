@@ -455,7 +455,7 @@ namespace Selmetra.Thermography.IS2
 
 			if(reload)
 				err = 50;
-			else if(TI_FAMILY.TI_FAMILY_TI_FAMILY_E1 == myFamily && numBytes > 0 && numBytes > sizeof(uint)*2)
+			else if(TI_FAMILY.IR3700 == myFamily && numBytes > 0 && numBytes > sizeof(uint)*2)
 			{
 				// get schema and struct size
 				schemaVer = ser.U32FromBuffer(myblob, 0);

@@ -196,6 +196,7 @@ namespace Selmetra.Thermography.LibSupport1
             {
                 try
                 {
+                    CloseFile();
                     return;
                 }
                 finally

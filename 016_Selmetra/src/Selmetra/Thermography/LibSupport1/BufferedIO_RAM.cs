@@ -14,7 +14,7 @@ namespace Selmetra.Thermography.LibSupport1
     /// In-memory buffered stream. The buffer is allocated lazily by InitBuffer; read and write
     /// positions index into the same block, and m_readerMode only records the current direction.
     /// </summary>
-    internal class BufferedIO_RAM : BufferedIO, IDisposable
+    internal partial class BufferedIO_RAM : BufferedIO, IDisposable
     {
         protected bool m_readerMode;
         protected int m_bufferAllocatedSize;

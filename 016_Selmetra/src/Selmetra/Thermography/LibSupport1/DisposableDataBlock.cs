@@ -57,7 +57,7 @@ namespace Selmetra.Thermography.LibSupport1
 
 		public virtual Rectangle GetAssociatedRectangle()
 		{
-			if (_blockOrganization != BlockOrganization.BlockOrganization_RECTANGULAR)
+			if (_blockOrganization != BlockOrganization.DATA_BY_RASTER_ROWS)
 			{
 				Rectangle rval;
 

@@ -6,7 +6,7 @@ using SmartHandles;
 
 namespace Selmetra.Thermography.LibSupport1
 {
-	public unsafe class MemoryBlock: IDisposable  
+	public unsafe partial class MemoryBlock: IDisposable  
 	{
 		private MemoryBlock(void* memPtr, UInt32 numAllocatedBytes) 
 		{
