@@ -1,3 +1,4 @@
+using Selmetra.Thermography.SmartView.Components;
 using Selmetra.Thermography.SmartView.GeminiPlugIn;
 
 namespace ZenmeRex.OpenAccessWrapper
@@ -7,7 +8,7 @@ namespace ZenmeRex.OpenAccessWrapper
     /// </summary>
     public class ZenmeRexGeminiPlugin : ZenmeRexBasePlugin
     {
-        private GeminiPlugIn _geminiPlugin = new GeminiPlugIn();
+        private IImageLoaderPlugIn _geminiPlugin = new GeminiPlugIn();
 
         public ZenmeRexGeminiPlugin()
         {

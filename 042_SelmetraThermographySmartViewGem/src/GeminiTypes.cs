@@ -65,6 +65,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
     {
         [DataMember] public uint engine_hardware_configuration_number;
         [DataMember] public string engine_serial_number;
+        [DataMember] public uint camera_frame_rate;
     }
 
     /// <summary>Live-view subscription request: state ON/OFF and where to send the frames.</summary>
@@ -103,9 +104,11 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
         {
             EngineHardwareConfigurationNumber = info.engine_hardware_configuration_number;
             HardwareConfigurationFlash = hwConfigFlash;
+            EngineFrameRate = info.camera_frame_rate;
         }
 
         public uint EngineHardwareConfigurationNumber { get; private set; }
+        public uint EngineFrameRate { get; private set; }
         public string HardwareConfigurationFlash { get; private set; }
     }
 

@@ -1,3 +1,4 @@
+using BriviFen.Models.Default;
 using Selmetra.Thermography.SmartView.GeminiPlugIn;
 using ZenmeRex.Logger;
 using ZenmeRex.OpenAccessWrapper.Gemini.Interface;
@@ -168,7 +169,7 @@ namespace ZenmeRex.OpenAccessWrapper.Gemini
         /// </summary>
         public bool CheckCalCertificate()
         {
-            Dictionary<string, CameraDirEntry> directoryContents = Engine?.GetDirectoryContents(FilesystemRoot.SELMETRA_ROOT, "/");
+            Dictionary<string, CameraDirEntry> directoryContents = Engine?.GetDirectoryContents(FilesystemRoot.eMMC, "/");
 
             if (directoryContents != null)
             {
@@ -209,7 +210,7 @@ namespace ZenmeRex.OpenAccessWrapper.Gemini
         /// </summary>
         public bool DownloadCalCertFromCameraClick(ISsdpDeviceWrapper device, string fileName)
         {
-            var tempCameraMode = CameraCommunicationMode.CAMERAMODE_NONE;
+            var tempCameraMode = CameraCommunicationMode.local;
             try
             {
                 OpenCameraConnection(device);
@@ -226,16 +227,15 @@ namespace ZenmeRex.OpenAccessWrapper.Gemini
                 _fileUtilInstance.DeleteFile(fileName);
 
                 tempCameraMode = Engine.CameraMode;
-                // The download runs in slow mode; the mode in place before is restored in finally.
-                Engine.CameraMode = CameraCommunicationMode.CAMERAMODE_SLOW;
+                // The download runs in remote mode; the mode in place before is restored in finally.
+                Engine.CameraMode = CameraCommunicationMode.remote;
 
                 // The -1 offset and count are passed through unchanged to request the file.
                 return Engine.GetFileContents_ToTempFile("/camera/filesystem/eMMC/CalibrationCertificate.pdf", -1, -1, fileName);
             }
             finally
             {
-                // If connecting failed, tempCameraMode is still NONE, so the camera mode is not
-                // written back.
+                // If connecting failed, there is no engine, so the camera mode is not written back.
                 if (_engineManager.Engine != null)
                 {
                     Engine.CameraMode = tempCameraMode;

@@ -1,3 +1,4 @@
+using BriviFen.Models.Default;
 using Selmetra.Thermography.SmartView.GeminiPlugIn;
 using ZenmeRex.Logger;
 using ZenmeRex.OpenAccessWrapper.Gemini.Interface;

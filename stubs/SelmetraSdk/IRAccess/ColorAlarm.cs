@@ -12,7 +12,14 @@ namespace Selmetra.Thermography.IRAccess
         Off = None,
         ISOTHERM = Isotherm,
         ColorAlarm = Color,
-        PALETTE = Color
+        PALETTE = Color,
+        // The palette bar's converters name the isotherm Iso and the colour alarm Bandpass or
+        // WarmCold; the alarms below and above one level are kinds of their own.
+        Iso = Isotherm,
+        Bandpass = Color,
+        WarmCold = Color,
+        ALARM_BELOW = 4,
+        ALARM_ABOVE = 5
     }
 
     public enum ColorAlarmRangeSelection
@@ -37,7 +44,8 @@ namespace Selmetra.Thermography.IRAccess
         OutsideUpperAndLowerBounds = Outside,
         AboveOrBelowRange = Outside,
         ColorAlarmAboveDewPoint = DewPoint,
-        AboveAndBelowBounds = DewPoint
+        AboveAndBelowBounds = DewPoint,
+        ALARM_RANGE_NEGATIVE = 7
     }
 
     public enum MeasurementUnitSystem

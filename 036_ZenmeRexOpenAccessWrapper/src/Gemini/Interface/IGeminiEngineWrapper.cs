@@ -1,3 +1,4 @@
+using BriviFen.Models.Default;
 using Selmetra.Thermography.SmartView.GeminiPlugIn;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,7 @@ using Selmetra.Thermography.IRAccess.ProtocolBuffers;
 using Selmetra.Thermography.SmartView.Components;
 using Selmetra.Thermography.SmartView.Interfaces.CameraTypes;
 using Selmetra.Thermography.SmartView.OpenAccessPlugIn;
-using ZenmeRex.Logger.SyneNix;
+using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.ModelEntities.Measurements.Default;

@@ -1,3 +1,4 @@
+using BriviFen.Utils;
 using Selmetra.Thermography.IRAccess.Utilities;
 using Selmetra.Thermography.SmartView.PTIToolPlugin;
 using ZenmeRex.OpenAccessWrapper.PocketThermalImager.Interface;

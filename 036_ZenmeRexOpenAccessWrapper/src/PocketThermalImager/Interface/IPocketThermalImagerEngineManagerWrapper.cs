@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Selmetra.Thermography.SmartView.PTIToolPlugin;
-using Selmetra.Thermography.SmartView.PTIToolPlugin.Dialogs;
 
 namespace ZenmeRex.OpenAccessWrapper.PocketThermalImager.Interface
 {

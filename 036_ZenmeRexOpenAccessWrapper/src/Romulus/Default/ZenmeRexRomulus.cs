@@ -3,7 +3,6 @@ using ZenmeRex.Logger;
 using ZenmeRex.OpenAccessWrapper.Romulus.Interface;
 using Raylib.IO.USB;
 using Raylib.IO.USB.Romulus;
-using RomulusFirmwareCompanion;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,6 +1,5 @@
 using Raylib.IO.USB.Romulus;
 using System;
-using static Selmetra.Thermography.IRAccess.RomulusFirmwareCompanion;
 
 namespace ZenmeRex.OpenAccessWrapper.Romulus.Interface
 {

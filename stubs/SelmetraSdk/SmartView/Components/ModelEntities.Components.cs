@@ -30,7 +30,15 @@ namespace Selmetra.Thermography.SmartView.Components
         AboveRangeOnly = Custom,
         PAL_SATURATION_RED_BLUE = Custom,
         BelowRangeOnly = Grayscale,
-        PAL_SATURATION_WHITE_BLACK = Grayscale
+        PAL_SATURATION_WHITE_BLACK = Grayscale,
+        // The swatch converters: the off (default) kind takes the palette's own colours, red/blue
+        // paints red above and blue below, white/black paints white above and black below.
+        SATURATION_DE = None,
+        SATURATION_STD = Standard,
+        SATURATION_OTGC = Custom,
+        SATURATION_16BIT = Grayscale,
+        Blue = Custom,
+        Black = Grayscale
     }
 
     public partial class PointFCollection : List<PointF>
