@@ -4,7 +4,6 @@ using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Analytics.Default;
 using ZenmeRex.ModelEntities.Assets;
 using ZenmeRex.ModelEntities.Assets.Defualt;
-using ZenmeRex.ModelEntities.LogReporting;
 using ZenmeRex.Utils;
 using ZenmeRex.ModelEntities.ReportGeneration.Default;
 using ZenmeRex.ModelEntities.VirtualizationFramework.Default;

@@ -11,10 +11,8 @@ using ZenmeRex.DevExpressTemplates.SerializationHelper;
 using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.DevExpressReports;
-using ZenmeRex.ModelEntities.DevExpressReports.Enums;
 using ZenmeRex.ModelEntities.DevExpressReports.Interface;
 using ZenmeRex.ModelEntities.DevExpressReports.LeakQ;
-using ZenmeRex.ModelEntities.DevExpressReports.ReportParameters;
 using ZenmeRex.ModelEntities.Measurements.DevExpressReports;
 using ZenmeRex.ModelEntities.ReportGeneration;
 using ZenmeRex.Services.DevExpressReports.Interface;
@@ -147,7 +145,7 @@ namespace ZenmeRex.Services.DevExpressReports
 
             _report = ReportSerializationHelper.DeSerializeTemplateContent(templateData.TemplateContent);
             _measurements = this.GetService<IDevExpressReportDataManger>().GetMeasurementsDataForReport(_reportType, measurementIds);
-            if (_reportType != ReportType.Comparison)
+            if (_reportType != ReportType.DevExpress_COMPARISON_REPORT)
             {
                 this.GetService<IDevExpressReportDataManger>().UpdateAssetTrendVisibilityDetails(_reportType, this._measurements);
             }
@@ -180,7 +178,7 @@ namespace ZenmeRex.Services.DevExpressReports
             // A saved comparison report can hold plain electromechanical measurements. These are
             // regrouped into pairs, and the layout is reloaded from the current template instead
             // of the stored one, so that it matches the paired item type.
-            if (reportType == ReportType.Comparison && this._measurements.Any() && this._measurements[0] is ElectromechanicalMeasurementData)
+            if (reportType == ReportType.DevExpress_COMPARISON_REPORT && this._measurements.Any() && this._measurements[0] is ElectromechanicalMeasurementData)
             {
                 this._measurements = this.GetComparisonMeasurementDataFromElectromechanicalMeasurementData(this._measurements);
                 _report = ReportSerializationHelper.DeSerializeTemplateContent(templateData.TemplateContent);
@@ -213,7 +211,7 @@ namespace ZenmeRex.Services.DevExpressReports
 
         public void EditMeasurement(string measurementId, IMeasurementData editedMeasurementData)
         {
-            if (_reportType == ReportType.Comparison)
+            if (_reportType == ReportType.DevExpress_COMPARISON_REPORT)
             {
                 this.EditMeasurementForComparisonReport(measurementId, editedMeasurementData);
                 return;
@@ -299,7 +297,7 @@ namespace ZenmeRex.Services.DevExpressReports
             // Only comparison reports are handled here, and deleting from any other report type
             // does nothing. The id is looked up first among the first members of the pairs, then
             // among the second members.
-            if (_reportType == ReportType.Comparison)
+            if (_reportType == ReportType.DevExpress_COMPARISON_REPORT)
             {
                 var measurementDatas = _measurements.FirstOrDefault(x => (x as ComparisonMeasurementData).FirstComparisonMeasurement.Count != 0 && (x as ComparisonMeasurementData).FirstComparisonMeasurement.FirstOrDefault().MeasurementId.Equals(measurementId));
                 if (measurementDatas != null)
@@ -533,7 +531,7 @@ namespace ZenmeRex.Services.DevExpressReports
                 LeakqCalculationManger factor = new LeakqCalculationManger();
                 factor.UpdateLeakQDataToReport(Report, _unitSystem, this._measurements);
             }
-            else if (ReportType == ReportType.Insulation)
+            else if (ReportType == ReportType.DevExpress_BASIC_INSULATION)
             {
                 // Insulation templates are expected to declare a "CoverPageParam" parameter.
                 _report.Parameters[COVERPAGEPARAM].Value = CoverPage;
@@ -555,25 +553,25 @@ namespace ZenmeRex.Services.DevExpressReports
         {
             switch (reportType)
             {
-                case ReportType.Insulation:
+                case ReportType.DevExpress_BASIC_INSULATION:
                     return typeof(InsulationMeasurementData);
 
                 case ReportType.Leakq:
                     return typeof(AcousticMeasurementData);
 
-                case ReportType.Comparison:
+                case ReportType.DevExpress_COMPARISON_REPORT:
                     return typeof(ComparisonMeasurementData);
 
-                case ReportType.NonThermal:
+                case ReportType.DevExpress_BASIC_NON_THERMAL:
                     return typeof(NonThermalMeasurementData);
 
-                case ReportType.Thermal:
+                case ReportType.DevExpress_BASIC_THERMAL:
                     return typeof(ThermalMeasurementData);
 
-                case ReportType.Diagnostic:
+                case ReportType.DevExpress_BASIC_BUILDING_DIAGNOSTIC:
                     return typeof(DiagnosticMeasurementData);
 
-                case ReportType.Electromechanical:
+                case ReportType.DevExpress_BASIC_ELECTROMECHANICAL:
                     return typeof(ElectromechanicalMeasurementData);
 
                 default:

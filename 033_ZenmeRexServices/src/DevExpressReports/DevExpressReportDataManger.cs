@@ -84,7 +84,7 @@ namespace ZenmeRex.Services.DevExpressReports
             IList<IComparisonMeasurementData> measurementList = new List<IComparisonMeasurementData>();
             // Trend flags are set on the raw thermal list before pairing, so the flags live on the
             // loaded measurements that each pair wraps.
-            UpdateAssetTrendVisibilityDetails(ReportType.COMPARISON,new ObservableTypedList<IMeasurementData>(thermalMeasurements));
+            UpdateAssetTrendVisibilityDetails(ReportType.DevExpress_COMPARISON_REPORT,new ObservableTypedList<IMeasurementData>(thermalMeasurements));
             IComparisonMeasurementData measurementData = new ComparisonMeasurementData();
             // Readings are paired in load order: odd positions (1, 3, 5…) open a new pair and even
             // positions complete it. Five readings give two full pairs and a last pair with only a
@@ -200,7 +200,7 @@ namespace ZenmeRex.Services.DevExpressReports
             _settingsManager = this.GetServiceLocator().ResolveType<ISettingsManager>();
             _tempUnit = temperatureUnit;
             _lengthUnit = lengthUnit;
-            _assetTrendSupportedTypes = new List<ReportType> { ReportType.THERMAL, ReportType.COMPARISON, ReportType.DIAGNOSTIC, ReportType.ELECTROMECHANICAL };
+            _assetTrendSupportedTypes = new List<ReportType> { ReportType.DevExpress_BASIC_THERMAL, ReportType.DevExpress_COMPARISON_REPORT, ReportType.DevExpress_BASIC_BUILDING_DIAGNOSTIC, ReportType.DevExpress_BASIC_ELECTROMECHANICAL };
         }
 
         /// <summary>
@@ -262,25 +262,25 @@ namespace ZenmeRex.Services.DevExpressReports
             ObservableTypedList<IMeasurementData> measurements = null;
             switch (reportType)
             {
-                case ReportType.THERMAL:
+                case ReportType.DevExpress_BASIC_THERMAL:
                     measurements = GetThermalMeasurementData(measurementIds);
                     break;
-                case ReportType.NONTHERMAL:
+                case ReportType.DevExpress_BASIC_NON_THERMAL:
                     measurements = GetNonThermalMeasurementData(measurementIds);
                     break;
-                case ReportType.ACOUSTIC:
+                case ReportType.DevExpress_BASIC_ACOUSTIC:
                     measurements = GetAcousticMeasurementData(measurementIds);
                     break;
-                case ReportType.INSULATION:
+                case ReportType.DevExpress_BASIC_INSULATION:
                     measurements = GetInsulationMeasurementData(measurementIds);
                     break;
-                case ReportType.DIAGNOSTIC:
+                case ReportType.DevExpress_BASIC_BUILDING_DIAGNOSTIC:
                     measurements = GetDiagnosticMeasurementData(measurementIds);
                     break;
-                case ReportType.ELECTROMECHANICAL:
+                case ReportType.DevExpress_BASIC_ELECTROMECHANICAL:
                     measurements = GetElectromechanicalMeasurementData(measurementIds);
                     break;
-                case ReportType.COMPARISON:
+                case ReportType.DevExpress_COMPARISON_REPORT:
                     measurements = GetComparisonReportMeasurementData(measurementIds);
                     break;
             }

@@ -2,12 +2,12 @@
 
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
+using Catel.IoC;
 using ZenmeRex.CommonServices.EnumMapping;
 using ZenmeRex.DAL.Factory;
 using ZenmeRex.DAL.Interface;
 using ZenmeRex.DAL.Interface.DevExpressReport;
 using ZenmeRex.DevExpressTemplates.Data;
-using ZenmeRex.DevExpressTemplates.NeutralizationReport;
 using ZenmeRex.DevExpressTemplates.ParameterParser;
 using ZenmeRex.DevExpressTemplates.ParameterParser.Interface;
 using ZenmeRex.DevExpressTemplates.SerializationHelper;
@@ -17,7 +17,6 @@ using ZenmeRex.ModelEntities.DevExpressReports.Interface;
 using ZenmeRex.ModelEntities.DevExpressReports.LeakQ;
 using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.ModelEntities.ReportGeneration;
-using ZenmeRex.Services.DevExpressReports.Fields;
 using ZenmeRex.Services.DevExpressReports.Interface;
 using ZenmeRex.Services.Settings;
 using ZenmeRex.Utils;
@@ -96,7 +95,7 @@ namespace ZenmeRex.Services.DevExpressReports
                 reportData.LastModifiedTime = DateTime.UtcNow;
                 reportData.LastModifiedBy = _authProvider.CurrentUser.UserId;
                 reportData.ObjectStatus = ObjectStatus.Deleted;
-                reportData.DataStatus = LocalDataStatus.Changed;
+                reportData.DataStatus = LocalDataStatus.Modified;
                 return _reportDataAccessLayer.UpdateNonDevExpressReportToDeleteState(reportData);
             }
         }
@@ -127,7 +126,7 @@ namespace ZenmeRex.Services.DevExpressReports
             var devExpressTemplate = _dataAccessLayer.GetTemplateData(templateId);
             // For LeakQ, a unit system is set only when the length unit is Metric or Imperial. Any
             // other value leaves LeakqUnitSystem at its default.
-            if (devExpressTemplate.ReportType == ReportType.LeakQ)
+            if (devExpressTemplate.ReportType == ReportType.Leakq)
             {
                 if (_settingsManager.SpecifiedLengthUnit == LengthUnit.Metric)
                 {
@@ -141,7 +140,7 @@ namespace ZenmeRex.Services.DevExpressReports
 
             // Insulation reports start with the cover page shown. The value is stored per report
             // when the report is saved.
-            if (devExpressTemplate.ReportType == ReportType.Insulation)
+            if (devExpressTemplate.ReportType == ReportType.DevExpress_BASIC_INSULATION)
             {
                 devExpressReport.CoverPage = true;
             }
@@ -174,13 +173,13 @@ namespace ZenmeRex.Services.DevExpressReports
             var reportData = _dataAccessLayer.GetReportData(reportId);
 
             IDevExpressTemplateData templateData = null;
-            if (reportData.ReportType==ReportType.ComparisonReport)
+            if (reportData.ReportType==ReportType.DevExpress_COMPARISON_REPORT)
             {
                 templateData = _dataAccessLayer.GetTemplateData(COMPARISON_REPORT_TEMPLATE_ID);
             }
           
             var devExpressReport = new DevExpressReport();
-            if (reportData.ReportType == ReportType.LeakQ)
+            if (reportData.ReportType == ReportType.Leakq)
             {
                 string unitSystemJson = _dataAccessLayer.GetReportUnitSystem(reportId);
                 UnitSystem uSystem;
@@ -196,7 +195,7 @@ namespace ZenmeRex.Services.DevExpressReports
                 }
                 devExpressReport.LeakqUnitSystem = uSystem;
             }
-            else if (reportData.ReportType == ReportType.Insulation)
+            else if (reportData.ReportType == ReportType.DevExpress_BASIC_INSULATION)
             {
                 devExpressReport.CoverPage = _dataAccessLayer.GetReportCoverPageVisibility(reportId);
             }
@@ -276,7 +275,7 @@ namespace ZenmeRex.Services.DevExpressReports
             templateData.LastModifiedTime = tempDate;
             templateData.LastModifiedBy = _authProvider.CurrentUser.UserId;
             templateData.IsSystemDefault = false;
-            templateData.ObjectStatus = ObjectStatus.Created;
+            templateData.ObjectStatus = ObjectStatus.Active;
             // The version is taken from the system default for the same report type.
             templateData.Version = systemDefaultDataProvider.GetSystemDefaultReportVersion(report.ReportType);
             templateData.MetaData = ReportSerializationHelper.SerializeMetaData(report.FieldListMetadata);
@@ -311,7 +310,7 @@ namespace ZenmeRex.Services.DevExpressReports
             templateData.LastModifiedTime = tempDate;
             templateData.LastModifiedBy = _authProvider.CurrentUser.UserId;
             templateData.IsSystemDefault = false;
-            templateData.ObjectStatus = ObjectStatus.Created;
+            templateData.ObjectStatus = ObjectStatus.Active;
             templateData.Version = systemDefaultDataProvider.GetSystemDefaultReportVersion(reportType);
 
             ITemplateParametersParser parser = new TemplateParametersParserCreator().CreateTemplateParametersParser();
@@ -364,11 +363,11 @@ namespace ZenmeRex.Services.DevExpressReports
             reportData = null;
             // This runs whether or not the main update succeeded, and its own result is not part
             // of the return value.
-            if (report.ReportType == ReportType.LeakQ)
+            if (report.ReportType == ReportType.Leakq)
             {
                 UpdateUnitSystemForReport(report.LeakqUnitSystem, report.Id);
             }
-            else if (report.ReportType == ReportType.Insulation)
+            else if (report.ReportType == ReportType.DevExpress_BASIC_INSULATION)
             {
                 UpdateCoverPageVisibilityForReport(report.Id, report.CoverPage);
             }
@@ -404,11 +403,11 @@ namespace ZenmeRex.Services.DevExpressReports
             reportData = null;
             // The unit-system and cover-page rows are written even when the main insert returned
             // false. The return value reflects only the DevExpressReports row.
-            if (report.ReportType == ReportType.LeakQ)
+            if (report.ReportType == ReportType.Leakq)
             {
                 InsertUnitSystemForReport(report.LeakqUnitSystem, report.Id);
             }
-            else if (report.ReportType == ReportType.Insulation)
+            else if (report.ReportType == ReportType.DevExpress_BASIC_INSULATION)
             {
                 InsertCoverPageVisibilityForReport(report.Id, report.CoverPage);
             }
@@ -557,7 +556,7 @@ namespace ZenmeRex.Services.DevExpressReports
             reportData.LastModifiedByEmail = currentUser.Email;
             reportData.LastModifiedTime = tempDate;
             reportData.ReportType = report.ReportType;
-            reportData.ObjectStatus = ObjectStatus.Created;
+            reportData.ObjectStatus = ObjectStatus.Active;
 
             reportData.ReportContent = ReportSerializationHelper.SerializeReportContent(report.Report);
             reportData.TemplateContent = ReportSerializationHelper.SerializeTemplateContent(report.Report);

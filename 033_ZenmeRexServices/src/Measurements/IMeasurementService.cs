@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Catel.Collections;
-using Catel.Messaging;
 using Selmetra.Thermography.IRAccess.ProtocolBuffers;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.Services.BaseService.Interface;
@@ -9,12 +8,10 @@ using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.OpenAccessWrapper.IsiImageWrapper.Interface;
 using ZenmeRex.Utils;
 using ZenmeRex.ModelEntities.ReportGeneration.MeasurementSelectionForReportGeneration.Default;
-using ZenmeRex.ModelEntities.Coachmark;
 using ZenmeRex.ModelEntities.BaseMeasurementData;
 using System.Threading.Tasks;
 using ZenmeRex.ModelEntities.Assets;
 using ZenmeRex.ModelEntities.Tools;
-using Switch = ZenmeRex.Utils.Switch;
 
 namespace ZenmeRex.Services.Measurements
 {
@@ -84,17 +81,17 @@ namespace ZenmeRex.Services.Measurements
 
         /// <summary>
         /// Creates the note and updates its measurement group in one call. The measurement type
-        /// defaults to CHCHPDAData.
+        /// defaults to the first MeasurementTypeVariants member.
         /// </summary>
-        bool CreateTextNoteAndUpdateMeasurementGroup(ITextNote textNote, string measurementDetailId, MeasurementTypeVariants measurementType = MeasurementTypeVariants.CHCHPDAData);
+        bool CreateTextNoteAndUpdateMeasurementGroup(ITextNote textNote, string measurementDetailId, MeasurementTypeVariants measurementType = default(MeasurementTypeVariants));
 
-        bool UpdateTextNoteAndUpdateMeasurementGroup(ITextNote textNote, string measurementDetailId, MeasurementTypeVariants measurementType = MeasurementTypeVariants.CHCHPDAData);
+        bool UpdateTextNoteAndUpdateMeasurementGroup(ITextNote textNote, string measurementDetailId, MeasurementTypeVariants measurementType = default(MeasurementTypeVariants));
 
         /// <summary>
         /// Adds notes that are new and updates notes that already exist, all within the given
         /// group.
         /// </summary>
-        bool AddOrUpdateTextNotesForMeasurementGroup(List<ITextNote> textNotes, string measurementDetailId, string measurementGroupId, MeasurementTypeVariants measurementType = MeasurementTypeVariants.CHCHPDAData);
+        bool AddOrUpdateTextNotesForMeasurementGroup(List<ITextNote> textNotes, string measurementDetailId, string measurementGroupId, MeasurementTypeVariants measurementType = default(MeasurementTypeVariants));
 
         ITextNote GetTextNoteById(string textNoteId);
 

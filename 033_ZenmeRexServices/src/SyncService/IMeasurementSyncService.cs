@@ -1,14 +1,6 @@
 using ZenmeRex.DAL;
-using ZenmeRex.DAL.CacheInfo.ContainerOutboxCache;
-using ZenmeRex.DAL.CacheInfo.SelmetraCacheStore;
-using ZenmeRex.DAL.CacheInfo.FlukecnxcacheInfo;
 using ZenmeRex.ModelEntities;
-using ZenmeRex.ModelEntities.Exceptions;
 using ZenmeRex.ModelEntities.Membership;
-using ZenmeRex.Services.ModelClasses.Feed;
-using ZenmeRex.Services.ModelClasses.Graphs;
-using ZenmeRex.Services.ModelClasses.MeasurementPoints;
-using ZenmeRex.Services.ModelClasses.Outbox;
 using ZenmeRex.Services.Properties;
 using ZenmeRex.Services.Utils.Interfaces;
 using ZenmeRex.Services.WebApiClients;

@@ -1,6 +1,5 @@
 using ZenmeRex.Services.Tools.Default;
 using ZenmeRex.ModelEntities;
-using ZenmeRex.Services.ModelClasses.PapyrusGlobalization;
 using System.Windows;
 
 namespace ZenmeRex.Services.Tools

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ZenmeRex.ModelEntities.Property;
 
 namespace ZenmeRex.Services.WebApiClients
 {

@@ -19,7 +19,9 @@ namespace Catel.Services
         Information,
         Question,
         Error,
-        Warning
+        Warning,
+        Exclamation,
+        Stop
     }
 
     public enum MessageResult

@@ -19,7 +19,9 @@ namespace Selmetra.Thermography.IRAccess
         Bandpass = Color,
         WarmCold = Color,
         ALARM_BELOW = 4,
-        ALARM_ABOVE = 5
+        ALARM_ABOVE = 5,
+        eModeIsotherm = Isotherm,
+        eModeDewpoint = 6
     }
 
     public enum ColorAlarmRangeSelection
@@ -45,7 +47,8 @@ namespace Selmetra.Thermography.IRAccess
         AboveOrBelowRange = Outside,
         ColorAlarmAboveDewPoint = DewPoint,
         AboveAndBelowBounds = DewPoint,
-        ALARM_RANGE_NEGATIVE = 7
+        ALARM_RANGE_NEGATIVE = 7,
+        eSelectionDewpoint = DewPoint
     }
 
     public enum MeasurementUnitSystem

@@ -49,6 +49,8 @@ namespace Selmetra.Thermography.IRAccess
         CT,
         FLIRPATIENCE,
         TI = IR_CAMERA_FAMILY_TI,
-        TIX = IR_CAMERA_FAMILY_TIX
+        TIX = IR_CAMERA_FAMILY_TIX,
+        MUSE = FLIRPATIENCE + 1,
+        TiX5xx
     }
 }

@@ -56,7 +56,8 @@ namespace Selmetra.Thermography.IRAccess
 
     public enum BITMAP_OBJECT_TYPE
     {
-        IR_BITMAP_OBJECT_IR = 0
+        IR_BITMAP_OBJECT_IR = 0,
+        BITMAP_OBJECT_TYPE_PALETTE
     }
 
     /// <summary>What images and movies share: attributes, markers and the picture they were given.</summary>

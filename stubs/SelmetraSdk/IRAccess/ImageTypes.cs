@@ -14,7 +14,12 @@ namespace Selmetra.Thermography.IRAccess
         InfraRed = ROMULUSOPENACCESS + 1,
         VisibleLight,
         Fusion,
-        Panorama
+        Panorama,
+        IR = InfraRed,
+        VISUAL = VisibleLight,
+        AVIThermogram = Panorama + 1,
+        WaveThermogram,
+        WaveVideoThermogram
     }
 
     public partial interface IDebuggingLogger

@@ -17,7 +17,9 @@ namespace Selmetra.Thermography.IRAccess
         KELVIN = Kelvin,
         celsius = Celsius,
         fahrenheit = Fahrenheit,
-        kelvin = Kelvin
+        kelvin = Kelvin,
+        Celcius = Celsius,
+        Celsius_unit = Celsius
     }
 
     public static partial class TemperatureMath

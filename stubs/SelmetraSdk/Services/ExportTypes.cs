@@ -178,7 +178,9 @@ namespace Selmetra.Thermography.IRAccess
     {
         OVERLAY_ALL_ON,
         OVERLAY_ALL_OFF,
-        OVERLAY_TEMPERATURE_ON
+        OVERLAY_TEMPERATURE_ON,
+        MarkerOverlay,
+        OnlyAnalysisOverlay
     }
 
     /// <summary>One layer drawn over a movie frame (0 the frame, 1 the markers, 2 the temperature scale).</summary>

@@ -1,4 +1,3 @@
-using Catel.Logging;
 using Catel.IoC;
 using ZenmeRex.CommonServices.EnumMapping;
 using ZenmeRex.ModelEntities;
@@ -478,8 +477,8 @@ namespace ZenmeRex.Services.AcousticMeasurements.Default
                     CreatedBy = userId,
                     CreatedDate = dateTime,
                     ModifiedDate = dateTime,
-                    DataStatus = LocalDataStatus.Yes,
-                    ObjectStatusId = _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.New)
+                    DataStatus = LocalDataStatus.New,
+                    ObjectStatusId = _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Pending)
                 };
             }
 
@@ -640,8 +639,8 @@ namespace ZenmeRex.Services.AcousticMeasurements.Default
                             PhotoNotePath = _fileUtilInstance.Combine(acousticMeasurementParsePath, photoNoteId + Path.GetExtension(photo)),
                             CreatedDate = dateTime,
                             ModifiedDate = dateTime,
-                            DataStatus = LocalDataStatus.Yes,
-                            ObjectStatusId = _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.New)
+                            DataStatus = LocalDataStatus.New,
+                            ObjectStatusId = _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Pending)
                         });
                     }
                 }
@@ -1069,7 +1068,7 @@ namespace ZenmeRex.Services.AcousticMeasurements.Default
                     acousticMeasurementTags.AcousticMeasurementMechanicalTags.MechanicalComponent = MechanicalComponent.Trolley;
                     break;
                 default:
-                    acousticMeasurementTags.AcousticMeasurementMechanicalTags.MechanicalComponent = MechanicalComponent.Undetermined;
+                    acousticMeasurementTags.AcousticMeasurementMechanicalTags.MechanicalComponent = MechanicalComponent.Other;
                     break;
             }
         }
@@ -1177,10 +1176,10 @@ namespace ZenmeRex.Services.AcousticMeasurements.Default
 
                 CreatedDate = FileUtils.GetCreationTime(filePath),
                 ModifiedDate = dateTime,
-                DataStatus = LocalDataStatus.Yes,
-                ObjectStatusId = _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.New),
+                DataStatus = LocalDataStatus.New,
+                ObjectStatusId = _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Pending),
 
-                DeviceId = _enumMappingService.GuessDeviceTypeIdFromEnum(DeviceType.Ultrasound),
+                DeviceId = _enumMappingService.GuessDeviceTypeIdFromEnum(DeviceType.AcousticDevice),
 
                 MeasTypeId = measurementTypeId,
                 AcousticMeasurementDetail = acousticMeasurementDetail,

@@ -63,7 +63,7 @@ namespace ZenmeRex.Services.AcousticMeasurements.Default
             // category. CreateMeasurement retries in that case.
             if (LoadReferenceDataFromDataBase() && _measurementTypes.Any())
             {
-                _measurementTypeId = _measurementTypes.FirstOrDefault(mt => mt.MeasurementCategory == MeasurementCategory.Acoustic)?.MeasurementTypeId;
+                _measurementTypeId = _measurementTypes.FirstOrDefault(mt => mt.MeasurementCategory == MeasurementCategory.AcousticMeasurement)?.MeasurementTypeId;
             }
         }
 
@@ -314,7 +314,7 @@ namespace ZenmeRex.Services.AcousticMeasurements.Default
             try
             {
                 var path = RetrieveMeasurementPathByDetailId(measurementDetailId);
-                var fswSkipTable = CreatetFswSkipTable(path, SyncFilesListType.FileDeletion);
+                var fswSkipTable = CreatetFswSkipTable(path, SyncFilesListType.DeleteQueue);
                 // The path is recorded in the skip table before the file is deleted. The deletion
                 // is then flagged as coming from the application rather than from an outside
                 // change.
@@ -468,7 +468,7 @@ namespace ZenmeRex.Services.AcousticMeasurements.Default
                     _fileUtilInstance.DeleteFolder(tempFilePath, true);
                 }
             }
-            return new AcousticMeasurementImportResult { ImportFileResult = ImportFileResult.ImportFailed };
+            return new AcousticMeasurementImportResult { ImportFileResult = ImportFileResult.CannotImportData };
         }
 
         /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using System.Net;
 using ZenmeRex.DAL.Interface;
-using ZenmeRex.Logger.SyneNix;
+using ZenmeRex.Logger;
 
 namespace ZenmeRex.Services.Analytics.Default
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Net;
 using System.Text;
 using ZenmeRex.DAL.Interface;
-using ZenmeRex.Logger.SyneNix;
+using ZenmeRex.Logger;
 
 namespace ZenmeRex.Services.Analytics.Default
 {

@@ -12,7 +12,7 @@ namespace ZenmeRex.Services.Analytics.Default
         public IAnalyticInterest ResolveType(LogTypes logType, IDataAccessLayer dbLayer, INetworkInterface networkInterface, IAnalyticIdentify analyticIdentity)
         {
             IAnalyticInterest logger = null;
-            if (logType == LogTypes.Aggregated)
+            if (logType == LogTypes.AGGREGATED)
             {
                 logger = new AnalyticAggregated(dbLayer, networkInterface, analyticIdentity);
             }

@@ -395,8 +395,8 @@ namespace ZenmeRex.Services.Analytics.Default
             {
                 var item = new TempData();
                 // Missing or unreadable columns fall back to 0 for the id and null for the data.
-                item.Id = SafelyGetInt(reader, "LogId", 0);
-                item.Data = SafelyGetString(reader, "LogData", null);
+                item.Id = reader.SafelyGetInt("LogId", 0);
+                item.Data = reader.SafelyGetString("LogData", null);
                 return item;
             }
 

@@ -1,5 +1,4 @@
 using ZenmeRex.Utils;
-using ZenmeRex.Interfaces.Types;
 
 namespace ZenmeRex.Services.Analytics.Default
 {

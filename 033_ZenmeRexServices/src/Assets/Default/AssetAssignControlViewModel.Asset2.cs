@@ -291,6 +291,33 @@ namespace ZenmeRex.Services.Assets.Default
           }
 
           /// <summary>
+          /// Shows the desktop's asset picker and links the chosen test point to the measurement,
+          /// with its container path and asset name; the picker is cleaned up either way.
+          /// </summary>
+          private void AssignToMeasurement(dynamic assignAssetViewModel)
+          {
+               this._selectedPath = string.Empty;
+               this._uiVisualizerService.ShowDialog((object)assignAssetViewModel);
+               var selectedAsset = assignAssetViewModel.AssetsMainDisplayInstance.AssetListViewModel.SelectedTestPoint;
+               string selectedAssetPath = assignAssetViewModel.AssetsMainDisplayInstance.AssetListViewModel.SelectedTestPointPath;
+               if (selectedAsset != null)
+               {
+                    string assetId = selectedAsset.AssetId;
+                    this.MeasurementContainerPath = this.GeneratePath(assignAssetViewModel.AssetsMainDisplayInstance.AssetConatinerHeirarchyViewModel.SelectedContainer);
+                    if (!string.IsNullOrEmpty(selectedAssetPath))
+                    {
+                         this.MeasurementAssetName = selectedAssetPath;
+                         var toolNames = this._measurementService.GetMeasurementDetailModelNameDeviceType(new List<string> { this._measurementBaseData.MeasurementDetailId });
+                         this._analyticsService.LogAsync(ModelEntities.LogTypes.ASSET, this.GetLogTrack(toolNames.ToList(), assetId));
+                    }
+                    this._measurementService.AssignAssetToMeasurement(this._measurementBaseData.MeasurementDetailId, assetId,
+                         this.MeasurementAssetName, this.MeasurementContainerPath, DateTime.UtcNow, ModelEntities.MeasurementCategory.HistoryToolsnDevices);
+                    assignAssetViewModel.AssetsMainDisplayInstance.AssetListViewModel.SelectedTestPoint = null;
+               }
+               assignAssetViewModel.CleanUp();
+          }
+
+          /// <summary>
           /// Builds the analytics event. Later AddRange calls run with the second argument true,
           /// and where keys are repeated, the asset and tool properties are added after the general
           /// set.

@@ -33,7 +33,7 @@ namespace ZenmeRex.Services.Assets.Default
             {
                 ImagePath = @"/ZenmeRex.UserControls;component/Themes/Icons/test-point@2x.png";
             }
-            else if (_assetType == AssetType.None && string.IsNullOrEmpty(_defaultCompId))
+            else if (_assetType == AssetType.Other && string.IsNullOrEmpty(_defaultCompId))
             {
                 ImagePath = @"/ZenmeRex.UserControls;component/Themes/Icons/Assets/Asset_NoImage.png";
             }

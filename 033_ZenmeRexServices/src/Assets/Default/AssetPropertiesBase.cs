@@ -145,7 +145,7 @@ namespace ZenmeRex.Services.Assets.Default
 
                 // _assetTypeId is never assigned in this class, so this branch depends on a
                 // subclass setting it. Otherwise the test-point icon is always chosen here.
-                case AssetType.None:
+                case AssetType.Other:
                     if (string.IsNullOrEmpty(_assetTypeId))
                     {
                         imagePath = isSelected

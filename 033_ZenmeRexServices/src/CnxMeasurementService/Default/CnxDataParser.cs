@@ -1,6 +1,6 @@
 namespace ZenmeRex.Services.CnxMeasurementService.Default
 {
-    using ZenmeRex.Logger.SyneNix;
+    using ZenmeRex.Logger;
     using ZenmeRex.ModelEntities.CnxModelEntities.Default;
     using ZenmeRex.ModelEntities.CnxModelEntities.Interface;
     using ZenmeRex.Services.CnxMeasurementService.Interface;
@@ -155,12 +155,12 @@ namespace ZenmeRex.Services.CnxMeasurementService.Default
             eeVeeModelData.Measured_PI = PrepareMeasuredPiData(splits[15].Trim(), splits[16].Trim());
             // A restricted state code replaces the shown PI text so the numeric value is not
             // displayed.
-            if (eeVeeModelData.Measured_PI != null && eeVeeModelData.Measured_PI.StateCode == EeVeeStateCode.ValueRestricted)
+            if (eeVeeModelData.Measured_PI != null && eeVeeModelData.Measured_PI.StateCode == EeVeeStateCode.Invalid)
             {
                 eeVeeModelData.Measured_PI.DisplayValue = "INVALID/UNSPEC";
             }
             eeVeeModelData.Measured_DAR = PrepareMeasuredDarData(splits[17].Trim(), splits[18].Trim());
-            if (eeVeeModelData.Measured_DAR != null && eeVeeModelData.Measured_DAR.StateCode == EeVeeStateCode.ValueRestricted)
+            if (eeVeeModelData.Measured_DAR != null && eeVeeModelData.Measured_DAR.StateCode == EeVeeStateCode.Invalid)
             {
                 eeVeeModelData.Measured_DAR.DisplayValue = "INVALID/UNSPEC";
             }

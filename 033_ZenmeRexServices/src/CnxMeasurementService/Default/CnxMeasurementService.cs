@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Catel.IoC;
 using ZenmeRex.CommonServices.EnumMapping;
-using ZenmeRex.DAL.Extensions;
 using ZenmeRex.Language;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.BaseMeasurementData;
@@ -135,7 +134,7 @@ namespace ZenmeRex.Services.CnxMeasurementService.Default
             cnxMeasurementDetail.ObjectStatusId = _objectStatus_Active;
 
             // Local Data Status has set to Synced Down because we have decided to save the data to the local database only.
-            cnxMeasurementDetail.DataStatus = LocalDataStatus.SyncedDown;
+            cnxMeasurementDetail.DataStatus = LocalDataStatus.Clean;
 
             cnxMeasurementDetail.ReadingNumber = item.ReadingNumber;
             cnxMeasurementDetail.ReadingTag = item.ReadingTag;
@@ -172,7 +171,7 @@ namespace ZenmeRex.Services.CnxMeasurementService.Default
             measurementHeader.ObjectStatus = ObjectStatus.Active;
             measurementHeader.ObjectStatusId = _objectStatus_Active;
             // Local Data Status has set to Synced Down because we have decided to save the data to the local database only.
-            measurementHeader.DataStatus = LocalDataStatus.SyncedDown;
+            measurementHeader.DataStatus = LocalDataStatus.Clean;
             // Stays null when reference data could not be loaded; ProcessEeVeeData checks this
             // before saving.
             measurementHeader.MeasurementType = _discreteMeasurementType;
@@ -187,7 +186,7 @@ namespace ZenmeRex.Services.CnxMeasurementService.Default
             measurementGroup.MeasurementGroupId = Guid.NewGuid().ToString();
             measurementGroup.CreatedDate = DateTime.UtcNow;
             measurementGroup.ModifiedDate = DateTime.UtcNow;
-            measurementGroup.DataStatus = LocalDataStatus.SyncedDown;
+            measurementGroup.DataStatus = LocalDataStatus.Clean;
             measurementGroup.ObjectStatus = ObjectStatus.Active;
             measurementGroup.ObjectStatusId = _objectStatus_Active;
 
@@ -264,7 +263,7 @@ namespace ZenmeRex.Services.CnxMeasurementService.Default
             _applicationAuthenticationProvider = this.GetServiceLocator().ResolveType<IApplicationAuthenticationProvider>();
             var enumMappingService = this.GetServiceLocator().ResolveType<IEnumMappingService>();
             _objectStatus_Active = enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active);
-            _cnxDeviceId = enumMappingService.GuessDeviceTypeIdFromEnum(DeviceType.CNX);
+            _cnxDeviceId = enumMappingService.GuessDeviceTypeIdFromEnum(DeviceType.CNXDevice);
             // The discrete measurement type is the one whose symbol is "Ω". It is looked up only
             // when reference data loads; otherwise it stays null and batch saving returns false.
             if (LoadReferenceDataFromDataBase())

@@ -6,6 +6,7 @@ using ZenmeRex.ModelEntities.ReportGeneration;
 using ZenmeRex.Utils;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Data.Common;
 using System.Threading.Tasks;
 using Catel.IoC;
@@ -133,7 +134,7 @@ namespace ZenmeRex.Services.DataAccess.Default
             {
                 // The object's status is set to archived before the write, so it stays changed in
                 // memory even if no row matches.
-                data.ObjectStatus = ObjectStatus.Archived;
+                data.ObjectStatus = ObjectStatus.Inactive;
                 data.ObjectStatusId = _enumMappingService.GetObjectStatusIdFromObjectStatus(data.ObjectStatus);
                 var newRecord = new Dictionary<string, object>
                 {
@@ -165,7 +166,7 @@ namespace ZenmeRex.Services.DataAccess.Default
                     {
                         " <> ", new KeyValuePair<string, object>(
                             "ObjectStatusId",
-                            _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Archived)
+                            _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Inactive)
                         )
                     },
                     {
@@ -183,6 +184,43 @@ namespace ZenmeRex.Services.DataAccess.Default
             });
         }
 
+
+        /// <summary>
+        /// Retrieve all the records of the table, newest first.
+        /// </summary>
+        public Task<IEnumerable<T>> GetAll()
+        {
+            return AsyncUtils.ExecuteAsync(() => _dataAccessLayer.RetriveDataFromMultipleTables(TableName, "Users",
+                TableName + ".LastModifiedBy = Users.UserAccountId", Columns, null, OnDataAvialable, " ORDER BY LastModifiedTime DESC "));
+        }
+
+        /// <summary>
+        /// The records in scope that the current user modified last.
+        /// </summary>
+        public async Task<IEnumerable<T>> GetUserRecords()
+        {
+            var data = await GetRecordsWithObjScope();
+            return data?.Where(item => item.LastModifierId == _applicationAuthenticationProvider.CurrentUser.UserId).ToList();
+        }
+
+        /// <summary>
+        /// This base keeps no reports, so it has no archived ones.
+        /// </summary>
+        public Task<IEnumerable<IReport>> GetArchivedUserReports()
+        {
+            return Task.FromResult<IEnumerable<IReport>>(new List<IReport>());
+        }
+
+        /// <summary>
+        /// This base keeps no cache of reports to clear.
+        /// </summary>
+        public void ClearAllReports()
+        {
+        }
+
+        public void Dispose()
+        {
+        }
 
         public async Task<T> GetPerticular(string id)
         {

@@ -1,4 +1,5 @@
 using DevExpress.XtraReports.UI;
+using Catel.IoC;
 using ZenmeRex.CommonServices.EnumMapping;
 using ZenmeRex.DAL;
 using ZenmeRex.DAL.Data.Default;
@@ -82,7 +83,7 @@ namespace ZenmeRex.Services.DataAccess.Default
                     // The stored value is a ReportType, not a TemplateType, so it goes through the
                     // mapping below rather than a direct cast.
                     template.Type = GetReportTypeBasedTemplateSelected((ReportType)reader.SafelyGetInt("ReportType"));
-                    template.IsDefaultTemplate = reader.SafelyGetBoolean("IsSystemDefault");
+                    template.IsDefaultTemplate = reader.SafelyGetBoolean("IsSystemDefault", false);
                     // System default templates always show the product name as their modifier,
                     // overriding any user name read above.
                     if (template.IsDefaultTemplate )

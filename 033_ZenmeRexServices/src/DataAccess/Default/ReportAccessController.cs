@@ -13,12 +13,9 @@ namespace ZenmeRex.Services.DataAccess.Default
     using DAL.Factory;
     using ModelEntities;
     using ModelEntities.Membership;
-    using ZenmeRex.DAL.Provider.Default.Utils;
     using Logger;
     using ZenmeRex.Utils;
     using ZenmeRex.Services.Utils;
-    using ModelEntities.MeterReadings;
-    using ModelEntities.ReportBuilder;
     using CommonServices.EnumMapping;
     using ZenmeRex.ModelEntities.ReportGeneration;
     using ZenmeRex.Services.FeatureToggle;

@@ -48,10 +48,9 @@ namespace ZenmeRex.Services.DevExpressReports.LeakQ
                         return CalculateOpenEnd(measurementValueDbSpl);
                     }
 
-                // Other and Custom use the quick-connect curve and its 60 to 120 dB window,
-                // relabelled as Other.
+                // Other uses the quick-connect curve and its 60 to 120 dB window, relabelled as
+                // Other.
                 case As2LeakType.Other:
-                case As2LeakType.Custom:
                     {
                         return CalculateOther(measurementValueDbSpl);
                     }
@@ -71,18 +70,18 @@ namespace ZenmeRex.Services.DevExpressReports.LeakQ
         {
             var result = new LeakqResult();
 
-            result.Range = LeakResultRange.Valid;
+            result.Range = LeakResultRange.InRange;
             result.LeakType = As2LeakType.QuickConnect;
 
             if (dbSpl < 60.0d)
             {
                 dbSpl = 60.0d;
-                result.Range = LeakResultRange.Low;
+                result.Range = LeakResultRange.SmallerOrEqual;
             }
             else if (dbSpl > 120.0d)
             {
                 dbSpl = 120.0d;
-                result.Range = LeakResultRange.High;
+                result.Range = LeakResultRange.GreaterOrEqual;
             }
 
             // The inner subtraction flips the sign of the constant, so the value is 0.03136·dB² −
@@ -96,7 +95,7 @@ namespace ZenmeRex.Services.DevExpressReports.LeakQ
         {
             var result = new LeakqResult();
 
-            result.Range = LeakResultRange.Valid;
+            result.Range = LeakResultRange.InRange;
             result.LeakType = As2LeakType.ThreadedCap;
 
             // Threaded caps allow readings down to 55 dB; anything clamped keeps the Low or High
@@ -104,12 +103,12 @@ namespace ZenmeRex.Services.DevExpressReports.LeakQ
             if (dbSpl < 55.0d)
             {
                 dbSpl = 55.0d;
-                result.Range = LeakResultRange.Low;
+                result.Range = LeakResultRange.SmallerOrEqual;
             }
             else if (dbSpl > 120.0d)
             {
                 dbSpl = 120.0d;
-                result.Range = LeakResultRange.High;
+                result.Range = LeakResultRange.GreaterOrEqual;
             }
 
             // Converts clamped dB to pascals; 120 dB gives 20e-6 × 10^6 = 20 Pa.
@@ -125,7 +124,7 @@ namespace ZenmeRex.Services.DevExpressReports.LeakQ
         {
             var result = new LeakqResult();
 
-            result.Range = LeakResultRange.Valid;
+            result.Range = LeakResultRange.InRange;
             result.LeakType = As2LeakType.HoleInHose;
 
             // Hole-in-hose and open-end share a 50 to 120 dB window but use different fit
@@ -133,12 +132,12 @@ namespace ZenmeRex.Services.DevExpressReports.LeakQ
             if (dbSpl < 50.0d)
             {
                 dbSpl = 50.0d;
-                result.Range = LeakResultRange.Low;
+                result.Range = LeakResultRange.SmallerOrEqual;
             }
             else if (dbSpl > 120.0d)
             {
                 dbSpl = 120.0d;
-                result.Range = LeakResultRange.High;
+                result.Range = LeakResultRange.GreaterOrEqual;
             }
 
             var pFit = P0 * Math.Pow(10.0, dbSpl / 20.0);
@@ -153,18 +152,18 @@ namespace ZenmeRex.Services.DevExpressReports.LeakQ
         private LeakqResult CalculateOpenEnd(double dbSpl)
         {
             var result = new LeakqResult();
-            result.Range = LeakResultRange.Valid;
+            result.Range = LeakResultRange.InRange;
             result.LeakType = As2LeakType.OpenEnd;
 
             if (dbSpl < 50.0d)
             {
                 dbSpl = 50.0d;
-                result.Range = LeakResultRange.Low;
+                result.Range = LeakResultRange.SmallerOrEqual;
             }
             else if (dbSpl > 120.0d)
             {
                 dbSpl = 120.0d;
-                result.Range = LeakResultRange.High;
+                result.Range = LeakResultRange.GreaterOrEqual;
             }
 
             var pFit = P0 * Math.Pow(10.0, dbSpl / 20.0d);

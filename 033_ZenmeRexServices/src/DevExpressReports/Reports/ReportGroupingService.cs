@@ -19,12 +19,12 @@ namespace ZenmeRex.Services.DevExpressReports.Reports
             // Insulation reports and any other type fall to the default and get null.
             switch (_reportType)
             {
-                case ReportType.BasicThermalReport:
+                case ReportType.DevExpress_BASIC_THERMAL:
                 case ReportType.MultiDispThermalReport:
                 case ReportType.MultiTspThermalReport:
                     return new BasicThermalReportGrouping();
 
-                case ReportType.AcousticReport:
+                case ReportType.DevExpress_BASIC_ACOUSTIC:
                     return new BasicAcousticReportGrouping();
                 default:
                     return null;

@@ -21,15 +21,15 @@ namespace ZenmeRex.Services.DevExpressReports.Reports
             // so callers must check the result.
             switch (_reportType)
             {
-                case ReportType.BasicThermalReport:
+                case ReportType.DevExpress_BASIC_THERMAL:
                 case ReportType.MultiDispThermalReport:
                 case ReportType.MultiTspThermalReport:
                     return new BasicThermalReportSorting();
 
-                case ReportType.AcousticReport:
+                case ReportType.DevExpress_BASIC_ACOUSTIC:
                     return new BasicAcousticReportSorting();
 
-                case ReportType.InsulationReport:
+                case ReportType.DevExpress_BASIC_INSULATION:
                     return new BasicInsulationReportSorting();
 
                 default:

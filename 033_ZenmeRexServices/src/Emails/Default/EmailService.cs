@@ -53,7 +53,7 @@ namespace ZenmeRex.Services.Emails.Default
 
             using (MailMessage mail = new MailMessage())
             {
-                var isAllIR = measurementHeaders.All(x => x.MeasurementType.MeasurementCategory == MeasurementCategory.IR);
+                var isAllIR = measurementHeaders.All(x => x.MeasurementType.MeasurementCategory == MeasurementCategory.ThermalImage);
                 // The X-Unsent header marks the saved .eml as an unsent draft, so a mail client
                 // that honours it opens the message in an editable compose window.
                 mail.Headers.Add("X-Unsent", "1");
@@ -155,7 +155,7 @@ namespace ZenmeRex.Services.Emails.Default
                             SyneNix.Logger.LogException("SendEmailWithThunderbird_1", ex);
                         }
 
-                        if (includeIs2 && measurementHeader.MeasurementType.MeasurementCategory == MeasurementCategory.IR)
+                        if (includeIs2 && measurementHeader.MeasurementType.MeasurementCategory == MeasurementCategory.ThermalImage)
                         {
                             attachments.Add(new Uri(detail.MeasFilePath));
                         }
@@ -327,7 +327,7 @@ namespace ZenmeRex.Services.Emails.Default
                 SyneNix.Logger.LogException("AttachToMailMessageStandart", ex);
             }
 
-            if (includeIs2 && measurementHeader.MeasurementType.MeasurementCategory == MeasurementCategory.IR)
+            if (includeIs2 && measurementHeader.MeasurementType.MeasurementCategory == MeasurementCategory.ThermalImage)
             {
                 PrepareMailAttachments(mailMessage, measurementDetail.MeasFilePath);
             }

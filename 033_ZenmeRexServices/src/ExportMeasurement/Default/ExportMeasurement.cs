@@ -1,5 +1,4 @@
 using Catel.IoC;
-using Catel.Logging;
 using ZenmeRex.Logger;
 using ZenmeRex.Language;
 using ZenmeRex.Services.Settings;
@@ -1394,15 +1393,15 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
                 // and empty as having no invalid characters.
                 if (this.FilePathHasInvalidChars(filePath))
                 {
-                    return ExportDataTableResult.InvalidChars;
+                    return ExportDataTableResult.PathInvalidExcpetion;
                 }
                 else if (filePath == string.Empty)
                 {
-                    return ExportDataTableResult.EmptyPath;
+                    return ExportDataTableResult.PathEmpty;
                 }
                 else if (table == null)
                 {
-                    return ExportDataTableResult.NullTable;
+                    return ExportDataTableResult.Other;
                 }
 
                 // The first line is the graph type, and the second holds the column names. Values
@@ -1425,15 +1424,15 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
             }
             catch (UnauthorizedAccessException)
             {
-                return ExportDataTableResult.UnauthorizedAccess;
+                return ExportDataTableResult.UnAuthorizedExcpetion;
             }
             catch (ArgumentException)
             {
-                return ExportDataTableResult.InvalidChars;
+                return ExportDataTableResult.PathInvalidExcpetion;
             }
             catch (System.IO.PathTooLongException)
             {
-                return ExportDataTableResult.TooLong;
+                return ExportDataTableResult.PathTooLongException;
             }
             catch (Exception)
             {

@@ -23,6 +23,7 @@ using ZenmeRex.Language;
 using System.Linq;
 using System.Drawing.Drawing2D;
 using Selmetra.Thermography.IRAccess.Utilities;
+using ProtocolBuffers = Selmetra.Thermography.IRAccess.ProtocolBuffers;
 
 namespace ZenmeRex.Services.ExportMeasurement.Default
 {
@@ -505,7 +506,7 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
         {
             string temperatureScale;
             TemperatureUnit temperatureUnit = ConvertTemperature();
-            if (temperatureUnit == TemperatureUnit.CELCIUS)
+            if (temperatureUnit == TemperatureUnit.CELSIUS)
             {
                 temperatureScale = " (°C)";
             }
@@ -565,8 +566,8 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
             // Any setting other than Celsius or Fahrenheit maps to Kelvin.
             switch (_settingsManager.SpecifiedTemparatureUnit)
             {
-                case TemparatureUnit.Celcius:
-                    return TemperatureUnit.CELCIUS;
+                case TemparatureUnit.Celsius:
+                    return TemperatureUnit.CELSIUS;
                 case TemparatureUnit.Fahrenheit:
                     return TemperatureUnit.FAHRENHEIT;
 
@@ -656,7 +657,7 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
             // background temperature, the background being passed in Celsius while output is in
             // the chosen export unit.
             using (var result = _iRMovieObject.GetTempMapOfIRSensor3Ex(index, true, false,
-                new Rectangle(0, 0, size.Width, size.Height), ebt.GetEmissivity(), ebt.GetBackgroundTemp(TemperatureUnit.CELCIUS),
+                new Rectangle(0, 0, size.Width, size.Height), ebt.GetEmissivity(), ebt.GetBackgroundTemp(TemperatureUnit.CELSIUS),
                 _temperatureUnit, out pfLow,
                 out pfHigh, out frameWidth, out frameHeight))
             {
@@ -745,7 +746,7 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
         public bool InitializeData(string measurementDetailId, ProtocolBuffers.TEMP_UNIT tempUnit)
         {
             _tempUnit = tempUnit;
-            _temperatureUnit = tempUnit;
+            _temperatureUnit = Is2Utils.GetTemperatureUnit(tempUnit);
 
 
             if (CloseOnCancel)

@@ -36,6 +36,9 @@ namespace ZenmeRex.Services.Measurements.Default
     using ModelEntities.Assets;
     using BaseService.Default;
     using Path = System.IO.Path;
+    using MeasurementCategory = ZenmeRex.ModelEntities.MeasurementCategory;
+    using ObjectStatus = ZenmeRex.ModelEntities.ObjectStatus;
+    using StatusCode = ZenmeRex.ModelEntities.Tools.StatusCode;
 
     /// <summary>
     /// MeasurementService class
@@ -270,10 +273,10 @@ namespace ZenmeRex.Services.Measurements.Default
                 measurementDetail.MinMeasValue = measurementProperties.ColdPoint;
                 measurementDetail.MeasValue = measurementProperties.CenterPoint;
 
-                measurementDetail.ObjectStatus = ObjectStatus.New;
+                measurementDetail.ObjectStatus = ObjectStatus.Pending;
                 measurementDetail.ObjectStatusId = _enumMappingService.GetObjectStatusIdFromObjectStatus(measurementDetail.ObjectStatus);
                 measurementDetail.FcCloudMeasurement = isFcCloudMeasurement;
-                measurementDetail.DataStatus = LocalDataStatus.NotSynced;
+                measurementDetail.DataStatus = LocalDataStatus.Modified;
                 measurementDetail.OriginalFileHash = fileHash;
                 measurementDetail.OriginalFileName = originalName;
                 measurementDetail.MetaData = CreateMetaData(fileExtension);
@@ -297,12 +300,12 @@ namespace ZenmeRex.Services.Measurements.Default
                 // Video and diagnostic-video measurements are created already marked as synced at
                 // the group, header and detail levels. Only other categories start out as
                 // NotSynced.
-                if ((measurementHeader.MeasurementType.MeasurementCategory == MeasurementCategory.Video) || (measurementHeader.MeasurementType.MeasurementCategory == MeasurementCategory.DiagnosVideo))
+                if ((measurementHeader.MeasurementType.MeasurementCategory == MeasurementCategory.Video) || (measurementHeader.MeasurementType.MeasurementCategory == MeasurementCategory.NonThermalVideo))
                 {
                     measurement.IsSyncronizedWithCloud = true;
-                    measurement.DataStatus = LocalDataStatus.Synced;
-                    measurementHeader.DataStatus = LocalDataStatus.Synced;
-                    measurementDetail.DataStatus = LocalDataStatus.Synced;
+                    measurement.DataStatus = LocalDataStatus.Clean;
+                    measurementHeader.DataStatus = LocalDataStatus.Clean;
+                    measurementDetail.DataStatus = LocalDataStatus.Clean;
                 }
 
                 try
@@ -346,7 +349,7 @@ namespace ZenmeRex.Services.Measurements.Default
                     // Synced.
                     if (!string.IsNullOrEmpty(measurementDetail.MeasDetailId))
                     {
-                        this.MarkMeasurementDetailAsDeleted(measurementDetail.MeasDetailId, LocalDataStatus.Synced);
+                        this.MarkMeasurementDetailAsDeleted(measurementDetail.MeasDetailId, LocalDataStatus.Clean);
                     }
                     return false;
                 }
@@ -409,7 +412,7 @@ namespace ZenmeRex.Services.Measurements.Default
                         catch(Exception ex)
                         {
                             SyneNix.Logger.LogException("ImportMeasurementFromFile_Ex_1", ex);
-                            return ImportFileResult.InvalidFile;
+                            return ImportFileResult.BadImage;
                         }
                     }
                     else
@@ -421,7 +424,7 @@ namespace ZenmeRex.Services.Measurements.Default
                         catch(Exception ex)
                         {
                             SyneNix.Logger.LogException("ImportMeasurementFromFile_Ex_2", ex);
-                            return ImportFileResult.Failed;
+                            return ImportFileResult.CannotImportData;
                         }
                     }
 
@@ -436,7 +439,7 @@ namespace ZenmeRex.Services.Measurements.Default
                         bool result = CreateMeasurementModelObjects(userId, filePath, originalName, detailId, measurementProperties, fileHash, fcCloudMeasurement, out groupId, out headerId, iIsiImageWrapper, fileExtension, _isNonthemlImageOrVideo);
                         if (!result)
                         {
-                            return ImportFileResult.InvalidFile;
+                            return ImportFileResult.BadImage;
                         }
 
                         importedMeasurementIds = new Tuple<string, string, string>(groupId, headerId, detailId);
@@ -447,20 +450,20 @@ namespace ZenmeRex.Services.Measurements.Default
                     catch(Exception sex)
                     {
                         SyneNix.Logger.LogException("ImportMeasurementFromFile_Ex_3", sex);
-                        return ImportFileResult.Failed;
+                        return ImportFileResult.CannotImportData;
                     }
                 }
                 else
                 {
                     importedMeasurementIds = new Tuple<string, string, string>(null, null, null);
-                    return ImportFileResult.Failed;
+                    return ImportFileResult.CannotImportData;
                 }
 
             }
             else
             {
                 importedMeasurementIds = new Tuple<string, string, string>(null, null, null);
-                return ImportFileResult.Failed;
+                return ImportFileResult.CannotImportData;
             }
         }
 
@@ -686,7 +689,7 @@ namespace ZenmeRex.Services.Measurements.Default
         /// <param name="measurementDetailId"></param>
         /// <param name="measurementType"></param>
         /// <returns></returns>
-        public bool CreateTextNoteAndUpdateMeasurementGroup(ITextNote textNote, string measurementDetailId, MeasurementTypeVariants measurementType = MeasurementTypeVariants.None)
+        public bool CreateTextNoteAndUpdateMeasurementGroup(ITextNote textNote, string measurementDetailId, MeasurementTypeVariants measurementType = default(MeasurementTypeVariants))
         {
             IsDataModified = true;
             return _dataAccessLayer.CreateTextNoteAndUpdateMeasurementGroup(textNote, measurementDetailId, measurementType);
@@ -698,7 +701,7 @@ namespace ZenmeRex.Services.Measurements.Default
         /// <param name="textNote"></param>
         /// <param name="measurementType"></param>
         /// <returns></returns>
-        public bool UpdateTextNoteAndUpdateMeasurementGroup(ITextNote textNote, string measurementDetailId, MeasurementTypeVariants measurementType = MeasurementTypeVariants.None)
+        public bool UpdateTextNoteAndUpdateMeasurementGroup(ITextNote textNote, string measurementDetailId, MeasurementTypeVariants measurementType = default(MeasurementTypeVariants))
         {
             IsDataModified = true;
             return _dataAccessLayer.UpdateTextNoteAndUpdateMeasurementGroup(textNote, measurementDetailId, measurementType);
@@ -712,7 +715,7 @@ namespace ZenmeRex.Services.Measurements.Default
         /// <param name="measurementGroupId"></param>
         /// <param name="measurementType"></param>
         /// <returns></returns>
-        public bool AddOrUpdateTextNotesForMeasurementGroup(List<ITextNote> textNotes, string measurementDetailId, string measurementGroupId, MeasurementTypeVariants measurementType = MeasurementTypeVariants.None)
+        public bool AddOrUpdateTextNotesForMeasurementGroup(List<ITextNote> textNotes, string measurementDetailId, string measurementGroupId, MeasurementTypeVariants measurementType = default(MeasurementTypeVariants))
         {
             IsDataModified = true;
             return _dataAccessLayer.AddOrUpdateTextNotesForMeasurementGroup(textNotes, measurementDetailId, measurementGroupId, measurementType);
@@ -802,7 +805,7 @@ namespace ZenmeRex.Services.Measurements.Default
                     this.GenerateThermalVideoPreview(header, detail, iIsiImageWrapper);
                     break;
 
-                case MeasurementCategory.DiagnosVideo:
+                case MeasurementCategory.NonThermalVideo:
                     this.GenerateDiagnoscopeVideoPreviewUsingThumbFile(detail);
                     break;
             }
@@ -915,11 +918,11 @@ namespace ZenmeRex.Services.Measurements.Default
 
                 // An unsupported product returns only the status code, with every radio flag left
                 // false.
-                if(activeRadioDto.status == StatusCode.ProductNotSupported)
+                if((StatusCode)activeRadioDto.status == StatusCode.MODELID_ERROR)
                 {
                     IActiveRadioDetails activeRadioDetail = new ActiveRadioDetails()
                     {
-                        StatusCode = activeRadioDto.status
+                        StatusCode = (StatusCode)activeRadioDto.status
                     };
                     return activeRadioDetail;
                 }
@@ -949,7 +952,7 @@ namespace ZenmeRex.Services.Measurements.Default
                     ModelId = activeRadioDto.ti.Any() ? activeRadioDto.ti[0].modelId : null,
                     ModelName = activeRadioDto.ti.Any() ? activeRadioDto.ti[0].modelName : null,
                     WifiEnable = wifiEnable,
-                    StatusCode = activeRadioDto.status
+                    StatusCode = (StatusCode)activeRadioDto.status
                 };
 
                 SyneNix.Logger.LogDebug("activeRadioDetails: bleConnection: " + activeRadioDetails.BleEnable);
@@ -1430,6 +1433,25 @@ namespace ZenmeRex.Services.Measurements.Default
         }
 
         /// <summary>
+        /// The first visible-light picture of the image at its own size, as JPEG bytes; null when
+        /// the image has none.
+        /// </summary>
+        private byte[] GenerateVisibleLightImage(IIsiImageWrapper iIsiImageWrapper)
+        {
+            var visibleLightImage = (iIsiImageWrapper.IsiImage as Selmetra.Thermography.SmartView.Components.IFusion)?.GetVisibleLightImage(
+                Size.Empty, Selmetra.Thermography.SmartView.Components.CropSize.OriginalSize, 0);
+            if (visibleLightImage == null)
+            {
+                return null;
+            }
+            using (MemoryStream memStrm = new MemoryStream())
+            {
+                visibleLightImage.Save(memStrm, ImageFormat.Jpeg);
+                return memStrm.ToByteArray();
+            }
+        }
+
+        /// <summary>
         /// Gets the temperature unit.
         /// </summary>
         /// <param name="temperatureUnits">The temperature units.</param>
@@ -1488,12 +1510,12 @@ namespace ZenmeRex.Services.Measurements.Default
             // GetLastWriteTimeUtc is already UTC, so ToUniversalTime leaves the value unchanged.
             textNote.CreatedDate = dateTime.ToUniversalTime();
             textNote.ModifiedDate = dateTime.ToUniversalTime();
-            textNote.ObjectStatus = ObjectStatus.New;
-            textNote.ObjectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.New);
+            textNote.ObjectStatus = ObjectStatus.Pending;
+            textNote.ObjectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Pending);
             textNote.ObjectId = measurementGroupId;
-            textNote.DataStatus = LocalDataStatus.NotSynced;
+            textNote.DataStatus = LocalDataStatus.Modified;
 
-            CreateTextNoteAndUpdateMeasurementGroup(textNote, measurementDetailId, MeasurementTypeVariants.None);
+            CreateTextNoteAndUpdateMeasurementGroup(textNote, measurementDetailId, default(MeasurementTypeVariants));
         }
 
         /// <summary>
@@ -1521,11 +1543,11 @@ namespace ZenmeRex.Services.Measurements.Default
 
                 case ".AVI":
                 case ".MP4":
-                    return MeasurementCategory.DiagnosVideo;
+                    return MeasurementCategory.NonThermalVideo;
                 case ".AS2":
-                    return MeasurementCategory.CnxVideo;
+                    return MeasurementCategory.AcousticMeasurement;
                 default:
-                    return MeasurementCategory.None;
+                    return MeasurementCategory.Unknown;
             }
         }
         
@@ -1758,9 +1780,9 @@ namespace ZenmeRex.Services.Measurements.Default
             Measurement measurement = new Measurement();
             measurement.MeasGroupId = Guid.NewGuid().ToString();
             measurement.DateCreated = measurement.DateModified = DateTime.UtcNow;
-            measurement.ObjectStatus = ObjectStatus.New;
+            measurement.ObjectStatus = ObjectStatus.Pending;
             measurement.ObjectStatusId = _enumMappingService.GetObjectStatusIdFromObjectStatus(measurement.ObjectStatus);
-            measurement.DataStatus = LocalDataStatus.NotSynced;
+            measurement.DataStatus = LocalDataStatus.Modified;
             measurement.IsSyncronizedWithCloud = false;
 
             return measurement;
@@ -1784,7 +1806,7 @@ namespace ZenmeRex.Services.Measurements.Default
             measurementHeader.UserAccountId = userId;
             measurementHeader.CreatedDate = measurementHeader.ModifiedDate = DateTime.UtcNow;
             measurementHeader.CaptureDate = captureDate;
-            measurementHeader.ObjectStatus = ObjectStatus.New;
+            measurementHeader.ObjectStatus = ObjectStatus.Pending;
             measurementHeader.ObjectStatusId = _enumMappingService.GetObjectStatusIdFromObjectStatus(measurementHeader.ObjectStatus);
             // Each import creates one group with one header and one detail.
             measurementHeader.MeasurementDetailCount = 1;
@@ -1792,7 +1814,7 @@ namespace ZenmeRex.Services.Measurements.Default
             // MeasTypeId empty.
             measurementHeader.MeasurementType = _measurementTypes.FirstOrDefault(mt => mt.MeasurementCategory == this.RecognizeTypeByFileExt(fileExtension));
             measurementHeader.MeasTypeId = measurementHeader.MeasurementType != null ? measurementHeader.MeasurementType.MeasurementTypeId : string.Empty;
-            measurementHeader.DataStatus = LocalDataStatus.NotSynced;
+            measurementHeader.DataStatus = LocalDataStatus.Modified;
 
             return measurementHeader;
         }

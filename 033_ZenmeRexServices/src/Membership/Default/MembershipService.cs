@@ -13,7 +13,6 @@ using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.ModelEntities.Membership.Default;
-using ZenmeRex.Services.Membership.Interfaces;
 using ZenmeRex.Services.Settings;
 using ZenmeRex.Services.Utils;
 using ZenmeRex.Services.Utils.Interfaces;
@@ -200,7 +199,7 @@ namespace ZenmeRex.Services.Membership.Default
         /// <returns>Tuple&lt;SubscriptionComment, DateTime&gt;.</returns>
         private async Task<Tuple<SubscriptionComment, DateTime>> GetAssetLicenseSubscriptionDetails(IList<DeviceSubscriptionDTO> deviceSubscriptions, string userId)
         {
-            var assetLicenseData = new Tuple<SubscriptionComment, DateTime>(SubscriptionComment.none, DateTime.MinValue);
+            var assetLicenseData = new Tuple<SubscriptionComment, DateTime>(SubscriptionComment.None, DateTime.MinValue);
 
             // If any licence notification count is already stored for this user, the web calls are
             // skipped and the result is (none, MinValue).
@@ -245,11 +244,11 @@ namespace ZenmeRex.Services.Membership.Default
             // counts as a paid subscription.
             if (!string.IsNullOrEmpty(productLicenseName) && productLicenseName.Equals("FC Assets - Trial"))
             {
-                subsctiptionSource = SubscriptionComment.trial;
+                subsctiptionSource = SubscriptionComment.AssetsFreeTrialExtended;
             }
             else
             {
-                subsctiptionSource = SubscriptionComment.subscription;
+                subsctiptionSource = SubscriptionComment.AssetsPaidLicenseExtended;
             }
 
             var assetLicenseData = new Tuple<SubscriptionComment, DateTime>(subsctiptionSource, expirationDate);
@@ -335,19 +334,19 @@ namespace ZenmeRex.Services.Membership.Default
             var build = ConfigurationManager.AppSettings["BUILD"];
             if (build == "DEBUG")
             {
-                return UserDeployment.DEBUG;
+                return UserDeployment.Develop;
             }
             else if (build == "PRODUCTION")
             {
-                return UserDeployment.PRODUCTION;
+                return UserDeployment.Production;
             }
             else if (build == "RELEASE")
             {
-                return UserDeployment.QA;
+                return UserDeployment.PreProduction;
             }
             else
             {
-                return UserDeployment.NONE;
+                return UserDeployment.UnKnown;
             }
         }
 
@@ -580,12 +579,12 @@ namespace ZenmeRex.Services.Membership.Default
                         SyneNix.Logger.LogDebug("[AppLaunch]Performing login of a client");
 
                         var loginResponse = await _zenmeRexClient.LoginAsync(new LoginDto { email = email, password = password });
-                        return await OnlineLoginAsync(loginResponse, deployment, SocialProviderOptions.NONE, password);
+                        return await OnlineLoginAsync(loginResponse, deployment, SocialProviderOptions.ZENMEREX_SIGN_IN, password);
                     }
                     catch (Exception e)
                     {
                         SyneNix.Logger.LogException("LoginAsync_1 ", e);
-                        return SignInResult.Failure;
+                        return SignInResult.Unsuccessful;
                     }
                 }
                 else
@@ -600,7 +599,7 @@ namespace ZenmeRex.Services.Membership.Default
                         var userInfo = _dataAccessLayer.GetUserDetailsByEmail(email, password, deployment);
                         if (userInfo == null || string.IsNullOrEmpty(userInfo.Email))
                         {
-                            return SignInResult.Failure;
+                            return SignInResult.Unsuccessful;
                         }
                         else
                         {
@@ -639,20 +638,20 @@ namespace ZenmeRex.Services.Membership.Default
                             NotifyUserLogin?.Invoke(this, null);
 
                             // Returns the offline result if login successful
-                            return SignInResult.OfflineSuccess;
+                            return SignInResult.OfflineLoginSuccess;
                         }
                     }
                     catch (Exception e)
                     {
                         SyneNix.Logger.LogException("LoginAsync_2", e);
-                        return SignInResult.Failure;
+                        return SignInResult.Unsuccessful;
                     }
                 }
             }
             catch (Exception e)
             {
                 SyneNix.Logger.LogException("LoginAsync", e);
-                return SignInResult.Failure;
+                return SignInResult.Unsuccessful;
             }
         }
 
@@ -685,7 +684,7 @@ namespace ZenmeRex.Services.Membership.Default
             catch (Exception e)
             {
                 SyneNix.Logger.LogException("GoogleAppleLoginAsync", e);
-                return SignInResult.Failure;
+                return SignInResult.Unsuccessful;
             }
         }
 
@@ -708,7 +707,7 @@ namespace ZenmeRex.Services.Membership.Default
                     || !loginResponse.user.Any())
                 {
                     SyneNix.Logger.LogDebug("[AppLaunch]Login is Unsuccessful");
-                    return SignInResult.Failure;
+                    return SignInResult.Unsuccessful;
                 }
 
                 //// Login succesful
@@ -794,11 +793,11 @@ namespace ZenmeRex.Services.Membership.Default
                 else
                 {
                     _user.IsNew = _dataAccessLayer.UpdateUserTable(_user);
-                    _dataAccessLayer.UpdateUserFolder(_user.UserId, userMeasurementsFolder);
+                    _dataAccessLayer.UpdateUserMeasurementsFolder(_user.UserId, userMeasurementsFolder);
                 }
                 // A refresh token is stored only for Google or Apple sign-in, and only when one is
                 // given. The existing row is updated instead of being duplicated.
-                if (socialProvider == SocialProviderOptions.GOOGLE || socialProvider == SocialProviderOptions.APPLE)
+                if (socialProvider == SocialProviderOptions.GOOGLE_SIGN_IN || socialProvider == SocialProviderOptions.APPLE_SIGN_IN)
                 {
                     if (refreshtoken != null)
                     {
@@ -841,7 +840,7 @@ namespace ZenmeRex.Services.Membership.Default
             catch (Exception e)
             {
                 SyneNix.Logger.LogException("OnlineLoginAync ", e);
-                return SignInResult.Failure;
+                return SignInResult.Unsuccessful;
             }
         }
         #endregion
@@ -1224,11 +1223,11 @@ namespace ZenmeRex.Services.Membership.Default
             // response must still carry a user.
             if (userResponse == null || userResponse.user == null)
             {
-                return RegistrationResult.Failure;
+                return RegistrationResult.Error;
             }
-            else if (userResponse.status == ModelEntities.StatusCode.ALREADY_EXIST)
+            else if (userResponse.status == ModelEntities.StatusCode.ObjectExists)
             {
-                return RegistrationResult.UserExists;
+                return RegistrationResult.AccountExists;
             }
 
 
@@ -1239,7 +1238,7 @@ namespace ZenmeRex.Services.Membership.Default
                 UserId = userResponse.user?.userAccountId;
                 CountryModel = country;
             }
-            return RegistrationResult.Success;
+            return RegistrationResult.Ok;
         }
         #endregion
 
@@ -1316,12 +1315,12 @@ namespace ZenmeRex.Services.Membership.Default
             {
                 SyneNix.Logger.LogDebug("Network is available. Going to Login");
 
-                if (_authenticationProvider.CurrentUser.UserType == SocialProviderOptions.NONE)
+                if (_authenticationProvider.CurrentUser.UserType == SocialProviderOptions.ZENMEREX_SIGN_IN)
                 {
                     // Password users sign in again in full. This replaces CurrentUser and raises
                     // NotifyUserLogin.
                     var result = await LoginAsync(_authenticationProvider?.CurrentUser?.Email, password);
-                    if (result == SignInResult.Failure || result == SignInResult.EmailNotVerified)
+                    if (result == SignInResult.Unsuccessful || result == SignInResult.EmailNotVerified)
                     {
                         return false;
                     }
@@ -1347,12 +1346,12 @@ namespace ZenmeRex.Services.Membership.Default
                     var refreshToken = GetLoggedInRefreshToken(userId);
                     LoginResponseDto loginResponseDto = null;
 
-                    if (_authenticationProvider.CurrentUser.UserType == SocialProviderOptions.GOOGLE)
+                    if (_authenticationProvider.CurrentUser.UserType == SocialProviderOptions.GOOGLE_SIGN_IN)
                     {
                         ////Google Login
                         loginResponseDto = await _socialLoginUtils.GoogleLoginRefresh(refreshToken);
                     }
-                    else if (_authenticationProvider.CurrentUser.UserType == SocialProviderOptions.APPLE)
+                    else if (_authenticationProvider.CurrentUser.UserType == SocialProviderOptions.APPLE_SIGN_IN)
                     {
                         ////Apple Login
                         loginResponseDto = await _socialLoginUtils.AppleLoginRefresh(refreshToken);
@@ -1366,7 +1365,7 @@ namespace ZenmeRex.Services.Membership.Default
                     // No refresh token is passed here, so the token stored in the database is left
                     // as it is.
                     var result1 = await GoogleAppleLoginAsync(loginResponseDto, _authenticationProvider.CurrentUser.UserType);
-                    if (result1 == SignInResult.Failure || result1 == SignInResult.EmailNotVerified)
+                    if (result1 == SignInResult.Unsuccessful || result1 == SignInResult.EmailNotVerified)
                     {
                         return false;
                     }

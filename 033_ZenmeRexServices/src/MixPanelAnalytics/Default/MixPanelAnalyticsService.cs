@@ -1,6 +1,6 @@
+using Catel.IoC;
 using ZenmeRex.CommonServices.EnumMapping;
 using ZenmeRex.ModelEntities.Analytics.Default;
-using ZenmeRex.ModelEntities.Infrastructure;
 using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.Services.Assets;
 using ZenmeRex.Services.FeatureToggle;

@@ -4,7 +4,6 @@ using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.CnxModelEntities.Interface;
 using ZenmeRex.ModelEntities.ReportGeneration;
 using ZenmeRex.ModelEntities.ReportGeneration.MeasurementSelectionForReportGeneration.Default;
-using ZenmeRex.ModelEntities.ReportGeneration.MeasurementSelectionForReportGeneration.Interface;
 using System.Collections.Generic;
 
 namespace ZenmeRex.Services.Reports.Default

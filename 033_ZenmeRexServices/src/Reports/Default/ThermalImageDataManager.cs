@@ -20,6 +20,7 @@ using ZenmeRex.ModelEntities.ThermalImaging.Plugin;
 using ZenmeRex.ModelEntities.ThermalImaging.Plugin.Markers;
 using ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models;
 using ZenmeRex.Utils;
+using Marker = ZenmeRex.ModelEntities.ThermalImaging.Plugin.Markers.Marker;
 
 namespace ZenmeRex.Services.Reports.Default
 {
@@ -93,7 +94,7 @@ namespace ZenmeRex.Services.Reports.Default
             _tempUnit = tempUnit;
             // The same protocol-buffer unit is kept in both fields; the second field is given to
             // the EBT and marker temperature reads.
-            _temperatureUnit = tempUnit;
+            _temperatureUnit = Is2Utils.GetTemperatureUnit(tempUnit);
             LoadImage();
             // This constructor loads the file itself, so a bad MeasFilePath fails here. Disposing
             // unloads the image in every case, including one passed to the other constructor.
@@ -119,7 +120,7 @@ namespace ZenmeRex.Services.Reports.Default
             _measurementDtl = measurement;
             _filePath = _measurementDtl.MeasFilePath;
             _tempUnit = tempUnit;
-            _temperatureUnit = tempUnit;
+            _temperatureUnit = Is2Utils.GetTemperatureUnit(tempUnit);
             // The caller's image is used as given and is not reloaded from MeasFilePath. Dispose
             // still unloads it, so ownership passes to this object.
             _isiImage = isiimage;
@@ -210,6 +211,19 @@ namespace ZenmeRex.Services.Reports.Default
         }
 
         /// <summary>
+        /// The visual reference image of the report: the measurement's visible-light photo note.
+        /// </summary>
+        public ReportRefererenceImageModel GetRefImgInfo()
+        {
+            var notes = _photoNotes ?? RetrievePhotoNotes();
+            if (notes.Count == 0)
+            {
+                return null;
+            }
+            return new ReportRefererenceImageModel { MainImage = notes[0].ImageBitMap, PhotoNotes = notes[0].Description, ImageHeader = notes[0].ImageName };
+        }
+
+        /// <summary>
         /// get the camera info values
         /// </summary>
         /// <returns>camera info</returns>
@@ -239,9 +253,9 @@ namespace ZenmeRex.Services.Reports.Default
                 IRImg irImage = _isiImage.LoadableObject as IRImg;
                 // If EBT is missing the reflected temperature shows as 0.0 with the unit symbol,
                 // not as empty. Emissivity, though, becomes null.
-                double? background = ((IRImageRenderingInfo)irImage).EBT?.GetBackgroundTemp(_temperatureUnit);
+                double? background = ((IRImageCommonAttributes)irImage).EBT?.GetBackgroundTemp(_temperatureUnit);
                 advanceReport.ReflectedTemperature = (background ?? 0).ToString("N1") + " " + _imageSourceModel.TempSymbol;
-                advanceReport.Emissivity = ((IRImageRenderingInfo)irImage).EBT?.GetEmissivity().ToString("N2");
+                advanceReport.Emissivity = ((IRImageCommonAttributes)irImage).EBT?.GetEmissivity().ToString("N2");
             }
 
             return advanceReport;
@@ -261,8 +275,8 @@ namespace ZenmeRex.Services.Reports.Default
 
                 if (irImage != null)
                 {
-                    string camName = ((IRImageRenderingInfo)irImage).CameraInfo.ModelName;
-                    double? background = ((IRImageRenderingInfo)irImage).EBT?.GetBackgroundTemp(_temperatureUnit);
+                    string camName = ((IRImageCommonAttributes)irImage).CameraInfo.ModelName;
+                    double? background = ((IRImageCommonAttributes)irImage).EBT?.GetBackgroundTemp(_temperatureUnit);
                     // The Spot marker average is used as the top of the image range and the Box
                     // marker average as the bottom. A missing marker gives 0.
                     double redmax = ((MarkersCollection)irImage).GetStdMarker(IR_MARKER_TYPE.SPOT) != null ? ((MarkersCollection)irImage).GetStdMarker(IR_MARKER_TYPE.SPOT).GetAvgTemp(_temperatureUnit) : 0;
@@ -279,12 +293,12 @@ namespace ZenmeRex.Services.Reports.Default
 
                     if (advanceReportMeasurementOptions.Emissivity)
                     {
-                        imageInfoModel.Add(new KeyValueModel("Emissivity", ((IRImageRenderingInfo)irImage).EBT?.GetEmissivity().ToString("N2")));
+                        imageInfoModel.Add(new KeyValueModel("Emissivity", ((IRImageCommonAttributes)irImage).EBT?.GetEmissivity().ToString("N2")));
                     }
 
                     if (advanceReportMeasurementOptions.Transmission)
                     {
-                        imageInfoModel.Add(new KeyValueModel("Transmission", ((IRImageRenderingInfo)irImage).EBT?.GetTransmissionCorrectionCoefficient().ToString("N2")));
+                        imageInfoModel.Add(new KeyValueModel("Transmission", ((IRImageCommonAttributes)irImage).EBT?.GetTransmissionCorrectionCoefficient().ToString("N2")));
                     }
 
                     if (_imageSourceModel != null && advanceReportMeasurementOptions.AverageTemperature)
@@ -321,7 +335,7 @@ namespace ZenmeRex.Services.Reports.Default
                     {
                         // The null-conditional covers only the ImageInfo lookup; with no ImageInfo
                         // this yields just "X".
-                        imageInfoModel.Add(new KeyValueModel("IR Sensor Size", ((IRImageRenderingInfo)irImage).ImageInfo?.ModelIRSensorSize.Width.ToString() + "X" + ((IRImageRenderingInfo)irImage).ImageInfo?.ModelIRSensorSize.Height.ToString()));
+                        imageInfoModel.Add(new KeyValueModel("IR Sensor Size", ((IRImageCommonAttributes)irImage).ImageInfo?.ModelIRSensorSize.Width.ToString() + "X" + ((IRImageCommonAttributes)irImage).ImageInfo?.ModelIRSensorSize.Height.ToString()));
                     }
 
                     string camSerNum = (_isiImage as Selmetra.Thermography.SmartView.Components.IImageInfo)?.CameraSerialNum;
@@ -332,12 +346,12 @@ namespace ZenmeRex.Services.Reports.Default
 
                     if (advanceReportMeasurementOptions.DSPVersion)
                     {
-                        imageInfoModel.Add(new KeyValueModel("DSP Version", ((IRImageRenderingInfo)irImage).CameraInfo?.DSPSoftwareVersion));
+                        imageInfoModel.Add(new KeyValueModel("DSP Version", ((IRImageCommonAttributes)irImage).CameraInfo?.DSPSoftwareVersion));
                     }
 
                     if (advanceReportMeasurementOptions.OCAVersion)
                     {
-                        imageInfoModel.Add(new KeyValueModel("OCA Version", ((IRImageRenderingInfo)irImage).CameraInfo?.OCASoftwareVersion));
+                        imageInfoModel.Add(new KeyValueModel("OCA Version", ((IRImageCommonAttributes)irImage).CameraInfo?.OCASoftwareVersion));
                     }
 
                     if (advanceReportMeasurementOptions.CameraManufacturer)
@@ -360,7 +374,7 @@ namespace ZenmeRex.Services.Reports.Default
 
                     if (advanceReportMeasurementOptions.ImageTime)
                     {
-                        imageInfoModel.Add(new KeyValueModel("Image Time", ((IRImageRenderingInfo)irImage).Timestamp.ToString()));
+                        imageInfoModel.Add(new KeyValueModel("Image Time", ((IRImageCommonAttributes)irImage).Timestamp.ToString()));
                     }
 
                     if (advanceReportMeasurementOptions.FileLocation)
@@ -372,7 +386,7 @@ namespace ZenmeRex.Services.Reports.Default
                     {
                         // Only the first CameraInfo access is null-conditional, so a missing
                         // CameraInfo throws on the Height part.
-                        imageInfoModel.Add(new KeyValueModel("File Resolution", ((IRImageRenderingInfo)irImage).CameraInfo?.VLSensorSize.Width.ToString() + "X" + ((IRImageRenderingInfo)irImage).CameraInfo.VLSensorSize.Height.ToString()));
+                        imageInfoModel.Add(new KeyValueModel("File Resolution", ((IRImageCommonAttributes)irImage).CameraInfo?.VLSensorSize.Width.ToString() + "X" + ((IRImageCommonAttributes)irImage).CameraInfo.VLSensorSize.Height.ToString()));
                     }
 
                     string severity = ((IRImageInfo)irImage).Severity?.ToString();

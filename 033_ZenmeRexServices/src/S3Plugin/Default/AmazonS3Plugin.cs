@@ -119,7 +119,10 @@ namespace ZenmeRex.Services.S3Plugin.Default
                 unAuthRoleArn: unauthRole,
                 authRoleArn: null,
                 region: Endpoint);
-            _s3Client = new AmazonS3Client(credentials, Endpoint);
+            // S3ServiceUrl, when set, sends the requests to that endpoint (path-style buckets).
+            var serviceUrl = ConfigurationManager.AppSettings["S3ServiceUrl"];
+            _s3Client = string.IsNullOrEmpty(serviceUrl) ? new AmazonS3Client(credentials, Endpoint)
+                : new AmazonS3Client(credentials, new AmazonS3Config { ServiceURL = serviceUrl, ForcePathStyle = true });
         }
         /// <summary>
         /// Initializes a new instance 

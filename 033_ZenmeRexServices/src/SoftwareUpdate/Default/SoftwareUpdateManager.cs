@@ -1,13 +1,11 @@
-using ZenmeRex.DAL.Entities.Device.MeasurementStorage;
-using ZenmeRex.DAL.Entities.SlimUpdate;
+using Catel.IoC;
 using ZenmeRex.DAL.Factory;
 using ZenmeRex.DAL.Interface;
-using ZenmeRex.Logger.SyneNix;
+using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.Services.FeatureToggle;
 using ZenmeRex.Services.ProcessExecutor.Default;
 using ZenmeRex.Services.ProcessExecutor.Interface;
-using ZenmeRex.Services.SoftwareUpdate.Interface;
 using ZenmeRex.Services.WebApiClients;
 using ZenmeRex.Utils;
 using ZenmeRex.Utils.Interface;
@@ -174,13 +172,13 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
         public UpdateType CheckForNewUpdates()
         {
             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
-            UpdateType = UpdateType.UpToDate;
+            UpdateType = UpdateType.None;
 
             try
             {
                 if (!CheckIfUpdateCanProceed())
                 {
-                    return UpdateType = UpdateType.UpToDate;
+                    return UpdateType = UpdateType.None;
                 }
 
                 byte[] byteData = _basicWebClinet.DownloadData(_webUpdateURL + UPDATECONFIGURATIONNAME);
@@ -194,7 +192,7 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
 
                 if (!_isReadyForDeployment && !_fileUtilInstance.FileExists(GetUpdateTestFilePath()))
                 {
-                    return UpdateType = UpdateType.UpToDate;
+                    return UpdateType = UpdateType.None;
                 }
 
                 System.Version requiredVersion = new System.Version(doc.SelectSingleNode("ZenmeRexRelease").
@@ -211,7 +209,7 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
 
                 if (requiredVersion > new System.Version(CurrentInstalledVersion()))
                 {
-                    return UpdateType = UpdateType.Required;
+                    return UpdateType = UpdateType.ForceUpdate;
                 }
             }
             catch (WebException webE)
@@ -237,12 +235,12 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
             if (_featureToggleService.IsFeatureToBeToggled("SlimUpdate") ||
                 !CheckIfUpdateCanProceed())
             {
-                return UpdateType = UpdateType.UpToDate;
+                return UpdateType = UpdateType.None;
             }
 
             CheckForUninstallDatFile();
             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
-            UpdateType = UpdateType.UpToDate;
+            UpdateType = UpdateType.None;
 
             try
             {
@@ -256,7 +254,7 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
                         SelectSingleNode(SLIM).SelectSingleNode(IS_READY_FOR_DEPLOYMENT).InnerText);
                 if (!_isReadyForDeployment)
                 {
-                    return UpdateType = UpdateType.UpToDate;
+                    return UpdateType = UpdateType.None;
                 }
                 string requiredVersionString = doc.SelectSingleNode("ZenmeRexRelease").
                         SelectSingleNode(SLIM).SelectSingleNode(REQUIRED_VERSION_NODE).InnerText;
@@ -314,8 +312,8 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
             return AsyncUtils.ExecuteAsync(() =>
             {
                 System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
-                FireWebUpdateStatusChanged(SoftwareUpdateStatus.Checking);
-                UpdateType = UpdateType.UpToDate;
+                FireWebUpdateStatusChanged(SoftwareUpdateStatus.CheckingForUpdates);
+                UpdateType = UpdateType.None;
 
                 try
                 {
@@ -330,7 +328,7 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
                     catch (WebException webE)
                     {
                         SyneNix.Logger.LogException("WebException : CheckIfNewerVersionExistsAsync", webE);
-                        _updateStatus = SoftwareUpdateStatus.Failed;
+                        _updateStatus = SoftwareUpdateStatus.ErrorRetrievevingUpdate;
                         FireWebUpdateStatusChanged(_updateStatus);
                         return false;
                     }
@@ -356,7 +354,7 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
                         }
                         else if (_requiredVersion > currentVersion)
                         {
-                            UpdateType = UpdateType.Required;
+                            UpdateType = UpdateType.ForceUpdate;
                         }
                         else
                         {
@@ -372,7 +370,7 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
                 catch (Exception e)
                 {
                     SyneNix.Logger.LogException("CheckIfNewerVersionExistsAsync", e);
-                    _updateStatus = SoftwareUpdateStatus.Failed;
+                    _updateStatus = SoftwareUpdateStatus.ErrorRetrievevingUpdate;
                     FireWebUpdateStatusChanged(_updateStatus);
                 }
 
@@ -417,7 +415,7 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
             {
                 try
                 {
-                    if (_updateStatus != SoftwareUpdateStatus.NewUpdateAvailable)
+                    if (_updateStatus != SoftwareUpdateStatus.UpdateNeeded)
                     {
                         return;
                     }
@@ -428,13 +426,13 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
                     }
 
                     _basicWebClinet.DownloadFileAsync(_webUpdateURL + _downloadFileName, _fileUtilInstance.Combine(_tempFolder, _downloadFileName), _webClient_DownloadFileCompleted, _webClient_DownloadProgressChanged);
-                    _updateStatus = SoftwareUpdateStatus.Downloading;
+                    _updateStatus = SoftwareUpdateStatus.DownloadingUpdate;
                     FireWebUpdateStatusChanged(_updateStatus);
                 }
                 catch (Exception e)
                 {
                     SyneNix.Logger.LogException("DownloadLatestUpdate", e);
-                    _updateStatus = SoftwareUpdateStatus.Failed;
+                    _updateStatus = SoftwareUpdateStatus.ErrorRetrievevingUpdate;
                     FireWebUpdateStatusChanged(_updateStatus);
                 }
             });
@@ -447,7 +445,7 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
         {
             return AsyncUtils.ExecuteAsync(() =>
             {
-                if (_updateStatus == SoftwareUpdateStatus.Downloading)
+                if (_updateStatus == SoftwareUpdateStatus.DownloadingUpdate)
                 {
                     _basicWebClinet.CancelAsync();
                     try
@@ -468,7 +466,7 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
         /// </summary>
         public void StartInstalation()
         {
-            if (_updateStatus != SoftwareUpdateStatus.Downloaded)
+            if (_updateStatus != SoftwareUpdateStatus.UpdateDownloaded)
             {
                 return;
             }
@@ -541,11 +539,11 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
 
             if (File.Exists(_fileUtilInstance.Combine(_tempFolder, _downloadFileName)) && (decimal)(new FileInfo(_fileUtilInstance.Combine(_tempFolder, _downloadFileName)).Length) == System.Convert.ToDecimal(Size))
             {
-                _updateStatus = SoftwareUpdateStatus.Downloaded;
+                _updateStatus = SoftwareUpdateStatus.UpdateDownloaded;
             }
             else
             {
-                _updateStatus = SoftwareUpdateStatus.NewUpdateAvailable;
+                _updateStatus = SoftwareUpdateStatus.UpdateNeeded;
             }
 
             FireWebUpdateStatusChanged(_updateStatus);
@@ -595,14 +593,14 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
                 percentage = (100L * (long)e.BytesReceived) / _sizeBytes;
             }
 
-            FireWebUpdateStatusChanged(SoftwareUpdateStatus.Downloading, (int)percentage);
+            FireWebUpdateStatusChanged(SoftwareUpdateStatus.DownloadingUpdate, (int)percentage);
         }
 
         void _webClient_DownloadFileCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
         {
             if (e.Cancelled)
             {
-                _updateStatus = SoftwareUpdateStatus.NewUpdateAvailable;
+                _updateStatus = SoftwareUpdateStatus.UpdateNeeded;
                 try
                 {
                     if (_fileUtilInstance.DirectoryExists(_tempFolder))
@@ -617,11 +615,11 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
             }
             else if (e.Error != null)
             {
-                _updateStatus = SoftwareUpdateStatus.Failed;
+                _updateStatus = SoftwareUpdateStatus.ErrorRetrievevingUpdate;
             }
             else
             {
-                _updateStatus = SoftwareUpdateStatus.Downloaded;
+                _updateStatus = SoftwareUpdateStatus.UpdateDownloaded;
             }
 
             FireWebUpdateStatusChanged(_updateStatus);
@@ -676,7 +674,7 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
                 System.Diagnostics.ProcessStartInfo process = new System.Diagnostics.ProcessStartInfo();
                 process.FileName = fileName;
                 process.Arguments = ARGUMENTS;
-                IProcessExecutor processExecutor = new ProcessExecutor();
+                IProcessExecutor processExecutor = new ProcessExecutor.Default.ProcessExecutor();
                 processExecutor.StartProcess(process);
             }
         }
@@ -695,7 +693,7 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
                 System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo(CMD, CLOSE_COMMAND + command);
                 startInfo.Verb = RUN_AS;
                 startInfo.UseShellExecute = false;
-                IProcessExecutor processExecutor = new ProcessExecutor();
+                IProcessExecutor processExecutor = new ProcessExecutor.Default.ProcessExecutor();
                 processExecutor.StartProcess(startInfo);
             }
         }

@@ -7,7 +7,6 @@ namespace ZenmeRex.Services.Tools.Default
 
     using ZenmeRex.ModelEntities;
     using BriviFen.Models.Response;
-    using BriviFen.Models.Server;
 
     using Delegates;
 
@@ -100,7 +99,7 @@ namespace ZenmeRex.Services.Tools.Default
         public virtual bool ActivateTool(
             ITool tool,
             string authCode,
-            EnableType feature = EnableType.None)
+            EnableType feature = default(EnableType))
         {
             return false;
         }
@@ -159,7 +158,7 @@ namespace ZenmeRex.Services.Tools.Default
             ITool tool,
             string baseUrl,
             string language,
-            EnableType feature = EnableType.None)
+            EnableType feature = default(EnableType))
         {
             return string.Empty;
         }
@@ -190,7 +189,7 @@ namespace ZenmeRex.Services.Tools.Default
         public virtual bool VerifyAuthCode(
             ITool tool,
             string codeToTest,
-            EnableType feature = EnableType.None)
+            EnableType feature = default(EnableType))
         {
             return false;
         }

@@ -157,7 +157,7 @@ namespace ZenmeRex.Services.Tools.Default
             get
             {
                 // Only WiFi and USB tools can be connected to; every other channel reports false.
-                return Channel == CommunicationChannel.WiFi || Channel == CommunicationChannel.USB;
+                return Channel == CommunicationChannel.WiFi_AccessPoint || Channel == CommunicationChannel.USB;
             }
         }
 

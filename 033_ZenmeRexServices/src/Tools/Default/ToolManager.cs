@@ -167,7 +167,7 @@ namespace ZenmeRex.Services.Tools.Default
         public void EditMeasurement(IMeasurementType measurementType,
             IMeasurementBaseData measurementBaseData,
             Action invokeEmail,
-            EditWindowTabSelection editWindowTabSelection = EditWindowTabSelection.Report,
+            EditWindowTabSelection editWindowTabSelection = EditWindowTabSelection.None,
             IIsiImageWrapper thermalImageWrapper = null)
         {
             // The first plugin that supports the type wins; plugin order follows MEF discovery

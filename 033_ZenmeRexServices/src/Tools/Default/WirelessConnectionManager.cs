@@ -55,7 +55,7 @@ namespace ZenmeRex.Services.Tools.Default
                             {
                                 Id = GetStringForSsid(wlanIface.CurrentConnection.wlanAssociationAttributes.dot11Ssid),
                                 Name = wlanIface.CurrentConnection.profileName,
-                                Channel = CommunicationChannel.Wireless
+                                Channel = CommunicationChannel.WiFi_AccessPoint
                             };
                         }
         }
@@ -90,7 +90,7 @@ namespace ZenmeRex.Services.Tools.Default
                             {
                                 Id = (ssid), 
                                 Name = network.profileName, 
-                                Channel = CommunicationChannel.Wireless
+                                Channel = CommunicationChannel.WiFi_AccessPoint
                                         };                            
                             lstDevices.Add(device);
                     }
@@ -109,7 +109,7 @@ namespace ZenmeRex.Services.Tools.Default
 
     public void Connect(IWirelessDevice device, bool defaultToWizard)
     {
-      if (device.Channel != CommunicationChannel.Wireless)
+      if (device.Channel != CommunicationChannel.WiFi_AccessPoint)
         return;
 
       try
@@ -137,7 +137,7 @@ namespace ZenmeRex.Services.Tools.Default
                 InteropHelper.LaunchWindowsConnectionWizard();
                 return;
             }
-      if (device != null && device.Channel != CommunicationChannel.Wireless)
+      if (device != null && device.Channel != CommunicationChannel.WiFi_AccessPoint)
         return;
 
       try

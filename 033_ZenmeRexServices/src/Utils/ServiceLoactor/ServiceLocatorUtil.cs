@@ -21,7 +21,7 @@ namespace ZenmeRex.Services.Utils.ServiceLoactor
     using ZenmeRex.Services.Assets;
     using ZenmeRex.Services.Measurements;
     using ZenmeRex.Services.Settings;
-    using Utils;
+    using ZenmeRex.Utils;
 
     using ModelEntities.ReportGeneration;
     using Emails;
@@ -126,6 +126,10 @@ namespace ZenmeRex.Services.Utils.ServiceLoactor
             serviceLocator.RegisterDefaultFor_New<IEmailService>();
             serviceLocator.RegisterDefaultFor_New<ISoftwareUpdateManager>();
             serviceLocator.RegisterDefaultFor_New<IWirelessConnectionManager>();
+            // Constructor parameters of the services above (MembershipService, SoftwareUpdateManager).
+            serviceLocator.RegisterDefaultFor_New<IGoogleClient>();
+            serviceLocator.RegisterDefaultFor_New<IAppleClient>();
+            serviceLocator.RegisterDefaultFor_New<IBasicWebClient>();
 
 
             // Registered explicitly because this implementation lives in a different namespace
@@ -171,6 +175,9 @@ namespace ZenmeRex.Services.Utils.ServiceLoactor
             serviceLocator.RemoveTypeSafe_New<IEmailService>();
             serviceLocator.RemoveTypeSafe_New<ISoftwareUpdateManager>();
             serviceLocator.RemoveTypeSafe_New<IWirelessConnectionManager>();
+            serviceLocator.RemoveTypeSafe_New<IGoogleClient>();
+            serviceLocator.RemoveTypeSafe_New<IAppleClient>();
+            serviceLocator.RemoveTypeSafe_New<IBasicWebClient>();
 
 
             serviceLocator.RemoveTypeSafe_New<IDatabaseAccessFactory>();

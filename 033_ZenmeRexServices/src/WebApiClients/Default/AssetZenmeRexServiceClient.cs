@@ -1,4 +1,4 @@
-using ZenmeRex.Logger.SyneNix;
+using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
 using RestSharp;
 using System.Collections.Generic;

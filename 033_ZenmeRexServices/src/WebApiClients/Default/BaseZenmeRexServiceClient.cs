@@ -6,7 +6,7 @@ using System.Net;
 using Catel.IoC;
 using ZenmeRex.DAL.Factory;
 using ZenmeRex.DAL.Interface;
-using ZenmeRex.Logger.SyneNix;
+using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Membership;
 using RestSharp;
@@ -170,15 +170,15 @@ namespace ZenmeRex.Services.WebApiClients.Default
             // deployment value is always accepted.
             switch (deployment)
             {
-                case UserDeployment.Dev:
+                case UserDeployment.Develop:
                     if (BuildEnvironment == "DEBUG")
                         return true;
                     return false;
-                case UserDeployment.Beta:
+                case UserDeployment.PreProduction:
                     if (BuildEnvironment == "RELEASE")
                         return true;
                     return false;
-                case UserDeployment.Prod:
+                case UserDeployment.Production:
                     if (BuildEnvironment == "PRODUCTION")
                         return true;
                     return false;
@@ -216,14 +216,14 @@ namespace ZenmeRex.Services.WebApiClients.Default
                     try
                     {
                         SyneNix.Logger.LogDebug("In TokenUpdateRequired to refresh token");
-                        if (user.UserType == SocialProviderOptions.FcServerAuthentication)
+                        if (user.UserType == SocialProviderOptions.ZENMEREX_SIGN_IN)
                         {
                             // The last argument differs from SendAuthRequest; the login request
                             // sends no Authenticate header, only the user agent.
                             loginRes = _webApiClient.SendRequest<LoginResponseDto>(ZenmeRexBaseUrl, "login", Method.POST,
                                                               new Dictionary<string, string> { { "XT-UserAgent", XtUserAgent } }, loginDto, true);
                         }
-                        else if (user.UserType == SocialProviderOptions.GoogleAuthentication && _isFeatureToggleEnabled)
+                        else if (user.UserType == SocialProviderOptions.GOOGLE_SIGN_IN && _isFeatureToggleEnabled)
                         {
                             var refreshToken = GetLoggedInRefreshToken(user.UserId);
                             // .Result blocks until the refresh task finishes; if it faults, the
@@ -231,12 +231,12 @@ namespace ZenmeRex.Services.WebApiClients.Default
                             // handler below.
                             loginRes = _socialLoginUtils.GoogleLoginRefresh(refreshToken).Result;
                         }
-                        else if (user.UserType == SocialProviderOptions.AppleAuthentication && _isFeatureToggleEnabled)
+                        else if (user.UserType == SocialProviderOptions.APPLE_SIGN_IN && _isFeatureToggleEnabled)
                         {
                             var refreshToken = GetLoggedInRefreshToken(user.UserId);
                             loginRes = _socialLoginUtils.AppleLoginRefresh(refreshToken).Result;
                         }
-                        if (loginRes != null && loginRes.status == StatusCode.Success)
+                        if (loginRes != null && loginRes.status == StatusCode.Ok)
                         {
                             _refreshTokenInProgress = false;
                             _failedAttemptsToRefreshToken = 0;

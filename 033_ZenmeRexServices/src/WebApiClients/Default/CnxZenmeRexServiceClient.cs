@@ -3,7 +3,7 @@ using ZenmeRex.ModelEntities;
 using RestSharp;
 using System.Collections.Generic;
 using System.Configuration;
-using ZenmeRex.Logger.SyneNix;
+using ZenmeRex.Logger;
 
 namespace ZenmeRex.Services.WebApiClients.Default
 {

@@ -10,7 +10,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
     using ModelEntities.Membership;
     using Services.Settings;
     using DAL.Interface;
-    using Utils;
+    using ZenmeRex.Utils;
     using Logger;
     using Catel.IoC;
     using DAL.Factory;
@@ -119,7 +119,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
                             // Only users of type Normal are logged in again with the stored
                             // password; for other user types no request is sent, response stays
                             // null and the token is cleared below.
-                            if (user.UserType == SocialProviderOptions.Normal)
+                            if (user.UserType == SocialProviderOptions.ZENMEREX_SIGN_IN)
                             {
                                 var requestHeaders = new Dictionary<string, string>() { { "XT-UserAgent", XtUserAgent } };
                                 response = this._webApiClient.SendRequest<LoginResponseDto>(this.ZenmeRexBaseUrl, "login", Method.POST, requestHeaders, loginDto, true);

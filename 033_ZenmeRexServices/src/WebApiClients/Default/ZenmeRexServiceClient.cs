@@ -1,6 +1,5 @@
 using ZenmeRex.DAL;
 using ZenmeRex.Logger;
-using ZenmeRex.Services.Wfk2.Wifi.JScan;
 using ZenmeRex.Utils;
 using Newtonsoft.Json;
 using RestSharp;

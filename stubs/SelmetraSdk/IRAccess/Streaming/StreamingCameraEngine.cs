@@ -9,7 +9,8 @@ namespace Selmetra.Thermography.IRAccess.Streaming
     {
         UNINITIALIZED = 0,
         CONNECTED = 1,
-        NOT_CONNECTED = 2
+        NOT_CONNECTED = 2,
+        Connected = CONNECTED
     }
 
     public partial class GEVDevice

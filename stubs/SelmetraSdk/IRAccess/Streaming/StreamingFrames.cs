@@ -13,7 +13,8 @@ namespace Selmetra.Thermography.IRAccess.Streaming
     {
         IR_ONLY = 0,
         Fusion,
-        IROnly = IR_ONLY
+        IROnly = IR_ONLY,
+        STRM_THERMAL_HIGH_SENS = Fusion + 1
     }
 
     public delegate void IRImageReceivedHandler(object sender, int frameIndex, StreamMode imageType, IRDataFrame frame);

@@ -135,7 +135,8 @@ namespace Selmetra.Thermography.SmartView.Interfaces.CameraTypes
     public enum CameraType_enum
     {
         CAMERA_TYPE_UNKNOWN = 0,
-        CAMERA_TYPE_TI279_FC
+        CAMERA_TYPE_TI279_FC,
+        ePKM2400Micro
     }
 
     public partial interface CameraType_Interface

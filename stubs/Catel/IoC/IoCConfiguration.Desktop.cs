@@ -1,0 +1,56 @@
+// Stand-in for Catel's IoC configuration (not served by the registry): the default locator and the
+// dependency resolver over it, as `IoCConfiguration.DefaultDependencyResolver.Resolve<T>()`.
+using System;
+
+namespace Catel.IoC
+{
+    public partial interface IDependencyResolver
+    {
+        object Resolve(Type type, object tag = null);
+
+        bool CanResolve(Type type, object tag = null);
+    }
+
+    public static partial class IoCConfiguration
+    {
+        private static readonly IDependencyResolver Resolver = new ServiceLocatorDependencyResolver(ServiceLocator.Default);
+
+        public static IServiceLocator DefaultServiceLocator
+        {
+            get { return ServiceLocator.Default; }
+        }
+
+        public static IDependencyResolver DefaultDependencyResolver
+        {
+            get { return Resolver; }
+        }
+    }
+
+    public partial class ServiceLocatorDependencyResolver : IDependencyResolver
+    {
+        private readonly IServiceLocator _serviceLocator;
+
+        public ServiceLocatorDependencyResolver(IServiceLocator serviceLocator)
+        {
+            _serviceLocator = serviceLocator;
+        }
+
+        public object Resolve(Type type, object tag = null)
+        {
+            return _serviceLocator.ResolveType(type, tag);
+        }
+
+        public bool CanResolve(Type type, object tag = null)
+        {
+            return _serviceLocator.IsTypeRegistered(type, tag);
+        }
+    }
+
+    public static partial class DependencyResolverExtensions
+    {
+        public static T Resolve<T>(this IDependencyResolver dependencyResolver, object tag = null)
+        {
+            return (T)dependencyResolver.Resolve(typeof(T), tag);
+        }
+    }
+}

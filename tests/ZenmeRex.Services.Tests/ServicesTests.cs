@@ -1,0 +1,148 @@
+using System;
+using System.IO;
+using Catel.IoC;
+using Xunit;
+using ZenmeRex.CommonServices.EnumMapping;
+using ZenmeRex.DAL.Factory;
+using ZenmeRex.DAL.Interface;
+using ZenmeRex.DAL.Interface.Assets;
+using ZenmeRex.ModelEntities;
+using ZenmeRex.ModelEntities.Membership;
+using ZenmeRex.ModelEntities.Membership.Default;
+using ZenmeRex.ModelEntities.ReportGeneration;
+using ZenmeRex.Services.Analytics;
+using ZenmeRex.Services.Assets;
+using ZenmeRex.Services.DataAccess;
+using ZenmeRex.Services.DataAccess.Default;
+using ZenmeRex.Services.Emails;
+using ZenmeRex.Services.Factory.Interface;
+using ZenmeRex.Services.FeatureToggle;
+using ZenmeRex.Services.Measurements;
+using ZenmeRex.Services.Membership;
+using ZenmeRex.Services.NetworkMonitor.InternetConnectivityService;
+using ZenmeRex.Services.S3Plugin;
+using ZenmeRex.Services.Settings;
+using ZenmeRex.Services.SoftwareUpdate;
+using ZenmeRex.Services.Tools;
+using ZenmeRex.Services.Utils.ServiceLoactor;
+using ZenmeRex.Services.WebApiClients;
+using ZenmeRex.Services.WebApiClients.Default;
+using ZenmeRex.Utils;
+
+namespace ZenmeRex.Services.Tests
+{
+    [Collection("cloud")]
+    public class ServicesTests
+    {
+        private readonly CloudFixture _cloud;
+
+        public ServicesTests(CloudFixture cloud)
+        {
+            _cloud = cloud;
+            ServiceLocatorUtil.RegisterTypes();
+        }
+
+        [Fact]
+        public void Every_service_the_programs_join_resolves_and_unregistering_removes_it()
+        {
+            var types = new[]
+            {
+                typeof(IZenmeRexClient), typeof(IApplicationAuthenticationProvider), typeof(IMembershipService), typeof(IToolManager),
+                typeof(IEnumMappingService), typeof(IMeasurementService), typeof(IAmazonS3Plugin), typeof(IEmailService),
+                typeof(ISoftwareUpdateManager), typeof(IWirelessConnectionManager), typeof(IDatabaseAccessFactory), typeof(ISettingsManager),
+                typeof(IReportAccessController<IReport>), typeof(ITemplateAccessController<ITemplate>), typeof(IDataFilter<IReport>),
+                typeof(IFeatureToggleService), typeof(IMixPanelAnalytics), typeof(IAnalyticsSync), typeof(INetworkInterface),
+                typeof(IAnalyticIdentify), typeof(IAnalyticsTypeResolver), typeof(IFcServicesFactory), typeof(IAssetService),
+                typeof(IInternetConnectivityService), typeof(IAssetDataAccessLayer), typeof(IDataAccessLayer)
+            };
+            foreach (var type in types)
+            {
+                Assert.IsAssignableFrom(type, ServiceLocator.Default.ResolveType(type));
+            }
+
+            ServiceLocatorUtil.UnRegisterTypes();
+            Assert.False(ServiceLocator.Default.IsTypeRegistered<IMembershipService>());
+            Assert.False(ServiceLocator.Default.IsTypeRegistered<IDataAccessLayer>());
+        }
+
+        [Fact]
+        public void The_default_convention_refuses_an_interface_without_a_default_class()
+        {
+            var failure = Assert.Throws<Exception>(() => ServiceLocator.Default.RegisterDefaultFor_New<IFormattable>());
+            Assert.Equal("System.Default.Formattable", failure.Message);
+        }
+
+        [Fact]
+        public void A_user_registers_and_signs_in_through_the_cloud()
+        {
+            var membership = ServiceLocator.Default.ResolveType<IMembershipService>();
+            var email = CloudFixture.NewEmail();
+
+            Assert.Equal(SignInResult.Unsuccessful, membership.LoginAsync(email, "Secret1!").Result);
+            membership.RegisterAsync(email, "Secret1!", "Ada", "Lovelace", null, false).Wait();
+            var result = membership.LoginAsync(email, "Secret1!").Result;
+
+            Assert.Equal(SignInResult.Success, result);
+            Assert.Equal(email, ServiceLocator.Default.ResolveType<IApplicationAuthenticationProvider>().CurrentUser.Email);
+        }
+
+        [Fact]
+        public void Containers_the_sync_client_puts_come_back_for_the_organization_until_deleted()
+        {
+            var membership = ServiceLocator.Default.ResolveType<IMembershipService>();
+            var email = CloudFixture.NewEmail();
+            membership.RegisterAsync(email, "Secret1!", "Ada", "Lovelace", null, false).Wait();
+            Assert.Equal(SignInResult.Success, membership.LoginAsync(email, "Secret1!").Result);
+            var client = new AssetZenmeRexServiceClient(new WebApiClient());
+            var user = ServiceLocator.Default.ResolveType<IApplicationAuthenticationProvider>().CurrentUser;
+            client.Login_SC(user);
+
+            var added = client.InsertAssetContainer_SC(new ContainerDto { organizationId = user.OrganizationId, adminDesc = "Plant A" });
+            var listed = client.GetAssetConatiners(0, 10);
+            Assert.Equal(added.container.containerId, Assert.Single(listed.ContainerList).containerId);
+            Assert.Equal("Plant A", listed.ContainerList[0].adminDesc);
+
+            Assert.Equal(StatusCode.Ok, client.DeleteAssetContainer_SC(added.container.containerId).status);
+            Assert.Empty(client.GetAssetConatiners(0, 10).ContainerList);
+        }
+
+        [Fact]
+        public void A_token_is_refreshed_from_the_cloud_only_when_missing_or_expired()
+        {
+            var email = CloudFixture.NewEmail();
+            var membership = ServiceLocator.Default.ResolveType<IMembershipService>();
+            membership.RegisterAsync(email, "Secret1!", "Ada", "Lovelace", null, false).Wait();
+            var client = new AssetZenmeRexServiceClient(new WebApiClient());
+            var login = new LoginDto { email = email, password = "Secret1!" };
+            var user = new User { UserId = "u1", Email = email, IsAuthorized = true, UserType = SocialProviderOptions.ZENMEREX_SIGN_IN };
+
+            Assert.True(client.IsTokenUpdateRequired(login, user));
+            Assert.False(string.IsNullOrEmpty(user.Token));
+
+            var token = user.Token;
+            Assert.False(client.IsTokenUpdateRequired(login, user));
+            Assert.Equal(token, user.Token);
+
+            user.IsAuthorized = false;
+            Assert.False(client.IsTokenUpdateRequired(login, user));
+            Assert.Null(user.Token);
+        }
+
+        [Fact]
+        public void Files_go_to_the_configured_s3_endpoint_and_come_back()
+        {
+            var s3 = ServiceLocator.Default.ResolveType<IAmazonS3Plugin>();
+            var local = Path.Combine(_cloud.Folder, "upload.txt");
+            File.WriteAllText(local, "measurement data");
+
+            Assert.True(s3.UploadFile("u1", "u1/upload.txt", local));
+            Assert.Equal("measurement data", System.Text.Encoding.UTF8.GetString(_cloud.Server.Api.GetObject("measurements", "u1/upload.txt")));
+            var copy = Path.Combine(_cloud.Folder, "download.txt");
+            Assert.True(s3.DownloadFile("u1/upload.txt", copy).Item2);
+            Assert.Equal("measurement data", File.ReadAllText(copy));
+
+            Assert.False(s3.DownloadFile("u1/missing.txt", copy).Item2);
+            Assert.False(s3.UploadFile("u1", "u1/none.txt", Path.Combine(_cloud.Folder, "none.txt")));
+        }
+    }
+}
