@@ -116,7 +116,7 @@ public abstract class TelvaZa : ViewModelBase, ITelvaZa
         }
     }
 
-    protected TelvaZa(ISelriRix selriRix)
+    protected TelvaZa(ISelriRix selriRix = null)
     {
         // Resolved once at construction for use by derived view models.
         ServiceLocator = this.GetServiceLocator();

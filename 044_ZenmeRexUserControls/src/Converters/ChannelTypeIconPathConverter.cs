@@ -33,13 +33,13 @@ namespace ZenmeRex.UserControls.Converters
                 case CommunicationChannel.USB:
                     filename = "SELMETRA_desktop_icon_usb.png";
                     break;
-                case CommunicationChannel.WiFi:
+                case CommunicationChannel.WiFi_AccessPoint: case CommunicationChannel.WiFi_Infrastructure:
                     filename = "SELMETRA_desktop_icon_wifi.png";
                     break;
                 case CommunicationChannel.Ethernet:
                     filename = "SELMETRA_desktop_icon_ethernet.png";
                     break;
-                case CommunicationChannel.BT:
+                case CommunicationChannel.Bluetooth:
                     filename = "SELMETRA_desktop_icon_bluetooth.png";
                     break;
             }

@@ -25,22 +25,22 @@ namespace ZenmeRex.UserControls.Converters
             // null, so the image binding gets an empty source.
             switch ((AssetFeedType)value)
             {
-                case AssetFeedType.Measurement:
+                case AssetFeedType.FeedMeasurement:
                     icon = AUDIT_TRAIL_MEAS_ICON;
                     break;
-                case AssetFeedType.Information:
+                case AssetFeedType.FeedAssetInfo:
                     icon = AUDIT_TRAIL_INFO_ICON;
                     break;
-                case AssetFeedType.Alarm:
+                case AssetFeedType.FeedAlarms:
                     icon = AUDIT_TRAIL_ALARM_ICON;
                     break;
-                case AssetFeedType.Status:
+                case AssetFeedType.FeedAssetStatus:
                     icon = AUDIT_TRAIL_STATUS_ICON;
                     break;
-                case AssetFeedType.TestPoint:
+                case AssetFeedType.FeedTestpoint:
                     icon = AUDIT_TRAIL_TP_ICON;
                     break;
-                case AssetFeedType.Image:
+                case AssetFeedType.FeedAssetImage:
                     icon = AUDIT_TRAIL_IMAGE_ICON;
                     break;
             }

@@ -5,7 +5,6 @@ namespace ZenmeRex.UserControls.Converters
     using System.Linq;
     using System.Windows.Data;
     using System.Windows.Media;
-    using Selmetra.Thermography.ServiceEntities;
     using Selmetra.Thermography.SmartView.Components;
     using ZenmeRex.ModelEntities.ThermalImaging.Plugin;
     using ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models;

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using DevExpress.Data.Helpers;
 using DevExpress.Xpf.Grid;
 using ZenmeRex.UserControls.Helpers;
 

@@ -1,4 +1,3 @@
-using DevExpress.Data.Filtering;
 using ZenmeRex.ModelEntities.ReportGeneration.Default;
 using ZenmeRex.UserControls.Helpers;
 using System.Windows;

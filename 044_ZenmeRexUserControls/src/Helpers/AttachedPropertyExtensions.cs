@@ -47,7 +47,7 @@ namespace ZenmeRex.UserControls.Helpers
         public static readonly DependencyProperty HasErrorProperty =
             DependencyProperty.RegisterAttached("HasError", typeof(bool), typeof(AttachedPropertyExtensions));
 
-        public static void SetHasError(UIElement element, bool value)
+        public static void SetHasError(this UIElement element, bool value)
         {
             element.SetValue(HasErrorProperty, value);
         }
@@ -60,7 +60,7 @@ namespace ZenmeRex.UserControls.Helpers
         public static readonly DependencyProperty ErrorProperty =
             DependencyProperty.RegisterAttached("Error", typeof(string), typeof(AttachedPropertyExtensions));
 
-        public static void SetError(UIElement element, string value)
+        public static void SetError(this UIElement element, string value)
         {
             element.SetValue(ErrorProperty, value);
         }

@@ -21,7 +21,7 @@ namespace ZenmeRex.UserControls.Helpers
 
             modalWindow.ShowDialog();
 
-            if (modalWindow.DialogResult == true)
+            if (modalWindow.MessageResult == Catel.Services.MessageResult.OK)
                 return true;
 
             return false;

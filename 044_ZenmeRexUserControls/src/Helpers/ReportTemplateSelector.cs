@@ -19,22 +19,22 @@ namespace ZenmeRex.UserControls.Helpers
         public override DataTemplate SelectTemplate(object item, DependencyObject container)
         {
             var isiPage = (item as CardData)?.Row as IIsiPageDetails;
-            if (isiPage != null && isiPage.PageType == PageType.FirstpageActionSheet)
+            if (isiPage != null && isiPage.PageType == PageType.COVER_PAGE)
             {
                 return FirtsPageTemplate;
             }
             else
-            if (isiPage != null && isiPage.PageType == PageType.SummaryPage)
+            if (isiPage != null && isiPage.PageType == PageType.SUMMARY)
             {
                 return SummaryPageTemplate;
             }
             else
-            if (isiPage != null && isiPage.PageType == PageType.TocPage)
+            if (isiPage != null && isiPage.PageType == PageType.TABLE_OF_CONTENNT)
             {
                 return TocPageTemplate;
             }
             else
-            if (isiPage != null && isiPage.PageType == PageType.NonThermal)
+            if (isiPage != null && isiPage.PageType == PageType.NON_THERMAL_IMAGE)
             {
                 return NonThermalImageTemplate;
             }

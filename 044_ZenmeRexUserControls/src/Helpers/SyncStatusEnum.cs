@@ -10,6 +10,7 @@ namespace ZenmeRex.UserControls.Helpers
         SyncConflicts,
         SyncInProgress,
         SyncCompleted,
-        SyncNotSet
+        SyncNotSet,
+        SyncWaiting
     }
 }

@@ -6,11 +6,11 @@ namespace Catel.Collections
 {
     public static partial class DictionaryExtensions
     {
-        public static void AddRange<TKey, TValue>(this IDictionary<TKey, TValue> target, IDictionary<TKey, TValue> source, bool overwriteExisting = false)
+        public static void AddRange<TKey, TValue>(this IDictionary<TKey, TValue> target, IDictionary<TKey, TValue> source, bool overwriteExistingKeyValues = false)
         {
             foreach (var pair in source)
             {
-                if (overwriteExisting || !target.ContainsKey(pair.Key))
+                if (overwriteExistingKeyValues || !target.ContainsKey(pair.Key))
                 {
                     target[pair.Key] = pair.Value;
                 }

@@ -63,7 +63,6 @@ namespace Selmetra.Thermography.IRAccess
     /// <summary>What images and movies share: attributes, markers and the picture they were given.</summary>
     public abstract partial class IRImageBase : IRLoadable, IRImageCommonAttributes, IRImageInfo, MarkersCollection
     {
-        public int BlendingLevel { get; set; }
         public bool PIPMode { get; set; }
         public bool IsPIPModeSupported { get; set; }
         public bool HasEmbeddedControlImage { get; set; }
@@ -73,7 +72,6 @@ namespace Selmetra.Thermography.IRAccess
         public IRImageInfo ImageInfo => this;
         public MarkersCollection Markers => this;
         public ISelmetraWirelessMeterData MeterData { get; set; }
-        public IRPalette Palette { get; set; } = new IRPalette();
         public string Severity { get; set; }
         public Size ModelIRSensorSize { get; set; }
         public Size IRBitmapSize { get; set; }

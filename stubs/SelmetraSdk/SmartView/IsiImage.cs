@@ -10,7 +10,7 @@ namespace Selmetra.Thermography.SmartView.Components
     public partial class IsiImageLocation
     {
         /// <summary>Location as fractions (0..1) of the parent's size.</summary>
-        public RectangleF LocationRel { get; set; } = new RectangleF(0, 0, 1, 1);
+        public RectangleF LocationRel = new RectangleF(0, 0, 1, 1);
     }
 
     public partial class IsiImage

@@ -79,6 +79,7 @@ namespace DevExpress.XtraReports.UI
         public void CreateDocument()
         {
             Document document = this.PrintingSystem.Document;
+            this.PrintingSystem.RaiseBeforeBuildPages();
             document.IsCreating = true;
             document.Lines.Clear();
             List<object> rows = this.DataSource is IEnumerable list && !(this.DataSource is string)
@@ -93,6 +94,7 @@ namespace DevExpress.XtraReports.UI
             }
 
             document.IsCreating = false;
+            this.PrintingSystem.RaiseAfterBuildPages();
         }
 
         public Task CreateDocumentAsync()
