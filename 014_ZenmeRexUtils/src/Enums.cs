@@ -1011,7 +1011,9 @@ namespace ZenmeRex.Utils
         /// <summary>
         /// Represents acoustic meausrements.
         /// </summary>
-        Acoustic
+        Acoustic,
+        None,
+        CHCHPDAData
     }
 
     /// <summary>

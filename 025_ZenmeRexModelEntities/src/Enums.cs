@@ -45,7 +45,13 @@ namespace ZenmeRex.ModelEntities
         ImportFailed,
         ImportFailedIrbToIs2Convertion,
         ImportFailedFileDoesNotExist,
-        ImportFailedFileCorrupted
+        ImportFailedFileCorrupted,
+        None,
+        NotPersistedInCloud,
+        AddMeasurementExceptionError,
+        InvalidPtuPath,
+        UnsupportedMeasurementType,
+        NoAssetHasSameSerialNumber
     }
 
     /// <summary>
@@ -213,7 +219,12 @@ namespace ZenmeRex.ModelEntities
         BluetoothLowEnergy,
 
         [ResourceValue("CNX")]
-        CNX
+        CNX,
+
+        [ResourceValue("RADIO")]
+        RadioConnect,
+        None,
+        KPA
     }
 
     public enum FilterType
@@ -275,7 +286,11 @@ namespace ZenmeRex.ModelEntities
         CannotImportData = 5,
         FileAlreadyExists = 6,
         FileDoesNotExist = 7,
-        BadImage = 8
+        BadImage = 8,
+        Failed,
+        Undefined,
+        unsupportedMeasurement,
+        NoAssetWithSameSerialNumber
     }
 
     public enum LocalDataStatus

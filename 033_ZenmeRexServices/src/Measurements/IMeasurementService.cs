@@ -81,17 +81,17 @@ namespace ZenmeRex.Services.Measurements
 
         /// <summary>
         /// Creates the note and updates its measurement group in one call. The measurement type
-        /// defaults to the first MeasurementTypeVariants member.
+        /// defaults to CHCHPDAData.
         /// </summary>
-        bool CreateTextNoteAndUpdateMeasurementGroup(ITextNote textNote, string measurementDetailId, MeasurementTypeVariants measurementType = default(MeasurementTypeVariants));
+        bool CreateTextNoteAndUpdateMeasurementGroup(ITextNote textNote, string measurementDetailId, MeasurementTypeVariants measurementType = MeasurementTypeVariants.CHCHPDAData);
 
-        bool UpdateTextNoteAndUpdateMeasurementGroup(ITextNote textNote, string measurementDetailId, MeasurementTypeVariants measurementType = default(MeasurementTypeVariants));
+        bool UpdateTextNoteAndUpdateMeasurementGroup(ITextNote textNote, string measurementDetailId, MeasurementTypeVariants measurementType = MeasurementTypeVariants.CHCHPDAData);
 
         /// <summary>
         /// Adds notes that are new and updates notes that already exist, all within the given
         /// group.
         /// </summary>
-        bool AddOrUpdateTextNotesForMeasurementGroup(List<ITextNote> textNotes, string measurementDetailId, string measurementGroupId, MeasurementTypeVariants measurementType = default(MeasurementTypeVariants));
+        bool AddOrUpdateTextNotesForMeasurementGroup(List<ITextNote> textNotes, string measurementDetailId, string measurementGroupId, MeasurementTypeVariants measurementType = MeasurementTypeVariants.CHCHPDAData);
 
         ITextNote GetTextNoteById(string textNoteId);
 

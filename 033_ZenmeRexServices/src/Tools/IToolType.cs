@@ -50,7 +50,7 @@ namespace ZenmeRex.Services.Tools
         /// <param name="baseUrl">Base URL</param>
         /// <param name="language">Language to present in the URL</param>
         /// <returns>The target tool's autentication link</returns>
-        string GetRegistrationLink(ITool tool,string baseUrl,string language, EnableType feature = default(EnableType));
+        string GetRegistrationLink(ITool tool,string baseUrl,string language, EnableType feature = EnableType.KPA);
 
         /// <summary>
         /// Verifies if tool supports registration or not
@@ -72,7 +72,7 @@ namespace ZenmeRex.Services.Tools
         /// <param name="codeToTest">code to test</param>
         /// <param name="feature">Distinguish FLIR or KPA request</param>
         /// <returns>True if authorization is valid; false otherwise</returns>
-        bool VerifyAuthCode(ITool tool, string codeToTest, EnableType feature = default(EnableType));
+        bool VerifyAuthCode(ITool tool, string codeToTest, EnableType feature = EnableType.KPA);
 
         /// <summary>
         /// Activates the tool
@@ -80,7 +80,7 @@ namespace ZenmeRex.Services.Tools
         /// <param name="tool">Tool to be activated</param>
         /// <param name="feature">Distinguish FLIR or KPA enable request</param>
         /// <param name="authCode">Autorization code to activate the tool</param>
-        bool ActivateTool(ITool tool, string authCode, EnableType feature = default(EnableType));
+        bool ActivateTool(ITool tool, string authCode, EnableType feature = EnableType.KPA);
             
 
         /// <summary>

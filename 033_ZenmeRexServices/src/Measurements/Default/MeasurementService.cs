@@ -689,7 +689,7 @@ namespace ZenmeRex.Services.Measurements.Default
         /// <param name="measurementDetailId"></param>
         /// <param name="measurementType"></param>
         /// <returns></returns>
-        public bool CreateTextNoteAndUpdateMeasurementGroup(ITextNote textNote, string measurementDetailId, MeasurementTypeVariants measurementType = default(MeasurementTypeVariants))
+        public bool CreateTextNoteAndUpdateMeasurementGroup(ITextNote textNote, string measurementDetailId, MeasurementTypeVariants measurementType = MeasurementTypeVariants.None)
         {
             IsDataModified = true;
             return _dataAccessLayer.CreateTextNoteAndUpdateMeasurementGroup(textNote, measurementDetailId, measurementType);
@@ -701,7 +701,7 @@ namespace ZenmeRex.Services.Measurements.Default
         /// <param name="textNote"></param>
         /// <param name="measurementType"></param>
         /// <returns></returns>
-        public bool UpdateTextNoteAndUpdateMeasurementGroup(ITextNote textNote, string measurementDetailId, MeasurementTypeVariants measurementType = default(MeasurementTypeVariants))
+        public bool UpdateTextNoteAndUpdateMeasurementGroup(ITextNote textNote, string measurementDetailId, MeasurementTypeVariants measurementType = MeasurementTypeVariants.None)
         {
             IsDataModified = true;
             return _dataAccessLayer.UpdateTextNoteAndUpdateMeasurementGroup(textNote, measurementDetailId, measurementType);
@@ -715,7 +715,7 @@ namespace ZenmeRex.Services.Measurements.Default
         /// <param name="measurementGroupId"></param>
         /// <param name="measurementType"></param>
         /// <returns></returns>
-        public bool AddOrUpdateTextNotesForMeasurementGroup(List<ITextNote> textNotes, string measurementDetailId, string measurementGroupId, MeasurementTypeVariants measurementType = default(MeasurementTypeVariants))
+        public bool AddOrUpdateTextNotesForMeasurementGroup(List<ITextNote> textNotes, string measurementDetailId, string measurementGroupId, MeasurementTypeVariants measurementType = MeasurementTypeVariants.None)
         {
             IsDataModified = true;
             return _dataAccessLayer.AddOrUpdateTextNotesForMeasurementGroup(textNotes, measurementDetailId, measurementGroupId, measurementType);
@@ -1515,7 +1515,7 @@ namespace ZenmeRex.Services.Measurements.Default
             textNote.ObjectId = measurementGroupId;
             textNote.DataStatus = LocalDataStatus.Modified;
 
-            CreateTextNoteAndUpdateMeasurementGroup(textNote, measurementDetailId, default(MeasurementTypeVariants));
+            CreateTextNoteAndUpdateMeasurementGroup(textNote, measurementDetailId, MeasurementTypeVariants.None);
         }
 
         /// <summary>

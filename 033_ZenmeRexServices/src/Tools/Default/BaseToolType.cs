@@ -99,7 +99,7 @@ namespace ZenmeRex.Services.Tools.Default
         public virtual bool ActivateTool(
             ITool tool,
             string authCode,
-            EnableType feature = default(EnableType))
+            EnableType feature = EnableType.None)
         {
             return false;
         }
@@ -158,7 +158,7 @@ namespace ZenmeRex.Services.Tools.Default
             ITool tool,
             string baseUrl,
             string language,
-            EnableType feature = default(EnableType))
+            EnableType feature = EnableType.None)
         {
             return string.Empty;
         }
@@ -189,7 +189,7 @@ namespace ZenmeRex.Services.Tools.Default
         public virtual bool VerifyAuthCode(
             ITool tool,
             string codeToTest,
-            EnableType feature = default(EnableType))
+            EnableType feature = EnableType.None)
         {
             return false;
         }
