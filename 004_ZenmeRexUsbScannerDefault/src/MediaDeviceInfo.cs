@@ -67,13 +67,15 @@ namespace ZenmeRex.UsbScanner.Default
             }
         }
 
+        public ConnectedToolType ConnectedToolType { get; private set; }
+
         /// <summary>
         /// Tries the acoustic imager's JSON version file first, with up to 3 attempts; if it never
         /// parses, it falls back to the folder-based version file.
         /// </summary>
         public void LoadFirmwareSerialInfo()
         {
-            ConnectedToolType connectedToolType = ConnectedToolType.NONE;
+            ConnectedToolType = ConnectedToolType.Unknown;
             for (int count = 0; count < 3; count++)
             {
                 try
@@ -113,7 +115,7 @@ namespace ZenmeRex.UsbScanner.Default
                     // An empty firmware version is reported as "2.0.0" instead of null or empty.
                     _firmwareVersion = string.IsNullOrEmpty(instrumentDetails.FirmwareVersion) ? "2.0.0" : instrumentDetails.FirmwareVersion;
 
-                    connectedToolType = ConnectedToolType.ACOUSTIC;
+                    ConnectedToolType = ConnectedToolType.Acoustic;
                     mediaFileInfo.Refresh();
                 }
                 catch (Exception exception)
@@ -126,7 +128,7 @@ namespace ZenmeRex.UsbScanner.Default
                 break;
             }
 
-            if (connectedToolType == ConnectedToolType.ACOUSTIC)
+            if (ConnectedToolType == ConnectedToolType.Acoustic)
             {
                 return;
             }
@@ -164,6 +166,7 @@ namespace ZenmeRex.UsbScanner.Default
                     _firmwareVersion = instrumentDetails[0];
                     _serialNumber = instrumentDetails[1];
                     _model = instrumentDetails[3];
+                    ConnectedToolType = ConnectedToolType.Rover;
                     mediaFileInfo.Refresh();
                 }
                 catch (Exception exception)

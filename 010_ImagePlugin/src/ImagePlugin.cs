@@ -38,12 +38,12 @@ namespace Image.Plugin
         /// </summary>
         public bool Supports(IMeasurementHeader measurementHeader, bool isBatchEdit = false)
         {
-            return measurementHeader.MeasurementType.MeasurementCategory == MeasurementCategory.Baseline;  
+            return measurementHeader.MeasurementType.MeasurementCategory == ZenmeRex.ModelEntities.MeasurementCategory.Image;  
         }
 
         public bool Supports(IMeasurementType measurementType)
         {
-            return measurementType.MeasurementCategory == MeasurementCategory.Baseline; 
+            return measurementType.MeasurementCategory == ZenmeRex.ModelEntities.MeasurementCategory.Image; 
         }
 
         public bool SupportsEdit(string filename)
@@ -69,6 +69,27 @@ namespace Image.Plugin
         public bool SupportsEmail(IMeasurementType measurementType)
         {
             return false; 
+        }
+
+        /// <summary>
+        /// Never called, as SupportsEdit and SupportsMultipleEdit are false for pictures.
+        /// </summary>
+        public void EditMeasurement(IMeasurementType measurementType, IMeasurementDetail measurementDetail, IMeasurementBaseData measurementBaseData, Action invokeEmail, EditWindowTabSelection editWindowTabSelection = EditWindowTabSelection.None, IIsiImageWrapper thermalImageWrapper = null)
+        {
+        }
+
+        public bool EditMeasurements(List<IMeasurementHeader> measurementHeaders, List<IMeasurementDetail> measurementDetails, IList<string> items = null)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// A picture is imported as it is: the file is copied to the destination.
+        /// </summary>
+        public bool ImportMeasurementFromFile(string filename, string destinationFilename)
+        {
+            File.Copy(filename, destinationFilename, true);
+            return true;
         }
 
         public DateTime GetMeasurementCaptureDateFromFile(string filename, IIsiImageWrapper iIsiImageWrapper)

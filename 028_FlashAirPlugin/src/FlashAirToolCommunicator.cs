@@ -74,8 +74,10 @@ namespace FlashAir.Plugin
                         }
                     };
 
-                    client.DownloadData(request);
-                    if (!success)
+                    // An error answer (e.g. 404 for an unknown file) or no answer at all is a
+                    // failure too; the writer is then given the error body or not called.
+                    IRestResponse response = client.Execute(request);
+                    if (!success || response.StatusCode != HttpStatusCode.OK)
                     {
                         return false;
                     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Input;
@@ -29,6 +30,10 @@ namespace FlashAir.Plugin
         private readonly List<ITool> _connectedTools = new List<ITool>();
         private const int TIME_BETWEEN_CALLS_MS = 100;
         private const string FILE_NAME_TO_SKIP = "FA000001.JPG";
+        /// <summary>
+        /// The card's address, from the FlashAirAddress setting; by default the card's own name.
+        /// </summary>
+        private static readonly string FLASHAIR_URL = (ConfigurationManager.AppSettings["FlashAirAddress"] ?? "http://flashair").TrimEnd('/') + "/";
         private bool _hasFiles = false;
         private bool _checkHasFiles = false;
         private IApplicationMessageService _appMessageService;
@@ -56,7 +61,7 @@ namespace FlashAir.Plugin
         /// </summary>
         private void GetAvailableTools()
         {
-            string url = "http://flashair/command.cgi?op=117";
+            string url = FLASHAIR_URL + "command.cgi?op=117";
             string status = _commnicator.SendRequest(url);
             string ssid;
             if (string.IsNullOrEmpty(status))
@@ -75,7 +80,7 @@ namespace FlashAir.Plugin
                     return;
                 }
             }
-            url = "http://flashair/command.cgi?op=104"; // Get SSID
+            url = FLASHAIR_URL + "command.cgi?op=104"; // Get SSID
             CoffeeBreak();
             ssid = _commnicator.SendRequest(url);
             if (string.IsNullOrEmpty(ssid))
@@ -97,7 +102,7 @@ namespace FlashAir.Plugin
             // the same SSID raise no event.
             if (!_connectedTools.Exists(x => x.SerialNumber.Equals(ssid)))
             {
-                Tool newToolTd = new Tool(this, ssid, ssid, CommunicationChannel.WiFiDirectCamera, new object(), "Infrared camera", null);
+                Tool newToolTd = new Tool(this, ssid, ssid, CommunicationChannel.WiFi_AccessPoint, new object(), "Infrared camera", null);
                 newToolTd.WirelessId = ssid;
                 _connectedTools.Add(newToolTd);
                 OnToolsConnect?.Invoke(new List<ITool> { newToolTd }, null);
@@ -171,7 +176,7 @@ namespace FlashAir.Plugin
                 // content. If the card never answers, the call never returns.
                 while (string.IsNullOrEmpty(s))
                 {
-                    s = _commnicator.SendRequest("http://flashair/command.cgi?op=101&DIR=/DCIM");
+                    s = _commnicator.SendRequest(FLASHAIR_URL + "command.cgi?op=101&DIR=/DCIM");
                 }
 
                 GetDirectoryContents(tool);
@@ -201,7 +206,7 @@ namespace FlashAir.Plugin
 
         public string DownloadFile(ITool tool, string fileName, string newMeasDetailFolderId)
         {
-            var url = Combine("http://flashair/", fileName);
+            var url = Combine(FLASHAIR_URL, fileName);
             // The temp file name comes from the part starting at the last '/', including the
             // slash. If the name has no '/', the whole name is used.
             var destFile = FileUtils.GetTempFileName(fileName.Substring(fileName.LastIndexOf('/')), newMeasDetailFolderId);
@@ -339,7 +344,7 @@ namespace FlashAir.Plugin
 
         private string[] GetChildren(string directoryName)
         {
-            string url = "http://flashair/command.cgi?op=100&DIR=" + directoryName;
+            string url = FLASHAIR_URL + "command.cgi?op=100&DIR=" + directoryName;
             string result = _commnicator.SendRequest(url);
             if (string.IsNullOrEmpty(result))
             {
@@ -412,7 +417,7 @@ namespace FlashAir.Plugin
         public void CheckForFirmwareUpdates(object device, System.Threading.CancellationToken token) { }
         /// <summary>
         /// Progress counts only successful downloads, so count can end lower than totalCount. A
-        /// failure is recorded under DownloadError instead, and the loop goes on to the next file.
+        /// failure is recorded under DownloadFailed instead, and the loop goes on to the next file.
         /// Cancellation throws inside the try block, so each remaining file is also recorded as a
         /// failure.
         /// </summary>
@@ -438,7 +443,7 @@ namespace FlashAir.Plugin
                     cancellationToken.Token.ThrowIfCancellationRequested();
                     if (!cancellationToken.Token.IsCancellationRequested)
                     {
-                        var url = Combine("http://flashair/", file);
+                        var url = Combine(FLASHAIR_URL, file);
                         // Unlike DownloadFile, this passes the whole URL to build the temp name,
                         // not just the file name.
                         var destFile = FileUtils.GetTempFileName(url, newMeasDetailFolderId);
@@ -468,13 +473,13 @@ namespace FlashAir.Plugin
                             }
                             continue;
                         }
-                        addMeasurementFailures[AddMeasurementFailureReason.DownloadError].Add(file);
+                        addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(file);
                         SyneNix.Logger.LogDebug("FlashAir Download Failed: " + file);
                     }
                 }
                 catch (Exception ex)
                 {
-                    addMeasurementFailures[AddMeasurementFailureReason.DownloadError].Add(file);
+                    addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(file);
                     SyneNix.Logger.LogException("FlashAir Download Failed: " + file, ex);
                 }
             }

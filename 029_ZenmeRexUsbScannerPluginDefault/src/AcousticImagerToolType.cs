@@ -124,7 +124,7 @@ namespace ZenmeRex.UsbScanner.Plugin.Default
                     return;
                 IList<ITool> tools = new List<ITool>();
                 foreach (IMediaDeviceWrapper mediaDeviceWrapper in _mediaDeviceWrappers)
-                    tools.Add(new Tool(this, mediaDeviceWrapper.Name, mediaDeviceWrapper.SerialNumber, mediaDeviceWrapper.Channel, mediaDeviceWrapper.Model, ZenmeRex.Utils.ConnectedToolType.New, mediaDeviceWrapper.FirmwareVersion));
+                    tools.Add(new Tool(this, mediaDeviceWrapper.Name, mediaDeviceWrapper.SerialNumber, mediaDeviceWrapper.Channel, mediaDeviceWrapper.Model, ZenmeRex.Utils.ConnectedToolType.Acoustic, mediaDeviceWrapper.FirmwareVersion));
                 RaiseOnToolsConnect(tools, null);
             }
         }
@@ -200,14 +200,14 @@ namespace ZenmeRex.UsbScanner.Plugin.Default
                             }
                             else
                             {
-                                addMeasurementFailures[AddMeasurementFailureReason.GeneralError].Add(file);
+                                addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(file);
                                 SyneNix.Logger.LogDebug(("AcousticImager Download Failed : " + file));
                             }
                         }
                     }
                     catch (Exception ex)
                     {
-                        addMeasurementFailures[AddMeasurementFailureReason.GeneralError].Add(file);
+                        addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(file);
                         SyneNix.Logger.LogException("AcousticImager Download Failed : " + file, ex);
                     }
                 }
@@ -287,7 +287,7 @@ namespace ZenmeRex.UsbScanner.Plugin.Default
             IList<ITool> toolList = new List<ITool>();
             foreach (IMediaDeviceWrapper mediaDeviceWrapper in tools)
             {
-                toolList.Add(new Tool(this, mediaDeviceWrapper.Model, mediaDeviceWrapper.SerialNumber, mediaDeviceWrapper.Channel, mediaDeviceWrapper.Model, ZenmeRex.Utils.ConnectedToolType.New, mediaDeviceWrapper.FirmwareVersion));
+                toolList.Add(new Tool(this, mediaDeviceWrapper.Model, mediaDeviceWrapper.SerialNumber, mediaDeviceWrapper.Channel, mediaDeviceWrapper.Model, ZenmeRex.Utils.ConnectedToolType.Acoustic, mediaDeviceWrapper.FirmwareVersion));
                 _mediaDeviceWrappers.Add(mediaDeviceWrapper);
             }
             RaiseOnToolsConnect(toolList, priraTors);
@@ -642,7 +642,7 @@ namespace ZenmeRex.UsbScanner.Plugin.Default
             dictionary.AddRange((Dictionary<string, object>)_mixPanelService.GetProductInformation(), true);
             dictionary.AddRange((Dictionary<string, object>)_mixPanelService.GetToolsInformation(new List<Tuple<string, string>> { new Tuple<string, string>(_mediaDeviceWrapperForFirmwareUpdate.Model, string.Empty) }), true);
             logTrack.Properties = dictionary;
-            _analyticsService.LogAsync(LogTypes.Report, logTrack);
+            _analyticsService.LogAsync(LogTypes.REPORT, logTrack);
         }
 
         #endregion Event Methods

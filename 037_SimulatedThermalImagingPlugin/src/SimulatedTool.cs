@@ -303,8 +303,8 @@ namespace SimulatedThermalImaging.Plugin
             switch (feature)
             {
                 case EnableType.WiFi:     type = "Wifi";      break;
-                case EnableType.BTC:      type = "BTC";       break;
-                case EnableType.BLE:      type = "BLE";       break;
+                case EnableType.BluetoothClassic:      type = "BTC";       break;
+                case EnableType.BluetoothLowEnergy:      type = "BLE";       break;
                 default:                  type = "CNXWireless"; break;
             }
 
@@ -322,7 +322,7 @@ namespace SimulatedThermalImaging.Plugin
         public IEnumerable<EnableType> GetRadioTypes(ITool tool)
         {
             // The same three features that GetRegistrationLink maps to their own type names.
-            return new List<EnableType> { EnableType.WiFi, EnableType.BTC, EnableType.BLE };
+            return new List<EnableType> { EnableType.WiFi, EnableType.BluetoothClassic, EnableType.BluetoothLowEnergy };
         }
 
         public bool VerifyAuthCode(ITool tool, string codeToTest, EnableType feature)

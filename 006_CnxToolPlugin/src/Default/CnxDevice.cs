@@ -1,3 +1,4 @@
+using Catel.IoC;
 using Catel.Services;
 using ZenmeRex.Language;
 using ZenmeRex.Logger;
@@ -716,7 +717,7 @@ namespace CnxTool.Plugin.Default
                     }
 
                     //before Tool might be null and we don't have SN yet, so we create one
-                    Tool = new Tool(_toolType, _name, _model, serialNumber, ZenmeRex.ModelEntities.CommunicationChannel.Cnx,
+                    Tool = new Tool(_toolType, _name, _model, serialNumber, ZenmeRex.ModelEntities.CommunicationChannel.USB,
                         _comPortName, true);
 
                     _isSerialCommandInProgress = false;

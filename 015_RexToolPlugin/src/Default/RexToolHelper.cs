@@ -1,4 +1,5 @@
 using Catel.IoC;
+using Catel.MVVM;
 using Catel.Services;
 using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities.Membership;
@@ -227,7 +228,7 @@ namespace RexTool.Plugin.Default
                 var availableDevice = _availableDevices.FirstOrDefault(x => x.SerialNumber.Equals(tool.SerialNumber));
                 var protocol = availableDevice.Protocol;
                 AuthenticateResponse authenticateResponse = null;
-                if (availableDevice != null && availableDevice.ConnectionType == ConnectionType.WiFi)
+                if (availableDevice != null && availableDevice.ConnectionType == ConnectionType.WIFI)
                 {
                     //de-active PIN/token feature, will reactive it in a newer firmware, it causing the co-relation problem while in a bulk downloading
                     if (!_featureToggleService.IsFeatureToBeToggled("REDForGuideCameras") && protocol == "v2.0.0")
@@ -247,7 +248,7 @@ namespace RexTool.Plugin.Default
                     {
                         result.Item2.ToList().ForEach(fileName =>
                         {
-                                addMeasurementFailures[AddMeasurementFailureReason.FailedToDownload].Add(fileName);
+                                addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(fileName);
                                 SyneNix.Logger.LogDebug("Rex Download Failed: " + fileName);
                         }); 
                     }
@@ -288,13 +289,13 @@ namespace RexTool.Plugin.Default
                                     }
                                     else
                                     {
-                                        addMeasurementFailures[AddMeasurementFailureReason.FailedToDownload].Add(file.FileName);
+                                        addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(file.FileName);
                                         SyneNix.Logger.LogDebug("Rex Download Failed: " + file.FileName);
                                     }
                                 }
                                 catch (Exception exp)
                                 {
-                                    addMeasurementFailures[AddMeasurementFailureReason.FailedToDownload].Add(file.FileName);
+                                    addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(file.FileName);
                                     SyneNix.Logger.LogException("RexToolHelper: DownloadMeasurementData: " + file.FileName, exp);
                                 }
                             }
@@ -341,7 +342,7 @@ namespace RexTool.Plugin.Default
             var availableDevice = _availableDevices.FirstOrDefault(x => x.SerialNumber.Equals(tool.SerialNumber));
             if (availableDevice != null)
             {
-                if (availableDevice.ConnectionType == ConnectionType.WiFi)
+                if (availableDevice.ConnectionType == ConnectionType.WIFI)
                 {
                     AuthenticateResponse authenticateResponse = null;
                     var protocol = availableDevice.Protocol;
@@ -464,7 +465,7 @@ namespace RexTool.Plugin.Default
 
                 var availableDevice = _availableDevices.FirstOrDefault(x => x.SerialNumber.Equals(tool.SerialNumber));
                 var protocol = availableDevice.Protocol;
-                if (availableDevice.ConnectionType == ConnectionType.WiFi)
+                if (availableDevice.ConnectionType == ConnectionType.WIFI)
                 {
                     AuthenticateResponse authenticateResponse = null;
                     //de-active PIN/token feature, will reactive it in a newer firmware, it causing the co-relation problem while in a bulk downloading
@@ -625,13 +626,13 @@ namespace RexTool.Plugin.Default
 
             foreach (var device in e)
             {
-                if (device.Type.Equals(DeviceType.PocketThermalImager) && !_availableDevices.Exists(x => x.DeviceId.Equals(device.DeviceId)))
+                if (device.Type.Equals(BriviFen.Models.DeviceType.REX) && !_availableDevices.Exists(x => x.DeviceId.Equals(device.DeviceId)))
                 {
                     _availableDevices.Add(device);
 
                     var connectedTool = CreateTool(device);
                     connectedTools.Add(connectedTool);
-                    var availableDevice = _availableDevices.FirstOrDefault(x => x.ConnectionType == ConnectionType.WiFi);
+                    var availableDevice = _availableDevices.FirstOrDefault(x => x.ConnectionType == ConnectionType.WIFI);
                     availableDevices.Add(availableDevice);
                 }
             }
@@ -659,11 +660,11 @@ namespace RexTool.Plugin.Default
                 try
                 {
                     //if Connection is WiFi
-                    var currentDevice = _availableDevices.FirstOrDefault(x => x.DeviceId.Equals(device.DeviceId) && x.ConnectionType == ConnectionType.WiFi);
+                    var currentDevice = _availableDevices.FirstOrDefault(x => x.DeviceId.Equals(device.DeviceId) && x.ConnectionType == ConnectionType.WIFI);
                     if (currentDevice == null)
                         continue;
 
-                    var index = _connectedTools.FindIndex(x => (x.Device as IPriraTor).DeviceId.Equals(currentDevice.DeviceId) && x.Channel == CommunicationChannel.BLUETOOTH);
+                    var index = _connectedTools.FindIndex(x => (x.Device as IPriraTor).DeviceId.Equals(currentDevice.DeviceId) && x.Channel == CommunicationChannel.Bluetooth);
                     if (index >= 0)
                     {
                         _connectedTools.RemoveAt(index);
@@ -701,8 +702,8 @@ namespace RexTool.Plugin.Default
                 case ConnectionType.USB:
                     return CommunicationChannel.USB;
 
-                case ConnectionType.WiFi:
-                    return CommunicationChannel.BLUETOOTH;
+                case ConnectionType.WIFI:
+                    return CommunicationChannel.Bluetooth;
 
                 default:
                     return CommunicationChannel.USB;
@@ -922,7 +923,7 @@ namespace RexTool.Plugin.Default
             dictionary.AddRange((Dictionary<string, object>)mixPanelAnalyticsService.GetToolsInformation(new List<Tuple<string, string>> { new Tuple<string, string>(model, string.Empty) }), true);
             logTrack.Properties = dictionary;
 
-            mixPanelAnalytics.LogAsync(LogTypes.RexPlugin, logTrack);
+            mixPanelAnalytics.LogAsync(LogTypes.FIRMWARE_UPDATE, logTrack);
         }
 
         /// <summary>

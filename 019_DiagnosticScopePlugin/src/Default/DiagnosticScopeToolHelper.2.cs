@@ -114,13 +114,13 @@ namespace DiagnosticScope.Plugin.Default
                     {
                         downloadedFiles.AddRange(results.Item1);
                     }
-                    // Each failed name goes under SelectFileFailed, so the caller's dictionary
+                    // Each failed name goes under DownloadFailed, so the caller's dictionary
                     // must already hold a list for that key, or the indexer throws.
                     if (results.Item2 != null)
                     {
                         results.Item2.ToList().ForEach(fileName =>
                         {
-                            addMeasurementFailures[AddMeasurementFailureReason.SelectFileFailed].Add(fileName);
+                            addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(fileName);
                             SyneNix.Logger.LogDebug("DiagnosticScopeTool Download Failed: " + fileName);
                         });
                     }
@@ -195,11 +195,11 @@ namespace DiagnosticScope.Plugin.Default
 
             foreach (var device in e)
             {
-                // Serial connections are ignored here and in the disconnect handler, so only Wi-Fi
+                // BLE connections are ignored here and in the disconnect handler, so only Wi-Fi
                 // and USB devices become tools.
-                if (device.ConnectionType == ConnectionType.Serial) continue;
+                if (device.ConnectionType == ConnectionType.BLE) continue;
 
-                if (device.Type.Equals(DeviceType.DiagnosticScope)
+                if (device.Type.Equals(BriviFen.Models.DeviceType.ROVER)
                     && !_availableDevices.Exists(x => x.DeviceId.Equals(device.DeviceId)))
                 {
                     _availableDevices.Add(device);
@@ -221,7 +221,7 @@ namespace DiagnosticScope.Plugin.Default
             List<string> listOfDissconnectedTools = new List<string>();
             foreach (var device in e)
             {
-                if (device.ConnectionType == ConnectionType.Serial) continue;
+                if (device.ConnectionType == ConnectionType.BLE) continue;
 
                 try
                 {
@@ -245,7 +245,7 @@ namespace DiagnosticScope.Plugin.Default
                 }
                 finally
                 {
-                    // This runs for every non-serial device, even unknown ones, so each such
+                    // This runs for every non-BLE device, even unknown ones, so each such
                     // serial is added once more here. A known device appears twice in the event
                     // list, and an untracked device is still reported as disconnected.
                     _availableDevices.Remove(device);
@@ -266,8 +266,8 @@ namespace DiagnosticScope.Plugin.Default
         {
             switch (commChannel)
             {
-                case ConnectionType.Wifi:
-                    return CommunicationChannel.WIFI;
+                case ConnectionType.WIFI:
+                    return CommunicationChannel.WiFi_AccessPoint;
                 default:
                     // Any connection type other than Wi-Fi maps to USB.
                     return CommunicationChannel.USB;

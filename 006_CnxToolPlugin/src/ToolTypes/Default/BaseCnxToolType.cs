@@ -250,5 +250,18 @@ namespace CnxTool.Plugin.ToolTypes.Default
 		public void StartRefreshingAvailableCamera()
 		{
 		}
+
+		/// <summary>
+		/// Meters hold no directories and need no PIN, so both give null.
+		/// </summary>
+		public IEnumerable<IMimeLin> GetDirectories(ITool tool, string path = null)
+		{
+			return null;
+		}
+
+		public AuthenticateResponse ToolAuthenticate(ITool tool, string cameraPin)
+		{
+			return null;
+		}
 	}
 }

@@ -123,7 +123,7 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
 
                 // Both plain Wi-Fi and combined Wi-Fi/USB count as Wi-Fi, so videos and thumbnails
                 // are dropped for either; USB-only listings keep them.
-                if (tool.Channel == CommunicationChannel.Wifi || tool.Channel == CommunicationChannel.WifiUsb)
+                if (tool.Channel == CommunicationChannel.WiFi_AccessPoint || tool.Channel == CommunicationChannel.WiFi_Infrastructure)
                 {
                     // This is a substring match, not an extension check, so a name such as
                     // "a.avi.csv" is also removed.

@@ -10,7 +10,6 @@ using System.Xml.Linq;
 using System.Collections.Generic;
 using Catel.IoC;
 using Catel.Services;
-using Catel.Logging;
 using ZenmeRex.Utils;
 using ZenmeRex.Logger;
 using ZenmeRex.Language;
@@ -75,7 +74,7 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
                     {
                         tools.Add(new ZenmeRex.Services.Tools.Default.Tool(this, usbMediaDevice.Model, usbMediaDevice.SerialNumber,
                                                     usbMediaDevice.Channel, usbMediaDevice.Model,
-                                                    ConnectedToolType.UsbStorage, usbMediaDevice.FirmwareVersion));
+                                                    ConnectedToolType.Rover, usbMediaDevice.FirmwareVersion));
                     }
                     RaiseOnToolsConnect(tools, null);
                 }
@@ -147,14 +146,14 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
                         }
                         else
                         {
-                            addMeasurementFailures[AddMeasurementFailureReason.FailedDownload].Add(fileName);
+                            addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(fileName);
                             SyneNix.Logger.LogDebug("DiagnosticScopeUsbToolType Download Failed : " + fileName);
                         }
                     }
                 }
                 catch (Exception ex)
                 {
-                    addMeasurementFailures[AddMeasurementFailureReason.FailedDownload].Add(fileName);
+                    addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(fileName);
                     SyneNix.Logger.LogException("DiagnosticScopeUsbToolType Download Failed : " + fileName, ex);
                 }
             }
@@ -277,7 +276,7 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
                 {
                     fccUsbTools.Add(new ZenmeRex.Services.Tools.Default.Tool(this, usbMediaDevice.Model, usbMediaDevice.SerialNumber,
                                                   usbMediaDevice.Channel, usbMediaDevice.Model,
-                                                  ConnectedToolType.UsbStorage, usbMediaDevice.FirmwareVersion));
+                                                  ConnectedToolType.Rover, usbMediaDevice.FirmwareVersion));
 
                     _mediaDeviceWrappers.Add(usbMediaDevice);
                 }

@@ -1,11 +1,12 @@
 // Stand-in for Catel's UI visualizer (not served): shows the window registered for a view model,
 // or the one its name leads to (…ViewModels.XViewModel -> …Views.XView / XWindow), as a dialog
-// with the view model as its DataContext.
+// with the view model as its DataContext; the window closes when its view model does.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
+using Catel.MVVM;
 
 namespace Catel.Services
 {
@@ -82,6 +83,17 @@ namespace Catel.Services
             var window = (Window)(constructor != null ? constructor.Invoke(new[] { viewModel }) : Activator.CreateInstance(windowType));
             window.DataContext = viewModel;
             window.Owner = Application.Current?.Windows.OfType<Window>().FirstOrDefault(w => w.IsActive && w != window);
+            if (viewModel is IViewModel closable)
+            {
+                // Like Catel's window, the window closes with the view model's result when the view model closes.
+                closable.Closed += (sender, e) => window.Dispatcher.Invoke(() =>
+                {
+                    if (window.IsVisible)
+                    {
+                        window.DialogResult = e.Result;
+                    }
+                });
+            }
             return window;
         }
     }
