@@ -173,7 +173,7 @@ CREATE TABLE Settings (Key TEXT PRIMARY KEY, Value TEXT);
 CREATE TABLE SlimUpdateDetails (UpdateStatus, SlimUpdateVersion PRIMARY KEY, RequiredAppVersion);
 CREATE TABLE SyncStatusInformation (UserID TEXT, TotalDataCount INTEGER, DownloadedDataCount INTEGER, DataType INTEGER, CreatedTime
     DATETIME, ModifiedTime DATETIME, taskType, dataStatusType, ID INTEGER PRIMARY KEY AUTOINCREMENT,
-    UpdatedMeasurementsOffset INTEGER, LoadDataToUI INTEGER);
+    UpdatedMeasurementsOffset INTEGER DEFAULT 0, LoadDataToUI INTEGER);
 CREATE TABLE Templates (Type INTEGER, Id PRIMARY KEY, Title TEXT, FileContent, IsDefaultTemplate, SubTitle, CreationTime,
     CreatedBy TEXT, LastModifiedTime, LastModifiedBy TEXT, SyncStatus INTEGER, ObjectStatusId TEXT);
 CREATE TABLE TextNotes (MeasurementGroupId TEXT, TextNoteId TEXT PRIMARY KEY, TextTitle TEXT, Note TEXT, ObjectId TEXT,
@@ -189,7 +189,7 @@ CREATE TABLE ThermalImagePreviewDetails (CelsiusPreview BLOB, FahrenheitPreview 
     FahrenheitPreviewWithScale, VisibleLightImage BLOB);
 CREATE TABLE ToolAuthentication (SerialNumber TEXT, UserAccountId TEXT, Token TEXT, TokenValidity TEXT, PIN TEXT, PRIMARY KEY
     (SerialNumber, UserAccountId));
-CREATE TABLE UserFolder (UserAccountId TEXT PRIMARY KEY, MailIdFolder, ParentFolder, CloudFolder);
+CREATE TABLE UserFolder (UserAccountId TEXT PRIMARY KEY, MailIdFolder, ParentFolder DEFAULT 'ZenmeRex', CloudFolder DEFAULT 'FC Cloud');
 CREATE TABLE Users (CoachMarkCount INTEGER, UserAccountId TEXT PRIMARY KEY, AssetCoachMarkCount INTEGER, IsAppIdle
     INTEGER, Username TEXT, RoleId TEXT, JobRoleId TEXT, MeasurementsFolder, SyncLastRunTime TEXT,
     Password TEXT, FullName TEXT, PhoneNumber TEXT, CountryId TEXT, Deployment INTEGER, OrganizationID

@@ -14,7 +14,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers
         /// <summary>
         /// When cascadeToChildren is true, the DTOs' children are processed as well.
         /// </summary>
-        ISyncronizeHandlerResponseWrapper<TData> ProcessDownload(TParentObject parentObject, IList<TDtoObject> dto, bool cascadeToChildren);
+        ISyncronizeHandlerResponseWrapper<TData> ProcessDownload(TParentObject parentObject, IList<TDtoObject> dto, bool cascadeToChildren = false);
 
         /// <summary>
         /// cmdType states whether the record is inserted or updated.

@@ -12,7 +12,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers
         /// <summary>
         /// Returns its result synchronously despite the Async in its name.
         /// </summary>
-        ISyncronizeHandlerResponseWrapper<TData> ProcessUploadAsync(TParentObject parentObject, IList<TData> data, bool cascadeToChildren);
+        ISyncronizeHandlerResponseWrapper<TData> ProcessUploadAsync(TParentObject parentObject, IList<TData> data, bool cascadeToChildren = false);
 
         ISyncronizeHandlerResponse<TData> SaveDataAsync(TParentObject parentObject, TData data);
     }

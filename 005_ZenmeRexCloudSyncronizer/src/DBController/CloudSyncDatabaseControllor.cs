@@ -12,8 +12,7 @@ using ZenmeRex.ModelEntities.FileManagement.Interface;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.ModelEntities.Measurements.Default;
 using ZenmeRex.Utils;
-using ZenmeRex.Utils.ModelExtension;
-using ZenmeRex.Logger.SyneNix;
+using ZenmeRex.Logger;
 using ZenmeRex.DAL.Interface;
 
 namespace ZenmeRex.CloudSyncronizer.DBController
@@ -436,12 +435,12 @@ namespace ZenmeRex.CloudSyncronizer.DBController
         /// <returns>Date time ticks</returns>
         public long GetServiceLastModifiedTime(string userid)
         {
-            // Starts at 0 and is passed by ref. If the layer does not write it, the caller
+            // Starts at 0 and is passed as out. If the layer does not write it, the caller
             // receives 0 ticks.
             var lastModified = default(long);
             // The bool result is discarded, so a failed read cannot be told apart from a stored
             // value of 0.
-            _dataAccessLayer.RetriveServiceLastModifiedTime(userid, ref lastModified);
+            _dataAccessLayer.RetriveServiceLastModifiedTime(userid, out lastModified);
             return lastModified;
         }
 
@@ -501,10 +500,10 @@ namespace ZenmeRex.CloudSyncronizer.DBController
         /// <returns>The email id of the user.</returns>
         public string GetCurrentLoggedUser(string key)
         {
-            // Starts as an empty string and is passed by ref. If the setting is absent and the
+            // Starts as an empty string and is passed as out. If the setting is absent and the
             // layer leaves it unchanged, an empty string comes back rather than null.
             var id = string.Empty;
-            _dataAccessLayer.ReadSetting(key, ref id);
+            _dataAccessLayer.ReadSetting(key, out id);
             return id;
         }
         /// <summary>

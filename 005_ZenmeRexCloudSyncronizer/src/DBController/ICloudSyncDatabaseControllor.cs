@@ -7,7 +7,6 @@ using ZenmeRex.ModelEntities.FenlaZaPatchModels.Interface;
 using ZenmeRex.ModelEntities.FileManagement.Interface;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.ModelEntities.Membership;
-using ZenmeRex.ModelEntities.Sharing;
 using ZenmeRex.Utils;
 using System;
 using System.Collections.Generic;

@@ -68,8 +68,8 @@ namespace ZenmeRex.MeasurementSyncronizeService.Default
         {
             _is2JpgMeasTypeList = _measurementService.GetMeasurementTypeByCategory(new List<MeasurementCategory>
             {
-                MeasurementCategory.measurements,
-                MeasurementCategory.infrared
+                MeasurementCategory.Image,
+                MeasurementCategory.ThermalImage
             });
         }
 
@@ -133,7 +133,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Default
             {
                 // An Id of -1 marks a record that is not stored yet, so
                 // UpdateSyncStatusInformation inserts it instead of updating it.
-                syncStatusInfo = new SyncStatusInformation(-1, userID, SyncStatusInfoDataType.Measurement);
+                syncStatusInfo = new SyncStatusInformation(-1, userID, SyncStatusInfoDataType.ThermalImage);
             }
 
             return syncStatusInfo;
@@ -202,7 +202,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Default
         {
             _syncStatusInformationDbControllor = _cloudSyncDatabaseControllor;
             IBaseDownloadHandler downloadHandler = _thermalHandlerFactory.CreateDownloadHandler(token);
-            var syncStatusInformation = GetSyncStatusInformation(userId, SyncStatusInfoDataType.Measurement);
+            var syncStatusInformation = GetSyncStatusInformation(userId, SyncStatusInfoDataType.ThermalImage);
 
             bool isMoreToDownload = false;
             if (false == IsRequiredMeasTypesAvailable())
@@ -270,7 +270,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Default
                     int offset = 0;
                     do
                     {
-                        IList<IMeasurement> meas = _dataService.RetrieveNewMeasurementsByUserIdAndStatus(LocalDataStatus.Added, offset, 100, _is2JpgMeasTypeList);
+                        IList<IMeasurement> meas = _dataService.RetrieveNewMeasurementsByUserIdAndStatus(LocalDataStatus.New, offset, 100, _is2JpgMeasTypeList);
                         // The offset moves past the fetched page, then back by the number the
                         // handler reports as still remaining. Uploaded rows leave the Added status
                         // and drop out of the query. For example, if 100 are fetched and 30
@@ -386,7 +386,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Default
         /// </summary>
         private bool IsNewMeasurementsAvailableToDownload(string userId)
         {
-            var syncStatusInformation = GetSyncStatusInformation(userId, SyncStatusInfoDataType.Measurement);
+            var syncStatusInformation = GetSyncStatusInformation(userId, SyncStatusInfoDataType.ThermalImage);
             var measurementsInfo = _dataService.GetNewMeasurementsFromWebService(syncStatusInformation.DownloadedDataCount, PER_CALL_COUNT);
             if (measurementsInfo == null || measurementsInfo.measurementGroup == null || measurementsInfo.measurementGroup.Count == 0)
             {

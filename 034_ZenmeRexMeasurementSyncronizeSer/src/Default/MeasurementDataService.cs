@@ -34,18 +34,18 @@ namespace ZenmeRex.MeasurementSyncronizeService.Default
         {
             int offset = 0;
             // offset stays 0 if the controller does not assign it.
-            _cloudSyncDatabaseControllor.GetUpdateModifiedMeasurementOffset(_client.CurrentUserId, SyncStatusInfoDataType.Measurement, ref offset);
+            _cloudSyncDatabaseControllor.GetUpdateModifiedMeasurementOffset(_client.CurrentUserId, SyncStatusInfoDataType.ThermalImage, out offset);
             long relativeModifiedtime = _cloudSyncDatabaseControllor.GetServiceLastModifiedTime(_client.CurrentUserId);
             return _client.GetModifiedMeasurements_SC(relativeModifiedtime, offset, count);
         }
 
         public bool IsNewMeasurementsAvailableToUpload(string userId)
         {
-            return _cloudSyncDatabaseControllor.IsNewMeasurementsAvailableToUpload(userId, SyncStatusInfoDataType.Measurement);
+            return _cloudSyncDatabaseControllor.IsNewMeasurementsAvailableToUpload(userId, SyncStatusInfoDataType.ThermalImage);
         }
         public bool IsModifiedMeasurementsAvailableToUpload(string userId)
         {
-            return _cloudSyncDatabaseControllor.IsModifiedMeasurementsAvailableToUpload(userId, SyncStatusInfoDataType.Measurement);
+            return _cloudSyncDatabaseControllor.IsModifiedMeasurementsAvailableToUpload(userId, SyncStatusInfoDataType.ThermalImage);
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Default
 
 
             return _cloudSyncDatabaseControllor.RetrieveModifiedMeasurementsByUserIdAndStatus(_client.CurrentUserId,
-                SortType.ByID, status, startElement, pageSize, supportedMeasurementTypes);
+                SortType.OldestToNewest, status, startElement, pageSize, supportedMeasurementTypes);
         }
         /// <summary>
         /// Same ordering and type filter as the modified query, which the offset paging in the
@@ -66,7 +66,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Default
         public IList<IMeasurement> RetrieveNewMeasurementsByUserIdAndStatus(LocalDataStatus status, int startElement, int pageSize, IEnumerable<string> supportedMeasurementTypes)
         {
             return _cloudSyncDatabaseControllor.RetrieveNewMeasurementsByUserIdAndStatus(
-                _client.CurrentUserId, SortType.ByID, status, startElement, pageSize, supportedMeasurementTypes);
+                _client.CurrentUserId, SortType.OldestToNewest, status, startElement, pageSize, supportedMeasurementTypes);
 
         }
     }

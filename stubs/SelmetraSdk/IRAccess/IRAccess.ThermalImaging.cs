@@ -29,6 +29,11 @@ namespace Selmetra.Thermography.IRAccess
         }
     }
 
+    public partial class IRColorAlarmSettings
+    {
+        public ColorAlarmRangeSelection AlarmRange { get; set; }
+    }
+
     public partial class IRImageRenderingInfo
     {
         public IRPalette Palette { get; set; } = new IRPalette();
@@ -234,5 +239,19 @@ namespace Selmetra.Thermography.IRAccess.OAImageImplementation
         {
             return GetRecord<object>(sourceData, "SuperResolution") != null;
         }
+    }
+}
+
+namespace Selmetra.Thermography.IRAccess.Streaming
+{
+    public partial class GEVDiscoveryInfo
+    {
+        public string DeviceVersion { get; set; }
+    }
+
+    public partial class GEVCamera
+    {
+        /// <summary>The camera's address on the network.</summary>
+        public string Location => Device?.DiscoveryInfo?.DeviceIP;
     }
 }

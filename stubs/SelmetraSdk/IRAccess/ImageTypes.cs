@@ -19,7 +19,9 @@ namespace Selmetra.Thermography.IRAccess
         VISUAL = VisibleLight,
         AVIThermogram = Panorama + 1,
         WaveThermogram,
-        WaveVideoThermogram
+        WaveVideoThermogram,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        VISUAL_OR_INFRARED
     }
 
     public partial interface IDebuggingLogger

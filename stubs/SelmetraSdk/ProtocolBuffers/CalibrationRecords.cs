@@ -131,6 +131,10 @@ namespace Selmetra.Thermography.IRAccess.ProtocolBuffers
         VTU_UNIT_CELSIUS = TEMP_UNIT_CELSIUS,
         VTU_UNIT_FAHRENHEIT = TEMP_UNIT_FAHRENHEIT,
         VTU_UNIT_KELVIN = TEMP_UNIT_KELVIN,
-        TU_DEFAULT = TEMP_UNIT_KELVIN
+        TU_DEFAULT = TEMP_UNIT_KELVIN,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        TEMP_UNIT_ABS_C,
+        TEMP_UNIT_ABS_F,
+        TEMP_UNIT_ABS_K
     }
 }

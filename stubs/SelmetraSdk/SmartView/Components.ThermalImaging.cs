@@ -89,6 +89,8 @@ namespace Selmetra.Thermography.SmartView.Components
     public partial interface IEmissivity
     {
         double? Emissivity { get; set; }
+        double? Transmission { get; set; }
+        Temperature BackgroundTemp { get; }
     }
 
     public partial interface IRadiometricPalette

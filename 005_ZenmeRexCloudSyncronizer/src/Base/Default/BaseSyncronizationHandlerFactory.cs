@@ -1,9 +1,7 @@
 using Catel.IoC;
-using ZenmeRex.Awaiters;
 using ZenmeRex.CloudSyncronizer.Base.Interface;
 using ZenmeRex.CloudSyncronizer.BaseEntities.Default;
 using ZenmeRex.CloudSyncronizer.DBController;
-using ZenmeRex.CloudSyncronizer.DBController.Base;
 using ZenmeRex.DAL.Factory;
 using ZenmeRex.DAL.Interface;
 using ZenmeRex.Services.S3Plugin;

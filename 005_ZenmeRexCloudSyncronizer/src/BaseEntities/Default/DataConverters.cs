@@ -31,6 +31,8 @@ using ZenmeRex.Services.AcousticMeasurements.Default;
 using ZenmeRex.Services.Measurements;
 using Newtonsoft.Json;
 using ZenmeRex.ModelEntities.Membership;
+using MeasurementCategory = ZenmeRex.ModelEntities.MeasurementCategory;
+using ObjectStatus = ZenmeRex.ModelEntities.ObjectStatus;
 
 namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
 {
@@ -187,7 +189,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
 
             if (measurementCollection.TextNotes != null && measurementCollection.TextNotes.Count > 0)
             {
-                IList<ITextNote> notes = (IList<ITextNote>)measurementCollection.TextNotes.Where(x => x.DataStatus != LocalDataStatus.Untouched).ToList();
+                IList<ITextNote> notes = (IList<ITextNote>)measurementCollection.TextNotes.Where(x => x.DataStatus != LocalDataStatus.Clean).ToList();
                 if (notes != null && notes.Count > 0)
                 {
                     measurementDto.textNotes = notes.ToList().ConvertAll(ConvertToDto);
@@ -302,7 +304,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
                 headerDto.measFileName = headerDto.measFileName.Replace("\\","/");
             }
 
-            if (detail != null && detail.DataStatus != LocalDataStatus.Untouched)
+            if (detail != null && detail.DataStatus != LocalDataStatus.Clean)
             {
 				headerDto.assetId = detail?.AssetId;
 				headerDto.assetHierarchyDesc = detail?.AssetDescription;
@@ -556,7 +558,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
 
                     if (FileUtils.IsFileExtensionOfImageType(FileUtils.GetFileName(md.MeasFilePath)))
                     {
-                        var measurementCategory = new List<MeasurementCategory> { MeasurementCategory.ImageMeasurement };
+                        var measurementCategory = new List<MeasurementCategory> { MeasurementCategory.Image };
                         var measurementTypeId = _measurementService.GetMeasurementTypeByCategory(measurementCategory)
                             .First();
                         if (!string.IsNullOrEmpty(measurementTypeId))
@@ -586,7 +588,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
 
                     if (FileUtils.IsFileExtensionOfImageType(FileUtils.GetFileName(md.MeasFilePath)))
                     {
-                        var measurementCategory = new List<MeasurementCategory> { MeasurementCategory.ImageMeasurement };
+                        var measurementCategory = new List<MeasurementCategory> { MeasurementCategory.Image };
                         var measurementTypeId = _measurementService.GetMeasurementTypeByCategory(measurementCategory)
                             .First();
                         if (!string.IsNullOrEmpty(measurementTypeId))
@@ -688,7 +690,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             result.Id = report.reportId;
             result.Title = report.coverTitle;
             result.SubTitle = report.coverSubtitle;
-            result.Type = ReportType.ConsolidatedDataExtraZipFilesReport;
+            result.Type = ReportType.NonDevExpress_BASIC;
             result.LastModifierId = userID;
             result.LastModifiedBy = email;
             if (report.modifiedDate != null)
@@ -1229,7 +1231,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
 
             if (measurementGroup.TextNotes != null && measurementGroup.TextNotes.Count > 0)
             {
-                IList<ITextNote> notes = (IList<ITextNote>)measurementGroup.TextNotes.Where(x => x.DataStatus != LocalDataStatus.Untouched).ToList();
+                IList<ITextNote> notes = (IList<ITextNote>)measurementGroup.TextNotes.Where(x => x.DataStatus != LocalDataStatus.Clean).ToList();
                 if (notes != null && notes.Count > 0)
                 {
                     measurementDto.textNotes = notes.ToList().ConvertAll(ConvertToDto);
@@ -1749,7 +1751,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
                     return;
                 }
                 detail.MeasFilePath = filepath;
-                detail.FcCloudMeasurement = FcCloudMeasurement.True;
+                detail.FcCloudMeasurement = FcCloudMeasurement.Yes;
             }
         }
 
@@ -1769,7 +1771,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             //Text notes
             if (measurementGroup.TextNotes != null && measurementGroup.TextNotes.Any() )
             {
-                IList<ITextNote> notes = (IList<ITextNote>)measurementGroup.TextNotes.Where(x => x.DataStatus != LocalDataStatus.Untouched).ToList();
+                IList<ITextNote> notes = (IList<ITextNote>)measurementGroup.TextNotes.Where(x => x.DataStatus != LocalDataStatus.Clean).ToList();
                 if (notes != null && notes.Any())
                 {
                     measurementDto.textNotes = notes.ToList().ConvertAll(ConvertToDto);
@@ -1782,7 +1784,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             //Photo notes
             if (measurementGroup.PhotoNotes != null && measurementGroup.PhotoNotes.Any())
             {
-                IList<IPhotoNote> notes = (IList<IPhotoNote>)measurementGroup.PhotoNotes.Where(x => x.DataStatus != LocalDataStatus.Untouched).ToList();
+                IList<IPhotoNote> notes = (IList<IPhotoNote>)measurementGroup.PhotoNotes.Where(x => x.DataStatus != LocalDataStatus.Clean).ToList();
                 if (notes != null && notes.Any())
                 {
                     measurementDto.photoNotes = (notes.ToList().ConvertAll(ConvertToDto));
@@ -1992,7 +1994,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
                 }
                 detail.LocalFilePath = filepath;
                 detail.MeasFile = headerDto.measFile;
-                detail.FcCloudMeasurement = FcCloudMeasurement.True;
+                detail.FcCloudMeasurement = FcCloudMeasurement.Yes;
             }
         }
 

@@ -24,6 +24,8 @@ using ZenmeRex.ModelEntities.AcousticMeasurements.Interface;
 using Catel.IO;
 using IO = System.IO;
 using Path = System.IO.Path;
+using Marker = Selmetra.Thermography.SmartView.Components.Marker;
+using MeasurementCategory = ZenmeRex.ModelEntities.MeasurementCategory;
 
 namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
 {
@@ -65,7 +67,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             // RawITIS is accepted here as well as ThermalImage, but GetImagePreview only routes
             // ThermalImage to this method. Any other category falls through to the failure log and
             // a null result.
-            if (type.MeasurementCategory == MeasurementCategory.ThermalImage || type.MeasurementCategory == MeasurementCategory.RawITIS)
+            if (type.MeasurementCategory == MeasurementCategory.ThermalImage || type.MeasurementCategory == MeasurementCategory.Video)
             {
                 var preview = GetMeasurementPreview(detail, false, tempUnit);
 
@@ -429,7 +431,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             if (oanemisisImage != null)
             {
                 var tempAlarm = oanemisisImage?.ColorAlarm;
-                if (tempAlarm != null && tempAlarm.AlarmMode == Selmetra.Thermography.IRAccess.ColorAlarmMode.CAM_TEMPERATURE && tempAlarm != null && tempAlarm.AlarmRange == ColorAlarmRangeSelection.CAR_DEWPOINT)
+                if (tempAlarm != null && tempAlarm.AlarmMode == Selmetra.Thermography.IRAccess.ColorAlarmMode.Color && tempAlarm != null && tempAlarm.AlarmRange == ColorAlarmRangeSelection.DewPoint)
                 {
                     thermalImageInfoDetails.IsDewPointSelected = true;
                     dewPointValue = oanemisisImage.GetDewpoint();
@@ -571,7 +573,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             {
                 // Only visible markers are reported; hidden markers are left out of the JSON
                 // entirely.
-                if (((IsiImage)marker).Visible)
+                if (marker.Visible)
                 {
                     var markerDetail = new MarkerDetails();
                     markerDetail.Name = marker.Name;
@@ -835,7 +837,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
 
             switch (type.MeasurementCategory)
             {
-                case MeasurementCategory.ITIS:
+                case MeasurementCategory.Image:
                     // ITIS measurements are uploaded with the raw file bytes as their preview; no
                     // rendering is done.
                     result.Preview = GenerateImagePreview(detail);
@@ -921,7 +923,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             AcousticMeasurementJsonData acMetadata = JsonConvert.DeserializeObject<AcousticMeasurementJsonData>(fileUtilInstance.ReadFileContents(fileUtilInstance.Combine(extractLoc, "Metadata.json")));
             switch (type.MeasurementCategory)
             {
-                case MeasurementCategory.Acoustic:
+                case MeasurementCategory.AcousticMeasurement:
                     // The first listed picture is used when the Pictures list is present.
                     // Otherwise the method falls back to Thumbnail.jpg in the extracted folder.
                     var picturePath = acMetadata.Pictures != null ? fileUtilInstance.Combine(extractLoc, acMetadata.Pictures[0]) : fileUtilInstance.Combine(extractLoc, "Thumbnail.jpg");

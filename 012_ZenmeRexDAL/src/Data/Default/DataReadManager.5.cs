@@ -53,11 +53,11 @@ namespace ZenmeRex.DAL.Data.Default
                     {
                         user = new User();
                         user.UserId = reader.GetString(reader.GetOrdinal("UserAccountId"));
-                        // JobRoleId, LanguageId and the coach mark counts go through the Safely
-                        // helpers, while UserAccountId, Username and RoleId are read directly with
+                        // RoleId, JobRoleId, LanguageId and the coach mark counts go through the
+                        // Safely helpers, while UserAccountId and Username are read directly with
                         // GetString.
                         user.Email = SecurityUtils.Instance.Unprotect(reader.GetString(reader.GetOrdinal("Username")), "", false);
-                        user.RoleId = reader.GetString(reader.GetOrdinal("RoleId"));
+                        user.RoleId = SafelyGetString(reader, "RoleId");
                         user.JobRoleId = SafelyGetString(reader, "JobRoleId");
                         user.LanguageId = SafelyGetString(reader, "LanguageId");
                         user.CoachMarkCount = SafelyGetInt(reader, "CoachMarkCount");

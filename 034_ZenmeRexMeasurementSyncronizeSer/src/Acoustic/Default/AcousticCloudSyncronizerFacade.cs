@@ -66,7 +66,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Acoustic.Default
         {
             var supportedCategories = new List<MeasurementCategory>
             {
-                MeasurementCategory.Acoustic
+                MeasurementCategory.AcousticMeasurement
             };
             _measurementTypes = _measurementService.GetMeasurementTypeByCategory(supportedCategories);
         }
@@ -118,8 +118,8 @@ namespace ZenmeRex.MeasurementSyncronizeService.Acoustic.Default
         {
             // _syncStatusInformationDbControllor is assigned only in the download methods, so this
             // lookup relies on one of them having run first.
-            var syncStatusInformation = GetSyncStatusInformation(userId, SyncStatusInfoDataType.Measurement,
-                TaskType.Downloading, DataStatusType.NormalMeasurement);
+            var syncStatusInformation = GetSyncStatusInformation(userId, SyncStatusInfoDataType.Acoustic,
+                TaskType.Download, DataStatusType.New);
             var responseDto = _acousticDataService.GetNewMeasurementsFromService(syncStatusInformation.DownloadedDataCount,
                 PER_CALL_COUNT);
             if (responseDto == null || responseDto.measurementGroup == null || !responseDto.measurementGroup.Any())
@@ -183,7 +183,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Acoustic.Default
                     do
                     {
                         var results = _acousticDataService.GetNewMeasurementsByUserIdAndStatus(
-                            LocalDataStatus.Ready, startElement, 100, _measurementTypes);
+                            LocalDataStatus.New, startElement, 100, _measurementTypes);
                         // The cursor moves forward by the page size, then back by the count the
                         // handler returns. For example, 100 read and 100 uploaded move it 100 and
                         // back 100, to 0, because uploaded rows no longer match the status filter.
@@ -224,7 +224,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Acoustic.Default
                     do
                     {
                         var results = _acousticDataService.GetModifiedMeasurementsByUserIdAndStatus(
-                            LocalDataStatus.Pending, startElement, 100, _measurementTypes);
+                            LocalDataStatus.Modified, startElement, 100, _measurementTypes);
                         startElement += results.Count;
 
                         if (results.Any())
@@ -254,7 +254,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Acoustic.Default
             // it.
             _syncStatusInformationDbControllor = _cloudSyncDatabaseControllor;
             var handler = _acousticHandlerFactory.CreateDownloadHandler(token);
-            var syncStatusInformation = GetSyncStatusInformation(userId, SyncStatusInfoDataType.Measurement, TaskType.Downloading, DataStatusType.NormalMeasurement);
+            var syncStatusInformation = GetSyncStatusInformation(userId, SyncStatusInfoDataType.Acoustic, TaskType.Download, DataStatusType.New);
             // moreDataAvailable is never set to true in this loop, so each call fetches a single
             // page; Download calls it again while pages remain.
             var moreDataAvailable = false;
@@ -299,7 +299,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Acoustic.Default
         {
             _syncStatusInformationDbControllor = _cloudSyncDatabaseControllor;
             var handler = _acousticHandlerFactory.CreateDownloadHandler(token);
-            var syncStatusInformation = GetSyncStatusInformation(userId, SyncStatusInfoDataType.Measurement, TaskType.Downloading, DataStatusType.ModifiedMeasurement);
+            var syncStatusInformation = GetSyncStatusInformation(userId, SyncStatusInfoDataType.Acoustic, TaskType.Download, DataStatusType.Modified);
             var moreDataAvailable = false;
             var offset = 0;
             do

@@ -25,12 +25,12 @@ namespace ZenmeRex.MeasurementSyncronizeService.Acoustic.Default
         public bool IsNewMeasurementsAvailableToUpload(string userId)
         {
             // Both upload checks read only the local database and make no service call.
-            return _cloudSyncDatabaseControllor.IsNewMeasurementsAvailableToUpload(userId, SyncStatusInfoDataType.Measurement);
+            return _cloudSyncDatabaseControllor.IsNewMeasurementsAvailableToUpload(userId, SyncStatusInfoDataType.Acoustic);
         }
 
         public bool IsModifiedMeasurementsAvailableToUpload(string userId)
         {
-            return _cloudSyncDatabaseControllor.IsModifiedMeasurementsAvailableToUpload(userId, SyncStatusInfoDataType.Measurement);
+            return _cloudSyncDatabaseControllor.IsModifiedMeasurementsAvailableToUpload(userId, SyncStatusInfoDataType.Acoustic);
         }
 
         public MeasurementGroupResponseDto GetNewMeasurementsFromService(int offset, int count)
@@ -46,9 +46,9 @@ namespace ZenmeRex.MeasurementSyncronizeService.Acoustic.Default
         {
             int offset = 0;
             // The offset starts at 0 and stays 0 if the controller does not change it through the
-            // ref parameter.
+            // out parameter.
             _cloudSyncDatabaseControllor.GetUpdateModifiedMeasurementOffset(
-                _acousticZenmeRexServiceClient.CurrentUserId, SyncStatusInfoDataType.Measurement, ref offset);
+                _acousticZenmeRexServiceClient.CurrentUserId, SyncStatusInfoDataType.Acoustic, out offset);
             var lastModifiedLoginTime = _cloudSyncDatabaseControllor.GetServiceLastModifiedTime(_acousticZenmeRexServiceClient.CurrentUserId);
             return _acousticZenmeRexServiceClient.GetModifiedMeasurementsFromService(lastModifiedLoginTime, offset, count);
         }
@@ -58,7 +58,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Acoustic.Default
             // Rows are sorted by creation time, ascending, so paging by offset follows a stable
             // order as rows leave the status filter.
             return _cloudSyncDatabaseControllor.GetNewAcousticMeasurementsByUserIdAndStatus(
-                _acousticZenmeRexServiceClient.CurrentUserId, SortType.AscendingByCreated, status,
+                _acousticZenmeRexServiceClient.CurrentUserId, SortType.OldestToNewest, status,
                 startElement, pageSize, supportedMeasurementTypes);
         }
 
@@ -66,7 +66,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Acoustic.Default
             int pageSize, IEnumerable<string> supportedMeasurementTypes)
         {
             return _cloudSyncDatabaseControllor.GetModifiedAcousticMeasurementsByUserIdAndStatus(
-                _acousticZenmeRexServiceClient.CurrentUserId, SortType.AscendingByCreated, status,
+                _acousticZenmeRexServiceClient.CurrentUserId, SortType.OldestToNewest, status,
                 startElement, pageSize, supportedMeasurementTypes);
         }
     }

@@ -178,7 +178,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             {
                 SyneNix.Logger.LogDebug("AssetContainerDownload: Download Started");
                 var responseDto = _dataService.GetAssetContainerFromWebService(information.DownloadedAssetConatinerCount,PER_CALL_COUNT);
-                if (responseDto != null && responseDto.status == StatusCode.INVALID_TOKEN)
+                if (responseDto != null && responseDto.status == StatusCode.InvalidToken)
                 {
                     InvalidateToken(user?.UserId);
                 }
@@ -268,7 +268,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             _assetDBController.GetUpdatedAssetConatinerOffset(user?.OrganizationId, out offset);
 
             var responseDto = _dataService.GetUpdatedAssetContainerFromWebService(ifModifiedSince.ConvertToUnixUniversalTime(), offset, PER_CALL_COUNT);
-            if (responseDto != null && responseDto.status == StatusCode.INVALID_TOKEN)
+            if (responseDto != null && responseDto.status == StatusCode.InvalidToken)
             {
                 InvalidateToken(user?.UserId);
             }

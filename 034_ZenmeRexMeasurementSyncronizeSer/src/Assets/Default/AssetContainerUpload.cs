@@ -11,7 +11,6 @@ using System.Threading.Tasks;
 
 using ZenmeRex.Services.WebApiClients;
 using ZenmeRex.ModelEntities.Membership;
-using ZenmeRex.ModelEntities.Utils;
 
 namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
 {

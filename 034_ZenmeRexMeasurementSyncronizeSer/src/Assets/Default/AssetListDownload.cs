@@ -225,7 +225,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                     webAssetListResponse = _dataService.GetAssetsListFromWebService(containerID, 0, "asc", 0, 1, false);
                     if (webAssetListResponse == null)
                         SyneNix.Logger.LogDebug("[Asset] IsRefreshRequired:WebResponse is NULL");
-                    else if (webAssetListResponse != null && webAssetListResponse.status == StatusCode.SessionExpired)
+                    else if (webAssetListResponse != null && webAssetListResponse.status == StatusCode.TokenExpired)
                     {
                         var currentUserDetails = GetCurrentLoggedUser();
                         InvalidateToken(currentUserDetails.Item1.UserId);
@@ -346,7 +346,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                     {
                         break;
                     }
-                    if (assetListFromService != null && assetListFromService.status == StatusCode.SessionExpired)
+                    if (assetListFromService != null && assetListFromService.status == StatusCode.TokenExpired)
                     {
                         InvalidateToken(currentUserDetails?.Item1?.UserId);
                         break;
@@ -448,7 +448,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                     {
                         break;
                     }
-                    if (assetListFromService != null && assetListFromService.status == StatusCode.SessionExpired)
+                    if (assetListFromService != null && assetListFromService.status == StatusCode.TokenExpired)
                     {
                         InvalidateToken(currentUserDetails?.Item1?.UserId);
                         break;

@@ -83,18 +83,18 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
 
             switch (assetOperationType)
             {
-                case AssetOperationType.Feed:
+                case AssetOperationType.Refresh:
                     {
                         GetContainersOnRequest?.Invoke(this, null);
                         _assetListDownload.IsRefreshRequired(clientServiceProvider.OperationId, currentUserDetails?.Item1?.UserId);
                         break;
                     }
-                case AssetOperationType.List:
+                case AssetOperationType.AssetListDownload:
                     {
                         _assetListDownload.StartOnDemandAssetListTask(clientServiceProvider.OperationId);
                         break;
                     }
-                case AssetOperationType.Navigate:
+                case AssetOperationType.AssetFeed:
                     {
                         _assetFeedDownload.StartOnDemandAssetFeed(clientServiceProvider.OperationId);
                         break;

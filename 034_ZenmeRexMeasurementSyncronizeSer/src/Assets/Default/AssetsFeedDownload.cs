@@ -100,7 +100,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                         // latest count.
                         totalAssetFeedCount = assetFeedResponse.count;
 
-                        if (assetFeedResponse.status == StatusCode.UserTokenInvalid)
+                        if (assetFeedResponse.status == StatusCode.InvalidToken)
                         {
                             // Clears the stored token so the next start has to log in again; the
                             // loop still goes on with this response.

@@ -76,7 +76,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                             {
                                 totalContainer = containerResponse.Count;
 
-                                if (containerResponse.status == StatusCode.UserTokenInvalid)
+                                if (containerResponse.status == StatusCode.InvalidToken)
                                 {
                                     _cloudSyncDatabaseControllor.UpdateUserTokenRelatedProperties(_zenmeRexClient.CurrentUserId, null, DateTime.MinValue);
                                 }

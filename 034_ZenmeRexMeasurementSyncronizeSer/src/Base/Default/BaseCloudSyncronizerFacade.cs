@@ -2,13 +2,11 @@ using Catel.IoC;
 using ZenmeRex.CloudSyncronizer.Base.Interface;
 using ZenmeRex.CloudSyncronizer.BaseEntities;
 using ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers;
-using ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Synchronized;
 using ZenmeRex.CloudSyncronizer.DBController;
 using ZenmeRex.DAL.Factory;
 using ZenmeRex.DAL.Interface;
 using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
-using ZenmeRex.ModelEntities.Membership.Interface;
 using ZenmeRex.Services.Analytics;
 using ZenmeRex.Services.WebApiClients;
 using ZenmeRex.Utils;
@@ -83,7 +81,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Base.Default
         /// <param name="baseZenmeRexServiceClient">The service client.</param>
         /// <param name="syncronizationHandlerFactory">The syncronization handler factory.</param>
         public BaseCloudSyncronizerFacade(IBaseZenmeRexServiceClient baseZenmeRexServiceClient,
-            IBaseSyncronizationHandlerFactory syncronizationHandlerFactory)
+            IBaseSyncronizationHandlerFactory syncronizationHandlerFactory = null)
         {
             _analyticSyncService = this.GetServiceLocator().ResolveType<IAnalyticsSync>();
             _cloudSyncDatabaseControllor = GetDatabaseControllor();

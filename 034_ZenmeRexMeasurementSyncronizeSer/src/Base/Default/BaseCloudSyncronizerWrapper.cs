@@ -3,7 +3,6 @@ using System.Threading;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Catel.Logging;
 using ZenmeRex.Logger;
 using ZenmeRex.Utils;
 using ZenmeRex.ModelEntities.Membership;
@@ -17,7 +16,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Base.Default
     /// Shared plumbing for cloud sync wrappers: picks the current user, checks the token and reads
     /// the sync and idle flags. Derived classes override SyncronizeData.
     /// </summary>
-    public class BaseCloudSyncronizerWrapper : IBaseCloudSynchronizeWrapper
+    public partial class BaseCloudSyncronizerWrapper : IBaseCloudSynchronizeWrapper
     {
         #region Dependency Injection
 

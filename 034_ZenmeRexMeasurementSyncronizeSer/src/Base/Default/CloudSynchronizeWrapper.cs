@@ -14,7 +14,6 @@ using ZenmeRex.MeasurementSyncronizeService.Cnx.Default;
 using ZenmeRex.MeasurementSyncronizeService.Cnx.Interface;
 using ZenmeRex.MeasurementSyncronizeService.Default;
 using ZenmeRex.ModelEntities.Assets;
-using ZenmeRex.ModelEntities.Membership.Interface;
 using ZenmeRex.Services.WebApiClients;
 using ZenmeRex.Services.WebApiClients.Default;
 using ZenmeRex.Utils;

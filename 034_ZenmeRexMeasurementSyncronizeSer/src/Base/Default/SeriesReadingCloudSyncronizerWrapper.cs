@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using ZenmeRex.MeasurementSyncronizeService.Base.Interface;
-using Catel.Logging;
 using ZenmeRex.Logger;
 using ZenmeRex.Services.WebApiClients;
 using ZenmeRex.Services.WebApiClients.Default;

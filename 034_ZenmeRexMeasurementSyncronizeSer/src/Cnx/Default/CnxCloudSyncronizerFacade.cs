@@ -107,7 +107,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
         private void ProcessModifiedCnxMeasurementsDownload(string userId, IBaseDownloadHandler grpHandler, CancellationToken token)
         {
             bool isMeasurementsAvailableToDownload = false;
-            var statusInformation = GetSyncStatusInformation(userId, SyncStatusInfoDataType.CNX, TaskType.DOWNLOAD, DataStatusType.MODIFIED);
+            var statusInformation = GetSyncStatusInformation(userId, SyncStatusInfoDataType.Cnx, TaskType.Download, DataStatusType.Modified);
             do
             {
                 // Captured before the request, so changes made while the page is being fetched
@@ -121,7 +121,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
                 }
                 // An expired ticket clears the stored token and stops this stream. Later calls
                 // depend on a fresh login.
-                if (measurementGroupResponse.status == StatusCode.TicketExpired)
+                if (measurementGroupResponse.status == StatusCode.TokenExpired)
                 {
                     _cloudSyncDatabaseControllor.UpdateUserTokenRelatedProperties(userId, null, DateTime.MinValue);
                     return;
@@ -202,7 +202,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
         /// </summary>
         private void ProcessNewCnxMeasurementsDownload(string userId, IBaseDownloadHandler grpHandler, CancellationToken token)
         {
-            var statusInformation = GetSyncStatusInformation(userId, SyncStatusInfoDataType.CNX, TaskType.DOWNLOAD, DataStatusType.NEW);
+            var statusInformation = GetSyncStatusInformation(userId, SyncStatusInfoDataType.Cnx, TaskType.Download, DataStatusType.New);
             bool isMeasurementsAvailableToDownload = false;
 
             do
@@ -213,7 +213,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
                 {
                     return;
                 }
-                if (measurementGroupResponse.status == StatusCode.TicketExpired)
+                if (measurementGroupResponse.status == StatusCode.TokenExpired)
                 {
                     _cloudSyncDatabaseControllor.UpdateUserTokenRelatedProperties(userId, null, DateTime.MinValue);
                     return;
@@ -262,7 +262,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
                 int offset = 0;
                 do
                 {
-                    var measurementGrpList = _cnxDataService.RetrieveNewCnxMeasurementsByUserIdAndStatus(userId, SortType.ASC, LocalDataStatus.NEW, offset, 100).ToList();
+                    var measurementGrpList = _cnxDataService.RetrieveNewCnxMeasurementsByUserIdAndStatus(userId, SortType.OldestToNewest, LocalDataStatus.New, offset, 100).ToList();
                     // The handler's return value is subtracted from the offset. Groups it accounts
                     // for are taken as no longer matching the NEW query, so the next page starts
                     // that much earlier and nothing is skipped.
@@ -304,7 +304,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
                 int offset = 0;
                 do
                 {
-                    var measurementGrpList = _cnxDataService.RetrieveModifiedCnxMeasurementsByUserIdAndStatus(userId, SortType.ASC, LocalDataStatus.MODIFIED, offset, 100);
+                    var measurementGrpList = _cnxDataService.RetrieveModifiedCnxMeasurementsByUserIdAndStatus(userId, SortType.OldestToNewest, LocalDataStatus.Modified, offset, 100);
                     offset += measurementGrpList.Count;
 
                     if (measurementGrpList.Any())
@@ -394,7 +394,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
         /// </summary>
         private bool IsNewMeasurementsAvailableToDownload(string userId)
         {
-            var statusInformation = GetSyncStatusInformation(userId, SyncStatusInfoDataType.CNX, TaskType.DOWNLOAD, DataStatusType.NEW);
+            var statusInformation = GetSyncStatusInformation(userId, SyncStatusInfoDataType.Cnx, TaskType.Download, DataStatusType.New);
             var measurementGroupResponse = _cnxDataService.GetNewMeasurementsFromWebService(statusInformation.DownloadedDataCount, PER_CALL_COUNT);
             if (measurementGroupResponse == null || measurementGroupResponse.measurementGroup == null || measurementGroupResponse.measurementGroup.Count == 0)
             {
@@ -409,7 +409,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
         /// </summary>
         private bool IsModifiedMeasurementsAvailableToDownload(string userId)
         {
-            var statusInformation = GetSyncStatusInformation(userId, SyncStatusInfoDataType.CNX, TaskType.DOWNLOAD, DataStatusType.MODIFIED);
+            var statusInformation = GetSyncStatusInformation(userId, SyncStatusInfoDataType.Cnx, TaskType.Download, DataStatusType.Modified);
             var measurementGroupResponse = _cnxDataService.RetrieveModifiedCnxMeasurementsFromService(ApplicationUtils.ConvertToUnixUniversalTime(statusInformation.ModifiedTime), statusInformation.DownloadedDataCount, PER_CALL_COUNT);
             if(measurementGroupResponse == null || measurementGroupResponse.measurementGroup == null || measurementGroupResponse.measurementGroup.Count == 0)
             {

@@ -41,12 +41,12 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
 
         public bool IsNewMeasurementsAvailableToUpload(string userId)
         {
-            return _cloudSyncDatabaseControllor.IsNewMeasurementsAvailableToUpload(userId, SyncStatusInfoDataType.CNX);
+            return _cloudSyncDatabaseControllor.IsNewMeasurementsAvailableToUpload(userId, SyncStatusInfoDataType.Cnx);
         }
 
         public bool IsModifiedMeasurementsAvailableToUpload(string userId)
         {
-            return _cloudSyncDatabaseControllor.IsModifiedMeasurementsAvailableToUpload(userId, SyncStatusInfoDataType.CNX);
+            return _cloudSyncDatabaseControllor.IsModifiedMeasurementsAvailableToUpload(userId, SyncStatusInfoDataType.Cnx);
         }
 
         /// <summary>

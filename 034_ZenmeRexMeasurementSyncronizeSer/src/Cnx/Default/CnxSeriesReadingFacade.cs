@@ -5,14 +5,12 @@ using ZenmeRex.CloudSyncronizer.Cnx.Default;
 using ZenmeRex.CloudSyncronizer.Cnx.Interface;
 using ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers;
 using ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Cnx.Interface;
-using ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Synchronized.Interface;
 using ZenmeRex.MeasurementSyncronizeService.Base.Default;
 using ZenmeRex.MeasurementSyncronizeService.Cnx.Interface;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Assets;
 using ZenmeRex.ModelEntities.CnxModelEntities;
 using ZenmeRex.ModelEntities.CnxModelEntities.Interface;
-using ZenmeRex.ModelEntities.Membership.Interface;
 using ZenmeRex.Services.WebApiClients;
 using ZenmeRex.Utils;
 using ZenmeRex.Logger;
@@ -127,7 +125,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
             SyneNix.Logger.LogDebug($"CNX: _cnxSeriesReadingDataService.GetSeriesReadingListFromWebService2");
             // With an invalid session the counts stay unchanged; the caller's loop then calls
             // again with the same offset until cancellation or an on-demand request stops it.
-            if (downloadResponseDTO != null && downloadResponseDTO.status == StatusCode.InvalidUserSession)
+            if (downloadResponseDTO != null && downloadResponseDTO.status == StatusCode.InvalidToken)
             {
                 return; // We no need to proceed the sync in case of the invalid user session, so the sync process will get halt.
             }

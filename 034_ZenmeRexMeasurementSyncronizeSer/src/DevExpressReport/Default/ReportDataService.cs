@@ -34,9 +34,9 @@ namespace ZenmeRex.MeasurementSyncronizeService.DevExpressReport.Default
         public NewReportListAPIResponse GetModifiedReportsFromService(string orgId, int count)
         {
             int offset = 0;
-            // offset starts at 0 and stays 0 unless the controller sets it through the ref
+            // offset starts at 0 and stays 0 unless the controller sets it through the out
             // parameter.
-            _reportSyncDBController.GetUpdateModifiedReportOffset(_reportServiceClient.CurrentUserOrganizationId, ref offset);
+            _reportSyncDBController.GetUpdateModifiedReportOffset(_reportServiceClient.CurrentUserOrganizationId, out offset);
             DateTime lastModifiedDateTime = _reportSyncDBController.GetServiceLastModifiedTime(_reportServiceClient.CurrentUserOrganizationId);
             return _reportServiceClient.GetModifiedReportsFromService(orgId, lastModifiedDateTime.ConvertToUnixUniversalTime(), offset, count);
         }

@@ -89,7 +89,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.DevExpressReport.Default
                     {
                     // A rejected security token clears the user's stored token so that the next
                     // wrapper pass has to log in again.
-                    if (responseDto.status == StatusCode.SecurityTokenRejected)
+                    if (responseDto.status == StatusCode.InvalidToken)
                     {
                         _cloudSyncDatabaseControllor.UpdateUserTokenRelatedProperties(userId, null, DateTime.MinValue);
                         return false;
@@ -105,7 +105,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.DevExpressReport.Default
                     // Only reports of the default 1280x720 non-DevExpress type are passed to the
                     // handler; other types are skipped but still counted as downloaded by the
                     // progress update.
-                    var processDownload = responseDto?.report.Where(x => x.reportTypeId.Equals(_enumMappingService.GetDefaultReportId(ReportType.Non_DevEx_Report_1280_720))).ToList();
+                    var processDownload = responseDto?.report.Where(x => x.reportTypeId.Equals(_enumMappingService.GetDefaultReportId(ReportType.NonDevExpress_BASIC))).ToList();
                     downloadHandler.ProcessDownload(null, processDownload);
                     UpdateReportSyncStatusInformation(reportSyncStatusInformation);
                 }
@@ -137,7 +137,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.DevExpressReport.Default
                 NewReportListAPIResponse responseDto = _reportDataService.GetModifiedReportsFromService(orgId, PER_CALL_COUNT);
                 if (responseDto != null)
                 {
-                    if (responseDto.status == StatusCode.SecurityTokenRejected)
+                    if (responseDto.status == StatusCode.InvalidToken)
                     {
                         _cloudSyncDatabaseControllor.UpdateUserTokenRelatedProperties(userId, null, DateTime.MinValue);
                         return false;
@@ -146,7 +146,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.DevExpressReport.Default
                     if (responseDto.count != null)
                         reportSyncStatusInformation.TotalDataCount = (int)responseDto.count;
 
-                    var processDownload = responseDto?.report.Where(x => x.reportTypeId.Equals(_enumMappingService.GetDefaultReportId(ReportType.Non_DevEx_Report_1280_720))).ToList();
+                    var processDownload = responseDto?.report.Where(x => x.reportTypeId.Equals(_enumMappingService.GetDefaultReportId(ReportType.NonDevExpress_BASIC))).ToList();
                     downloadHandler.ProcessDownload(null, processDownload);
 
                     // A short page means the end of the list: the offset goes back to 0 and the

@@ -155,7 +155,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.DevExpressReport.Default
             _cloudSyncDatabaseControllor = GetDatabaseControllor();
             int SyncStatus = (int) BaseCloudSyncronizerWrapper.SyncState.Complete;
 
-            _cloudSyncDatabaseControllor.RetrieveSyncStatus(userID, ref SyncStatus);
+            _cloudSyncDatabaseControllor.RetrieveSyncStatus(userID, out SyncStatus);
 
             if (SyncStatus == (int) BaseCloudSyncronizerWrapper.SyncState.InProgress)
             {

@@ -3,9 +3,7 @@
 using ZenmeRex.MeasurementSyncronizeService.Base.Interface;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Membership;
-using ZenmeRex.ModelEntities.Reports_DxR;
 using ZenmeRex.Services.WebApiClients;
-using ZenmeRex.ModelEntities.Jobs;
 
 #endregion
 

@@ -52,7 +52,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.ExistingMeasurentSync.Default
                 {
                     ICloudDataDownloadHandler<object, AssetMeasurementHeaderDTO, IMappedAssetDetail> downloadHandler = _syncronizationHandlerFactory.GetDownloadHandler(token);
 
-                    foreach (IFenlaZaAssetMappingPatchModel fenlaZaPatchModel in _cloudSyncDatabaseControllor.ReadFenlaZaPatchTableContent(userId, FenlaZaPatchType.ATTACH_ASSETMEASUREMENT))
+                    foreach (IFenlaZaAssetMappingPatchModel fenlaZaPatchModel in _cloudSyncDatabaseControllor.ReadFenlaZaPatchTableContent(userId, FenlaZaPatchType.AssetMapping))
                     {
                         if (token.IsCancellationRequested)
                             return false;

@@ -109,7 +109,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
         {
             try
             {
-                if (dbController.GetDataStatusForContainer(data.ContainerId) == LocalDataStatus.DOWNLOADED)
+                if (dbController.GetDataStatusForContainer(data.ContainerId) == LocalDataStatus.Clean)
                 {
                     return true;
                 }
@@ -130,7 +130,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
             }
             // Set before saving so the stored container is recorded as coming from the cloud and
             // is not picked up for upload.
-            data.DataStatus = LocalDataStatus.DOWNLOADED;
+            data.DataStatus = LocalDataStatus.Clean;
             bool isSuccess = false;
             // Containers without an id get a new GUID so the row always has a key.
             if (string.IsNullOrEmpty(data.ContainerId))

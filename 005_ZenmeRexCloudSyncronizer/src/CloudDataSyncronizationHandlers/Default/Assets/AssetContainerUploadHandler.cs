@@ -10,7 +10,6 @@ using ZenmeRex.Services.WebApiClients;
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using static ZenmeRex.CloudSyncronizer.BaseEntities.Default.SyncronizeHandlerResponse;
 
 namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Assets
 {
@@ -59,7 +58,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
             try
             {
                 // Already-synced groups count as success without any network call.
-                if (data.DataStatus == LocalDataStatus.Synced)
+                if (data.DataStatus == LocalDataStatus.Clean)
                 {
                     return handler.SetSucess(true);
                 }
@@ -88,7 +87,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
             {
                 response = _zenmeRexClient.InsertAssetContainer_SC(container);
             }
-            else if (LocalDataStatus.Edited == status)
+            else if (LocalDataStatus.Modified == status)
             {
                 // A deleted group is removed from the cloud only when it has a parent; a deleted
                 // top-level group falls through to the edit path.
@@ -107,14 +106,14 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
                         // Marking the row synced here stops the same stale edit from being retried
                         // on every pass.
                         SyneNix.Logger.LogDebug("Cloud copy is latest. hence skipping the upload");
-                        dbController.UpdateAssetContainerDataStatus(LocalDataStatus.Synced, data.ContainerId);
+                        dbController.UpdateAssetContainerDataStatus(LocalDataStatus.Clean, data.ContainerId);
                         return obj.SetSucess(true);
                     }
                 }
             }
             // The local status changes only after the cloud accepts the change, so a failed call
             // leaves the row New or Edited for retry.
-            if (IsReponseOk(response) && dbController.UpdateAssetContainerDataStatus(LocalDataStatus.Synced, data.ContainerId))
+            if (IsReponseOk(response) && dbController.UpdateAssetContainerDataStatus(LocalDataStatus.Clean, data.ContainerId))
             {
                 return obj.SetSucess(true);
             }

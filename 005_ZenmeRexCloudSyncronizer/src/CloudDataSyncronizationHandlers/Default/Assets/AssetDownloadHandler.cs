@@ -206,7 +206,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
             try
             {
                 var localDataStatus = dbController.GetDataStatusForAsset(asset.AssetId);
-                if (LocalDataStatus.Synced == localDataStatus)
+                if (LocalDataStatus.Clean == localDataStatus)
                 {
                     return true;
                 }

@@ -12,7 +12,6 @@ using ZenmeRex.Utils.Interface;
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using static ZenmeRex.CloudSyncronizer.BaseEntities.Default.SyncronizeHandlerResponse;
 
 namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Assets
 {
@@ -53,7 +52,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
                     response = _zenmeRexClient.InsertAsset(asset);
                 }
             }
-            else if (LocalDataStatus.Edited == status)
+            else if (LocalDataStatus.Modified == status)
             {
                 isImageUploadSucess = UploadImagesToAmazon(data.CompositeViews);
                 // A deleted asset is removed from the cloud even if its image upload failed; the
@@ -78,12 +77,12 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
                         // This branch also handles failed image, severity or deletion steps, yet
                         // it still marks the asset synced and returns success.
                         SyneNix.Logger.LogDebug("Cloud copy is latest. hence skipping the upload");
-                        dbController.UpdateAssetDataStatus(LocalDataStatus.Synced, data.AssetId);
+                        dbController.UpdateAssetDataStatus(LocalDataStatus.Clean, data.AssetId);
                         return obj.SetSucess(true);
                     }
                 }
             }
-            if (IsReponseOk(response) && isImageUploadSucess && dbController.UpdateAssetDataStatus(LocalDataStatus.Synced, data.AssetId))
+            if (IsReponseOk(response) && isImageUploadSucess && dbController.UpdateAssetDataStatus(LocalDataStatus.Clean, data.AssetId))
             {
                 return obj.SetSucess(true);
             }
@@ -107,7 +106,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
                 // deleted, which marks them synced again.
                 if (IsReponseOk(response))
                 {
-                    isUpdateSucceesful = dbController.UpdateAssetCompositeViewDataStatus(LocalDataStatus.Synced, compositeViewDto.CompositeViewId);
+                    isUpdateSucceesful = dbController.UpdateAssetCompositeViewDataStatus(LocalDataStatus.Clean, compositeViewDto.CompositeViewId);
                 }
                 if (isUpdateSucceesful == false)
                 {
@@ -124,7 +123,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
             {
                 // Only unsynced, non-deleted views are uploaded; the loop stops at the first
                 // failure.
-                if (compositeViewDto.LocalDataStatus != LocalDataStatus.Synced && compositeViewDto.ObjectStatusId != _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Deleted))
+                if (compositeViewDto.LocalDataStatus != LocalDataStatus.Clean && compositeViewDto.ObjectStatusId != _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Deleted))
                 {
                     if (!UploadImage(string.Empty, compositeViewDto.ImageFile, compositeViewDto.LocalImagePath, compositeViewDto.CompositeViewId))
                     {
@@ -145,7 +144,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
             {
                 return true;
             }
-            if (severity.LocalDataStatus == LocalDataStatus.Synced)
+            if (severity.LocalDataStatus == LocalDataStatus.Clean)
             {
                 return true;
             }
@@ -153,7 +152,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
             ResponseDto response = _zenmeRexClient.InsertAssetSeverity(assetSeverityDto);
 
             // The status is keyed by asset id, so each asset has one severity row.
-            return IsReponseOk(response) && dbController.UpdateAssetSeverityDataStatus(LocalDataStatus.Synced, assetSeverityDto.assetId);
+            return IsReponseOk(response) && dbController.UpdateAssetSeverityDataStatus(LocalDataStatus.Clean, assetSeverityDto.assetId);
         }
 
         private bool UploadImage(string userId, string s3Path, string localPath, string compositeViewId)
@@ -170,7 +169,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
                     if (_asyncUtilsSingleton.ExecuteAsync<bool>(() => _amazonS3Plugin.UploadFile(userId, s3Path, localPath)).Result
                         && _asyncUtilsSingleton.ExecuteAsync<bool>(() => _amazonS3Plugin.UploadFile(userId, s3Path + ".thumb", localPath)).Result)
                     {
-                        return dbController.UpdateAssetCompositeViewDataStatus(LocalDataStatus.Synced, compositeViewId);
+                        return dbController.UpdateAssetCompositeViewDataStatus(LocalDataStatus.Clean, compositeViewId);
                     }
                     return false;
                 }
@@ -254,7 +253,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
 
             try
             {
-                if (data.DataStatus == LocalDataStatus.Synced)
+                if (data.DataStatus == LocalDataStatus.Clean)
                 {
                     return handler.SetSucess(true);
                 }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Net;
 using System.Threading;
-using ZenmeRex.Awaiters;
 using ZenmeRex.CloudSyncronizer.BaseEntities;
 using ZenmeRex.CloudSyncronizer.DBController;
 using ZenmeRex.Logger;
@@ -49,7 +48,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
         /// Checks the service status code, not the HTTP code, so a reply can be expired whatever
         /// its HTTP status; null is never expired.
         /// </summary>
-        protected bool IsTokenExpired(ResponseDto status) => (status != null) && status.status == StatusCode.AccessTokenExpired;
+        protected bool IsTokenExpired(ResponseDto status) => (status != null) && status.status == StatusCode.TokenExpired;
 
         protected BaseAssetCloudDataUploadHandler(CancellationToken cancellationToken, IAssetZenmeRexServiceClient zenmeRexClient, CloudSyncDatabaseControllor dbcontroller, IDataConverter dataconverter, IAmazonS3Plugin amazonS3Plugin)
         {

@@ -2,7 +2,6 @@ using Catel.IoC;
 using ZenmeRex.CloudSyncronizer.BaseEntities;
 using ZenmeRex.CloudSyncronizer.BaseEntities.Default;
 using ZenmeRex.CloudSyncronizer.Cnx.Default;
-using ZenmeRex.CloudSyncronizer.Comparer;
 using ZenmeRex.CommonServices.EnumMapping;
 using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;

@@ -55,7 +55,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.DevE
         /// </summary>
         protected bool IsTokenExpired(ResponseDto status)
         {
-            return (status != null) && status.status == StatusCode.INVALID_ACCESS_TOKENS;
+            return (status != null) && status.status == StatusCode.InvalidToken;
         }
         #endregion
 

@@ -36,7 +36,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.DevE
                 LogFailureWarning("ProcessNonDevExpressReport ", "*Report Data Is Null*");
                 return null;
             }
-            reportData.DataStatus = LocalDataStatus.DOWNLOADED;
+            reportData.DataStatus = LocalDataStatus.Clean;
             bool isSuccess = false;
             // A report without an id gets a new GUID so the insert or update always has a key.
             if (string.IsNullOrEmpty(reportData.Id))
@@ -67,7 +67,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.DevE
         private bool DownloadReportFileFromAmazon(INonDevExpressReportData reportData)
         {
             // No download for reports without a file path or ones already synced and deleted.
-            if (!string.IsNullOrWhiteSpace(reportData.PdfDataFile) && reportData.ObjectStatus != ObjectStatus.SYNCED_AND_DELETED)
+            if (!string.IsNullOrWhiteSpace(reportData.PdfDataFile) && reportData.ObjectStatus != ObjectStatus.Deleted)
             {
                 try
                 {
@@ -109,7 +109,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.DevE
         {
             try
             {
-                if (reportDbController.GetDataStatusForNonDevExpressReport(reportData.Id) == LocalDataStatus.DOWNLOADED)
+                if (reportDbController.GetDataStatusForNonDevExpressReport(reportData.Id) == LocalDataStatus.Clean)
                 {
                     return true;
                 }

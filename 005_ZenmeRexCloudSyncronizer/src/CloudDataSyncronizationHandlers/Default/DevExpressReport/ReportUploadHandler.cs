@@ -34,14 +34,14 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.DevE
                 return obj.SetSucess(false);
             }
             ResponseDto uploadResponse = null;
-            if (data.DataStatus == LocalDataStatus.CREATED_UPDATED && data.ObjectStatus == ObjectStatus.SYNCED_AND_DELETED)
+            if (data.DataStatus == LocalDataStatus.Modified && data.ObjectStatus == ObjectStatus.Deleted)
             {
                 uploadResponse = _reportServiceClient.DeleteReportInService(data.Id);
             }
 
             // The local row is reset to DOWNLOADED only after the service confirms with HTTP OK,
             // so a failed delete stays pending for the next run.
-            if (IsReponseOk(uploadResponse) && _reportDbController.UpdateNonDevExpressReportDataStatus(LocalDataStatus.DOWNLOADED, data.Id))
+            if (IsReponseOk(uploadResponse) && _reportDbController.UpdateNonDevExpressReportDataStatus(LocalDataStatus.Clean, data.Id))
             {
                 return obj.SetSucess(true);
             }
@@ -90,7 +90,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.DevE
             {
                 // Already DOWNLOADED data has nothing to push and counts as success without a
                 // service call.
-                if (data.DataStatus == LocalDataStatus.DOWNLOADED)
+                if (data.DataStatus == LocalDataStatus.Clean)
                 {
                     return obj.SetSucess(true);
                 }

@@ -112,7 +112,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
                     var modifiedDateTime = group.AcousticMeasurementDetail.ModifiedDate;
                     var isMeasurementAvailable = IsMeasurementGroupAvailable(_acousticZenmeRexServiceClient.CurrentUserId, group.MeasurementGroupId);
 
-                    if (group.ObjectStatus == ObjectStatus.DELETED)
+                    if (group.ObjectStatus == ObjectStatus.Deleted)
                     {
                         ProcessDeleteMeasurement(isMeasurementAvailable, group);
                     }
@@ -186,7 +186,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
                 // Only Active local records take cloud updates. Records with any other status,
                 // such as local edits waiting to go up, are left alone so the cloud copy does not
                 // overwrite them. If the lookup throws, the update goes ahead.
-                return (_cloudSyncDatabaseControllor.GetLocalDataStatusId(data.MeasurementGroupId, MeasurementTables.AcousticMeasurementGroup) == LocalDataStatus.Active) ? true : false;
+                return (_cloudSyncDatabaseControllor.GetLocalDataStatusId(data.MeasurementGroupId, MeasurementTables.AcousticMeasurementGroup) == LocalDataStatus.Clean) ? true : false;
             }
             catch (Exception ex)
             {
@@ -204,7 +204,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
         {
             // Downloaded data counts as synced. HandleSimilarFileNameForOlderMeasurements may
             // later set it to UpdatePending.
-            group.DataStatus = LocalDataStatus.Active;
+            group.DataStatus = LocalDataStatus.Clean;
 
             IAcousticMeasurementDetail measurementDetailInfo = group.AcousticMeasurementDetail;
             if (isMeasurementAvailable)
@@ -283,7 +283,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
                 {
                     SyneNix.Logger.LogDebug("Extract text, photo notes from as2 file for new measurement");
                     MeasurementHeaderDto headerDto = measurementDto.measurementHeader.First();
-                    measurementDetailInfo = _dataconverter.ConvertFromAcousticMeasurementHeaderDto(group, headerDto, _helperUtils, extractTextAndPhotoNotes: true);
+                    measurementDetailInfo = _dataconverter.ConvertFromAcousticMeasurementHeaderDto(group, headerDto, _helperUtils, fileDownloaded: true);
                     group.AcousticMeasurementDetail = measurementDetailInfo;
                 }
 
@@ -322,7 +322,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
         /// <returns>ImagePreivewResult.</returns>
         private ImagePreivewResult DownloadImageFileFromAmazon(IAcousticMeasurementGroup group, IAcousticMeasurementDetail detail, bool isMeasurementAvailable)
         {
-            if (!string.IsNullOrWhiteSpace(detail.MeasFile) && detail.ObjectStatus != ObjectStatus.DELETED)
+            if (!string.IsNullOrWhiteSpace(detail.MeasFile) && detail.ObjectStatus != ObjectStatus.Deleted)
             {
                 try
                 {
@@ -331,7 +331,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
                     // LocalFilePath and the entries must match the path actually written.
                     HandleSimilarFileNameForOlderMeasurements(isMeasurementAvailable, detail, group);
                     // Insert to skip table
-                    var fswSkipTableList = FillFswTableList(detail.LocalFilePath, SyncFilesListType.DeleteAndWrite);
+                    var fswSkipTableList = FillFswTableList(detail.LocalFilePath, SyncFilesListType.Both);
                     _cloudSyncDatabaseControllor.InsertIntoFswSkipTable(fswSkipTableList);
 
                     var files = _amazonS3Plugin.DownloadFile(detail.MeasFile, detail.LocalFilePath);
@@ -393,7 +393,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
                         SyneNix.Logger.LogDebug("DownloadPhotoNoteFileFromAmazon:Photo note path outside measurement folder skipped: " + photoNote.PhotoNoteId);
                         continue;
                     }
-                    var objectStatus = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.DELETED);
+                    var objectStatus = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Deleted);
                     // Existing files are not downloaded again. Notes marked deleted are skipped;
                     // the status is compared as a mapped id because the note holds an id, not the
                     // enum.
@@ -464,17 +464,17 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
 
             switch (syncFileType)
             {
-                case SyncFilesListType.Write:
-                    tableList.Add(CreatetFswSkipTable(localPath, SyncFilesListType.Write));
+                case SyncFilesListType.AddQueue:
+                    tableList.Add(CreatetFswSkipTable(localPath, SyncFilesListType.AddQueue));
                     break;
 
-                case SyncFilesListType.Delete:
-                    tableList.Add(CreatetFswSkipTable(localPath, SyncFilesListType.Delete));
+                case SyncFilesListType.DeleteQueue:
+                    tableList.Add(CreatetFswSkipTable(localPath, SyncFilesListType.DeleteQueue));
                     break;
 
-                case SyncFilesListType.DeleteAndWrite:
-                    tableList.Add(CreatetFswSkipTable(localPath, SyncFilesListType.Write));
-                    tableList.Add(CreatetFswSkipTable(localPath, SyncFilesListType.Delete));
+                case SyncFilesListType.Both:
+                    tableList.Add(CreatetFswSkipTable(localPath, SyncFilesListType.AddQueue));
+                    tableList.Add(CreatetFswSkipTable(localPath, SyncFilesListType.DeleteQueue));
                     break;
             }
 
@@ -514,7 +514,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
             if (delResult == true && writeResult == false)
             {
                 /* Keep only the write entry - fsw was not notified of a write */
-                tableList.RemoveAll(x => x.SyncFilesListType == SyncFilesListType.Delete);
+                tableList.RemoveAll(x => x.SyncFilesListType == SyncFilesListType.DeleteQueue);
                 _cloudSyncDatabaseControllor.DeleteFromFswSkipTable(tableList);
             }
 
@@ -522,7 +522,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
             if (delResult == false && writeResult == true)
             {
                 /* Keep only the delete entry - fsw was not notified of a delete */
-                tableList.RemoveAll(x => x.SyncFilesListType == SyncFilesListType.Write);
+                tableList.RemoveAll(x => x.SyncFilesListType == SyncFilesListType.AddQueue);
                 _cloudSyncDatabaseControllor.DeleteFromFswSkipTable(tableList);
             }
         }
@@ -585,7 +585,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
                 if (detailId != null)
                 {
                     // Insert to skip table
-                    var fswSkipTableList = FillFswTableList(detailId.LocalFilePath, SyncFilesListType.Delete);
+                    var fswSkipTableList = FillFswTableList(detailId.LocalFilePath, SyncFilesListType.DeleteQueue);
                     _cloudSyncDatabaseControllor.InsertIntoFswSkipTable(fswSkipTableList);
 
                     // The record is removed from the database only if the file was really deleted,
@@ -636,7 +636,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
                 oldFileSystemPath = FileUtils.GetLocalFilePath(Path.Combine(localUserIdPath, userInfo.CloudFolder), originalFileName);
                 if (FileUtils.FileExists(oldFileSystemPath))
                 {
-                    var table = FillFswTableList(oldFileSystemPath, SyncFilesListType.Delete);
+                    var table = FillFswTableList(oldFileSystemPath, SyncFilesListType.DeleteQueue);
                     _cloudSyncDatabaseControllor.InsertIntoFswSkipTable(table);
                     // If the old file cannot be deleted, its skip entry is removed so that a later
                     // change by the user is still seen.
@@ -680,7 +680,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
                     detail.AcousticMeasurementSurvey.MeasurementName = Path.GetFileNameWithoutExtension(origFileName);
                     // The renamed copy is marked UpdatePending with a fresh time so that the new
                     // name is sent back to the cloud.
-                    group.DataStatus = LocalDataStatus.UpdatePending;
+                    group.DataStatus = LocalDataStatus.Modified;
                     group.ModifiedDate = DateTime.UtcNow;
                 }
             }
@@ -885,7 +885,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
                         {
                             containerHandler.ProcessDownload(null, containerResult.ContainerList, false);
                         }
-                        IAssetDownloadHandler assetHandler = _assetSyncronizationHandlerFactory.GetAssetDownloadHandler(_cancellationToken);
+                        var assetHandler = _assetSyncronizationHandlerFactory.GetAssetDownloadHandler(_cancellationToken);
                         assetHandler?.ProcessDownload(null, new List<AssetDto> { assetInfo }, false);
                         AssignAssetToMeasurement(imageAssetInfo.MeasurementId, assetId, imageAssetInfo.AssetName, imageAssetInfo.AssetType, MeasurementCategory.Rotating);
                     }

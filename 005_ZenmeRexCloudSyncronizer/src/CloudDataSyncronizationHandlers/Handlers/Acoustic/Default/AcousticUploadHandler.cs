@@ -50,7 +50,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
                 }
                 else
                 {
-                    _cloudSyncDatabaseControllor.UpdateLocalDataStatusForAcoustic((int)LocalDataStatus.MarkedForBackgroundUpdate, groupId);
+                    _cloudSyncDatabaseControllor.UpdateLocalDataStatusForAcoustic((int)LocalDataStatus.Modified, groupId);
                 }
             }
 
@@ -126,7 +126,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
             var updatedStatusPhotoNotes = measurementGroup.PhotoNotes.Where(x => x.DataStatus != LocalDataStatus.Clean).ToList();
 
             MeasurementGroupResponseDto result = null;
-            if (measurementGroup.DataStatus == LocalDataStatus.MarkedForUpload)
+            if (measurementGroup.DataStatus == LocalDataStatus.New)
             {
                 result = _acousticZenmeRexServiceClient.InsertMeasurementGroup_SC(measurementGroupDto, true);
                 processResult = CheckMeasurementProcessResult(updatedStatusTextNotes, result, measurementGroup.MeasurementGroupId, measurementDetail, measurementGroup);
@@ -134,9 +134,9 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
                 // so they give the same result, but each one runs UpdateLocalDataStatus again.
                 processResult = CheckMeasurementProcessResult(updatedStatusPhotoNotes, result, measurementGroup.MeasurementGroupId, measurementDetail, measurementGroup);
             }
-            else if (measurementGroup.DataStatus == LocalDataStatus.MarkedForBackgroundUpdate)
+            else if (measurementGroup.DataStatus == LocalDataStatus.Modified)
             {
-                if (measurementGroup.ObjectStatus == ObjectStatus.ToBeDeleted)
+                if (measurementGroup.ObjectStatus == ObjectStatus.Deleted)
                 {
                     processResult = ProcessDeleteMeasurements(measurementGroup, measurementDetail.MeasurementDetailId, measurementDetail.LocalFilePath);
                 }
@@ -200,7 +200,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
         /// </summary>
         private void HandleTextNoteData(IList<ITextNote> changedTextNoteList)
         {
-            var deletedStatusTextNotes = changedTextNoteList.Where(x => x.ObjectStatus == ObjectStatus.ToBeDeleted).ToList();
+            var deletedStatusTextNotes = changedTextNoteList.Where(x => x.ObjectStatus == ObjectStatus.Deleted).ToList();
             DeleteDto deleteResponse = null;
             foreach (var note in deletedStatusTextNotes)
             {
@@ -236,7 +236,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
                 }
                 else
                 {
-                    _cloudSyncDatabaseControllor.UpdateAcousticTextNoteLocalDataStatus((int)LocalDataStatus.MarkedForBackgroundUpdate, data.TextNoteId);
+                    _cloudSyncDatabaseControllor.UpdateAcousticTextNoteLocalDataStatus((int)LocalDataStatus.Modified, data.TextNoteId);
                 }
             }
 
@@ -269,7 +269,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
                 // If the measurement still exists in the cloud and its file is on disk, the local
                 // row is kept and only its status is updated; otherwise the group and detail rows
                 // are removed.
-                if(data.AcousticMeasurementDetail.FcCloudMeasurement == FcCloudMeasurement.Exists && _fileUtilInstance.FileExists(measFilePath))
+                if(data.AcousticMeasurementDetail.FcCloudMeasurement == FcCloudMeasurement.Yes && _fileUtilInstance.FileExists(measFilePath))
                 {
                     UpdateLocalDataStatus(data.MeasurementGroupId, data.AcousticMeasurementDetail, data);
                 }
@@ -304,7 +304,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
         /// </summary>
         private void HandlePhotoNoteData(IList<IPhotoNote> changedPhotoNoteList)
         {
-            var deletedStatusPhotoNotes = changedPhotoNoteList.Where(x => x.ObjectStatus == ObjectStatus.ToBeDeleted).ToList();
+            var deletedStatusPhotoNotes = changedPhotoNoteList.Where(x => x.ObjectStatus == ObjectStatus.Deleted).ToList();
             foreach (var note in deletedStatusPhotoNotes)
             {
                 _cloudSyncDatabaseControllor.DeleteAcousticPhotoNoteFromDb(note.PhotoNoteId);
@@ -329,7 +329,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
                 }
                 else
                 {
-                    _cloudSyncDatabaseControllor.UpdateAcousticPhotoNoteLocalDataStatus((int)LocalDataStatus.MarkedForBackgroundUpdate, data.PhotoNoteId);
+                    _cloudSyncDatabaseControllor.UpdateAcousticPhotoNoteLocalDataStatus((int)LocalDataStatus.Modified, data.PhotoNoteId);
                 }
             }
 
@@ -381,7 +381,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
                     {
                         // Deleted and unchanged photo notes are not uploaded. Upload results are
                         // ignored, so a failed photo upload does not block the group.
-                        if (note.ObjectStatus == ObjectStatus.ToBeDeleted || note.DataStatus == LocalDataStatus.Clean)
+                        if (note.ObjectStatus == ObjectStatus.Deleted || note.DataStatus == LocalDataStatus.Clean)
                             continue;
 
                         // Path.Combine gives "id\name" with a backslash on Windows, and that

@@ -52,7 +52,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Cnx
                 saveCommandType = SaveCommandType.Insert;
             }
             // Download handler can update status to true
-            textNote.DataStatus = LocalDataStatus.NotRequired;
+            textNote.DataStatus = LocalDataStatus.Clean;
 
             bool retval = false;
             if (SaveCommandType.Insert == saveCommandType)
@@ -76,7 +76,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Cnx
             {
                 // need to check the local datastatus
                 // If the local datastatus is "NOT REQUIRED" then only we can update the same data. Else we should not update data as this needs to be uploaded.
-                if (_cloudSyncDatabaseControllor.GetTextNoteLocalDataStatusById(textNoteId) == LocalDataStatus.NotRequired)
+                if (_cloudSyncDatabaseControllor.GetTextNoteLocalDataStatusById(textNoteId) == LocalDataStatus.Clean)
                 {
                     return true;
                 }
@@ -124,7 +124,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Cnx
 
                 // need to check the local datastatus
                 // If the local datastatus is "NOT REQUIRED" then only we can update the same data. Else we should not update data as this needs to be uploaded.
-                if (_cloudSyncDatabaseControllor.RetrieveCnxLocalDataStatusByGroupIdHeaderIdDetailId(data.MeasurementGroupId, measurementHeaderId, measurementDetailId) == LocalDataStatus.NotRequired)
+                if (_cloudSyncDatabaseControllor.RetrieveCnxLocalDataStatusByGroupIdHeaderIdDetailId(data.MeasurementGroupId, measurementHeaderId, measurementDetailId) == LocalDataStatus.Clean)
                 {
                     return true;
                 }
@@ -200,9 +200,9 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Cnx
                             var measurementHeader = measurement.MeasurementHeaders[0];
                             var measurementDetail = measurementHeader.MeasurementDetails[0];
                             // download handler can update status to true
-                            measurement.DataStatus = LocalDataStatus.NotRequired;
-                            measurementHeader.DataStatus = LocalDataStatus.NotRequired;
-                            measurementDetail.DataStatus = LocalDataStatus.NotRequired;
+                            measurement.DataStatus = LocalDataStatus.Clean;
+                            measurementHeader.DataStatus = LocalDataStatus.Clean;
+                            measurementDetail.DataStatus = LocalDataStatus.Clean;
 
                             // Check whether existing used or creating new one
                             bool isAvaialble = IsMeasurementGroupAvailable(_cnxZenmeRexServiceClient.CurrentUserId, measurement);
@@ -227,7 +227,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Cnx
 
                             bool retVal = false;
                             // Check whether measurement is in deleted mode
-                            if (measurement.ObjectStatus == ObjectStatus.ToBeDeleted)
+                            if (measurement.ObjectStatus == ObjectStatus.Deleted)
                             {
                                 // A cloud delete for a group that was never stored locally is
                                 // ignored. For a stored group, the rows are deleted without

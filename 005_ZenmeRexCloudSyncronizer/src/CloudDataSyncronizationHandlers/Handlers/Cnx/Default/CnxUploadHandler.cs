@@ -105,13 +105,13 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Cnx
         private bool ProcessInsertOrUpdate(IMeasurementGroup<IMeasurementHeader<IEeVeeMeasurementDetail>> data, MeasurementDto dto, IList<ITextNote> changedTextNoteList, ref MeasurementGroupResponseDto result, IMeasurementHeader<IEeVeeMeasurementDetail> header, IEeVeeMeasurementDetail eeVeeMeasurementDetail)
         {
             var isSucceded = false;
-            if (eeVeeMeasurementDetail.DataStatus == LocalDataStatus.LocalNew)
+            if (eeVeeMeasurementDetail.DataStatus == LocalDataStatus.New)
             {
                 result = _cnxZenmeRexServiceClient.InsertMeasurementGroup_SC(dto, true);
                 isSucceded = CheckMeasurementProcessResult(data.MeasurementGroupId, header.MeasurementHeaderId, eeVeeMeasurementDetail.MeasurementDetailId,
                     header.ModifiedDate, changedTextNoteList, result);
             }
-            else if (data.DataStatus == LocalDataStatus.Updated || header.DataStatus == LocalDataStatus.Updated || eeVeeMeasurementDetail.DataStatus == LocalDataStatus.Updated)
+            else if (data.DataStatus == LocalDataStatus.Modified || header.DataStatus == LocalDataStatus.Modified || eeVeeMeasurementDetail.DataStatus == LocalDataStatus.Modified)
             {
                 // A deleted group is removed remotely and then locally instead of being edited, so
                 // no note handling or status update runs for it.
@@ -157,14 +157,14 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Cnx
         {
             try
             {
-                var localmodifieddate = _cloudSyncDatabaseControllor.GetLocalDateTime(headerId, MeasurementTables.CnxMeasurementHeader);
+                var localmodifieddate = _cloudSyncDatabaseControllor.GetLocalDateTime(headerId, MeasurementTables.MeasurementHeaders);
                 var remotemodifieddate = modifiedDate;
 
                 if (DateTime.Compare(localmodifieddate, remotemodifieddate) <= 0)
                 {
-                    return _cloudSyncDatabaseControllor.UpdateCnxGroupHeaderDetailLocalDatastatus(LocalDataStatus.Synchronized, groupId, headerId, detailId);
+                    return _cloudSyncDatabaseControllor.UpdateCnxGroupHeaderDetailLocalDatastatus(LocalDataStatus.Clean, groupId, headerId, detailId);
                 }
-                return _cloudSyncDatabaseControllor.UpdateCnxGroupHeaderDetailLocalDatastatus(LocalDataStatus.Updated, groupId, headerId, detailId);
+                return _cloudSyncDatabaseControllor.UpdateCnxGroupHeaderDetailLocalDatastatus(LocalDataStatus.Modified, groupId, headerId, detailId);
             }
             catch (Exception e)
             {
@@ -208,11 +208,11 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Cnx
                 // Same rule as for headers: a note edited after its upload began stays Updated.
                 if (DateTime.Compare(localmodifieddate, remotemodifieddate) <= 0)
                 {
-                    _cloudSyncDatabaseControllor.UpdateTextNoteLocalDataStatus((int)LocalDataStatus.Synchronized, data.TextNoteId);
+                    _cloudSyncDatabaseControllor.UpdateTextNoteLocalDataStatus((int)LocalDataStatus.Clean, data.TextNoteId);
                 }
                 else
                 {
-                    _cloudSyncDatabaseControllor.UpdateTextNoteLocalDataStatus((int)LocalDataStatus.Updated, data.TextNoteId);
+                    _cloudSyncDatabaseControllor.UpdateTextNoteLocalDataStatus((int)LocalDataStatus.Modified, data.TextNoteId);
                 }
             }
             catch (Exception e)
@@ -268,7 +268,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Cnx
                 var dto = _dataconverter.ConvertCnxMeasurementToMeasurementDtoWithHeaderAndDetails(item, true);
 
                 // Only notes not yet Synchronized are sent with the group.
-                var changedTextNoteList = item.TextNotes.Where(x => x.DataStatus != LocalDataStatus.Synchronized).ToList();
+                var changedTextNoteList = item.TextNotes.Where(x => x.DataStatus != LocalDataStatus.Clean).ToList();
 
                 if (ProcessMeasurement(item, dto, changedTextNoteList))
                 {

@@ -53,7 +53,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
         {
             // Marks the incoming group as matching the cloud; the rename branch later may raise it
             // to Update so the renamed file is synced back.
-            group.DataStatus = LocalDataStatus.None;
+            group.DataStatus = LocalDataStatus.Clean;
             // Only the first header and its first detail are handled; a group with no header or no
             // detail throws and is logged by the caller.
             IMeasurementHeader header = group.MeasurementHeaders[0];
@@ -134,7 +134,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
                     // The path is registered in the skip table before deleting, so the file
                     // watcher ignores its own deletion; on failure the entry is removed again so
                     // later real changes are not skipped.
-                    List<IFswSkipTable> tableList = FillFswTableList(OldMeasurementPath, SyncFilesListType.Measurements);
+                    List<IFswSkipTable> tableList = FillFswTableList(OldMeasurementPath, SyncFilesListType.DeleteQueue);
                     _cloudSyncDatabaseControllor.InsertIntoFswSkipTable(tableList);
                     if (!FileUtils.DeleteFile(OldMeasurementPath)) { _cloudSyncDatabaseControllor.DeleteFromFswSkipTable(tableList); }
                 }
@@ -154,7 +154,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
             if (!string.IsNullOrEmpty(header.AssetId))
             {
                 detail.AssetId = header.AssetId;
-                _cloudSyncDatabaseControllor.InsertIntoMeasurementsRelatedAssetTable(header.AssetId, MeasurementTypeVariants.Basic, _zenmeRexServiceClient.CurrentUserOrganizationId);
+                _cloudSyncDatabaseControllor.InsertIntoMeasurementsRelatedAssetTable(header.AssetId, MeasurementTypeVariants.Thermal, _zenmeRexServiceClient.CurrentUserOrganizationId);
             }
         }
 
@@ -175,15 +175,15 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
             List<IFswSkipTable> tableList = new List<IFswSkipTable>();
             switch (syncFileType)
             {
-                case SyncFilesListType.FswUpload:
-                    tableList.Add(CreatetFswSkipTable(localPath, SyncFilesListType.FswUpload));
+                case SyncFilesListType.AddQueue:
+                    tableList.Add(CreatetFswSkipTable(localPath, SyncFilesListType.AddQueue));
                     break;
-                case SyncFilesListType.Measurements:
-                    tableList.Add(CreatetFswSkipTable(localPath, SyncFilesListType.Measurements));
+                case SyncFilesListType.DeleteQueue:
+                    tableList.Add(CreatetFswSkipTable(localPath, SyncFilesListType.DeleteQueue));
                     break;
                 case SyncFilesListType.Both:
-                    tableList.Add(CreatetFswSkipTable(localPath, SyncFilesListType.FswUpload));
-                    tableList.Add(CreatetFswSkipTable(localPath, SyncFilesListType.Measurements));
+                    tableList.Add(CreatetFswSkipTable(localPath, SyncFilesListType.AddQueue));
+                    tableList.Add(CreatetFswSkipTable(localPath, SyncFilesListType.DeleteQueue));
                     break;
             }
 
@@ -195,7 +195,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
         {
             // Empty file keys, the known sample files and details marked as deleted are rejected
             // with an error result and no download.
-            if (!string.IsNullOrWhiteSpace(detail.MeasFile) && !CheckIfInvalidSampleMeasurements(detail.MeasFile) && detail.ObjectStatus != ObjectStatus.Delete)
+            if (!string.IsNullOrWhiteSpace(detail.MeasFile) && !CheckIfInvalidSampleMeasurements(detail.MeasFile) && detail.ObjectStatus != ObjectStatus.Deleted)
             {
                 try
                 {
@@ -247,7 +247,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
                     string targetPath = Directory.GetParent(detail.MeasFilePath).FullName;
                     detail.MeasFilePath = GetRenamedFileName(targetPath, fileNameofOldVersion);
                     detail.OriginalFileName = PrepareRenamedOrignalFileName(detail.MeasFilePath, header.UserAccountId);
-                    group.DataStatus = header.DataStatus = detail.DataStatus = LocalDataStatus.Update;
+                    group.DataStatus = header.DataStatus = detail.DataStatus = LocalDataStatus.Modified;
                     group.DateModified = header.ModifiedDate = detail.ModifiedDate = DateTime.UtcNow;
                 }
             }
@@ -302,13 +302,13 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
             if (!delResult && !writeResult) _cloudSyncDatabaseControllor.DeleteFromFswSkipTable(tableList);
             if (delResult && !writeResult)
             {
-                tableList.RemoveAll(x => x.SyncFilesListType == SyncFilesListType.Measurements);
+                tableList.RemoveAll(x => x.SyncFilesListType == SyncFilesListType.DeleteQueue);
                 _cloudSyncDatabaseControllor.DeleteFromFswSkipTable(tableList);
             }
 
             if (!delResult & writeResult)
             {
-                tableList.RemoveAll(x => x.SyncFilesListType == SyncFilesListType.FswUpload);
+                tableList.RemoveAll(x => x.SyncFilesListType == SyncFilesListType.AddQueue);
                 _cloudSyncDatabaseControllor.DeleteFromFswSkipTable(tableList);
             }
         }
@@ -332,7 +332,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
 
                 if (detail != null)
                 {
-                    List<IFswSkipTable> tableList = FillFswTableList(detail.MeasFilePath, SyncFilesListType.FswUpload);
+                    List<IFswSkipTable> tableList = FillFswTableList(detail.MeasFilePath, SyncFilesListType.AddQueue);
                     _cloudSyncDatabaseControllor.InsertIntoFswSkipTable(tableList);
                     if (FileUtils.DeleteFile(detail.MeasFilePath))
                     {
@@ -381,7 +381,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
             SaveCommandType process;
             if (IsMeasurementTextNoteAvailable(textNote)) { process = SaveCommandType.Update; }
             else { process = SaveCommandType.Insert; }
-            textNote.DataStatus = LocalDataStatus.None;
+            textNote.DataStatus = LocalDataStatus.Clean;
             bool commandSuccessful = false;
             if (SaveCommandType.Insert == process) { commandSuccessful = _cloudSyncDatabaseControllor.CreateMeasurementTextNote(textNote); }
             else if (CheckUpdateDataStatusRequired(textNote.TextNoteId))
@@ -398,7 +398,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
         {
             try
             {
-                if (_cloudSyncDatabaseControllor.GetTextNoteLocalDataStatusById(textNoteId) == LocalDataStatus.None) { return true; }
+                if (_cloudSyncDatabaseControllor.GetTextNoteLocalDataStatusById(textNoteId) == LocalDataStatus.Clean) { return true; }
                 return false;
             }
             catch (Exception ex)
@@ -420,7 +420,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
         {
             try
             {
-                if (_cloudSyncDatabaseControllor.GetLocalDataStatusId(data.MeasDetailId, MeasurementTables.tblMeasurementDetails) == LocalDataStatus.None) { return true; }
+                if (_cloudSyncDatabaseControllor.GetLocalDataStatusId(data.MeasDetailId, MeasurementTables.MeasurementDetails) == LocalDataStatus.Clean) { return true; }
                 return false;
             }
             catch (Exception ex)
@@ -482,7 +482,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
                     string mgID = measGroups.MeasurementHeaders[0].MeasurementDetails[0].MeasDetailId;
                     var lmodify = measGroups.MeasurementHeaders[0].MeasurementDetails[0].ModifiedDate;
                     bool isMeasurementAvailable = IsMeasurementGroupAvailable(_zenmeRexServiceClient.CurrentUserId, measGroups);
-                    if (measGroups.ObjectStatus == ObjectStatus.Delete)
+                    if (measGroups.ObjectStatus == ObjectStatus.Deleted)
                     {
                         ProcessDeleteMeasurement(isMeasurementAvailable, measGroups);
                     }

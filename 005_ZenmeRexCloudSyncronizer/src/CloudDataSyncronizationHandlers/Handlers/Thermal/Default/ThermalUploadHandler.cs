@@ -98,16 +98,16 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
             MeasurementGroupResponseDto response = null;
             // Insert is checked first. A group marked InsertRequired is never routed to edit or
             // delete, even if a header or detail is also marked UpdateRequired.
-            if (measurementGroup.DataStatus == LocalDataStatus.InsertRequired)
+            if (measurementGroup.DataStatus == LocalDataStatus.New)
             {
                 response = _zenmeRexServiceClient.InsertMeasurementGroup_SC(measurementDto, true);
                 retVal = CheckMeasurementProcessResult(noOfNotes, response, measurementGroup.MeasGroupId, measurementHeader.MeasHeaderId, measurementDetail);
             }
-            else if (measurementGroup.DataStatus == LocalDataStatus.UpdateRequired || measurementHeader.DataStatus == LocalDataStatus.UpdateRequired || measurementDetail.DataStatus == LocalDataStatus.UpdateRequired)
+            else if (measurementGroup.DataStatus == LocalDataStatus.Modified || measurementHeader.DataStatus == LocalDataStatus.Modified || measurementDetail.DataStatus == LocalDataStatus.Modified)
             {
                 // Edit scenario
                 // since the measurementgroup is present check the changes in the group is of deleted status or not.
-                if (measurementGroup.ObjectStatus == ObjectStatus.ToBeDeleted)
+                if (measurementGroup.ObjectStatus == ObjectStatus.Deleted)
                 {
                     // The delete path does not use the response variable, so a failed delete falls
                     // through to the retry-count branch below.
@@ -206,7 +206,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
             try
             {
                 string measurementId = measurementDetail.MeasDetailId;
-                DateTime retModifieddate = _cloudSyncDatabaseControllor.GetLocalDateTime(measurementId, MeasurementTables.MeasurementDetail);
+                DateTime retModifieddate = _cloudSyncDatabaseControllor.GetLocalDateTime(measurementId, MeasurementTables.MeasurementDetails);
                 DateTime modifiedDate = measurementDetail.ModifiedDate;
 
                 // If the database row has not changed since the in-memory copy was sent, the
@@ -215,12 +215,12 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
                 if (DateTime.Compare(retModifieddate, modifiedDate) <= 0)
                 {
                     // Model sent to server is latest. Update sync status as synchronized
-                    _cloudSyncDatabaseControllor.UpdateLocalDataStatus((int)LocalDataStatus.NotRequired, groupId, headerId, measurementId);
+                    _cloudSyncDatabaseControllor.UpdateLocalDataStatus((int)LocalDataStatus.Clean, groupId, headerId, measurementId);
                 }
                 else
                 {
                     // Model in local db is latest. Upload required next time
-                    _cloudSyncDatabaseControllor.UpdateLocalDataStatus((int)LocalDataStatus.UpdateRequired, groupId, headerId, measurementId);
+                    _cloudSyncDatabaseControllor.UpdateLocalDataStatus((int)LocalDataStatus.Modified, groupId, headerId, measurementId);
                 }
             }
             catch (Exception ex)
@@ -233,7 +233,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
         {
             // A local note is removed only when the cloud delete succeeds. Failed deletes keep
             // their pending status and are retried on a later run.
-            IList<ITextNote> deletedStatusTextNotes = changedTextNoteList.Where(x => x.ObjectStatus == ObjectStatus.ToBeDeleted).ToList();
+            IList<ITextNote> deletedStatusTextNotes = changedTextNoteList.Where(x => x.ObjectStatus == ObjectStatus.Deleted).ToList();
             DeleteDto deleteResult = null;
             foreach (ITextNote textNote in deletedStatusTextNotes)
             {
@@ -261,12 +261,12 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
                 if (DateTime.Compare(retModifieddate, modifiedDate) <= 0)
                 {
                     // Model sent to server is latest. Update sync status as synchronized
-                    _cloudSyncDatabaseControllor.UpdateTextNoteLocalDataStatus((int)LocalDataStatus.NotRequired, data.TextNoteId);
+                    _cloudSyncDatabaseControllor.UpdateTextNoteLocalDataStatus((int)LocalDataStatus.Clean, data.TextNoteId);
                 }
                 else
                 {
                     // Model in local db is latest. Upload required next time
-                    _cloudSyncDatabaseControllor.UpdateTextNoteLocalDataStatus((int)LocalDataStatus.UpdateRequired, data.TextNoteId);
+                    _cloudSyncDatabaseControllor.UpdateTextNoteLocalDataStatus((int)LocalDataStatus.Modified, data.TextNoteId);
                 }
             }
             catch (Exception ex)
@@ -295,7 +295,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
                 }
                 // A local-origin measurement whose file is still on disk keeps its database row
                 // and is only marked synchronized. Anything else has its database rows removed.
-                if (data.MeasurementHeaders[0].MeasurementDetails[0].FcCloudMeasurement == FcCloudMeasurement.None
+                if (data.MeasurementHeaders[0].MeasurementDetails[0].FcCloudMeasurement == FcCloudMeasurement.No
                     && _fileUtilInstance.FileExists(measFilePath))
                 {
                     // update the local datastatus for the deleted record in local db as NOT REQUIRED so this will not be sent again.
@@ -366,12 +366,12 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
                 IMeasurementHeader measurementHeader = group.MeasurementHeaders[0];
                 IMeasurementDetail measurementDetail = measurementHeader.MeasurementDetails[0];
 
-                if (group.DataStatus == LocalDataStatus.UpdateRequired || measurementHeader.DataStatus == LocalDataStatus.UpdateRequired || measurementDetail.DataStatus == LocalDataStatus.UpdateRequired)
+                if (group.DataStatus == LocalDataStatus.Modified || measurementHeader.DataStatus == LocalDataStatus.Modified || measurementDetail.DataStatus == LocalDataStatus.Modified)
                 {
                     // Update upload not required if the web server has updated data.
                     if (!IsUploadRequiredForExistingModifiedMeasurements(measurementDetail.MeasHeaderId, measurementDetail.MeasDetailId, measurementDetail.ModifiedDate))
                     {
-                        measurementDetail.DataStatus = LocalDataStatus.NotRequired;
+                        measurementDetail.DataStatus = LocalDataStatus.Clean;
                         UpdateLocalDataStatus(group.MeasGroupId, measurementHeader.MeasHeaderId, measurementDetail);
                         continue;
                     }
