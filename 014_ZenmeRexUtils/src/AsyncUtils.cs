@@ -72,24 +72,23 @@ public static class AsyncUtils
 	}
 
 	/// <summary>
-	/// Queues the task on the UI thread and returns at once.
+	/// Queues the task on the UI thread and returns at once; the returned task completes when the
+	/// queued one has run.
 	/// </summary>
-	public static void ExecuteOnAsyncUIThread(Action task)
+	public static Task ExecuteOnAsyncUIThread(Action task)
 	{
-		ExecuteOnAsyncUIThread(task, DispatcherPriority.Normal);
+		return ExecuteOnAsyncUIThread(task, DispatcherPriority.Normal);
 	}
 
-	internal static void ExecuteOnAsyncUIThread(Action task, DispatcherPriority priority)
+	internal static Task ExecuteOnAsyncUIThread(Action task, DispatcherPriority priority)
 	{
 		Dispatcher dispatcher = UIDispatcher;
 		if (dispatcher == null)
 		{
 			task();
+			return Task.FromResult(0);
 		}
-		else
-		{
-			dispatcher.BeginInvoke(priority, task);
-		}
+		return dispatcher.BeginInvoke(priority, task).Task;
 	}
 
 	/// <summary>

@@ -68,7 +68,7 @@ namespace ZenmeRex.Utils
         /// <param name="dateToConvert">Date to convert.</param>
         /// <param name="requiredDateFormat">specific format of date</param>
         /// <returns>formatted date </returns>
-        public static string GetFormattedDateString(DateTime dateToConvert, string requiredDateFormat = null)
+        public static string GetFormattedDateString(this DateTime dateToConvert, string requiredDateFormat = null)
         {
             if (!string.IsNullOrEmpty(requiredDateFormat))
             {
@@ -110,7 +110,7 @@ namespace ZenmeRex.Utils
         /// <param name="f1">The f1.</param>
         /// <param name="f2">The f2.</param>
         /// <returns>true if nearly equal</returns>
-        public static bool NearlyEqual(double f1, double f2)
+        public static bool NearlyEqual(this double f1, double f2)
         {
             // A fixed absolute tolerance of 1e-5, not relative to the size of the values. For
             // example, 1e-6 and 9e-6 count as equal.

@@ -188,7 +188,10 @@ namespace ZenmeRex.Utils
         /// Represents asset move type.
         /// </summary>
         ,
-        MOVE
+        MOVE,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        DELETE_IMAGE,
+        CREATE
     }
 
     /// <summary>
@@ -293,7 +296,9 @@ namespace ZenmeRex.Utils
         /// <summary>
         /// Represents asset image name
         /// </summary>
-        ImageName
+        ImageName,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        ASSET_DESC
     }
 
     /// <summary>
@@ -315,7 +320,11 @@ namespace ZenmeRex.Utils
         /// <summary>
         /// Asset feed
         /// </summary>
-        AssetFeed = 2
+        AssetFeed = 2,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        ContainerTreeLoader,
+        Containers,
+        LogData
     }
 
     /// <summary>
@@ -360,7 +369,9 @@ namespace ZenmeRex.Utils
         /// <summary>
         /// The minimum
         /// </summary>
-        Minimum
+        Minimum,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        AVERAGE
     }
 
     /// <summary>
@@ -381,7 +392,9 @@ namespace ZenmeRex.Utils
         /// <summary>
         /// Represents to display tree view to assign asset by opening menu save
         /// </summary>
-        AssignAsset
+        AssignAsset,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        Select
     }
 
     /// <summary>
@@ -424,7 +437,10 @@ namespace ZenmeRex.Utils
         /// <summary>
         /// The rover
         /// </summary>
-        Rover = 2
+        Rover = 2,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        EnergyBox,
+        NORMA
     }
 
     /// <summary>
@@ -440,7 +456,9 @@ namespace ZenmeRex.Utils
         /// <summary>
         /// Represents asset data
         /// </summary>
-        Asset
+        Asset,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        CloudSecond
     }
 
     /// <summary>
@@ -461,7 +479,22 @@ namespace ZenmeRex.Utils
         /// <summary>
         /// The current item in the list
         /// </summary>
-        Current
+        Current,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        AllMeasurements,
+        DOWN_PAGING,
+        DataDown,
+        DataUp,
+        First,
+        InitialData,
+        MeasurementAfterPageEnd,
+        MeasurementBeforePageStart,
+        NewSearch,
+        NoDataMovement,
+        Select,
+        Sort,
+        TRIGGER,
+        UP_PAGING
     }
 
     /// <summary>
@@ -507,7 +540,9 @@ namespace ZenmeRex.Utils
         /// <summary>
         /// Returns invalid status code
         /// </summary>
-        Invalid
+        Invalid,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        INITIALIZING
     }
 
     /// <summary>
@@ -1013,7 +1048,11 @@ namespace ZenmeRex.Utils
         /// </summary>
         Acoustic,
         None,
-        CHCHPDAData
+        CHCHPDAData,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        Electrical,
+        ImportedMeasurement,
+        MeasurementCompositeNoisy
     }
 
     /// <summary>
@@ -1243,7 +1282,13 @@ namespace ZenmeRex.Utils
         /// <summary>
         /// The last page.
         /// </summary>
-        Last
+        Last,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        Declined,
+        Initial,
+        Loaded,
+        NONE,
+        NoDataMovement
     }
 
     /// <summary>
@@ -1279,7 +1324,10 @@ namespace ZenmeRex.Utils
         /// <summary>
         /// The battery of the tool is depleted.
         /// </summary>
-        Batterydepleted
+        Batterydepleted,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        VoltageDetected,
+        UserCancelled
     }
 
     /// <summary>
@@ -1297,7 +1345,10 @@ namespace ZenmeRex.Utils
         /// The docx
         /// </summary>
         [ResourceValue("FILEFORMAT_DOCX")]
-        DOCX
+        DOCX,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        [ResourceValue("NONE")]
+        None
     }
 
     /// <summary>
@@ -1367,7 +1418,9 @@ namespace ZenmeRex.Utils
         /// <summary>
         /// Represents prompt before reverting back to default report template.
         /// </summary>
-        ReportTemplateRestoreDefault
+        ReportTemplateRestoreDefault,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        CancelOpenFolder
     }
 
     /// <summary>
@@ -1461,7 +1514,9 @@ namespace ZenmeRex.Utils
         Installed,
         Started,
         Interrupted,
-        NotCompleted
+        NotCompleted,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        Extracted
     }
 
     /// <summary>
@@ -1534,7 +1589,9 @@ namespace ZenmeRex.Utils
         /// <summary>
         /// Extended Asset license
         /// </summary>
-        AssetsPaidLicenseExtended
+        AssetsPaidLicenseExtended,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        Unsubscribed
     }
 
     /// <summary>
@@ -1732,7 +1789,10 @@ namespace ZenmeRex.Utils
         /// <summary>
         /// Update type is slim update
         /// </summary>
-        SlimUpdate
+        SlimUpdate,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        UseMSI,
+        UseWebOnly
     }
 
     /// <summary>

@@ -960,7 +960,7 @@ namespace ZenmeRex.Utils
 
         public static string GetSelmetraDirectoryPath()
         {
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), ZENMEREX);
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), CommonConstants.ZENMEREX_FOLDER);
         }
 
         public static string GetDBLocation()

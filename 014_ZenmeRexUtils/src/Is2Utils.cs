@@ -281,7 +281,7 @@ public static partial class Is2Utils
 	/// The HBITMAP from GetHbitmap is a native GDI handle that the GC does not free; DeleteObject
 	/// in finally releases it even if the conversion fails.
 	/// </summary>
-	public static BitmapSource ConvertIsiImageToBitmapImage(Bitmap imageValue)
+	public static BitmapSource ConvertIsiImageToBitmapImage(this Bitmap imageValue)
 	{
 		IntPtr hbitmap = imageValue.GetHbitmap();
 		try

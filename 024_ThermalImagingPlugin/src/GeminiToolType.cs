@@ -17,6 +17,7 @@ using ZenmeRex.Utils;
 using BriviFen;
 using BriviFen.Model.Files;
 using BriviFen.Models;
+using BriviFen.Models.Default;
 using BriviFen.Models.Response;
 using BriviFen.Scanner.Default;
 using System;
@@ -32,6 +33,7 @@ using System.Windows.Forms;
 using ThermalImaging.Plugin.Default;
 using ThermalImaging.Plugin.Interfaces;
 using ThermalImaging.Plugin.ViewModels;
+using Catel.IoC;
 using Catel.Services;
 using PgpCore;
 using Selmetra.Thermography.IRAccess.Utilities;
@@ -180,7 +182,7 @@ namespace ThermalImaging.Plugin
                                             GetModel(availableCamera.CameraSerial));
 
                     // set WIFI SSID Name for WIFI tools
-                    if (newTool.Channel == CommunicationChannel.Wifi)
+                    if (newTool.Channel == CommunicationChannel.WiFi_AccessPoint)
                     {
                         newTool.WirelessId = GeminiUtils.GetCameraSsid(availableCamera);
                     }
@@ -561,7 +563,7 @@ namespace ThermalImaging.Plugin
                 try
                 {
                     //DONT force update for firmware that is away limit.
-                    if (_engineManagerWrapper.EngineState == EngineState.eInitialized && cameraFirmwareVersion != null)
+                    if (_engineManagerWrapper.EngineState == EngineState.CONNECTED && cameraFirmwareVersion != null)
                     {
                         VersionInfo cameraOverallFirmwareVersion = cameraFirmwareVersion.SOCVersion;
                         bool isValueCheck = false;
@@ -617,7 +619,7 @@ namespace ThermalImaging.Plugin
                 }
 
                 // send command to camera to lock the SD file system.
-                GeminiCamera.CameraCommunicationMode mode = flag ? GeminiCamera.CameraCommunicationMode.COMM_MODE_REMOTE_CONTROL : GeminiCamera.CameraCommunicationMode.COMM_MODE_NORMAL;
+                GeminiCamera.CameraCommunicationMode mode = flag ? GeminiCamera.CameraCommunicationMode.remote : GeminiCamera.CameraCommunicationMode.local;
                 _engineWrapper.CameraMode = mode;
 
                 // confirm success.
@@ -635,12 +637,12 @@ namespace ThermalImaging.Plugin
         {
             switch (commChannel)
             {
-                case CameraCommChannel.CHANNEL_USB:
+                case CameraCommChannel.USB:
                     return CommunicationChannel.USB;
-                case CameraCommChannel.CHANNEL_WIFI:
-                    return CommunicationChannel.Wifi;
-                case CameraCommChannel.CHANNEL_BT:
-                    return CommunicationChannel.BuiltInUsb;
+                case CameraCommChannel.WIFI_AP:
+                    return CommunicationChannel.WiFi_AccessPoint;
+                case CameraCommChannel.WIFI_INFRASTRUCTURE:
+                    return CommunicationChannel.WiFi_Infrastructure;
                 default: // Default to USB
                     return CommunicationChannel.USB;
             }
@@ -670,7 +672,7 @@ namespace ThermalImaging.Plugin
             return _geminiToolHelper.AvailableDevices?
                 .FirstOrDefault(x =>
                     x.SerialNumber.Equals(tool.SerialNumber, StringComparison.InvariantCultureIgnoreCase) &&
-                    x.ConnectionType == ConnectionType.WiFi) as ISelmetraStreamableDevice;
+                    x.ConnectionType == ConnectionType.WIFI) as ISelmetraStreamableDevice;
         }
 
         private ISelmetraStreamableDevice GetUSBStreamableDevice(ITool tool)
@@ -695,28 +697,28 @@ namespace ThermalImaging.Plugin
             if (wifiEnable)
             {
                 SyneNix.Logger.LogDebug("Enable radio via WiFi SDK: WiFi");
-                device.EnableRadio(CameraRadioType.WiFi, true);
+                device.EnableRadio(CameraRadioType.wifi, true);
                 radioWasTargeted = true;
             }
 
             if (cnxEnable)
             {
                 SyneNix.Logger.LogDebug("Enable radio via WiFi SDK: CNX");
-                device.EnableRadio(CameraRadioType.Cnx, true);
+                device.EnableRadio(CameraRadioType.cnx, true);
                 radioWasTargeted = true;
             }
 
             if (btcEnable)
             {
                 SyneNix.Logger.LogDebug("Enable radio via WiFi SDK: BluetoothClassic");
-                device.EnableRadio(CameraRadioType.BluetoothClassic, true);
+                device.EnableRadio(CameraRadioType.bluetooth, true);
                 radioWasTargeted = true;
             }
 
             if (bleEnable)
             {
                 SyneNix.Logger.LogDebug("Enable radio via WiFi SDK: BluetoothLowEnergy");
-                device.EnableRadio(CameraRadioType.BluetoothLowEnergy, true);
+                device.EnableRadio(CameraRadioType.cnxbt, true);
                 radioWasTargeted = true;
             }
 
@@ -746,7 +748,7 @@ namespace ThermalImaging.Plugin
             ISelmetraStreamableDevice fallbackWifi =
                 _geminiToolHelper?.AvailableDevices?
                     .OfType<ISelmetraStreamableDevice>()
-                    .FirstOrDefault(x => x.ConnectionType == ConnectionType.WiFi);
+                    .FirstOrDefault(x => x.ConnectionType == ConnectionType.WIFI);
 
             if (fallbackWifi != null)
                 return fallbackWifi;
@@ -763,7 +765,7 @@ namespace ThermalImaging.Plugin
             if (device == null)
                 return false;
 
-            device.PostGUIEventKey(action, key);
+            device.PostGUIEventKey((GUIAction)action, (Qt_Keymapping)key);
             return true;
         }
 
@@ -773,7 +775,7 @@ namespace ThermalImaging.Plugin
             if (device == null)
                 return false;
 
-            device.PostGUIEvent_Mouse(action, new PointF(eventArgs.X, eventArgs.Y));
+            device.PostGUIEvent_Mouse((GUIAction)action, new PointF(eventArgs.X, eventArgs.Y));
             return true;
         }
 
@@ -795,7 +797,7 @@ namespace ThermalImaging.Plugin
 
             try
             {
-                DeviceMode mode = isRemoteControl ? DeviceMode.RemoteControl : DeviceMode.Normal;
+                DeviceMode mode = isRemoteControl ? DeviceMode.REMOTE : DeviceMode.LOCAL;
 
                 if (device.GetCameraMode() != mode)
                     device.SetCameraMode(mode);
@@ -832,19 +834,19 @@ namespace ThermalImaging.Plugin
         #region Private Methods
         private GeminiCamera.FilesystemRoot GetFileSystemType(string fileName)
         {
-            GeminiCamera.FilesystemRoot fileSystemRoot = GeminiCamera.FilesystemRoot.FilesystemType_eMMC;
+            GeminiCamera.FilesystemRoot fileSystemRoot = GeminiCamera.FilesystemRoot.eMMC;
 
             if (fileName.StartsWith("eMMC", StringComparison.CurrentCultureIgnoreCase))
             {
-                fileSystemRoot = GeminiCamera.FilesystemRoot.FilesystemType_eMMC;
+                fileSystemRoot = GeminiCamera.FilesystemRoot.eMMC;
             }
             else if (fileName.StartsWith("SD", StringComparison.CurrentCultureIgnoreCase))
             {
-                fileSystemRoot = GeminiCamera.FilesystemRoot.FilesystemType_SD;
+                fileSystemRoot = GeminiCamera.FilesystemRoot.SD;
             }
             else if (fileName.StartsWith("USB", StringComparison.CurrentCultureIgnoreCase))
             {
-                fileSystemRoot = GeminiCamera.FilesystemRoot.FilesystemType_USB;
+                fileSystemRoot = GeminiCamera.FilesystemRoot.USB;
             }
 
             return fileSystemRoot;
@@ -873,7 +875,7 @@ namespace ThermalImaging.Plugin
             GeminiCamera.CoreLibrary_DeviceType cameraDeviceType = _engineWrapper.DeviceType;
 
             VersionInfo engineNIOSVersion = cameraFirmwareVersion.EngineNIOSVersion;
-            VersionInfo vlibFPGAVersion = cameraFirmwareVersion.VLIB_FPGA_Version;
+            VersionInfo vlibFPGAVersion = cameraFirmwareVersion.VideoFPGAVersion;
             foreach (_FWparts fwp in _knownFirmwareVersions)
             {
                 if (fwp.SOC.Major == cameraOverallFirmwareVersion.Major &&
@@ -1014,7 +1016,7 @@ namespace ThermalImaging.Plugin
                             }
                         }
 
-                        if (_engineManagerWrapper.EngineState == EngineState.eInitialized)
+                        if (_engineManagerWrapper.EngineState == EngineState.CONNECTED)
                         {
                             UpdateFirmware();
                             EnableUpdateFromMenu = false;
@@ -1175,7 +1177,7 @@ namespace ThermalImaging.Plugin
             _membershipService = ServiceLocator.ResolveType<IMembershipService>();
             _authProvider = ServiceLocator.ResolveType<IApplicationAuthenticationProvider>();
 
-            Name = string.Concat(LegacyToolPlugin.Name, " ", LegacyToolPlugin.Version);
+            Name = string.Concat(((IImageLoaderPlugIn)LegacyToolPlugin).Name, " ", ((IImageLoaderPlugIn)LegacyToolPlugin).Version);
             WebUtils.ReadURLs(); //throws FileNotFoundException -graceful
 
             _engineManagerWrapper = geminiEngineManagerWrapper;
@@ -1311,7 +1313,7 @@ namespace ThermalImaging.Plugin
                 {
                     SsdpDevice ssdpDevice = new SsdpDevice
                     {
-                        Location = "172.31.32.33",
+                        Location = ClassGetIPCS.GeminiCameraAddress,
                         CameraSerial = device.SerialNumber
                     };
                     ISsdpDeviceWrapper wrapper = new SsdpDeviceWrapper(ssdpDevice);
@@ -1355,7 +1357,7 @@ namespace ThermalImaging.Plugin
                 osdText = null;
                 try
                 {
-                    _engineWrapper.CameraMode = GeminiCamera.CameraCommunicationMode.COMM_MODE_NORMAL;
+                    _engineWrapper.CameraMode = GeminiCamera.CameraCommunicationMode.local;
                 }
                 catch { /* hide all exceptions. */ }
             }
@@ -1473,17 +1475,17 @@ namespace ThermalImaging.Plugin
                     return true;
                 }
 
-                Dictionary<string, object> sdDir = _engineWrapper.GetDirectoryContents(GeminiCamera.FilesystemRoot.FilesystemType_SD, "/", true, true);
+                Dictionary<string, object> sdDir = _engineWrapper.GetDirectoryContents(GeminiCamera.FilesystemRoot.SD, "/", true, true);
                 foreach (string file in sdDir.Keys)
                     if (CheckFileName(file))
                         return false;
 
-                Dictionary<string, object> usbDir = _engineWrapper.GetDirectoryContents(GeminiCamera.FilesystemRoot.FilesystemType_USB, "/", true, true);
+                Dictionary<string, object> usbDir = _engineWrapper.GetDirectoryContents(GeminiCamera.FilesystemRoot.USB, "/", true, true);
                 foreach (string file in usbDir.Keys)
                     if (CheckFileName(file))
                         return false;
 
-                Dictionary<string, object> dcimDir = _engineWrapper.GetDirectoryContents(GeminiCamera.FilesystemRoot.FilesystemType_eMMC, "/", true, true);
+                Dictionary<string, object> dcimDir = _engineWrapper.GetDirectoryContents(GeminiCamera.FilesystemRoot.eMMC, "/", true, true);
                 foreach (string file in dcimDir.Keys)
                     if (CheckFileName(file))
                         return false;
@@ -1606,7 +1608,7 @@ namespace ThermalImaging.Plugin
                 Dictionary<string, string> radioEnabled = _engineWrapper.GetRadioEnabled();
                 if (radioEnabled != null)
                 {
-                    Dictionary<EnableType, string> map = new Dictionary<EnableType, string> { { EnableType.Wifi, "wifi" }, { EnableType.Bluetooth, "bluetooth" }, { EnableType.Cnx, "cnxbt" } };
+                    Dictionary<EnableType, string> map = new Dictionary<EnableType, string> { { EnableType.WiFi, "wifi" }, { EnableType.BluetoothClassic, "bluetooth" }, { EnableType.CNX, "cnxbt" } };
                     foreach (KeyValuePair<EnableType, string> pair in map)
                     {
                         if (radioEnabled.ContainsKey(pair.Value) && radioEnabled[pair.Value].ToUpper() != "ON")
@@ -1693,16 +1695,16 @@ namespace ThermalImaging.Plugin
                 EnableRadioForm.EnableType type;
                 switch (feature)
                 {
-                    case EnableType.Cnx:
-                        type = EnableRadioForm.EnableType.BluetoothLE;
+                    case EnableType.CNX:
+                        type = EnableRadioForm.EnableType.BluetoothLowEnergy;
                         break;
-                    case EnableType.Wifi:
+                    case EnableType.WiFi:
                         type = EnableRadioForm.EnableType.WiFi;
                         break;
-                    case EnableType.Bluetooth:
-                        type = EnableRadioForm.EnableType.Bluetooth;
+                    case EnableType.BluetoothClassic:
+                        type = EnableRadioForm.EnableType.BluetoothClassic;
                         break;
-                    case EnableType.LEOnly:
+                    case EnableType.BluetoothLowEnergy:
                         type = EnableRadioForm.EnableType.CNX;
                         break;
                     default:
@@ -1717,17 +1719,17 @@ namespace ThermalImaging.Plugin
                     {
                         switch (feature)
                         {
-                            case EnableType.Cnx:
-                                wifiDevice.EnableRadio(CameraRadioType.BluetoothLowEnergy, true);
+                            case EnableType.CNX:
+                                wifiDevice.EnableRadio(CameraRadioType.cnxbt, true);
                                 break;
-                            case EnableType.Wifi:
-                                wifiDevice.EnableRadio(CameraRadioType.WiFi, true);
+                            case EnableType.WiFi:
+                                wifiDevice.EnableRadio(CameraRadioType.wifi, true);
                                 break;
-                            case EnableType.Bluetooth:
-                                wifiDevice.EnableRadio(CameraRadioType.BluetoothClassic, true);
+                            case EnableType.BluetoothClassic:
+                                wifiDevice.EnableRadio(CameraRadioType.bluetooth, true);
                                 break;
-                            case EnableType.LEOnly:
-                                wifiDevice.EnableRadio(CameraRadioType.Cnx, true);
+                            case EnableType.BluetoothLowEnergy:
+                                wifiDevice.EnableRadio(CameraRadioType.cnx, true);
                                 break;
                         }
                         wifiDevice.EnableBootImmediate(false);
@@ -1812,7 +1814,7 @@ namespace ThermalImaging.Plugin
                         }
                         else
                         {
-                            addMeasurementFailures[AddMeasurementFailureReason.FileDownload].Add(item);
+                            addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(item);
                             SyneNix.Logger.LogDebug("Gemini SDK Download Failed (file not found): " + item);
                         }
                     }
@@ -1873,13 +1875,13 @@ namespace ThermalImaging.Plugin
                                 }
                                 else
                                 {
-                                    addMeasurementFailures[AddMeasurementFailureReason.FileDownload].Add(file);
+                                    addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(file);
                                     SyneNix.Logger.LogDebug("Gemini Download Failed: " + file);
                                 }
                             }
                             catch (Exception ex)
                             {
-                                addMeasurementFailures[AddMeasurementFailureReason.FileDownload].Add(file);
+                                addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(file);
                                 SyneNix.Logger.LogException("Gemini Download Failed: " + file, ex);
                             }
                         }
@@ -2029,9 +2031,9 @@ namespace ThermalImaging.Plugin
 
             Collection<IMimeLin> files = new Collection<IMimeLin>();
 
-            Dictionary<string, object> sdDir = _engineWrapper.GetDirectoryContents(GeminiCamera.FilesystemRoot.FilesystemType_SD, "/", true, true);
-            Dictionary<string, object> usbDir = _engineWrapper.GetDirectoryContents(GeminiCamera.FilesystemRoot.FilesystemType_USB, "/", true, true);
-            Dictionary<string, object> dcimDir = _engineWrapper.GetDirectoryContents(GeminiCamera.FilesystemRoot.FilesystemType_eMMC, "/", true, true);
+            Dictionary<string, object> sdDir = _engineWrapper.GetDirectoryContents(GeminiCamera.FilesystemRoot.SD, "/", true, true);
+            Dictionary<string, object> usbDir = _engineWrapper.GetDirectoryContents(GeminiCamera.FilesystemRoot.USB, "/", true, true);
+            Dictionary<string, object> dcimDir = _engineWrapper.GetDirectoryContents(GeminiCamera.FilesystemRoot.eMMC, "/", true, true);
 
             try
             {
@@ -2229,7 +2231,7 @@ namespace ThermalImaging.Plugin
                     return;
                 }
 
-                if (_engineManagerWrapper.EngineState != EngineState.eInitialized)
+                if (_engineManagerWrapper.EngineState != EngineState.CONNECTED)
                 {
                     return;
                 }
@@ -2297,11 +2299,11 @@ namespace ThermalImaging.Plugin
                 _engineWrapper.PostGUIEvent_ResetGUI();
 
             if (!PostGuiEventKeyWifi(
-                GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                GeminiCamera.GUIAction.press,
                 GeminiCamera.Qt_Keymapping.Qt_Key_F2))
             {
                 _engineWrapper.PostGUIEvent_Key(
-                    GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                    GeminiCamera.GUIAction.press,
                     GeminiCamera.Qt_Keymapping.Qt_Key_F2);
             }
         }
@@ -2309,11 +2311,11 @@ namespace ThermalImaging.Plugin
         public override void SetToF1()
         {
             if (!PostGuiEventKeyWifi(
-                GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                GeminiCamera.GUIAction.press,
                 GeminiCamera.Qt_Keymapping.Qt_Key_F1))
             {
                 _engineWrapper.PostGUIEvent_Key(
-                    GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                    GeminiCamera.GUIAction.press,
                     GeminiCamera.Qt_Keymapping.Qt_Key_F1);
             }
         }
@@ -2321,11 +2323,11 @@ namespace ThermalImaging.Plugin
         public override void SetToF2()
         {
             if (!PostGuiEventKeyWifi(
-                GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                GeminiCamera.GUIAction.press,
                 GeminiCamera.Qt_Keymapping.Qt_Key_F2))
             {
                 _engineWrapper.PostGUIEvent_Key(
-                    GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                    GeminiCamera.GUIAction.press,
                     GeminiCamera.Qt_Keymapping.Qt_Key_F2);
             }
         }
@@ -2333,11 +2335,11 @@ namespace ThermalImaging.Plugin
         public override void SetToF3()
         {
             if (!PostGuiEventKeyWifi(
-                GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                GeminiCamera.GUIAction.press,
                 GeminiCamera.Qt_Keymapping.Qt_Key_F3))
             {
                 _engineWrapper.PostGUIEvent_Key(
-                    GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                    GeminiCamera.GUIAction.press,
                     GeminiCamera.Qt_Keymapping.Qt_Key_F3);
             }
         }
@@ -2345,11 +2347,11 @@ namespace ThermalImaging.Plugin
         public override void SetToRightArrow()
         {
             if (!PostGuiEventKeyWifi(
-                GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                GeminiCamera.GUIAction.press,
                 GeminiCamera.Qt_Keymapping.Qt_Key_Right))
             {
                 _engineWrapper.PostGUIEvent_Key(
-                    GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                    GeminiCamera.GUIAction.press,
                     GeminiCamera.Qt_Keymapping.Qt_Key_Right);
             }
         }
@@ -2357,11 +2359,11 @@ namespace ThermalImaging.Plugin
         public override void SetToLeftArrow()
         {
             if (!PostGuiEventKeyWifi(
-                GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                GeminiCamera.GUIAction.press,
                 GeminiCamera.Qt_Keymapping.Qt_Key_Left))
             {
                 _engineWrapper.PostGUIEvent_Key(
-                    GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                    GeminiCamera.GUIAction.press,
                     GeminiCamera.Qt_Keymapping.Qt_Key_Left);
             }
         }
@@ -2369,11 +2371,11 @@ namespace ThermalImaging.Plugin
         public override void SetToTopArrow()
         {
             if (!PostGuiEventKeyWifi(
-                GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                GeminiCamera.GUIAction.press,
                 GeminiCamera.Qt_Keymapping.Qt_Key_Up))
             {
                 _engineWrapper.PostGUIEvent_Key(
-                    GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                    GeminiCamera.GUIAction.press,
                     GeminiCamera.Qt_Keymapping.Qt_Key_Up);
             }
         }
@@ -2381,11 +2383,11 @@ namespace ThermalImaging.Plugin
         public override void SetToDownArrow()
         {
             if (!PostGuiEventKeyWifi(
-                GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                GeminiCamera.GUIAction.press,
                 GeminiCamera.Qt_Keymapping.Qt_Key_Down))
             {
                 _engineWrapper.PostGUIEvent_Key(
-                    GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                    GeminiCamera.GUIAction.press,
                     GeminiCamera.Qt_Keymapping.Qt_Key_Down);
             }
         }
@@ -2397,21 +2399,21 @@ namespace ThermalImaging.Plugin
         {
             // Trigger the camera.
             if (!PostGuiEventKeyWifi(
-                GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                GeminiCamera.GUIAction.press,
                 GeminiCamera.Qt_Keymapping.Qt_Key_T))
             {
                 _engineWrapper.PostGUIEvent_Key(
-                    GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                    GeminiCamera.GUIAction.press,
                     GeminiCamera.Qt_Keymapping.Qt_Key_T);
             }
 
             // Notify camera to do auto focus.
             if (!PostGuiEventKeyWifi(
-                GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                GeminiCamera.GUIAction.press,
                 GeminiCamera.Qt_Keymapping.Qt_Key_F1))
             {
                 _engineWrapper.PostGUIEvent_Key(
-                    GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                    GeminiCamera.GUIAction.press,
                     GeminiCamera.Qt_Keymapping.Qt_Key_F1);
             }
         }
@@ -2419,11 +2421,11 @@ namespace ThermalImaging.Plugin
         public override void SetLaserPress()
         {
             if (!PostGuiEventKeyWifi(
-                GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                GeminiCamera.GUIAction.press,
                 GeminiCamera.Qt_Keymapping.Qt_Key_L))
             {
                 _engineWrapper.PostGUIEvent_Key(
-                    GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                    GeminiCamera.GUIAction.press,
                     GeminiCamera.Qt_Keymapping.Qt_Key_L,
                     false);
             }
@@ -2432,11 +2434,11 @@ namespace ThermalImaging.Plugin
         public override void SetLaserRelease()
         {
             if (!PostGuiEventKeyWifi(
-                GeminiCamera.GUIAction.PostGUIEvent_KeyUp,
+                GeminiCamera.GUIAction.release,
                 GeminiCamera.Qt_Keymapping.Qt_Key_L))
             {
                 _engineWrapper.PostGUIEvent_Key(
-                    GeminiCamera.GUIAction.PostGUIEvent_KeyUp,
+                    GeminiCamera.GUIAction.release,
                     GeminiCamera.Qt_Keymapping.Qt_Key_L,
                     false);
             }
@@ -2445,11 +2447,11 @@ namespace ThermalImaging.Plugin
         public override void SendMouseDownEvents(MouseEventArgs eventArgs)
         {
             if (!PostGuiEventMouseForWifiSdk(
-                GeminiCamera.GUIAction.PostGUIEvent_MouseDown,
+                GeminiCamera.GUIAction.press,
                 eventArgs))
             {
                 _engineWrapper.PostGUIEvent_Mouse(
-                    GeminiCamera.GUIAction.PostGUIEvent_MouseDown,
+                    GeminiCamera.GUIAction.press,
                     eventArgs);
             }
         }
@@ -2458,11 +2460,11 @@ namespace ThermalImaging.Plugin
         public override void SendMouseMoveEvents(MouseEventArgs eventArgs)
         {
             if (!PostGuiEventMouseForWifiSdk(
-                GeminiCamera.GUIAction.PostGUIEvent_MouseMove,
+                GeminiCamera.GUIAction.move,
                 eventArgs))
             {
                 _engineWrapper.PostGUIEvent_Mouse(
-                    GeminiCamera.GUIAction.PostGUIEvent_MouseMove,
+                    GeminiCamera.GUIAction.move,
                     eventArgs);
             }
         }
@@ -2470,11 +2472,11 @@ namespace ThermalImaging.Plugin
         public override void SendMouseUpEvents(MouseEventArgs eventArgs)
         {
             if (!PostGuiEventMouseForWifiSdk(
-                GeminiCamera.GUIAction.PostGUIEvent_MouseUp,
+                GeminiCamera.GUIAction.release,
                 eventArgs))
             {
                 _engineWrapper.PostGUIEvent_Mouse(
-                    GeminiCamera.GUIAction.PostGUIEvent_MouseUp,
+                    GeminiCamera.GUIAction.release,
                     eventArgs);
             }
         }
@@ -2482,11 +2484,11 @@ namespace ThermalImaging.Plugin
         public override void SetToTorch()
         {
             if (!PostGuiEventKeyWifi(
-                GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                GeminiCamera.GUIAction.press,
                 GeminiCamera.Qt_Keymapping.Qt_Key_O))
             {
                 _engineWrapper.PostGUIEvent_Key(
-                    GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                    GeminiCamera.GUIAction.press,
                     GeminiCamera.Qt_Keymapping.Qt_Key_O);
             }
         }
@@ -2494,11 +2496,11 @@ namespace ThermalImaging.Plugin
         public override void SetToZenmeRex()
         {
             if (!PostGuiEventKeyWifi(
-                GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                GeminiCamera.GUIAction.press,
                 GeminiCamera.Qt_Keymapping.Qt_Key_F9))
             {
                 _engineWrapper.PostGUIEvent_Key(
-                    GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                    GeminiCamera.GUIAction.press,
                     GeminiCamera.Qt_Keymapping.Qt_Key_F9);
             }
         }
@@ -2506,11 +2508,11 @@ namespace ThermalImaging.Plugin
         public override void SetToMemory()
         {
             if (!PostGuiEventKeyWifi(
-                GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                GeminiCamera.GUIAction.press,
                 GeminiCamera.Qt_Keymapping.Qt_Key_F12))
             {
                 _engineWrapper.PostGUIEvent_Key(
-                    GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                    GeminiCamera.GUIAction.press,
                     GeminiCamera.Qt_Keymapping.Qt_Key_F12);
             }
         }
@@ -2518,11 +2520,11 @@ namespace ThermalImaging.Plugin
         public override void SetToZoom()
         {
             if (!PostGuiEventKeyWifi(
-                GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                GeminiCamera.GUIAction.press,
                 GeminiCamera.Qt_Keymapping.Qt_Key_X))
             {
                 _engineWrapper.PostGUIEvent_Key(
-                    GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                    GeminiCamera.GUIAction.press,
                     GeminiCamera.Qt_Keymapping.Qt_Key_X);
             }
         }
@@ -2530,11 +2532,11 @@ namespace ThermalImaging.Plugin
         public override void SetToIrFusion()
         {
             if (!PostGuiEventKeyWifi(
-                GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                GeminiCamera.GUIAction.press,
                 GeminiCamera.Qt_Keymapping.Qt_Key_F8))
             {
                 _engineWrapper.PostGUIEvent_Key(
-                    GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                    GeminiCamera.GUIAction.press,
                     GeminiCamera.Qt_Keymapping.Qt_Key_F8);
             }
         }
@@ -2542,11 +2544,11 @@ namespace ThermalImaging.Plugin
         public override void SetToAutoManual()
         {
             if (!PostGuiEventKeyWifi(
-                GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                GeminiCamera.GUIAction.press,
                 GeminiCamera.Qt_Keymapping.Qt_Key_F11))
             {
                 _engineWrapper.PostGUIEvent_Key(
-                    GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                    GeminiCamera.GUIAction.press,
                     GeminiCamera.Qt_Keymapping.Qt_Key_F11);
             }
         }
@@ -2554,11 +2556,11 @@ namespace ThermalImaging.Plugin
         public override void SetToReScale()
         {
             if (!PostGuiEventKeyWifi(
-                GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                GeminiCamera.GUIAction.press,
                 GeminiCamera.Qt_Keymapping.Qt_Key_F10))
             {
                 _engineWrapper.PostGUIEvent_Key(
-                    GeminiCamera.GUIAction.PostGUIEvent_KeyDown,
+                    GeminiCamera.GUIAction.press,
                     GeminiCamera.Qt_Keymapping.Qt_Key_F10);
             }
         }
@@ -2572,8 +2574,8 @@ namespace ThermalImaging.Plugin
                 return;
 
             _engineWrapper.CameraMode = isRemoteControl
-                ? GeminiCamera.CameraCommunicationMode.COMM_MODE_REMOTE_CONTROL
-                : GeminiCamera.CameraCommunicationMode.COMM_MODE_NORMAL;
+                ? GeminiCamera.CameraCommunicationMode.remote
+                : GeminiCamera.CameraCommunicationMode.local;
         }
 
         public override void SetToPower()
@@ -2663,12 +2665,12 @@ namespace ThermalImaging.Plugin
                     if (_engineWrapper.Engine == null)
                         _engineManagerWrapper.OpenCameraConnection(ssdpDevice, _pin);
                     SyneNix.Logger.LogDebug("Enable radio: BluetoothClassic");
-                    _engineWrapper.EnableRadio(EnableRadioForm.EnableType.Bluetooth);
+                    _engineWrapper.EnableRadio(EnableRadioForm.EnableType.BluetoothClassic);
 
                     if (_engineWrapper.Engine == null)
                         _engineManagerWrapper.OpenCameraConnection(ssdpDevice, _pin);
                     SyneNix.Logger.LogDebug("Enable radio: BluetoothLowEnergy");
-                    _engineWrapper.EnableRadio(EnableRadioForm.EnableType.BluetoothLE);
+                    _engineWrapper.EnableRadio(EnableRadioForm.EnableType.BluetoothLowEnergy);
                 }
             }
             catch (Exception e)

@@ -89,16 +89,16 @@ namespace ThermalImaging.Plugin
 
             switch (featureType)
             {
-                case EnableType.Wifi:
+                case EnableType.WiFi:
                     retString = "Wifi";
                     break;
-                case EnableType.Bluetooth:
+                case EnableType.BluetoothClassic:
                     retString = "BTC";
                     break;
-                case EnableType.BLE:
+                case EnableType.BluetoothLowEnergy:
                     retString = "BLE";
                     break;
-                case EnableType.CNX_Wireless:
+                case EnableType.CNX:
                     retString = "CNXWireless";
                     break;
             }
@@ -119,16 +119,16 @@ namespace ThermalImaging.Plugin
 
             switch (featureType)
             {
-                case EnableType.Wifi:
+                case EnableType.WiFi:
                     retString = "<WIFI_ENABLE_SECRET>";
                     break;
-                case EnableType.Bluetooth:
+                case EnableType.BluetoothClassic:
                     retString = "<BTC_ENABLE_SECRET>";
                     break;
-                case EnableType.BLE:
+                case EnableType.BluetoothLowEnergy:
                     retString = "<BLE_ENABLE_SECRET>";
                     break;
-                case EnableType.CNX_Wireless:
+                case EnableType.CNX:
                     retString = "<CNX_ENABLE_SECRET>";
                     break;
             }

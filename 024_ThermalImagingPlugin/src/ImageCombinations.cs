@@ -14,6 +14,7 @@ namespace ThermalImaging.Plugin
     {
         IrImage,
         MuseImage,
-        Mixed
+        Mixed,
+        None
     }
 }

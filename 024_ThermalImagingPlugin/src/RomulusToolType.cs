@@ -62,7 +62,7 @@ namespace ThermalImaging.Plugin {
                     if (!dbUpdateAvailable.IsNull)
                         return dbUpdateAvailable;
 
-                    if (_romulusEngineManagerWrapper.State == RomulusFirmwareCompanion.EngineState.Open) {
+                    if (_romulusEngineManagerWrapper.State == EngineState.Active) {
                         cameraFirmwareVersion = _deviceInformation.FirmwareRev;
                         if ((cameraFirmwareVersion.Major < 1)
                             || ((1 == cameraFirmwareVersion.Major) && (cameraFirmwareVersion.Mid == 0)
@@ -128,7 +128,7 @@ namespace ThermalImaging.Plugin {
         private bool RadioAvailable {
             get {
                 try {
-                    if (_romulusEngineManagerWrapper.State == RomulusFirmwareCompanion.EngineState.Open) {
+                    if (_romulusEngineManagerWrapper.State == EngineState.Active) {
                         uint flags = _deviceInformation.Flags;
                         if (0x40000000u == (flags & 0x40000000u))
                             return true;
@@ -254,7 +254,7 @@ namespace ThermalImaging.Plugin {
         }
 
         internal override void GetAvailableTools() {
-            if (_romulusEngineManagerWrapper.State == RomulusFirmwareCompanion.EngineState.Open) {
+            if (_romulusEngineManagerWrapper.State == EngineState.Active) {
                 string deviceName = _deviceInformation.DeviceName;
                 string fullSerialNo = _deviceInformation.SerialNo;
                 string serialNo = fullSerialNo?.Remove(0, fullSerialNo.IndexOf(SerialSeparator) + 1);
@@ -273,7 +273,7 @@ namespace ThermalImaging.Plugin {
         }
 
         public override IEnumerable<IMimeLin> GetDirectoryContents(ITool tool, string path = null) {
-            if (_romulusEngineManagerWrapper.State == RomulusFirmwareCompanion.EngineState.Open) {
+            if (_romulusEngineManagerWrapper.State == EngineState.Active) {
                 var result = GetAllFileToDownload().Where(x => IsSDCardMemoryFile(x.FileName)).Select(x => new MimeLin(x.FileName, x.Modified)).ToArray();
                 return result;
             }
@@ -290,7 +290,7 @@ namespace ThermalImaging.Plugin {
         }
 
         public override bool IsMemoryEmpty(ITool tool) {
-            if (_romulusEngineManagerWrapper.State == RomulusFirmwareCompanion.EngineState.Open) {
+            if (_romulusEngineManagerWrapper.State == EngineState.Active) {
                 return !HasFiles();
             }
             return true;
@@ -327,7 +327,7 @@ namespace ThermalImaging.Plugin {
             _asyncSingleton.ExecuteOnUIThread(() => { System.Windows.Input.Mouse.OverrideCursor = null; });
 
             foreach (string filename in fileNames) {
-                if (_romulusEngineManagerWrapper.State == RomulusFirmwareCompanion.EngineState.Open) {
+                if (_romulusEngineManagerWrapper.State == EngineState.Active) {
                     cancellationToken.Token.ThrowIfCancellationRequested();
                     if (!cancellationToken.Token.IsCancellationRequested) {
                         string tempFileName = FileUtils.GetTempFileName(filename,newMeasDetailFolderId);
@@ -348,12 +348,12 @@ namespace ThermalImaging.Plugin {
                                 }
                             }
                             else {
-                                addMeasurementFailures[AddMeasurementFailureReason.GenericError].Add(filename);
+                                addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(filename);
                                 SyneNix.Logger.LogDebug("Romulus Download Failed: " + filename);
                             }
                         }
                         catch (Exception ex) {
-                            addMeasurementFailures[AddMeasurementFailureReason.GenericError].Add(filename);
+                            addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(filename);
                             SyneNix.Logger.LogException("Romulus Download Failed: " + filename, ex);
                         }
                     }
@@ -364,7 +364,7 @@ namespace ThermalImaging.Plugin {
 
         public override void DeleteFile(ITool tool, string fileName) {
             try {
-                if (_romulusEngineManagerWrapper.State == RomulusFirmwareCompanion.EngineState.Open) {
+                if (_romulusEngineManagerWrapper.State == EngineState.Active) {
                     _romDeviceEngineWrapper.SDcardDeleteFile(fileName);
                 }
             }
@@ -377,7 +377,7 @@ namespace ThermalImaging.Plugin {
         }
 
         public override bool IsConnected() {
-            if(_romulusEngineManagerWrapper.State == RomulusFirmwareCompanion.EngineState.Open)
+            if(_romulusEngineManagerWrapper.State == EngineState.Active)
                 return true;
 
             return false;
@@ -467,7 +467,7 @@ namespace ThermalImaging.Plugin {
                     return;
                 }
 
-                if (!(_romulusEngineManagerWrapper.State == RomulusFirmwareCompanion.EngineState.Open)) {
+                if (!(_romulusEngineManagerWrapper.State == EngineState.Active)) {
                     return;
                 }
 
@@ -839,7 +839,7 @@ namespace ThermalImaging.Plugin {
                 }
             }
             catch (Exception ex) {
-                Close();
+                Pause();
             }
             return retImage;
         }

@@ -1,9 +1,7 @@
-using ZenmeRex.Base.Extensions;
 using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.ModelEntities.Membership;
-using ZenmeRex.ModelEntities.Settings;
 using ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models;
 using ZenmeRex.Services;
 using ZenmeRex.Services.Messages;
@@ -147,9 +145,9 @@ namespace ThermalImaging.Plugin
             // Batch edit takes only still IR images. Single edit, batch image export, email and
             // the CUI click also take IR streams.
             if (false == isBatchEdit) //Covers Edit, Batch Image Export, Email, CUI click
-                return (measurementHeader.MeasurementType.MeasurementCategory == MeasurementCategory.IR) || (measurementHeader.MeasurementType.MeasurementCategory == MeasurementCategory.IrStream);
+                return (measurementHeader.MeasurementType.MeasurementCategory == MeasurementCategory.ThermalImage) || (measurementHeader.MeasurementType.MeasurementCategory == MeasurementCategory.Video);
             else //Covers Batch Edit
-                return (measurementHeader.MeasurementType.MeasurementCategory == MeasurementCategory.IR);
+                return (measurementHeader.MeasurementType.MeasurementCategory == MeasurementCategory.ThermalImage);
         }
 
         /// <summary>
@@ -159,7 +157,7 @@ namespace ThermalImaging.Plugin
         /// <returns></returns>
         public bool Supports(IMeasurementType measurementType)
         {
-            return (measurementType.MeasurementCategory == MeasurementCategory.IR) || (measurementType.MeasurementCategory == MeasurementCategory.IrStream);
+            return (measurementType.MeasurementCategory == MeasurementCategory.ThermalImage) || (measurementType.MeasurementCategory == MeasurementCategory.Video);
         }
 
         /// <summary>
@@ -185,8 +183,8 @@ namespace ThermalImaging.Plugin
         /// <returns></returns>
         public bool SupportsEdit(IMeasurementHeader measurementHeader)
         {
-            return (measurementHeader.MeasurementType.MeasurementCategory == MeasurementCategory.IR)
-                || (measurementHeader.MeasurementType.MeasurementCategory == MeasurementCategory.IrStream);
+            return (measurementHeader.MeasurementType.MeasurementCategory == MeasurementCategory.ThermalImage)
+                || (measurementHeader.MeasurementType.MeasurementCategory == MeasurementCategory.Video);
         }
 
         /// <summary>
@@ -196,9 +194,9 @@ namespace ThermalImaging.Plugin
         /// <returns></returns>
         public bool SupportsEdit(IMeasurementType measurementType)
         {
-            return (measurementType.MeasurementCategory == MeasurementCategory.IR)
-                || (measurementType.MeasurementCategory == MeasurementCategory.IrStream)
-                || (measurementType.MeasurementCategory == MeasurementCategory.VideoFile);
+            return (measurementType.MeasurementCategory == MeasurementCategory.ThermalImage)
+                || (measurementType.MeasurementCategory == MeasurementCategory.Video)
+                || (measurementType.MeasurementCategory == MeasurementCategory.NonThermalVideo);
         }
 
         /// <summary>
@@ -208,10 +206,10 @@ namespace ThermalImaging.Plugin
         /// <returns></returns>
         public bool SupportsRename(IMeasurementType measurementType)
         {
-            return (measurementType.MeasurementCategory == MeasurementCategory.IR)
-                || (measurementType.MeasurementCategory == MeasurementCategory.IrStream)
-                || (measurementType.MeasurementCategory == MeasurementCategory.VideoFile)
-                || (measurementType.MeasurementCategory == MeasurementCategory.FFTFile);
+            return (measurementType.MeasurementCategory == MeasurementCategory.ThermalImage)
+                || (measurementType.MeasurementCategory == MeasurementCategory.Video)
+                || (measurementType.MeasurementCategory == MeasurementCategory.NonThermalVideo)
+                || (measurementType.MeasurementCategory == MeasurementCategory.Spectrum);
         }
 
         /// <summary>
@@ -221,8 +219,8 @@ namespace ThermalImaging.Plugin
         /// <returns></returns>
         public bool SupportsEmail(IMeasurementType measurementType)
         {
-            return (measurementType.MeasurementCategory == MeasurementCategory.IR)
-                || (measurementType.MeasurementCategory == MeasurementCategory.FFTFile);
+            return (measurementType.MeasurementCategory == MeasurementCategory.ThermalImage)
+                || (measurementType.MeasurementCategory == MeasurementCategory.Spectrum);
         }
 
 
@@ -231,7 +229,7 @@ namespace ThermalImaging.Plugin
         /// streams go to the analysis window. The wrapper is unloaded and disposed afterwards in
         /// every case, including a wrapper passed in by the caller.
         /// </summary>
-        public void EditMeasurement(IMeasurementType measurementType, IMeasurementDetail measurementDetail, IMeasurementBaseData measurementBaseData, Action emailMethod, EditWindowTabSelection editWindowTabSelection = EditWindowTabSelection.TherImgTab, IIsiImageWrapper thermalImageWrapper = null)
+        public void EditMeasurement(IMeasurementType measurementType, IMeasurementDetail measurementDetail, IMeasurementBaseData measurementBaseData, Action emailMethod, EditWindowTabSelection editWindowTabSelection = EditWindowTabSelection.None, IIsiImageWrapper thermalImageWrapper = null)
         {
             IApplicationMessageService messageService = this.GetServiceLocator().ResolveType<IApplicationMessageService>();
             _settingsManager = this.GetServiceLocator().ResolveType<ISettingsManager>();
@@ -243,7 +241,7 @@ namespace ThermalImaging.Plugin
                 SyneNix.Logger.LogDebug("EditSingleMeasurement, SelectedFilePath:" + measurementDetail.MeasFilePath);
                 try
                 {
-                    if (measurementType.MeasurementCategory == MeasurementCategory.VideoFile)
+                    if (measurementType.MeasurementCategory == MeasurementCategory.NonThermalVideo)
                     {
                         //FFT
                         _videoPlayerVM = new VideoPlayerViewModel(measurementDetail);
@@ -273,7 +271,7 @@ namespace ThermalImaging.Plugin
                             // The angle is captured before the window opens, so the window can
                             // tell how the image was turned.
                             float imageAngle = operImage.Angle;
-                            if (measurementDetail != null && measurementType.MeasurementCategory == MeasurementCategory.IrStream)
+                            if (measurementDetail != null && measurementType.MeasurementCategory == MeasurementCategory.Video)
                             {
                                 // This is always true at this point, because the outer check
                                 // already rejected a null image.
@@ -436,7 +434,7 @@ namespace ThermalImaging.Plugin
         public Bitmap GetMeasurementPreview(IMeasurementDetail measurementDetail, bool generateDetailedPreview)
         {
             //Whether IS2 or IS3 or IS0(from Selmetra Reasoning) - always the radiometric image file only is passed here - Verified across the app arch
-            return !string.IsNullOrEmpty(measurementDetail.MeasFilePath) ? Is2Utils.GetIs2Bitmap(measurementDetail.MeasFilePath, generateDetailedPreview, GetTemperatureUnit(), isSkia: false, facade: true) : null;
+            return !string.IsNullOrEmpty(measurementDetail.MeasFilePath) ? Is2Utils.GetIs2Bitmap(measurementDetail.MeasFilePath, generateDetailedPreview, GetTemperatureUnit()) : null;
         }
 
         /// <summary>
@@ -451,7 +449,7 @@ namespace ThermalImaging.Plugin
         public Bitmap GetMeasurementPreview(IMeasurementDetail measurementDetail, bool generateDetailedPreview, IIsiImageWrapper iIsiImageWrapper)
         {
             //Whether IS2 or IS3 or IS0(from Selmetra Reasoning) - always the radiometric image file only is passed here - Verified across the app arch
-            return Is2Utils.GetIs2BitmapOnImportMeasurement(generateDetailedPreview, GetTemperatureUnit(), iIsiImageWrapper.IsiImage, isSkia: false, facade: true);
+            return Is2Utils.GetIs2BitmapOnImportMeasurement(generateDetailedPreview, GetTemperatureUnit(), iIsiImageWrapper.IsiImage);
         }
 
         /// <summary>
@@ -537,8 +535,8 @@ namespace ThermalImaging.Plugin
         {
             // Multiple edit needs at least two headers, all of them still IR images. A single IR
             // stream disables it.
-            var unsupporttedFilesForMultipleEdit = measurementHeaders.Count(x => x.MeasurementType.MeasurementCategory != MeasurementCategory.IR);
-            var supporttedFilesForMultipleEdit = measurementHeaders.Count(x => x.MeasurementType.MeasurementCategory == MeasurementCategory.IR);
+            var unsupporttedFilesForMultipleEdit = measurementHeaders.Count(x => x.MeasurementType.MeasurementCategory != MeasurementCategory.ThermalImage);
+            var supporttedFilesForMultipleEdit = measurementHeaders.Count(x => x.MeasurementType.MeasurementCategory == MeasurementCategory.ThermalImage);
 
             if (unsupporttedFilesForMultipleEdit == 0 && supporttedFilesForMultipleEdit > 1)
                 return true;
@@ -571,8 +569,8 @@ namespace ThermalImaging.Plugin
         {
             // Unlike edit, a single IR image is enough for export, but any non-IR header disables
             // it.
-            var unsupporttedFilesForMultipleExport = measurementHeaders.Count(x => x.MeasurementType.MeasurementCategory != MeasurementCategory.IR);
-            var supporttedFilesForMultipleExport = measurementHeaders.Count(x => x.MeasurementType.MeasurementCategory == MeasurementCategory.IR);
+            var unsupporttedFilesForMultipleExport = measurementHeaders.Count(x => x.MeasurementType.MeasurementCategory != MeasurementCategory.ThermalImage);
+            var supporttedFilesForMultipleExport = measurementHeaders.Count(x => x.MeasurementType.MeasurementCategory == MeasurementCategory.ThermalImage);
 
             if (unsupporttedFilesForMultipleExport == 0 && supporttedFilesForMultipleExport > 0)
                 return true;
@@ -587,9 +585,9 @@ namespace ThermalImaging.Plugin
         /// <returns></returns>
         public bool SupportsExport(IMeasurementType measurementType)
         {
-            return (measurementType.MeasurementCategory == MeasurementCategory.IR)
-                || (measurementType.MeasurementCategory == MeasurementCategory.IrStream)
-                || (measurementType.MeasurementCategory == MeasurementCategory.FFTFile);
+            return (measurementType.MeasurementCategory == MeasurementCategory.ThermalImage)
+                || (measurementType.MeasurementCategory == MeasurementCategory.Video)
+                || (measurementType.MeasurementCategory == MeasurementCategory.Spectrum);
         }
         #endregion
     }

@@ -1,6 +1,4 @@
 using ZenmeRex.Base.Default;
-using ZenmeRex.DAL.Sync;
-using ZenmeRex.DAL.Sync.Transports.ExternalApi.Entities;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.Services.Delegates;
 using ZenmeRex.Services.Tools;
@@ -176,6 +174,14 @@ namespace ThermalImaging.Plugin
         {
             // Returns null rather than an empty sequence, so callers must check for null before
             // enumerating.
+            return null;
+        }
+
+        /// <summary>
+        /// Used to get the directories on the tool
+        /// </summary>
+        public virtual IEnumerable<IMimeLin> GetDirectories(ITool tool, string path = null)
+        {
             return null;
         }
     

@@ -23,7 +23,12 @@ namespace ZenmeRex.ModelEntities
         Pending,
         Active,
         Inactive,
-        Deleted
+        Deleted,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        Assigned,
+        Dirty,
+        NotApproved,
+        Original
     }
 
     /// <summary>
@@ -43,7 +48,28 @@ namespace ZenmeRex.ModelEntities
         [ResourceValue("ASSET")]
         Asset,
         [ResourceValue("ASSET_GROUP")]
-        AssetGroup
+        AssetGroup,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        [ResourceValue("ASCFIRSTNAME")]
+        AscFirstName,
+        [ResourceValue("ASCLASTNAME")]
+        AscLastName,
+        [ResourceValue("ASCENDING")]
+        Ascending,
+        [ResourceValue("DESCFIRSTNAME")]
+        DescFirstName,
+        [ResourceValue("DESCLASTNAME")]
+        DescLastName,
+        [ResourceValue("MODIFIEDBYALPHAASC")]
+        ModifiedByAlphaAsc,
+        [ResourceValue("MODIFIEDBYALPHADESC")]
+        ModifiedByAlphaDesc,
+        [ResourceValue("NONE")]
+        NONE,
+        [ResourceValue("SORTBYLOCATION")]
+        SortByLocation,
+        [ResourceValue("SORTBYLOCATIONANDMEASTYPE")]
+        SortByLocationAndMeasType
     }
     /// <summary>
     /// Unknown is first, so a category that was never set reads as Unknown. Cnx is shown under the
@@ -70,7 +96,36 @@ namespace ZenmeRex.ModelEntities
         Resistance,
         Document,
         HistoryToolsnDevices,
-        Rotating
+        Rotating,
+        Thermometer,
+        All,
+        Spectrum,
+        Other,
+        Thermography,
+        MobileDevice,
+        AllPurposeMeter,
+        VibrationMeter,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        [ResourceValue("CLAMPMETERMEASUREMENT")]
+        ClampMeterMeasurement,
+        [ResourceValue("IRREPORT")]
+        IRReport,
+        [ResourceValue("STATION_GAS")]
+        STATION_GAS,
+        [ResourceValue("THERMALIMAGEMISCMEASUREMENT")]
+        ThermalImageMiscMeasurement,
+        [ResourceValue("ULTRASONIC")]
+        Ultrasonic,
+        [ResourceValue("VCCXMEASUREMENT")]
+        VCCXMeasurement,
+        [ResourceValue("VOLTAGE")]
+        Voltage,
+        [ResourceValue("WHISK")]
+        Whisk,
+        [ResourceValue("DATARADIOMEASUREMENT")]
+        DataRadioMeasurement,
+        [ResourceValue("MEASUREMENTCATEGORYLOCAL")]
+        MeasurementCategoryLocal
     }
 
     public enum RegistrationResult
@@ -111,14 +166,22 @@ namespace ZenmeRex.ModelEntities
         SAVE_REPORT,
         SAVE_AS_REPORT,
         SAVE_AS_TEMPLATE,
-        SAVE_TEMPLATE
+        SAVE_TEMPLATE,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        CreateNew,
+        ShowTemplateName
     }
     public enum SearchByType
     {
         [ResourceValue("ASSETS")]
         Assets,
         [ResourceValue("GROUPS")]
-        Groups
+        Groups,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        [ResourceValue("NAME")]
+        Name,
+        [ResourceValue("TEST")]
+        Test
     }
     /// <summary>
     /// A narrower set of sort choices that covers only date order, each with its own resource key.
@@ -205,7 +268,9 @@ namespace ZenmeRex.ModelEntities
         UpdateNeeded,
         ErrorRetrievevingUpdate,
         DownloadingUpdate,
-        UpdateDownloaded
+        UpdateDownloaded,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        Installing
     }
 
     /// <summary>

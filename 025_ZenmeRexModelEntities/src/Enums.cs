@@ -15,6 +15,10 @@ namespace ZenmeRex.ModelEntities
         DownloadMeasurementFromTool,
         CreateReport,
         EndTour,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        CoachMarkTour,
+        DOWNLOAD_MEASUREMENT_ACTION_PERFORMED,
+        SKIP_ACTIVITY_TOUR
     }
 
     /// <summary>
@@ -36,7 +40,9 @@ namespace ZenmeRex.ModelEntities
     {
         Cancel,
         Skip,
-        Ok
+        Ok,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        None
     }
 
     public enum AddMeasurementFailureReason
@@ -51,7 +57,17 @@ namespace ZenmeRex.ModelEntities
         AddMeasurementExceptionError,
         InvalidPtuPath,
         UnsupportedMeasurementType,
-        NoAssetHasSameSerialNumber
+        NoAssetHasSameSerialNumber,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        FailedNewFile,
+        FailedToReadSerial,
+        ImportWiFi,
+        NotAddMeasurementToDb,
+        NotAddProcessMI,
+        NotAnalyzeEquipment_SetUp,
+        NotAnalyzeIT_File,
+        NotProcessDevice_SetUp,
+        UpdateMeasurementFailed
     }
 
     /// <summary>
@@ -135,7 +151,10 @@ namespace ZenmeRex.ModelEntities
         [Description("FAN")]
         Fan,
         [Description("BLOWER")]
-        Blower
+        Blower,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        [Description("FOLDER")]
+        Folder
     }
 
     public enum AutomaticUpdateInterval
@@ -163,7 +182,10 @@ namespace ZenmeRex.ModelEntities
         Ethernet = 2,
         WiFi_AccessPoint = 3,
         WiFi_Infrastructure = 5,
-        Bluetooth = 4
+        Bluetooth = 4,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        BluetoothAndWifi,
+        GeminiSocket
     }
 
     public enum CoverFooterType
@@ -205,6 +227,9 @@ namespace ZenmeRex.ModelEntities
         None,
         Notes,
         PhotoNotes,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        Measurements,
+        ThermalView
     }
 
     public enum EnableType
@@ -290,7 +315,11 @@ namespace ZenmeRex.ModelEntities
         Failed,
         Undefined,
         unsupportedMeasurement,
-        NoAssetWithSameSerialNumber
+        NoAssetWithSameSerialNumber,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        FailedReadingCameraSerialNumber,
+        FileOutOfApp,
+        NewerFileVersion
     }
 
     public enum LocalDataStatus
@@ -298,6 +327,9 @@ namespace ZenmeRex.ModelEntities
         Clean,
         Modified,
         New,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        Delete,
+        Deleted
     }
 
     /// <summary>
@@ -327,14 +359,28 @@ namespace ZenmeRex.ModelEntities
         CREATE_THERMAL_REPORT,
         SAVE_REPORT,
         SAVE_EXISTING_REPORT,
-        LogLatest
+        LogLatest,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        AppEvent,
+        CrewNotify,
+        Default,
+        Event,
+        IdentifyUser,
+        Track,
+        UsageReport,
+        UserTracking
     }
 
     public enum MeasurementAlreadyExistsCommand
     {
         KeepBoth,
         CancelDownload,
-        NewFile
+        NewFile,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        CreateNewAndApply,
+        Replace,
+        Skip,
+        SkipAndApply
     }
 
     public enum LengthUnit

@@ -32,7 +32,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
     /// <summary>
     /// Plug-in that connects to cameras, transfers images and manages camera firmware.
     /// </summary>
-    public class GeminiPlugIn : IImageLoaderPlugIn, ICameraConnection, IDisposable
+    public partial class GeminiPlugIn : IImageLoaderPlugIn, ICameraConnection, IDisposable
     {
         private MemoryStream m_zipFilestream = null;
         private bool m_firmwareUpdateFileReadyForInstallation = false;

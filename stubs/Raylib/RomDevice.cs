@@ -78,23 +78,30 @@ namespace Raylib.IO.USB.Romulus
 
         public void SDcardDownloadFile(string sdCardFileName, string hostFileName)
         {
-            File.Copy(Path.Combine(_sdCardPath, sdCardFileName), hostFileName, true);
+            File.Copy(OnCard(sdCardFileName), hostFileName, true);
         }
 
         public void SDcardDeleteFile(string fileName)
         {
-            File.Delete(Path.Combine(_sdCardPath, fileName));
+            File.Delete(OnCard(fileName));
         }
 
+        /// <summary>The card's entries; as the camera reports them, a folder carries attribute 0x40.</summary>
         public List<SDcardDirEntry> SDcardGetDirEntries(string path)
         {
-            var directory = new DirectoryInfo(Path.Combine(_sdCardPath, path.TrimStart('/', '\\')));
+            var directory = new DirectoryInfo(OnCard(path));
             return directory.EnumerateFileSystemInfos().Select(info => new SDcardDirEntry
             {
                 FileName = info.Name,
-                Attributes = (uint)info.Attributes,
+                Attributes = info is DirectoryInfo ? 0x40u : 0u,
                 Modified = info.LastWriteTime
             }).ToList();
+        }
+
+        /// <summary>The local path of a card path ('\\' or '/' separated, from the card's root).</summary>
+        private string OnCard(string cardPath)
+        {
+            return Path.Combine(_sdCardPath, cardPath.Replace('\\', '/').TrimStart('/').Replace('/', Path.DirectorySeparatorChar));
         }
 
         /// <summary>Firmware companion version: the three parts of the firmware revision.</summary>

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using Components;
 using Selmetra.Thermography.SmartView.Components;
 using ZenmeRex.ModelEntities.ThermalImaging.Plugin.Markers;
 using ThermalImaging.Plugin.ViewModels;

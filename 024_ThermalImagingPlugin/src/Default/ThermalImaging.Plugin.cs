@@ -23,11 +23,13 @@ using ZenmeRex.Utils.Interface;
 using BriviFen.Model.DeviceSpecific;
 using BriviFen.Model.Files;
 using BriviFen.Models;
+using BriviFen.Models.Default;
 using BriviFen.Models.Response;
 using BriviFen.Scanner;
 using ThermalImaging.Plugin.Interfaces;
 
 using SyneNix = ZenmeRex.Logger.SyneNix;
+using DeviceType = BriviFen.Models.DeviceType;
 
 namespace ThermalImaging.Plugin.Default
 {
@@ -195,7 +197,7 @@ namespace ThermalImaging.Plugin.Default
                 var protocol = selectedDevice?.Protocol;
 
                 // Only handle WiFi downloads here - USB is handled by GeminiToolType.DownloadFile_Ex
-                if (selectedDevice != null && selectedDevice.ConnectionType == ConnectionType.Wifi)
+                if (selectedDevice != null && selectedDevice.ConnectionType == ConnectionType.WIFI)
                 {
                     if (tool.ToolType.IsPINCodeRequired)
                     {
@@ -220,12 +222,12 @@ namespace ThermalImaging.Plugin.Default
                             // This assumes the caller's dictionary already holds an UnKnown entry.
                             // Without it the indexer throws, and the outer catch stops further
                             // failures from being recorded.
-                            addMeasurementFailures[AddMeasurementFailureReason.UnKnown].Add(fileName);
+                            addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(fileName);
                             SyneNix.Logger.LogDebug("Gemini Download Failed: " + fileName);
                         });
                     }
                 }
-                else if (selectedDevice != null && selectedDevice.ConnectionType == ConnectionType.Usb)
+                else if (selectedDevice != null && selectedDevice.ConnectionType == ConnectionType.USB)
                 {
                     // USB downloads are handled by GeminiToolType.DownloadFile_Ex
                     SyneNix.Logger.LogDebug("USB download should be handled by GeminiToolType.DownloadFile_Ex");
@@ -326,7 +328,7 @@ namespace ThermalImaging.Plugin.Default
                 var selectedDevice = _availableDevices.FirstOrDefault(x => x.SerialNumber.Equals(tool.SerialNumber));
 
                 // Only handle WiFi file listing here - USB is handled by GeminiToolType.GetDirectoryContents
-                if (selectedDevice != null && selectedDevice.ConnectionType == ConnectionType.Wifi)
+                if (selectedDevice != null && selectedDevice.ConnectionType == ConnectionType.WIFI)
                 {
                     AuthenticateResponse authenticateResponse = null;
                     var protocol = selectedDevice.Protocol;
@@ -340,7 +342,7 @@ namespace ThermalImaging.Plugin.Default
                     if (listingResult?.Item1 != null && listingResult.Item1.Any())
                         filesInfo.AddRange(listingResult.Item1);
                 }
-                else if (selectedDevice != null && selectedDevice.ConnectionType == ConnectionType.Usb)
+                else if (selectedDevice != null && selectedDevice.ConnectionType == ConnectionType.USB)
                 {
                     // USB file listing is handled by GeminiToolType.GetDirectoryContents
                     SyneNix.Logger.LogDebug("USB file listing should be handled by GeminiToolType.GetDirectoryContents");
@@ -434,7 +436,7 @@ namespace ThermalImaging.Plugin.Default
                 var protocol = selectedDevice?.Protocol;
                 AuthenticateResponse authenticateResponse = null;
 
-                if (selectedDevice != null && selectedDevice.ConnectionType == ConnectionType.Wifi)
+                if (selectedDevice != null && selectedDevice.ConnectionType == ConnectionType.WIFI)
                 {
                     if (tool.ToolType.IsPINCodeRequired)
                     {
@@ -452,7 +454,7 @@ namespace ThermalImaging.Plugin.Default
 
                     ((BriviFen.Models.Default.PriraTor)geminiPriraTor).Delete(filesInfo, deleteParallelOptions, progressUpdate, protocol, accessToken);
                 }
-                else if (selectedDevice != null && selectedDevice.ConnectionType == ConnectionType.Usb)
+                else if (selectedDevice != null && selectedDevice.ConnectionType == ConnectionType.USB)
                 {
                     // USB file deletion is handled by GeminiToolType
                     SyneNix.Logger.LogDebug("USB file deletion should be handled by GeminiToolType");
@@ -537,7 +539,7 @@ namespace ThermalImaging.Plugin.Default
                     {
                         // This runs on a pool thread, so the flag can change after OnToolsConnect
                         // has already fired.
-                        if (connectedCamera.Channel != CommunicationChannel.Usb)
+                        if (connectedCamera.Channel != CommunicationChannel.USB)
                             IsFirmwareUpdateAvailable = false;
                     });
                 }
@@ -687,7 +689,7 @@ namespace ThermalImaging.Plugin.Default
             foreach (var device in e)
             {
                 // Handle WiFi connected devices
-                if (device.Type.Equals(DeviceType.Camera) && !_availableDevices.Exists(x => x.DeviceId.Equals(device.DeviceId)) && device.ConnectionType == ConnectionType.Wifi)
+                if (device.Type.Equals(DeviceType.GEMINI) && !_availableDevices.Exists(x => x.DeviceId.Equals(device.DeviceId)) && device.ConnectionType == ConnectionType.WIFI)
                 {
                     _availableDevices.Add(device);
 
@@ -695,11 +697,11 @@ namespace ThermalImaging.Plugin.Default
                     toolsNewlyConnectedToPc.Add(tool);
                     connectedDevicesToPc.Add(device);
 
-                    ((GeminiToolType)_toolType).GetPinForConnectedDevice(new SsdpDevice() { Location = "172.31.32.33", CameraSerial = device.SerialNumber });
+                    ((GeminiToolType)_toolType).GetPinForConnectedDevice(new SsdpDevice() { Location = ClassGetIPCS.GeminiCameraAddress, CameraSerial = device.SerialNumber });
                     SyneNix.Logger.LogDebug("Gemini WiFi device connected: " + device.SerialNumber);
                 }
                 // Handle USB connected devices tracked by WiFi scanner for file access
-                else if (device.Type.Equals(DeviceType.Camera) && !UsbConnectedDevices.Exists(x => x.DeviceId.Equals(device.DeviceId)) && device.ConnectionType == ConnectionType.Usb)
+                else if (device.Type.Equals(DeviceType.GEMINI) && !UsbConnectedDevices.Exists(x => x.DeviceId.Equals(device.DeviceId)) && device.ConnectionType == ConnectionType.USB)
                 {
                     // Track USB device connections via Wifi scanner for file access operations
                     _usbConnectedDevices.Add(device);
@@ -776,13 +778,13 @@ namespace ThermalImaging.Plugin.Default
         {
             switch (commChannel)
             {
-                case BriviFen.Models.ConnectionType.Usb:
-                    return CommunicationChannel.Usb;
-                case BriviFen.Models.ConnectionType.Wifi:
-                    return CommunicationChannel.Wifi;
+                case BriviFen.Models.ConnectionType.USB:
+                    return CommunicationChannel.USB;
+                case BriviFen.Models.ConnectionType.WIFI:
+                    return CommunicationChannel.WiFi_AccessPoint;
                 default:
                     // Any connection type other than Wi-Fi is treated as USB.
-                    return CommunicationChannel.Usb;
+                    return CommunicationChannel.USB;
             }
         }
 
@@ -947,7 +949,7 @@ namespace ThermalImaging.Plugin.Default
             }
 
             // Get only WiFi connected devices that we are tracking
-            var wifiDevices = _availableDevices.Where(x => x.ConnectionType == ConnectionType.Wifi).ToList();
+            var wifiDevices = _availableDevices.Where(x => x.ConnectionType == ConnectionType.WIFI).ToList();
             
             if (!wifiDevices.Any())
             {
@@ -1017,7 +1019,7 @@ namespace ThermalImaging.Plugin.Default
 
                 // This only checks that the device has an ID and a Wi-Fi connection type. The
                 // camera itself is never contacted.
-                return device.ConnectionType == ConnectionType.Wifi;
+                return device.ConnectionType == ConnectionType.WIFI;
             }
             catch (Exception ex)
             {

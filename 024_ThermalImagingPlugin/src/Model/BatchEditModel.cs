@@ -21,7 +21,6 @@ using ZenmeRex.Services.Messages;
 using ZenmeRex.Services.Settings;
 using ZenmeRex.Utils;
 
-using SciChart.Core.Extensions;
 
 using ThermalImaging.Plugin.ViewModels;
 
@@ -364,7 +363,7 @@ namespace ThermalImaging.Plugin.Model
         {
             // The synced flag is passed on so the data layer can set the stored data status to
             // match cloud sync.
-            bool isSynced = (detail.FcCloudMeasurement == FcCloudMeasurement.Synced);
+            bool isSynced = (detail.FcCloudMeasurement == FcCloudMeasurement.Yes);
             _dataAccessLayer?.UpdateMeasurementDetailPreviewByIdAndDataStatus(measurementDetailId, bytes, isSynced, detail.ModifiedDate, thermalImagePreviewDetails);
         }
 

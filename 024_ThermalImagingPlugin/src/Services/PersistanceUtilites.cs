@@ -1,9 +1,5 @@
-using ZenmeRex.Base.Desktop.Language;
 using ZenmeRex.Logger;
-using ZenmeRex.ModelEntities.ReportGeneration.Measurements;
 using ZenmeRex.ModelEntities.ReportGeneration.Template.Default;
-using ZenmeRex.ModelEntities.Reports;
-using ZenmeRex.ModelEntities.Util;
 using System;
 using System.Windows;
 using System.Windows.Media;

@@ -1,13 +1,10 @@
 using Catel.IoC;
 using Catel.Services;
-using Selmetra.Thermography.IRAccess.ZenmeRex;
 using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models;
 using ZenmeRex.OpenAccessWrapper.Interface;
-using ZenmeRex.Services.Logging;
 using ZenmeRex.Services.ProcessExecutor;
-using ZenmeRex.Services.Reporting.Default;
 using ZenmeRex.Services.Settings;
 using ZenmeRex.Services.Tools;
 using ZenmeRex.Services.Tools.Default;

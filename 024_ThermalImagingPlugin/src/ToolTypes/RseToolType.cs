@@ -88,7 +88,7 @@ namespace ThermalImaging.Plugin.ToolTypes
             {
                 var serial = device.CameraSerial.Split('-');
                 name = serial[0];
-                tool = new Tool(this, name, device.CameraSerial, CommunicationChannel.WiFi, device, name, device.GEVCamera?.Device?.DiscoveryInfo.DeviceVersion);
+                tool = new Tool(this, name, device.CameraSerial, CommunicationChannel.WiFi_AccessPoint, device, name, device.GEVCamera?.Device?.DiscoveryInfo.DeviceVersion);
                 _connectedTools.Add(tool);
                 RaiseOnToolsConnect(new List<ITool>() { tool });
             }

@@ -78,7 +78,7 @@ namespace ThermalImaging.Plugin.ViewModels
                 _audioAnnotationModel = new AudioAnnotation(_audioContainer.AudioAnnotationContainer);
                 SetVisibilityAndAudioLength();
                 IsAudioAnnotaionSupported = isiImage.OANemesisImageWrapper.AreAudioAnnotationsSupported;
-                AudioStatus = _audioAnnotationModel.GetAudioDurationAndPosInfo();
+                AudioStatus = _audioAnnotationModel.GetAudioDurationAndPosInfo(false);
             }
         }
 
@@ -96,7 +96,7 @@ namespace ThermalImaging.Plugin.ViewModels
                 // the wrapper reports.
                 if(isiImage.ImageInfoWrapper.Model=="PTi120" )
                     IsAudioAnnotaionSupported = true;
-                AudioStatus = _audioAnnotationModel.GetAudioDurationAndPosInfo();
+                AudioStatus = _audioAnnotationModel.GetAudioDurationAndPosInfo(false);
             }
         }
 
@@ -183,7 +183,7 @@ namespace ThermalImaging.Plugin.ViewModels
                 // A fallback length of 100 keeps the slider range positive when there is no usable
                 // audio.
                 AudioLength = AudioLength > 0 ? AudioLength : 100;
-                AudioStatus = _audioAnnotationModel.GetAudioDurationAndPosInfo();
+                AudioStatus = _audioAnnotationModel.GetAudioDurationAndPosInfo(false);
             }
         }
 
@@ -220,7 +220,7 @@ namespace ThermalImaging.Plugin.ViewModels
                 }
                 // This refresh also runs when the dialog is cancelled.
                 SetVisibilityAndAudioLength();
-                AudioStatus = _audioAnnotationModel.GetAudioDurationAndPosInfo();
+                AudioStatus = _audioAnnotationModel.GetAudioDurationAndPosInfo(false);
             }
             catch (Exception ex)
             {
@@ -237,13 +237,13 @@ namespace ThermalImaging.Plugin.ViewModels
                 {
                     // The PlaybackPosition setter marks the state Stopped once the end is reached.
                     // Here Play at the end sets the state to Paused before PlayPause is called.
-                    if (_audioAnnotationModel.InternalControlState == AudioAnnotation.InternalState.Stopped && PlaybackPosition == AudioLength)
-                        _audioAnnotationModel.InternalControlState = AudioAnnotation.InternalState.Paused;
+                    if (_audioAnnotationModel.InternalControlState == AudioAnnotation.InternalState.Initialized && PlaybackPosition == AudioLength)
+                        _audioAnnotationModel.InternalControlState = AudioAnnotation.InternalState.AudioPlaybackPaused;
                     _audioAnnotationModel.PlayPause();
                     // IsAnnotationPlaying follows whatever state PlayPause leaves behind.
-                    if (_audioAnnotationModel.InternalControlState == AudioAnnotation.InternalState.Paused || _audioAnnotationModel.InternalControlState == AudioAnnotation.InternalState.Stopped)
+                    if (_audioAnnotationModel.InternalControlState == AudioAnnotation.InternalState.AudioPlaybackPaused || _audioAnnotationModel.InternalControlState == AudioAnnotation.InternalState.Initialized)
                         IsAnnotationPlaying = false;
-                    else if (_audioAnnotationModel.InternalControlState == AudioAnnotation.InternalState.Playing)
+                    else if (_audioAnnotationModel.InternalControlState == AudioAnnotation.InternalState.AudioPlayback)
                         IsAnnotationPlaying = true;
                 }
             }
@@ -335,7 +335,7 @@ namespace ThermalImaging.Plugin.ViewModels
                     // Stopped and the play flag is cleared.
                     if (_audioAnnotationModel.PlaybackPosition == AudioLength)
                     {
-                        _audioAnnotationModel.InternalControlState = AudioAnnotation.InternalState.Stopped;
+                        _audioAnnotationModel.InternalControlState = AudioAnnotation.InternalState.Initialized;
                         IsAnnotationPlaying = false;
                     }
                     // The status is refreshed on every position change, including progress events

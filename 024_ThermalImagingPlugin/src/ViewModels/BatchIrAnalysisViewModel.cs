@@ -32,7 +32,6 @@ using ThermalImaging.Plugin.Model;
 
 using RestSharp.Authenticators;
 
-using Color = Selmetra.Thermography.IRAccess.Color;
 using System.Windows.Controls;
 using System.Windows.Media;
 
@@ -98,7 +97,7 @@ namespace ThermalImaging.Plugin.ViewModels
             {
                 loader = new SecureLoader(System.IO.Path.GetDirectoryName(BatchSelectedImageSource.MeasurementDetail.MeasFilePath));
 
-                var dictionary = loader.SecureDeserialize(BatchSelectedImageSource.MeasurementDetail.MeasFilePath);
+                var dictionary = loader.SecureDeserialize(BatchSelectedImageSource.MeasurementDetail.MeasFilePath, null, false);
 
                 return (dictionary != null && DictionaryBufferHelpers.SuperResDatasetForSingleFrameExists_Gemini(-1, dictionary));
             }
@@ -869,12 +868,12 @@ namespace ThermalImaging.Plugin.ViewModels
             BatchSaveresult result;
             if (_modelInstance.isOutOfmemoryExcpetion)
             {
-                result = BatchSaveresult.Fail;
+                result = BatchSaveresult.Other;
                 _modelInstance.isOutOfmemoryExcpetion = false;
             }
             else if (e.Error != null)
             {
-                result = BatchSaveresult.Fail;
+                result = BatchSaveresult.Other;
             }
             else
                 result = BatchSaveresult.Success;
@@ -890,7 +889,7 @@ namespace ThermalImaging.Plugin.ViewModels
                 var properties = GetLogTrack();
 
 
-                _analyticsService.LogAsync(ZenmeRex.ModelEntities.LogTypes.Operation, properties);
+                _analyticsService.LogAsync(ZenmeRex.ModelEntities.LogTypes.BATCH_EDIT, properties);
             }
             catch (Exception ex)
             {
@@ -1014,7 +1013,7 @@ namespace ThermalImaging.Plugin.ViewModels
         {
             _modelInstance = new BatchEditModel(validMeasurementDetails, selectedItems);
             NumberOfMeasurementsSelected = selectedItems.Count.ToString() + " " + LanguageLookup.GetString("BATCHEDIT_SELECTED_MEASUREMENT");
-            IList<IMeasurementDetail> Items = _modelInstance.GetValidMeasurementFromAllIDs(InitialCount);
+            IList<IMeasurementDetail> Items = _modelInstance.GetValidMeasurementFromAllIDs(InitialCount, 0, BatchEditModel.ReadDirection.Forward);
             _messageService = this.GetServiceLocator().ResolveType<IApplicationMessageService>();
 
             IrImageSourceModels = new ObservableCollection<IrImageSourceViewModel>();
@@ -1414,7 +1413,7 @@ namespace ThermalImaging.Plugin.ViewModels
         {
             if (IsEnableSave)
             {
-                var result = _messageService.ShowContinueCancelMessage(SaveCancelMessageButton.DiscardCancel);
+                var result = _messageService.ShowContinueCancelMessage(SaveCancelMessageButton.SaveCancel);
                 if (result != MessageResult.Yes)
                 {
                     args.Cancel=true;

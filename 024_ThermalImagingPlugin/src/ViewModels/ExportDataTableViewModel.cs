@@ -23,7 +23,7 @@ namespace ThermalImaging.Plugin.ViewModels
         /// </summary>
         Dictionary<DataFormatEnum, string> dataFormatKeys = new Dictionary<DataFormatEnum, string>
         {
-            { DataFormatEnum.Csv, "Comma Separated (*csv)"},
+            { DataFormatEnum.CSV, "Comma Separated (*csv)"},
         };
 
         private ObservableCollection<string> _dataFormatComboItems;
@@ -126,10 +126,10 @@ namespace ThermalImaging.Plugin.ViewModels
 
             // Two outcomes count as success; only the no-file case shows an Ok button, the created
             // case shows Continue along with the destination folder.
-            if (result == ExportDataTableResult.NoFileAvailableOK || result == ExportDataTableResult.FileСreatedOK)
+            if (result == ExportDataTableResult.Other || result == ExportDataTableResult.Success)
             {
                 await CloseViewModel(true);
-                _messageService.ShowContinueCancelMessage(result == ExportDataTableResult.NoFileAvailableOK ? SaveCancelMessageButton.Ok : SaveCancelMessageButton.Continue, _destinationPath);
+                _messageService.ShowContinueCancelMessage(result == ExportDataTableResult.Other ? SaveCancelMessageButton.OkOpenFolderFailure : SaveCancelMessageButton.ContinueOpenFolderSucess, _destinationPath);
             }
 
             // Each failure result maps to one localized message; a result matching none of these
@@ -138,17 +138,17 @@ namespace ThermalImaging.Plugin.ViewModels
             {
                 await _messageService.Show(LanguageLookup.GetString("PATH_EMPTY"), string.Empty);
             }
-            if (result == ExportDataTableResult.PathInvalid)
+            if (result == ExportDataTableResult.PathInvalidExcpetion)
             {
                 await _messageService.Show(LanguageLookup.GetString("PATH_INVALAID"), string.Empty);
             }
 
-            if (result == ExportDataTableResult.AccessDenied)
+            if (result == ExportDataTableResult.UnAuthorizedExcpetion)
             {
                 await _messageService.Show(LanguageLookup.GetString("ACCESS_DENIED"), string.Empty);
             }
 
-            if (result == ExportDataTableResult.ExporPathTooLong)
+            if (result == ExportDataTableResult.PathTooLongException)
             {
                 await _messageService.Show(LanguageLookup.GetString("PATH_TOO_LONG"), string.Empty);
 

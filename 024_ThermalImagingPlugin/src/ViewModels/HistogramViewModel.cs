@@ -27,6 +27,7 @@ using ThermalImaging.Plugin.Views;
 using ThermalImaging.Plugin.ViewModels.Interface;
 using ZenmeRex.ModelEntities.ThermalImaging.Plugin;
 using Size = System.Drawing.Size;
+using IHistogram = ZenmeRex.ModelEntities.ThermalImaging.Plugin.IHistogram;
 
 namespace ThermalImaging.Plugin.ViewModels
 {
@@ -196,11 +197,11 @@ namespace ThermalImaging.Plugin.ViewModels
                 // The command parameters differ from the display constants: "XProfile" and
                 // "YProfile" have no space. Any unmatched name leaves the graph type unchanged.
                 case "XProfile":
-                    SelectedGraphType = GraphType.X_Axis;
+                    SelectedGraphType = GraphType.XProfile;
                     break;
 
                 case "YProfile":
-                    SelectedGraphType = GraphType.Y_Axis;
+                    SelectedGraphType = GraphType.YProfile;
                     break;
             }
         }
@@ -450,11 +451,11 @@ namespace ThermalImaging.Plugin.ViewModels
                         ChartTitle = LINE;
                         GenerateGraphAndData();
                         break;
-                    case GraphType.X_Axis:
+                    case GraphType.XProfile:
                         ChartTitle = X_PROFILE;
                         GenerateGraphAndData();
                         break;
-                    case GraphType.Y_Axis:
+                    case GraphType.YProfile:
                         ChartTitle = Y_PROFILE;
                         GenerateGraphAndData();
                         break;
@@ -654,11 +655,11 @@ namespace ThermalImaging.Plugin.ViewModels
             TemperatureUnits = TemperatureUnit.CELSIUS;
             switch (_settingsManager.SpecifiedTemparatureUnit)
             {
-                case TemparatureUnit.Cel:
+                case TemparatureUnit.Celsius:
                     TemperatureUnits = TemperatureUnit.CELSIUS;
                     _unit = TEMP_UNIT.CELSIUS;
                     break;
-                case TemparatureUnit.Fah:
+                case TemparatureUnit.Fahrenheit:
                     TemperatureUnits = TemperatureUnit.FAHRENHEIT;
                     _unit = TEMP_UNIT.FAHRENHEIT;
                     break;
@@ -914,14 +915,14 @@ namespace ThermalImaging.Plugin.ViewModels
             {
                 pointList = temp.OrderBy(point => point.X).ToList();
             }
-            else if (ordinalAxisChoice == GraphType.X_Axis)
+            else if (ordinalAxisChoice == GraphType.XProfile)
             {
                 // After ordering by X, XCompare is applied through Distinct, which keeps the first
                 // point for each equal key. A profile therefore has at most one value per column,
                 // and a vertical line segment collapses to a single point.
                 pointList = temp.OrderBy(point => point.X).Distinct(new XCompare()).ToList();
             }
-            else if (ordinalAxisChoice == GraphType.Y_Axis)
+            else if (ordinalAxisChoice == GraphType.YProfile)
             {
                 // This is the same as the X profile but keyed by Y, so the profile holds one value
                 // per row of pixels.
@@ -1092,7 +1093,7 @@ namespace ThermalImaging.Plugin.ViewModels
             // X and Y profiles key each value by pixel coordinate. A line graph keys it by the
             // point's position in the sorted list, so two markers share row 0, 1, 2, and so on,
             // regardless of where they lie on the image.
-            return (graphType == GraphType.X_Axis) ? t.X : (graphType == GraphType.Y_Axis) ? t.Y : i;
+            return (graphType == GraphType.XProfile) ? t.X : (graphType == GraphType.YProfile) ? t.Y : i;
         }
         #endregion
     }

@@ -8,10 +8,8 @@ using ZenmeRex.DAL.Factory;
 using ZenmeRex.DAL.Interface;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Analytics.Default;
-using ZenmeRex.ModelEntities.Assets.Default;
 using ZenmeRex.ModelEntities.FileManagement.Default;
 using ZenmeRex.ModelEntities.FileManagement.Interface;
-using ZenmeRex.ModelEntities.LogException.Default;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.ModelEntities.Measurements.Default;
 using ZenmeRex.ModelEntities.Membership;
@@ -19,7 +17,6 @@ using ZenmeRex.ModelEntities.ReportGeneration.Default;
 using ZenmeRex.ModelEntities.ThermalImaging.Plugin;
 using ZenmeRex.ModelEntities.ThermalImaging.Plugin.Interface;
 using ZenmeRex.ModelEntities.ThermalImaging.Plugin.Markers;
-using ZenmeRex.ModelEntities.ThermalImaging.Plugin.Model;
 using ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models;
 using ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models.Interface;
 using ZenmeRex.OpenAccessWrapper.IsiImageWrapper.Interface;
@@ -71,6 +68,7 @@ using Color = System.Windows.Media.Color;
 using Point = System.Windows.Point;
 using Marker = Selmetra.Thermography.SmartView.Components.Marker;
 using MarkerModel = ZenmeRex.ModelEntities.ThermalImaging.Plugin.Markers.Marker;
+using MeasurementCategory = ZenmeRex.ModelEntities.MeasurementCategory;
 
 namespace ThermalImaging.Plugin.ViewModels
 {
@@ -201,7 +199,7 @@ namespace ThermalImaging.Plugin.ViewModels
             _measurementDetail = measurementDetail;
             _canEmailMeasurements = _toolManager.HasEmailCapability(measurementType);
             _onEmailMeasurementExecute = onEmailMeasurementExecute;
-            _tempImageUnit = tempUnit;
+            _tempImageUnit = tempUnit.ToTemperatureUnit();
             if (ImageInfo != null)
             {
                 CalRange = ImageInfo.GetFormattedCalRange(_tempImageUnit);
@@ -325,11 +323,11 @@ namespace ThermalImaging.Plugin.ViewModels
             var databaseAccessFactory = this.GetServiceLocator()
                 .ResolveType<IDatabaseAccessFactory>();
             _dataAccessLayer = databaseAccessFactory.GetDataAccessLayer<IDataAccessLayer>();
-            _softwareUpdateManager = (ISoftwareUpdateManager) GetServiceLocator()
+            _softwareUpdateManager = (ISoftwareUpdateManager) this.GetServiceLocator()
                 .ResolveType(typeof(ISoftwareUpdateManager));
-            _membershipService = (IMembershipService) GetServiceLocator().ResolveType(typeof(IMembershipService));
-            _analyticsService = (IMixPanelAnalytics) GetServiceLocator().ResolveType(typeof(IMixPanelAnalytics));
-            _authenticationProvider = (IApplicationAuthenticationProvider) GetServiceLocator()
+            _membershipService = (IMembershipService) this.GetServiceLocator().ResolveType(typeof(IMembershipService));
+            _analyticsService = (IMixPanelAnalytics) this.GetServiceLocator().ResolveType(typeof(IMixPanelAnalytics));
+            _authenticationProvider = (IApplicationAuthenticationProvider) this.GetServiceLocator()
                 .ResolveType(typeof(IApplicationAuthenticationProvider));
             LastSaved = _measurementDetail.ModifiedDate;
             // For Fahrenheit and Kelvin images, the default ambient bounds are passed through
@@ -371,11 +369,11 @@ namespace ThermalImaging.Plugin.ViewModels
             AssetVisibility = GetAssetVisibility(measurementBaseData.MeasurementFileName, measurementBaseData.FcCloudMeasurement);
 
             // Open window to the requested tab
-            if (editWindowTabSelection == EditWindowTabSelection.IRAnalysisWindowThermalAnnotationsTab)
+            if (editWindowTabSelection == EditWindowTabSelection.Notes)
             {
                 IsNotesMainTabSelected = true;
             }
-            else if (editWindowTabSelection == EditWindowTabSelection.IRAnalysisWindowPhotoNotesTab)
+            else if (editWindowTabSelection == EditWindowTabSelection.PhotoNotes)
             {
                 OpenPhotoNotesMethod();
                 IsNotesMainTabSelected = true;
@@ -1734,7 +1732,7 @@ namespace ThermalImaging.Plugin.ViewModels
         bool GetAssetVisibility(string measurementFileName, FcCloudMeasurement fcCloudMeasurement)
         {
             var category = _measurementService.GetMeasurementCategory(measurementFileName);
-            return category == MeasurementCategory.InfraredCamera && fcCloudMeasurement == FcCloudMeasurement.Yes;
+            return category == MeasurementCategory.ThermalImage && fcCloudMeasurement == FcCloudMeasurement.Yes;
         }
 
         #region Markers
@@ -2482,7 +2480,7 @@ namespace ThermalImaging.Plugin.ViewModels
             {
                 if (textNote.DataStatus == LocalDataStatus.Modified)
                 {
-                    textNote.DataStatus = LocalDataStatus.Synced;
+                    textNote.DataStatus = LocalDataStatus.Clean;
                 }
             }
         }
@@ -2653,9 +2651,9 @@ namespace ThermalImaging.Plugin.ViewModels
         private void EBTImageUpdates()
         {
             var emissivityImage = Image as IEmissivity;
-            if (emissivityImage.Emissivity.Value != (decimal)Emissivity)
+            if (emissivityImage.Emissivity != Emissivity)
             {
-                emissivityImage.Emissivity.Value = (decimal)Emissivity;
+                emissivityImage.Emissivity = Emissivity;
             }
 
             if (_tempImageUnit == TemperatureUnit.Celsius)
@@ -2673,9 +2671,9 @@ namespace ThermalImaging.Plugin.ViewModels
 
             // Transmission is edited as a percentage and stored as a fraction. For example, 85
             // becomes 0.85.
-            if (emissivityImage.Transmission.Value != (decimal)Transmission / 100m)
+            if (emissivityImage.Transmission != Transmission / 100)
             {
-                emissivityImage.Transmission.Value = (decimal)Transmission / 100m;
+                emissivityImage.Transmission = Transmission / 100;
             }
         }
 
@@ -2692,7 +2690,7 @@ namespace ThermalImaging.Plugin.ViewModels
         private void FillSkipTableForIS3(string localPath)
         {
             // The skip table applies only to infrared video files.
-            if (_measurementService.GetMeasurementCategory(localPath) != MeasurementCategory.InfraredVideo)
+            if (_measurementService.GetMeasurementCategory(localPath) != MeasurementCategory.Video)
                 return;
 
             var fileName = System.IO.Path.GetFileNameWithoutExtension(localPath);
@@ -2703,11 +2701,11 @@ namespace ThermalImaging.Plugin.ViewModels
             var tempPath = System.IO.Path.Combine(directory, fileName + TEMP_EXT);
             var skipTable = new List<IFswSkipTable>
             {
-                new FswSkipTable { FilePath = localPath, SyncFilesListType = SyncFilesListType.Created },
-                new FswSkipTable { FilePath = localPath, SyncFilesListType = SyncFilesListType.Changed },
-                new FswSkipTable { FilePath = savePath, SyncFilesListType = SyncFilesListType.Created },
-                new FswSkipTable { FilePath = savePath, SyncFilesListType = SyncFilesListType.Changed },
-                new FswSkipTable { FilePath = tempPath, SyncFilesListType = SyncFilesListType.Changed }
+                new FswSkipTable { FilePath = localPath, SyncFilesListType = SyncFilesListType.AddQueue },
+                new FswSkipTable { FilePath = localPath, SyncFilesListType = SyncFilesListType.AddQueue },
+                new FswSkipTable { FilePath = savePath, SyncFilesListType = SyncFilesListType.AddQueue },
+                new FswSkipTable { FilePath = savePath, SyncFilesListType = SyncFilesListType.AddQueue },
+                new FswSkipTable { FilePath = tempPath, SyncFilesListType = SyncFilesListType.AddQueue }
             };
             _measurementService.InsertIntoFswSkipTable(skipTable);
         }
@@ -2883,7 +2881,7 @@ namespace ThermalImaging.Plugin.ViewModels
             {
                 var radiometricMarker = (MarkerRadiometric)currentMarker;
                 radiometricMarker.BackgroundTemp.SetAs(_tempImageUnit, SelectedMarker.Marker.BackgroundTemperature);
-                radiometricMarker.Emissivity.Value = (decimal)SelectedMarker.Marker.Emissivity;
+                radiometricMarker.Emissivity = SelectedMarker.Marker.Emissivity;
             }
         }
 
@@ -3609,7 +3607,7 @@ namespace ThermalImaging.Plugin.ViewModels
             try
             {
                 var logTrack = GetLogTrack();
-                _analyticsService.LogAsync(LogTypes.EditMeasurement, logTrack);
+                _analyticsService.LogAsync(LogTypes.EDIT_MEASUREMENTS, logTrack);
             }
             catch (Exception ex)
             {

@@ -15,7 +15,6 @@ using Selmetra.Thermography.IRAccess;
 using Selmetra.Thermography.IRAccess.OAImageImplementation;
 using Selmetra.Thermography.IRAccess.ProtocolBuffers;
 using Selmetra.Thermography.SmartView.Components;
-using Selmetra.Thermography.SmartView.Components.ThermalImaging;
 using ZenmeRex.ModelEntities.ThermalImaging.Plugin.Markers;
 using ZenmeRex.Utils;
 using Catel;

@@ -2,7 +2,6 @@ using System.Data;
 using System.Windows;
 using System.Windows.Input;
 using Catel.MVVM;
-using Catel.Windows;
 using ZenmeRex.Services.ExportMeasurement.Default;
 using ZenmeRex.Services.ExportMeasurement;
 using ZenmeRexCross = ZenmeRex.Utils;

@@ -15,6 +15,7 @@ using ZenmeRex.Services.FeatureToggle;
 using ZenmeRex.Utils;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
+using Marker = ZenmeRex.ModelEntities.ThermalImaging.Plugin.Markers.Marker;
 
 namespace ThermalImaging.Plugin.ViewModels
 {

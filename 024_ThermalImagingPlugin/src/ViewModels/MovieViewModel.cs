@@ -16,6 +16,7 @@ using System.Windows.Data;
 using System.Windows.Input;
 using ThermalImaging.Plugin.Controls;
 using ThermalImaging.Plugin.ViewModels.Interface;
+using Marker = ZenmeRex.ModelEntities.ThermalImaging.Plugin.Markers.Marker;
 
 namespace ThermalImaging.Plugin.ViewModels
 {
@@ -485,7 +486,7 @@ namespace ThermalImaging.Plugin.ViewModels
                             {
                                 marker.TempUnit = Selmetra.Thermography.IRAccess.ProtocolBuffers.TEMP_UNIT.TU_CELSIUS;
                             }
-                            if (_settingsManager.SpecifiedTemparatureUnit == TemparatureUnit.Default)
+                            if (_settingsManager.SpecifiedTemparatureUnit == TemparatureUnit.Kelvin)
                             {
                                 marker.TempUnit = Selmetra.Thermography.IRAccess.ProtocolBuffers.TEMP_UNIT.TU_DEFAULT;
                             }

@@ -8,7 +8,7 @@ using ZenmeRex.ModelEntities.Analytics.Default;
 using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.ModelEntities.Measurements.Default;
-using ZenmeRex.Logger.SyneNix;
+using ZenmeRex.Logger;
 using ZenmeRex.Services.Analytics;
 using ZenmeRex.Services.Factory.Interface;
 using ZenmeRex.Services.Measurements;
@@ -19,6 +19,8 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
+using MeasurementCategory = ZenmeRex.ModelEntities.MeasurementCategory;
+using ObjectStatus = ZenmeRex.ModelEntities.ObjectStatus;
 using ZenmeRex.Services.AcousticMeasurements.Interface;
 using ZenmeRex.Utils.Interface;
 
@@ -181,7 +183,7 @@ namespace ThermalImaging.Plugin.ViewModels
             _acousticMeasurementService = this.GetServiceLocator().ResolveType<IFcServicesFactory>().GetFcService<IAcousticMeasurementService>();
             _measurementDetailId = measurementDetailId;
             _measurementGroupId = measurementGroupId;
-            if (measurementCategory == MeasurementCategory.Acoustic)
+            if (measurementCategory == MeasurementCategory.AcousticMeasurement)
             {
                 MeasurementCategory = measurementCategory;
                 GetDisplayAcousticTextNotes(measurementDetailId);
@@ -195,14 +197,14 @@ namespace ThermalImaging.Plugin.ViewModels
         /// <param name="measurementDetailId">The measurement detail identifier.</param>
         /// <param name="measurementType">The measurement type.</param>
         public NoteViewModel(string measurementGroupId, string measurementDetailId,
-            MeasurementTypeVariants measurementType = MeasurementTypeVariants.Imager) : this()
+            MeasurementTypeVariants measurementType = MeasurementTypeVariants.Thermal) : this()
         {
             _measurementGroupId = measurementGroupId;
             _measurementType = measurementType;
             _measurementDetailId = measurementDetailId;
             // ThermalImaging makes create, update and lookup go through the measurement service
             // with _measurementType.
-            MeasurementCategory = MeasurementCategory.ThermalImaging;
+            MeasurementCategory = MeasurementCategory.ThermalImage;
 
             GetDisplayTextNotesByGroup();
         }
@@ -413,9 +415,9 @@ namespace ThermalImaging.Plugin.ViewModels
             {
                 // A note that was added and then deleted before saving exists only locally, so it
                 // is dropped instead of being sent to the store as a deletion.
-                NotesListToSave.RemoveAll(x => x.DataStatus == LocalDataStatus.New && x.ObjectStatus == ObjectStatus.DELETED);
+                NotesListToSave.RemoveAll(x => x.DataStatus == LocalDataStatus.New && x.ObjectStatus == ObjectStatus.Deleted);
                 _measurementService.AddOrUpdateTextNotesForMeasurementGroup(NotesListToSave, _measurementDetailId,
-                    _measurementGroupId, MeasurementTypeVariants.Normal);
+                    _measurementGroupId, MeasurementTypeVariants.Thermal);
             }
         }
 
@@ -455,8 +457,8 @@ namespace ThermalImaging.Plugin.ViewModels
                     CreatedBy = _authProvider.CurrentUser.UserId,
                     CreatedDate = dateTimeNow.ToUniversalTime(),
                     ModifiedDate = dateTimeNow.ToUniversalTime(),
-                    ObjectStatus = ObjectStatus.UPDATED,
-                    ObjectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.UPDATED),
+                    ObjectStatus = ObjectStatus.Active,
+                    ObjectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Active),
                     ObjectId = _measurementGroupId,
                     DataStatus = LocalDataStatus.New,
                     MeasurementDetailId = _measurementDetailId
@@ -500,7 +502,7 @@ namespace ThermalImaging.Plugin.ViewModels
                 MeasurementCategory == MeasurementCategory.VibrationMeter)
             {
                 _measurementService.CreateTextNoteAndUpdateMeasurementGroup(textNote, _measurementDetailId,
-                    MeasurementTypeVariants.Normal);
+                    MeasurementTypeVariants.Thermal);
                 var filePath =
                     _measurementService.RetriveMeasurementFilePathByMeasurementDetailId(_measurementDetailId);
                 IFileUtilInstance fileUtilInstance = FileUtilInstance.Instance;
@@ -508,10 +510,10 @@ namespace ThermalImaging.Plugin.ViewModels
                 // is UTC here, so the file reflects the note change.
                 fileUtilInstance.SetLastWriteTime(filePath, textNote.ModifiedDate);
             }
-            else if (MeasurementCategory == MeasurementCategory.ThermalImaging)
+            else if (MeasurementCategory == MeasurementCategory.ThermalImage)
                 _measurementService.CreateTextNoteAndUpdateMeasurementGroup(textNote, _measurementDetailId,
                     _measurementType);
-            else if (MeasurementCategory == MeasurementCategory.Acoustic)
+            else if (MeasurementCategory == MeasurementCategory.AcousticMeasurement)
             {
                 _acousticMeasurementService.CreateTextNoteAndUpdateMeasurementGroup(textNote);
             }
@@ -585,7 +587,7 @@ namespace ThermalImaging.Plugin.ViewModels
                     ITextNote textNote;
                     // Acoustic updates build a fresh note object holding only the id; the acoustic
                     // branch of the update fills in the group and detail ids.
-                    if (MeasurementCategory != MeasurementCategory.Acoustic)
+                    if (MeasurementCategory != MeasurementCategory.AcousticMeasurement)
                         textNote = GetTextNoteById(textNoteData.TextNoteId);
                     else
                     {
@@ -594,7 +596,7 @@ namespace ThermalImaging.Plugin.ViewModels
                     textNote.Note = textNoteData.Note;
                     textNote.DataStatus = LocalDataStatus.Modified;
                     textNote.ModifiedDate = DateTime.UtcNow;
-                    textNote.ObjectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.UPDATED);
+                    textNote.ObjectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Active);
 
                     UpdateTextNoteAndUpdateMeasurementGroup(textNote, true);
 
@@ -627,15 +629,15 @@ namespace ThermalImaging.Plugin.ViewModels
                 MeasurementCategory == MeasurementCategory.VibrationMeter)
             {
                 _measurementService.UpdateTextNoteAndUpdateMeasurementGroup(textNote, _measurementDetailId,
-                    MeasurementTypeVariants.Normal);
+                    MeasurementTypeVariants.Thermal);
                 var filePath = _measurementService.RetriveMeasurementFilePathByMeasurementDetailId(_measurementDetailId);
                 IFileUtilInstance fileUtilInstance = FileUtilInstance.Instance;
                 fileUtilInstance.SetLastWriteTime(filePath, textNote.ModifiedDate);
             }
-            else if (MeasurementCategory == MeasurementCategory.ThermalImaging)
+            else if (MeasurementCategory == MeasurementCategory.ThermalImage)
                 _measurementService.UpdateTextNoteAndUpdateMeasurementGroup(textNote, _measurementDetailId,
                     _measurementType);
-            else if (MeasurementCategory == MeasurementCategory.Acoustic)
+            else if (MeasurementCategory == MeasurementCategory.AcousticMeasurement)
             {
                 // The acoustic service receives only the note, so the group and detail ids must be
                 // set on it here.
@@ -652,7 +654,7 @@ namespace ThermalImaging.Plugin.ViewModels
         {
             if (MeasurementCategory == MeasurementCategory.AllPurposeMeter ||
                 MeasurementCategory == MeasurementCategory.VibrationMeter ||
-                MeasurementCategory == MeasurementCategory.ThermalImaging)
+                MeasurementCategory == MeasurementCategory.ThermalImage)
                 return _measurementService.GetTextNoteById(textNoteId);
 
             // For queued categories the note is looked up in NotesListToSave, so edits and deletes
@@ -661,7 +663,7 @@ namespace ThermalImaging.Plugin.ViewModels
                 return NotesListToSave.FirstOrDefault(x => x.TextNoteId.Equals(textNoteId));
 
             // Any category not matched above returns null.
-            return MeasurementCategory == MeasurementCategory.Acoustic ? _acousticMeasurementService.GetAcousticTextNoteById(textNoteId) : null;
+            return MeasurementCategory == MeasurementCategory.AcousticMeasurement ? _acousticMeasurementService.GetAcousticTextNoteById(textNoteId) : null;
         }
 
         /// <summary>
@@ -711,8 +713,8 @@ namespace ThermalImaging.Plugin.ViewModels
                 textNote.ModifiedDate = DateTime.Now.ToUniversalTime();
                 // The note is marked DELETED rather than removed, so the store receives the
                 // deletion as a status change.
-                textNote.ObjectStatus = ObjectStatus.DELETED;
-                textNote.ObjectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.DELETED);
+                textNote.ObjectStatus = ObjectStatus.Deleted;
+                textNote.ObjectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Deleted);
                 textNote.DataStatus = LocalDataStatus.Modified;
                 // Passing false reports the deletion to analytics as not an added note.
                 UpdateTextNoteAndUpdateMeasurementGroup(textNote, false);
@@ -796,7 +798,7 @@ namespace ThermalImaging.Plugin.ViewModels
             try
             {
                 LogTrack logTrack = GetLogTrack(isNoteAdded);
-                _analyticsService.LogAsync(LogTypes.MixPanel, logTrack);
+                _analyticsService.LogAsync(LogTypes.EDIT_MEASUREMENTS, logTrack);
             }
             catch (Exception ex)
             {

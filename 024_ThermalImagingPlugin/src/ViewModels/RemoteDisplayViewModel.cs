@@ -1,8 +1,6 @@
 using Catel.Collections;
 using Catel.IoC;
-using Catel.Messaging;
 using Catel.Services;
-using Catel.Threading;
 using ZenmeRex.Base.Default;
 using ZenmeRex.Language;
 using ZenmeRex.Logger;
@@ -18,6 +16,7 @@ using ZenmeRex.Services.SoftwareUpdate;
 using ZenmeRex.Services.Tools;
 using ZenmeRex.Services.Utils;
 using ZenmeRex.UserControls;
+using ZenmeRex.Desktop.Services;
 using ZenmeRex.Utils;
 using BriviFen.Models;
 using System;
@@ -377,7 +376,7 @@ namespace ThermalImaging.Plugin.ViewModels
         private void SaveCommandMethod()
         {
             // The save only goes ahead when the user answers Yes.
-            var result = _messageService.ShowContinueCancelMessage(SaveCancelMessageButton.Save);
+            var result = _messageService.ShowContinueCancelMessage(SaveCancelMessageButton.SaveCancel);
 
             if (result != MessageResult.Yes)
                 return;
@@ -391,7 +390,7 @@ namespace ThermalImaging.Plugin.ViewModels
                 IsPlayVisible = true;
 
                 PersistanceUtilites.GetSavePath(LanguageLookup.GetString("FILESPEC_DESCRIPTION_JPG_BMP"),
-                                                                                                        "bmp", _toolType.Name, "",
+                                                                                                        "bmp", "",
                                                         t => { Save(t); });
 
                 _toolType.Play();
@@ -464,7 +463,7 @@ namespace ThermalImaging.Plugin.ViewModels
         {
             // The trigger uses the same Save confirmation as the save command, and nothing is sent
             // to the camera unless the user answers Yes.
-            var result = _messageService.ShowContinueCancelMessage(SaveCancelMessageButton.Save);
+            var result = _messageService.ShowContinueCancelMessage(SaveCancelMessageButton.SaveCancel);
 
             if (result != MessageResult.Yes)
                 return;
@@ -732,7 +731,7 @@ namespace ThermalImaging.Plugin.ViewModels
             try
             {
                 var logTrack = GetLogTrack(isRemote);
-                _analyticsService.LogAsync(LogTypes.custom, logTrack);
+                _analyticsService.LogAsync(LogTypes.REMOTE_DISPLAY, logTrack);
             }
             catch (Exception ex)
             {

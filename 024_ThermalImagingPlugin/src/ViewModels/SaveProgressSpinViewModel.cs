@@ -83,7 +83,7 @@ namespace ThermalImaging.Plugin.ViewModels
                 IsSaveInProgressVisible = false;
                 IsSaveCompleteVisible = true;
             }
-            else if (error == BatchSaveresult.FullMemory)
+            else if (error == BatchSaveresult.OutOfMeomory)
             {
                 SaveText = ZenmeRex.Language.LanguageLookup.GetString("BATCH_OUT_OF_MEMEORY");
                 IsSaveInProgressVisible = false;

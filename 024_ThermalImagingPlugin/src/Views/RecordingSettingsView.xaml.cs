@@ -1,7 +1,6 @@
 using System.Windows;
 using ThermalImaging.Plugin.ViewModels;
 using ZenmeRex.UserControls.CustomControls;
-using ThermalImaging.Plugin.Generic;
 
 namespace ThermalImaging.Plugin.Views
 {

@@ -1,5 +1,4 @@
 using System.Windows;
-using SelmetraLib.ThermalImaging.ThermalException;
 using ThermalImaging.Plugin.ViewModels;
 using System.Windows.Controls.Primitives;
 

@@ -1,11 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using SelmetraLib.ThermalImaging.ThermalException;
 using ZenmeRex.UserControls.CustomControls;
 using ThermalImaging.Plugin.ViewModels;
-using ThermalImaging.Plugin.ViewModels.ThermalTypes;
 using ThermalImaging.Plugin.Model;
-using ThermalImaging.Plugin.Generic;
 
 namespace ThermalImaging.Plugin.Views
 {

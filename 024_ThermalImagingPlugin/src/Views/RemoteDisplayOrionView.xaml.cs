@@ -1,10 +1,7 @@
 using System.Windows;
-using SelmetraLib.ThermalImaging.ThermalException;
 using ZenmeRex.UserControls.CustomControls;
 using ThermalImaging.Plugin.ViewModels;
 using System.Windows.Controls.Primitives;
-using SelmetraLib.ThermalImaging.Filters;
-using ThermalImaging.Plugin.ViewModels.ThermalTypes;
 
 namespace ThermalImaging.Plugin.Views
 {

@@ -1,10 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using SelmetraLib.ThermalImaging.ImagerSetup;
 using ZenmeRex.UserControls.CustomControls;
-using ThermalImaging.Plugin.Model.Enums;
 using ThermalImaging.Plugin.ViewModels;
-using ThermalImaging.Plugin.ViewModels.ThermalTypes;
 
 
 namespace ThermalImaging.Plugin.Views

@@ -2,9 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Raylib.IO.USB.Romulus;
 using ZenmeRex.UserControls.CustomControls;
-using ThermalImaging.Plugin.Generic;
 using ThermalImaging.Plugin.ViewModels;
-using ThermalImaging.Plugin.ViewModels.ThermalTypes;
 
 namespace ThermalImaging.Plugin.Views
 {

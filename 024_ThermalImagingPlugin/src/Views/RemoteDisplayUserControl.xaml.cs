@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using SelmetraLib.ThermalImaging.ThermalException;
 using ThermalImaging.Plugin.ViewModels;
 using ZenmeRex.UserControls.CustomControls;
 

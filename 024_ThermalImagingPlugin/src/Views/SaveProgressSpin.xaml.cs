@@ -2,10 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using ZenmeRex.UserControls.CustomControls;
-using ThermalImaging.Plugin.Generic;
-using ThermalImaging.Plugin.Model.Enums;
 using ThermalImaging.Plugin.ViewModels;
-using ThermalImaging.Plugin.ViewModels.ThermalTypes;
 
 namespace ThermalImaging.Plugin.Views
 {

@@ -45,6 +45,35 @@ namespace ZenmeRex.ModelEntities.ReportGeneration
         BacTestingDocumentation,
         IRAreaReportDocReport,
         EeveTestResults,
-        DNVoltageTestResults
+        DNVoltageTestResults,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        [ResourceValue("ADVANCENTR")]
+        AdvanceNTR,
+        [ResourceValue("BASICELECTROMECHANICALPDF")]
+        BasicElectromechanicalPdf,
+        [ResourceValue("BASICIR_VIBRATION")]
+        BasicIr_Vibration,
+        [ResourceValue("CUSTOMTEMPLATEFROMFILE")]
+        CustomTemplateFromFile,
+        [ResourceValue("EEVEENONTHERMAL")]
+        EeVeeNonThermal,
+        [ResourceValue("IRTHERMALREPORT")]
+        IRThermalReport,
+        [ResourceValue("IRTHERMALREPORTPDF")]
+        IRThermalReportPDF,
+        [ResourceValue("IR_PDF_REPORT")]
+        IR_PDF_Report,
+        [ResourceValue("MULTIPLETHERMALIMAGEREPORTPDF")]
+        MultipleThermalImageReportPDF,
+        [ResourceValue("THERMALIMAGEMULTIPLEREPORTPDF")]
+        ThermalImageMultipleReportPDF,
+        [ResourceValue("THERMALIMAGEREPORTPDF")]
+        ThermalImageReportPDF,
+        [ResourceValue("THERMALIMAGEREPORTWORD")]
+        ThermalImageReportWord,
+        [ResourceValue("TRENDANALYSISPDFREPORT")]
+        TrendAnalysisPdfReport,
+        [ResourceValue("TRENDING")]
+        Trending
     }
 }

@@ -27,6 +27,37 @@ namespace ZenmeRex.ModelEntities.ReportGeneration
         OhmTemplate,
         NetraterTemplate,
         IrTemplate,
-        DrmlTemplate
+        DrmlTemplate,
+        // Named by the desktop (038_ZenmeRexDesktop).
+        [ResourceValue("ACOUSTICCUSTOM")]
+        AcousticCustom,
+        [ResourceValue("ADVANCE_MULTI_TESTPOINT")]
+        Advance_Multi_TestPoint,
+        [ResourceValue("BASIC_BUILDING")]
+        BASIC_BUILDING,
+        [ResourceValue("COMBINEDBASIC")]
+        CombinedBasic,
+        [ResourceValue("EPOWER")]
+        EPOWER,
+        [ResourceValue("IRWORD")]
+        IRWord,
+        [ResourceValue("INSULATIONCUSTOM")]
+        InsulationCustom,
+        [ResourceValue("NEEDSATTENTIONSUMMARY")]
+        NeedsAttentionSummary,
+        [ResourceValue("NEWFAULTSTATISTICS")]
+        NewFaultStatistics,
+        [ResourceValue("NONTHERMALCUSTOM")]
+        NonThermalCustom,
+        [ResourceValue("THERMALSTANDARD")]
+        ThermalStandard,
+        [ResourceValue("THERMALSUMMARY")]
+        ThermalSummary,
+        [ResourceValue("TRENDANALYSISPDF")]
+        TrendAnalysisPdf,
+        [ResourceValue("VIBRATIONTHERMALBASIC")]
+        VibrationThermalBasic,
+        [ResourceValue("XLSCUSTOMRETRIEVER")]
+        XlsCustomRetriever
     }
 }

@@ -106,7 +106,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
         }
         public virtual event EventHandler RaiseHighRangeChangedEvent;
         public virtual event EventHandler RaiseLowRangeChangedEvent;
-        public virtual event EventHandler RaisePalletteChangedEvent;
+        public virtual event EventHandler RaisePaletteChangedEvent;
         public virtual event EventHandler RaiseBackgroundTempChangedEvent;
         public virtual event EventHandler RaiseEmissivityChangedEvent;
         public virtual event EventHandler RaiseSaturationChangedEvent;

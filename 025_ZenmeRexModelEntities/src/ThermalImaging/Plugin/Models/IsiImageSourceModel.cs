@@ -842,7 +842,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
 
     #region Events
 
-    public event EventHandler RaisePaletteChangedEvent;
+    public override event EventHandler RaisePaletteChangedEvent;
 
     public override event EventHandler RaiseSaturationChangedEvent;
 

@@ -58,7 +58,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models.Interface
         /// <summary>
         /// Occurs when the Palette value changed.
         /// </summary>
-        event EventHandler RaisePalletteChangedEvent;
+        event EventHandler RaisePaletteChangedEvent;
 
         /// <summary>
         /// Occurs when the Satuate value changed.
