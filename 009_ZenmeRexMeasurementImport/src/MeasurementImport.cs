@@ -10,8 +10,7 @@ using ZenmeRex.Utils;
 using ZenmeRex.OpenAccessWrapper.IsiImageWrapper.Interface;
 using ZenmeRex.Utils.Interface;
 using ZenmeRex.MeasurementImport.Interface;
-using ZenmeRex.Services.AcousticMeasurements.Default.AcousticFileParser;
-using ZenmeRex.Logger.SyneNix;
+using ZenmeRex.Logger;
 
 namespace ZenmeRex.MeasurementImport
 {
@@ -67,7 +66,7 @@ namespace ZenmeRex.MeasurementImport
         public ImportFileResult ImportMeasurement_Ex(string userId, string filePath, string originalName,
             Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, FcCloudMeasurement fcCloudMeasurement)
         {
-            var addMeasurementResult = ImportFileResult.Error;
+            var addMeasurementResult = ImportFileResult.CannotImportData;
             // Cleared first so a failed import never exposes the previous file's result.
             ImportResultWithAssetInfo = null;
             try
@@ -140,7 +139,7 @@ namespace ZenmeRex.MeasurementImport
                                 // The early return skips the failure switch, so an invalid file is
                                 // never added to addMeasurementFailures; the finally block still
                                 // unloads the wrapper.
-                                return ImportFileResult.InvalidMeasurement;
+                                return ImportFileResult.BadImage;
                             }
                             SyneNix.Logger.LogDebug($"Measurement loaded successfully for this file : {filePath}");
                         }
@@ -189,18 +188,18 @@ namespace ZenmeRex.MeasurementImport
                     case ImportFileResult.NoAssetWithSameSerialNumber:
                         addMeasurementFailures[AddMeasurementFailureReason.NoAssetHasSameSerialNumber].Add(fileName);
                         break;
-                    case ImportFileResult.ImportSuccessful:
+                    case ImportFileResult.Success:
                         break;
                     // Any other result, including InvalidMeasurement from the service, is filed as
                     // missing or generic depending on whether the file still exists.
                     default:
                         if (!_fileUtilInstance.FileExists(filePath))
                         {
-                            addMeasurementFailures[AddMeasurementFailureReason.FileNotExists].Add(fileName);
+                            addMeasurementFailures[AddMeasurementFailureReason.ImportFailedFileDoesNotExist].Add(fileName);
                         }
                         else
                         {
-                            addMeasurementFailures[AddMeasurementFailureReason.GenericFailure].Add(fileName);
+                            addMeasurementFailures[AddMeasurementFailureReason.ImportFailed].Add(fileName);
                         }
                         break;
                 }

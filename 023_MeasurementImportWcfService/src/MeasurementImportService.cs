@@ -18,7 +18,7 @@ namespace MeasurementImportWcfService
     /// One instance serves every client and calls may run concurrently, so the callback dictionary
     /// and the import wrapper are shared across all calls and the polling loop.
     /// </summary>
-    [ErrorHandler.Default.ErrorHandler(typeof(MeasurementImportServiceErrorHandler))]
+    [AssetWcfService.ErrorHandler.Default.ErrorHandler(typeof(MeasurementImportServiceErrorHandler))]
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple)]
     public class MeasurementImportService : IMeasurementImportService, IDisposable
     {

@@ -13,7 +13,6 @@ using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.Services.WebApiClients;
 using ZenmeRex.Services.WebApiClients.Default;
-using ZenmeRex.Services.WebApiClients.Interface;
 using System;
 using System.Linq;
 using ZenmeRex.DAL.Default;

@@ -24,7 +24,6 @@ namespace ZenmeRex.Desktop
 
         using CommonServices.EnumMapping;
 
-        using DAL.Service;
         using DAL.Factory;
         using DAL.Factory.Default;
 
@@ -34,8 +33,7 @@ namespace ZenmeRex.Desktop
         using ZenmeRex.Desktop.Services.Default;
         using ZenmeRex.Desktop.ViewModels;
         using ZenmeRex.Desktop.Views;
-        using ZenmeRex.Desktop.Views.TemplateEditor.ReportDesigner;
-        using ZenmeRex.Logger.SyneNix;
+        using ZenmeRex.Logger;
         using ZenmeRex.ModelEntities.Membership;
         using ZenmeRex.ModelEntities.ReportGeneration;
         using ZenmeRex.Services.Analytics;
@@ -67,13 +65,11 @@ namespace ZenmeRex.Desktop
         using ZenmeRex.Services.Messages;
 
         using Microsoft.Win32;
-        using ZenmeRex.UI.SDKs;
         using ZenmeRex.Desktop.Services;
         using ZenmeRex.Desktop.Services.Default;
         using ZenmeRex.Services.WebApiClients.Default;
         using static Microsoft.Win32.RegistryKey;
         using ZenmeRex.Language;
-        using ZenmeRex.Utils.Models.Utils;
 
     /// Interaction logic for App.xaml
         public partial class App : Application, INotifyPropertyChanged
@@ -258,7 +254,7 @@ namespace ZenmeRex.Desktop
                 serviceLocator.RegisterInstance<IDatabaseAccessFactory>(new DatabaseAccessFactory());
                 serviceLocator.RegisterDefaultFor<IGoogleClient>();
                 serviceLocator.RegisterDefaultFor<IAppleClient>();
-                serviceLocator.RegisterDefaultFor<IViewModelCreatorFactory>();
+                serviceLocator.RegisterType<IViewModelCreatorFactory, Services.DevExpressReports.Default.ViewModelCreatorFactory>(RegistrationType.Singleton, true);
                 serviceLocator.RegisterDefaultFor<ISettingsManager>();
                 serviceLocator.RegisterDefaultFor<IZenmeRexClient>();
                 serviceLocator.RegisterDefaultFor<IApplicationAuthenticationProvider>();

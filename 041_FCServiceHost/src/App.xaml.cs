@@ -1,4 +1,5 @@
 using AssetWcfService;
+using Catel.IoC;
 using DataMigrationWCFService;
 using ZenmeRex.Logger;
 using ZenmeRex.Services.BaseService.Interface;
@@ -52,7 +53,7 @@ namespace FCServiceHost
             try
             {
                 IFileUtilInstance fileUtilInstance = FileUtilInstance.Instance;
-                SyneNix.Logger.SetLogPath(FCLogType.Db);
+                SyneNix.Logger.SetLogPath(FCLogType.FcService);
                 SyneNix.Logger.LogDebug($"Current Directory Path:{Environment.CurrentDirectory}");
 
                 if (!fileUtilInstance.CheckIfSqliteFileCreatedForTheCurrentWindowsLoggedInuser())

@@ -1,16 +1,10 @@
 using ZenmeRex.CloudSyncronizer.DBController;
-using ZenmeRex.DAL.DataContexts.ZenmeRexSaasDB;
 using ZenmeRex.DAL.Interface;
 using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities.Assets;
-using ZenmeRex.ModelEntities.SelmetraDataModels;
 using ZenmeRex.ModelEntities.Membership;
-using ZenmeRex.ModelEntities.WebApiRequestResponse.Response;
 using ZenmeRex.Services.Assets;
 using ZenmeRex.Services.WebApiClients;
-using ZenmeRex.Utils.Relational;
-using ZenmeRex.Utils.Validation;
-using ZenmeRex.Validation;
 
 namespace AssetWcfService.Default
 {

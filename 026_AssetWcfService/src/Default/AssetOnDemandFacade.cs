@@ -3,23 +3,16 @@ using AssetWcfService.AssetContainer.Base.Interface;
 using AssetWcfService.Assets.Base.Interface;
 using ZenmeRex.CloudSyncronizer.DBController;
 using ZenmeRex.CloudSyncronizer.Assets;
-using ZenmeRex.Events;
 using ZenmeRex.Logger;
-using ZenmeRex.ModelEntities.Filter.Data;
 using ZenmeRex.ModelEntities.Membership;
-using ZenmeRex.ModelEntities.Security;
-using ZenmeRex.ModelEntities.UserExperience;
 using ZenmeRex.Services.Assets;
 using ZenmeRex.Services.Measurements;
 using ZenmeRex.Services.WebApiClients;
-using ZenmeRex.Services.WebApiClients.Enum;
 using System.Collections.Generic;
 using Catel.IoC;
 using System.Linq;
 using ZenmeRex.ModelEntities.Assets;
-using ZenmeRex.Services.WebApiClients.Interface;
 using ZenmeRex.Services.NetworkMonitor.InternetConnectivityService;
-using ZenmeRex.ModelEntities.OpenAccessServiceHandler;
 
 namespace AssetWcfService.Default
 {

@@ -1,4 +1,3 @@
-using ZenmeRex.Services.DynamicReport;
 
 namespace ZenmeRex.Desktop.Services
 {

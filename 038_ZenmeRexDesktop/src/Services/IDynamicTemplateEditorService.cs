@@ -2,7 +2,6 @@ using ZenmeRex.Desktop.ViewModels.Template_Creation.Default;
 
 namespace ZenmeRex.Desktop.Services
 {
-    using ZenmeRex.Desktop.ViewModels.Template_Creation.EventHandlers;
 
     public interface IDynamicTemplateEditorService
     {

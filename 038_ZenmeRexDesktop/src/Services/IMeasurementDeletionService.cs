@@ -1,7 +1,6 @@
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.Services.Measurements;
-using ZenmeRexDesktop.Models.Asset;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using ZenmeRex.Desktop.ViewModels.Template_Creation.Default;
-using ZenmeRex.Desktop.ViewModels.Template_Creation.Report_Example;
 
 namespace ZenmeRex.Desktop.Services
 {
-	using ZenmeRex.Desktop.ViewModels.Template_Creation.EventHandlers;
 
     internal interface IPageLayoutInfo : IDisposable
     {

@@ -1,4 +1,3 @@
-using ZenmeRex.Services.Report;
 using System;
 using System.Collections.Generic;
 using System.Windows.Media.Imaging;

@@ -1,5 +1,4 @@
 using ZenmeRex.Desktop.ViewModels.Template_Creation;
-using ZenmeRex.ModelEntities.ReportGeneration.Template.Interface;
 using System.Collections.Generic;
 
 namespace ZenmeRex.Desktop.Services

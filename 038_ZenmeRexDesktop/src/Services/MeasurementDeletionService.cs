@@ -3,7 +3,6 @@ using ZenmeRex.ModelEntities;
 using ZenmeRex.Services.AcousticMeasurements.Interface;
 using ZenmeRex.Services.Messages;
 using ZenmeRex.Services.Measurements;
-using ZenmeRex.Services.Approvals;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,7 +40,7 @@ namespace ZenmeRex.Desktop.Services
         {
             // Acoustic groups report success from their service; other categories are always
             // counted as deleted.
-            if (measurementCategory == MeasurementCategory.AcousticMeasurementGroup)
+            if (measurementCategory == MeasurementCategory.AcousticMeasurement)
             {
                 bool status = _acousticMeasurementService.UpdateAcousticMeasurementGroupWithDeletedStatus(measurement, LocalDataStatus.Delete);
 

@@ -1,4 +1,3 @@
-using ZenmeRex.Plugin;
 using ZenmeRex.UserControls.CustomControls;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,4 +1,3 @@
-using ZenmeRex.Desktop.ViewModels.Graphs;
 using SciChart.Charting.Visuals.RenderableSeries;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Controls;

@@ -1,4 +1,3 @@
-using ZenmeRex.Model;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

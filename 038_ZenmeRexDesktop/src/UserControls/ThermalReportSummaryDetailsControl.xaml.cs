@@ -1,7 +1,6 @@
 using ZenmeRex.ModelEntities;
 using System.Windows;
 using System.Windows.Controls;
-using static ZenmeRex.Model.ReportGenConstants;
 
 namespace ZenmeRex.Desktop.UserControls
 {

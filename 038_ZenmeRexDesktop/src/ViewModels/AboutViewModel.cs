@@ -134,7 +134,7 @@ namespace ZenmeRex.Desktop.ViewModels
                     }
                     // The slim update is offered only when the user did not start the full
                     // download.
-                    if (slimResult == UpdateType.UseSlim && !viewModel.IsDownloadPressed)
+                    if (slimResult == UpdateType.SlimUpdate && !viewModel.IsDownloadPressed)
                     {
                         var slimViewModel = new SlimUpdateViewModel(new ProcessExecutor());
 
@@ -142,12 +142,12 @@ namespace ZenmeRex.Desktop.ViewModels
                     }
                 }
             }
-            else if (slimResult == UpdateType.UseSlim)
+            else if (slimResult == UpdateType.SlimUpdate)
             {
                 SlimUpdateViewModel viewModel = new(new ProcessExecutor());
                 _uIVisualizerService.ShowDialog(viewModel);
             }
-            else if (slimResult == UpdateType.NoUpdate && result == UpdateType.NoUpdate)
+            else if (slimResult == UpdateType.None && result == UpdateType.None)
             {
                 await _applicationMessageService.ShowInformation(LanguageLookup.GetString("UP_TO_DATE"), LanguageLookup.GetString("ZENMEREX_UPDATE"));
             }

@@ -1,9 +1,7 @@
 using LanguageLookup = ZenmeRex.Language.LanguageLookup;
 using ZenmeRex.Desktop.ViewModels.Tools.Default;
-using ZenmeRex.Desktop.ViewModels.Tools.Hardware;
 using ZenmeRex.Desktop.ViewModels.Tools.Interface;
 using ZenmeRex.Services.Tools;
-using ZenmeRex.Services.WirelessProfile;
 
 namespace ZenmeRex.Desktop.ViewModels
 {
@@ -14,7 +12,7 @@ namespace ZenmeRex.Desktop.ViewModels
             _toolInfoContainerViewModel = new ToolInfoContainerViewModel(new AcousticImagerToolInfoViewModel(Tool));
         }
         
-        public AcousticImagerToolViewModel(ITool tool) : base(tool)
+        public AcousticImagerToolViewModel(ITool tool) : base(tool, null, null)
 		{
 			CanRegisterTool = false;
 			CanRemoteControl = false;

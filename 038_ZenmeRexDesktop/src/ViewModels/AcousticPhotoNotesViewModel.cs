@@ -15,10 +15,9 @@ using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.ModelEntities.Measurements.Default;
 using ZenmeRex.Services.AcousticMeasurements.Interface;
 using ZenmeRex.Services.Factory.Interface;
-using ZenmeRex.Services.Media.MediaInfo;
-using ZenmeRex.Services.MessageBox;
 using ZenmeRex.Services.Messages;
 using ZenmeRex.Utils;
+using ObjectStatus = ZenmeRex.ModelEntities.ObjectStatus;
 
 namespace ZenmeRex.Desktop.ViewModels
 {
@@ -167,7 +166,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 // The file is copied under its original name and then renamed to
                 // <guid><extension>. Two notes picked from files with the same name therefore
                 // never share a stored file. The original name survives only in PhotoNoteName.
-                FileUtils.CopyAndOverwrite(fileNamePath, pathName);
+                FileUtils.CopyAndOverwrite(fileNamePath, pathName, true);
 
                 var id = Guid.NewGuid().ToString();
                 var photoNoteName = id + Path.GetExtension(fileNamePath);
@@ -191,9 +190,9 @@ namespace ZenmeRex.Desktop.ViewModels
                 photoNote.MeasurementGroupId = this._measurementGroupId;
                 // A new note is marked New and Dirty. Deleting it later switches it to Deleted and
                 // PendingSync.
-                photoNote.ObjectStatus = ObjectStatus.New;
-                photoNote.ObjectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.New);
-                photoNote.DataStatus = LocalDataStatus.Dirty;
+                photoNote.ObjectStatus = ObjectStatus.Pending;
+                photoNote.ObjectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Pending);
+                photoNote.DataStatus = LocalDataStatus.Modified;
                 this._acousticMeasurementService.CreatePhotoNoteAndUpdateMeasurementGroup(photoNote);
 
                 //Create BitmapSource object of the image selected, pass it to PhotoNotes for UI to show it
@@ -243,7 +242,7 @@ namespace ZenmeRex.Desktop.ViewModels
             dBPhotoNote.ModifiedDate = System.DateTime.Now.ToUniversalTime();
             dBPhotoNote.ObjectStatus = ObjectStatus.Deleted;
             dBPhotoNote.ObjectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Deleted);
-            dBPhotoNote.DataStatus = LocalDataStatus.PendingSync;
+            dBPhotoNote.DataStatus = LocalDataStatus.Modified;
 
             this._acousticMeasurementService.UpdatePhotoNoteAndUpdateMeasurementGroup(dBPhotoNote);
         }

@@ -149,14 +149,14 @@ namespace ZenmeRex.Desktop.ViewModels
                 return;
             }
 
-            Result = ActivateDialogResult.Activated;
+            Result = ActivateDialogResult.Ok;
 
             await CloseViewModel(true);
         }
 
         public async void OnCancelActivateExecuted()
         {
-            Result = ActivateDialogResult.Close;
+            Result = ActivateDialogResult.Cancel;
 
             await CloseViewModel(false);
         }
@@ -165,7 +165,7 @@ namespace ZenmeRex.Desktop.ViewModels
 
         private async void OnSkipRadioExecuted()
         {
-            Result = ActivateDialogResult.SkipRadioType;
+            Result = ActivateDialogResult.Skip;
 
             await CloseViewModel(false);
         }
@@ -177,9 +177,9 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             // Any result other than Skip or Activated, including the default, is reported as
             // Close.
-            if (Result is not ActivateDialogResult.SkipRadioType and not ActivateDialogResult.Activated)
+            if (Result is not ActivateDialogResult.Skip and not ActivateDialogResult.Ok)
             {
-                Result = ActivateDialogResult.Close;
+                Result = ActivateDialogResult.Cancel;
             }
             base.OnClosing();
         }

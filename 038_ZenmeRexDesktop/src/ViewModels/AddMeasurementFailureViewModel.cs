@@ -27,7 +27,7 @@ namespace ZenmeRex.Desktop.ViewModels
             // A reason not listed here leaves Title and HeaderText unset.
             switch (failureReason)
             {
-                case AddMeasurementFailureReason.DownloadFile:
+                case AddMeasurementFailureReason.DownloadFailed:
                     Title = LanguageLookup.GetString("DOWNLOAD_FAILED");
                     HeaderText = LanguageLookup.GetString("DOWNLOAD_FAILED_LIST_FILES");
                     break;
@@ -36,15 +36,15 @@ namespace ZenmeRex.Desktop.ViewModels
                     HeaderText = LanguageLookup.GetString("IMPORT_FAILED_LIST_FILES");
                     break;
                 // This reason has its own header for IRB-to-IS2 conversion failures.
-                case AddMeasurementFailureReason.ImportToCIs2:
+                case AddMeasurementFailureReason.ImportFailedIrbToIs2Convertion:
                     Title = LanguageLookup.GetString("IMPORT_FAILED_SUMMARY");
                     HeaderText = LanguageLookup.GetString("IMPORT_FAILED_CONVERSION_IRB_IS2_LIST_FILES");
                     break;
-                case AddMeasurementFailureReason.FileToImportDoesNotExist:
+                case AddMeasurementFailureReason.ImportFailedFileDoesNotExist:
                     Title = LanguageLookup.GetString("IMPORT_FAILED_SUMMARY");
                     HeaderText = LanguageLookup.GetString("IMPORT_FAILED_FILES_DO_NOT_EXIST_LIST_FILES");
                     break;
-                case AddMeasurementFailureReason.CorruptedFile:
+                case AddMeasurementFailureReason.ImportFailedFileCorrupted:
                     Title = LanguageLookup.GetString("IMPORT_FAILED_SUMMARY");
                     HeaderText = LanguageLookup.GetString("IMPORT_FAILED_FILES_CORRUPTED");
                     break;

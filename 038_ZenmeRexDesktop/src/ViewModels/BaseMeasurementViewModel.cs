@@ -202,7 +202,7 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 // Base measurements report an unknown category; derived view models are expected
                 // to override this so the selection registry records the real category.
-                return MeasurementCategory.MeasurementCategoryUnknowen;
+                return MeasurementCategory.Unknown;
             }
         }
 
@@ -551,7 +551,7 @@ namespace ZenmeRex.Desktop.ViewModels
                     // The tool details for the event are looked up only for this one measurement
                     // id.
                     var logTrack = GetLogTrack(measurementDetailODA.ToList(), selectedAsset.AssetId);
-                    _analyticsService.LogAsync(LogTypes.AssetAssigned, logTrack);
+                    _analyticsService.LogAsync(LogTypes.ASSET, logTrack);
                 }
 
                 // Persists after the container path and asset name are set, because the save reads

@@ -51,7 +51,7 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             IFcServicesFactory fcServicesFactory = this.ServiceLocator.ResolveType<IFcServicesFactory>();
             _userValidationService = fcServicesFactory.GetFcService<IUserValidationService>();
-            _membershipService = this.ServiceLocator.ResolveType<IMembershipService>(0);
+            _membershipService = this.ServiceLocator.ResolveType<IMembershipService>();
 
             _firstLoad = true;
 

@@ -266,17 +266,17 @@ namespace ZenmeRex.Desktop.ViewModels
 
                 // One shared brush instance is assigned to several properties; replace it rather
                 // than mutate it.
-                ExplorerViewBrush = CoachMarkDetails[Coachmarks.Explorer] == true ? actionPerformedBrush : defaultTrackerBrush;
+                ExplorerViewBrush = CoachMarkDetails[Coachmarks.ExplorerView] == true ? actionPerformedBrush : defaultTrackerBrush;
                 GroupActionBrush = CoachMarkDetails[Coachmarks.GroupActions] == true ? actionPerformedBrush : defaultTrackerBrush;
-                DownloadMeasurementBrush = CoachMarkDetails[Coachmarks.DownloadMeasurement] == true ? actionPerformedBrush : defaultTrackerBrush;
-                ConnectToolBrush = CoachMarkDetails[Coachmarks.ConnectTools] == true ? actionPerformedBrush : defaultTrackerBrush;
-                CreateReportBrush = CoachMarkDetails[Coachmarks.CreatedReport] == true ? actionPerformedBrush : defaultTrackerBrush;
+                DownloadMeasurementBrush = CoachMarkDetails[Coachmarks.DownloadMeasurementFromTool] == true ? actionPerformedBrush : defaultTrackerBrush;
+                ConnectToolBrush = CoachMarkDetails[Coachmarks.ConnectTool] == true ? actionPerformedBrush : defaultTrackerBrush;
+                CreateReportBrush = CoachMarkDetails[Coachmarks.CreateReport] == true ? actionPerformedBrush : defaultTrackerBrush;
 
-                ConnectToolPerformed = CoachMarkDetails[Coachmarks.ConnectTools];
-                ExplorerViewPerformed = CoachMarkDetails[Coachmarks.Explorer];
+                ConnectToolPerformed = CoachMarkDetails[Coachmarks.ConnectTool];
+                ExplorerViewPerformed = CoachMarkDetails[Coachmarks.ExplorerView];
                 GroupActionPerformed = CoachMarkDetails[Coachmarks.GroupActions];
-                DownloadMeasurementPerformed = CoachMarkDetails[Coachmarks.DownloadMeasurement];
-                CreateReportPerformed = CoachMarkDetails[Coachmarks.CreatedReport];
+                DownloadMeasurementPerformed = CoachMarkDetails[Coachmarks.DownloadMeasurementFromTool];
+                CreateReportPerformed = CoachMarkDetails[Coachmarks.CreateReport];
             }
         }
 

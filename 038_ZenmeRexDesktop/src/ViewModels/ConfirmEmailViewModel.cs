@@ -9,7 +9,6 @@ using Catel.Data;
 using ZenmeRex.Base.Default;
 using ZenmeRex.Base.Interface;
 using ZenmeRex.ModelEntities;
-using ZenmeRex.Services.Authentication;
 using ZenmeRex.Utils;
 using ZenmeRex.Language;
 

@@ -14,7 +14,6 @@ namespace ZenmeRex.Desktop.ViewModels
     using DevExpress.XtraPrinting.Drawing;
     using DevExpress.XtraReports.UI;
     using ZenmeRex.Base.Default;
-    using ZenmeRex.Desktop.Base;
     using ZenmeRex.Desktop.Services;
     using ZenmeRex.Desktop.Services.DevExpressReports.Interface;
     using ZenmeRex.Desktop.ViewModels.DevExpressReports.Interface;
@@ -22,16 +21,13 @@ namespace ZenmeRex.Desktop.ViewModels
     using ZenmeRex.Logger;
     using ZenmeRex.ModelEntities;
     using ZenmeRex.ModelEntities.Analytics.Default;
-    using ZenmeRex.ModelEntities.Reports;
     using ZenmeRex.ModelEntities.ReportGeneration;
-    using ZenmeRex.ModelEntities.Settings;
     using ZenmeRex.Services;
     using ZenmeRex.Services.Analytics;
     using ZenmeRex.Services.DevExpressReports.Interface;
     using ZenmeRex.Services.Factory.Interface;
     using ZenmeRex.Services.Messages;
     using ZenmeRex.Services.MixPanelAnalytics;
-    using ZenmeRex.Services.MixPanelAnalytics.MixPanelObjects;
     using ZenmeRex.Utils;
     using ZenmeRex.Utils.Interface;
 
@@ -260,7 +256,7 @@ namespace ZenmeRex.Desktop.ViewModels
         private void OnSaveAsTemplate(object obj)
         {
             UpdateReportSettings();
-            var viewModel = new ThermalReportPreviewSaveViewModel(SaveReportTemplateOptions.TemplateSave);
+            var viewModel = new ThermalReportPreviewSaveViewModel(SaveReportTemplateOptions.SAVE_TEMPLATE);
             _uiVisualizerService.ShowDialog(viewModel);
 
             if (viewModel.SaveReport)
@@ -309,11 +305,11 @@ namespace ZenmeRex.Desktop.ViewModels
                 SaveReportTemplateOptions saveReportTemplateOption;
                 if (isReportSave)
                 {
-                    saveReportTemplateOption = SaveReportTemplateOptions.ReportSave;
+                    saveReportTemplateOption = SaveReportTemplateOptions.SAVE_REPORT;
                 }
                 else
                 {
-                    saveReportTemplateOption = SaveReportTemplateOptions.ReportSaveAs;
+                    saveReportTemplateOption = SaveReportTemplateOptions.SAVE_AS_REPORT;
                 }
                 var viewModel = new ThermalReportPreviewSaveViewModel(saveReportTemplateOption);
                 // Seeds the dialog with the current name. For Save As this is empty because it was
@@ -352,27 +348,27 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             string topic = "";
 
-            if (reporttype == ReportType.BasicInsulation)
+            if (reporttype == ReportType.DevExpress_BASIC_INSULATION)
             {
                 topic = "Basic Insulation Report";
             }
-            else if (reporttype == ReportType.BasicNonThermal)
+            else if (reporttype == ReportType.DevExpress_BASIC_NON_THERMAL)
             {
                 topic = "Basic Non Thermal";
             }
-            else if (reporttype == ReportType.SurveyDiagnosticTest)
+            else if (reporttype == ReportType.DevExpress_BASIC_BUILDING_DIAGNOSTIC)
             {
                 topic = "Basic Building Diagnostic";
             }
-            else if (reporttype == ReportType.ThermalImage)
+            else if (reporttype == ReportType.THERMAL_IMAGING)
             {
                 topic = "Basic Thermal imaging";
             }
-            else if (reporttype == ReportType.BasicElectromechanical)
+            else if (reporttype == ReportType.DevExpress_BASIC_ELECTROMECHANICAL)
             {
                 topic = "Basic Electromechanical";
             }
-            else if (reporttype == ReportType.Acoustic)
+            else if (reporttype == ReportType.DevExpress_BASIC_ACOUSTIC)
             {
                 topic = "Basic Acoustic";
             }
@@ -587,6 +583,15 @@ namespace ZenmeRex.Desktop.ViewModels
             }
         }
 
+        /// <summary>
+        /// A click on the document goes back into editing: the close request is cleared, so the
+        /// next one (on save or close) reaches the preview as a change again.
+        /// </summary>
+        private void OnDocumentPreviewClicked(object obj)
+        {
+            CloseEditingFields = false;
+        }
+
         public bool CloseEditingFields
         {
             get { return _closeEditingFields; }
@@ -597,8 +602,8 @@ namespace ZenmeRex.Desktop.ViewModels
             }
         }
 
-        public bool IsAcousticReport => _devExpressReport.ReportType == ReportType.Acoustic;
-        public bool IsInsulationReport => _devExpressReport.ReportType == ReportType.BasicInsulation;
+        public bool IsAcousticReport => _devExpressReport.ReportType == ReportType.DevExpress_BASIC_ACOUSTIC;
+        public bool IsInsulationReport => _devExpressReport.ReportType == ReportType.DevExpress_BASIC_INSULATION;
 
         #region Commands
 

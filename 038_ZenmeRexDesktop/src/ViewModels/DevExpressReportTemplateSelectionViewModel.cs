@@ -127,7 +127,7 @@ namespace ZenmeRex.Desktop.ViewModels
                     ThermalReportSelectionIndividualTemplateViewModel temp = new ThermalReportSelectionIndividualTemplateViewModel(template);
                     // Acoustic templates are hidden whenever the feature toggle keyed by "Basic
                     // Insulation Report" is on; every other type is always added.
-                    if (temp.Type != TemplateType.Acoustic || !_featureToggleService.IsFeatureToBeToggled("Basic Insulation Report"))
+                    if (temp.Type != TemplateType.BASIC_ACOUSTIC || !_featureToggleService.IsFeatureToBeToggled("Basic Insulation Report"))
                     {
                         ThermalReportTemplates.Add(temp);
                     }

@@ -468,7 +468,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 messageBody = LanguageLookup.GetString("LANGUAGE_PREFERENCES_CHANGED", SelectedLanguage.Description);
             }
 
-            _messageService.ShowCloseDialog(messageBody, messageTitle);
+            _messageService.ShowCloseDialog(messageBody, messageTitle, MessageButton.OK, MessageImage.Information);
         }
 
         private void OnFirstNameLostFocusExecute()

@@ -500,7 +500,7 @@ namespace ZenmeRex.Desktop.ViewModels
             // An over-limit reading has no true value, so the first over-limit value is latched as
             // the plotted peak and reused for every later over-limit point; the label shows it as
             // a lower bound such as ">5000".
-            if (resistanceMeasurement.StateCode.Equals(EeVeeStateCode.OL))
+            if (resistanceMeasurement.StateCode.Equals(EeVeeStateCode.ActualValueGreaterThanSupplied))
             {
                 if (CommonUtils.NearlyEqual(_resistancePeakValue, 0))
                 {
@@ -518,7 +518,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 }
                 _liveDataInstance.VisibleRangeForResistance.Max = ScichartData.MaxValueForResistanceGraph = _resistancePeakValue;
             }
-            else if (resistanceMeasurement.StateCode.Equals(EeVeeStateCode.NEGOL))
+            else if (resistanceMeasurement.StateCode.Equals(EeVeeStateCode.ActualValueLessThanSupplied))
             {
                 // Negative over-limit readings are latched the same way, but set neither the label
                 // nor the axis maximum.

@@ -12,7 +12,6 @@ using Catel.MVVM;
 using System.Collections.Specialized;
 using BriviFen.Models.Response;
 using ZenmeRex.Services.Tools;
-using ZenmeRex.CloudSyncronizer.Interfaces;
 using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.Logger;
 
@@ -147,7 +146,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 // A null response only counts toward the local lockout for Wi-Fi tools of this
                 // kind that require a PIN; every other null response opens the invalid PIN dialog
                 // at once.
-                if (_tool.Channel == CommunicationChannel.Wifi && _toolViewModel.IsGeminiTool() && _tool.ToolType.IsPINCodeRequired)
+                if (_tool.Channel == CommunicationChannel.WiFi_Infrastructure && _toolViewModel.IsGeminiTool() && _tool.ToolType.IsPINCodeRequired)
                 {
                     _nullResponseCount++;
                     _lastFailedAttemptTime = DateTime.Now;
@@ -335,7 +334,7 @@ namespace ZenmeRex.Desktop.ViewModels
             else
             {
                 var toolToRemoves = _toolsTabViewModel.Tools
-                 .FirstOrDefault(x => x.Tool.Channel == CommunicationChannel.Wifi);
+                 .FirstOrDefault(x => x.Tool.Channel == CommunicationChannel.WiFi_Infrastructure);
                 // If no Wi-Fi tool exists this removes null, which leaves the list unchanged.
                 _toolsTabViewModel.Tools.Remove(toolToRemoves);
             }

@@ -19,8 +19,8 @@ namespace ZenmeRex.Desktop.ViewModels
             // Voltage and ElectricalMeasurement form one equivalence class; all other categories
             // equal only themselves.
             return x == y ||
-                   (x == MeasurementCategory.Voltage && y == MeasurementCategory.ElectricalMeasurement) ||
-                   (x == MeasurementCategory.ElectricalMeasurement && y == MeasurementCategory.Voltage);
+                   (x == MeasurementCategory.Voltage && y == MeasurementCategory.DiscreteMeasurement) ||
+                   (x == MeasurementCategory.DiscreteMeasurement && y == MeasurementCategory.Voltage);
         }
         /// <summary>
         /// Gets the hash code for the Voltage category selected.

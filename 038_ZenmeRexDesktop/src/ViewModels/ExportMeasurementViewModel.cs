@@ -119,9 +119,9 @@ namespace ZenmeRex.Desktop.ViewModels
         /// </summary>
         private readonly List<ZenmeRex.ModelEntities.ImageType> _imageTypeItemSource = new List<ModelEntities.ImageType>
         {
-            ModelEntities.ImageType.Normal,
-            ModelEntities.ImageType.ThermalImage,
-            ModelEntities.ImageType.Visual
+            ModelEntities.ImageType.ViewSettings,
+            ModelEntities.ImageType.InfraredOnly,
+            ModelEntities.ImageType.VisibleLightOnly
         };
 
         /// <summary>
@@ -271,14 +271,14 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 // Normal is the fallback, so any ImageType besides ThermalImage and Visual exports
                 // as a normal fusion image.
-                var fusionImageType = FusionImageType.Normal;
-                if (this.ImageTypeSelectedItem == ImageType.ThermalImage)
+                var fusionImageType = FusionImageType.Composite;
+                if (this.ImageTypeSelectedItem == ImageType.InfraredOnly)
                 {
-                    fusionImageType = FusionImageType.ThermalImage;
+                    fusionImageType = FusionImageType.InfraRed;
                 }
-                else if (this.ImageTypeSelectedItem == ImageType.Visual)
+                else if (this.ImageTypeSelectedItem == ImageType.VisibleLightOnly)
                 {
-                    fusionImageType = FusionImageType.VisualImage;
+                    fusionImageType = FusionImageType.VisibleLight;
                 }
 
                 // Substring(1) drops the leading "*" of the pattern, so "*.jpg" is passed as
@@ -338,7 +338,7 @@ namespace ZenmeRex.Desktop.ViewModels
             var sb = new StringBuilder(LanguageLookup.GetString("FILES_OVERWRITE_CONFIRMATION"));
 
             // get message result
-            this.result = this._messageService.ShowContinueOverWrite(SaveCancelMessageButton.OkCancel, string.Empty, sb.ToString());
+            this.result = this._messageService.ShowContinueOverWrite(SaveCancelMessageButton.SaveCancel, string.Empty, sb.ToString());
 
             // yes would mean replace it.
             var shouldSave = false;
@@ -429,7 +429,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// <param name="selectedItems">The selected items.</param>
         /// <param name="exportMeasurement">The export measurement.</param>
         public ExportMeasurementViewModel(IList<string> selectedItems, IExportMeasurement exportMeasurement)
-            : base(default(IList<string>))
+            : base(null)
         {
             // The base constructor runs first, so _measurementService must already be set by the
             // base class when this line runs.
@@ -445,7 +445,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// Initializes a new instance of the <see cref="ExportMeasurementViewModel" /> class.
         /// </summary>
         public ExportMeasurementViewModel()
-            : base(default(IList<string>))
+            : base(null)
         {
             this.IntializeCommonData();
         }
@@ -457,7 +457,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// <param name="exportMeasurement">The export measurement.</param>
         /// <param name="isThermalImage">if set to <c>true</c> [is thermal image].</param>
         public ExportMeasurementViewModel(IList<string> selectedItems, IExportMeasurement exportMeasurement, bool isThermalImage)
-            : base(default(IList<string>))
+            : base(null)
         {
             this._measurementDetailCollection =
                 this._measurementService.RetrieveMeasurementDetailsByDetailIds(selectedItems);
@@ -627,13 +627,13 @@ namespace ZenmeRex.Desktop.ViewModels
                 // re-add differs from the order it was built in.
                 if (!this._isThermalImage)
                 {
-                    this._imageTypeItemSource.Remove(ImageType.ThermalImage);
+                    this._imageTypeItemSource.Remove(ImageType.InfraredOnly);
                 }
                 else
                 {
-                    if (!this._imageTypeItemSource.Contains(ImageType.ThermalImage))
+                    if (!this._imageTypeItemSource.Contains(ImageType.InfraredOnly))
                     {
-                        this._imageTypeItemSource.Add(ImageType.ThermalImage);
+                        this._imageTypeItemSource.Add(ImageType.InfraredOnly);
                     }
                 }
 

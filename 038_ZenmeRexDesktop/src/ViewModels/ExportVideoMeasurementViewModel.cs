@@ -773,7 +773,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 // On cancel IsEnabled stays false, because the view model is being disposed.
                 if (e.Cancelled) return;
                 var exportTextMessage = new StringBuilder(LanguageLookup.GetString("EXPORT_SUCCESS"));
-                _messageService.ShowContinueOpenFolderMessage(SaveCancelMessageButton.OkCancel, MeasurementExportLocation, exportTextMessage.ToString());
+                _messageService.ShowContinueOpenFolderMessage(SaveCancelMessageButton.SaveCancel, MeasurementExportLocation, exportTextMessage.ToString());
                 IsEnabled = true;
             };
 
@@ -994,18 +994,18 @@ namespace ZenmeRex.Desktop.ViewModels
         private TemperatureUnit PrepareTemperatureUnit()
         {
             // Fahrenheit is the default when the setting matches none of the three units.
-            var tempUnit = TemperatureUnit.Degree_Fahrenheit;
+            var tempUnit = TemperatureUnit.TEMP_UNIT_FAHRENHEIT;
             if (_settingsManager.SpecifiedTemparatureUnit == ZenmeRex.ModelEntities.TemparatureUnit.Fahrenheit)
             {
-                tempUnit = TemperatureUnit.Degree_Fahrenheit;
+                tempUnit = TemperatureUnit.TEMP_UNIT_FAHRENHEIT;
             }
-            else if (_settingsManager.SpecifiedTemparatureUnit == ZenmeRex.ModelEntities.TemparatureUnit.Centigrade)
+            else if (_settingsManager.SpecifiedTemparatureUnit == ZenmeRex.ModelEntities.TemparatureUnit.Celsius)
             {
-                tempUnit = TemperatureUnit.Degree_Centigrade;
+                tempUnit = TemperatureUnit.TEMP_UNIT_CELSIUS;
             }
             else if (_settingsManager.SpecifiedTemparatureUnit == ZenmeRex.ModelEntities.TemparatureUnit.Kelvin)
             {
-                tempUnit = TemperatureUnit.Degree_Kelvin;
+                tempUnit = TemperatureUnit.TEMP_UNIT_KELVIN;
             }
             return tempUnit;
         }

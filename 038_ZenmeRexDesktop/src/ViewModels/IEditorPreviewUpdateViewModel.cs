@@ -1,8 +1,5 @@
-using CefSharp.DevTools.IO;
-using ZenmeRex.Desktop.ModelObjects.Interface;
 using ZenmeRex.ModelEntities.ReportGeneration.AdvanceReport;
 using ZenmeRex.ModelEntities.ReportGeneration.Template;
-using ZenmeRex.ModelEntities.ReportGeneration.Template.Interface;
 using System;
 
 namespace ZenmeRex.Desktop.ViewModels

@@ -1,7 +1,5 @@
-using ZenmeRex.Desktop.ModelObjects.Interface;
 using ZenmeRex.Desktop.ViewModels.Template_Creation;
 using ZenmeRex.ModelEntities.ReportGeneration.AdvanceReport;
-using ZenmeRex.ModelEntities.ReportGeneration.Template.Interface;
 using System;
 using System.Windows.Controls;
 

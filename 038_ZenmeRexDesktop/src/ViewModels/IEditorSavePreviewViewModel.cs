@@ -1,6 +1,4 @@
-using ZenmeRex.Desktop.ModelObjects.Interface;
 using ZenmeRex.ModelEntities.ReportGeneration.AdvanceReport;
-using ZenmeRex.ModelEntities.ReportGeneration.Template.Interface;
 using System;
 namespace ZenmeRex.Desktop.ViewModels
 {

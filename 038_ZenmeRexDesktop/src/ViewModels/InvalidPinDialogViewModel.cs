@@ -5,7 +5,6 @@ using ZenmeRex.Base.Default;
 using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.Services;
-using ZenmeRex.Services.Measurement;
 using ZenmeRex.Services.Membership;
 using ZenmeRex.Language;
 using Newtonsoft.Json;

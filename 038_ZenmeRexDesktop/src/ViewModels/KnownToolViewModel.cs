@@ -2,7 +2,6 @@ using Catel.MVVM;
 using ZenmeRex.Base.Default;
 using ZenmeRex.Base.Interface;
 using ZenmeRex.Services.Factory.Interface;
-using ZenmeRex.Services.Language;
 using ZenmeRex.Services.Tools;
 using GalaSoft.MvvmLight;
 

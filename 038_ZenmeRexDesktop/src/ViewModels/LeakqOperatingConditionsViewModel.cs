@@ -147,7 +147,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 // In SI the stored value is per scf and is shown per Mscf; a stored 0.004 displays
                 // as 4.
                 double physicalValue = SelectedUnitSystem.GasCost.Value;
-                if (SelectedUnitSystem.UnitSystemType == UnitSystemType.SI)
+                if (SelectedUnitSystem.UnitSystemType == UnitSystemType.Metric)
                     physicalValue = physicalValue * 1000; // we want to display $USD/Mscf rather than $USD/scf in the GUI.
                 return physicalValue;
 
@@ -155,7 +155,7 @@ namespace ZenmeRex.Desktop.ViewModels
             set
             {
                 double physicalValue = value;
-                if (SelectedUnitSystem.UnitSystemType == UnitSystemType.SI)
+                if (SelectedUnitSystem.UnitSystemType == UnitSystemType.Metric)
                     physicalValue = physicalValue / 1000; // we want to display $USD/Mscf rather than $USD/scf in the GUI.
                 SelectedUnitSystem.GasCost.Value = physicalValue; // all of this is done since the Gas cost is expressed on a volume basis and not a moles basis.
                 RaisePropertyChanged("GasCost");
@@ -204,9 +204,9 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             switch (selectedPressureUnit)
             {
-                case PressureUnits.Bar: return Pressure.Bar;
-                case PressureUnits.Psi: return Pressure.Psi;
-                case PressureUnits.Pascal: return Pressure.Pascal;
+                case PressureUnits.BAR: return Pressure.Bar;
+                case PressureUnits.PSI: return Pressure.Psi;
+                case PressureUnits.PA: return Pressure.Pascal;
                 default: return Pressure.Bar;
             } 
         }
@@ -217,10 +217,10 @@ namespace ZenmeRex.Desktop.ViewModels
             // name is treated as bar.
             switch (OperatingpressureUnit.UnitName)
             {
-                case "bar": return PressureUnits.Bar;
-                case "pa": return PressureUnits.Pascal;
-                case "Psi": return PressureUnits.Psi;
-                default: return PressureUnits.Bar;
+                case "bar": return PressureUnits.BAR;
+                case "pa": return PressureUnits.PA;
+                case "Psi": return PressureUnits.PSI;
+                default: return PressureUnits.BAR;
             }
         }
 

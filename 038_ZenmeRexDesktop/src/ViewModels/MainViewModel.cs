@@ -34,6 +34,7 @@ using ZenmeRex.Services.WebApiClients;
 using ZenmeRex.Language;
 using ZenmeRex.Utils.Interface;
 using ZenmeRex.Desktop.ViewModels.Assets.Default;
+using ZenmeRex.ModelEntities.Analytics.Default;
 
 namespace ZenmeRex.Desktop.ViewModels
 {
@@ -495,7 +496,7 @@ namespace ZenmeRex.Desktop.ViewModels
             var checkForUpdateResult = _softwareUpdateManager.CheckForNewUpdates();
             var slimResult = _softwareUpdateManager.CheckForSlimUpdates();
 
-            if (checkForUpdateResult == UpdateType.ForceUpdateApplication || checkForUpdateResult == UpdateType.OptionalUpdateApplication)
+            if (checkForUpdateResult == UpdateType.ForceUpdate || checkForUpdateResult == UpdateType.SoftUpdate)
             {
                 var downloadWebUpdateView = new WebUpdateViewModel(new ProcessExecutor());
                 bool? showResult = _uIVisualizerService.ShowDialog(downloadWebUpdateView);
@@ -510,7 +511,7 @@ namespace ZenmeRex.Desktop.ViewModels
                         await App.ExitSingleInstance();
                     }
 
-                    if (slimResult != UpdateType.OptionalUpdateApplicationSlim)
+                    if (slimResult != UpdateType.SlimUpdate)
                         return;
 
                     if (!downloadWebUpdateView.IsDownloadPressed)
@@ -519,11 +520,11 @@ namespace ZenmeRex.Desktop.ViewModels
                     }
                 }
             }
-            else if (slimResult == UpdateType.OptionalUpdateApplicationSlim)
+            else if (slimResult == UpdateType.SlimUpdate)
             {
                 _uIVisualizerService.ShowDialog(new SlimUpdateViewModel(new ProcessExecutor()));
             }
-            else if (slimResult == UpdateType.NoUpdate && checkForUpdateResult == UpdateType.NoUpdate)
+            else if (slimResult == UpdateType.None && checkForUpdateResult == UpdateType.None)
             {
                 //This message will show when user Check for UPdate from Menu
                 await _applicationMessageService.ShowInformation(LanguageLookup.GetString("UP_TO_DATE"), LanguageLookup.GetString("ZENMEREX_UPDATE"));
@@ -651,8 +652,8 @@ namespace ZenmeRex.Desktop.ViewModels
             // On the automatic path an optional full update is shown only if the settings require
             // automatic updates. A forced update always shows. Unlike the manual check, no "up to
             // date" message is shown.
-            if (checkForUpdateResult == UpdateType.ForceUpdateApplication ||
-                (checkForUpdateResult == UpdateType.OptionalUpdateApplication && _settingsManager.IsAutomaticUpdateRequired()))
+            if (checkForUpdateResult == UpdateType.ForceUpdate ||
+                (checkForUpdateResult == UpdateType.SoftUpdate && _settingsManager.IsAutomaticUpdateRequired()))
             {
                 var webUpdateViewModel = new WebUpdateViewModel(new ProcessExecutor());
                 bool? showResult = _uIVisualizerService.ShowDialog(webUpdateViewModel);
@@ -663,7 +664,7 @@ namespace ZenmeRex.Desktop.ViewModels
                     {
                         await App.ExitSingleInstance();
                     }
-                    if (slimResult != UpdateType.OptionalUpdateApplicationSlim)
+                    if (slimResult != UpdateType.SlimUpdate)
                         return;
 
                     if(!webUpdateViewModel.IsDownloadPressed)
@@ -672,7 +673,7 @@ namespace ZenmeRex.Desktop.ViewModels
                     }
                 }
             }
-            else if (slimResult == UpdateType.OptionalUpdateApplicationSlim)
+            else if (slimResult == UpdateType.SlimUpdate)
             {
                 _uIVisualizerService.ShowDialog(new SlimUpdateViewModel(new ProcessExecutor()));
             }
@@ -708,7 +709,7 @@ namespace ZenmeRex.Desktop.ViewModels
              string notificationMessage = null;
              string messageBoxTitle = null;
 
-            if (assetLicenseData.Item1 == SubscriptionComment.FreeTrial)
+            if (assetLicenseData.Item1 == SubscriptionComment.AssetsFreeTrialExtended)
             {
                
                 // Days left are whole days from today's UTC date. Example: an expiry on the 20th
@@ -717,7 +718,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 notificationMessage = LanguageLookup.GetString("ASSET_TRIAL_NOTIFICATION_MESSAGE_FREETRAIL", days);
                 messageBoxTitle = LanguageLookup.GetString("ASSET_TRIAL_NOTIFICATION_MESSAGE_BOX_TITLE_FREE");
             }
-            else if (assetLicenseData.Item1 == SubscriptionComment.SubscriptionPurchased)
+            else if (assetLicenseData.Item1 == SubscriptionComment.AssetsPaidLicenseExtended)
             {
                 // For a paid subscription, the message shows the end date with the "MMM dd, yyyy"
                 // format instead of a day count.

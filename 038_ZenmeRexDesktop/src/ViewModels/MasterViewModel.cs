@@ -15,7 +15,6 @@ using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.Services.Measurements;
 using ZenmeRex.Services.Membership;
 using ZenmeRex.Services.Messages;
-using ZenmeRex.Services.Synchronized;
 using ZenmeRex.Services.Tools;
 using ZenmeRex.ToolPluginsFactory.Interface;
 using ZenmeRex.UserControls.ViewModels;
@@ -442,7 +441,7 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             // A null callback falls into the else branch and closes the dialog. Any status other
             // than Completed keeps the dialog open and updates its counts.
-            if (callBack != null && callBack.OperationStatus != OperationStatus.Completed) //Show In progress.
+            if (callBack != null && callBack.OperationStatus != OperationStatus.Idle) //Show In progress.
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {
@@ -481,7 +480,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 return;
             }
 
-            if (callBack?.ImportStatus == MeasurementImportWcfService.ImportOperationStatus.Ongoing) //Show In progress.
+            if (callBack?.ImportStatus == MeasurementImportWcfService.ImportOperationStatus.InProgress) //Show In progress.
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {

@@ -7,7 +7,6 @@ using Catel.MVVM;
 using ZenmeRex.Base.Default;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.Services;
-using ZenmeRex.Services.ToolMonitoring;
 
 namespace ZenmeRex.Desktop.ViewModels
 {
@@ -98,7 +97,7 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             // CommandType must be assigned before closing so the caller sees the choice once the
             // close completes.
-            CommandType = MeasurementAlreadyExistsCommand.KEEP_BOTH;
+            CommandType = MeasurementAlreadyExistsCommand.KeepBoth;
             await CloseViewModel(true);            
         }
 
@@ -106,7 +105,7 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             // Cancelling still closes with true; the decision is carried by CommandType, not by
             // the dialog result.
-            CommandType = MeasurementAlreadyExistsCommand.CANCEL_DOWNLOAD;
+            CommandType = MeasurementAlreadyExistsCommand.CancelDownload;
             await CloseViewModel(true);
         }
 

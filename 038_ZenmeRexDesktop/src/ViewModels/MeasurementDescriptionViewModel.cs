@@ -27,7 +27,7 @@ namespace ZenmeRex.Desktop.ViewModels
     {
         private readonly IMeasurementService _measurementService;
         private readonly ISettingsManager _settingsManager;
-        private TEMP_UNIT _tempUnit = TEMP_UNIT.Celcius;
+        private TEMP_UNIT _tempUnit = TEMP_UNIT.TEMP_UNIT_CELSIUS;
         private IsiImage _isiImage;
         private string _measId;
         private List<KeyValueModel> _imageInfoDetail;
@@ -70,7 +70,7 @@ namespace ZenmeRex.Desktop.ViewModels
             // The average is only available when the image is an OANemesisImage; otherwise it is
             // null and the label shows just the unit symbol.
             var averageTemperature = GetAverageTemperature(_isiImage as OANemesisImage, _tempUnit);
-            var calTemperatureScale = _tempUnit.GetTemperatureUnit();
+            var calTemperatureScale = _tempUnit.ToTemperatureUnit();
             var cameraSerialNum = (_isiImage as IImageInfo)?.CameraSerialNum;
 
             // With no image the list stays empty, including the manufacturer row.
@@ -165,13 +165,13 @@ namespace ZenmeRex.Desktop.ViewModels
 
             switch (temperatureUnit)
             {
-                case TEMP_UNIT.Celcius:
+                case TEMP_UNIT.TEMP_UNIT_CELSIUS:
                     averageTemperature = isiImage?.AverageTemp.Celsius.ToString("N1");
                     break;
-                case TEMP_UNIT.Kelvin:
+                case TEMP_UNIT.TEMP_UNIT_KELVIN:
                     averageTemperature = isiImage?.AverageTemp.Kelvin.ToString("N1");
                     break;
-                case TEMP_UNIT.Fahrenheit:
+                case TEMP_UNIT.TEMP_UNIT_FAHRENHEIT:
                     averageTemperature = isiImage?.AverageTemp.Fahrenheit.ToString("N1");
                     break;
             }
@@ -183,9 +183,9 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             // Any setting other than Celsius or Fahrenheit maps to Kelvin.
             var unit = _settingsManager.SpecifiedTemparatureUnit;
-            if (unit == TemparatureUnit.Celcius)
-                return TEMP_UNIT.Celcius;
-            return unit == TemparatureUnit.Fahrenheit ? TEMP_UNIT.Fahrenheit : TEMP_UNIT.Kelvin;
+            if (unit == TemparatureUnit.Celsius)
+                return TEMP_UNIT.TEMP_UNIT_CELSIUS;
+            return unit == TemparatureUnit.Fahrenheit ? TEMP_UNIT.TEMP_UNIT_FAHRENHEIT : TEMP_UNIT.TEMP_UNIT_KELVIN;
         }
 
         protected override void OnDispose(bool disposing)

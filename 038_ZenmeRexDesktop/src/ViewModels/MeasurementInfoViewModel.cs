@@ -45,7 +45,7 @@ namespace ZenmeRex.Desktop.ViewModels
                         new ThermalMeasurementImageInfoControlViewModel(
                             measurementViewModel as MeasurementViewModel, _thermalImageWrapper);
                     break;
-                case MeasurementCategory.ThermalVideo:
+                case MeasurementCategory.Video:
                     MeasurementInfoControlViewModel =
                         new ThermalMeasurementVideoInfoControlViewModel(
                             measurementViewModel as MeasurementViewModel, _thermalImageWrapper);
@@ -55,13 +55,13 @@ namespace ZenmeRex.Desktop.ViewModels
                         new NonThermalMeasurementVideoInfoControlViewModel(
                             measurementViewModel as MeasurementViewModel);
                     break;
-                case MeasurementCategory.NonThermalImage:
+                case MeasurementCategory.Image:
                     MeasurementInfoControlViewModel =
                         new NonThermalMeasurementImageInfoControlViewModel(
                             measurementViewModel as MeasurementViewModel);
                     break;
                 
-                case MeasurementCategory.Acoustic:
+                case MeasurementCategory.AcousticMeasurement:
                         // Acoustic panels receive the base view model directly; the others are
                         // cast to MeasurementViewModel and get null if the cast fails.
                         MeasurementInfoControlViewModel = new
@@ -81,7 +81,7 @@ namespace ZenmeRex.Desktop.ViewModels
 
             // Acoustic deletion has its own path only outside the tile view; tile view uses the
             // common delete.
-            if (_measurementCategory == MeasurementCategory.Acoustic && !viewModel.IsTileViewSelected)
+            if (_measurementCategory == MeasurementCategory.AcousticMeasurement && !viewModel.IsTileViewSelected)
             {
                 viewModel.DeleteAcousticSingleMeasurement(e);
                

@@ -99,7 +99,7 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 // Multimeter measurements store the name without its extension. All other
                 // categories store the full file name.
-                if (_baseMeasurementViewModel.MeasurementCategory == MeasurementCategory.Multimeter)
+                if (_baseMeasurementViewModel.MeasurementCategory == MeasurementCategory.DiscreteMeasurement)
                 {
                     _baseMeasurementViewModel.FileName = _measurementName;
                 }

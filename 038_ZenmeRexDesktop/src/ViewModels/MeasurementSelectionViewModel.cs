@@ -44,6 +44,8 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
+using MeasurementCategory = ZenmeRex.ModelEntities.MeasurementCategory;
+using ISelectedMeasurements = ZenmeRex.ModelEntities.BaseMeasurementData.ISelectedMeasurements;
 
 namespace ZenmeRex.Desktop.ViewModels
 {
@@ -231,7 +233,7 @@ namespace ZenmeRex.Desktop.ViewModels
                     IList<string> measurementDetailIds = selectedMeasurements.Select(x => x.Key).ToList();
                     IList<Tuple<string, string>> toolNames = _measurementService.GetMeasurementDetailModelNameDeviceType(measurementDetailIds);
                     LogTrack logTrack = GetLogTrack(toolNames.ToList(), selectedAsset.AssetId);
-                    _analyticsService.LogAsync(LogTypes.AssignMeasurement, logTrack);
+                    _analyticsService.LogAsync(LogTypes.EDIT_MEASUREMENTS, logTrack);
                     _measurementService.AssignAssetToMeasurementList(selectedMeasurements, selectedAsset.AssetId,
                         parentAssetId, path, DateTime.UtcNow);
                     ((MeasurementsTabViewModel)ParentViewModel).UpdateAsset(parentAssetId, path, SelectedMeasurements.Instance.Measurements);
@@ -320,7 +322,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 ThermalReportSelectionIndividualTemplateViewModel selectedReportViewModel = _thermalReportTemplateSelectionViewModel.TemplateSelected;
 
                 LogTrack createReportLogTrack = GetLogTrack(selectedReportViewModel.TemplateTitle);
-                _analyticsService.LogAsync(LogTypes.CreateReport, createReportLogTrack);
+                _analyticsService.LogAsync(LogTypes.REPORT, createReportLogTrack);
 
                 #region DevExpress Measurements Check
                 // DevExpress reports take at most the first 150 selected ids. Above that, the user
@@ -433,27 +435,27 @@ namespace ZenmeRex.Desktop.ViewModels
         /// </summary>
         private bool IsSupportedForDevExpressReports(ThermalReportSelectionIndividualTemplateViewModel selectedTemplate, out ReportType reportType)
         {
-            reportType = ReportType.BasicThermalImaging;
+            reportType = ReportType.DevExpress_BASIC_THERMAL;
             if (!_isDevExpressReportsAccessible)
             {
                 return false;
             }
             switch (selectedTemplate.Type)
             {
-                case TemplateType.Basic:
+                case TemplateType.BASIC_THERMAL:
                     if (selectedTemplate.TemplateTitle.Equals("Basic Thermal imaging"))
                     {
-                        reportType = ReportType.BasicThermalImaging;
+                        reportType = ReportType.DevExpress_BASIC_THERMAL;
                         return true;
                     }
                     else if (selectedTemplate.TemplateTitle.Equals("Basic Building Diagnostic"))
                     {
-                        reportType = ReportType.BasicBuildingDiagnostic;
+                        reportType = ReportType.DevExpress_BASIC_BUILDING_DIAGNOSTIC;
                         return true;
                     }
                     else if (selectedTemplate.TemplateTitle.Equals(BASIC_ELECTROMECHANICAL))
                     {
-                        reportType = ReportType.BasicElectroMechanical;
+                        reportType = ReportType.DevExpress_BASIC_ELECTROMECHANICAL;
                         return true;
                     }
                     else
@@ -464,10 +466,10 @@ namespace ZenmeRex.Desktop.ViewModels
                     reportType = ReportType.EeVeeNonThermal;
                     return true;
                 case TemplateType.AcousticCustom:
-                    reportType = ReportType.AcousticReport;
+                    reportType = ReportType.BASIC_ACOUSTIC;
                     return true;
                 case TemplateType.NonThermalCustom:
-                    reportType = ReportType.NonThermalReport;
+                    reportType = ReportType.BASIC_NON_THERMAL;
                     return true;
                 default:
                     return false;
@@ -487,20 +489,20 @@ namespace ZenmeRex.Desktop.ViewModels
                 return;
             }
             MeasurementCategory measurementCategory = ungroupedMeasurementCategoryCollection.FirstOrDefault();
-            if (measurementCategory == MeasurementCategory.ThermalImageMeasurement)
+            if (measurementCategory == MeasurementCategory.ThermalImage)
             {
                 // Compare is offered only when at least 2 measurements are selected and DevExpress
                 // reports are on. It is added first, so it is listed first.
                 if (SelectedMeasurements.Instance.Count >= MeasurementSelectionViewModel.MINIMUM_MEASUERMENT_SELECTION_FORCOMPARE && _isDevExpressReportsAccessible)
                 {
-                    _templateTypes.Add(TemplateType.Compare);
+                    _templateTypes.Add(TemplateType.COMPARISON_REPORT);
                 }
 
-                _templateTypes.Add(TemplateType.Customized);
+                _templateTypes.Add(TemplateType.CUSTOM_REPORT);
                 _templateTypes.Add(TemplateType.XlsCustomRetriever);
-                _templateTypes.Add(TemplateType.Basic);
+                _templateTypes.Add(TemplateType.BASIC_THERMAL);
             }
-            else if (measurementCategory == MeasurementCategory.CnXMeasurement || measurementCategory == MeasurementCategory.MultimeterMeasurement)
+            else if (measurementCategory == MeasurementCategory.Cnx || measurementCategory == MeasurementCategory.DiscreteMeasurement)
             {
                 _templateTypes.Add(TemplateType.InsulationCustom);
             }
@@ -508,7 +510,7 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 _templateTypes.Add(TemplateType.NonThermalCustom);
             }
-            else if (measurementCategory == MeasurementCategory.AcousticImageMeasurement)
+            else if (measurementCategory == MeasurementCategory.AcousticMeasurement)
             {
                 _templateTypes.Add(TemplateType.AcousticCustom);
             }
@@ -521,11 +523,11 @@ namespace ZenmeRex.Desktop.ViewModels
         private bool OnEmailCanExecute()
         {
             var measurementCategoryList = SelectedMeasurements.Instance.SelectedPairs.ToList();
-            return !measurementCategoryList.Exists(x => x.Value == MeasurementCategory.CnXMeasurement
-                                                        || x.Value == MeasurementCategory.MultimeterMeasurement
+            return !measurementCategoryList.Exists(x => x.Value == MeasurementCategory.Cnx
+                                                        || x.Value == MeasurementCategory.DiscreteMeasurement
                                                         || x.Value == MeasurementCategory.ThermalImageMiscMeasurement
                                                         || x.Value == MeasurementCategory.VCCXMeasurement
-                                                        || x.Value == MeasurementCategory.AcousticImageMeasurement);
+                                                        || x.Value == MeasurementCategory.AcousticMeasurement);
         }
 
         /// <summary>
@@ -585,7 +587,7 @@ namespace ZenmeRex.Desktop.ViewModels
 
                 if (measurementsTabViewModel != null)
                 {
-                    measurementsTabViewModel.DeleteMeasurementsFromTileView(invalidMeasurements, gotoHomePanel: true);
+                    measurementsTabViewModel.DeleteMeasurementsFromTileView(invalidMeasurements, true);
                 }
             }
         }
@@ -599,7 +601,7 @@ namespace ZenmeRex.Desktop.ViewModels
         private void GetListOfInvalidMeasurements(List<string> invalidMeasurements)
         {
             IAcousticMeasurementService _acousticMeasurementService = ServiceLocator.ResolveType<IFcServicesFactory>().GetFcService<IAcousticMeasurementService>();
-            var selectedMeasurements = SelectedMeasurements.Instance.SelectedPairs.Where(x => x.Value != ModelEntities.MeasurementCategory.CnXMeasurement && x.Value != ModelEntities.MeasurementCategory.MultimeterMeasurement);
+            var selectedMeasurements = SelectedMeasurements.Instance.SelectedPairs.Where(x => x.Value != ModelEntities.MeasurementCategory.Cnx && x.Value != ModelEntities.MeasurementCategory.DiscreteMeasurement);
             foreach (var item in selectedMeasurements)
             {
                 string filePath = _acousticMeasurementService.RetrieveMeasurementPathByDetailId(item.Key);
@@ -788,14 +790,14 @@ namespace ZenmeRex.Desktop.ViewModels
             if (ungroupedMeasurementCategoryCollection != null && ungroupedMeasurementCategoryCollection.Count() == 1)
             {
                 var selectedMeasurementCategory = ungroupedMeasurementCategoryCollection.FirstOrDefault();
-                if (selectedMeasurementCategory == MeasurementCategory.ThermalImageMeasurement)
+                if (selectedMeasurementCategory == MeasurementCategory.ThermalImage)
                 {
                     _exportCategory = selectedMeasurementCategory;
                 }
-                else if (selectedMeasurementCategory == MeasurementCategory.CnXMeasurement ||
-                    selectedMeasurementCategory == MeasurementCategory.MultimeterMeasurement)
+                else if (selectedMeasurementCategory == MeasurementCategory.Cnx ||
+                    selectedMeasurementCategory == MeasurementCategory.DiscreteMeasurement)
                 {
-                    _exportCategory = MeasurementCategory.CnXMeasurement;
+                    _exportCategory = MeasurementCategory.Cnx;
                 }
                 else if (selectedMeasurementCategory == MeasurementCategory.ClampMeterMeasurement)
                 {
@@ -933,7 +935,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 {
                     case MeasurementCategory.ThermalImageMiscMeasurement:
                     case MeasurementCategory.VCCXMeasurement:
-                    case MeasurementCategory.AcousticImageMeasurement:
+                    case MeasurementCategory.AcousticMeasurement:
                         return false;
                     default:
                         return true;
@@ -960,11 +962,11 @@ namespace ZenmeRex.Desktop.ViewModels
                 var selectedMeasurementCategory = distinctCollection.FirstOrDefault();
                 switch (selectedMeasurementCategory)
                 {
-                    case MeasurementCategory.ThermalImageMeasurement:
-                    case MeasurementCategory.MultimeterMeasurement:
-                    case MeasurementCategory.CnXMeasurement:
+                    case MeasurementCategory.ThermalImage:
+                    case MeasurementCategory.DiscreteMeasurement:
+                    case MeasurementCategory.Cnx:
                     case MeasurementCategory.ClampMeterMeasurement:
-                    case MeasurementCategory.AcousticImageMeasurement:
+                    case MeasurementCategory.AcousticMeasurement:
                         return true;
                     default:
                         return false;
@@ -973,7 +975,7 @@ namespace ZenmeRex.Desktop.ViewModels
             //Special condition as acoustic measurement currently supports basic template
             else if (count == 2 && !_isDevExpressReportsAccessible)
             {
-                return distinctCollection.All(x => x.Equals(MeasurementCategory.AcousticImageMeasurement) || x.Equals(MeasurementCategory.ClampMeterMeasurement));
+                return distinctCollection.All(x => x.Equals(MeasurementCategory.AcousticMeasurement) || x.Equals(MeasurementCategory.ClampMeterMeasurement));
             }
 
             return false;
@@ -991,14 +993,14 @@ namespace ZenmeRex.Desktop.ViewModels
                 return false;
             }
 
-            if (measurementCategoryPair.Exists(x => x.Value != MeasurementCategory.ThermalImageMeasurement
-                                              && x.Value != MeasurementCategory.CnXMeasurement
-                                              && x.Value != MeasurementCategory.MultimeterMeasurement))
+            if (measurementCategoryPair.Exists(x => x.Value != MeasurementCategory.ThermalImage
+                                              && x.Value != MeasurementCategory.Cnx
+                                              && x.Value != MeasurementCategory.DiscreteMeasurement))
             {
                 return false;
             }
 
-            var measurementDetailIds = SelectedMeasurements.Instance.SelectedPairs.Where(x => x.Value == MeasurementCategory.ThermalImageMeasurement).Select(c => c.Key);
+            var measurementDetailIds = SelectedMeasurements.Instance.SelectedPairs.Where(x => x.Value == MeasurementCategory.ThermalImage).Select(c => c.Key);
             if (measurementDetailIds.Any() && _measurementService.IsAnyMeasurementInNonCloud(measurementDetailIds))
             {
                 return false;
@@ -1180,7 +1182,7 @@ namespace ZenmeRex.Desktop.ViewModels
             CheckAndDeletedUnavailableMeasurements(null, null);
             if (SelectedMeasurements.Instance.Measurements.Count > 0)
             {
-                if (_exportCategory == MeasurementCategory.CnXMeasurement)
+                if (_exportCategory == MeasurementCategory.Cnx)
                 {
                     ExportCnxMeasurementViewModel exportCnxMeasurementViewModel =
                         new ExportCnxMeasurementViewModel(SelectedMeasurements.Instance.Measurements, AsyncUtilsSingleton.Instance, FileUtilInstance.Instance);
@@ -1188,7 +1190,7 @@ namespace ZenmeRex.Desktop.ViewModels
                     return;
                 }
 
-                if (_exportCategory == MeasurementCategory.ThermalImageMeasurement)
+                if (_exportCategory == MeasurementCategory.ThermalImage)
                 {
                     ExportMeasurementViewModel exportCnxMeasurementViewModel =
                         new ExportMeasurementViewModel(SelectedMeasurements.Instance.Measurements, new ExportMeasurement()) { IsThermalImage = true };

@@ -5,13 +5,12 @@ using System.IO;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using Catel.IoC;
-using Catel.Messaging;
 using Catel.Services;
 using ZenmeRex.Base.Interface;
 using ZenmeRex.Desktop.Helpers;
 using ZenmeRex.DevExpressTemplates;
 using ZenmeRex.Language;
-using ZenmeRex.Logger.SyneNix;
+using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.ModelEntities.Membership;
@@ -287,7 +286,7 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             // Thermography measurements take no action here: no existence check, no dialog and no
             // not-found event.
-            if (_measurementCategory != MeasurementCategory.ThermographyMeasurement)
+            if (_measurementCategory != MeasurementCategory.ThermalImage)
             {
                 if (!CheckIfMeasurementExists())
                 {
@@ -298,7 +297,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 ExportMeasurementViewModel exportVM;
                 // Video measurements get a dialog for one id; every other category gets a one-item
                 // id list, with the flag set only for data radio measurements.
-                if (MeasurementCategory.Equals(MeasurementCategory.VideoMeasurement))
+                if (MeasurementCategory.Equals(MeasurementCategory.Video))
                 {
                     exportVM = new ExportVideoMeasurementViewModel(mesurementDetailId.ToString(),
                         new ExportVideoMeasurement(), false);
@@ -424,7 +423,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// <summary>
         /// Describes Edit Measurement Method.
         /// </summary>
-        public void OnEditMeasurementExecute(EditWindowTabSelection editWindowTabSelection = EditWindowTabSelection.Default, IIsiImageWrapper thermalImageWrapper = null)
+        public void OnEditMeasurementExecute(EditWindowTabSelection editWindowTabSelection = EditWindowTabSelection.None, IIsiImageWrapper thermalImageWrapper = null)
         {
             // The wait cursor is set through the UI thread helper because this method can run off
             // the UI thread; each exit path below has to clear it again.

@@ -41,7 +41,6 @@ using ZenmeRex.Utils;
 using ZenmeRex.Utils.Interface;
 using Microsoft.VisualBasic;
 using MeasurementCategory = ZenmeRex.ModelEntities.MeasurementCategory;
-using MeasurementDetail = ZenmeRex.ModelEntities.MeasurementDetail;
 using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.Desktop.Services;
@@ -50,7 +49,6 @@ using ZenmeRex.Desktop.Services.Default;
 using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities.Analytics.Default;
 using ZenmeRex.Desktop.Services.Assets.Interface;
-using ZenmeRex.Services.Enums;
 using System.Threading.Tasks;
 
 namespace ZenmeRex.Desktop.ViewModels
@@ -228,7 +226,7 @@ namespace ZenmeRex.Desktop.ViewModels
             // and up to 6 pages kept in memory.
             if (frameworkViewModel == null)
             {
-                var model = new VirtualizationFramework.Default.MeasurementFrameworkModel(_pageSize, _maxPagesToMaintainInMemory);
+                var model = new VirtualizationFramework.Default.MeasurementFrameworkModel(_pageSize, _maxPagesToMaintainInMemory, DALEnum.MeasurementsOrReport);
                 _frameworkViewModel = new MeasurementFrameworkViewModel(model, _asyncUtilsSingleton, _maxPagesToMaintainInMemory);
             }
             else
@@ -240,10 +238,10 @@ namespace ZenmeRex.Desktop.ViewModels
             GetAvailableFilterValues();
             // The selected set starts with every type, so the initial load is unfiltered. The All
             // entry maps to no category and is ignored by the type-ID lookup.
-            _selectedFilterValues.Add(LanguageLookup.GetString("VIEW_ALL"), FilterType.All);
-            _selectedFilterValues.Add(LanguageLookup.GetString("IR_VIDEOS"), FilterType.IrVideos);
-            _selectedFilterValues.Add(LanguageLookup.GetString("IR_IMAGES"), FilterType.IrImages);
-            _selectedFilterValues.Add(LanguageLookup.GetString("NON_IR_IMAGES"), FilterType.NonIrImages);
+            _selectedFilterValues.Add(LanguageLookup.GetString("VIEW_ALL"), FilterType.ViewAll);
+            _selectedFilterValues.Add(LanguageLookup.GetString("IR_VIDEOS"), FilterType.IRVideos);
+            _selectedFilterValues.Add(LanguageLookup.GetString("IR_IMAGES"), FilterType.IRImages);
+            _selectedFilterValues.Add(LanguageLookup.GetString("NON_IR_IMAGES"), FilterType.NonIRImages);
             _selectedFilterValues.Add(LanguageLookup.GetString("NONTHERMALVIDEO"), FilterType.NonThermalVideo);
             _selectedFilterValues.Add(LanguageLookup.GetString("TOOL_MEASUREMENTS"), FilterType.ToolMeasurements);
             _selectedFilterValues.Add(LanguageLookup.GetString("ACOUSTICMEASUREMENTS"), FilterType.AcousticMeasurements);
@@ -344,7 +342,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
 
             BaseMeasurementViewModel.MeasurementNotFoundEvent += MeasurementViewModel_MeasurementNotFoundEvent;
-            IsAssetViewSelected = _userSettingsManager.UserLastSortType == SortType.AssetName || _userSettingsManager.UserLastSortType == SortType.AssetContainer;
+            IsAssetViewSelected = _userSettingsManager.UserLastSortType == SortType.Asset || _userSettingsManager.UserLastSortType == SortType.AssetGroup;
             BaseMeasurementViewModel.NotifyGroupSelection += BaseMeasurementViewModel_NotifyGroupSelection;
         }
 
@@ -363,7 +361,7 @@ namespace ZenmeRex.Desktop.ViewModels
 
         private void UpdateActivityTrackerForExplorerViewAction(string userId)
         {
-            _measurementService.InsertOrUpdateCoachmarkDetailsForActionPerformed(userId, Coachmarks.ExplorerViewCoachMark, true);
+            _measurementService.InsertOrUpdateCoachmarkDetailsForActionPerformed(userId, Coachmarks.ExplorerView, true);
         }
         #endregion
         #region Public Properties
@@ -472,7 +470,7 @@ namespace ZenmeRex.Desktop.ViewModels
             _startDate = _customDateSelectorViewModel.StartDate;
             _endDate = _customDateSelectorViewModel.EndDate;
             _customDateSelectorViewModel.OnDoneCustomDateSelector -= CustomDateSelectorViewModel_OnDoneCustomDateSelector; // clean up the event callback
-            _selectedCustomDateFilterItem = CustomDateFilterType.NA;
+            _selectedCustomDateFilterItem = CustomDateFilterType.DisplayAll;
             AsyncUtils.ExecuteOnAsyncUIThread(() =>
             {
                 SelectedCustomDateFilterLabel = _startDate.ToShortDateString() + " - " + _endDate.ToShortDateString();
@@ -484,7 +482,7 @@ namespace ZenmeRex.Desktop.ViewModels
             _customDateSelectorViewModel.OnCancelCustomDateSelector -= CustomDateSelectorViewModel_OnCancelCustomDateSelector; // clean up the event callback
             AsyncUtils.ExecuteOnAsyncUIThread(() =>
             {
-                SelectedCustomDateFilterItem = CustomDateFilterType.NA;
+                SelectedCustomDateFilterItem = CustomDateFilterType.DisplayAll;
                 _startDate = DateTime.Today;
                 _endDate = DateTime.Today;
                 startDate = string.Empty;
@@ -513,7 +511,7 @@ namespace ZenmeRex.Desktop.ViewModels
             set
             {
                 _userSettingsManager.UserLastSortType = value;
-                IsAssetViewSelected = _userSettingsManager.UserLastSortType == SortType.AssetName || _userSettingsManager.UserLastSortType == SortType.AssetContainer;
+                IsAssetViewSelected = _userSettingsManager.UserLastSortType == SortType.Asset || _userSettingsManager.UserLastSortType == SortType.AssetGroup;
                 LoadMeasurementFromDb();
             }
         }
@@ -842,7 +840,7 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 _selectedCustomDateFilterItem = value;
                 RaisePropertyChanged(nameof(SelectedCustomDateFilterItem));
-                if (_selectedCustomDateFilterItem == CustomDateFilterType.Custom)
+                if (_selectedCustomDateFilterItem == CustomDateFilterType.CustomDate)
                 {
                     _customDateSelectorViewModel = new CustomDateSelectorViewModel();
                     _customDateSelectorViewModel.StartDate = _startDate;
@@ -955,9 +953,9 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             var coachmarkDetails = _measurementService.GetCoachmarkDetails(_authProvider.CurrentUser.UserId);
             return (!coachmarkDetails.Any())
-                     || (!coachmarkDetails[Coachmarks.ToolsCoachmark])
-                     || (!coachmarkDetails[Coachmarks.ExplorerViewCoachMark])
-                     || (!coachmarkDetails[Coachmarks.GroupActionsCoachMark]);
+                     || (!coachmarkDetails[Coachmarks.ConnectTool])
+                     || (!coachmarkDetails[Coachmarks.ExplorerView])
+                     || (!coachmarkDetails[Coachmarks.GroupActions]);
         }
 
         /// <summary>
@@ -1221,7 +1219,7 @@ namespace ZenmeRex.Desktop.ViewModels
 
         private static void OnMeasurementDoubleClickExecute(MeasurementViewModel measurementViewModel)
         {
-            measurementViewModel?.OnEditMeasurementExecute(EditWindowTabSelection.MeasurementNotes);
+            measurementViewModel?.OnEditMeasurementExecute(EditWindowTabSelection.Notes);
         }
 
         /// <summary>
@@ -1235,8 +1233,8 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 if (measurementViewModel != null && measurementViewModel.CheckIfMeasurementExists())
                 {
-                    if ((measurementViewModel.MeasurementCategory == MeasurementCategory.IsiVideo)
-                         || (measurementViewModel.MeasurementCategory == MeasurementCategory.IsiImage))
+                    if ((measurementViewModel.MeasurementCategory == MeasurementCategory.Video)
+                         || (measurementViewModel.MeasurementCategory == MeasurementCategory.ThermalImage))
                     {
                         Mouse.OverrideCursor = Cursors.Wait;
                         IIsiImageWrapper isInstance = IsiImageWrapper.Instance;
@@ -1469,7 +1467,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// </summary>
         private void DeleteSingleMeasurement(List<string> itemsToRemove, string measurement, ZenmeRex.ModelEntities.MeasurementCategory measurementCategory)
         {
-            if (measurementCategory == MeasurementCategory.AcousticImage)
+            if (measurementCategory == MeasurementCategory.AcousticMeasurement)
             {
                 _acousticMeasurementService.
                             UpdateAcousticMeasurementGroupWithDeletedStatus(
@@ -1529,8 +1527,8 @@ namespace ZenmeRex.Desktop.ViewModels
                         continue;
                     }
 
-                    if ((measurementFromGroup.MeasurementCategory == MeasurementCategory.IsiVideo)
-                        || (measurementFromGroup.MeasurementCategory == MeasurementCategory.IsiImage))
+                    if ((measurementFromGroup.MeasurementCategory == MeasurementCategory.Video)
+                        || (measurementFromGroup.MeasurementCategory == MeasurementCategory.ThermalImage))
                     {
                         (measurementFromGroup as MeasurementViewModel).UpdatePreview(selectedItem);
                     }
@@ -1700,11 +1698,11 @@ namespace ZenmeRex.Desktop.ViewModels
 
                     IList<KeyValuePair<string, string>> listOfMeasurementDetailIds = new List<KeyValuePair<string, string>>();
 
-                    if (SelectedSortItem == SortType.AssetName)
+                    if (SelectedSortItem == SortType.Asset)
                     {
                         listOfMeasurementDetailIds = await AsyncUtils.ExecuteAsync(() => _measurementService.RetrieveMeasurementDetailIdandTypesByAssetId(_authProvider.CurrentUser.UserId, assetOrContainerId, SearchText, SelectedSortItem, _measurementTypeIdsForSelectedFilterType));
                     }
-                    else if (SelectedSortItem == SortType.AssetContainer)
+                    else if (SelectedSortItem == SortType.AssetGroup)
                     {
                         listOfMeasurementDetailIds = await AsyncUtils.ExecuteAsync(() => _measurementService.RetrieveMeasurementDetailIdandTypesByAssetContainerId(_authProvider.CurrentUser.UserId, assetOrContainerId, SearchText, SelectedSortItem, _measurementTypeIdsForSelectedFilterType));
                     }
@@ -1763,23 +1761,23 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 switch (i.Value)
                 {
-                    case FilterType.IrImages:
-                        mtypes.Add(MeasurementCategory.IsiImage);
+                    case FilterType.IRImages:
+                        mtypes.Add(MeasurementCategory.ThermalImage);
                         break;
-                    case FilterType.IrVideos:
-                        mtypes.Add(MeasurementCategory.IsiVideo);
+                    case FilterType.IRVideos:
+                        mtypes.Add(MeasurementCategory.Video);
                         break;
-                    case FilterType.NonIrImages:
-                        mtypes.Add(MeasurementCategory.NonIrImage);
+                    case FilterType.NonIRImages:
+                        mtypes.Add(MeasurementCategory.Image);
                         break;
                     case FilterType.ToolMeasurements:
-                        mtypes.Add(MeasurementCategory.MeterMeasurement);
+                        mtypes.Add(MeasurementCategory.DiscreteMeasurement);
                         break;
                     case FilterType.NonThermalVideo:
-                        mtypes.Add(MeasurementCategory.RoverVideo);
+                        mtypes.Add(MeasurementCategory.NonThermalVideo);
                         break;
                     case FilterType.AcousticMeasurements:
-                        mtypes.Add(MeasurementCategory.AcousticImage);
+                        mtypes.Add(MeasurementCategory.AcousticMeasurement);
                         break;
                     default:
                         break;
@@ -1797,9 +1795,9 @@ namespace ZenmeRex.Desktop.ViewModels
         /// </summary>
         private void GetAvailableFilterValues()
         {
-            AvailableFilterValues.Add(LanguageLookup.GetString("IR_IMAGES"), FilterType.IrImages);
-            AvailableFilterValues.Add(LanguageLookup.GetString("IR_VIDEOS"), FilterType.IrVideos);
-            AvailableFilterValues.Add(LanguageLookup.GetString("NON_IR_IMAGES"), FilterType.NonIrImages);
+            AvailableFilterValues.Add(LanguageLookup.GetString("IR_IMAGES"), FilterType.IRImages);
+            AvailableFilterValues.Add(LanguageLookup.GetString("IR_VIDEOS"), FilterType.IRVideos);
+            AvailableFilterValues.Add(LanguageLookup.GetString("NON_IR_IMAGES"), FilterType.NonIRImages);
             if (_roverSupport)
             {
                 AvailableFilterValues.Add(LanguageLookup.GetString("NONTHERMALVIDEO"), FilterType.NonThermalVideo);

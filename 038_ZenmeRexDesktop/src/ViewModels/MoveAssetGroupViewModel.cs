@@ -1,8 +1,4 @@
 using Catel.IoC;
-using ZenmeRex.ModelEntities.Asset;
-using ZenmeRex.ModelEntities.System;
-using ZenmeRex.Services.Asset;
-using ZenmeRex.Services.Metadata;
 using ZenmeRex.Services.Measurements;
 
 namespace ZenmeRex.Desktop.ViewModels

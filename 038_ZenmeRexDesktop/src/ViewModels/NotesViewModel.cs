@@ -8,7 +8,7 @@ using ZenmeRex.ModelEntities.Measurements.Default;
 using ZenmeRex.ModelEntities.Membership;
 using Catel.MVVM;
 using ZenmeRex.Language;
-using ZenmeRex.Logger.SyneNix;
+using ZenmeRex.Logger;
 using Catel.Services;
 using System;
 using System.Collections.Generic;
@@ -19,6 +19,7 @@ using ZenmeRex.Services.Measurements;
 using ZenmeRex.Utils;
 using DevExpress.Xpf.Core;
 using ZenmeRex.Services.Messages;
+using ObjectStatus = ZenmeRex.ModelEntities.ObjectStatus;
 
 namespace ZenmeRex.Desktop.ViewModels
 {
@@ -122,7 +123,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// The group id is passed in here; the internal constructor derives it from the detail id
         /// instead.
         /// </summary>
-        public NotesViewModel(string measurementGroupId, string measurementDetailId, MeasurementTypeVariants measurementType = MeasurementTypeVariants.Default)
+        public NotesViewModel(string measurementGroupId, string measurementDetailId, MeasurementTypeVariants measurementType = MeasurementTypeVariants.None)
         {
             _measurementGroupId = measurementGroupId;
             _measurementType = measurementType;
@@ -215,7 +216,7 @@ namespace ZenmeRex.Desktop.ViewModels
                     newTextNote.ObjectStatusId = this._enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Active);
                     // ObjectId repeats the group id, tying the note to its measurement group.
                     newTextNote.ObjectId = _measurementGroupId;
-                    newTextNote.DataStatus = LocalDataStatus.Created;
+                    newTextNote.DataStatus = LocalDataStatus.New;
 
                     // Persisted first; if this throws, the list and the entered text stay
                     // unchanged and the error is shown.
@@ -273,7 +274,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 {
                     var ITextnote = _measurementService.GetTextNoteById(noteData.TextNoteId);
                     ITextnote.Note = noteData.Note;
-                    ITextnote.DataStatus = LocalDataStatus.Saved;
+                    ITextnote.DataStatus = LocalDataStatus.Clean;
                     // The stored time is UTC, the displayed one local.
                     ITextnote.ModifiedDate = DateTime.UtcNow;
                     _measurementService.UpdateTextNoteAndUpdateMeasurementGroup(ITextnote, _measurementDetailId, _measurementType);
@@ -320,7 +321,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 textNote.ModifiedDate = DateTime.Now.ToUniversalTime();
                 textNote.ObjectStatus = ObjectStatus.Inactive;
                 textNote.ObjectStatusId = this._enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Inactive);
-                textNote.DataStatus = LocalDataStatus.Saved;
+                textNote.DataStatus = LocalDataStatus.Clean;
                 _measurementService.UpdateTextNoteAndUpdateMeasurementGroup(textNote, _measurementDetailId, _measurementType);
                 IsEditEnabled = true;
             }

@@ -7,7 +7,7 @@ using Selmetra.Thermography.SmartView.Components;
 using Selmetra.Thermography.SmartView.OpenAccessPlugIn;
 using ZenmeRex.Base.Default;
 using ZenmeRex.Language;
-using ZenmeRex.Logger.SyneNix;
+using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.ThermalImaging.Plugin;
 using ZenmeRex.Services.Messages;
@@ -19,6 +19,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using ThermalImaging.Plugin.Model;
 namespace ZenmeRex.Desktop.ViewModels
 {
     public class PhotoNotesViewModel : ZenmeRexViewModelBase
@@ -474,7 +475,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 captionTakenFromLanguage = Language.LanguageLookup.GetString("SELECT_AN_IR_PHOTONOTE_IMAGE");
             }
             //Ask the user to select one or more reference image files
-            string[] array = _messageService.ShowFileDialog(initialDirectory, ImageLoader.GetFileFilters(type, addingIRReferenceImages), captionTakenFromLanguage);
+            string[] array = _messageService.ShowFileDialog(initialDirectory, ImageLoaderEx.GetFileFilters(type, addingIRReferenceImages), captionTakenFromLanguage);
 
             //Add images to the reference image container (infrared and visible).
             if (array.Count() > ZERO)
@@ -671,7 +672,7 @@ namespace ZenmeRex.Desktop.ViewModels
             irType = true;
             vlType = false;
 
-            IList<BitmapImageProcess> values = await AddReferenceImage(ImageTypes.INFRARED, initialDirectory, addingIRReferenceImages: true);
+            IList<BitmapImageProcess> values = await AddReferenceImage(ImageTypes.InfraRed, initialDirectory, addingIRReferenceImages: true);
 
             // Runs after the await, back on the UI thread, where the ObservableCollection bound to
             // the view must be changed.

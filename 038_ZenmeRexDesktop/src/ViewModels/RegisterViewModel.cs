@@ -361,7 +361,7 @@ namespace ZenmeRex.Desktop.ViewModels
 
                     switch (registrationResult)
                     {
-                        case RegistrationResult.Success:
+                        case RegistrationResult.Ok:
                             {
                                 var track = GetLogTrack();
                                 _analyticsService.LogAsync(LogTypes.Track, track);
@@ -369,11 +369,11 @@ namespace ZenmeRex.Desktop.ViewModels
                                 RaiseCreateAccountCompleted?.Invoke(null, null);
                             }
                             break;
-                        case RegistrationResult.Exists:
+                        case RegistrationResult.AccountExists:
                             HasError = true;
                             ErrorMessage = Language.LanguageLookup.GetString("A_USER_WITH_THIS_EMAIL_ALREADY_EXISTS");
                             break;
-                        case RegistrationResult.Failed:
+                        case RegistrationResult.Error:
                             HasError = true;
                             ErrorMessage = Language.LanguageLookup.GetString("ERROR_REGISTRATION_NOT_SUCCESSFUL");
                             break;

@@ -39,10 +39,10 @@ namespace ZenmeRex.Desktop.ViewModels
                     measurementViewModel.AddUpExtraData();
                     MeasurementInfoControlViewModel = measurementViewModel;
                     return;
-                case MeasurementCategory.NonThermal:
+                case MeasurementCategory.Image:
                     measurementDependentControl = new NonThermalMeasurementImageInfoControlViewModel(measurementViewModel as MeasurementViewModel);
                     break;
-                case MeasurementCategory.Acoustic:
+                case MeasurementCategory.AcousticMeasurement:
                     measurementDependentControl = new AcousticMeasurementInfoControlViewModel(measurementViewModel);
                     break;
             }

@@ -16,12 +16,9 @@ using Catel.Services;
 using ZenmeRex.Base.Default;
 using ZenmeRex.Base.Interface;
 using ZenmeRex.CommonServices.EnumMapping;
-using ZenmeRex.Database.ReportGeneration.Default;
-using ZenmeRex.Desktop.Common;
 using ZenmeRex.Desktop.Services;
 using ZenmeRex.Desktop.ViewModels.Template_Creation;
 using ZenmeRex.Desktop.ViewModels.Template_Creation.Default;
-using ZenmeRex.Desktop.ViewModels.Template_Creation.Printable;
 using ZenmeRex.Language;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Analytics.Default;
@@ -37,8 +34,7 @@ using ZenmeRex.Services.Messages;
 using ZenmeRex.Services.MixPanelAnalytics;
 using ZenmeRex.Services.SoftwareUpdate;
 using TemplateCreationLibrary;
-using TemplateCreationLibrary.Default;
-using ZenmeRex.Logger.SyneNix;
+using ZenmeRex.Logger;
 using System.Collections;
 
 namespace ZenmeRex.Desktop.ViewModels
@@ -86,7 +82,7 @@ namespace ZenmeRex.Desktop.ViewModels
                     Title = templateName,
                     SubTitle = "Sub Title",
                     LastModified = DateTime.Now,
-                    Type = TemplateType.ProfessionalReport,
+                    Type = TemplateType.ADVANCED_THERMAL,
                     Content = myBytes,
                     LastModifiedBy = _authenticationService.CurrentUser.Email,
                     SyncStatus = 0,
@@ -491,7 +487,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 LogTrack track = GetLogTrack();
                 // The call is not awaited, so exceptions thrown later in the logging task are not
                 // caught by this block.
-                _analyticsService.LogAsync(LogTypes.TemplateOpened, track);
+                _analyticsService.LogAsync(LogTypes.CREATE_TEMPLATE, track);
             }
             catch(Exception ex)
             {

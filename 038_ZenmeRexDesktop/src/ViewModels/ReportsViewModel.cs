@@ -12,7 +12,6 @@ using Catel.Collections;
 using Catel.Services;
 using ZenmeRex.Base.Default;
 using ZenmeRex.Desktop.Services.Default;
-using ZenmeRex.Desktop.Utils;
 using ZenmeRex.Desktop.ViewModels.Report_Generation;
 using ZenmeRex.Language;
 using ZenmeRex.Logger;
@@ -21,7 +20,6 @@ using ZenmeRex.ModelEntities.Analytics.Default;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.ModelEntities.ReportGeneration;
-using ZenmeRex.ModelEntities.ReportGeneration.ReportData;
 using ZenmeRex.Services.Analytics;
 using ZenmeRex.Services.DataAccess;
 using ZenmeRex.Services.Factory.Interface;
@@ -32,6 +30,7 @@ using ZenmeRex.UserControls.Helpers;
 using ZenmeRex.Utils;
 using Action = ZenmeRex.UserControls.Helpers.Action;
 using CatelViewModelBase = Catel.MVVM.ViewModelBase;
+using Catel.IoC;
 
 namespace ZenmeRex.Desktop.ViewModels
 {
@@ -373,7 +372,7 @@ namespace ZenmeRex.Desktop.ViewModels
             // With the feature active, user-created, EPOWER, fault statistics, needs-attention and
             // three basic building templates are removed from the choice.
             if(_isDevExpressReportsAccessible)
-            templateSelectionVM.ThermalReportTemplates.RemoveAll(x => x.Type == TemplateType.USER_CREATED_TEMPLATE || x.Type == TemplateType.EPOWER ||
+            templateSelectionVM.ThermalReportTemplates.RemoveAll(x => x.Type == TemplateType.CUSTOM_REPORT || x.Type == TemplateType.EPOWER ||
             x.Type == TemplateType.NewFaultStatistics || x.Type == TemplateType.NeedsAttentionSummary || (x.Type == TemplateType.BASIC_BUILDING &&( x.TemplateTitle == "Basic Thermal imaging" || x.TemplateTitle == "Basic Building Diagnostic" || x.TemplateTitle == "Basic Electromechanical")));
             
             _uiVisualizerService.ShowDialog(templateSelectionVM);
@@ -529,7 +528,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 {
                     // Each selected report is fetched again by Id to get its PDF bytes in Content.
                     var model = await _dataController.GetPerticular(reportVM?.Model.Id);
-                    string downloadFilePath = FileUtils.GetDocumentSavePath();
+                    string downloadFilePath = FileUtils.GetDocumentSavePath(string.Empty);
                     if (!string.IsNullOrEmpty(downloadFilePath))
                     {
                         // Names use a millisecond timestamp, e.g. Document_20240101120000123.pdf;
@@ -554,7 +553,7 @@ namespace ZenmeRex.Desktop.ViewModels
             catch (UnauthorizedAccessException ex)
             {
                 SyneNix.Logger.LogException("Access to report path denied", ex);
-                string errorMessage = LanguageLookup.GetString("ACCESS_ERROR_DOWNLOAD_REPORT", FileUtils.GetDocumentSavePath());
+                string errorMessage = LanguageLookup.GetString("ACCESS_ERROR_DOWNLOAD_REPORT", FileUtils.GetDocumentSavePath(string.Empty));
                 await _messageService.Show(errorMessage, LanguageLookup.GetString("DOWNLOAD_ERROR"), MessageButton.OK, MessageImage.Error);
             }
         }
@@ -567,7 +566,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 if (viewModel != null)
                 {
                     // Remove item from list and respective grid view
-                    if (e == Action.Delete)
+                    if (e == Action.DELETE)
                     {
                         ReportList.Remove(viewModel);
                         _selectedIems.Remove(viewModel);

@@ -1,8 +1,6 @@
 using DevExpress.XtraPrinting.Native;
 using ZenmeRex.Base.Default;
-using ZenmeRex.CommonServices.Interface;
 using ZenmeRex.Desktop.ViewModels.Interface;
-using ZenmeRex.Logger.CustomExceptions;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.CnxModelEntities;
 using ZenmeRex.ModelEntities.CnxModelEntities.Interface;
@@ -111,7 +109,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 {
                     // Magnitude.None means no common unit was found, so raw values are plotted
                     // without conversion.
-                    if (magnitude != Magnitude.None)
+                    if (magnitude != Magnitude.BLE_READING_MAGNITUDE_NONE)
                     {
                         // Grouping uses ModifiedDate as stored, but the plotted time is
                         // ToLocalTime, so a day group may span two local dates.

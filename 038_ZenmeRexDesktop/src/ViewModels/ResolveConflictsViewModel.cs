@@ -101,14 +101,14 @@ namespace ZenmeRex.Desktop.ViewModels
         /// </summary>
         private async void OnKeepBothExecuted()
         {
-            CommandType = ResolveConflictCommand.MakeCopy;
+            CommandType = ResolveConflictCommand.KeepBoth;
             await base.CloseViewModel(true);
         }
 
         private async void OnSyncAndReplaceExecuted()
         {
             // Replace settles the clash by overwriting one copy instead of keeping both.
-            CommandType = ResolveConflictCommand.Replace;
+            CommandType = ResolveConflictCommand.SyncAndReplace;
             await base.CloseViewModel(true);
         }
         protected override void OnClosed(bool? result)

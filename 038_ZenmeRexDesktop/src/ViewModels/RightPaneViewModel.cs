@@ -8,7 +8,6 @@ namespace ZenmeRex.Desktop.ViewModels
   using System.Windows.Media;
   using System.Windows.Media.Imaging;
   using Catel.MVVM;
-  using DevExpress.Xpf.CodeView;
   using ZenmeRex.Base.Default;
   using ZenmeRex.Desktop.ViewModels.Report_Generation;
   using ZenmeRex.ModelEntities;
@@ -16,6 +15,7 @@ namespace ZenmeRex.Desktop.ViewModels
   using ZenmeRex.Utils;
   using GalaSoft.MvvmLight;
   using Microsoft.Win32;
+  using DevExpress.Xpf.CodeView;
 
   /// <summary>
   /// Side panel that edits whichever report widget is selected; each setter writes straight through

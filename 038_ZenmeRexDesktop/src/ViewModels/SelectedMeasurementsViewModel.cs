@@ -21,10 +21,8 @@ using ZenmeRex.ModelEntities.ReportGeneration.Default;
 
 namespace ZenmeRex.Desktop.ViewModels
 {
-    public delegate void OnCollectionItemsMoved(int movedItem);
-    public delegate void OnCollectionItemsDeleted(string CollectionNameItemDeleted, int oldPosition);
-    public delegate void OnCollectionItemsAdded();
-    public delegate void OnMeasurementSelected(string measurementId);
+    // OnCollectionItemsMoved, OnCollectionItemsDeleted, OnCollectionItemsAdded and OnMeasurementSelected
+    // stood here a second time; they are declared once, in ViewModelDelegates.cs.
     public class SelectedMeasurementsViewModel : ZenmeRexViewModelBase
     {
         private readonly IMeasurementService _measurementService;

@@ -16,7 +16,6 @@ using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Analytics.Default;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.ModelEntities.Membership;
-using ZenmeRex.ModelEntities.Tool;
 using ZenmeRex.Services.Analytics;
 using ZenmeRex.Services.Emails;
 using ZenmeRex.Services.ExportMeasurement;
@@ -31,8 +30,6 @@ using ZenmeRex.Utils;
 using ZenmeRex.Language;
 using Selmetra.Thermography.IRAccess;
 using Selmetra.Thermography.SmartView.Components;
-using ZenmeRex.Services.Printing.IS2Printing;
-using ZenmeRex.Services.Printing.PrintGeneration;
 using ZenmeRex.Logger;
 
 namespace ZenmeRex.Desktop.ViewModels
@@ -135,8 +132,8 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             // All() is true on an empty sequence, so with no headers both flags are true and
             // EnableIS2 becomes false.
-            bool onlyThermalImages = MeasurementHeaders.All(x => x.MeasurementType.MeasurementCategory == MeasurementCategory.CameraImage);
-            bool onlyIr = MeasurementHeaders.All(x => x.MeasurementType.MeasurementCategory == MeasurementCategory.IrThermometer);
+            bool onlyThermalImages = MeasurementHeaders.All(x => x.MeasurementType.MeasurementCategory == MeasurementCategory.Image);
+            bool onlyIr = MeasurementHeaders.All(x => x.MeasurementType.MeasurementCategory == MeasurementCategory.Thermometer);
 
             // Original files can be offered only when at least one measurement is not an IR
             // thermometer reading.
@@ -150,7 +147,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 // A file that cannot be opened adds 0 instead of aborting the sum.
                 totalSizeOfIs2FilesOnDisk =
                     MeasurementDetails.Where(x =>
-                        MeasurementHeaders.Any(h => h.MeasHeaderId == x.MeasHeaderId && h.MeasurementType.MeasurementCategory == MeasurementCategory.CameraImage)).Sum(x => GetFileSizeOnDisk(x.MeasFilePath));
+                        MeasurementHeaders.Any(h => h.MeasHeaderId == x.MeasHeaderId && h.MeasurementType.MeasurementCategory == MeasurementCategory.Image)).Sum(x => GetFileSizeOnDisk(x.MeasFilePath));
             }
             catch (Exception ex)
             {
@@ -284,25 +281,25 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 SelectedItemsText = onlyThermalImages ? //check if everything in the headers are thermal images
                                                         // Show 'thermal image'
-                                        LanguageLookup.GetString(Constants.LanguageTokens.COUNT_SELECTED_THERMAL_IMAGE, 1) :
+                                        LanguageLookup.GetString(LanguageLookup.COUNT_SELECTED_THERMAL_IMAGE, 1) :
                                         // Show 'measurement' if there is only IR/DMM measurement(s)
-                                        LanguageLookup.GetString(Constants.LanguageTokens.SELECTED_MEASUREMENT, 1);
+                                        LanguageLookup.GetString(LanguageLookup.SELECTED_MEASUREMENT, 1);
 
-                PngFilesText = LanguageLookup.GetString(Constants.LanguageTokens.SEND_PNG_FILES);
+                PngFilesText = LanguageLookup.GetString(LanguageLookup.SEND_PNG_FILES);
 
-                Is2FilesText = LanguageLookup.GetString(Constants.LanguageTokens.SEND_IS2_FILE, is2FilesSize);
+                Is2FilesText = LanguageLookup.GetString(LanguageLookup.SEND_IS2_FILE, is2FilesSize);
             }
             else if (MeasurementDetails.Count() > 1)
             {
                 SelectedItemsText = onlyThermalImages ? //check if everything in the headers are thermal images
                                                         // Show 'thermal image(s)
-                                                        LanguageLookup.GetString(Constants.LanguageTokens.COUNT_SELECTED_THERMAL_IMAGES, MeasurementDetails.Count()) :
+                                                        LanguageLookup.GetString(LanguageLookup.COUNT_SELECTED_THERMAL_IMAGES, MeasurementDetails.Count()) :
                                                         // Show 'measurement(s) if there is mixture of thermal images with IR/DMM measurements
-                                                        LanguageLookup.GetString(Constants.LanguageTokens.SELECTED_MEASUREMENTS, MeasurementDetails.Count());
+                                                        LanguageLookup.GetString(LanguageLookup.SELECTED_MEASUREMENTS, MeasurementDetails.Count());
 
-                PngFilesText = LanguageLookup.GetString(Constants.LanguageTokens.SEND_PNG_FILES);
+                PngFilesText = LanguageLookup.GetString(LanguageLookup.SEND_PNG_FILES);
 
-                Is2FilesText = LanguageLookup.GetString(Constants.LanguageTokens.SEND_IS2_FILES, is2FilesSize);
+                Is2FilesText = LanguageLookup.GetString(LanguageLookup.SEND_IS2_FILES, is2FilesSize);
             }
         }
 
@@ -423,7 +420,7 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 // This is created before any export so the progress callbacks have a target from
                 // the first item onward.
-                _progressViewModel = new ProgressDialogViewModel(null, LanguageLookup.GetString(Constants.LanguageTokens.CALCULATE_ATTACHMENT_SIZE), false, true);
+                _progressViewModel = new ProgressDialogViewModel(null, LanguageLookup.GetString(LanguageLookup.CALCULATE_ATTACHMENT_SIZE), false, true);
                 
                 AsyncUtils.ExecuteOnUIThread(() =>
                 {

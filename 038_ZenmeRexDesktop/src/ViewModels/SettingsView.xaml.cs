@@ -119,7 +119,7 @@ namespace ZenmeRex.Desktop.ViewModels
             SavePendingChangesCommand = new RelayCommand((param) => { SavePendingChangesCommandMethod(param); });
             // The password section is shown only for users of that one provider type and hidden
             // for every other user type.
-            if (_authProvider.CurrentUser.UserType != SocialProviderOptions.Selmetra)
+            if (_authProvider.CurrentUser.UserType != SocialProviderOptions.ZENMEREX_SIGN_IN)
             {
                 ChangePasswordViewModelInstance.ChangePasswordVisibility = false;
             }
@@ -138,7 +138,7 @@ namespace ZenmeRex.Desktop.ViewModels
         private SyncStatus RetrieveSyncStatus()
         {
             var synStatus = 0;
-            if (_dataAccessLayer.RetriveSyncStatus(_authProvider?.CurrentUser.UserId, ref synStatus))
+            if (_dataAccessLayer.RetriveSyncStatus(_authProvider?.CurrentUser.UserId, out synStatus))
             {
                 if (synStatus == 1)
                 {
@@ -327,10 +327,10 @@ namespace ZenmeRex.Desktop.ViewModels
             var result = _softwareUpdateManager.CheckForNewUpdates();
             var slimResult = _softwareUpdateManager.CheckForSlimUpdates();
             
-            if (result == UpdateType.Update || result == UpdateType.Force)
+            if (result == UpdateType.SoftUpdate || result == UpdateType.ForceUpdate)
             {
                 var updateViewModel =
-                    new WebUpdateViewModel(new Services.ProcessExecutor.Default.ProcessExecutor());
+                    new WebUpdateViewModel(new ZenmeRex.Services.ProcessExecutor.Default.ProcessExecutor());
                 var updateViewModelResult = _uIVisualizerService.ShowDialog(updateViewModel);
 
                 if (updateViewModelResult != null)
@@ -347,7 +347,7 @@ namespace ZenmeRex.Desktop.ViewModels
                         if (!updateViewModel.IsDownloadPressed)
                         {
                             _uIVisualizerService.ShowDialog(
-                                new SlimUpdateViewModel(new Services.ProcessExecutor.Default.ProcessExecutor()));
+                                new SlimUpdateViewModel(new ZenmeRex.Services.ProcessExecutor.Default.ProcessExecutor()));
                         }
                     }
                 }
@@ -355,9 +355,9 @@ namespace ZenmeRex.Desktop.ViewModels
             else if (slimResult == UpdateType.SlimUpdate)
             {
                 _uIVisualizerService.ShowDialog(
-                    new SlimUpdateViewModel(new Services.ProcessExecutor.Default.ProcessExecutor()));
+                    new SlimUpdateViewModel(new ZenmeRex.Services.ProcessExecutor.Default.ProcessExecutor()));
             }
-            else if (slimResult == UpdateType.NoUpdate && result == UpdateType.NoUpdate)
+            else if (slimResult == UpdateType.None && result == UpdateType.None)
             {
                 await _applicationMessageService.ShowInformation(LanguageLookup.GetString("UP_TO_DATE"), LanguageLookup.GetString("ZENMEREX_UPDATE"));
             }

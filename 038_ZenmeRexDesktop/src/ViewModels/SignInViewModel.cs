@@ -11,26 +11,26 @@ namespace  ZenmeRex.Desktop.ViewModels
     using System.Threading.Tasks;
     using ModelEntities;
     using ModelEntities.Membership;
-    using Services.Membership;
+    using ZenmeRex.Services.Membership;
     using Utils;
     using ModelEntities.Analytics.Default;
     using Map = Catel.Collections.DictionaryExtensions;
     using System.Diagnostics;
     using Logger;
-    using Services.SoftwareUpdate;
+    using ZenmeRex.Services.SoftwareUpdate;
     using Language;
-    using Services.MixPanelAnalytics;
+    using ZenmeRex.Services.MixPanelAnalytics;
     using System.Collections.Generic;
     using ZenmeRex.Utils.Interface;
-    using Services.FeatureToggle;
+    using ZenmeRex.Services.FeatureToggle;
     using Utils;
     using System.Net;
-    using Services.WebApiClients;
-    using Services.Analytics;
-    using Services.Factory.Interface;
-    using Services.Messages;
-    using Services.Utils;
-    using Services.Utils.Interfaces;
+    using ZenmeRex.Services.WebApiClients;
+    using ZenmeRex.Services.Analytics;
+    using ZenmeRex.Services.Factory.Interface;
+    using ZenmeRex.Services.Messages;
+    using ZenmeRex.Services.Utils;
+    using ZenmeRex.Services.Utils.Interfaces;
     using System.Configuration;
 
     /// <summary>
@@ -307,7 +307,7 @@ namespace  ZenmeRex.Desktop.ViewModels
                 // Failed and EmailVerificationPending return before the event, so the start screen
                 // only moves on for other results. Any result other than these three also raises
                 // the event.
-                if (result == SignInResult.Failed)
+                if (result == SignInResult.Unsuccessful)
                 {
                     //Login Failed                  
                     this.HasError = true;
@@ -315,7 +315,7 @@ namespace  ZenmeRex.Desktop.ViewModels
                     _applicationMessageService.HidePleaseWaitHelper();
                     return;
                 }
-                else if (result == SignInResult.EmailVerificationPending)
+                else if (result == SignInResult.EmailNotVerified)
                 {
                     // Shown modally; sign-in does not continue after it closes, so the user has to
                     // sign in again once the email is verified.
@@ -389,7 +389,7 @@ namespace  ZenmeRex.Desktop.ViewModels
                             IsLoading = false;
                             return;
                         }
-                        await GoogleAppleFCLogin(fcLoginResponse, SocialProviderOptions.Google, googleTokenResponse.refresh_token);
+                        await GoogleAppleFCLogin(fcLoginResponse, SocialProviderOptions.GOOGLE_SIGN_IN, googleTokenResponse.refresh_token);
                     }
                     IsLoading = false;
                 }
@@ -469,7 +469,7 @@ namespace  ZenmeRex.Desktop.ViewModels
                             IsLoading = false;
                             return;
                         }
-                        await GoogleAppleFCLogin(fcLoginResponse, SocialProviderOptions.Apple, appleToken.refresh_token);
+                        await GoogleAppleFCLogin(fcLoginResponse, SocialProviderOptions.APPLE_SIGN_IN, appleToken.refresh_token);
                     }
                     IsLoading = false;
                 }
@@ -490,7 +490,7 @@ namespace  ZenmeRex.Desktop.ViewModels
             try
             {
                 SignInResult result = await _membershipService.GoogleAppleLoginAsync(fcLoginResponse, socialProviderOptions, refreshtoken);
-                if (result == SignInResult.Failed)
+                if (result == SignInResult.Unsuccessful)
                 {
                     //Login Failed                  
                     this.HasError = true;
@@ -498,7 +498,7 @@ namespace  ZenmeRex.Desktop.ViewModels
                     _applicationMessageService.HidePleaseWaitHelper();
                     return;
                 }
-                else if (result == SignInResult.EmailVerificationPending)
+                else if (result == SignInResult.EmailNotVerified)
                 {
                     // Built from the Email field, which is empty on a social sign-in unless the
                     // user typed one.

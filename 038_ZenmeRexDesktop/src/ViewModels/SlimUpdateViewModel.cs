@@ -158,7 +158,7 @@ namespace ZenmeRex.Desktop.ViewModels
 
         public void OnCancel()
         {
-            if (_updateStatus == SoftwareUpdateStatus.Downloading)
+            if (_updateStatus == SoftwareUpdateStatus.DownloadingUpdate)
             {
                 _basicWebClinet.CancelAsync();
                 try
@@ -178,7 +178,7 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             try
             {
-                if (UpdateStatus != SoftwareUpdateStatus.DownloadAvailable)
+                if (UpdateStatus != SoftwareUpdateStatus.UpdateNeeded)
                 {
                     return;
                 }
@@ -189,12 +189,12 @@ namespace ZenmeRex.Desktop.ViewModels
                 _softwareUpdateManager.UpdateSlimUpdateStatusDetails(Version, SlimUpdateStatus.Downloading);
                 _basicWebClinet.DownloadFileAsync(_webUpdateURL + _fileName, _zipFilePath,
                   new AsyncCompletedEventHandler(WebClient_SlimDownloadFileCompleted), new DownloadProgressChangedEventHandler(WebClient_SlimDownloadProgressChanged));
-                UpdateStatus = SoftwareUpdateStatus.Downloading;
+                UpdateStatus = SoftwareUpdateStatus.DownloadingUpdate;
             }
             catch (Exception ex)
             {
                 SyneNix.Logger.LogException("DownloadLatestUpdate", ex);
-                UpdateStatus = SoftwareUpdateStatus.DownloadFailed;
+                UpdateStatus = SoftwareUpdateStatus.ErrorRetrievevingUpdate;
             }
         }
 
@@ -310,7 +310,7 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             _slimFolderPath = _fileUtilInstance.Combine(_fileUtilInstance.GetSelmetraCommonProgramDataFolder(), "SlimUpdates");
             _zipFilePath = _fileUtilInstance.Combine(_slimFolderPath, _fileName);
-            UpdateStatus = SoftwareUpdateStatus.DownloadAvailable;
+            UpdateStatus = SoftwareUpdateStatus.UpdateNeeded;
         }
 
         private void WebClient_SlimDownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
@@ -319,7 +319,7 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 if (e.Cancelled)
                 {
-                    UpdateStatus = SoftwareUpdateStatus.DownloadAvailable;
+                    UpdateStatus = SoftwareUpdateStatus.UpdateNeeded;
                     if (_fileUtilInstance.DirectoryExists(_slimFolderPath))
                     {
                         _fileUtilInstance.DeleteFolder(_slimFolderPath, true);
@@ -328,13 +328,13 @@ namespace ZenmeRex.Desktop.ViewModels
                 }
                 if (e.Error != null)
                 {
-                    UpdateStatus = SoftwareUpdateStatus.DownloadFailed;
+                    UpdateStatus = SoftwareUpdateStatus.ErrorRetrievevingUpdate;
                 }
                 else
                 {
                     _softwareUpdateManager.UpdateSlimUpdateStatusDetails(Version, SlimUpdateStatus.Downloaded);
                     ExtractFromZipFolder();
-                    UpdateStatus = SoftwareUpdateStatus.Ready;
+                    UpdateStatus = SoftwareUpdateStatus.UpdateDownloaded;
                 }
             }
             catch (Exception ex)
@@ -372,7 +372,7 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 bytesIn = (100 * e.BytesReceived) / _sizeBytes;
             }
-            UpdateStatus = SoftwareUpdateStatus.Downloading;
+            UpdateStatus = SoftwareUpdateStatus.DownloadingUpdate;
             Progress = (int)bytesIn;
         }
         #endregion

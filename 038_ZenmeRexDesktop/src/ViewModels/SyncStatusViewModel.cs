@@ -81,7 +81,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 }
                 else
                 {
-                    HandleSyncStatus(SyncStatusEnum.Offline, ZERO, null);
+                    HandleSyncStatus(SyncStatusEnum.UnableToConnect, ZERO, null);
                 }
                 // Cleared on both paths so that one failure does not block every later check.
                 _isServiceCheckInProgress = false;
@@ -101,11 +101,11 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             if (GetSyncInProgressStatus(_authProvider?.CurrentUser?.UserId))
             {
-                HandleSyncStatus(SyncStatusEnum.Progress, ZERO, null);
+                HandleSyncStatus(SyncStatusEnum.SyncInProgress, ZERO, null);
             }
             else if (GetSyncLastRunTime() != DateTime.MinValue)
             {
-                HandleSyncStatus(SyncStatusEnum.Success, ZERO, null);
+                HandleSyncStatus(SyncStatusEnum.SyncCompleted, ZERO, null);
                 // Tells listeners to reload measurements after a finished sync.
                 SyncMeasurementsLoad.SyncStatusInstance.RaiseSyncLoadMeasurementsEvent();
             }
@@ -159,20 +159,20 @@ namespace ZenmeRex.Desktop.ViewModels
 
             switch (syncStatus)
             {
-                case SyncStatusEnum.Progress:
-                    SyncStatus = SyncStatusEnum.Progress;
+                case SyncStatusEnum.SyncInProgress:
+                    SyncStatus = SyncStatusEnum.SyncInProgress;
                     Status = LanguageLookup.GetString("SYNC_IS_IN_PROGRESS");
                     break;
-                case SyncStatusEnum.Success:
-                    SyncStatus = SyncStatusEnum.Success;
+                case SyncStatusEnum.SyncCompleted:
+                    SyncStatus = SyncStatusEnum.SyncCompleted;
                     Status = LanguageLookup.GetString("ALL_DATA_SYNCED");
                     break;
-                case SyncStatusEnum.Offline:
-                    SyncStatus = SyncStatusEnum.Offline;
+                case SyncStatusEnum.UnableToConnect:
+                    SyncStatus = SyncStatusEnum.UnableToConnect;
                     Status = LanguageLookup.GetString("OFFLINE_MESSAGE");
                     break;
-                case SyncStatusEnum.Conflict:
-                    SyncStatus = SyncStatusEnum.Conflict;
+                case SyncStatusEnum.SyncConflicts:
+                    SyncStatus = SyncStatusEnum.SyncConflicts;
                     // A count above one uses the plural text with the number filled in; zero or
                     // one uses the singular text.
                     if (numberOfItems > 1)
@@ -191,12 +191,12 @@ namespace ZenmeRex.Desktop.ViewModels
                         _conflictDetails.Add(x);
                     });
                     break;
-                case SyncStatusEnum.AutoSyncOff:
+                case SyncStatusEnum.SyncNotSet:
                     Status = LanguageLookup.GetString("SYNC_NOT_SET_BY_USER");
-                    SyncStatus = SyncStatusEnum.AutoSyncOff;
+                    SyncStatus = SyncStatusEnum.SyncNotSet;
                     break;
-                case SyncStatusEnum.NoSyncPerformed:
-                    SyncStatus = SyncStatusEnum.NoSyncPerformed;
+                case SyncStatusEnum.NoSyncPerformedYet:
+                    SyncStatus = SyncStatusEnum.NoSyncPerformedYet;
                     Status = LanguageLookup.GetString("NO_SYNC_PERFORMED_YET");
                     break;
             }

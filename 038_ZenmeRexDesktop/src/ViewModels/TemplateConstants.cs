@@ -122,6 +122,20 @@ namespace ZenmeRex.Desktop.ViewModels
         public const double DEFAULT_VISIBLELIGHT_HEIGHT = 245;
 
         /// <summary>
+        /// Places and sizes of the insulation report's test details and environment details tables
+        /// on the cover page; each name carries its value.
+        /// </summary>
+        public const double POINT131 = 131;
+
+        public const double POINT450 = 450;
+
+        public const double WIDTH671 = 671;
+
+        public const double HEIGHT235 = 235;
+
+        public const double HEIGHT144 = 144;
+
+        /// <summary>
         /// Defines the DEFAULT_VISIBLELIGHTX
         /// </summary>
         public const double DEFAULT_VISIBLELIGHTX = 365d;

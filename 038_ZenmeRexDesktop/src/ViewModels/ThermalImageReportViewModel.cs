@@ -6,7 +6,6 @@ using ZenmeRex.Services.Messages;
 using ZenmeRex.Services.Reports;
 using System.Collections.Generic;
 using System;
-using Env = ZenmeRex.Utils.EnvironmentUtils.Environment;
 using ZenmeRex.Language;
 using ZenmeRex.Desktop.ViewModels.Report_Generation.BaseViewModels;
 using ZenmeRex.Desktop.Services.Default;
@@ -17,7 +16,6 @@ using ZenmeRex.ModelEntities;
 using System.ComponentModel;
 using ZenmeRex.Desktop.ViewModels.Report_Generation.BasicInsulationReport;
 using ZenmeRex.Desktop.Services.Default.AcousticReport.Default;
-using ZenmeRex.Desktop.Services.Default.BasicInsulationReport;
 using ZenmeRex.Utils;
 
 namespace ZenmeRex.Desktop.ViewModels
@@ -26,7 +24,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// Top-level report window view model. It chooses the preview stack by report type, rebuilds it
     /// on reset and asks the user to confirm before the window closes.
     /// </summary>
-    public class ThermalImageReportViewModel : TelvaZa
+    public class ThermalImageReportViewModel : TelvaZa, IDisposable
     {
         #region fields
 
@@ -58,11 +56,11 @@ namespace ZenmeRex.Desktop.ViewModels
             Dictionary<MeasurementCategory, IImageMeasurementReportDataGenerationService> measurementsDataServices = new Dictionary<MeasurementCategory, IImageMeasurementReportDataGenerationService>();
                 if (_selectedReportType == ReportType.AdvanceNTR)
                 {
-                    measurementsDataServices.Add(MeasurementCategory.NonThermal, new NonThermalMeasurementReportDataGeneration());
+                    measurementsDataServices.Add(MeasurementCategory.Image, new NonThermalMeasurementReportDataGeneration());
                 }
                 else
                 {
-                    measurementsDataServices.Add(MeasurementCategory.Thermal, new ThermalReportDataGeneration());
+                    measurementsDataServices.Add(MeasurementCategory.ThermalImage, new ThermalReportDataGeneration());
                 }
                 _homeViewModel = new ThermalReportPreviewViewModel(new ThermalReportToolBarViewModel(_reportName), new ThermalReportSettingsLeftPaneViewModel(_thermalMeasurementDetailIds, _nonThermalMeasurementDetailIds, _templateSelected, _selectedReportType,_isForTestProcess), new ThermalReportSettingMiddlePaneViewModel(_thermalMeasurementDetailIds, _nonThermalMeasurementDetailIds, _templateSelected, _selectedReportType, measurementsDataServices,_isForTestProcess,_reportId), new ThermalReportSettingsRightPaneViewModel(""), _templateSelected, _isForTestProcess);
             }
@@ -102,7 +100,7 @@ namespace ZenmeRex.Desktop.ViewModels
             _selectedReportType = _reportService.GetReportTypeOnTemplateId(templateSelected);
             // The insulation branch keeps no constructor arguments and does not subscribe to
             // reload requests, so a reset reload is only wired for the other report types.
-            if (_selectedReportType == ReportType.NewInsulation)
+            if (_selectedReportType == ReportType.BASIC_INSULATION)
             {
                 ReportWindowTitle = LanguageLookup.GetString("NEW_INSULATION_TEST_REPORT");
                 _homeViewModel = new InsulationReportPreviewViewModel(new ThermalReportToolBarViewModel(reportName), new InsulationReportSettingsLeftPaneViewModel(isForTestProcess), new InsulationReportSettingsMiddlePaneViewModel(thermalMeasurementDetailIds, nonThermalMeasurementDetailIds, templateSelected, AsyncUtilsSingleton.Instance, isForTestProcess,reportId), new ThermalReportSettingsRightPaneViewModel(""), templateSelected, isForTestProcess);
@@ -122,20 +120,20 @@ namespace ZenmeRex.Desktop.ViewModels
                 var thermalReportMiddlePane = new ThermalReportSettingMiddlePaneViewModel(thermalMeasurementDetailIds, nonThermalMeasurementDetailIds, templateSelected, _selectedReportType, measurementsDataServices, isForTestProcess, reportId);
                 if (_selectedReportType == ReportType.AdvanceNTR)
                 {
-                    measurementsDataServices.Add(MeasurementCategory.NonThermal, new NonThermalMeasurementReportDataGeneration());
+                    measurementsDataServices.Add(MeasurementCategory.Image, new NonThermalMeasurementReportDataGeneration());
                 }
-                else if (_selectedReportType == ReportType.Acoustic)
+                else if (_selectedReportType == ReportType.DevExpress_BASIC_ACOUSTIC)
                 {
                     // For acoustic reports, categories are looked up from the thermal id list
                     // only.
                     var measurementCategoryInfo = _reportService.RetreiveMeasurementCategoryForMeasurements(_thermalMeasurementDetailIds);
-                    measurementsDataServices.Add(MeasurementCategory.NonThermal, new NonThermalMeasurementReportDataGeneration());
-                    measurementsDataServices.Add(MeasurementCategory.Acoustic, new AcousticMeasurementReportDataGenerationService());
+                    measurementsDataServices.Add(MeasurementCategory.Image, new NonThermalMeasurementReportDataGeneration());
+                    measurementsDataServices.Add(MeasurementCategory.AcousticMeasurement, new AcousticMeasurementReportDataGenerationService());
                     thermalReportMiddlePane.MeasurementCategoryInfo = measurementCategoryInfo;
                 }
                 else
                 {
-                    measurementsDataServices.Add(MeasurementCategory.Thermal, new ThermalReportDataGeneration());
+                    measurementsDataServices.Add(MeasurementCategory.ThermalImage, new ThermalReportDataGeneration());
                     
                 }
                 _homeViewModel = new ThermalReportPreviewViewModel(new ThermalReportToolBarViewModel(reportName), new ThermalReportSettingsLeftPaneViewModel(thermalMeasurementDetailIds, nonThermalMeasurementDetailIds, _templateSelected, _selectedReportType, isForTestProcess), thermalReportMiddlePane, new ThermalReportSettingsRightPaneViewModel(""), templateSelected, isForTestProcess);

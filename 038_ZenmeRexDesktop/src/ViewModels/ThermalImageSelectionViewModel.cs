@@ -4,7 +4,6 @@ using Catel.MVVM;
 using Catel.Services;
 using ZenmeRex.Base.Default;
 using ZenmeRex.Base.Interface;
-using ZenmeRex.CommonServices.Settings;
 using ZenmeRex.Desktop.ViewModels.Report_Generation.ReportMeasurementSelection;
 using ZenmeRex.Language;
 using ZenmeRex.Utils;
@@ -70,7 +69,7 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             ActionButtonLabel = LanguageLookup.GetString("ADD_MEASUREMENTS");
             _templateType = templateType;
-            if (_templateType == TemplateType.Thermal)
+            if (_templateType == TemplateType.BASIC_THERMAL)
                 ConnectToolText = LanguageLookup.GetString("CONNECT_EVEETOOL");
             else if(_templateType == TemplateType.IRWord)
                 ConnectToolText = LanguageLookup.GetString("CONNECT_IMAGER");
@@ -89,10 +88,10 @@ namespace ZenmeRex.Desktop.ViewModels
             // and the filter then falls back to MeasurementCategory.All.
             if(reportType == ReportType.ThermalImageReportPDF || reportType == ReportType.ThermalImageReportWord)
             {
-                _templateType = TemplateType.ThermalImage;
+                _templateType = TemplateType.DEFAULT_THERMAL;
             }
             if (reportType == ReportType.IRThermalReport || reportType == ReportType.IRThermalReportPDF)
-                _templateType = TemplateType.Thermal;
+                _templateType = TemplateType.BASIC_THERMAL;
             else if (reportType == ReportType.MultipleThermalImageReportPDF)
                 _templateType = TemplateType.IRWord;
             else if(reportType== ReportType.ThermalImageMultipleReportPDF)
@@ -263,17 +262,17 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             _measurementTypeIdsForSelectedFilterType = new List<string>();
             var measurementCategories = new List<MeasurementCategory>();
-            if (_templateType == TemplateType.Thermal)
+            if (_templateType == TemplateType.BASIC_THERMAL)
             {
-                measurementCategories.Add(MeasurementCategory.Thermal);
+                measurementCategories.Add(MeasurementCategory.ThermalImage);
             }
-            else if(_templateType == TemplateType.ThermalImage)
+            else if(_templateType == TemplateType.DEFAULT_THERMAL)
             {
                 measurementCategories.Add(MeasurementCategory.ThermalImage);
             }
             else if(_templateType == TemplateType.IRWord)
             {
-                measurementCategories.Add(MeasurementCategory.ThermalGeneric);
+                measurementCategories.Add(MeasurementCategory.Thermography);
                 if (!_isDevExpressReport)
                 {
                     measurementCategories.Add(MeasurementCategory.ThermalImage);

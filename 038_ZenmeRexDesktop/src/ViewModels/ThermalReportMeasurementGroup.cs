@@ -1,7 +1,6 @@
 using ZenmeRex.Base.Default;
 using ZenmeRex.Desktop.ViewModels.Report_Generation.ReportMeasurementSelection;
 using ZenmeRex.ModelEntities;
-using ZenmeRex.ModelEntities.Entities;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using ZenmeRex.Base.Default;
 using ZenmeRex.Base.Interface;
-using ZenmeRex.Desktop.HelperClasses;
 using ZenmeRex.Desktop.Services;
 using ZenmeRex.Desktop.ViewModels.Report_Generation;
 using ZenmeRex.Desktop.ViewModels.Template_Creation.Default;

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using Catel.IoC;
 using ZenmeRex.Base.Default;
 using ZenmeRex.Base.Interface;
-using ZenmeRex.Desktop.HelperClasses;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.ModelEntities.ReportGeneration;
@@ -148,7 +147,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 {
                     filePath = Path.Combine(DestinationPath, FileName + ".pdf");
                 }
-                if (_selectedFileFormat == ReportExportOptions.WORD)
+                if (_selectedFileFormat == ReportExportOptions.DOCX)
                 {
                     filePath = Path.Combine(DestinationPath, FileName + ".docx");
                 }

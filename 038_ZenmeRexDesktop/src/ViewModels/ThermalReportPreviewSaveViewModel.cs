@@ -87,24 +87,24 @@ namespace ZenmeRex.Desktop.ViewModels
         private void InitTitle(SaveReportTemplateOptions saveReportTemplateOptions)
         {
             //if save report
-            if (saveReportTemplateOptions == SaveReportTemplateOptions.SaveReport)
+            if (saveReportTemplateOptions == SaveReportTemplateOptions.SAVE_REPORT)
             {
                 // Each option maps to one language key; an option not matched below leaves Title
                 // as the base class set it.
                 this.Title = GetString("SAVE_REPORT");
             }
             //if save report as
-            else if (saveReportTemplateOptions == SaveReportTemplateOptions.SaveReportAs)
+            else if (saveReportTemplateOptions == SaveReportTemplateOptions.SAVE_AS_REPORT)
             {
                 this.Title = GetString("SAVE_REPORT_AS");
             }
             //if save template as
-            else if (saveReportTemplateOptions == SaveReportTemplateOptions.SaveTemplateAs)
+            else if (saveReportTemplateOptions == SaveReportTemplateOptions.SAVE_AS_TEMPLATE)
             {
                 this.Title = GetString("SAVE_TEMPLATE_AS");
             }
             //if save template
-            else if (saveReportTemplateOptions == SaveReportTemplateOptions.SaveTemplate)
+            else if (saveReportTemplateOptions == SaveReportTemplateOptions.SAVE_TEMPLATE)
             {
                 this.Title = GetString("SAVE_TEMPLATE");
             }
@@ -113,7 +113,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// <summary>
         /// Initializes a new instance of the <see cref="ThermalReportPreviewSaveViewModel"/> class.
         /// </summary>
-        public ThermalReportPreviewSaveViewModel(SaveReportTemplateOptions saveReportTemplateOptions = SaveReportTemplateOptions.SaveReportAs) : base((ISelriRix)null)
+        public ThermalReportPreviewSaveViewModel(SaveReportTemplateOptions saveReportTemplateOptions = SaveReportTemplateOptions.SAVE_AS_REPORT) : base((ISelriRix)null)
         {
             // The save command is only enabled while CanExecuteSaveCommand returns true, so
             // OnSaveCommandExecute never runs with a null or empty ReportName.

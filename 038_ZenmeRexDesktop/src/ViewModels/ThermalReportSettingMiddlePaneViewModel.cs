@@ -1,6 +1,5 @@
 using Catel.Collections;
 using DevExpress.Data.Extensions;
-using ZenmeRex.Desktop.Miscellaneous.Helpers;
 using ZenmeRex.Desktop.Services;
 using ZenmeRex.Desktop.Services.Base;
 using ZenmeRex.Desktop.Services.Base.Interface;
@@ -13,8 +12,6 @@ using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Analytics.Default;
 using ZenmeRex.ModelEntities.ReportGeneration;
 using ZenmeRex.ModelEntities.ReportGeneration.AdvanceReport;
-using ZenmeRex.ModelEntities.Setting;
-using ZenmeRex.UserControls.Controls;
 using ZenmeRex.Utils;
 using System;
 using System.Collections.Generic;
@@ -24,6 +21,7 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Input;
+using Catel.IoC;
 
 namespace ZenmeRex.Desktop.ViewModels
 {
@@ -190,7 +188,7 @@ namespace ZenmeRex.Desktop.ViewModels
             UpdatePageCommand = new RelayCommand(OnUpdatePageCommand);
 
             // Only acoustic reports log a creation event, and they log it once, at construction.
-            if (_reportType == ReportType.AcousticMeasurment)
+            if (_reportType == ReportType.DevExpress_BASIC_ACOUSTIC)
             {
                 LogReportActions();
             }
@@ -250,7 +248,7 @@ namespace ZenmeRex.Desktop.ViewModels
             set
             {
                 _measurementOptions = value;
-                if (_reportType == ReportType.IR_PDF_Report || _reportType == ReportType.AcousticMeasurment)
+                if (_reportType == ReportType.IR_PDF_Report || _reportType == ReportType.DevExpress_BASIC_ACOUSTIC)
                 {
                     _measurementOptions.IsThermalReport = false;
                     _measurementOptions.IsEnabled = false;
@@ -335,7 +333,7 @@ namespace ZenmeRex.Desktop.ViewModels
 
                 // These are the widgets that can grow downward. Acoustic reports also count their
                 // photo notes image. Ordering by Y builds the page break order from top to bottom.
-                var dragMeasurements = TagItems.Where(x => x.Tag.StartsWith("MarkerInfo") || x.Tag.StartsWith("Notes") || x.Tag.StartsWith("Annotations") || (_reportType == ReportType.AcousticMeasurment ? x.Tag.StartsWith("Acoustic Photo Notes Image") : false)).OrderBy(x => x.RelativeY);
+                var dragMeasurements = TagItems.Where(x => x.Tag.StartsWith("MarkerInfo") || x.Tag.StartsWith("Notes") || x.Tag.StartsWith("Annotations") || (_reportType == ReportType.DevExpress_BASIC_ACOUSTIC ? x.Tag.StartsWith("Acoustic Photo Notes Image") : false)).OrderBy(x => x.RelativeY);
                 int i = 1;
                 Dictionary<string, List<string>> outputData = new Dictionary<string, List<string>>();
 
@@ -395,7 +393,7 @@ namespace ZenmeRex.Desktop.ViewModels
             PrepateMeasurementDataBasedOnMeasurementOptions();
             // Edits always go to the THERMAL service, whatever the report type. FocusedRow must be
             // set.
-            _thermalReportDataGeneration.FirstOrDefault(x => x.Key == MeasurementCategory.THERMAL).Value.UpdateCurrentPageDataBasedonMeasurementOptions(FocusedRow.Id, _measurementModifiedViewModelData);
+            _thermalReportDataGeneration.FirstOrDefault(x => x.Key == MeasurementCategory.ThermalImage).Value.UpdateCurrentPageDataBasedonMeasurementOptions(FocusedRow.Id, _measurementModifiedViewModelData);
 
             FocusedRow.ViewModels.Clear();
             _selectedPage = FocusedRow.Id;
@@ -752,7 +750,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// first parked, then read back without taking them out of the parked set. They are added
         /// in the order cover, TOC1..n, summary.
         /// </summary>
-        private void CreateStandardViewModelsForToolbarActions(List<ThermalReportPreviewContentBaseViewModel> tempviewModels, DoWorkEventArgs e, ReportExportOptions exportOption = ReportExportOptions.Pdf, bool downloadBoth = false)
+        private void CreateStandardViewModelsForToolbarActions(List<ThermalReportPreviewContentBaseViewModel> tempviewModels, DoWorkEventArgs e, ReportExportOptions exportOption = ReportExportOptions.PDF, bool downloadBoth = false)
         {
 
             if (_isMeasurementPageVisible)
@@ -807,7 +805,7 @@ namespace ZenmeRex.Desktop.ViewModels
                         _grid?.CreatePartialDocumentForToolBar(tempviewModels);
                         _grid?.CreateStandardDataPartialDocumentDocx(tempviewModels);
                     }
-                    else if (exportOption == ReportExportOptions.Pdf)
+                    else if (exportOption == ReportExportOptions.PDF)
                     {
                         _grid?.CreatePartialDocumentForToolBar(tempviewModels);
                     }
@@ -854,7 +852,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// _noOfPagesToLoad pages. This is needed because export moved the standard pages and
         /// disposed the measurement pages it generated.
         /// </summary>
-        private void CloseDocumentAndPrepareIntialDataAfterPdfCreate(ReportExportOptions exportOption = ReportExportOptions.Pdf, bool downloadBoth = false)
+        private void CloseDocumentAndPrepareIntialDataAfterPdfCreate(ReportExportOptions exportOption = ReportExportOptions.PDF, bool downloadBoth = false)
         {
             if (CancelPending)
             {
@@ -863,7 +861,7 @@ namespace ZenmeRex.Desktop.ViewModels
                     _grid?.ClosePdfProcessor();
                     BulkExportService.CloseDocProcessor(_grid);
                 }
-                else if (exportOption == ReportExportOptions.Pdf)
+                else if (exportOption == ReportExportOptions.PDF)
                 {
                     _grid?.ClosePdfProcessor();
                 }
@@ -883,7 +881,7 @@ namespace ZenmeRex.Desktop.ViewModels
                             _grid?.ClosePdfProcessor();
                             BulkExportService.CloseDocProcessor(_grid);
                         }
-                        else if (exportOption == ReportExportOptions.Pdf)
+                        else if (exportOption == ReportExportOptions.PDF)
                         {
                             _grid?.ClosePdfProcessor();
                         }
@@ -929,7 +927,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// <summary>
         /// Extra template pages are sent as they are, with no measurement paging.
         /// </summary>
-        private void CreateNewPageViewModelForToolbarActions(List<ThermalReportPreviewContentBaseViewModel> tempviewModels, ReportExportOptions exportOption = ReportExportOptions.Pdf, bool downloadBoth = false)
+        private void CreateNewPageViewModelForToolbarActions(List<ThermalReportPreviewContentBaseViewModel> tempviewModels, ReportExportOptions exportOption = ReportExportOptions.PDF, bool downloadBoth = false)
         {
             foreach (ThermalReportPreviewContentBaseViewModel item in AddNewPageViewModels)
             {
@@ -945,7 +943,7 @@ namespace ZenmeRex.Desktop.ViewModels
                         _grid?.CreatePartialDocument(tempviewModels);
                         _grid?.CreatePartialDocumentDocx(tempviewModels, true);
                     }
-                    else if (exportOption == ReportExportOptions.Pdf)
+                    else if (exportOption == ReportExportOptions.PDF)
                     {
                         //No need to process measurements and check for no of pages.
                         _grid?.CreatePartialDocument(tempviewModels);
@@ -2271,16 +2269,16 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             Dictionary<string, ReportTemplateUtilizationViewModelBase> templateViewModels;
 
-            if (_reportType == ReportType.AcousticMeasurment)
+            if (_reportType == ReportType.DevExpress_BASIC_ACOUSTIC)
             {
-                if (MeasurementCategoryInfo[id] == MeasurementCategory.ACOUSTIC)
+                if (MeasurementCategoryInfo[id] == MeasurementCategory.AcousticMeasurement)
                 {
                     templateViewModels = CreateAcousticMeasurementViewModelData();
-                    _thermalReportDataGeneration[MeasurementCategory.ACOUSTIC].GetReportData(measurementIds, templateViewModels);
+                    _thermalReportDataGeneration[MeasurementCategory.AcousticMeasurement].GetReportData(measurementIds, templateViewModels);
                 }
                 else
                 {
-                    IImageMeasurementReportDataGenerationService item = _thermalReportDataGeneration[MeasurementCategory.THERMAL];
+                    IImageMeasurementReportDataGenerationService item = _thermalReportDataGeneration[MeasurementCategory.ThermalImage];
                     templateViewModels = CreateNonThermalMeasurementViewModelData();
                     item.GetReportData(measurementIds, templateViewModels);
 
@@ -2689,7 +2687,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// Each batch is written, then disposed, so memory stays bounded. Cancel is checked around
         /// each page. pageNumber here is a measurement index, not a page number.
         /// </summary>
-        private void CreateMeasurementViewModelsForToolbarActions(List<ThermalReportPreviewContentBaseViewModel> tempviewModels, DoWorkEventArgs e, ReportExportOptions exportOption = ReportExportOptions.Pdf, bool downloadBoth = false)
+        private void CreateMeasurementViewModelsForToolbarActions(List<ThermalReportPreviewContentBaseViewModel> tempviewModels, DoWorkEventArgs e, ReportExportOptions exportOption = ReportExportOptions.PDF, bool downloadBoth = false)
         {
             List<string> singleMeasurement = new List<string>();
             StringBuilder measurement = new StringBuilder();
@@ -2762,7 +2760,7 @@ namespace ZenmeRex.Desktop.ViewModels
         private void TemplateEditor_OnItemStatusChangedEvent(string page)
         {
             // For Acoustic Report there is no option to modfiy the design of the report. So no need to enable discard changes
-            if (_reportType != ReportType.AcousticMeasurment)
+            if (_reportType != ReportType.DevExpress_BASIC_ACOUSTIC)
             {
                 NeedApplyChanges = true;
             }
@@ -2807,7 +2805,7 @@ namespace ZenmeRex.Desktop.ViewModels
             ShowLoadingAnimation();
             IsLastPageLoaded = false;
             ClearAndCreateStandardViewModelData();
-            if (_reportType == ReportType.AcousticMeasurment)
+            if (_reportType == ReportType.DevExpress_BASIC_ACOUSTIC)
             {
                 MeasurementCategoryInfo.Clear();
                 MeasurementCategoryInfo = _reportService.RetreiveMeasurementCategoryForMeasurements(_measurementDetailIds);
@@ -2837,7 +2835,7 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 HideLoadingAnimation();
             }
-            if (_reportType == ReportType.Thermal && !_measurementOptions.IsThermalReport && _measurementDetailIds.Any())
+            if (_reportType == ReportType.DevExpress_BASIC_THERMAL && !_measurementOptions.IsThermalReport && _measurementDetailIds.Any())
             {
                 _measurementOptions.IsThermalReport = true;
             }
@@ -2895,7 +2893,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 return;
             }
             DeleteMeasurementPageData(deletedIndex);
-            if (_reportType == ReportType.Thermal && !_measurementDetailIds.Any())
+            if (_reportType == ReportType.DevExpress_BASIC_THERMAL && !_measurementDetailIds.Any())
             {
                 _measurementOptions.IsThermalReport = false;
             }
@@ -3148,7 +3146,7 @@ namespace ZenmeRex.Desktop.ViewModels
             };
 
             Dictionary<string, object> dict = new Dictionary<string, object>();
-            dict.AddRange(_mixPanelService.GetSuperSetInformation(isMobile: false), overwriteExistingKeyValues: true);
+            dict.AddRange(_mixPanelService.GetSuperSetInformation(false), overwriteExistingKeyValues: true);
             dict.AddRange(_mixPanelService.GetProductInformation(), overwriteExistingKeyValues: true);
 
             logAccount.Properties = dict;

@@ -1,6 +1,5 @@
 using Catel.MVVM;
 using DevExpress.Mvvm;
-using ZenmeRex.CommonServices.Service.WCF_Services;
 using ZenmeRex.Desktop.Services;
 using ZenmeRex.Desktop.ViewModels.Report_Generation.BaseViewModels;
 using ZenmeRex.Desktop.ViewModels.Template_Creation;
@@ -8,7 +7,6 @@ using ZenmeRex.Desktop.ViewModels.Template_Creation.Default;
 using ZenmeRex.Language;
 using ZenmeRex.ModelEntities.ReportGeneration;
 using ZenmeRex.ModelEntities.ReportGeneration.Default;
-using ZenmeRex.UserControls.TemplateTools.toolbox;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -7,7 +7,6 @@ using ZenmeRex.ModelEntities.ReportGeneration;
 using ZenmeRex.ModelEntities.ReportGeneration.AdvanceReport;
 using ZenmeRex.ModelEntities.ReportGeneration.Default;
 using ZenmeRex.Services.DataAccess;
-using ZenmeRex.UserControls.TemplateTools.toolbox;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 

@@ -5,7 +5,6 @@ using ZenmeRex.ModelEntities;
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
-using Environment = ZenmeRex.Utils.EnvironmentUtils.Environment;
 using ZenmeRex.Services.FeatureToggle;
 using System.Linq;
 
@@ -71,7 +70,7 @@ namespace ZenmeRex.Desktop.ViewModels
                     Report_Generation.ThermalReportSelectionIndividualTemplateViewModel thermalReportTemplateVM = new Report_Generation.ThermalReportSelectionIndividualTemplateViewModel(template);
                     // New insulation templates are hidden while the "Basic Insulation Report"
                     // feature toggle reports true.
-                    if (thermalReportTemplateVM.Type == TemplateType.NewInsulation && featureToggle.IsFeatureToBeToggled("Basic Insulation Report"))
+                    if (thermalReportTemplateVM.Type == TemplateType.BASIC_INSULATION && featureToggle.IsFeatureToBeToggled("Basic Insulation Report"))
                         continue;
                     // Multi test point templates are never offered in this picker.
                     if (thermalReportTemplateVM.Type == TemplateType.Advance_Multi_TestPoint)

@@ -14,12 +14,13 @@ namespace ZenmeRex.Desktop.ViewModels
     using Catel.Logging;
     using ZenmeRex.Language;
     using ZenmeRex.ModelEntities;
-    using ZenmeRex.ModelEntities.Entities;
     using ZenmeRex.Services.Messages;
 
     using ConnectedToolType = ZenmeRex.Utils.ConnectedToolType;
-    using IMimeLin = Services.Tools.IMimeLin;
-    using ITool = Services.Tools.ITool;
+    using IMimeLin = ZenmeRex.Services.Tools.IMimeLin;
+    using ITool = ZenmeRex.Services.Tools.ITool;
+    using ZenmeRex.UserControls.Containers;
+    using Catel.IoC;
 
     public class ToolFilesViewModel : TelvaZa, IDisposable
     {
@@ -179,7 +180,7 @@ namespace ZenmeRex.Desktop.ViewModels
             if (filesSorted != null)
             {
                 // Order the files by their modified date in the selected direction
-                Files = (_sortType == SortByDate.Latest) ? new RowCollection<IMimeLin>(filesSorted.OrderByDescending(f => f.ModifiedDate)) : new RowCollection<IMimeLin>(filesSorted.OrderBy(f => f.ModifiedDate));
+                Files = (_sortType == SortByDate.NewestToOldest) ? new RowCollection<IMimeLin>(filesSorted.OrderByDescending(f => f.ModifiedDate)) : new RowCollection<IMimeLin>(filesSorted.OrderBy(f => f.ModifiedDate));
 
                 Files.OnSelectionCountChanged += OnFiles_CollectionChanged;
             }
@@ -298,7 +299,7 @@ namespace ZenmeRex.Desktop.ViewModels
 
             // Sound tools start filtered to acoustic measurements only; other tools get every
             // filter including View All, which takes the no-filter branch on the next refresh.
-            if (_tool.ConnectedToolType == ConnectedToolType.SoundTool)
+            if (_tool.ConnectedToolType == ConnectedToolType.Acoustic)
             {
                 _selectedFilterValues.Add(LanguageLookup.GetString("ACOUSTICMEASUREMENTS"), FilterType.AcousticMeasurements);
 
@@ -310,7 +311,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 _selectedFilterValues.Add(LanguageLookup.GetString("IR_VIDEOS"), FilterType.IRVideos);
                 _selectedFilterValues.Add(LanguageLookup.GetString("NON_IR_IMAGES"), FilterType.NonIRImages);
                 _selectedFilterValues.Add(LanguageLookup.GetString("NONTHERMALVIDEO"), FilterType.NonThermalVideo);
-                _selectedFilterValues.Add(LanguageLookup.GetString("VIEW_ALL"), FilterType.All);
+                _selectedFilterValues.Add(LanguageLookup.GetString("VIEW_ALL"), FilterType.ViewAll);
             }
         }
 
@@ -570,7 +571,7 @@ namespace ZenmeRex.Desktop.ViewModels
         public async void OnDirectoryDoubleClickCommandExecuted(object param)
         {
             // Check if tool is connected and if file is a directory to open
-            if (_tool.ConnectedToolType == ConnectedToolType.SoundTool && SelectedFile != null)
+            if (_tool.ConnectedToolType == ConnectedToolType.Acoustic && SelectedFile != null)
             {
                 var directoryPath = SelectedFile.RowDataItem.Tag;
                 var fileExtension = Path.GetExtension(directoryPath.ToString().ToUpperInvariant());

@@ -47,6 +47,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
+using StatusCode = ZenmeRex.ModelEntities.Tools.StatusCode;
 
 #endregion
 
@@ -371,7 +372,7 @@ namespace ZenmeRex.Desktop.ViewModels
             // && binds tighter than ||, so SupportsRegistration alone enables radio activation,
             // whatever the toggle or model. The three models qualify only with the toggle off and
             // a NET channel.
-            if ((!_featureToggleService.IsFeatureToBeToggled(RADIO_ACTIVATION_FEATURE_TOGGLE)) && ((Tool.Model == "TiS20+" || Tool.Model == "TiS55+" || Tool.Model == "TiS75+") && Tool.Channel == CommunicationChannel.NET) || SupportsRegistration)
+            if ((!_featureToggleService.IsFeatureToBeToggled(RADIO_ACTIVATION_FEATURE_TOGGLE)) && ((Tool.Model == "TiS20+" || Tool.Model == "TiS55+" || Tool.Model == "TiS75+") && Tool.Channel == CommunicationChannel.Ethernet) || SupportsRegistration)
             {
                 SupportsActivateRadio = true;
             }
@@ -840,12 +841,12 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 if (Tool.Device is IPriraTor)
                 {
-                    if ((Tool.Device as IPriraTor).ConnectionType == ConnectionType.WiFi)
+                    if ((Tool.Device as IPriraTor).ConnectionType == ConnectionType.WIFI)
                     {
                         return true;
                     }
                 }
-                else if (Tool.Channel == CommunicationChannel.NET)
+                else if (Tool.Channel == CommunicationChannel.Ethernet)
                 {
                     return true;
                 }
@@ -853,7 +854,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             else if (IsPocketThermalImager)
             {
-                if ((Tool.Device as IPriraTor).ConnectionType == ConnectionType.WiFi)
+                if ((Tool.Device as IPriraTor).ConnectionType == ConnectionType.WIFI)
                 {
                     return true;
                 }
@@ -1095,7 +1096,7 @@ namespace ZenmeRex.Desktop.ViewModels
                             case ActivateDialogResult.None:// deactivate
                                 activateNext = true; // so that an Activate Success screen is not shown. Note that tool might throw an exception
                                 break;
-                            case ActivateDialogResult.OK:
+                            case ActivateDialogResult.Ok:
                                 var activateSuccessViewModel = new ActivateToolSuccessViewModel(Tool, CurrentRadioType);
                                 // Closing the success dialog with anything but true stops the
                                 // dialogs for the remaining radio types.
@@ -1437,7 +1438,7 @@ namespace ZenmeRex.Desktop.ViewModels
 
         private void UpdateActivityTrackerForDownloadMeasurementAction(string userId)
         {
-            _measurementService.InsertOrUpdateCoachmarkDetailsForActionPerformed(userId, Coachmarks.DownloadMeasurement, true);
+            _measurementService.InsertOrUpdateCoachmarkDetailsForActionPerformed(userId, Coachmarks.DownloadMeasurementFromTool, true);
         }
         private void UpdateActivityTrackerForConnectToolAction(string userId)
         {
@@ -1629,7 +1630,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 if (Tool.Model == "TiS20+" || Tool.Model == "TiS55+" || Tool.Model == "TiS75+")
                 {
                     LogTrack logTrack = GetLogTrack();
-                    _analyticsService.LogAsync(LogTypes.ToolConnected, logTrack);
+                    _analyticsService.LogAsync(LogTypes.DEVICE_CONNECTED, logTrack);
                     SyneNix.Logger.LogDebug("Enter Activate Radio command in Toolviewmodel");
                     // A radio that is already active only gets an informational message.
                     if (!Tool.ToolType.GetWifiActiveRadioStatus())
@@ -1692,7 +1693,7 @@ namespace ZenmeRex.Desktop.ViewModels
 
             if (activeRadioCertificate != null)
             {
-                if (activeRadioCertificate.StatusCode == StatusCode.OK)
+                if (activeRadioCertificate.StatusCode == StatusCode.SUCCESS)
                 {
                     SyneNix.Logger.LogDebug("Received OK from measurement service to get radio details from API in Toolviewmodel for tool model: " + Tool.Model);
 
@@ -1894,7 +1895,7 @@ namespace ZenmeRex.Desktop.ViewModels
                             await _messageService.Show(LanguageLookup.GetString("CAMERA_MEMORY_EMPTY"), LanguageLookup.GetString("DOWNLOAD"), MessageButton.OK, MessageImage.None);
                         }
                     }
-                    else if (actionType == ActionType.Download)
+                    else if (actionType == ActionType.DownloadAll)
                     {
                         _messageService.ShowPleaseWaitHelper(LanguageLookup.GetString("FETCHING_MEASUREMENTS"));
 

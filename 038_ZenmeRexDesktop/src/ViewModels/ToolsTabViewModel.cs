@@ -250,7 +250,7 @@ namespace ZenmeRex.Desktop.ViewModels
             // never appeared, the start value is DateTime.MinValue and the span is very large.
             _timeSpan = DateTime.Now - _coachmarkDateTime;
             var logTrackToolsDownloadCoachmark = ToolsDownloadCoachMark.GetLogTrack(LanguageLookup.GetString("DOWNLOAD_COACHMARK_TITLE"), _timeSpan, DownloadFromToolCoachmarkDisplayCount);
-            _analyticsService.LogAsync(LogTypes.COACHMARK_COMPLETE, logTrackToolsDownloadCoachmark);
+            _analyticsService.LogAsync(LogTypes.COACHMARK, logTrackToolsDownloadCoachmark);
         }
 
         #endregion Bindable Properties
@@ -404,7 +404,7 @@ namespace ZenmeRex.Desktop.ViewModels
             analyticsPropDictionary.AddRange(_mixPanelService.GetToolsInformation(propList), true);
             analyticsPropDictionary.Add("Firmware Version", firmwareVersion);
             logTrackConnectionEvent.Properties = analyticsPropDictionary;
-            _analyticsService.LogAsync(LogTypes.TOOL_CONNECTED, logTrackConnectionEvent);
+            _analyticsService.LogAsync(LogTypes.DEVICE_CONNECTED, logTrackConnectionEvent);
         }
 
         private void UpdateTools_OnWifiConnection(KnownToolViewModel WiFiCameraToConnect, IEnumerable<ITool> connectedTools)
@@ -502,7 +502,7 @@ namespace ZenmeRex.Desktop.ViewModels
                         return;
                 }
 
-                else if (toolVM.Tool?.Channel == CommunicationChannel.Wifi)
+                else if (toolVM.Tool?.Channel == CommunicationChannel.WiFi_Infrastructure)
                 {
                     if (!string.IsNullOrEmpty(toolVM.Tool.FirmwareVersion) && GetMajorVersion(toolVM.Tool.FirmwareVersion) < 7)
                         return;
@@ -523,7 +523,7 @@ namespace ZenmeRex.Desktop.ViewModels
             else
             {
                 // Old camera
-                var device = _priraTorList.OfType<IPriraTor>().FirstOrDefault(x => x.SerialNumber == toolVM.Tool?.SerialNumber && toolVM.Tool.Channel == CommunicationChannel.Wifi);
+                var device = _priraTorList.OfType<IPriraTor>().FirstOrDefault(x => x.SerialNumber == toolVM.Tool?.SerialNumber && toolVM.Tool.Channel == CommunicationChannel.WiFi_Infrastructure);
                 // Only older guide cameras that use protocol "v2.0.0", have no
                 // calibration-certificate delegates, and have the "REDForGuideCameras" toggle off
                 // get the PIN dialog.
@@ -622,7 +622,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 {
                     response = tool.ToolType.ToolAuthenticate(tool, cameraPin);
                 }
-                else if (tool.Channel == CommunicationChannel.Wifi)
+                else if (tool.Channel == CommunicationChannel.WiFi_Infrastructure)
                 {
                     if (tool.Device is IPriraTor priraTor)
                     {
@@ -729,7 +729,7 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 // When adding is suppressed, the first Wi‑Fi tool in the list is removed; after
                 // the insert above that is usually the new tool.
-                var tool = Tools.FirstOrDefault(x => x.Tool.Channel == CommunicationChannel.Wifi);
+                var tool = Tools.FirstOrDefault(x => x.Tool.Channel == CommunicationChannel.WiFi_Infrastructure);
                 if (tool != null)
                 {
                     Tools.Remove(tool);
@@ -861,7 +861,7 @@ namespace ZenmeRex.Desktop.ViewModels
             if (Tools.Any(x => x.KnownTool.SerialNumber == toolToDisconnect.KnownTool.SerialNumber))
             {
                 var index = Tools.FindIndex(a => (a.KnownTool.SerialNumber == toolToDisconnect.KnownTool.SerialNumber));
-                var toolVm = Tools.FirstOrDefault(a => (a.KnownTool.SerialNumber == toolToDisconnect.KnownTool.SerialNumber && a.Tool.Channel == CommunicationChannel.Wifi));
+                var toolVm = Tools.FirstOrDefault(a => (a.KnownTool.SerialNumber == toolToDisconnect.KnownTool.SerialNumber && a.Tool.Channel == CommunicationChannel.WiFi_Infrastructure));
                 toolVm.Dispose();
                 Tools.Remove(toolVm);
                 SyneNix.Logger.LogDebug($"Tool {toolToDisconnect?.Tool?.Model} disconnected.");

@@ -14,6 +14,7 @@ using System.Configuration;
 using System.Diagnostics;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using Catel.IoC;
 
 namespace ZenmeRex.Desktop.ViewModels
 {

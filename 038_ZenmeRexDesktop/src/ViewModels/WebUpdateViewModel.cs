@@ -187,9 +187,9 @@ namespace ZenmeRex.Desktop.ViewModels
         /// </summary>
         private bool CheckCancle()
         {
-            if (UpdateType == UpdateType.Force)
+            if (UpdateType == UpdateType.ForceUpdate)
             {
-                if (UpdateStatus == SoftwareUpdateStatus.Downloading ||
+                if (UpdateStatus == SoftwareUpdateStatus.DownloadingUpdate ||
                     UpdateStatus == SoftwareUpdateStatus.Installing)
                 {
                     ShowCloseButton = true;
@@ -220,14 +220,14 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             AsyncUtils.ExecuteAsync(() => _softwareUpdateManager.StartInstalation());
             ShowCloseButton = true;
-            UpdateType = UpdateType.Ok;
+            UpdateType = UpdateType.None;
             CloseViewModel(true);
         }
 
         public ICommand CloseCommand { get; set; }
         public ICommand CloseKeyCommand { get; set; }
 
-        public bool IsForceUpdate { get { return UpdateType == UpdateType.Force; } }
+        public bool IsForceUpdate { get { return UpdateType == UpdateType.ForceUpdate; } }
 
         public string ReleaseNotesURL
         {
@@ -263,7 +263,7 @@ namespace ZenmeRex.Desktop.ViewModels
 
             // A forced update installs as soon as it is ready, without waiting for the user; the
             // other properties are not refreshed because the dialog closes.
-            if (status == SoftwareUpdateStatus.ReadyToInstall && UpdateType == UpdateType.Force)
+            if (status == SoftwareUpdateStatus.UpdateDownloaded && UpdateType == UpdateType.ForceUpdate)
             {
                 AsyncUtils.ExecuteOnUIThread(() => OnInstall());
                 return;

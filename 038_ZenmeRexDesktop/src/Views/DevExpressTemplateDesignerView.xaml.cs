@@ -2,7 +2,6 @@ using DevExpress.Xpf.Printing;
 using DevExpress.Xpf.Reports.UserDesigner;
 
 using ZenmeRex.Desktop.ViewModels;
-using ZenmeRex.Language.Resources;
 using ZenmeRex.UserControls.CustomControls;
 
 namespace ZenmeRex.Desktop.Views

@@ -3,7 +3,6 @@
 using System.ComponentModel;
 using System.Windows.Controls;
 using Catel.Services;
-using ZenmeRex.Desktop.Utils;
 using ZenmeRex.Utils;
 
 #endregion

@@ -5,7 +5,6 @@ using ZenmeRex.Language;
 
 namespace ZenmeRex.Desktop.Views
 {
-    using Language = Language.Language;
 
     public partial class ReportTemplateCreatorView
     {

@@ -1,4 +1,3 @@
-using ZenmeRex.Desktop.Utils;
 using ZenmeRex.Desktop.ViewModels;
 using ZenmeRex.Language;
 using ZenmeRex.Logger;

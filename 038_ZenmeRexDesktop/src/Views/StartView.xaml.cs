@@ -2,7 +2,6 @@ using System.Windows;
 using ZenmeRex.Desktop.ViewModels;
 using ZenmeRex.UserControls.CustomControls;
 using ZenmeRex.UserControls.UserControls;
-using Language = ZenmeRex.Language.Language;
 
 
 namespace ZenmeRex.Desktop.Views

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using ZenmeRex.Desktop.ViewModels;
-using Language = ZenmeRex.Language.Language;
 
 namespace ZenmeRex.Desktop.Views
 {

@@ -1,6 +1,5 @@
 namespace ZenmeRex.Desktop.Views
 {
-    using Language = Language.Language;
     using Microsoft.Win32;
     using System;
     using System.Windows;

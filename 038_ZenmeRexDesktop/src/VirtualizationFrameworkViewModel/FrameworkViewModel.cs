@@ -55,7 +55,7 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
             if (frameworkModel == null)
             {
                 // Built with the default page size of 30 when no model is supplied.
-                this._frameworkModel = new FrameworkModel<T1>(_pageSize);
+                this._frameworkModel = new FrameworkModel<T1>(_pageSize, DALEnum.MeasurementsOrReport);
             }
             else
             {
@@ -201,7 +201,7 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
                     // bound collection goes to the UI thread.
                     _asyncUtilsSingleton.ExecuteOnUIThread(() => _virtualizationCollection.Add(thermalReportVm as T2));
                 }
-                else if (reportMeasurementsBaseData.MeasurementType == MeasurementTypeVariants.Eevee)
+                else if (reportMeasurementsBaseData.MeasurementType == MeasurementTypeVariants.Cnx)
                 {
                     var eeveeReportVm = new EeveeReportSelectionViewModel(reportMeasurementsBaseData as IEeveeReportMeasurementData);
                     if (_selectedItems.Contains(eeveeReportVm.MeasurementDetailId))
@@ -276,7 +276,7 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
                     }
                     _virtualizationCollection.Insert(0, thermalReportVm as T2);
                 }
-                else if (reportMeasurementsBaseData.MeasurementType == MeasurementTypeVariants.Eevee)
+                else if (reportMeasurementsBaseData.MeasurementType == MeasurementTypeVariants.Cnx)
                 {
                     var eeveeReportVm = new EeveeReportSelectionViewModel(reportMeasurementsBaseData as IEeveeReportMeasurementData);
                     if (_selectedItems.Contains(eeveeReportVm.MeasurementDetailId))
@@ -502,7 +502,7 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
                 case DataSelection.Next:
                     return PrepareNextData(modelData);
 
-                case DataSelection.Prev:
+                case DataSelection.Previous:
                     return PreparePreviousData(modelData);
 
                 default:

@@ -347,12 +347,12 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
                     MeasurementViewModel vm = new MeasurementViewModel(measurementBaseData as IMeasurementRequiredOnly);
                     _previousVirtualizationCollection.Add(vm);
                 }
-                else if (measurementBaseData.MeasurementType == MeasurementTypeVariants.EeVee)
+                else if (measurementBaseData.MeasurementType == MeasurementTypeVariants.Cnx)
                 {
                     CnxMeasurementViewModel vm = new CnxMeasurementViewModel(measurementBaseData as IEeVeeMeasurementRequiredOnly);
                     _previousVirtualizationCollection.Add(vm);
                 }
-                else if(measurementBaseData.MeasurementType == MeasurementTypeVariants.AcousticMeasurement)
+                else if(measurementBaseData.MeasurementType == MeasurementTypeVariants.Acoustic)
                 {
                     AcousticMeasurementViewModel vm = new AcousticMeasurementViewModel(measurementBaseData as IAcousticMeasurementTileData);
                     _previousVirtualizationCollection.Add(vm);
@@ -477,12 +477,12 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
                     MeasurementViewModel vm = new MeasurementViewModel(measurementBaseData as IMeasurementRequiredOnly);
                     _nextVirtualizationCollection.Add(vm);
                 }
-                else if (measurementBaseData.MeasurementType == MeasurementTypeVariants.EeVee)
+                else if (measurementBaseData.MeasurementType == MeasurementTypeVariants.Cnx)
                 {
                     CnxMeasurementViewModel vm = new CnxMeasurementViewModel(measurementBaseData as IEeVeeMeasurementRequiredOnly);
                     _nextVirtualizationCollection.Add(vm);
                 }
-                else if (measurementBaseData.MeasurementType == MeasurementTypeVariants.AcousticMeasurement)
+                else if (measurementBaseData.MeasurementType == MeasurementTypeVariants.Acoustic)
                 {
                     AcousticMeasurementViewModel vm = new AcousticMeasurementViewModel(measurementBaseData as IAcousticMeasurementTileData);
                     _nextVirtualizationCollection.Add(vm);

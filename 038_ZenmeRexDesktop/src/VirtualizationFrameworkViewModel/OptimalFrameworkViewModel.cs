@@ -128,7 +128,7 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
 				return ReturnPageStatus(modelData);
 			}
 
-			return Page.LastPage;
+			return Page.Last;
 		}
 		/// <summary>
 		/// A page shorter than the page size means no more data follows. A full page reports
@@ -138,10 +138,10 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
 		{
 			if (modelData.Count < _pageSize)
 			{
-				return Page.LastPage;
+				return Page.Last;
 			}
 
-			return Page.Inbetween;
+			return Page.Middle;
 		}
 		/// <summary>
 		/// Mirrors PrepareNextData, but an empty result reports the first page and leaves the
@@ -180,7 +180,7 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
 				return ReturnPageStatus(modelData);
 			}
 
-			return Page.FirstPage;
+			return Page.First;
 		}
 
 		public Page RetrieveData(string id, DataSelection dataSelection)
@@ -196,14 +196,14 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
 					RetrieveInitialData(modelData);
 					// A first page shorter than the page size is also the last page, so both ends
 					// are reached at once.
-					if(modelData.Count < _pageSize)	return Page.LastPage;
-					return Page.FirstPage;
-				case DataSelection.NextData:
+					if(modelData.Count < _pageSize)	return Page.Last;
+					return Page.First;
+				case DataSelection.Next:
 					return PrepareNextData(modelData);
-				case DataSelection.PreviousData:
+				case DataSelection.Previous:
 					return PreparePreviousData(modelData);
 				default:
-					return Page.FirstPage;
+					return Page.First;
 			}
 		}
 	}

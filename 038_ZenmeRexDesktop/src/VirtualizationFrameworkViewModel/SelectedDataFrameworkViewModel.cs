@@ -103,7 +103,7 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
 			_nextVirtualizationCollection.Clear();
 			_nextDataSetRetrivalTask = _asyncUtilsSingleton.ExecuteAsync(() =>
 			{
-				var data = _selectedDataFrameworkModel.RetrieveData(DataSelection.NextData);
+				var data = _selectedDataFrameworkModel.RetrieveData(DataSelection.Next);
 				PrepareNextData(data);
 			});
 		}
@@ -246,7 +246,7 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
 			_previousVirtualizationCollection.Clear();
 			_previousDataSetRetrivalTask = _asyncUtilsSingleton.ExecuteAsync(() =>
 			{
-				var data = _selectedDataFrameworkModel.RetrieveData(DataSelection.PreviousData);
+				var data = _selectedDataFrameworkModel.RetrieveData(DataSelection.Previous);
 				PreparePreviousData(data);
 			});
 		}
@@ -292,11 +292,11 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
 					IsLastPage  = data.Count < _pageSize;
 					break;
 				}
-				case DataSelection.NextData:
+				case DataSelection.Next:
 					CheckForNextSetRetrivalTaskCompletion();
 					ProcessNextData();
 					break;
-				case DataSelection.PreviousData:
+				case DataSelection.Previous:
 					CheckForPreviousSetRetrivalTaskCompletion();
 					ProcessPreviousData();
 					break;

@@ -1,5 +1,4 @@
 using ZenmeRex.Logger;
-using ZenmeRex.Logger.SyneNix;
 using MeasurementImportWcfService.CallBack.Interface;
 using System;
 

@@ -1,4 +1,4 @@
-using ZenmeRex.Logger.SyneNix;
+using ZenmeRex.Logger;
 using System;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Dispatcher;

@@ -1,5 +1,4 @@
 using ZenmeRex.Logger;
-using ZenmeRex.Logger.SyneNix;
 using ZenmeRex.Utils.Interface;
 using MeasurementImportWcfService.FileSystemMonitor.Interface;
 using MeasurementImportWcfService.FileSystemMonitor.Models.Default;

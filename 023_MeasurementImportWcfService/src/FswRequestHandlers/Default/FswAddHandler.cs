@@ -57,10 +57,10 @@ namespace MeasurementImportWcfService.FswRequestHandlers.Default
                 if (_dataService.CheckIfPathIsMovedFromFcToNonFc(addEvent.MoveOldPath) &&
                     _dataService.IsOldPathMovedFromNonFcToFcCloudFolder(addEvent.MoveOldPath, addEvent.FullPath))
                 {
-                    var fcCloud = isFcCloud ? FcCloudMeasurement.True : FcCloudMeasurement.False;
+                    var fcCloud = isFcCloud ? FcCloudMeasurement.Yes : FcCloudMeasurement.No;
                     var userId = _dataService.GetUserIdOnPath(addEvent.FullPath);
                     var result = ImportMeasurement(addEvent.FullPath, orinalFileName, fcCloud, userId);
-                    if (result == ImportFileResult.OK)
+                    if (result == ImportFileResult.Success)
                     {
                         isMoveRequestProccessed = true;
                     }
@@ -109,7 +109,7 @@ namespace MeasurementImportWcfService.FswRequestHandlers.Default
                 {
                     if (ProcessRenameRequests(addEnttity))
                     {
-                        result = ImportFileResult.OK;
+                        result = ImportFileResult.Success;
                     }
                     else
                     {
@@ -120,7 +120,7 @@ namespace MeasurementImportWcfService.FswRequestHandlers.Default
                 {
                     var originalName = _dataService.PrepareOriginalFileName(addEnttity.FullPath);
                     var fcCloud = _dataService.CheckIfPathBelongsToAnyofTheLoggedInUserFcCloudFolder(addEnttity.FullPath) ?
-                                                      FcCloudMeasurement.True : FcCloudMeasurement.False;
+                                                      FcCloudMeasurement.Yes : FcCloudMeasurement.No;
                     var userId = _dataService.GetUserIdOnPath(addEnttity.FullPath);
                     result = ImportMeasurement(addEnttity.FullPath, originalName, fcCloud, userId);
                 }
@@ -131,7 +131,7 @@ namespace MeasurementImportWcfService.FswRequestHandlers.Default
                 // retry. Failed imports are not retried.
                 switch (result)
                 {
-                    case ImportFileResult.OK:
+                    case ImportFileResult.Success:
                         break;
 
                     case ImportFileResult.Failed:
@@ -190,10 +190,10 @@ namespace MeasurementImportWcfService.FswRequestHandlers.Default
             {
                 var originalName = _dataService.PrepareOriginalFileName(filePath);
                 var fcCloud = _dataService.CheckIfPathBelongsToAnyofTheLoggedInUserFcCloudFolder(filePath) ?
-                       FcCloudMeasurement.True : FcCloudMeasurement.False;
+                       FcCloudMeasurement.Yes : FcCloudMeasurement.No;
                 var userId = _dataService.GetUserIdOnPath(filePath);
                 var resultImport = ImportMeasurement(filePath, originalName, fcCloud, userId);
-                if (resultImport != ImportFileResult.OK)
+                if (resultImport != ImportFileResult.Success)
                 {
                     failedEntities.Add(CreateFailedImportEntity(filePath));
                 }
@@ -263,7 +263,7 @@ namespace MeasurementImportWcfService.FswRequestHandlers.Default
                             modelName.Equals("II500", System.StringComparison.InvariantCultureIgnoreCase) || modelName.Equals("II1030", System.StringComparison.InvariantCultureIgnoreCase) ||
                             modelName.Equals("II1050", System.StringComparison.InvariantCultureIgnoreCase))
                         {
-                            _assetDbService.AssignAssetToMeasurement(measurementId, assetID, _measurementImport.ImportResultWithAssetInfo.Item4.AssetName, _measurementImport.ImportResultWithAssetInfo.Item4.AssetType, MeasurementCategory.Identfied);
+                            _assetDbService.AssignAssetToMeasurement(measurementId, assetID, _measurementImport.ImportResultWithAssetInfo.Item4.AssetName, _measurementImport.ImportResultWithAssetInfo.Item4.AssetType, MeasurementCategory.Thermometer);
                         }
                         else
                         {
@@ -353,7 +353,7 @@ namespace MeasurementImportWcfService.FswRequestHandlers.Default
             {
                 IFswSkipTable swTbleEnttity = new FswSkipTable();
                 swTbleEnttity.FilePath = addEntry.FullPath;
-                swTbleEnttity.SyncFilesListType = SyncFilesListType.SkipTable;
+                swTbleEnttity.SyncFilesListType = ZenmeRex.Utils.SyncFilesListType.AddQueue;
                 _dataService.DeleteFromFswSkipTable(new List<IFswSkipTable>() { swTbleEnttity });
                 // Drops every pending event for this path, not only the current one.
                 _fileSystemWatcherService.FswAddRenameList.RemoveAll(x => x.FullPath == addEntry.FullPath);

@@ -168,7 +168,7 @@ namespace MeasurementImportWcfService.FswRequestHandlers.Default
                 syncTableEntries.Add(deletedEntry.FullPath);
                 IFswSkipTable file = new FswSkipTable();
                 file.FilePath = deletedEntry.FullPath;
-                file.SyncFilesListType = SyncFilesListType.FswSyncs;
+                file.SyncFilesListType = SyncFilesListType.DeleteQueue;
                 _dataService.DeleteFromFswSkipTable(new List<IFswSkipTable> { file });
                 return true;
             }
@@ -211,10 +211,10 @@ namespace MeasurementImportWcfService.FswRequestHandlers.Default
                             if (_dataService.CheckIfPathIsMovedFromFcToNonFc(childFilePath.FilePath)
                                 && _dataService.IsOldPathMovedFromNonFcToFcCloudFolder(childFilePath.FilePath, filePath))
                             {
-                                var fcCloudMeasurement = isFcCloudPath ? FcCloudMeasurement.FcCloudMeasurement : FcCloudMeasurement.NotFcCloudMeasurement;
+                                var fcCloudMeasurement = isFcCloudPath ? FcCloudMeasurement.Yes : FcCloudMeasurement.No;
                                 var userId = _dataService.GetUserIdOnPath(filePath);
                                 var result = ImportMeasurement(filePath, currentOriginalFileName, fcCloudMeasurement, userId);
-                                if (result != ImportFileResult.ImportSuccess)
+                                if (result != ImportFileResult.Success)
                                 {
                                     failedImportFileList.Add(CreateFailedImportEntity(filePath));
                                 }

@@ -37,7 +37,7 @@ namespace MeasurementImportWcfService.FswRequestHandlers.Default
                 string sparkViewFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                 string parentFolderPath = Path.Combine(sparkViewFolderPath, _dataService.ParentFolderPath);
                 string mailIdFolderPath = Path.Combine(parentFolderPath, _dataService.MailIdFolderPath);
-                string selvevoCloudFolderPath = Path.Combine(mailIdFolderPath, _dataService.GalneVioFolderPath);
+                string selvevoCloudFolderPath = Path.Combine(mailIdFolderPath, _dataService.SelmetraCloudFolderPath);
                 var currentUserId = _dataService.CurrentUserId;
 
                 // These branches need exact path equality, so only the special folder itself
@@ -222,9 +222,9 @@ namespace MeasurementImportWcfService.FswRequestHandlers.Default
 
                     if (renameEntity.IsMarkedForAdd)
                     {
-                        var fcCloudMeasurement = isFcCloud ? FcCloudMeasurement.FcCloudMeasurement : FcCloudMeasurement.NotFcCloudMeasurement;
+                        var fcCloudMeasurement = isFcCloud ? FcCloudMeasurement.Yes : FcCloudMeasurement.No;
                         var userId = _dataService.GetUserIdOnPath(renameEntity.FullPath);
-                        ImportFileResult finalStatus = ImportFileResult.ImportSuccess;
+                        ImportFileResult finalStatus = ImportFileResult.Success;
                         // For a folder, every file is imported under the folder's original name,
                         // and only the last file's result decides success.
                         if (FileUtils.IsDirectory(renameEntity.FullPath))
@@ -240,7 +240,7 @@ namespace MeasurementImportWcfService.FswRequestHandlers.Default
                             finalStatus = ImportMeasurement(renameEntity.FullPath, newOriginalFileName, fcCloudMeasurement, userId);
                         }
 
-                        if (finalStatus == ImportFileResult.ImportSuccess)
+                        if (finalStatus == ImportFileResult.Success)
                         {
                             result = true;
                         }

@@ -1,5 +1,4 @@
 using Catel.IoC;
-using ZenmeRex.Base.Utilities;
 using ZenmeRex.Desktop.Services.Base.Interface;
 using ZenmeRex.Desktop.ViewModels;
 using ZenmeRex.Desktop.ViewModels.Report_Generation;

@@ -1,8 +1,4 @@
 using ZenmeRex.Desktop.ViewModels;
-using ZenmeRex.Desktop.ViewModels.Report_Generation.ReportTemplates;
-using ZenmeRex.Desktop.ViewModels.Report_Generation.ReportTemplates.DatabaseFormat;
-using ZenmeRex.Desktop.ViewModels.Report_Generation.ReportTemplates.RegularFormat;
-using ZenmeRex.Desktop.Views.Reports.ThermalReports.Preview;
 using System.Collections.Generic;
 
 namespace ZenmeRex.Desktop.Services.Default

@@ -55,7 +55,7 @@ namespace ZenmeRex.Desktop.Services.Default
                         Pi = DataManagerUtils.SafelyGetString(reader, "MeasuredPI"),
                         Dar = DataManagerUtils.SafelyGetString(reader, "MeasuredDAR"),
                         ModelName = DataManagerUtils.SafelyGetString(reader, "ModelName"),
-                        Ramp = DataManagerUtils.SafelyGetBoolean(reader, "RampOn") == true ? Language.LanguageLookup.GetString("ON") : Language.LanguageLookup.GetString("OFF"),
+                        Ramp = DataManagerUtils.SafelyGetBoolean(reader, "RampOn", false) == true ? Language.LanguageLookup.GetString("ON") : Language.LanguageLookup.GetString("OFF"),
                         Test_Limit = DataManagerUtils.SafelyGetString(reader, "TimeLimit"),
                         Test_Ended = DataManagerUtils.SafelyGetString(reader, "ReasonForTestEnd"),
                         Voltage = DataManagerUtils.SafelyGetInt(reader, "TestVoltage").ToString() + " V AC",
@@ -107,9 +107,9 @@ namespace ZenmeRex.Desktop.Services.Default
         {
             switch (exportType)
             {
-                case CnxExportTypes.ExcelTab:
+                case CnxExportTypes.TSV:
                     return "\t";
-                case CnxExportTypes.ExcelDelimited:
+                case CnxExportTypes.CSV:
                     return ";";
                 default:
                     return ",";

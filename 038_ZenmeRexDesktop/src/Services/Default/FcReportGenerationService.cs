@@ -2,7 +2,6 @@ using Catel.Collections;
 using Catel.IoC;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Measurements;
-using ZenmeRex.ModelEntities.Messaging;
 using ZenmeRex.ModelEntities.ReportGeneration.Default;
 using ZenmeRex.Services.Reports;
 using ZenmeRex.Services.Reports.Default;
@@ -15,9 +14,7 @@ using System.Windows.Media.Animation;
 using ThermalImaging.Plugin;
 using ZenmeRex.ModelEntities.ThermalImaging.Plugin;
 using ZenmeRex.ModelEntities.ReportGeneration.AdvanceReport;
-using ZenmeRex.Services.FileMgt;
 using System.Windows.Media.Imaging;
-using DevExpress.Docs;
 
 namespace ZenmeRex.Desktop.Services.Default
 {

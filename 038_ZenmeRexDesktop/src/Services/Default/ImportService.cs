@@ -14,9 +14,6 @@ using Catel.Collections;
 using Catel.IoC;
 using CnxTool.Plugin.ToolTypes.Interface;
 using ZenmeRex.Base;
-using ZenmeRex.Base.Enums;
-using ZenmeRex.Base.ExtensionMethods.Enums;
-using ZenmeRex.Base.Services.Assets;
 using ZenmeRex.Desktop.ViewModels;
 using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
@@ -30,16 +27,12 @@ using ZenmeRex.Services.Assets;
 using ZenmeRex.Services.CnxMeasurementService.Interface;
 using ZenmeRex.Services.Factory.Interface;
 using ZenmeRex.Services.FeatureToggle;
-using ZenmeRex.Services.Images.Interface;
 using ZenmeRex.Services.Measurements;
 using ZenmeRex.Services.Messages;
 using ZenmeRex.Services.MixPanelAnalytics;
 using ZenmeRex.Services.NetworkMonitor.InternetConnectivityService;
-using ZenmeRex.Services.NetworkMonitor.ServerConnectivityService;
-using ZenmeRex.Services.Notes;
 using ZenmeRex.Services.Settings;
 using ZenmeRex.Services.Tools;
-using ZenmeRex.Services.Version;
 using ZenmeRex.Utils;
 using ZenmeRex.Utils.Interface;
 using BriviFen.Model.Files;
@@ -47,7 +40,6 @@ using Catel.Services;
 using ZenmeRex.Language;
 using ZenmeRex.ModelEntities.Analytics.Default;
 using ZenmeRex.UserControls.ViewModels;
-using BriviFen.Exceptions;
 using Selmetra.Thermography.IRAccess;
 using Selmetra.Thermography.SmartView.Components;
 using SystemImage = System.Windows.Controls.Image;
@@ -251,7 +243,7 @@ namespace ZenmeRex.Desktop.Services.Default
                     importStrategy.Add(MeasurementAlreadyExistsCommand.CreateNewAndApply, new List<string>());
                     //remove files (hes already been uploaded)
                     downloadedMeasurements.RemoveAll(hashes.Keys.Contains);
-                    importStrategy.Add(MeasurementAlreadyExistsCommand.CreateNew, downloadedMeasurements);
+                    importStrategy.Add(MeasurementAlreadyExistsCommand.NewFile, downloadedMeasurements);
 
                     //detect new files - they're already filtered in server, but we want to know about here, for showing correct message in UI
                     if (checkDuplicateMeasurement)
@@ -324,10 +316,10 @@ namespace ZenmeRex.Desktop.Services.Default
                     int totalRecordsToWrite = 0;
                     if (!checkDuplicateMeasurement)
                         totalRecordsToWrite = importStrategy[MeasurementAlreadyExistsCommand.CreateNewAndApply].Count +
-                                                         importStrategy[MeasurementAlreadyExistsCommand.CreateNew].Count;
+                                                         importStrategy[MeasurementAlreadyExistsCommand.NewFile].Count;
                     else
                     {
-                        totalRecordsToWrite = importStrategy[MeasurementAlreadyExistsCommand.CreateNew].Count;
+                        totalRecordsToWrite = importStrategy[MeasurementAlreadyExistsCommand.NewFile].Count;
                     }
 
                     int recordsWritten = 0;
@@ -344,7 +336,7 @@ namespace ZenmeRex.Desktop.Services.Default
                         // With duplicate checking on, only CreateNew files are imported;
                         // duplicates sent to CreateNewAndApply are then deleted like skipped ones.
                         if ((!checkDuplicateMeasurement && (process.Key == MeasurementAlreadyExistsCommand.CreateNewAndApply ||
-                            process.Key == MeasurementAlreadyExistsCommand.CreateNew)) || (checkDuplicateMeasurement && process.Key == MeasurementAlreadyExistsCommand.CreateNew))
+                            process.Key == MeasurementAlreadyExistsCommand.NewFile)) || (checkDuplicateMeasurement && process.Key == MeasurementAlreadyExistsCommand.NewFile))
                         {
                             foreach (var filePath in process.Value)
                             {
@@ -433,7 +425,7 @@ namespace ZenmeRex.Desktop.Services.Default
             {
 
                 confirmResult =
-                    await _applicationMessageService.ShowDeleteConfirmationMessage(SaveCancelMessageButton.Yes, files.Count(), location);
+                    await _applicationMessageService.ShowDeleteConfirmationMessage(SaveCancelMessageButton.YesNo, files.Count(), location);
             }
 
             if (skipConfirmationDialog || confirmResult == MessageResult.Yes)
@@ -442,14 +434,14 @@ namespace ZenmeRex.Desktop.Services.Default
                 var model = tool.Model;
                 if (model.Contains("DS70"))
                 {
-                    await tool.DeleteFilesAsync(files);
+                    await tool.DeleteFilesAsync(files, null, null);
                 }
                 else if (model.Contains("PTi120") || model.Contains("TiS20+") || model.Contains("TiS55+") || model.Contains("TiS75+"))
                 {
                     //BUG FLUKECO - 12730  # Progressbar UI for delete isnt displaying for PTi120 & Tis* over WiFi
-                    if (tool.Channel == CommunicationChannel.Usb)
+                    if (tool.Channel == CommunicationChannel.USB)
                     {
-                        await tool.DeleteFilesAsync(files);
+                        await tool.DeleteFilesAsync(files, null, null);
                     }
                     else
                     {
@@ -621,7 +613,7 @@ namespace ZenmeRex.Desktop.Services.Default
 
                 //remove files (he's already been uploaded)
                 downloadedMeasurements.RemoveAll(hashes.Keys.Contains);
-                importStrategy.Add(MeasurementAlreadyExistsCommand.CreateNew, downloadedMeasurements);
+                importStrategy.Add(MeasurementAlreadyExistsCommand.NewFile, downloadedMeasurements);
 
                 _applyToRemainingDuplicates = false;
                 _commandType = MeasurementAlreadyExistsCommand.SkipAndApply;
@@ -669,7 +661,7 @@ namespace ZenmeRex.Desktop.Services.Default
                 }
 
                 int totalRecordsToWrite = importStrategy[MeasurementAlreadyExistsCommand.CreateNewAndApply].Count +
-                                          importStrategy[MeasurementAlreadyExistsCommand.CreateNew].Count;
+                                          importStrategy[MeasurementAlreadyExistsCommand.NewFile].Count;
 
 
                 int recordsWritten = 0;
@@ -684,7 +676,7 @@ namespace ZenmeRex.Desktop.Services.Default
 
                 {
                     if (process.Key == MeasurementAlreadyExistsCommand.CreateNewAndApply ||
-                        process.Key == MeasurementAlreadyExistsCommand.CreateNew)
+                        process.Key == MeasurementAlreadyExistsCommand.NewFile)
                     {
                         foreach (var filePath in process.Value)
                         {
@@ -1059,11 +1051,11 @@ namespace ZenmeRex.Desktop.Services.Default
                     default:
                         if (!File.Exists(filePath))
                         {
-                            addMeasurementFailures[AddMeasurementFailureReason.FileNotFound].Add(fileName1);
+                            addMeasurementFailures[AddMeasurementFailureReason.ImportFailedFileDoesNotExist].Add(fileName1);
                         }
                         else
                         {
-                            addMeasurementFailures[AddMeasurementFailureReason.FailedToReadFile].Add(fileName1);
+                            addMeasurementFailures[AddMeasurementFailureReason.ImportFailedFileCorrupted].Add(fileName1);
                         }
 
                         break;
@@ -1175,10 +1167,10 @@ namespace ZenmeRex.Desktop.Services.Default
         {
             _addMeasurementFailures = new Dictionary<AddMeasurementFailureReason, List<string>>
                                          {
-                                             { AddMeasurementFailureReason.Ok, new List<string>() },
-                                             { AddMeasurementFailureReason.FailedToReadFile, new List<string>() },
+                                             { AddMeasurementFailureReason.None, new List<string>() },
+                                             { AddMeasurementFailureReason.ImportFailedFileCorrupted, new List<string>() },
                                              { AddMeasurementFailureReason.FailedToReadSerial, new List<string>() },
-                                             { AddMeasurementFailureReason.FileNotFound, new List<string>() },
+                                             { AddMeasurementFailureReason.ImportFailedFileDoesNotExist, new List<string>() },
                                              { AddMeasurementFailureReason.FailedNewFile, new List<string>() }
                                          };
         }
@@ -1358,7 +1350,7 @@ namespace ZenmeRex.Desktop.Services.Default
                     var updateList = new List<KeyValuePair<string, ZenmeRex.ModelEntities.MeasurementCategory>>();
                     foreach (var measurementId in measurementIds)
                     {
-                        updateList.Add(new KeyValuePair<string, ZenmeRex.ModelEntities.MeasurementCategory>(measurementId, ZenmeRex.ModelEntities.MeasurementCategory.Img));
+                        updateList.Add(new KeyValuePair<string, ZenmeRex.ModelEntities.MeasurementCategory>(measurementId, ZenmeRex.ModelEntities.MeasurementCategory.Image));
                     }
                     _measurementService.AssignAssetToMeasurementList(updateList, tuple.Item1, tuple.Item2, string.Empty, DateTime.UtcNow);
                     _currentAssetsCount += measurementIds.Count();
@@ -1466,7 +1458,7 @@ namespace ZenmeRex.Desktop.Services.Default
                     {
                         // FCBT - 14685 : Recorded preview is got saved in the folder on downloading.
                         //                So dont worry for failure in finding preview file and continue
-                        if (tool.Channel == CommunicationChannel.Usb)
+                        if (tool.Channel == CommunicationChannel.USB)
                         {
                             continue;
                         }
@@ -1484,7 +1476,7 @@ namespace ZenmeRex.Desktop.Services.Default
                     string mediaFolder = string.Empty;
                     string filePath = filesToRemove.FileName;
 
-                    if (tool.Channel == CommunicationChannel.Usb)
+                    if (tool.Channel == CommunicationChannel.USB)
                     {
                         // USB paths hold the media folder between the SourceImage folder and the
                         // file name; the length drops the file name, the prefix up to SourceImage

@@ -66,7 +66,7 @@ namespace ZenmeRex.Desktop.Services.Default
             return graphic != null ? graphic.Start : new Point();
         }
 
-        public Point GetPlacementPosition_1(GraphicObject graphic, bool updateTag = true)
+        public Point GetPlacementPosition(GraphicObject graphic, bool updateTag = true)
         {
             double startX;
             double startY;

@@ -1,6 +1,6 @@
 using ZenmeRex.Desktop.ViewModels;
 using ZenmeRex.Desktop.ViewModels.Report_Generation.Default;
-using ZenmeRex.Logger.SyneNix;
+using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities.ReportGeneration.AdvanceReport;
 using ZenmeRex.ModelEntities.ReportGeneration.Default;
 using Newtonsoft.Json;

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using ZenmeRex.Desktop.ViewModels;
-using ZenmeRex.Utils.Model;
 
 namespace ZenmeRex.Desktop.UserControls.InspectionRounds
 {

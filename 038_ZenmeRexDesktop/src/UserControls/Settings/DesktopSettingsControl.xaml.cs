@@ -1,9 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using ZenmeRex.Data.Interfaces;
-using ZenmeRex.Desktop.Misc;
 using ZenmeRex.Desktop.ViewModels;
-using ZenmeRex.Domain.Interfaces;
 using ZenmeRex.Language;
 
 namespace ZenmeRex.Desktop.UserControls.Settings

@@ -1,11 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using ZenmeRex.Desktop.Misc;
-using ZenmeRex.Desktop.Pages.Tools;
 using ZenmeRex.Desktop.ViewModels;
-using ZenmeRex.Domain;
-using ZenmeRex.Domain.Interfaces;
 using ZenmeRex.Language;
 using ZenmeRex.Utils;
 using GalaSoft.MvvmLight.Ioc;

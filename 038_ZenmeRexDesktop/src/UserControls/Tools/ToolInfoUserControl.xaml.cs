@@ -1,8 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using ZenmeRex.Data.Interfaces;
-using ZenmeRex.Desktop.Misc;
-using ZenmeRex.Desktop.Pages.Tools;
 
 namespace ZenmeRex.Desktop.UserControls.Tools
 {

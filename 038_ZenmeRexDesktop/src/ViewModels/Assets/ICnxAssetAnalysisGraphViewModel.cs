@@ -1,4 +1,3 @@
-using ZenmeRex.ModelEntities.CNX9000Commands;
 using System;
 
 namespace ZenmeRex.Desktop.ViewModels.Assets

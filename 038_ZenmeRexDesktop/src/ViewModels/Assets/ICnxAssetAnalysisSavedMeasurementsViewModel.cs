@@ -1,4 +1,3 @@
-using CefSharp.DevTools.IO;
 using ZenmeRex.ModelEntities.Assets;
 using ZenmeRex.Utils;
 using System.Collections.ObjectModel;

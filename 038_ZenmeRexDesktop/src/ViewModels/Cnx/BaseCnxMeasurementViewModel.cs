@@ -16,7 +16,7 @@ namespace ZenmeRex.Desktop.ViewModels.Cnx
         private const string DELIMITER_BETWRRN_VALUE_AND_NIT = " ";
         private readonly IEeVeeMeasurementRequiredOnly _eeVeeMeasurementRequiredOnly;
 
-        public override MeasurementCategory MeasurementCategory => MeasurementCategory.CNX;
+        public override MeasurementCategory MeasurementCategory => MeasurementCategory.Cnx;
 
         public BaseCnxMeasurementViewModel(IEeVeeMeasurementRequiredOnly eeVeeMeasurementRequiredOnly) : base(eeVeeMeasurementRequiredOnly)
         {

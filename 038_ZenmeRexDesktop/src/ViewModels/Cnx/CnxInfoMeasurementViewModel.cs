@@ -14,7 +14,6 @@ using ZenmeRex.Services.CnxMeasurementService.Interface;
 using ZenmeRex.Utils;
 using System.Collections.Generic;
 using System.Globalization;
-using ZenmeRex.ModelEntities.Services;
 using Catel;
 using Catel.IoC;
 using ThermalImaging.Plugin.ViewModels;
@@ -384,7 +383,7 @@ namespace ZenmeRex.Desktop.ViewModels.Cnx
         /// </summary>
         public MeasurementCategory MeasurementCategory
         {
-            get { return MeasurementCategory.InsulationCnx; }
+            get { return MeasurementCategory.Resistance; }
         }
 
         /// <summary>
@@ -918,7 +917,7 @@ namespace ZenmeRex.Desktop.ViewModels.Cnx
 
                 IsHumidityEditable = true;
 
-                _cnxMeasurementService.UpdateHumidityInfo(_humidity, Id, DateTime.UtcNow, LocalDataStatus.Open);
+                _cnxMeasurementService.UpdateHumidityInfo(_humidity, Id, DateTime.UtcNow, LocalDataStatus.Clean);
             }
             catch (Exception e)
             {
@@ -969,7 +968,7 @@ namespace ZenmeRex.Desktop.ViewModels.Cnx
                 // The service is given the value from PrepareTemperatureCompensation rather than
                 // the raw entered value. The compensated resistance is recalculated only after the
                 // save call returns without throwing.
-                _cnxMeasurementService.UpdateTemperatureCompensation(PrepareTemperatureCompensation(), Id, DateTime.UtcNow, LocalDataStatus.Open);
+                _cnxMeasurementService.UpdateTemperatureCompensation(PrepareTemperatureCompensation(), Id, DateTime.UtcNow, LocalDataStatus.Clean);
 
                 IsTemperatureCompensationEditable = true;
                 PrepareCompensatedResistance();

@@ -1,10 +1,7 @@
 using Catel.IoC;
 using Catel.MVVM;
 using Catel.Services;
-using ZenmeRex.Desktop.Enumerations;
 using ZenmeRex.Desktop.Services;
-using ZenmeRex.Desktop.ViewModels.CommonViewModels;
-using ZenmeRex.Desktop.Views.CnxMeasurement;
 using ZenmeRex.Logger;
 using ZenmeRex.Language;
 using ZenmeRex.ModelEntities;
@@ -12,7 +9,6 @@ using ZenmeRex.ModelEntities.Assets;
 using ZenmeRex.ModelEntities.CnxModelEntities.Interface;
 using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.ModelEntities.Measurements;
-using ZenmeRex.ModelEntities.TestAndMeasurements;
 using ZenmeRex.Services;
 using ZenmeRex.Services.Assets;
 using ZenmeRex.Services.CnxMeasurementService.Interface;
@@ -83,15 +79,15 @@ namespace ZenmeRex.Desktop.ViewModels.Cnx
 
             switch (testEndEnum)
             {
-                case ReasonForTestEnd.BatteryDepleted:
+                case ReasonForTestEnd.Batterydepleted:
                     return "Battery depleted";
                 case ReasonForTestEnd.UserCancelled:
                 case ReasonForTestEnd.VoltageDetected:
                     // User cancellation and voltage detection keep the raw reason text unchanged.
                     return reason;
-                case ReasonForTestEnd.Unknown:
+                case ReasonForTestEnd.NotAvailable:
                     return "Not Available";
-                case ReasonForTestEnd.TimeLimit:
+                case ReasonForTestEnd.TimeLimited:
                     return "Time Limited";
                 case ReasonForTestEnd.UserStop:
                     return "By User";
@@ -165,7 +161,7 @@ namespace ZenmeRex.Desktop.ViewModels.Cnx
                 // reading forces the whole resistance axis to kilo.
                 if (_seriesReading.Any(x => string.IsNullOrEmpty(x.Unit)))
                 {
-                    resistanceMagnitude = Magnitude.Kilo;
+                    resistanceMagnitude = Magnitude.BLE_READING_MAGNITUDE_KILO;
                 }
                 else
                 {
@@ -218,7 +214,7 @@ namespace ZenmeRex.Desktop.ViewModels.Cnx
                     if (item.Unit == "Ω" || item.Unit == string.Empty)
                     {
                         Magnitude magnitude;
-                        if (string.IsNullOrEmpty(item.Unit)) magnitude = Magnitude.Kilo;
+                        if (string.IsNullOrEmpty(item.Unit)) magnitude = Magnitude.BLE_READING_MAGNITUDE_KILO;
                         else
                         {
                             magnitude = _cnxUtilsInstance.ConvertToMagnitudeFromString(item.Magnitude);
@@ -227,12 +223,12 @@ namespace ZenmeRex.Desktop.ViewModels.Cnx
                         // Every value is rescaled to the common axis magnitude chosen before, so
                         // readings in mixed magnitudes plot on one scale.
                         double resistanceValue = _cnxUtilsInstance.ConvertResistanceUnits(resistanceMagnitude, magnitude, item.Value);
-                        if (item.StateCode.Equals(EeVeeStateCode.StateIndicationInvalidMeasurement))
+                        if (item.StateCode.Equals(EeVeeStateCode.Invalid))
                         {
                             resistanceStateList.Append(x, LesserResistance);
                             resistanceList.Append(x, LesserResistance);
                         }
-                        else if (item.StateCode.Equals(EeVeeStateCode.StateIndicationOverTheMeasuringLimit))
+                        else if (item.StateCode.Equals(EeVeeStateCode.ActualValueGreaterThanSupplied))
                         {
                             resistanceStateList.Append(x, GreaterResistance);
                             resistanceList.Append(x, GreaterResistance);
@@ -283,7 +279,7 @@ namespace ZenmeRex.Desktop.ViewModels.Cnx
         private double GetLesserResistanace()
         {
             var resistanceState = _seriesReading
-                .Where(x => x.StateCode == EeVeeStateCode.StateIndicationInvalidMeasurement)
+                .Where(x => x.StateCode == EeVeeStateCode.Invalid)
                 .OrderByDescending(y => y.Value).FirstOrDefault();
 
             if (resistanceState == null)
@@ -300,7 +296,7 @@ namespace ZenmeRex.Desktop.ViewModels.Cnx
         private double GetGreaterResistnace()
         {
             var resistanceState = _seriesReading
-                .Where(x => x.StateCode == EeVeeStateCode.StateIndicationOverTheMeasuringLimit)
+                .Where(x => x.StateCode == EeVeeStateCode.ActualValueGreaterThanSupplied)
                 .OrderByDescending(y => y.Value).FirstOrDefault();
 
             if (resistanceState == null)
@@ -354,7 +350,7 @@ namespace ZenmeRex.Desktop.ViewModels.Cnx
             _measurementDeletionService.DeleteMeasurements(true,
                _eeVeeMeasurementRequiredOnly.MeasurementDetailId,
                LanguageLookup.GetString("CONFIRM_DELETE_SELECTED_MEASUREMENT"),
-               MeasurementCategory.EeVeeMeasurement);
+               MeasurementCategory.Resistance);
         }
 
         /// <summary>
@@ -621,14 +617,14 @@ namespace ZenmeRex.Desktop.ViewModels.Cnx
                                                          MeasurementAssetName,
                                                          MeasurementContainerPath,
                                                          DateTime.UtcNow,
-                                                         MeasurementCategory.EeVeeMeasurement);
+                                                         MeasurementCategory.Resistance);
         }
         /// <summary>
         /// UnAssigns the asset to measurement detail.
         /// </summary>
         public override void UnAssignAssetToMeasurementDetail()
         {
-            _measurementService.UnAssignAssetToMeasurement(_measurementDetailId, DateTime.UtcNow, MeasurementCategory.EeVeeMeasurement);
+            _measurementService.UnAssignAssetToMeasurement(_measurementDetailId, DateTime.UtcNow, MeasurementCategory.Resistance);
         }
         #endregion
     }

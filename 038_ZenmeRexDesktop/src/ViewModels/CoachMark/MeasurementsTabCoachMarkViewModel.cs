@@ -277,7 +277,7 @@ namespace ZenmeRex.Desktop.ViewModels.CoachMark
             var coachmarkActionType = param != null ? (string)param : string.Empty;
             var timeSpanInPopup = DateTime.Now - MeasurementsTabViewModel.CoachmarkTimeSpan;
             var logTrack = ToolsCoachMark.GetLogTrack(coachmarkActionType, timeSpanInPopup);
-            _analyticsService.LogAsync(ModelEntities.LogTypes.CoachMarkInteraction, logTrack);
+            _analyticsService.LogAsync(ModelEntities.LogTypes.COACHMARK, logTrack);
 
         }
 
@@ -293,7 +293,7 @@ namespace ZenmeRex.Desktop.ViewModels.CoachMark
                 SetCoachmarkDisplayCount(
                     dictionaryCount[Coachmarks.ConnectTool],
                     dictionaryCount[Coachmarks.CreateReport],
-                    dictionaryCount[Coachmarks.DownloadFromTool],
+                    dictionaryCount[Coachmarks.DownloadMeasurementFromTool],
                     dictionaryCount[Coachmarks.GroupActions],
                     dictionaryCount[Coachmarks.ExplorerView]);
             }

@@ -10,9 +10,6 @@ using Catel.IoC;
 using Catel.MVVM;
 using Catel.Services;
 using ZenmeRex.CommonServices.EnumMapping;
-using ZenmeRex.DAL.Interface.Service;
-using ZenmeRex.Desktop.Messages;
-using ZenmeRex.Desktop.Models.Measurements;
 using ZenmeRex.Desktop.Services.Assets.Interface;
 using ZenmeRex.Desktop.ViewModels.FolderView.Interface;
 using ZenmeRex.Desktop.ViewModels.Report_Generation;
@@ -20,14 +17,11 @@ using ZenmeRex.Language;
 using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Analytics.Default;
-using ZenmeRex.ModelEntities.Activity_Tracker;
-using ZenmeRex.ModelEntities.MeasDataDefinitions.Abstraction;
 using ZenmeRex.ModelEntities.Measurements.DevExpressReports;
 using ZenmeRex.ModelEntities.ReportGeneration;
 using ZenmeRex.Services.Analytics;
 using ZenmeRex.Services.DevExpressReports.Interface;
 using ZenmeRex.Services.Factory.Interface;
-using ZenmeRex.Services.FeatureToggle.Interface;
 using ZenmeRex.Services.MixPanelAnalytics;
 using ZenmeRex.Utils.Interface;
 using GalaSoft.MvvmLight.Messaging;
@@ -243,7 +237,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
 
                     IDevExpressReport previewParameters = devExpressReportService.CreateDevExpressReport(measurementIds, templateId);
 
-                    if (selectedTemplate.Type == TemplateType.BasicAcoustic)
+                    if (selectedTemplate.Type == TemplateType.BASIC_ACOUSTIC)
                     {
                         
                         var leakQMeasurements = previewParameters.Measurements.Select(x => x as IAcousticMeasurementData).Where(x => x.CaptureMode.Equals("LeakQ") || x.CaptureMode.Equals("LeaQ"));
@@ -303,7 +297,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
             ThermalReportSelectionIndividualTemplateViewModel selectedTemplate,
             out ReportType reportType)
         {
-            reportType = ReportType.BasicThermal;
+            reportType = ReportType.BASIC;
 
             if (!_isDevExpressReportsAccessible)
             {
@@ -312,15 +306,15 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
 
             switch (selectedTemplate.Type)
             {
-                case TemplateType.CustomerUploadedTemplates:
+                case TemplateType.CUSTOM_REPORT:
                     if (selectedTemplate.TemplateTitle.Equals("Basic Thermal imaging"))
                     {
-                        reportType = ReportType.BasicThermal;
+                        reportType = ReportType.BASIC;
                         return true;
                     }
                     else if (selectedTemplate.TemplateTitle.Equals("Basic Building Diagnostic"))
                     {
-                        reportType = ReportType.BasicBuildingDiagnostic;
+                        reportType = ReportType.DevExpress_BASIC_BUILDING_DIAGNOSTIC;
                         return true;
                     }
                     else if (selectedTemplate.TemplateTitle.Equals(BASIC_ELECTROMECHANICAL))
@@ -332,11 +326,11 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                 case TemplateType.VibrationThermalBasic:
                     reportType = ReportType.BasicIr_Vibration;
                     return true;
-                case TemplateType.BasicAcoustic:
-                    reportType = ReportType.BasicAcousticPdf;
+                case TemplateType.BASIC_ACOUSTIC:
+                    reportType = ReportType.BASIC_ACOUSTIC;
                     return true;
-                case TemplateType.BasicNonThermal:
-                    reportType = ReportType.BasicNonThermalPdf;
+                case TemplateType.BASIC_NON_THERMAL:
+                    reportType = ReportType.BASIC_NON_THERMAL;
                     return true;
                 default:
                     return false;
@@ -348,13 +342,13 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
             var selectedTemplates = new List<TemplateType>();
             if (_reportMeasurementTypes.Count() == 2 && !_isDevExpressReportsAccessible)
             {
-                selectedTemplates.Add(TemplateType.BasicAcoustic);
+                selectedTemplates.Add(TemplateType.BASIC_ACOUSTIC);
             }
 
             else
             {
                 var selectedTemplate = _reportMeasurementTypes.FirstOrDefault();
-                if (selectedTemplate == MeasurementCategory.Infrared)
+                if (selectedTemplate == MeasurementCategory.ThermalImage)
                 {
                     if (SelectedFilePath.Count > 1 && _isDevExpressReportsAccessible)
                     {
@@ -362,19 +356,19 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                     }
                     selectedTemplates.Add(TemplateType.ThermalSummary);
                     selectedTemplates.Add(TemplateType.ThermalStandard);
-                    selectedTemplates.Add(TemplateType.CustomerUploadedTemplates);
+                    selectedTemplates.Add(TemplateType.CUSTOM_REPORT);
                 }
-                else if (selectedTemplate == MeasurementCategory.Acoustic || selectedTemplate == MeasurementCategory.Ultrasonic)
+                else if (selectedTemplate == MeasurementCategory.AcousticMeasurement || selectedTemplate == MeasurementCategory.Ultrasonic)
                 {
-                    selectedTemplates.Add(TemplateType.BasicNonThermal);
+                    selectedTemplates.Add(TemplateType.BASIC_NON_THERMAL);
                 }
-                else if (selectedTemplate == MeasurementCategory.Thermal)
+                else if (selectedTemplate == MeasurementCategory.ThermalImage)
                 {
                     selectedTemplates.Add(TemplateType.VibrationThermalBasic);
                 }
-                else if (selectedTemplate == MeasurementCategory.AcousticImaging)
+                else if (selectedTemplate == MeasurementCategory.AcousticMeasurement)
                 {
-                    selectedTemplates.Add(TemplateType.BasicAcoustic);
+                    selectedTemplates.Add(TemplateType.BASIC_ACOUSTIC);
                 }
             }
 
@@ -383,7 +377,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
 
         private void UpdateActivityTrackerForCreateReportAction(string userId)
         {
-            _measurementService.InsertOrUpdateCoachmarkDetailsForActionPerformed(userId, Coachmarks.Report, true);
+            _measurementService.InsertOrUpdateCoachmarkDetailsForActionPerformed(userId, Coachmarks.CreateReport, true);
         }
 
         private void OnCloudSync()
@@ -411,7 +405,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                     {
                         try
                         {
-                            if (category != MeasurementCategory.General)
+                            if (category != MeasurementCategory.Other)
                             {
                                 if (category == MeasurementCategory.Whisk || category == MeasurementCategory.Video)
                                 {
@@ -420,7 +414,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
 
                                 _fileUtilsInstance.MoveFilesToFcCloud(sharedBaseFolder, fileName, item);
                             }
-                            else if (_fileUtilsInstance.DirectoryExists(item) && category == MeasurementCategory.General)
+                            else if (_fileUtilsInstance.DirectoryExists(item) && category == MeasurementCategory.Other)
                             {
                                 if (!isVideoV2FileType)
                                 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.IO;
 using ZenmeRex.Utils;
 using ZenmeRex.Services;
-using ZenmeRex.Services.Interface;
 using ZenmeRex.Services.Measurements;
 using ZenmeRex.Services.Settings;
 using ZenmeRex.ModelEntities;
@@ -20,19 +19,15 @@ using ZenmeRex.MeasurementImport.Interface;
 using ZenmeRex.OpenAccessWrapper.IsiImageWrapper;
 using ZenmeRex.Desktop.ViewModels.Interface;
 using ZenmeRex.Desktop.ViewModels.Measurement.Default;
-using ZenmeRex.Desktop.ViewModels.Thermal;
 using ZenmeRex.Desktop.ViewModels.Measurement;
 using ZenmeRex.Services.Tools;
 using ZenmeRex.ModelEntities.Membership;
 using System.Windows;
 using System.Windows.Input;
 using ZenmeRex.Base.Default;
-using ZenmeRex.Services.ExportMeasurement.Interface;
 using ZenmeRex.Services.ExportMeasurement.Default;
 using ZenmeRex.ModelEntities.Measurements;
-using ZenmeRex.Desktop.ViewModels.Assets.Interface;
 using ZenmeRex.Desktop.Helpers;
-using ZenmeRex.Utils.ACReportCurv;
 using ZenmeRex.Desktop.ViewModels.Assets.Default;
 using ZenmeRex.Services.Tools.Default;
 using ZenmeRex.Desktop.Services.Assets.Interface;
@@ -43,7 +38,6 @@ using ZenmeRex.Services.AcousticMeasurements.Interface;
 using ZenmeRex.Desktop.Services;
 using ZenmeRex.Services.Factory.Interface;
 using ZenmeRex.ModelEntities.AcousticMeasurements.Interface;
-using ZenmeRex.ModelEntities.Coachmark;
 using ZenmeRex.Services.FeatureToggle;
 using ZenmeRex.Services.FeatureToggle.Default;
 
@@ -193,7 +187,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
             }
             catch (OutOfMemoryException exception)
             {
-                _messageService.Show(LanguageLookup.GetString(LanguageConstants.BATCH_OUT_OF_MEMEORY), LanguageLookup.GetString(LanguageConstants.BATCH_EDITING_MULTIPLE_IMAGES), MessageButton.OK, MessageImage.Warning);
+                _messageService.Show(LanguageLookup.GetString(LanguageLookup.BATCH_OUT_OF_MEMEORY), LanguageLookup.GetString(LanguageLookup.BATCH_EDITING_MULTIPLE_IMAGES), MessageButton.OK, MessageImage.Warning);
                 SyneNix.Logger.LogException("OutOfMemoryException in OnBatchEdit:", exception);
             }
             catch (Exception ex)
@@ -219,7 +213,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                 ExportMeasurementViewModel exportMeasurementViewModel;
                 // A video export handles one item only. Only the first key of the dictionary is
                 // used, and any other selected items are ignored.
-                if (exportCategory.Equals(MeasurementCategory.VIDEO))
+                if (exportCategory.Equals(MeasurementCategory.Video))
                 {
                     // Export single video
                     var singleSelectedItem = selectedItemsWithCategory.Keys.First();
@@ -230,7 +224,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                     exportMeasurementViewModel = new ExportMeasurementViewModel(selectedItemsWithCategory.Keys.ToList(), new ExportMeasurement());
                     // Only thermal images turn on the thermal-specific export options. PDF and
                     // other categories use the plain export view model.
-                    if (exportCategory == MeasurementCategory.THERMAL_IMAGE)
+                    if (exportCategory == MeasurementCategory.ThermalImage)
                     {
                         exportMeasurementViewModel.IsThermalImage = true;
                     }
@@ -287,7 +281,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
 
                 // Stamps the assignment with the current UTC time.
                 _measurementService.AssignAssetToMeasurementList(measCategoryList, testPointViewModel.AssetId, path, containerPath, DateTime.UtcNow);
-                _messageService.Show(string.Format(LanguageLookup.GetString(Language.LanguageConstants.GROUP_ASSET_ASSIGN_SUCCESS), path), LanguageLookup.GetString(Language.LanguageConstants.SAVE_SUCCESSFUL), MessageButton.OK, MessageImage.Information);
+                _messageService.Show(string.Format(LanguageLookup.GetString(Language.LanguageLookup.GROUP_ASSET_ASSIGN_SUCCESS), path), LanguageLookup.GetString(Language.LanguageLookup.SAVE_SUCCESSFUL), MessageButton.OK, MessageImage.Information);
                 UpdateTileViewAsset?.Invoke(assetAssignViewModel, null);
             }
 
@@ -344,7 +338,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                 case GroupActionConstants.COMPARE:
                     if (selectedFilePath.Count < 2)
                     {
-                        _messageService.Show(LanguageLookup.GetString(LanguageConstants.SELECT_TWO_MEAS_MSG), LanguageLookup.GetString(Language.LanguageConstants.GROUP_ACTIONS), MessageButton.OK, MessageImage.Warning);
+                        _messageService.Show(LanguageLookup.GetString(LanguageLookup.SELECT_TWO_MEAS_MSG), LanguageLookup.GetString(Language.LanguageLookup.GROUP_ACTIONS), MessageButton.OK, MessageImage.Warning);
                         return false;
                     }
                     break;
@@ -358,7 +352,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                 case GroupActionConstants.CLOUD_SYNC:
                     if (!selectedFilePath.Any())
                     {
-                        _messageService.Show(LanguageLookup.GetString(LanguageConstants.SELECT_ONE_MEAS_MSG), LanguageLookup.GetString(Language.LanguageConstants.GROUP_ACTIONS), MessageButton.OK, MessageImage.Warning);
+                        _messageService.Show(LanguageLookup.GetString(LanguageLookup.SELECT_ONE_MEAS_MSG), LanguageLookup.GetString(Language.LanguageLookup.GROUP_ACTIONS), MessageButton.OK, MessageImage.Warning);
                         return false;
                     }
                     break;
@@ -381,7 +375,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
             //If none of the above conditions are true then !
             SyneNix.Logger.LogWarning(string.Format("File does not belong to current user, Path: {0}, MeasurementsFolder {1} ", filePath, _settingsManager.MeasurementsFolder));
             string errorMessage = GetErrorMessageForNotCurrentUser(groupAction, _settingsManager.MeasurementsFolder);
-            _messageService.Show(errorMessage, LanguageLookup.GetString(Language.LanguageConstants.STR_ERROR), MessageButton.OK, MessageImage.Warning);
+            _messageService.Show(errorMessage, LanguageLookup.GetString(Language.LanguageLookup.STR_ERROR), MessageButton.OK, MessageImage.Warning);
             return false;
         }
 
@@ -422,7 +416,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
 
             var originalFileName = _measImportDataService.PrepareOriginalFileName(filePath);
             var selmetra_Cloud = _measImportDataService.
-                CheckIfPathBelongsToAnyofTheLoggedInUserFcCloudFolder(filePath) ? FcCloudMeasurement.YES : FcCloudMeasurement.NO;
+                CheckIfPathBelongsToAnyofTheLoggedInUserFcCloudFolder(filePath) ? FcCloudMeasurement.Yes : FcCloudMeasurement.No;
             var currentUserId = _measImportDataService.GetUserIdOnPath(filePath);
             // With no owning user for the path, the file is treated as outside the app and nothing
             // is imported.
@@ -452,7 +446,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                 if (status != ImportFileResult.Success)
                 {
                     SyneNix.Logger.LogWarning("Measurement parsing failed during Edit measurement : " + filePath);
-                    _messageService.Show(LanguageLookup.GetString(LanguageConstants.FILE_CORRUPTED), LanguageLookup.GetString(Language.LanguageConstants.STR_ERROR), MessageButton.OK, MessageImage.Warning);
+                    _messageService.Show(LanguageLookup.GetString(LanguageLookup.FILE_CORRUPTED), LanguageLookup.GetString(Language.LanguageLookup.STR_ERROR), MessageButton.OK, MessageImage.Warning);
                     return null;
                 }
                 return acousticMeasurement;
@@ -460,7 +454,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
             catch (Exception ex)
             {
                 SyneNix.Logger.LogException("Exception in parsing on Edit measurement : " + filePath, ex);
-                _messageService.Show(LanguageLookup.GetString(LanguageConstants.FILE_CORRUPTED), LanguageLookup.GetString(Language.LanguageConstants.STR_ERROR), MessageButton.OK, MessageImage.Warning);
+                _messageService.Show(LanguageLookup.GetString(LanguageLookup.FILE_CORRUPTED), LanguageLookup.GetString(Language.LanguageLookup.STR_ERROR), MessageButton.OK, MessageImage.Warning);
                 return null;
             }
             finally
@@ -486,7 +480,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                 if (importStatus != ImportFileResult.Success || measurement == null)
                 {
                     SyneNix.Logger.LogWarning("Measurement parsing failed during Edit measurement : " + filePath);
-                    _messageService.Show(LanguageLookup.GetString(LanguageConstants.FILE_CORRUPTED), LanguageLookup.GetString(Language.LanguageConstants.STR_ERROR), MessageButton.OK, MessageImage.Warning);
+                    _messageService.Show(LanguageLookup.GetString(LanguageLookup.FILE_CORRUPTED), LanguageLookup.GetString(Language.LanguageLookup.STR_ERROR), MessageButton.OK, MessageImage.Warning);
                     return null;
                 }
                 return measurement;
@@ -494,7 +488,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
             catch (Exception ex)
             {
                 SyneNix.Logger.LogException("Exception in parsing on Edit measurement : " + filePath , ex);
-                _messageService.Show(LanguageLookup.GetString(LanguageConstants.FILE_CORRUPTED), LanguageLookup.GetString(Language.LanguageConstants.STR_ERROR), MessageButton.OK, MessageImage.Warning);
+                _messageService.Show(LanguageLookup.GetString(LanguageLookup.FILE_CORRUPTED), LanguageLookup.GetString(Language.LanguageLookup.STR_ERROR), MessageButton.OK, MessageImage.Warning);
                 return null;
             }
             finally
@@ -519,7 +513,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
         protected void EditSingleMeasurement(string filePath)
         {
             var measCategory = _measurementService.GetMeasurementCategory(filePath);
-            if(measCategory == MeasurementCategory.UNKNOWN)
+            if(measCategory == MeasurementCategory.Unknown)
             {
                 return;
             }
@@ -527,7 +521,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
 
             // Acoustic files use their own service and view model and never reach the edit window
             // below.
-            if (measCategory == MeasurementCategory.ACOUSTIC_IMAGE)
+            if (measCategory == MeasurementCategory.AcousticMeasurement)
             {
                 var acousticMeasurementData = _acousticMeasurementService.GetAcousticMeasurementData(filePath);
                 if (acousticMeasurementData == null)
@@ -557,7 +551,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
 
             // Thermal images and videos open straight into the edit window on the thermal tab.
             // Other categories raise ShowMeasurementDetails for the host to display.
-            if (measCategory == MeasurementCategory.THERMAL_IMAGE || measCategory == MeasurementCategory.VIDEO)
+            if (measCategory == MeasurementCategory.ThermalImage || measCategory == MeasurementCategory.Video)
             {
                 measurementVM.OnEditMeasurementExecute(EditWindowTabSelection.ThermalView);
             }
@@ -581,9 +575,9 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                     {
                         var measCategory = _measurementService.GetMeasurementCategory(filePath);
                         // Export accepts only thermal images, PDFs and videos.
-                        if (measCategory != MeasurementCategory.THERMAL_IMAGE && measCategory != MeasurementCategory.PDF && measCategory != MeasurementCategory.VIDEO)
+                        if (measCategory != MeasurementCategory.ThermalImage && measCategory != MeasurementCategory.Document && measCategory != MeasurementCategory.Video)
                         {
-                            _messageService.Show(LanguageLookup.GetString(LanguageConstants.BATCH_EXPORT_SUPPORT_MSG), LanguageLookup.GetString(Language.LanguageConstants.GROUP_ACTIONS), MessageButton.OK, MessageImage.Warning);
+                            _messageService.Show(LanguageLookup.GetString(LanguageLookup.BATCH_EXPORT_SUPPORT_MSG), LanguageLookup.GetString(Language.LanguageLookup.GROUP_ACTIONS), MessageButton.OK, MessageImage.Warning);
                             return false;
                         }
                     }
@@ -594,9 +588,9 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                     foreach (var filePath in selectedFilePath)
                     {
                         var measCategory = _measurementService.GetMeasurementCategory(filePath);
-                        if (measCategory != MeasurementCategory.THERMAL_IMAGE)
+                        if (measCategory != MeasurementCategory.ThermalImage)
                         {
-                            _messageService.Show(LanguageLookup.GetString(LanguageConstants.THERMAL_IMAGE_SUPPORT_MSG), LanguageLookup.GetString(Language.LanguageConstants.GROUP_ACTIONS), MessageButton.OK, MessageImage.Warning);
+                            _messageService.Show(LanguageLookup.GetString(LanguageLookup.THERMAL_IMAGE_SUPPORT_MSG), LanguageLookup.GetString(Language.LanguageLookup.GROUP_ACTIONS), MessageButton.OK, MessageImage.Warning);
                             return false;
                         }
                     }
@@ -605,9 +599,9 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                     foreach (var filePath in selectedFilePath)
                     {
                         var measCategory = _measurementService.GetMeasurementCategory(filePath);
-                        if (measCategory != MeasurementCategory.THERMAL_IMAGE && measCategory != MeasurementCategory.PDF)
+                        if (measCategory != MeasurementCategory.ThermalImage && measCategory != MeasurementCategory.Document)
                         {
-                            _messageService.Show(LanguageLookup.GetString(LanguageConstants.BATCH_EMAIL_SUPPORT_MSG), LanguageLookup.GetString(Language.LanguageConstants.GROUP_ACTIONS), MessageButton.OK, MessageImage.Warning);
+                            _messageService.Show(LanguageLookup.GetString(LanguageLookup.BATCH_EMAIL_SUPPORT_MSG), LanguageLookup.GetString(Language.LanguageLookup.GROUP_ACTIONS), MessageButton.OK, MessageImage.Warning);
                             return false;
                         }
                     }
@@ -618,15 +612,15 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                     foreach (var filePath in SelectedFilePath)
                     {
                         var measCategory = _measurementService.GetMeasurementCategory(filePath);
-                        if (measCategory != MeasurementCategory.THERMAL_IMAGE && measCategory != MeasurementCategory.ACOUSTIC_IMAGE)
+                        if (measCategory != MeasurementCategory.ThermalImage && measCategory != MeasurementCategory.AcousticMeasurement)
                         {
-                            _messageService.Show(LanguageLookup.GetString(LanguageConstants.THERMAL_IMAGE_SUPPORT_MSG), LanguageLookup.GetString(Language.LanguageConstants.GROUP_ACTIONS), MessageButton.OK, MessageImage.Warning);
+                            _messageService.Show(LanguageLookup.GetString(LanguageLookup.THERMAL_IMAGE_SUPPORT_MSG), LanguageLookup.GetString(Language.LanguageLookup.GROUP_ACTIONS), MessageButton.OK, MessageImage.Warning);
                             return false;
                         }
 
                         if (!_measImportDataService.CheckIfPathBelongsToCurrentUserFcCloudPath(filePath, _authProvider?.CurrentUser?.UserId))
                         {
-                            _messageService.Show(LanguageLookup.GetString(LanguageConstants.GROUP_ASSET_ASSIGN_CLOUD), LanguageLookup.GetString(Language.LanguageConstants.GROUP_ACTIONS), MessageButton.OK, MessageImage.Warning);
+                            _messageService.Show(LanguageLookup.GetString(LanguageLookup.GROUP_ASSET_ASSIGN_CLOUD), LanguageLookup.GetString(Language.LanguageLookup.GROUP_ACTIONS), MessageButton.OK, MessageImage.Warning);
                             return false;
                         }
                     }
@@ -649,7 +643,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                     }
                     if (selmetraFolder != null)
                     {
-                        _messageService.Show(LanguageLookup.GetString(Language.LanguageConstants.DONOT_DELETE_FOLDER, selmetraFolder), LanguageLookup.GetString(Language.LanguageConstants.GROUP_ACTIONS), MessageButton.OK, MessageImage.Error);
+                        _messageService.Show(LanguageLookup.GetString(Language.LanguageLookup.DONOT_DELETE_FOLDER, selmetraFolder), LanguageLookup.GetString(Language.LanguageLookup.GROUP_ACTIONS), MessageButton.OK, MessageImage.Error);
                         return false;
                     }
                     break;
@@ -670,12 +664,12 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                             if (files.Any(x => x.EndsWith(".AS2", StringComparison.OrdinalIgnoreCase)))
                             {
                                 if (files.Any(x => !x.EndsWith(".AS2", StringComparison.OrdinalIgnoreCase)))
-                                    _messageService.Show(LanguageLookup.GetString(LanguageConstants.AS2_ONLY_REPORT_MSG), LanguageLookup.GetString(LanguageConstants.GROUP_ACTIONS), MessageButton.OK, MessageImage.None);
-                                _reportMeasurementTypes.Add(MeasurementCategory.ACOUSTIC_IMAGE);
+                                    _messageService.Show(LanguageLookup.GetString(LanguageLookup.AS2_ONLY_REPORT_MSG), LanguageLookup.GetString(LanguageLookup.GROUP_ACTIONS), MessageButton.OK, MessageImage.None);
+                                _reportMeasurementTypes.Add(MeasurementCategory.AcousticMeasurement);
                             }
                             else
                             {
-                                _messageService.Show(LanguageLookup.GetString(LanguageConstants.BATCH_EMAIL_SUPPORT_MSG), LanguageLookup.GetString(Language.LanguageConstants.GROUP_ACTIONS), MessageButton.OK, MessageImage.Warning);
+                                _messageService.Show(LanguageLookup.GetString(LanguageLookup.BATCH_EMAIL_SUPPORT_MSG), LanguageLookup.GetString(Language.LanguageLookup.GROUP_ACTIONS), MessageButton.OK, MessageImage.Warning);
                                 return false;
                             }
                         }
@@ -692,22 +686,22 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                         MeasurementCategory key = _reportMeasurementTypes.FirstOrDefault();
                         switch (key)
                         {
-                            case MeasurementCategory.THERMAL_IMAGE:
-                            case MeasurementCategory.PDF:
+                            case MeasurementCategory.ThermalImage:
+                            case MeasurementCategory.Document:
                             case MeasurementCategory.STATION_GAS:
-                            case MeasurementCategory.MEASUREMENT:
-                            case MeasurementCategory.ACOUSTIC_IMAGE:
+                            case MeasurementCategory.DiscreteMeasurement:
+                            case MeasurementCategory.AcousticMeasurement:
                                 faultReportCreation = true;
                                 break;
                         }
                     }
                     else if (count == 2 && !_isDevExpressReportsAccessible)
                     {
-                        faultReportCreation = _reportMeasurementTypes.All(x => x.Equals(MeasurementCategory.ACOUSTIC_IMAGE) || x.Equals(MeasurementCategory.PDF));
+                        faultReportCreation = _reportMeasurementTypes.All(x => x.Equals(MeasurementCategory.AcousticMeasurement) || x.Equals(MeasurementCategory.Document));
                     }
                     if (!faultReportCreation)
                     {
-                        _messageService.Show(LanguageLookup.GetString(LanguageConstants.BATCH_EMAIL_SUPPORT_MSG), LanguageLookup.GetString(Language.LanguageConstants.GROUP_ACTIONS), MessageButton.OK, MessageImage.Warning);
+                        _messageService.Show(LanguageLookup.GetString(LanguageLookup.BATCH_EMAIL_SUPPORT_MSG), LanguageLookup.GetString(Language.LanguageLookup.GROUP_ACTIONS), MessageButton.OK, MessageImage.Warning);
                         return false;
                     }
                     break;
@@ -716,7 +710,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                 // as soon as one selected path lies outside the cloud folder, and is rejected if
                 // every path is inside it.
                 case GroupActionConstants.CLOUD_SYNC:
-                    if (selectedFilePath.Count == 1 && _measurementService.GetMeasurementCategory(selectedFilePath.First()) == MeasurementCategory.UNKNOWN &&
+                    if (selectedFilePath.Count == 1 && _measurementService.GetMeasurementCategory(selectedFilePath.First()) == MeasurementCategory.Unknown &&
                         selectedFilePath.First().StartsWith(_measImportDataService.SelmetraCloudFolderPath))
                     {
                         string directoryInPath = System.IO.Path.GetFileName(selectedFilePath.First());
@@ -726,14 +720,14 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                         // name as the cloud root gets the root's message.
                         if(directoryInPath.Equals(selmetra_cloud))
                         {
-                            _messageService.Show(LanguageLookup.GetString(LanguageConstants.CLOUD_SYNC_FCCLOUD_NA),
-                                                 LanguageLookup.GetString(LanguageConstants.GROUP_ACTIONS),
+                            _messageService.Show(LanguageLookup.GetString(LanguageLookup.CLOUD_SYNC_FCCLOUD_NA),
+                                                 LanguageLookup.GetString(LanguageLookup.GROUP_ACTIONS),
                                                  MessageButton.OK, MessageImage.Warning);
                             return false;
                         }  
 
-                        _messageService.Show(LanguageLookup.GetString(LanguageConstants.CLOUD_SYNC_MESSAGE_FOR_CLOUD_MEASUREMENTS),
-                                            LanguageLookup.GetString(LanguageConstants.GROUP_ACTIONS),
+                        _messageService.Show(LanguageLookup.GetString(LanguageLookup.CLOUD_SYNC_MESSAGE_FOR_CLOUD_MEASUREMENTS),
+                                            LanguageLookup.GetString(LanguageLookup.GROUP_ACTIONS),
                                             MessageButton.OK, MessageImage.Warning);
                         return false;
                     }
@@ -747,8 +741,8 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                             }
                         }
 
-                        _messageService.Show(LanguageLookup.GetString(LanguageConstants.CLOUD_SYNC_MESSAGE_FOR_CLOUD_MEASUREMENTS),
-                                            LanguageLookup.GetString(LanguageConstants.GROUP_ACTIONS), 
+                        _messageService.Show(LanguageLookup.GetString(LanguageLookup.CLOUD_SYNC_MESSAGE_FOR_CLOUD_MEASUREMENTS),
+                                            LanguageLookup.GetString(LanguageLookup.GROUP_ACTIONS), 
                                             MessageButton.OK, MessageImage.Warning);
                         return false;
                     }
@@ -780,7 +774,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                 }
                 else
                 {
-                    _messageService.Show(LanguageLookup.GetString(LanguageConstants.THERMAL_IMAGE_SUPPORT_MSG), LanguageLookup.GetString(Language.LanguageConstants.GROUP_ACTIONS), MessageButton.OK, MessageImage.Warning);
+                    _messageService.Show(LanguageLookup.GetString(LanguageLookup.THERMAL_IMAGE_SUPPORT_MSG), LanguageLookup.GetString(Language.LanguageLookup.GROUP_ACTIONS), MessageButton.OK, MessageImage.Warning);
                     return;
                 }
             }
@@ -797,7 +791,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                 if (measurementIds.Count < 2)
                 {
                     SyneNix.Logger.LogWarning("File info not in DB");
-                    _messageService.Show(LanguageLookup.GetString(LanguageConstants.UNABLE_TO_PROCESS_FILE), LanguageLookup.GetString(Language.LanguageConstants.STR_ERROR), MessageButton.OK, MessageImage.Warning);
+                    _messageService.Show(LanguageLookup.GetString(LanguageLookup.UNABLE_TO_PROCESS_FILE), LanguageLookup.GetString(Language.LanguageLookup.STR_ERROR), MessageButton.OK, MessageImage.Warning);
                     return;
                 }
                 SyneNix.Logger.LogDebug("Total Files Available in Db:" + measurementIds.Count);
@@ -809,7 +803,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
 
         protected void UpdateActivityTrackerForGroupAction(string userId)
         {
-            _measurementService.InsertOrUpdateCoachmarkDetailsForActionPerformed(userId, Coachmarks.OnGroupAction, true);
+            _measurementService.InsertOrUpdateCoachmarkDetailsForActionPerformed(userId, Coachmarks.GroupActions, true);
         }
 
         protected void UpdateCoachmarkGroupAction()
@@ -852,19 +846,19 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
             {
                 // Every id from the general measurement service is tagged as a thermal image.
                 // IsValidFiles has already limited the selection to thermal and acoustic files.
-                measCategoryList.Add(new KeyValuePair<string, MeasurementCategory>(measurementId, MeasurementCategory.THERMAL_IMAGE));
+                measCategoryList.Add(new KeyValuePair<string, MeasurementCategory>(measurementId, MeasurementCategory.ThermalImage));
             }
             var acousticMeasurementHeaderIds = _acousticMeasurementService.RetrieveMeasurementIdsByFilePaths(SelectedFilePath);
             foreach (var measurementId in acousticMeasurementHeaderIds)
             {
-                measCategoryList.Add(new KeyValuePair<string, MeasurementCategory>(measurementId, MeasurementCategory.ACOUSTIC_IMAGE));
+                measCategoryList.Add(new KeyValuePair<string, MeasurementCategory>(measurementId, MeasurementCategory.AcousticMeasurement));
             }
             // Every selected path must resolve to exactly one id across both services. Example: 3
             // paths with 2 thermal ids and 1 acoustic id pass, but 2 thermal ids alone fail.
             if (SelectedFilePath.Count != (measurementHeaderIds.Count + acousticMeasurementHeaderIds.Count))
             {
                 SyneNix.Logger.LogWarning("File info not in DB");
-                _messageService.Show(LanguageLookup.GetString(LanguageConstants.UNABLE_TO_PROCESS_FILE), LanguageLookup.GetString(Language.LanguageConstants.STR_ERROR), MessageButton.OK, MessageImage.Warning);
+                _messageService.Show(LanguageLookup.GetString(LanguageLookup.UNABLE_TO_PROCESS_FILE), LanguageLookup.GetString(Language.LanguageLookup.STR_ERROR), MessageButton.OK, MessageImage.Warning);
                 return;
             }
 
@@ -891,7 +885,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
             if (measurementIds.Count < 2)
             {
                 SyneNix.Logger.LogWarning("File info not in DB");
-                _messageService.Show(LanguageLookup.GetString(LanguageConstants.UNABLE_TO_PROCESS_FILE), LanguageLookup.GetString(Language.LanguageConstants.STR_ERROR), MessageButton.OK, MessageImage.Warning);
+                _messageService.Show(LanguageLookup.GetString(LanguageLookup.UNABLE_TO_PROCESS_FILE), LanguageLookup.GetString(Language.LanguageLookup.STR_ERROR), MessageButton.OK, MessageImage.Warning);
                 return;
             }
             OnCompare(measurementIds);

@@ -59,7 +59,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
             // A thermal or thermal video record bypasses the group editor. With more than one pair
             // selected the edit is refused; with exactly one it opens that record alone, before
             // unavailable measurements are purged.
-            if (SelectedMeasurements.Instance.SelectedPairs.ToList().Exists(x => x.Value == MeasurementCategory.Thermal || x.Value == MeasurementCategory.ThermalVideo))
+            if (SelectedMeasurements.Instance.SelectedPairs.ToList().Exists(x => x.Value == MeasurementCategory.ThermalImage || x.Value == MeasurementCategory.Video))
             {
                 if (SelectedMeasurements.Instance.SelectedPairs.Count() > 1)
                 {
@@ -114,7 +114,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
             // Any thermal record in the selection ends the comparison here. The message depends
             // only on whether fewer than two measurements are selected, so comparison never runs
             // with a thermal record included.
-            if (SelectedMeasurements.Instance.SelectedPairs.ToList().Exists(x => x.Value == MeasurementCategory.Thermal || x.Value == MeasurementCategory.ThermalVideo))
+            if (SelectedMeasurements.Instance.SelectedPairs.ToList().Exists(x => x.Value == MeasurementCategory.ThermalImage || x.Value == MeasurementCategory.Video))
             {
                 if (SelectedMeasurements.Instance.Count < 2)
                 {
@@ -148,14 +148,14 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
 
             // Only IRReport, Thermal, ThermalVideo and Acoustics records can be linked; one record
             // of any other category rejects the whole selection, so no partial link happens.
-            if (SelectedMeasurements.Instance.SelectedPairs.ToList().Exists(x => x.Value != MeasurementCategory.IRReport && x.Value != MeasurementCategory.Thermal && x.Value != MeasurementCategory.ThermalVideo && !(x.Value == MeasurementCategory.Acoustics)))
+            if (SelectedMeasurements.Instance.SelectedPairs.ToList().Exists(x => x.Value != MeasurementCategory.IRReport && x.Value != MeasurementCategory.ThermalImage && x.Value != MeasurementCategory.Video && !(x.Value == MeasurementCategory.AcousticMeasurement)))
             {
                 _messageService.Show(LanguageLookup.GetString("THERMAL_IMAGE_SUPPORT_MSG"), LanguageLookup.GetString("GROUP_ACTIONS"), MessageButton.OK, MessageImage.Information);
                 return;
             }
 
             IEnumerable<string> eeVeeMeasurementIds = SelectedMeasurements.Instance.SelectedPairs.Where(x => x.Value == MeasurementCategory.IRReport).Select(iDs);
-            IEnumerable<string> acousticMeasurementIds = SelectedMeasurements.Instance.SelectedPairs.Where(x => x.Value == MeasurementCategory.Acoustics).Select(iDs);
+            IEnumerable<string> acousticMeasurementIds = SelectedMeasurements.Instance.SelectedPairs.Where(x => x.Value == MeasurementCategory.AcousticMeasurement).Select(iDs);
             // The online check runs only for categories that are actually present, so an empty ID
             // list never reaches a service. Any single record not stored online blocks the link
             // for the whole group.

@@ -251,11 +251,11 @@ namespace ZenmeRex.Desktop.ViewModels.InspectionRounds
             _irDetails = new IRDetails()
             {
                 Id = _inspectionId,
-                Status = IRStatus.Ongoing.ToString(),
+                Status = IRStatus.Open.ToString(),
                 ModifiedBy = _autherAuthenticationProvider.CurrentUser.UserId,
                 ModifiedOn = DateTime.UtcNow,
                 ObjectStatusId = _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Assigned),
-                DataStatus = LocalDataStatus.NeedCreationSync,
+                DataStatus = LocalDataStatus.New,
                 TotalNumberOfAssetsOrTestPoints = IsAssetsAdded ? _totalAssetsAndTestpointsSelected : numberOfSelectedAssetsOrTestPoints
             };
             return _irDetails;

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using ZenmeRex.ModelEntities.InspectionRounds;
-using ZenmeRex.Services.DTO.ZenmeRex;
 using ZenmeRex.Desktop.ViewModels.InspectionRounds.Interface;
 using ZenmeRex.Utils.Interface;
 

@@ -16,6 +16,7 @@ namespace ZenmeRex.Desktop.ViewModels.InspectionRounds
     using ZenmeRex.Services.InspectionRounds.Interface;
     using VirtualizationFrameworkViewModel;
     using VirtualizationFrameworkViewModel.Interface;
+    using ZenmeRex.Desktop.ViewModels.InspectionRounds.Interface;
 
     /// <summary>
     /// Row in the selected assets list; its test points are built the first time the row is

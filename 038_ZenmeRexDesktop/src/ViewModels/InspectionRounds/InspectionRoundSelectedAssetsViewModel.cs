@@ -164,7 +164,7 @@ namespace ZenmeRex.Desktop.ViewModels.InspectionRounds
         private void LoadNextDataSet()
         {
             _asyncUtilsSingleton.HandleMouseWait(true);
-            _selectedDataFrameworkViewModel.RetriveData(DataSelection.NEXT);
+            _selectedDataFrameworkViewModel.RetriveData(DataSelection.Next);
             // Assumes the newly fetched page is the last _pageSize items; with fewer than
             // _pageSize items loaded the start index goes negative.
             var pagesCount = _selectedAssetsViewModelData.Count;
@@ -185,7 +185,7 @@ namespace ZenmeRex.Desktop.ViewModels.InspectionRounds
         private void LoadPreviousDataSet()
         {
             _asyncUtilsSingleton.HandleMouseWait(true);
-            _selectedDataFrameworkViewModel.RetriveData(DataSelection.PREVIOUS);
+            _selectedDataFrameworkViewModel.RetriveData(DataSelection.Previous);
 
             // After a previous-page fetch the new page is assumed to sit at the front, indexes 0
             // to _pageSize - 1.
@@ -265,7 +265,7 @@ namespace ZenmeRex.Desktop.ViewModels.InspectionRounds
             _loadCommand = new RelayCommand(OnLoadMore);
             _moveCommand = new RelayCommand(OnMoveCommandExecute);
             _selectedAssetsViewModelData = _selectedDataFrameworkViewModel.VirtualizationCollection;
-            _selectedDataFrameworkViewModel.RetriveData(DataSelection.CURRENT);
+            _selectedDataFrameworkViewModel.RetriveData(DataSelection.Current);
 
             foreach (var viewModel in _selectedAssetsViewModelData)
             {
@@ -504,7 +504,7 @@ namespace ZenmeRex.Desktop.ViewModels.InspectionRounds
                     }
                 }
                 // Refetches the current page so the removed assets leave the loaded collection.
-                _selectedDataFrameworkViewModel.RetriveData(DataSelection.CURRENT);
+                _selectedDataFrameworkViewModel.RetriveData(DataSelection.Current);
 
             }
         }

@@ -5,7 +5,6 @@ using System.Windows;
 using ZenmeRex.Base.Default;
 using ZenmeRex.Base.Interface;
 using ZenmeRex.Desktop.Services.InspectionRounds.Interface;
-using ZenmeRex.Desktop.ViewModels.Amends;
 using ZenmeRex.Desktop.ViewModels.Assets;
 using ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations;
 using ZenmeRex.Desktop.ViewModels.InspectionRounds.Interface;
@@ -19,7 +18,6 @@ using Catel.Collections;
 using Catel.Data;
 using Catel.IoC;
 using Catel.Logging;
-using Catel.MVVM.Views;
 using Catel.Services;
 
 namespace ZenmeRex.Desktop.ViewModels.InspectionRounds

@@ -8,7 +8,6 @@ using ZenmeRex.Desktop.ViewModels.InspectionRounds.Interface;
 using ZenmeRex.Language;
 using Catel.Data;
 using ZenmeRex.ModelEntities;
-using ZenmeRex.ModelEntities.Interface.InspectionRounds;
 using ZenmeRex.ModelEntities.InspectionRounds;
 using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.Services.Factory.Interface;
@@ -129,11 +128,11 @@ namespace ZenmeRex.Desktop.ViewModels.InspectionRounds
             var inspectionRoundDetail = new IRDetails()
             {
                 Id = Guid.NewGuid().ToString(),
-                Status = IRStatus.Draft.ToString(),
+                Status = IRStatus.Ready.ToString(),
                 CreatedBy = _userId,
                 ModifiedBy = _userId,
                 ObjectStatusId = _enumMappingService.GetObjectStatusIdFromObjectStatus(ModelEntities.ObjectStatus.Active),
-                DataStatus = LocalDataStatus.InsertPending,
+                DataStatus = LocalDataStatus.New,
                 CreatedOn = now,
                 ModifiedOn = now
             };

@@ -3,7 +3,6 @@ using ZenmeRex.Base.Default;
 using ZenmeRex.Base.Interface;
 using ZenmeRex.Desktop.ViewModels.InspectionRounds.Interface;
 using ZenmeRex.ModelEntities;
-using ZenmeRex.ModelEntities.Interface.InspectionRounds;
 using ZenmeRex.ModelEntities.InspectionRounds;
 using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.Services.Messages;
@@ -30,7 +29,7 @@ namespace ZenmeRex.Desktop.ViewModels.InspectionRounds
             Enum.TryParse(_inspectionRoundModel.InspectionStatus, out _status);
             // Fixed at construction. A status change only shows after the row is replaced with a
             // new view model.
-            CanCompleteInspectionRound = _status == IRStatus.Started;
+            CanCompleteInspectionRound = _status == IRStatus.Open;
         }
 
 
@@ -66,7 +65,7 @@ namespace ZenmeRex.Desktop.ViewModels.InspectionRounds
                     return;
                 if (value)
                 {
-                    _canSendInspectionRoundToTool = _status != IRStatus.Sent;
+                    _canSendInspectionRoundToTool = _status != IRStatus.Close;
                 }
                 else
                 {

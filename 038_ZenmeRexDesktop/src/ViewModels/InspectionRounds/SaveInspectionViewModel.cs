@@ -158,7 +158,7 @@ namespace ZenmeRex.Desktop.ViewModels.InspectionRounds
             return new IRDetails()
             {
                 Id = Guid.NewGuid().ToString(),
-                Status = IRStatus.NotStarted.ToString(),
+                Status = IRStatus.Ready.ToString(),
                 CreatedBy = _autherAuthenticationProvider.CurrentUser.UserId,
                 ModifiedBy = _autherAuthenticationProvider.CurrentUser.UserId,
                 ObjectStatusId = _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active),
@@ -245,7 +245,7 @@ namespace ZenmeRex.Desktop.ViewModels.InspectionRounds
 
             // Logging comes after the save call and is not awaited, so logging does not hold up
             // closing the dialog and its outcome does not change the result passed on.
-            _mixPanelAnalytics.LogAsync(LogTypes.CreateInspection, GetLogTrack());
+            _mixPanelAnalytics.LogAsync(LogTypes.CREATE_INSPECTION, GetLogTrack());
             assetMapModels.Clear();
             testpointMapModels.Clear();
             orderedModels.Clear();
@@ -334,7 +334,7 @@ namespace ZenmeRex.Desktop.ViewModels.InspectionRounds
             _irDetails.Name = Name;
             _irDetails.ClientName = ClientName;
             _irDetails.SiteName = SiteName;
-            _irDetails.DataStatus = LocalDataStatus.Edit;
+            _irDetails.DataStatus = LocalDataStatus.Modified;
             var result = _inspectionRoundService.EditClientDetailsForInspection(_irDetails);
             _isEditMode = false;
             CloseViewModel(result);

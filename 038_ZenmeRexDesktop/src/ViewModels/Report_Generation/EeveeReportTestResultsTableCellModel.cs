@@ -1,5 +1,4 @@
 using ZenmeRex.Language;
-using ZenmeRex.ModelEntities.EEVE;
 using ZenmeRex.ModelEntities.ReportGeneration.MeasurementSelectionForReportGeneration.Default;
 
 namespace ZenmeRex.Desktop.ViewModels.Report_Generation

@@ -6,7 +6,7 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation
     public class ReportHeaderFooterViewModel:ReportTextViewModel
     {
         public ReportHeaderFooterViewModel(string textFontFamily,
-            string brushName, string textDecorator)
+            string brushName, string textDecorator = null)
             : base(textFontFamily, brushName, textDecorator)
         {
         }

@@ -1,5 +1,4 @@
 using ZenmeRex.Base.Default;
-using ZenmeRex.DevExpressTemplates.Constant;
 using ZenmeRex.DevExpressTemplates.Data;
 using ZenmeRex.Language;
 using ZenmeRex.ModelEntities.ReportGeneration;
@@ -28,27 +27,27 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation
         {
             if (isSystemDefault && _devExpressSystemDefaultTemplates.DevExpressTemplateNames.Values.ToList().Exists(x=>x == title))
             {
-                if (title == _devExpressSystemDefaultTemplates.DevExpressTemplateNames[ReportType.THERMAL])
+                if (title == _devExpressSystemDefaultTemplates.DevExpressTemplateNames[ReportType.DevExpress_BASIC_THERMAL])
                 {
                     return LanguageLookup.GetString("BASIC_THERMAL_IMAGING");
                 }
-                if (title == _devExpressSystemDefaultTemplates.DevExpressTemplateNames[ReportType.NON_THERMAL])
+                if (title == _devExpressSystemDefaultTemplates.DevExpressTemplateNames[ReportType.DevExpress_BASIC_NON_THERMAL])
                 {
                     return LanguageLookup.GetString("BASIC_NON_THERMAL");
                 }
-                if (title == _devExpressSystemDefaultTemplates.DevExpressTemplateNames[ReportType.ELECTRO_MECHANIAL])
+                if (title == _devExpressSystemDefaultTemplates.DevExpressTemplateNames[ReportType.DevExpress_BASIC_ELECTROMECHANICAL])
                 {
                     return LanguageLookup.GetString("BASIC_ELECTROMECHANICAL");
                 }
-                else if (title == _devExpressSystemDefaultTemplates.DevExpressTemplateNames[ReportType.BUILDING_DIAGNOSTIC])
+                else if (title == _devExpressSystemDefaultTemplates.DevExpressTemplateNames[ReportType.DevExpress_BASIC_BUILDING_DIAGNOSTIC])
                 {
                     return LanguageLookup.GetString("BASIC_BUILDING_DIAGNOSTIC");
                 }
-                else if (title == _devExpressSystemDefaultTemplates.DevExpressTemplateNames[ReportType.ACOUSTIC_IMAGING])
+                else if (title == _devExpressSystemDefaultTemplates.DevExpressTemplateNames[ReportType.DevExpress_BASIC_ACOUSTIC])
                 {
                     return LanguageLookup.GetString("BASIC_ACOUSTIC");
                 }
-                else if (title == _devExpressSystemDefaultTemplates.DevExpressTemplateNames[ReportType.COMPARISON_REPORT])
+                else if (title == _devExpressSystemDefaultTemplates.DevExpressTemplateNames[ReportType.DevExpress_COMPARISON_REPORT])
                 {
                     return LanguageLookup.GetString("COMPARISON_REPORT");
                 }

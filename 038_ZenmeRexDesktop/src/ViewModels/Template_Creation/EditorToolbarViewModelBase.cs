@@ -1,6 +1,7 @@
 using ZenmeRex.ModelEntities.ReportGeneration.Template;
 using System;
 using TemplateCreationLibrary;
+using ZenmeRex.Desktop.ViewModels.Template_Creation.Default;
 
 namespace ZenmeRex.Desktop.ViewModels.Template_Creation
 {

@@ -1,4 +1,3 @@
-using ZenmeRex.Desktop.Template_Creation.Views;
 using System;
 using Catel.MVVM;
 using ZenmeRex.ModelEntities.ReportGeneration.Template;

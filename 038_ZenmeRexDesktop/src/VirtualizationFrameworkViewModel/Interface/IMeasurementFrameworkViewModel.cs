@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using ZenmeRex.Desktop.ViewModels.Measurement.Interface;
-using ZenmeRex.Desktop.ViewModels.MeasurementLootup.Default;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.Utils;
-using MeasurementModelEntity = ZenmeRex.ModelEntities.Measurement;
 
 namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel.Interface
 {

@@ -36,7 +36,7 @@ namespace MeasurementImportWcfService.Helpers.ParameterHelper.Defaut
             MeasurementImportDataService = new MeasurementImportDataService();
             // The watcher wrapper is rooted at the user folder path; events outside that tree are
             // not seen.
-            FileSystemWatcherWrapper = new FileSystemWatcherWrapper(FileUtils.GetSelmetraUserFolderPath(), FileUtilInstance.Instance);
+            FileSystemWatcherWrapper = new FileSystemWatcherWrapper(FileUtils.GetSelmetraUserFolderPath(string.Empty), FileUtilInstance.Instance);
             // Needs the data service and watcher wrapper, so it has to be created after both of
             // them.
             FileSystemWatcherService = new FileSystemWatcherService(MeasurementImportDataService, FileSystemWatcherWrapper, FileUtilInstance.Instance);

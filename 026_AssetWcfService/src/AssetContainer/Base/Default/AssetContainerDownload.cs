@@ -46,7 +46,7 @@ namespace AssetWcfService.AssetContainer.Base.Default
 						totalCount = responseDto.Count;
 						// A missing access token clears the stored token and time for the user,
 						// while the containers in this response are still handed to the handler.
-						if (responseDto.status == StatusCode.AccessTokenIsMissing)
+						if (responseDto.status == StatusCode.InvalidToken)
 						{
 							_cloudSyncDatabaseControllor.UpdateUserTokenRelatedProperties(_zenmeRexClient.CurrentUserId, null, default(System.DateTime));
 						}

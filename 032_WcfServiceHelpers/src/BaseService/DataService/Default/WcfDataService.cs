@@ -56,9 +56,9 @@ namespace WcfServiceHelpers.BaseService.DataService.Default
         public string GetCurrentLoggedUser(string key)
         {
             var value = string.Empty;
-            // ReadSetting fills the value through ref; the value stays empty when the setting is
+            // ReadSetting fills the value through out; the value is empty when the setting is
             // not written.
-            _dataAccessLayer.ReadSetting(key, ref value);
+            _dataAccessLayer.ReadSetting(key, out value);
             return value;
         }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ZenmeRex.ModelEntities.FileManagement.Interface;
 using ZenmeRex.ModelEntities.Membership;
 using WcfServiceHelpers.BaseService.DataService.Interfaces;
-using ZenmeRex.ModelEntities.MeasurementImport.Interface;
 
 namespace WcfServiceHelpers.MeasurementImport.DataService.Interface
 {

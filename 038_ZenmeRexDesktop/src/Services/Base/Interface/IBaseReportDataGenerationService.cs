@@ -1,10 +1,7 @@
 using ZenmeRex.Desktop.ViewModels.Report_Generation;
-using ZenmeRex.ModelEntities.ReportGeneration.Template.Interface;
 using ZenmeRex.Utils;
-using Logger = ZenmeRex.Logger.Logger.Logger;
 using System;
 using System.Collections.Generic;
-using ZenmeRex.Services.Models;
 
 namespace ZenmeRex.Desktop.Services.Base.Interface
 {

@@ -76,7 +76,7 @@ namespace ZenmeRex.Desktop.Services.InspectionRounds.Default
         {
             // forInspectionAddingAssetToExisting set to true puts the hierarchy in the mode for
             // adding assets to an existing inspection.
-            return new AddAssetsToInspectionViewModel(new AssetListSelectionViewModel(), new AssetContainerHeirarchyViewModel(forInspectionAddingAssetToExisting: true, AsyncUtilsSingleton.Instance));
+            return new AddAssetsToInspectionViewModel(new AssetListSelectionViewModel(null), new AssetContainerHeirarchyViewModel(true, AsyncUtilsSingleton.Instance));
         }
 
         public void Dispose()

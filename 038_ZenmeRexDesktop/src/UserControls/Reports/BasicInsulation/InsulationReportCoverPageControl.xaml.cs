@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using DevExpress.Utils.Drawing;
-using DevExpress.XtraRichEdit.Layout;
 
 namespace ZenmeRex.Desktop.UserControls.Reports.BasicInsulation
 {

@@ -1,6 +1,7 @@
 using ZenmeRex.Base.Default;
 using SciChart.Charting.Model.ChartData;
 using System;
+using ZenmeRex.Desktop.ViewModels.Assets;
 
 namespace ZenmeRex.Desktop.ViewModels.AssestsParentScreen.Default
 {

@@ -1,4 +1,5 @@
 using ZenmeRex.Base.Default;
+using ZenmeRex.Desktop.ViewModels.Assets;
 
 namespace ZenmeRex.Desktop.ViewModels.AssestsParentScreen.Default
 {

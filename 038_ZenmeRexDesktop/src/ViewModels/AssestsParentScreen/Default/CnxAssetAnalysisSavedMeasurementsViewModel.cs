@@ -11,6 +11,8 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using VirtualizationFramework.Default;
 using VirtualizationFramework.Interface;
+using ZenmeRex.Desktop.ViewModels.Assets;
+using ZenmeRex.Desktop.ViewModels.Assets.Default;
 
 namespace ZenmeRex.Desktop.ViewModels.AssestsParentScreen.Default
 {
@@ -39,7 +41,7 @@ namespace ZenmeRex.Desktop.ViewModels.AssestsParentScreen.Default
         protected override void ProcessLeftButtonClick()
         {
             IsRightButtonEnable = true;
-            if (_optimalFrameworkViewModel.RetrieveData(_assetId, DataSelection.PrevPage) == Page.BeginPage)
+            if (_optimalFrameworkViewModel.RetrieveData(_assetId, DataSelection.Previous) == Page.First)
             {
                 IsLeftButtonEnable = false;
             }
@@ -52,7 +54,7 @@ namespace ZenmeRex.Desktop.ViewModels.AssestsParentScreen.Default
         protected override void ProcessRightButtonClick()
         {
             IsLeftButtonEnable = true;
-            if (_optimalFrameworkViewModel.RetrieveData(_assetId, DataSelection.NextPage) == Page.LastPage)
+            if (_optimalFrameworkViewModel.RetrieveData(_assetId, DataSelection.Next) == Page.Last)
             {
                 IsRightButtonEnable = false;
             }
@@ -65,7 +67,7 @@ namespace ZenmeRex.Desktop.ViewModels.AssestsParentScreen.Default
             _assetService = CatelServiceLocator.ResolveType<IAssetService>();
 
             IOptimalFrameworkModel<IAssetAnalysisSavedCnxMeasurementData> optimalFrameworkModel =
-                    new OptimalFrameworkModel<IAssetAnalysisSavedCnxMeasurementData>(_pageSize, 1, DALEnum.AssetServices);
+                    new OptimalFrameworkModel<IAssetAnalysisSavedCnxMeasurementData>(_pageSize, 1, DALEnum.Asset);
 
             _optimalFrameworkViewModel =
                 new OptimalFrameworkViewModel<IAssetAnalysisSavedCnxMeasurementData, IAssetAnalysisSavedCnxMeasurementViewModel>(
@@ -141,7 +143,7 @@ namespace ZenmeRex.Desktop.ViewModels.AssestsParentScreen.Default
             Page tempPage = _optimalFrameworkViewModel.RetrieveData(_assetId, DataSelection.Select);
             IsLeftButtonEnable = false;
 
-            if (tempPage == Page.LastPage)
+            if (tempPage == Page.Last)
             {
                 IsRightButtonEnable = false;
             }

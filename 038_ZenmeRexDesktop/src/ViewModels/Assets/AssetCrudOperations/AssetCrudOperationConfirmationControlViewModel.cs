@@ -1,6 +1,5 @@
 using ZenmeRex.Base.Default;
 using ZenmeRex.ModelEntities;
-using ZenmeRex.ModelEntities.Extensions;
 using System.Windows.Input;
 
 namespace ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations

@@ -168,7 +168,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.BaseViewModels
                 _compositeView.ImageWidth = _localImage.Width;
                 _compositeView.ModifiedDate = DateTime.UtcNow;
                 // Every record is marked New, even when it replaces an existing view.
-                _compositeView.ObjectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.New);
+                _compositeView.ObjectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Pending);
                 _compositeView.OrganizationId =
                                    _currentUser.OrganizationId;
                 _localImage.Dispose();

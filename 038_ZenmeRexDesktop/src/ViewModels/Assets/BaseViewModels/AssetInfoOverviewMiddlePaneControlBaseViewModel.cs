@@ -1,5 +1,4 @@
 using ZenmeRex.Base.Default;
-using ZenmeRex.ModelEntities.Extensions;
 using Catel.Logging;
 using ZenmeRex.Logger;
 

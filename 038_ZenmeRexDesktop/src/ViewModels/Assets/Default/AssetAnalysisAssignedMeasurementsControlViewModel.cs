@@ -9,6 +9,7 @@ using ZenmeRex.Language;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Assets;
 using ZenmeRex.Utils;
+using ZenmeRex.Desktop.ViewModels.AssestsParentScreen.Default;
 
 namespace ZenmeRex.Desktop.ViewModels.Assets.Default
 {
@@ -119,7 +120,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
         /// </summary>
         public void UpdateGrpahTypeToCenterPointOnSelectionChange()
         {
-            _selectedGraphType = AssetSelectedGraphType.CENTERPOINT;
+            _selectedGraphType = AssetSelectedGraphType.CenterPoint;
         }
         
         public void SelectedGraphChanged(AssetSelectedGraphType grapahType)

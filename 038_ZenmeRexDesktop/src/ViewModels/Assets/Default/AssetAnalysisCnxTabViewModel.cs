@@ -5,6 +5,7 @@ using ZenmeRex.Services.CnxMeasurementService.Interface;
 using ZenmeRex.Services.Factory.Interface;
 using ZenmeRex.Services.Settings;
 using ZenmeRex.Utils;
+using ZenmeRex.Desktop.ViewModels.AssestsParentScreen.Default;
 
 namespace ZenmeRex.Desktop.ViewModels.Assets.Default
 {

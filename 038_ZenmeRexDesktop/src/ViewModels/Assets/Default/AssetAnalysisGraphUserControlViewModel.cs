@@ -11,6 +11,7 @@ using ZenmeRex.Utils;
 using SciChart.Charting.Model.ChartData;
 using SciChart.Charting.Model.DataSeries;
 using IRAccess = Selmetra.Thermography.IRAccess;
+using ZenmeRex.Desktop.ViewModels.AssestsParentScreen.Default;
 
 namespace ZenmeRex.Desktop.ViewModels.Assets.Default
 {
@@ -104,7 +105,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
             System.Enum.TryParse(selectedTemperature.ToString(), out isUpdated);
             TemperatureChanageNotificationEvent?.Invoke(isUpdated);
 
-            if (selectedTemperature == AssetSelectedGraphType.COLDPOINT)
+            if (selectedTemperature == AssetSelectedGraphType.Minimum)
             {
                 IsCenterPointChecked = false;
                 ClearGraphData();
@@ -117,7 +118,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
                 GetTemperature(temprList);
                 LoadGraphData();
             }
-            else if (selectedTemperature == AssetSelectedGraphType.HOTPOINT)
+            else if (selectedTemperature == AssetSelectedGraphType.Maximum)
             {
                 IsCenterPointChecked = false;
                 ClearGraphData();
@@ -128,7 +129,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
                 GetTemperature(temprList);
                 LoadGraphData();
             }
-            else if (selectedTemperature == AssetSelectedGraphType.CENTERPOINT)
+            else if (selectedTemperature == AssetSelectedGraphType.CenterPoint)
             {
                 IsCenterPointChecked = true;
                 ClearGraphData();
@@ -166,7 +167,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
 
         private void InitializeValues()
         {
-            selectedTemperature = AssetSelectedGraphType.CENTERPOINT;
+            selectedTemperature = AssetSelectedGraphType.CenterPoint;
             IsCenterPointChecked = true;
         }
 
@@ -180,13 +181,13 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
             switch (tempUnit)
             {
                 case TemparatureUnit.FAHRENHEIT:
-                    AxisTitleY = CommonHelperFunctions.GetUnitAbbreviation(TEMP_UNIT.TEMP_UNIT_F);
+                    AxisTitleY = CommonHelperFunctions.GetUnitAbbreviation(TEMP_UNIT.TEMP_UNIT_FAHRENHEIT);
                     break;
                 case TemparatureUnit.KELVIN:
-                    AxisTitleY = CommonHelperFunctions.GetUnitAbbreviation(TEMP_UNIT.TEMP_UNIT_K);
+                    AxisTitleY = CommonHelperFunctions.GetUnitAbbreviation(TEMP_UNIT.TEMP_UNIT_KELVIN);
                     break;
                 case TemparatureUnit.CELSIUS:
-                    AxisTitleY = CommonHelperFunctions.GetUnitAbbreviation(TEMP_UNIT.TEMP_UNIT_C);
+                    AxisTitleY = CommonHelperFunctions.GetUnitAbbreviation(TEMP_UNIT.TEMP_UNIT_CELSIUS);
                     break;
                 default:
                     break;
@@ -205,14 +206,14 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
                 {
                     case TemparatureUnit.FAHRENHEIT:
                         _temperatureList.Add(System.Math.Round(
-                            Is2Utils.ConvertTemperatureUnits(IRAccess.TemperatureUnit.TempUnit_Farenhiet,
-                                IRAccess.TemperatureUnit.TempUnit_Celsius,
+                            Is2Utils.ConvertTemperatureUnits(IRAccess.TemperatureUnit.Fahrenheit,
+                                IRAccess.TemperatureUnit.Celsius,
                                 temp), 1));
                         break;
                     case TemparatureUnit.KELVIN:
                         _temperatureList.Add(System.Math.Round(
-                            Is2Utils.ConvertTemperatureUnits(IRAccess.TemperatureUnit.TempUnit_Kelvin,
-                                IRAccess.TemperatureUnit.TempUnit_Celsius,
+                            Is2Utils.ConvertTemperatureUnits(IRAccess.TemperatureUnit.Kelvin,
+                                IRAccess.TemperatureUnit.Celsius,
                                 temp), 1));
                         break;
                     case TemparatureUnit.CELSIUS:

@@ -5,6 +5,7 @@ using Catel.IoC;
 using ZenmeRex.Services.Factory.Interface;
 using ZenmeRex.Utils;
 using ZenmeRex.Services.CnxMeasurementService.Interface;
+using ZenmeRex.Desktop.ViewModels.AssestsParentScreen.Default;
 
 namespace ZenmeRex.Desktop.ViewModels.Assets.Default
 {
@@ -67,7 +68,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
                                   $"{_assetAnalysisSavedCnxMeasurementData.MeasuredResistanceUnit}";
 
             //prepared temperature compensated resistance
-            if (stateCode == EeVeeStateCode.NONE || stateCode == EeVeeStateCode.INITIALIZING)
+            if (stateCode == EeVeeStateCode.NotAssigned || stateCode == EeVeeStateCode.INITIALIZING)
             {
                 _temperatureCompensatedResistanceValue = _measuredResistance;
             }

@@ -8,6 +8,7 @@ using ZenmeRex.Services.Assets;
 using ZenmeRex.Services.Delegates;
 using ZenmeRex.Services.Settings;
 using ZenmeRex.Utils;
+using ZenmeRex.Desktop.ViewModels.AssestsParentScreen.Default;
 
 namespace ZenmeRex.Desktop.ViewModels.Assets.Default
 {
@@ -46,7 +47,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
                     convert = Is2Utils.ConvertTemperatureUnits(Selmetra.Thermography.IRAccess.TemperatureUnit.Celsius, Selmetra.Thermography.IRAccess.TemperatureUnit.Fahrenheit, temperature);
                     convert = Math.Round(convert, 1);
                     break;
-                case TemparatureUnit.Farenheit:
+                case TemparatureUnit.Fahrenheit:
                     // In the Farenheit setting the stored value is only rounded, e.g. 98.64
                     // becomes 98.6.
                     convert = Math.Round(temperature, 1);
@@ -67,11 +68,11 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
             {
                 _assetAnalysisGraphUserControl.IsSelectedMeasurementAnnotationHidden = false;
                 _assetAnalysisGraphUserControl.XIndex = selectedItem.Measurement.ModifiedDateTime.ToLocalTime();
-                if (_selectedGraphType == AssetSelectedGraphType.Center)
+                if (_selectedGraphType == AssetSelectedGraphType.CenterPoint)
                     _assetAnalysisGraphUserControl.YIndex = GetTemperature(selectedItem.Measurement.CenterPointTemperature);
-                else if (_selectedGraphType == AssetSelectedGraphType.Max)
+                else if (_selectedGraphType == AssetSelectedGraphType.Maximum)
                     _assetAnalysisGraphUserControl.YIndex = GetTemperature(selectedItem.Measurement.HotPointTemperature);
-                else if (_selectedGraphType == AssetSelectedGraphType.Min)
+                else if (_selectedGraphType == AssetSelectedGraphType.Minimum)
                     _assetAnalysisGraphUserControl.YIndex = GetTemperature(selectedItem.Measurement.ColdPointTemperature);
             }
             else
@@ -136,7 +137,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
         private void LoadAssetMeasurementsAndAnalysisData()
         {
             FetchMeasurements(_assetId);
-            _selectedGraphType = AssetSelectedGraphType.Center;
+            _selectedGraphType = AssetSelectedGraphType.CenterPoint;
             _assetAnalysisAssignedMeasurementsControl.UpdateGrpahTypeToCenterPointOnSelectionChange();
             _assetAnalysisAssignedMeasurementsControl.NotifyMeasurementCollection(_selectedMeasurements);
             if (_selectedMeasurements != null)

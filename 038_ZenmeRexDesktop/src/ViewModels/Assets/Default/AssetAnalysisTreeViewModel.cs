@@ -12,7 +12,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
         public AssetAnalysisTreeViewModel(string assetId) : base(assetId)
         {
             this.ContextMenuDotVisibility = false;
-            this.TreeViewType = AssetTreeViewType.AssetAnalysis;
+            this.TreeViewType = AssetTreeViewType.Analysis;
             SetSelectedItemCommand = new RelayCommand(OnTreeviewSelectedItemChanaged);
             StyleString = "AssetAnalysisTreeStyle";
         }

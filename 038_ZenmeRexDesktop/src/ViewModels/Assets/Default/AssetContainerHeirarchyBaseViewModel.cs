@@ -109,7 +109,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
         {
             // A fresh synthetic root is created on each load. Its children are appended to Items,
             // which is not cleared here.
-            assetContainer = new AssetContainerViewModel(ROOT, null, null, LocalDataStatus.Unchanged, null,null);
+            assetContainer = new AssetContainerViewModel(ROOT, null, null, LocalDataStatus.Clean, null,null);
             if (_isAssignAsset)
                 assetContainer.IsAssignAsset = true;
 

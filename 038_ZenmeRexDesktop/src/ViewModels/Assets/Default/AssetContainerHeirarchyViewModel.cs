@@ -7,7 +7,7 @@ using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Assets;
 using ZenmeRex.Utils;
-using ZenmeRex.Utils.ClientCommunicationChanel;
+using static ZenmeRex.Utils.ClientCommunicationChanel;
 using ZenmeRex.Utils.Interface;
 using System;
 using System.Collections.ObjectModel;
@@ -239,13 +239,13 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
 
                 // Containers still marked NewRecord or NeedsUpdate already have an operation
                 // pending, so no second request is sent for them.
-                if (_isRefreshRequested && (_isOperationInProgress != LocalDataStatus.NewRecord && _isOperationInProgress != LocalDataStatus.NeedsUpdate))
+                if (_isRefreshRequested && (_isOperationInProgress != LocalDataStatus.New && _isOperationInProgress != LocalDataStatus.Modified))
                 {
                     // Send information to server to reload selected container
                     OnMainWindowEnablePropertyChanged?.Invoke(this, false);
 
                     // Load data for main screen
-                    _assetService.UpdateClientServiceChanel(_orgId, SelectedContainer.ContainerId, AssetOperationType.Containers.ToString(), (int)LocalDataStatus.NeedsUpdate);
+                    _assetService.UpdateClientServiceChanel(_orgId, SelectedContainer.ContainerId, AssetOperationType.Containers.ToString(), (int)LocalDataStatus.Modified);
 
                     var status = ClientCommunicationChanelInstance.OpenServerConnection();
                     // If the connection cannot be opened, no server response will come to
@@ -255,7 +255,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
                         OnMainWindowEnablePropertyChanged?.Invoke(this, true);
                     }
                 }
-                else if (_isOperationInProgress != LocalDataStatus.NewRecord && _isOperationInProgress != LocalDataStatus.NeedsUpdate)
+                else if (_isOperationInProgress != LocalDataStatus.New && _isOperationInProgress != LocalDataStatus.Modified)
                 {
                     // Check whether is planning to fetch the data from serivce
                     if (!IsAvailableInDb)
@@ -263,7 +263,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
                         OnMainWindowEnablePropertyChanged?.Invoke(this, false);
 
                         // Request client service to load data for main screen
-                        _assetService.UpdateClientServiceChanel(_orgId, SelectedContainer.ContainerId, AssetOperationType.ContainerTreeLoader.ToString(), (int)LocalDataStatus.NeedsUpdate);
+                        _assetService.UpdateClientServiceChanel(_orgId, SelectedContainer.ContainerId, AssetOperationType.ContainerTreeLoader.ToString(), (int)LocalDataStatus.Modified);
 
                         var status = ClientCommunicationChanelInstance.OpenServerConnection();
                         if (!status)
@@ -388,7 +388,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
                 // New top-level groups are stored under the ungrouped container's id and use that
                 // container as their parent view model.
                 var ungroupedAssets = Items.FirstOrDefault(x => x.Name == UNGROUPED_ASSETS);
-                var vm = new AssetContainerViewModel(_groupVM.NewName, _groupVM.NewNodeId, _ungroupedContainerId, LocalDataStatus.NewRecord, _groupVM.NewName, ungroupedAssets);
+                var vm = new AssetContainerViewModel(_groupVM.NewName, _groupVM.NewNodeId, _ungroupedContainerId, LocalDataStatus.New, _groupVM.NewName, ungroupedAssets);
                 MakePreviuoslySelectedNodeUnselected(Items);
                 vm.IsSelected = true;
                 Items.Add(vm);
@@ -428,7 +428,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
             if (_subgroupVM.IsSavePerformed)
             {
                 var currentnode = viewModel;
-                var vm = new AssetContainerViewModel(_subgroupVM.NewName, _subgroupVM.NewNodeId, viewModel.ContainerId, LocalDataStatus.NewRecord, _subgroupVM.NewName, currentnode);
+                var vm = new AssetContainerViewModel(_subgroupVM.NewName, _subgroupVM.NewNodeId, viewModel.ContainerId, LocalDataStatus.New, _subgroupVM.NewName, currentnode);
 
                 vm.IsSelected = true;
                 // The child is added before sorting so the new node is part of the reordered

@@ -394,7 +394,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
       {
         this.RaiseSearchResultContainerClick(assetClicked.GroupSearchResultContainerId);
       }
-      else if (AssetTabSearchByType == SearchByType.Asset)
+      else if (AssetTabSearchByType == SearchByType.Assets)
       {
         _selectedAsset = assetClicked;
         _selectedAsset.AssetContainerPath = _selectedAsset.ContainerHierarchyPath;

@@ -2,18 +2,14 @@ using ZenmeRex.Base;
 using ZenmeRex.Base.Default;
 using ZenmeRex.CommonServices.EnumMapping;
 using ZenmeRex.Language;
-using ZenmeRex.Logger.SyneNix;
+using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Assets;
-using ZenmeRex.ModelEntities.Devices;
-using ZenmeRex.ModelEntities.Jobs;
-using ZenmeRex.ModelEntities.Locations;
 using ZenmeRex.ModelEntities.Tools;
 using ZenmeRex.Utils;
 using System;
 using System.Text;
 using ZenmeRex.Desktop.ViewModels.Assets.Helper;
-using ZenmeRex.Desktop.ViewModelsEx.Default;
 using System.Globalization;
 using Catel.IoC;
 
@@ -64,24 +60,24 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
                 // event type is the only way to recognize measurement and image entries.
                 if (model.EventType == "MEASUREMENT_ASSET")
                 {
-                    attributeEnum = AssetMeasurementType.MEASUREMENT;
+                    attributeEnum = AssetMeasurementType.AssetMeasurement;
                 }
                 else if(model.EventType == "IMAGE_ASSET")
                 {
-                    attributeEnum = AssetMeasurementType.IMAGE_ASSET;
+                    attributeEnum = AssetMeasurementType.ImageName;
                 }
             }
             switch (attributeEnum)
             {
-                case AssetMeasurementType.ASSET_STATUS:
-                    _imageType = AssetFeedType.ALERT;
+                case AssetMeasurementType.AssetStatus:
+                    _imageType = AssetFeedType.FeedAlarms;
                     var assetStatus = LanguageLookup.GetString("ASSET_STATUS");
                     _headerText = string.Format("{0} {1}", assetStatus, TO);
                     _newValue = ReturnAssetStatusValue(model.NewValue);
                     break;
 
-                case AssetMeasurementType.IMAGE_ASSET:
-                    _imageType = AssetFeedType.IMAGE;
+                case AssetMeasurementType.ImageName:
+                    _imageType = AssetFeedType.FeedAssetImage;
 
                     // Only a default-image change shows a new value; other image operations show
                     // just the header.
@@ -108,8 +104,8 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
                     }
                     break;
 
-                case AssetMeasurementType.ASSET_ALARM:
-                    _imageType = AssetFeedType.ALARM;
+                case AssetMeasurementType.AssetAlarm:
+                    _imageType = AssetFeedType.FeedAlarms;
                     _headerText = LanguageLookup.GetString("AN_ALARM");
                     // For example, alarm type 3 with description "Temp" gives "<type name> Temp
                     // Alarm". An alarm type with no enum member gives an empty name.
@@ -123,33 +119,33 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
                                    
                     break;
 
-                case AssetMeasurementType.MEASUREMENT:
-                    _imageType = AssetFeedType.MEASUREMENT;
+                case AssetMeasurementType.AssetMeasurement:
+                    _imageType = AssetFeedType.FeedMeasurement;
                     _headerText = LanguageLookup.GetString("MEASUREMENT");
                     break;
 
-                case AssetMeasurementType.ASSET_TYPE:
-                    _imageType = AssetFeedType.INFORMATION;
+                case AssetMeasurementType.AssetType:
+                    _imageType = AssetFeedType.FeedAssetInfo;
                     var type = LanguageLookup.GetString("ASSET_TYPE");
                     _headerText = string.Format("{0} {1}", type, TO);
                     _newValue = ReturnAssetType(model.NewValue);
                     break;
 
                 case AssetMeasurementType.ASSET_DESC:
-                    _imageType = AssetFeedType.INFORMATION;
+                    _imageType = AssetFeedType.FeedAssetInfo;
                     var name = LanguageLookup.GetString("ASSET_NAME");
                     _headerText = string.Format("{0} {1}", name, TO);
                     _newValue = model.NewValue;
                     break;
-                case AssetMeasurementType.TEST_POINT:
-                    _imageType = AssetFeedType.TESTPOINT;
+                case AssetMeasurementType.AssetTestPoint:
+                    _imageType = AssetFeedType.FeedTestpoint;
                     var TESTPOINT = LanguageLookup.GetString("TEST_POINT");
                     // Unlike the other headers, this one has a leading space and no "TO".
                     _headerText = string.Format(" {0}", TESTPOINT);
                     _newValue = model.NewValue;
                     break;
-                case AssetMeasurementType.LOCATION:
-                    _imageType = AssetFeedType.INFORMATION;
+                case AssetMeasurementType.AssetMove:
+                    _imageType = AssetFeedType.FeedAssetInfo;
                     var location = LanguageLookup.GetString("ASSET_LOCATION");
                     _headerText = string.Format("{0} {1}", location, TO);
                     _newValue = model.NewValue;

@@ -67,7 +67,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
     {
       if (this.assetSeverity == null)
       {
-        return AssetSeverityStatus.None;
+        return AssetSeverityStatus.Unassigned;
       }
 
       return this._enumMappingService.GetAssetSeverityStatusFromId(this.assetSeverity.SeverityId);

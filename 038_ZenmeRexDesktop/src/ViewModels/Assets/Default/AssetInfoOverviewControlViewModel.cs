@@ -109,13 +109,13 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
                 var assetService = CatelServiceLocator.ResolveType<IAssetService>();
                 // The audit trail feed collection is created here and handed to the right pane,
                 // which keeps it as its item source.
-                var fecthedAssetFeedsViewModelInstance = new FrameworkViewModel<IAssetFeedModel, AssetFeedViewModel>(null, DALEnum.ASSET, AsyncUtilsSingleton.Instance);
+                var fecthedAssetFeedsViewModelInstance = new FrameworkViewModel<IAssetFeedModel, AssetFeedViewModel>(null, DALEnum.Asset, AsyncUtilsSingleton.Instance);
 
                 var _helper = new AssetHelper();
                 
                 // The image pager is created here but only used by the left pane once its images
                 // section is expanded.
-                IOptimalFrameworkViewModel<IAssetNamePathModel, AssetImageViewModel> optimalFrameworkViewModel = new OptimalFrameworkViewModel<IAssetNamePathModel, AssetImageViewModel>(new VirtualizationFramework.Default.OptimalFrameworkModel<IAssetNamePathModel>(2, 1, DALEnum.ASSET), AsyncUtilsSingleton.Instance);
+                IOptimalFrameworkViewModel<IAssetNamePathModel, AssetImageViewModel> optimalFrameworkViewModel = new OptimalFrameworkViewModel<IAssetNamePathModel, AssetImageViewModel>(new VirtualizationFramework.Default.OptimalFrameworkModel<IAssetNamePathModel>(2, 1, DALEnum.Asset), AsyncUtilsSingleton.Instance);
          
                 _assetInfoOverviewLeftPaneControlViewModel = new AssetInfoOverviewLeftPaneControlViewModel(assetModel, _helper, optimalFrameworkViewModel);
                 _assetInfoOverviewLeftPaneControlViewModel.TestPointRenamedEvent += AssetInfoOverviewLeftPaneControlViewModel_TestPointRenamedEvent;

@@ -79,10 +79,10 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
                         IsFirstPage = false;
                         IsLastPage = false;
                         break;
-                    case Page.FIRST_PAGE:
+                    case Page.First:
                         IsFirstPage = true;
                         break;
-                    case Page.LAST_PAGE:
+                    case Page.Last:
                         IsLastPage = true;
                         break;
                     default:

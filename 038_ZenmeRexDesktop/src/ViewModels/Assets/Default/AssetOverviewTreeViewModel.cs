@@ -1,7 +1,6 @@
 using ZenmeRex.Base.Default;
 using ZenmeRex.Language;
 using ZenmeRex.ModelEntities;
-using ZenmeRex.ModelEntities.Assets.Interfaces;
 using ZenmeRex.Utils;
 using System;
 using System.Collections.ObjectModel;
@@ -10,8 +9,7 @@ using ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations;
 using ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.AssetCrud;
 using ZenmeRex.Desktop.ViewModels.AssestsParentScreen.Default;
 using ZenmeRex.Desktop.Views.Assets.AssetCrud;
-using ZenmeRex.Desktop.Data.Helper;
-using ZenmeRex.Desktop.Data;
+using Catel.Services;
 
 namespace ZenmeRex.Desktop.ViewModels.Assets.Default
 {

@@ -39,10 +39,10 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
                 case AssetSelectedGraphType.AVERAGE:
                     Temperature = GetTemperature(_measurement.CenterPointTemperature);
                     break;
-                case AssetSelectedGraphType.COLDEST:
+                case AssetSelectedGraphType.Minimum:
                     Temperature = GetTemperature(_measurement.ColdPointTemperature);
                     break;
-                case AssetSelectedGraphType.HOTEST:
+                case AssetSelectedGraphType.Maximum:
                     Temperature = GetTemperature(_measurement.HotPointTemperature);
                     break;
                 default:
@@ -118,7 +118,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
                             1).ToString(CultureInfo.InvariantCulture)
                    + " " + Language.LanguageLookup.GetString("UNIT_SYMBOL_K ");
                     break;
-                case TemparatureUnit.CELCIUS:
+                case TemparatureUnit.CELSIUS:
 
                     temperatureValue = Math.Round(
                             temperature,

@@ -4,7 +4,6 @@ using ZenmeRex.DAL.Interface.Assets;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Assets;
 using ZenmeRex.ModelEntities.Assets.Defualt;
-using ZenmeRex.ModelEntities.ContainerHierarchy;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -5,7 +5,6 @@ using ZenmeRex.CommonServices.EnumMapping;
 using ZenmeRex.Desktop.ViewModels.Assets.AssetSearchFilterViewModels.Default;
 using ZenmeRex.Desktop.ViewModels.Assets.AssetSearchFilterViewModels.Interface;
 using ZenmeRex.Desktop.ViewModels.Assets.Default;
-using ZenmeRex.Desktop.ViewModels.Assets.Dialogs;
 using ZenmeRex.Desktop.ViewModels.Assets.Helper;
 using ZenmeRex.Desktop.VirtualizationFrameworkViewModel;
 using ZenmeRex.Desktop.VirtualizationFrameworkViewModel.Interface;
@@ -539,7 +538,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
         /// <param name="obj"></param>
         private void OnFilterPopUpOpening(object obj)
         {
-            MouseStateForAssetIcons = MouseStateForIcons.Pressed;
+            MouseStateForAssetIcons = MouseStateForIcons.selected;
             _assetFilterControlViewModel.ClearSearchText();
         }
 
@@ -611,7 +610,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
                 _assetFilterControlViewModel.ClearSearchText();
             });
 
-            MouseStateForAssetIcons = MouseStateForIcons.Normal;
+            MouseStateForAssetIcons = MouseStateForIcons.Unselected;
             // This load uses an empty search text, name search and a null organisation id, so it
             // never carries over an asset tab search. The current sort order is kept.
             _frameworkViewModel.RetrieveData(
@@ -682,7 +681,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
             // The default result is FirstPage. When neither branch runs (for example "UP" while
             // already on the first page, or an unknown argument), IsFirstPage is still set to true
             // below.
-            Page page = Page.FirstPage;
+            Page page = Page.First;
 
             // The wait cursor covers only the synchronous RetrieveData call. It is restored before
             // the page flags are updated.
@@ -722,11 +721,11 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
                     IsFirstPage = false;
                     IsLastPage = false;
                 }
-                else if (page == Page.FirstPage)
+                else if (page == Page.First)
                 {
                     IsFirstPage = true;
                 }
-                else if (page == Page.LastPage)
+                else if (page == Page.Last)
                 {
                     IsLastPage = true;
                 }
@@ -768,7 +767,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
             // filters still active, it keeps its pressed state.
             if (SelectedFilters.Count == 0)
             {
-                MouseStateForAssetIcons = MouseStateForIcons.Normal;
+                MouseStateForAssetIcons = MouseStateForIcons.Unselected;
             }
 
             // updating the filter list to existing state..
@@ -783,9 +782,9 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
         {
             // Filter ids are stored as strings, so the enum on the chip is mapped back to its id
             // before removal. RemoveAll drops every copy of that id, not just the first one.
-            if (model.SelectedFilterType == AssetFilterTypes.Severity)
+            if (model.SelectedFilterType == AssetFilterTypes.AssetSeverityStatus)
             {
-                List<string> assetSeverityId = _framewrokFilterPropertiesList.FirstOrDefault(x => x.FilterType == AssetFilterTypes.Severity).FilterIds;
+                List<string> assetSeverityId = _framewrokFilterPropertiesList.FirstOrDefault(x => x.FilterType == AssetFilterTypes.AssetSeverityStatus).FilterIds;
                 AssetStatusSelectedFilter assetStatusSelectedFilter = model as AssetStatusSelectedFilter;
                 AssetSeverityStatus assetSeverityStatus = assetStatusSelectedFilter.AssetStatus;
                 assetSeverityId.RemoveAll(x => x == _enumMappingService.GetAssetSeverityIdFromAssetSeverityStatus(assetSeverityStatus));
@@ -825,7 +824,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
             // icon opening the popup rather than closing it.
             if (SelectedFilters.Count == 0)
             {
-                MouseStateForAssetIcons = MouseStateForIcons.Normal;
+                MouseStateForAssetIcons = MouseStateForIcons.Unselected;
             }
             _filterPopupState = false;
         }
@@ -843,7 +842,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
             _framewrokFilterPropertiesList = args;
             foreach (var item in args)
             {
-                if (item.FilterType == AssetFilterTypes.Severity)
+                if (item.FilterType == AssetFilterTypes.AssetSeverityStatus)
                 {
                     foreach (var val in item.FilterIds)
                     {
@@ -893,7 +892,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
             if (_authProvider?.CurrentUser?.OrganizationId == null) return;
             _frameworkViewModel.RetrieveData(null,
                 DataSelection.NoDataMovement,
-                SortType.AssetNameAlphaAsc,
+                SortType.NameAtoZ,
                 AssetTabSearchText,
                 _framewrokFilterPropertiesList,
                 AssetTabSearchByType,
@@ -966,17 +965,17 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
             }
             else if (sortColumnName == ASSET_NAME)
             {
-                if (_sortType == SortType.AssetNameAlphaDesc)
+                if (_sortType == SortType.NameZtoA)
                 {
-                    _sortType = SortType.AssetNameAlphaAsc;
+                    _sortType = SortType.NameAtoZ;
                 }
-                else if (_sortType == SortType.AssetNameAlphaAsc)
+                else if (_sortType == SortType.NameAtoZ)
                 {
-                    _sortType = SortType.AssetNameAlphaDesc;
+                    _sortType = SortType.NameZtoA;
                 }
                 else
                 {
-                    _sortType = SortType.AssetNameAlphaAsc;
+                    _sortType = SortType.NameAtoZ;
                 }
             }
         }
@@ -1120,7 +1119,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
 
             // A group search clears all severity and asset type filters before searching. The
             // clearing runs only when filters exist.
-            if (AssetTabSearchByType == SearchByType.Group)
+            if (AssetTabSearchByType == SearchByType.Groups)
             {
                 if (_framewrokFilterPropertiesList?.Count > 0)
                 {
@@ -1142,7 +1141,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
                 GetAssetTabSearchResults();
                 // This is set after the results load, so the view switches to the group or asset
                 // layout only once data is present.
-                IsSearchResultGroups = AssetTabSearchByType == SearchByType.Group;
+                IsSearchResultGroups = AssetTabSearchByType == SearchByType.Groups;
             }
         }
     }

@@ -9,6 +9,7 @@ using ZenmeRex.Utils;
 using SciChart.Charting;
 using SciChart.Charting.Model.ChartData;
 using SciChart.Charting.Model.DataSeries;
+using ZenmeRex.Desktop.ViewModels.AssestsParentScreen.Default;
 
 namespace ZenmeRex.Desktop.ViewModels.Assets.Default
 {

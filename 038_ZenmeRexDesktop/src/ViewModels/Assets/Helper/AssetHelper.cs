@@ -14,15 +14,15 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Helper
             {
                 // The resource key names differ from the enum names: Crucial uses the UNACCEPTABLE
                 // key, Fair SATISFACTORY, and NeedsAttention UNSATISFACTORY.
-                case AssetSeverityStatus.Crucial:
+                case AssetSeverityStatus.Unacceptable:
                     return LanguageLookup.GetString("ASSET_STATUS_SEVERITY_UNACCEPTABLE");
-                case AssetSeverityStatus.Fair:
+                case AssetSeverityStatus.Satisfactory:
                     return LanguageLookup.GetString("ASSET_STATUS_SEVERITY_SATISFACTORY");
                 case AssetSeverityStatus.Good:
                     return LanguageLookup.GetString("ASSET_STATUS_SEVERITY_GOOD");
-                case AssetSeverityStatus.NeedsAttention:
+                case AssetSeverityStatus.Unsatisfactory:
                     return LanguageLookup.GetString("ASSET_STATUS_SEVERITY_UNSATISFACTORY");
-                case AssetSeverityStatus.None:
+                case AssetSeverityStatus.Unassigned:
                     return LanguageLookup.GetString("ASSET_STATUS_SEVERITY_UNASSIGNED");
                 // An unlisted status value yields an empty string rather than throwing.
                 default:
@@ -36,7 +36,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Helper
             {
                 case AssetType.Valve:
                     return LanguageLookup.GetString("VALVE");
-                case AssetType.Ups:
+                case AssetType.UPS:
                     return LanguageLookup.GetString("UPS");
                 case AssetType.Other:
                     return LanguageLookup.GetString("OTHER");

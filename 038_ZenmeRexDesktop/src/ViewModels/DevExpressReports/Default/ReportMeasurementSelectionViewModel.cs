@@ -122,7 +122,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
             // For comparison reports the picker result is treated as the full new selection:
             // anything not returned is removed first (without a refresh each time), then only ids
             // not yet present are loaded and added.
-            if (_reportType == ReportType.ComparisonReport)
+            if (_reportType == ReportType.DevExpress_COMPARISON_REPORT)
             {
                 // ToList copies the matches before the loop, because OnRemoveMeasurement removes
                 // from Measurements while it is being enumerated.
@@ -140,7 +140,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
                     // individual measurements of each compared pair, not the pair objects.
                     var measurementDataForReport =
                         _devExpressReport.GetService<IDevExpressReportDataManger>().GetMeasurementsDataForReport(
-                            ReportType.ThermalImageReport,
+                            ReportType.THERMAL_IMAGING,
                             addedMeasurements).ToList();
 
                     Measurements.AddRange(measurementDataForReport);
@@ -225,7 +225,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
                     // In comparison reports the edited measurement is reloaded as thermal image
                     // data and put back at the same index, so the order shown in the list is kept;
                     // the old item is disposed after leaving the collection.
-                    if (_reportType == ReportType.ComparisonReport)
+                    if (_reportType == ReportType.DevExpress_COMPARISON_REPORT)
                     {
                         var measurementDataForReport = Measurements.FirstOrDefault(x =>
                             x.MeasurementId.Equals(measurementData.MeasurementId));
@@ -233,7 +233,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
                         Measurements.Remove(measurementDataForReport);
                         measurementDataForReport?.Dispose();
                         newData = _devExpressReport.GetService<IDevExpressReportDataManger>()
-                            .GetMeasurementsDataForReport(ReportType.ThermalImageReport,
+                            .GetMeasurementsDataForReport(ReportType.THERMAL_IMAGING,
                                 new List<string> { measurementData.MeasurementId }).FirstOrDefault();
                         Measurements.Insert(index, newData);
                     }
@@ -268,7 +268,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
         /// </summary>
         private void GetIndividualMeasurementListIfComparisonReport(IDevExpressReport devExpressReport)
         {
-            if (devExpressReport.ReportType == ReportType.ComparisonReport)
+            if (devExpressReport.ReportType == ReportType.DevExpress_COMPARISON_REPORT)
             {
                 var cmpMeasurementList = new List<IMeasurementData>();
                 foreach (var data in Measurements)
@@ -300,7 +300,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
             CanEditMeasurement = true;
             // Moving items is disabled for comparison reports, since the flattened list mirrors
             // pairs.
-            AllowItemMoving = devExpressReport.ReportType != ReportType.ComparisonReport;
+            AllowItemMoving = devExpressReport.ReportType != ReportType.DevExpress_COMPARISON_REPORT;
             _devExpressReport = devExpressReport;
             Measurements = devExpressReport.Measurements;
             GetIndividualMeasurementListIfComparisonReport(_devExpressReport);

@@ -6,18 +6,15 @@ using System.Linq;
 using System.Windows.Input;
 using Catel.Collections;
 using DevExpress.Data.Utils;
-using Selmetra.EquipmentManagement;
 using ZenmeRex.Base.Default;
 using ZenmeRex.Base.Interface;
 using ZenmeRex.CommonServices.EnumMapping;
-using ZenmeRex.DevExpressReports.Enum;
 using ZenmeRex.DevExpressTemplates.Common;
 using ZenmeRex.DevExpressTemplates.DefaultTemplates;
 using ZenmeRex.Language;
 using ZenmeRex.Desktop.Services;
 using ZenmeRex.Desktop.Services.DevExpressReports.Interface;
 using ZenmeRex.Desktop.Services.Default;
-using ZenmeRex.Desktop.ViewModels.Data.Default;
 using ZenmeRex.ModelEntities.DevExpressReports.Interface;
 using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.ModelEntities.Measurements.DevExpressReports;
@@ -25,7 +22,6 @@ using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Analytics.Default;
 using ZenmeRex.ModelEntities.ReportGeneration;
-using ZenmeRex.ModelEntities.VisualSettings.Data;
 using ZenmeRex.Services.Analytics;
 using ZenmeRex.Services.DevExpressReports;
 using ZenmeRex.Services.DevExpressReports.Interface;
@@ -34,6 +30,7 @@ using ZenmeRex.Services.Messages;
 using ZenmeRex.Services.MixPanelAnalytics;
 using ZenmeRex.Services.Settings;
 using ZenmeRex.Utils;
+using Catel.IoC;
 
 namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
 {
@@ -142,36 +139,36 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
         {
             switch (templateType)
             {
-                case TemplateType.DevExpressThermalImaging:
+                case TemplateType.BASIC_THERMAL:
                     // Building Diagnostic and Electromechanical templates share the thermal
                     // imaging template type and differ only by title, so the exact title text
                     // decides the report type. Renaming those templates would make them fall
                     // through to the basic thermal imaging report.
                     if (string.Equals(templateTitle, "Basic Building Diagnostic"))
                     {
-                        return ReportType.BasicBuildingDiagnostic;
+                        return ReportType.DevExpress_BASIC_BUILDING_DIAGNOSTIC;
                     }
                     if (string.Equals(templateTitle, "Basic Electromechanical"))
                     {
-                        return ReportType.BasicElectromechanicalReport;
+                        return ReportType.DevExpress_BASIC_ELECTROMECHANICAL;
                     }
-                    return ReportType.BasicThermalImagingReport;
+                    return ReportType.DevExpress_BASIC_THERMAL;
 
-                case TemplateType.BasicNonThermal:
-                    return ReportType.BasicNonThermalImagingReport;
+                case TemplateType.BASIC_NON_THERMAL:
+                    return ReportType.DevExpress_BASIC_NON_THERMAL;
 
-                case TemplateType.DevExpressAcoustics:
-                    return ReportType.BasicAcousticReport;
+                case TemplateType.BASIC_ACOUSTIC:
+                    return ReportType.DevExpress_BASIC_ACOUSTIC;
 
-                case TemplateType.DevExpressInsulation:
-                    return ReportType.BasicInsulationReport;
+                case TemplateType.BASIC_INSULATION:
+                    return ReportType.DevExpress_BASIC_INSULATION;
 
-                case TemplateType.NewComparisonReport:
-                    return ReportType.NewComparisonReport;
+                case TemplateType.COMPARISON_REPORT:
+                    return ReportType.DevExpress_COMPARISON_REPORT;
 
                 // Any template type not listed here is treated as a basic thermal imaging report.
                 default:
-                    return ReportType.BasicThermalImagingReport;
+                    return ReportType.DevExpress_BASIC_THERMAL;
             }
         }
 
@@ -190,27 +187,27 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
             {
                 switch (_selectedReportType)
                 {
-                    case ReportType.BasicThermalImagingReport:
+                    case ReportType.DevExpress_BASIC_THERMAL:
                         devExpressViewModel.Report = new BasicThermalImaging { DataSource = measurementData };
                         break;
-                    case ReportType.BasicNonThermalImagingReport:
+                    case ReportType.DevExpress_BASIC_NON_THERMAL:
                         devExpressViewModel.Report = new BasicNonThermalImaging { DataSource = measurementData };
                         break;
-                    case ReportType.BasicAcousticReport:
+                    case ReportType.DevExpress_BASIC_ACOUSTIC:
                         devExpressViewModel.Report = new BasicAcoustic { DataSource = measurementData };
                         parameterUpdateCount = 2;
                         break;
-                    case ReportType.BasicInsulationReport:
+                    case ReportType.DevExpress_BASIC_INSULATION:
                         devExpressViewModel.Report = new BasicInsulation { DataSource = measurementData };
                         parameterUpdateCount = 3;
                         break;
-                        case ReportType.BasicBuildingDiagnostic:
+                        case ReportType.DevExpress_BASIC_BUILDING_DIAGNOSTIC:
                             devExpressViewModel.Report = new BasicBuildingDiagnostic { DataSource = measurementData };
                             break;
-                    case ReportType.BasicElectromechanicalReport:
+                    case ReportType.DevExpress_BASIC_ELECTROMECHANICAL:
                         devExpressViewModel.Report = new BasicElectromechanical { DataSource = measurementData };
                         break;
-                    case ReportType.NewComparisonReport:
+                    case ReportType.DevExpress_COMPARISON_REPORT:
                         devExpressViewModel.Report = new NewComparisonReport
                         {
                             DataSource = measurementData,
@@ -251,11 +248,11 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
             templateId = null;
             List<TemplateType> templateTypes = new List<TemplateType>()
             {
-                TemplateType.DevExpressThermalImaging,
-                TemplateType.BasicNonThermal,
-                TemplateType.DevExpressAcoustics,
-                TemplateType.DevExpressInsulation,
-                TemplateType.NewComparisonReport
+                TemplateType.BASIC_THERMAL,
+                TemplateType.BASIC_NON_THERMAL,
+                TemplateType.BASIC_ACOUSTIC,
+                TemplateType.BASIC_INSULATION,
+                TemplateType.COMPARISON_REPORT
             };
 
             var vm = new DevExpressReportTemplateSelectionViewModel(templateTypes, isTemplateCreation);
@@ -294,11 +291,11 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
             var vm = new DevExpressReportTemplateSelectionViewModel(
                 new List<TemplateType>()
                 {
-                    TemplateType.DevExpressThermalImaging,
-                    TemplateType.BasicNonThermal,
-                    TemplateType.DevExpressAcoustics,
-                    TemplateType.DevExpressInsulation,
-                    TemplateType.NewComparisonReport
+                    TemplateType.BASIC_THERMAL,
+                    TemplateType.BASIC_NON_THERMAL,
+                    TemplateType.BASIC_ACOUSTIC,
+                    TemplateType.BASIC_INSULATION,
+                    TemplateType.COMPARISON_REPORT
                 }, false);
 
             _uiVisualizerService.ShowDialog(vm);
@@ -330,7 +327,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
 
                 // Only acoustic reports are checked for mixed selections; the user is warned but
                 // the report is still shown.
-                if (vm.TemplateSelected.Type == TemplateType.DevExpressAcoustics)
+                if (vm.TemplateSelected.Type == TemplateType.BASIC_ACOUSTIC)
                 {
                     var acousticMeasurements = devExpressReport.Measurements.Select(x => x as IAcousticMeasurementData);
                     // Both capture mode spellings are accepted. The cast above yields null for a
@@ -545,7 +542,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
                     {
                         // Email attachments are always exported as PDF, whatever format the report
                         // normally downloads in.
-                        _devExpressReportService.DownloadReport(reportData.Id, localOutputFilePath, ReportExportOptions.Pdf);
+                        _devExpressReportService.DownloadReport(reportData.Id, localOutputFilePath, ReportExportOptions.PDF);
                     }
                     else
                     {
@@ -566,6 +563,16 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
             ReportsCollection.Remove(report);
             // An extra notification is raised for the collection so that its getter runs again and
             // updates the empty flag.
+            RaisePropertyChanged("ReportsCollection");
+        }
+
+        /// <summary>
+        /// Puts the report at the top of the list (the newest first) and, like the removal, raises
+        /// the collection notification so the empty flag is updated.
+        /// </summary>
+        private void AddReportToReportsCollection(IDevExpressTemplateReportCommonData report)
+        {
+            ReportsCollection.Insert(0, report);
             RaisePropertyChanged("ReportsCollection");
         }
 

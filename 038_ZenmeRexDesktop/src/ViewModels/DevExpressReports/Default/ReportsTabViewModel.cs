@@ -163,7 +163,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
         {
             bool coachMarkValueToIncrementOrDecrement = false;
             _measurementService.InsertOrUpdateCoachmarkDetailsForActionPerformed(
-                userId, Coachmarks.CoachmarkEndedEvent, coachMarkValueToIncrementOrDecrement);
+                userId, Coachmarks.EndTour, coachMarkValueToIncrementOrDecrement);
         }
 
         private void OnEndTourClickOfAnyCoachmark(object sender, EventArgs e)
@@ -185,7 +185,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
             // logged together with the current process-wide display count.
             LogTrack logTrack = ReportCreateCoachMark.GetLogTrack(
                 LanguageLookup.GetString("REPORT_COACHMARK_TITLE"), timeSpan, CreateReportCoachmarkDisplayCount);
-            _analyticsService.LogAsync(LogTypes.CoachMarks, logTrack);
+            _analyticsService.LogAsync(LogTypes.COACHMARK, logTrack);
         }
 
         private void IncrementDisplayCountForCreateReport()

@@ -1,5 +1,4 @@
 using System;
-using ZenmeRex.Desktop.ViewModels.InspectionRounds.Default;
 
 namespace ZenmeRex.Desktop.ViewModels.InspectionRounds.Interface
 {

@@ -22,6 +22,7 @@ using ZenmeRex.Services.ProcessExecutor.Default;
 using ZenmeRex.Services.ProcessExecutor.Interface;
 using ZenmeRex.Utils;
 using ZenmeRex.Utils.Interface;
+using ZenmeRex.ModelEntities.Membership;
 
 namespace ZenmeRex.Desktop.ViewModels.Measurement.Default
 {
@@ -116,7 +117,7 @@ namespace ZenmeRex.Desktop.ViewModels.Measurement.Default
            var _applicationAuthenticationProvider = this.GetServiceLocator().ResolveType<IApplicationAuthenticationProvider>();
             // The asset option is shown only for cloud measurements. The category is always
             // NonThermalMeasurement here, so only the cloud flag decides.
-            if (MeasurementCategory == MeasurementCategory.NonThermalMeasurement && _acousticMeasurementTileData.FcCloudMeasurement == FcCloudMeasurement.True)
+            if (MeasurementCategory == MeasurementCategory.Image && _acousticMeasurementTileData.FcCloudMeasurement == FcCloudMeasurement.Yes)
             {
                 AssetVisibility = true;
             }
@@ -139,7 +140,7 @@ namespace ZenmeRex.Desktop.ViewModels.Measurement.Default
 
         public override MeasurementCategory MeasurementCategory
         {
-            get { return MeasurementCategory.NonThermalMeasurement; }
+            get { return MeasurementCategory.Image; }
         }
 
         public override bool CanExportMeasurement

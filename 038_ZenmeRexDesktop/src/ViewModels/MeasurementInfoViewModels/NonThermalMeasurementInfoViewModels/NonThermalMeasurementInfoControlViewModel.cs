@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ZenmeRex.Desktop.ViewModels.MeasurementInfoViewModels.MeasurementInfoBaseViewModel;
 using ZenmeRex.Language;
 using ZenmeRex.ModelEntities;
-using ZenmeRex.ModelEntities.ExportOptions.Interface;
 using ZenmeRex.Services.ExportMeasurement.Default;
 
 namespace ZenmeRex.Desktop.ViewModels.MeasurementInfoViewModels.NonThermalMeasurementInfoViewModels

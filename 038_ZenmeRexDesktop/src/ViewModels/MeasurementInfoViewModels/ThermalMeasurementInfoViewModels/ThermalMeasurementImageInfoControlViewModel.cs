@@ -1,6 +1,5 @@
 using Catel.IoC;
 using Selmetra.Thermography.SmartView.Components;
-using ZenmeRex.Desktop.ViewModels.MeasurementDetailViewModels;
 using ZenmeRex.Language;
 using ZenmeRex.OpenAccessWrapper.IsiImageWrapper.Interface;
 using ZenmeRex.Services.Settings;
@@ -70,7 +69,7 @@ namespace ZenmeRex.Desktop.ViewModels.MeasurementInfoViewModels.ThermalMeasureme
 
             var filteredMeasurementDetails = new List<string>();
             filteredMeasurementDetails.Add(_previewMeasurementDetail.MeasDetailId);
-            var exportViewModel = new ExportMeasurementViewModel(filteredMeasurementDetails, new ZenmeRex.Services.ExportMeasurement.Default.ExportMeasurement(), singleExport: true);
+            var exportViewModel = new ExportMeasurementViewModel(filteredMeasurementDetails, new ZenmeRex.Services.ExportMeasurement.Default.ExportMeasurement(), true);
             _uiVisualizerService.ShowDialog(exportViewModel);
             exportViewModel.Dispose();
         }

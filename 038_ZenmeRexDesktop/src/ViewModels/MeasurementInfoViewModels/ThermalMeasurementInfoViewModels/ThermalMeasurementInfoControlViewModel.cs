@@ -106,7 +106,7 @@ namespace ZenmeRex.Desktop.ViewModels.MeasurementInfoViewModels.ThermalMeasureme
         private void PhotoNoteViewModelInstance_RaiseOpenEditWindow(object sender, EventArgs e)
         {
             UnloadImage();
-            _selectedMeasurement.OnEditMeasurementExecute(EditWindowTabSelection.PhotoNote);
+            _selectedMeasurement.OnEditMeasurementExecute(EditWindowTabSelection.PhotoNotes);
             ReloadImage();
             RefreshMeasurementDetails();
         }
@@ -114,7 +114,7 @@ namespace ZenmeRex.Desktop.ViewModels.MeasurementInfoViewModels.ThermalMeasureme
         private void NotesViewModelInstance_RaiseOpenEditWindow(object sender, EventArgs e)
         {
             UnloadImage();
-            _selectedMeasurement.OnEditMeasurementExecute(EditWindowTabSelection.MeasurementNote);
+            _selectedMeasurement.OnEditMeasurementExecute(EditWindowTabSelection.Notes);
             ReloadImage();
             RefreshMeasurementDetails();
         }

@@ -17,6 +17,7 @@ using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Xml;
 using System.Xml.Serialization;
+using Catel.IoC;
 
 namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BaseViewModels
 {
@@ -157,7 +158,7 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BaseViewModels
                             {
                                 // On failure, filepath holds whatever the middle pane returned,
                                 // and it is shown as the error text.
-                                _messageService.Show(filepath, LanguageLookup.GetString("DOWNLOAD_ERROR"), messageButton: Catel.Services.MessageButton.OK, messageImage: Catel.Services.MessageImage.Error);
+                                _messageService.Show(filepath, LanguageLookup.GetString("DOWNLOAD_ERROR"), Catel.Services.MessageButton.OK, Catel.Services.MessageImage.Error);
                             }
                         }
                     }

@@ -4,8 +4,6 @@ using Catel.IoC;
 using Catel.MVVM;
 using Catel.Services;
 using DevExpress.Xpf.Grid;
-using DevExpress.Xpf.RichEdit.Model;
-using DevExpress.Xpf.Utils;
 using DevExpress.XtraPrinting.Native;
 using ZenmeRex.Base.Default;
 using ZenmeRex.Base.Interface;
@@ -307,7 +305,7 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BaseViewModels
         private void LogReportActions()
         {
             LogTrack logTrack = GetLogTrack();
-            _analyticsService.LogAsync(LogTypes.ReportActions, logTrack);
+            _analyticsService.LogAsync(LogTypes.REPORT, logTrack);
         }
 
         /// <summary>
@@ -321,7 +319,7 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BaseViewModels
                 Event = SAVE_REPORT
             };
             Dictionary<string, object> properties = new Dictionary<string, object>();
-            properties.AddRange(_mixPanelService.GetSuperSetInformation(isDirtyJob: false));
+            properties.AddRange(_mixPanelService.GetSuperSetInformation(false));
             properties.AddRange(_mixPanelService.GetProductInformation());
             properties.AddRange(_mixPanelService.GetReportInformation(reportType, null, reportName));
             trackItem.Properties = properties;
@@ -375,7 +373,7 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BaseViewModels
                 Event = SAVE_REPORT
             };
             Dictionary<string, object> properties = new Dictionary<string, object>();
-            properties.AddRange(_mixPanelService.GetSuperSetInformation(isDirtyJob: false));
+            properties.AddRange(_mixPanelService.GetSuperSetInformation(false));
             properties.AddRange(_mixPanelService.GetProductInformation());
             trackItem.Properties = properties;
             return trackItem;
@@ -512,7 +510,7 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BaseViewModels
                     case "Save":
                         ProcessReportSave(data, e);
                         var logTrack = GetReportLogTrack("Custom", data);
-                        _analyticsService.LogAsync(LogTypes.ReportActions, logTrack);
+                        _analyticsService.LogAsync(LogTypes.REPORT, logTrack);
                         break;
                     case "Download":
                         // For Download, data is the target folder; when it is empty, the default

@@ -60,8 +60,8 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BasicInsulationReport
                 {
                     e.Cancel = true;
                 }
-                CreateMeasurementViewModelsForToolbarActions(e, ReportExportOptions.ToPDF, true);
-                CreateStandardViewModelsForToolbarActions(tempviewModels , e, ReportExportOptions.ToPDF, true);
+                CreateMeasurementViewModelsForToolbarActions(e, ReportExportOptions.PDF, true);
+                CreateStandardViewModelsForToolbarActions(tempviewModels , e, ReportExportOptions.PDF, true);
             }
             catch (Exception ex)
             {
@@ -77,7 +77,7 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BasicInsulationReport
             }
             finally
             {
-                CloseDocumentAndPrepareIntialDataAfterPdfCreate(ReportExportOptions.ToPDF, true);
+                CloseDocumentAndPrepareIntialDataAfterPdfCreate(ReportExportOptions.PDF, true);
             }
         }
        
@@ -230,7 +230,7 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BasicInsulationReport
         }
         
         private void CreateMeasurementViewModelsForToolbarActions(DoWorkEventArgs e,
-            ReportExportOptions exportOption = ReportExportOptions.ToPDF, bool downloadBoth = false)
+            ReportExportOptions exportOption = ReportExportOptions.PDF, bool downloadBoth = false)
         {
             ProcessEeveReportToolBarActions(e, exportOption, downloadBoth);
         }
@@ -242,7 +242,7 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BasicInsulationReport
         private void CreateStandardViewModelsForToolbarActions(
             List<ThermalReportPreviewContentBaseViewModel> tempviewModels,
             DoWorkEventArgs e,
-            ReportExportOptions exportOption = ReportExportOptions.ToPDF, bool downloadBoth = false)
+            ReportExportOptions exportOption = ReportExportOptions.PDF, bool downloadBoth = false)
         {
             _asyncUtilsSingleton.ExecuteOnUIThread(() =>
             {
@@ -277,7 +277,7 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BasicInsulationReport
                             BulkExportService.CreateStandardDataPartialDocumentDocx(_grid, tempviewModels);
                         }
                     }
-                    else if (exportOption == ReportExportOptions.ToPDF)
+                    else if (exportOption == ReportExportOptions.PDF)
                     {
                         if (_grid != null)
                         {
@@ -349,7 +349,7 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BasicInsulationReport
         /// Closes the processors opened for the chosen format. On cancel they are closed on the
         /// calling thread and the preview is not restored.
         /// </summary>
-        private void CloseDocumentAndPrepareIntialDataAfterPdfCreate(ReportExportOptions exportOption = ReportExportOptions.ToPDF, bool downloadBoth = false)
+        private void CloseDocumentAndPrepareIntialDataAfterPdfCreate(ReportExportOptions exportOption = ReportExportOptions.PDF, bool downloadBoth = false)
         {
             if (CancelPending)
             {
@@ -362,7 +362,7 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BasicInsulationReport
                     // Called without the null check used for the PDF processor.
                     BulkExportService.CloseDocProcessor(_grid);
                 }
-                else if (exportOption == ReportExportOptions.ToPDF)
+                else if (exportOption == ReportExportOptions.PDF)
                 {
                     if (_grid != null)
                     {
@@ -389,7 +389,7 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BasicInsulationReport
                         }
                         BulkExportService.CloseDocProcessor(_grid);
                     }
-                    else if (exportOption == ReportExportOptions.ToPDF)
+                    else if (exportOption == ReportExportOptions.PDF)
                     {
                         if (_grid != null)
                         {
@@ -426,7 +426,7 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BasicInsulationReport
             IAsyncUtilsSingleton asyncUtilsSingleton, bool isForTestProcess=false,string reportId="")
         {
             _asyncUtilsSingleton = asyncUtilsSingleton;
-            _reportType = ModelEntities.ReportGeneration.ReportType.BasicInsulation;
+            _reportType = ModelEntities.ReportGeneration.ReportType.DevExpress_BASIC_INSULATION;
 
             // Only the thermal measurement ids are stored; the non-thermal list is accepted but
             // not used here.

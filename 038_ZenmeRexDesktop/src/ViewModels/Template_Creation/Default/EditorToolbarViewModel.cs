@@ -1,4 +1,3 @@
-using DevExpress.Xpf.CodeView;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.ReportGeneration.Template;
 using ZenmeRex.ModelEntities.ReportGeneration.Template.Default;
@@ -9,6 +8,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using TemplateCreationLibrary;
+using DevExpress.Xpf.CodeView;
 
 namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
 {

@@ -2,18 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using Catel.IoC;
-using DevExpress.Xpf.PropertyGrid;
 using ZenmeRex.ModelEntities;
 using System.Windows.Media;
 using ZenmeRex.Utils;
 using ZenmeRex.ModelEntities.Membership;
 using System.Windows.Input;
-using ZenmeRex.Desktop.Views.Template_Creation.DynamicRender;
 using ZenmeRex.Desktop.Services;
 using System.Runtime.CompilerServices;
 using static ZenmeRex.Desktop.ViewModels.Template_Creation.Default.EditorInfoViewModelBase;
 using System.Data;
-using Templates;
 using ZenmeRex.Language;
 
 namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
@@ -26,7 +23,7 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
     {
         private ISampleDataService _sampleData = null;
         private readonly string _userName;
-        public TemplateEditorInfoViewModel(string id, string title, IEnumerable<string> basicSetList, IEnumerable<string> imageInfoSetList, IEnumerable<string> markerInfoSetList, IEnumerable<string> irImage) : base(null, id)
+        public TemplateEditorInfoViewModel(string id, string title, IEnumerable<string> basicSetList, IEnumerable<string> imageInfoSetList, IEnumerable<string> markerInfoSetList, IEnumerable<string> irImage = null) : base(null, id)
         {
             // The user's full name is read once here and passed to header and footer panels;
             // construction needs a signed-in user.

@@ -10,7 +10,6 @@ using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.ReportGeneration;
 using ZenmeRex.ModelEntities.ReportGeneration.AdvanceReport;
 using ZenmeRex.ModelEntities.ReportGeneration.Template;
-using ZenmeRex.UserControls.ReportTemplate;
 using GalaSoft.MvvmLight;
 using System.Collections.ObjectModel;
 using System.Windows.Media;

@@ -5,13 +5,10 @@ using Catel.IoC;
 using Catel.Services;
 using ZenmeRex.Base.Default;
 using ZenmeRex.CommonServices;
-using ZenmeRex.Json.Utilities;
 using ZenmeRex.Language;
 using ZenmeRex.Logger;
 using ZenmeRex.ModelEntities.ReportGeneration.Template;
-using ZenmeRex.Services.Extensions;
 using ZenmeRex.Services.Messages;
-using ZenmeRex.Services.Messages.RequestModel;
 using ZenmeRex.Utils;
 using TemplateCreationLibrary;
 
@@ -154,7 +151,7 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
             try
             {
                 MessageResult? result = _appMessageService?.ShowOpenFolderOrOpenReportMessage(
-                    SaveCancelMessageButton.OKCANCEL, string.Empty, LanguageLookup.GetString("RESET_TEMPLATE"));
+                    SaveCancelMessageButton.SaveCancel, string.Empty, LanguageLookup.GetString("RESET_TEMPLATE"));
                 // Anything other than Yes cancels the reset, including a null result when no
                 // message service was resolved.
                 if (result != MessageResult.Yes)

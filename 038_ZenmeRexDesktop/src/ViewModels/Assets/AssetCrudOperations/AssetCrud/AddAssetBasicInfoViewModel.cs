@@ -89,9 +89,9 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.AssetCrud
                 AssetTypes.Add(itemback);
             }
 
-            // Stays null if AssetType.DEFAULT has no entry, and saving reads this item without a
+            // Stays null if AssetType.Other has no entry, and saving reads this item without a
             // null check.
-            AssetTypeComboSelectedItem = AssetTypes.FirstOrDefault(x => x.AssetTypeValue == AssetType.DEFAULT);
+            AssetTypeComboSelectedItem = AssetTypes.FirstOrDefault(x => x.AssetTypeValue == ZenmeRex.ModelEntities.AssetType.Other);
             var fcServicesFactory = this.GetServiceLocator().ResolveType<IFcServicesFactory>();
             _featureToggleService = this.GetServiceLocator().ResolveType<IFeatureToggleService>();
             // The flag is inverted: the feature shows when the toggle service says it is not to be

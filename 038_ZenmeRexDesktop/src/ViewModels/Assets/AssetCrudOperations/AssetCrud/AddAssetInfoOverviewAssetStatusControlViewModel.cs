@@ -36,8 +36,8 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.AssetCrud
             InitialiseVariables();
             // The colour is looked up from the CLEAR severity id so it matches the status picked
             // on the next line.
-            _severityColor = _enumMappingService.GetAssetSeverityColorFromId(_enumMappingService.GetAssetSeverityIdFromAssetSeverityStatus(AssetSeverityStatus.CLEAR));
-            AssetStatusSelectedItem = _assetStatusItems.FirstOrDefault(x => x.SeverityStatus == AssetSeverityStatus.CLEAR);
+            _severityColor = _enumMappingService.GetAssetSeverityColorFromId(_enumMappingService.GetAssetSeverityIdFromAssetSeverityStatus(AssetSeverityStatus.Good));
+            AssetStatusSelectedItem = _assetStatusItems.FirstOrDefault(x => x.SeverityStatus == AssetSeverityStatus.Good);
 
         }
 

@@ -49,7 +49,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.AssetCrud
             _asset.ParentAssetId = _opId;
             _asset.OrganizationId = _orgId;
             _asset.ContainerId = _containerId;
-            _asset.ObjectStatusId = _enumMappingservice.GuessObjectStatusIdFromEnum(ObjectStatus.ACTIVE);
+            _asset.ObjectStatusId = _enumMappingservice.GuessObjectStatusIdFromEnum(ObjectStatus.Active);
             _asset.CreatedDate = DateTime.UtcNow;
             _asset.ModifiedDate = DateTime.UtcNow;
             _asset.DataStatus = LocalDataStatus.New;

@@ -96,7 +96,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.AssetCrud
                 OrganizationId = _authProvider.CurrentUser.OrganizationId,
                 ContainerId = _containerId,
                 AssetTypeId = _enumMappingService.GetAssetTypeIdFromAssetTypeStatus(_assetBasicInfoViewModelInstance.AssetTypeComboSelectedItem.AssetTypeValue),
-                ObjectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.ACTIVE),
+                ObjectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Active),
                 AdminDesc = _assetBasicInfoViewModelInstance.AssetDescription,
                 AssetNum = 0,
                 PhaseNum = 0,
@@ -123,7 +123,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.AssetCrud
                 EntryDate = createdDate,
                 ModifiedDate = createdDate,
                 Note = _addAssetStatusControlViewModel.AssetStatusDescription,
-                ObjectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.ACTIVE),
+                ObjectStatusId = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Active),
                 OrganizationId = _authProvider.CurrentUser.OrganizationId
             };
             return assetSeverity;

@@ -60,7 +60,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.AssetCrud
         public AssetTestPointsMovetreeViewModel(string assetId, string name) : base(assetId)
         {
             SourceAssetName = name;
-            TreeViewType = AssetTreeViewType.AssignTestPoint;
+            TreeViewType = AssetTreeViewType.AssignAsset;
             SetSelectedItemCommand = new RelayCommand(OnTreeviewSelectedItemChanaged);
             StyleString = "AssignTestpointTreeStyle";
             MoveCommand = new RelayCommand(OnMoveClick);

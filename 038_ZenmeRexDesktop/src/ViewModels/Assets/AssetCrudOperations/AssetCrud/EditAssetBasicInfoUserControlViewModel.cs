@@ -20,7 +20,6 @@ using System;
 using ZenmeRex.Services.FeatureToggle;
 using ZenmeRex.Language;
 using ZenmeRex.Utils;
-using ZenmeRex.ModelEntities.Camera;
 namespace ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.AssetCrud
 {
     /// <summary>

@@ -4,7 +4,6 @@ using ZenmeRex.Base.Interface;
 using System.Windows.Input;
 using ZenmeRex.Desktop.ViewModels.Assets.Default;
 using ZenmeRex.ModelEntities;
-using ZenmeRex.ModelEntities.Default;
 using ZenmeRex.Utils;
 using ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.AssetCrud.Interface;
 using ZenmeRex.Language;

@@ -1,8 +1,6 @@
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Assets;
 using ZenmeRex.ModelEntities.Assets.Defualt;
-using ZenmeRex.ModelEntities.Base.Interface;
-using ZenmeRex.ModelEntities.Extensions;
 using ZenmeRex.Language;
 using ZenmeRex.Logger;
 using System;
@@ -32,7 +30,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.ContainerCrud
             modelAssetContainer.CompositeViewId = string.Empty;
             modelAssetContainer.ContainerId = Guid.NewGuid().ToString();
             modelAssetContainer.CreatedDate = currentDateTime;
-            modelAssetContainer.DataStatus = LocalDataStatus.Create;
+            modelAssetContainer.DataStatus = LocalDataStatus.New;
             modelAssetContainer.DownloadedAssetCount = 0;
             modelAssetContainer.TotalAssetCount = 0;
             modelAssetContainer.UpdatedAssetOffset = 0;

@@ -3,7 +3,6 @@ using ZenmeRex.Base.Default;
 using ZenmeRex.Base.Interface;
 using ZenmeRex.CommonServices.EnumMapping;
 using ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.ContainerCrud.Interface;
-using ZenmeRex.ModelEntities.Extensions;
 using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.Services.Assets;
 using ZenmeRex.Utils;

@@ -261,7 +261,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.AssetSearchFilterViewModels.Default
             // Always returns two entries, status first and then type, even when nothing is
             // checked; an empty FilterIds list means that group has no selection.
             List<FrameworkVmAssetFilterProperties> assetProperties = new List<FrameworkVmAssetFilterProperties>();
-            FrameworkVmAssetFilterProperties assetStatus = new FrameworkVmAssetFilterProperties(AssetFilterTypes.Status, new List<string>());
+            FrameworkVmAssetFilterProperties assetStatus = new FrameworkVmAssetFilterProperties(AssetFilterTypes.AssetSeverityStatus, new List<string>());
             FrameworkVmAssetFilterProperties assetType = new FrameworkVmAssetFilterProperties(AssetFilterTypes.AssetType, new List<string>());
 
             Status.ForEach(x => { 
@@ -300,7 +300,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.AssetSearchFilterViewModels.Default
         {
              // Matching is by localized name, so the chip name must equal the FilterName built in
              // CreateFilterModels.
-             if(model.SelectedFilterType == AssetFilterTypes.Status)
+             if(model.SelectedFilterType == AssetFilterTypes.AssetSeverityStatus)
              {
                 Status.FirstOrDefault(x => x.FilterName == model.SelectedFilterName).IsChecked = false;
              }

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using ZenmeRex.Desktop.Resources;
 using ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.ContainerCrud;
 using ZenmeRex.Language;
 using ZenmeRex.UserControls.CustomControls;

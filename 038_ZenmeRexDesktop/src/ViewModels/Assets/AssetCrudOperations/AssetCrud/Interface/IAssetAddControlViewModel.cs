@@ -1,4 +1,3 @@
-using ZenmeRex.Desktop.ViewModels.VisualAid;
 using System;
 
 namespace ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.AssetCrud.Interface

@@ -1,0 +1,11 @@
+using System;
+
+namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Interface
+{
+    /// <summary>
+    /// Archived reports sub tab of the reports tab.
+    /// </summary>
+    public interface IArchivedReportsSubTabViewModel : IDisposable
+    {
+    }
+}

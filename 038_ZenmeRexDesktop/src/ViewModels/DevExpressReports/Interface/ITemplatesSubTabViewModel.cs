@@ -1,0 +1,11 @@
+using System;
+
+namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Interface
+{
+    /// <summary>
+    /// Templates sub tab of the reports tab.
+    /// </summary>
+    public interface ITemplatesSubTabViewModel : IDisposable
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace ZenmeRex.Desktop.ViewModels.Measurement.Interface
+{
+    /// <summary>
+    /// An acoustic measurement shown in the measurement list.
+    /// </summary>
+    public interface IAcousticMeasurementViewModel
+    {
+    }
+}
