@@ -125,7 +125,12 @@ namespace ZenmeRex.ModelEntities
         [ResourceValue("DATARADIOMEASUREMENT")]
         DataRadioMeasurement,
         [ResourceValue("MEASUREMENTCATEGORYLOCAL")]
-        MeasurementCategoryLocal
+        MeasurementCategoryLocal,
+        Insulation,
+        Consolidated,
+        ACVolt,
+        DCVolt,
+        AcPlusDcVolt
     }
 
     public enum RegistrationResult
@@ -159,7 +164,8 @@ namespace ZenmeRex.ModelEntities
         IncompatibleClient,
         InvalidPlatform,
         NotModified,
-        DataLengthIssue
+        DataLengthIssue,
+        ProductNotSupported
     }
     public enum SaveReportTemplateOptions
     {

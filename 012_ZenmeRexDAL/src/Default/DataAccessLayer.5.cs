@@ -54,21 +54,21 @@ namespace ZenmeRex.DAL.Default
                         // own pass so the data manager can target the right table for that
                         // category.
                         IList<string> detailIds =
-                            measurementDetailIds.Where(x => x.Value == MeasurementCategory.DiscreteMeasurement).Select(x => x.Key)
+                            measurementDetailIds.Where(x => x.Value == MeasurementCategory.ACVolt).Select(x => x.Key)
                                 .ToList();
                         // An empty group is skipped and leaves status true, so a list with no
                         // ACVolt entries still lets the later blocks run.
                         if (detailIds.Count > 0)
                         {
                             status = _sqliteDataManager.AssignAssetToMeasurementList(sqlCommand, detailIds, assetId,
-                                assetDescription, containerPath, modifiedDateTime, MeasurementCategory.DiscreteMeasurement);
+                                assetDescription, containerPath, modifiedDateTime, MeasurementCategory.ACVolt);
 
                             // The header status is only touched once the detail rows were linked;
                             // a false result stops every later block and reaches
                             // CompleteTransaction as false.
                             if (status)
                                 status = _sqliteDataManager.UpdateMeasurementHeaderListDataStatus(sqlCommand, detailIds,
-                                    modifiedDateTime, MeasurementCategory.DiscreteMeasurement);
+                                    modifiedDateTime, MeasurementCategory.ACVolt);
                         }
 
                         #endregion
@@ -83,18 +83,18 @@ namespace ZenmeRex.DAL.Default
                             // written with the AcPlusDcVolt category, so the two are stored
                             // through the same path.
                             detailIds = measurementDetailIds.Where(x =>
-                                x.Value == MeasurementCategory.Cnx ||
-                                x.Value == MeasurementCategory.Cnx).Select(x => x.Key).ToList();
+                                x.Value == MeasurementCategory.DCVolt ||
+                                x.Value == MeasurementCategory.AcPlusDcVolt).Select(x => x.Key).ToList();
                             if (detailIds.Count > 0)
                             {
                                 // The category passed is always AcPlusDcVolt, even for keys tagged
                                 // DCVolt.
                                 status = _sqliteDataManager.AssignAssetToMeasurementList(sqlCommand, detailIds, assetId,
-                                    assetDescription, containerPath, modifiedDateTime, MeasurementCategory.Cnx);
+                                    assetDescription, containerPath, modifiedDateTime, MeasurementCategory.AcPlusDcVolt);
 
                                 if (status)
                                     status = _sqliteDataManager.UpdateMeasurementHeaderListDataStatus(sqlCommand,
-                                        detailIds, modifiedDateTime, MeasurementCategory.Cnx);
+                                        detailIds, modifiedDateTime, MeasurementCategory.AcPlusDcVolt);
                             }
                         }
 

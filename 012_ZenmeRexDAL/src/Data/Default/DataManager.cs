@@ -666,7 +666,7 @@ namespace ZenmeRex.DAL.Data.Default
                  // Insulation and Consolidated measurements are stored in
                  // InsulationMeasurementDetail, keyed by "Id". Every other category is stored in
                  // MeasurementDetails, keyed by "MeasurementDetailId".
-                 if (measurementCategory == MeasurementCategory.Cnx || measurementCategory == MeasurementCategory.Cnx)
+                 if (measurementCategory == MeasurementCategory.Insulation || measurementCategory == MeasurementCategory.Consolidated)
                  {
                      tableName = "InsulationMeasurementDetail";
                      measurementDetailIdCoumn = "Id";

@@ -918,11 +918,11 @@ namespace ZenmeRex.Services.Measurements.Default
 
                 // An unsupported product returns only the status code, with every radio flag left
                 // false.
-                if((StatusCode)activeRadioDto.status == StatusCode.MODELID_ERROR)
+                if(activeRadioDto.status == ZenmeRex.ModelEntities.StatusCode.ProductNotSupported)
                 {
                     IActiveRadioDetails activeRadioDetail = new ActiveRadioDetails()
                     {
-                        StatusCode = (StatusCode)activeRadioDto.status
+                        StatusCode = StatusCode.MODELID_ERROR
                     };
                     return activeRadioDetail;
                 }
