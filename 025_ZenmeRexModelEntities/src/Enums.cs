@@ -329,7 +329,8 @@ namespace ZenmeRex.ModelEntities
         New,
         // Named by the desktop (038_ZenmeRexDesktop).
         Delete,
-        Deleted
+        Deleted,
+        UnKnown
     }
 
     /// <summary>

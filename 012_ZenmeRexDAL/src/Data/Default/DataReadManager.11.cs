@@ -37,7 +37,7 @@ namespace ZenmeRex.DAL.Data.Default
             eeVeeMeasurementDetail.ObjectStatus = _enumMappingService.GuessObjectStatusFromId(eeVeeMeasurementDetail.ObjectStatusId);
             // This is a plain cast with no range check. A NULL column becomes UnKnown, but an
             // integer that is not a defined member still comes through as that number.
-            eeVeeMeasurementDetail.DataStatus = (LocalDataStatus)(SafelyGetInt(reader, "DataStatusId", (int)LocalDataStatus.Clean));
+            eeVeeMeasurementDetail.DataStatus = (LocalDataStatus)(SafelyGetInt(reader, "DataStatusId", (int)LocalDataStatus.UnKnown));
             eeVeeMeasurementDetail.ReadingNumber = SafelyGetInt(reader, "ReadingNumber");
             eeVeeMeasurementDetail.ReadingTag = SafelyGetString(reader, "ReadingTag", string.Empty);
             eeVeeMeasurementDetail.TimeLimit = SafelyGetString(reader, "TimeLimit", "00:00:00");
@@ -78,7 +78,7 @@ namespace ZenmeRex.DAL.Data.Default
         /// </summary>
         public LocalDataStatus GetLocalDataStatusById(string id, MeasurementTables tableName)
         {
-            int status = (int)LocalDataStatus.Clean;
+            int status = (int)LocalDataStatus.UnKnown;
             QueryDatabaseWithNewConnection(query =>
             {
                 switch (tableName)
@@ -128,7 +128,7 @@ namespace ZenmeRex.DAL.Data.Default
         /// </summary>
         public LocalDataStatus GetTextNoteLocalDataStatusById(string id)
         {
-            int status = (int)LocalDataStatus.Clean;
+            int status = (int)LocalDataStatus.UnKnown;
             QueryDatabaseWithNewConnection(query =>
             {
                 query.Parameters.Add(new SQLiteParameter("@Id", id));
@@ -384,7 +384,7 @@ namespace ZenmeRex.DAL.Data.Default
         /// </summary>
         public LocalDataStatus RetrieveCnxLocalDataStatusByGroupIdHeaderIdDetailId(string groupid, string headerId, string detailId)
         {
-            int status = (int)LocalDataStatus.Clean;
+            int status = (int)LocalDataStatus.UnKnown;
             QueryDatabaseWithNewConnection(query =>
             {
                 query.Parameters.Add(new SQLiteParameter("@MeasurementGroupId", groupid));
