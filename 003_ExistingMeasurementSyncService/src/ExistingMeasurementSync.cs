@@ -14,6 +14,8 @@ using ZenmeRex.MeasurementSyncronizeService.ExistingMeasurentSync.Default;
 using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.Services.Analytics;
 using ZenmeRex.Services.Analytics.Default;
+using ZenmeRex.Services.FeatureToggle;
+using ZenmeRex.Services.FeatureToggle.Default;
 using ZenmeRex.Services.Measurements;
 using ZenmeRex.Services.Membership;
 using ZenmeRex.Services.S3Plugin;
@@ -60,7 +62,7 @@ namespace ExistingMeasurementSyncService
                 Thread.Sleep(30000);
             }
 
-            SyneNix.Logger.SetLogPath(FCLogType.Service);
+            SyneNix.Logger.SetLogPath(FCLogType.FCSyncService);
 
             // Runs the database wait and setup off the service thread so OnStart can return.
             _existingMeasurementSyncTask = System.Threading.Tasks.Task.Factory.StartNew(() => { StartMeasurementSync(); });
@@ -134,7 +136,7 @@ namespace ExistingMeasurementSyncService
                 // letter case count as a change.
                 if (string.Compare(oldPath, FileUtils.DataBasePath, StringComparison.InvariantCulture) != 0)
                 {
-                    SyneNix.Logger.SetLogPath(FCLogType.Service);
+                    SyneNix.Logger.SetLogPath(FCLogType.FCSyncService);
                     SyneNix.Logger.LogDebug($"String compare failed:oldpath:{oldPath}");
 
                     if (WaitForDbFileToBeAvailable())
@@ -187,6 +189,8 @@ namespace ExistingMeasurementSyncService
                 dependancyResolver.RegisterDefaultFor<IAmazonS3Plugin>();
                 dependancyResolver.RegisterDefaultFor<IDatabaseAccessFactory>();
                 dependancyResolver.RegisterDefaultFor<ISettingsManager>();
+                // The service clients read their feature toggles from it when they are built.
+                ServiceLocatorExtensions.RegisterType<IFeatureToggleService, FeatureToggleService>(dependancyResolver);
                 // Registered as singletons, so every resolve of these interfaces returns one
                 // shared instance.
                 ServiceLocatorExtensions.RegisterType<IMixPanelAnalytics, MixPanelAnalyticsManager>(dependancyResolver, RegistrationType.Singleton, true);

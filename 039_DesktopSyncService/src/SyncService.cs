@@ -91,7 +91,7 @@ namespace DesktopSyncService
             try
             {
                 ApplySlimUpdate();
-                SyneNix.Logger.SetLogPath(FCLogType.Service);
+                SyneNix.Logger.SetLogPath(FCLogType.FCSyncService);
                 RegisterType();
                 var newThread = new Thread(DoWork);
                 newThread.Start();
@@ -232,7 +232,7 @@ namespace DesktopSyncService
                 SyneNix.Logger.LogDebug("dbPath:"+dbPath);
                 if (string.Compare(dbPath, FileUtils.DataBasePath, StringComparison.InvariantCulture) != 0)
                 {
-                    SyneNix.Logger.SetLogPath(FCLogType.Service);
+                    SyneNix.Logger.SetLogPath(FCLogType.FCSyncService);
                     UnSetPropertiesOnSessionChnage();
                     UnRegisterType();
                     RegisterType();
