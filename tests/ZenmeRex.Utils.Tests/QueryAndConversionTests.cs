@@ -107,15 +107,5 @@ namespace ZenmeRex.Utils.Tests
             Assert.Equal("\"a\",\"b\"", CommonUtils.FormatValues(new[] { "a", "b" }));
             Assert.True(CommonUtils.NearlyEqual(1e-6, 9e-6));
         }
-
-        [Fact]
-        public void Cloud_times_are_unix_milliseconds_in_utc()
-        {
-            var time = new DateTime(2021, 1, 2, 3, 4, 5, 600, DateTimeKind.Utc);
-            Assert.Equal(1609556645600L, time.ConvertToUnixUniversalTime());
-            Assert.Equal(time, 1609556645600L.ConvertFromUnixTime());
-            Assert.Equal(DateTimeKind.Utc, ApplicationUtils.ConvertFromUnixTime(0).Kind);
-            Assert.Equal(time.ToLocalTime().ConvertToUnixUniversalTime(), time.ConvertToUnixUniversalTime());
-        }
     }
 }

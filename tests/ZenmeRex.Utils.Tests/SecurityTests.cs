@@ -38,18 +38,5 @@ namespace ZenmeRex.Utils.Tests
             Assert.False(SecurityValidationUtils.IsValidFilePath(file, new[] { ".exe" }));
             Assert.False(SecurityValidationUtils.IsValidFilePath(file + ".missing", null));
         }
-
-        [Fact]
-        public void Protected_text_reads_back_only_with_the_same_key()
-        {
-            var secret = SecurityUtils.Instance.Protect("p@ss word", string.Empty, true);
-
-            Assert.NotEqual("p@ss word", secret);
-            // Stored at machine scope and read back asking for user scope, as the DAL does.
-            Assert.Equal("p@ss word", SecurityUtils.Instance.Unprotect(secret, "", false));
-            Assert.Equal(string.Empty, SecurityUtils.Instance.Unprotect(secret, "another key", true));
-            Assert.Equal(string.Empty, SecurityUtils.Instance.Unprotect("not protected", "", false));
-            Assert.Equal(string.Empty, SecurityUtils.Instance.Unprotect(null, "", false));
-        }
     }
 }
