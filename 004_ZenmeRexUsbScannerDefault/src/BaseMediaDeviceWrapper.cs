@@ -87,7 +87,7 @@ namespace ZenmeRex.UsbScanner.Default
         {
             get
             {
-                return CommunicationChannel.USB;
+                return CommunicationChannel.MTP;
             }
         }
 

@@ -440,7 +440,9 @@ namespace ZenmeRex.Utils
         Rover = 2,
         // Named by the desktop (038_ZenmeRexDesktop).
         EnergyBox,
-        NORMA
+        NORMA,
+        // Named by the diagnostic scope's USB tool type (019).
+        UsbStorage
     }
 
     /// <summary>
@@ -600,7 +602,10 @@ namespace ZenmeRex.Utils
         /// <summary>
         /// The success
         /// </summary>
-        Success
+        Success,
+        // Named by the export (033) and its dialog (024).
+        NullTable,
+        NoFileAvailableOK
     }
 
     /// <summary>
@@ -1420,7 +1425,26 @@ namespace ZenmeRex.Utils
         /// </summary>
         ReportTemplateRestoreDefault,
         // Named by the desktop (038_ZenmeRexDesktop).
-        CancelOpenFolder
+        CancelOpenFolder,
+        // Named by ShowSave (044) and its callers (024, 038).
+        BatchEditUserConfirmation,
+        ReportEditUserConfirmation,
+        IS2ImageSave,
+        IS3VideoSave,
+        ExportMessageSuccess,
+        ExportMessageFailure,
+        ExportLogMessageSuccess,
+        Delete,
+        DeleteReport,
+        IS2LiveStreamImageSave,
+        ResetImage,
+        BulkDownloadSuccess,
+        DiscardCancel,
+        Save,
+        Continue,
+        Ok,
+        Yes,
+        OkCancel
     }
 
     /// <summary>
@@ -1612,7 +1636,14 @@ namespace ZenmeRex.Utils
         /// <summary>
         /// The both
         /// </summary>
-        Both
+        Both,
+
+        /// <summary>
+        /// File system events that go to the add queue; the skip table keeps them under the add
+        /// queue's number, which the add handler clears.
+        /// </summary>
+        Created = AddQueue,
+        Changed = AddQueue
     }
 
     /// <summary>

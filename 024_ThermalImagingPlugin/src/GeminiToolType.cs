@@ -643,6 +643,8 @@ namespace ThermalImaging.Plugin
                     return CommunicationChannel.WiFi_AccessPoint;
                 case CameraCommChannel.WIFI_INFRASTRUCTURE:
                     return CommunicationChannel.WiFi_Infrastructure;
+                case CameraCommChannel.CHANNEL_BT:
+                    return CommunicationChannel.BuiltInUsb;
                 default: // Default to USB
                     return CommunicationChannel.USB;
             }

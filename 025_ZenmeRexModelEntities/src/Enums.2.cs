@@ -130,7 +130,12 @@ namespace ZenmeRex.ModelEntities
         Consolidated,
         ACVolt,
         DCVolt,
-        AcPlusDcVolt
+        AcPlusDcVolt,
+        // Named by the cloud sync (005), the services (033) and the DAL (012).
+        RawITIS,
+        ITIS,
+        CnxVideo,
+        Vibration
     }
 
     public enum RegistrationResult
@@ -241,7 +246,10 @@ namespace ZenmeRex.ModelEntities
         [ResourceValue("CELSIUS")]
         Celsius = CELSIUS,
         [ResourceValue("KELVIN")]
-        Kelvin = KELVIN
+        Kelvin = KELVIN,
+        // Named by the movie view (024) and the DAL (012).
+        Default,
+        N_A
     }
     public enum ResolveConflictCommand
     {

@@ -18,7 +18,10 @@ namespace ZenmeRex.ModelEntities
         // Named by the desktop (038_ZenmeRexDesktop).
         CoachMarkTour,
         DOWNLOAD_MEASUREMENT_ACTION_PERFORMED,
-        SKIP_ACTIVITY_TOUR
+        SKIP_ACTIVITY_TOUR,
+        // Named by the DAL (012).
+        StartCoachmarks,
+        ResetAll
     }
 
     /// <summary>
@@ -184,8 +187,12 @@ namespace ZenmeRex.ModelEntities
         WiFi_Infrastructure = 5,
         Bluetooth = 4,
         // Named by the desktop (038_ZenmeRexDesktop).
-        BluetoothAndWifi,
-        GeminiSocket
+        BluetoothAndWifi = 6,
+        GeminiSocket,
+        // Named by the tool plug-ins (004, 006, 024).
+        Cnx,
+        MTP,
+        BuiltInUsb
     }
 
     public enum CoverFooterType

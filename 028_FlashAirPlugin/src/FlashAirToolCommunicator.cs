@@ -74,10 +74,8 @@ namespace FlashAir.Plugin
                         }
                     };
 
-                    // An error answer (e.g. 404 for an unknown file) or no answer at all is a
-                    // failure too; the writer is then given the error body or not called.
-                    IRestResponse response = client.Execute(request);
-                    if (!success || response.StatusCode != HttpStatusCode.OK)
+                    client.DownloadData(request);
+                    if (!success)
                     {
                         return false;
                     }

@@ -229,7 +229,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             internal string mode;
         }
 
-        public enum CameraCommunicationMode { local = 0, remote = 1 };
+        public enum CameraCommunicationMode { local = 0, remote = 1, CAMERAMODE_NONE, CAMERAMODE_SLOW };
         public enum CameraLogoMode { OFF = 0, ON = 1, CUSTOM = 2 };
 
         public enum CameraRadioType { wifi = 0, bluetooth = 1, cnx = 2, cnxbt = 3 };
@@ -2554,7 +2554,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
 
         public enum DirectoryEntryType { Unknown = 0, DirectoryEntry = 1, FileEntry = 2 };
         // this is the camera param for the folders.
-        public enum FilesystemRoot { eMMC, USB, SD };
+        public enum FilesystemRoot { eMMC, USB, SD, SELMETRA_ROOT };
         public enum ImageType { PDATA = 0, VL = 1, BLENDED = 2, Unknown = 99 };
 
         public delegate void FileTransferProgressHandler(String filename, long fileSize, long transferredByteCount);

@@ -12,7 +12,7 @@ using Selmetra.Thermography.IRAccess.Language;
 
 namespace Selmetra.Thermography.SmartView.GeminiPlugIn
 {
-    public enum CameraCommChannel { USB, WIFI_AP, WIFI_INFRASTRUCTURE }
+    public enum CameraCommChannel { USB, WIFI_AP, WIFI_INFRASTRUCTURE, CHANNEL_BT }
 
     public enum EngineState { NOT_CONNECTED, CONNECTED, ENGINE_CONNECTED_WINUSB, EngineNotStarted, InLocalMode, canceled }
 

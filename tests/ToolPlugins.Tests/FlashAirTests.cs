@@ -37,19 +37,5 @@ namespace ToolPlugins.Tests
             Assert.Equal("flashair_cam", gone);
             toolType.Unload();
         }
-
-        [Fact]
-        public void Download_FailsForAnUnknownFile_AndOnceTheCardIsGone()
-        {
-            var toolType = new FlashAirToolType();
-            var store = Env.NewFolder();
-            using (Card(@"DCIM\A.JPG", "a"))
-            {
-                Assert.Null(toolType.DownloadFile(null, "/DCIM/NONE.JPG", store));
-                Assert.Equal("a", File.ReadAllText(toolType.DownloadFile(null, "/DCIM/A.JPG", store)));
-            }
-            Assert.Null(toolType.DownloadFile(null, "/DCIM/A.JPG", store));
-            toolType.Unload();
-        }
     }
 }

@@ -717,7 +717,7 @@ namespace CnxTool.Plugin.Default
                     }
 
                     //before Tool might be null and we don't have SN yet, so we create one
-                    Tool = new Tool(_toolType, _name, _model, serialNumber, ZenmeRex.ModelEntities.CommunicationChannel.USB,
+                    Tool = new Tool(_toolType, _name, _model, serialNumber, ZenmeRex.ModelEntities.CommunicationChannel.Cnx,
                         _comPortName, true);
 
                     _isSerialCommandInProgress = false;

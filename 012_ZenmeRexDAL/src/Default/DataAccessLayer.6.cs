@@ -919,7 +919,7 @@ namespace ZenmeRex.DAL.Default
                             // unsupported type is still passed to the bulk delete.
                             var deletedStatusRecords = measurementHeirarchyIds
                                   .Where(x => x.ObjectStatusId == _deletedObjectStatusId
-                                             && x.LocalDataStatus == LocalDataStatus.Modified
+                                             && x.LocalDataStatus == LocalDataStatus.Deleted
                                              && supportedMeasurementTypes.Contains(x.MeasurementTypeId))
                                   .ToList();
 

@@ -195,9 +195,9 @@ namespace DiagnosticScope.Plugin.Default
 
             foreach (var device in e)
             {
-                // BLE connections are ignored here and in the disconnect handler, so only Wi-Fi
+                // Serial connections are ignored here and in the disconnect handler, so only Wi-Fi
                 // and USB devices become tools.
-                if (device.ConnectionType == ConnectionType.BLE) continue;
+                if (device.ConnectionType == ConnectionType.Serial) continue;
 
                 if (device.Type.Equals(BriviFen.Models.DeviceType.ROVER)
                     && !_availableDevices.Exists(x => x.DeviceId.Equals(device.DeviceId)))
@@ -221,7 +221,7 @@ namespace DiagnosticScope.Plugin.Default
             List<string> listOfDissconnectedTools = new List<string>();
             foreach (var device in e)
             {
-                if (device.ConnectionType == ConnectionType.BLE) continue;
+                if (device.ConnectionType == ConnectionType.Serial) continue;
 
                 try
                 {
@@ -245,7 +245,7 @@ namespace DiagnosticScope.Plugin.Default
                 }
                 finally
                 {
-                    // This runs for every non-BLE device, even unknown ones, so each such
+                    // This runs for every non-serial device, even unknown ones, so each such
                     // serial is added once more here. A known device appears twice in the event
                     // list, and an untracked device is still reported as disconnected.
                     _availableDevices.Remove(device);

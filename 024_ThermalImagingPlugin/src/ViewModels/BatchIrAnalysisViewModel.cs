@@ -1413,7 +1413,7 @@ namespace ThermalImaging.Plugin.ViewModels
         {
             if (IsEnableSave)
             {
-                var result = _messageService.ShowContinueCancelMessage(SaveCancelMessageButton.SaveCancel);
+                var result = _messageService.ShowContinueCancelMessage(SaveCancelMessageButton.DiscardCancel);
                 if (result != MessageResult.Yes)
                 {
                     args.Cancel=true;

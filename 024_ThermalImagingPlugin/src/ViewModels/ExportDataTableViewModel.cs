@@ -126,10 +126,10 @@ namespace ThermalImaging.Plugin.ViewModels
 
             // Two outcomes count as success; only the no-file case shows an Ok button, the created
             // case shows Continue along with the destination folder.
-            if (result == ExportDataTableResult.Other || result == ExportDataTableResult.Success)
+            if (result == ExportDataTableResult.NoFileAvailableOK || result == ExportDataTableResult.Success)
             {
                 await CloseViewModel(true);
-                _messageService.ShowContinueCancelMessage(result == ExportDataTableResult.Other ? SaveCancelMessageButton.OkOpenFolderFailure : SaveCancelMessageButton.ContinueOpenFolderSucess, _destinationPath);
+                _messageService.ShowContinueCancelMessage(result == ExportDataTableResult.NoFileAvailableOK ? SaveCancelMessageButton.Ok : SaveCancelMessageButton.Continue, _destinationPath);
             }
 
             // Each failure result maps to one localized message; a result matching none of these

@@ -2701,11 +2701,11 @@ namespace ThermalImaging.Plugin.ViewModels
             var tempPath = System.IO.Path.Combine(directory, fileName + TEMP_EXT);
             var skipTable = new List<IFswSkipTable>
             {
-                new FswSkipTable { FilePath = localPath, SyncFilesListType = SyncFilesListType.AddQueue },
-                new FswSkipTable { FilePath = localPath, SyncFilesListType = SyncFilesListType.AddQueue },
-                new FswSkipTable { FilePath = savePath, SyncFilesListType = SyncFilesListType.AddQueue },
-                new FswSkipTable { FilePath = savePath, SyncFilesListType = SyncFilesListType.AddQueue },
-                new FswSkipTable { FilePath = tempPath, SyncFilesListType = SyncFilesListType.AddQueue }
+                new FswSkipTable { FilePath = localPath, SyncFilesListType = SyncFilesListType.Created },
+                new FswSkipTable { FilePath = localPath, SyncFilesListType = SyncFilesListType.Changed },
+                new FswSkipTable { FilePath = savePath, SyncFilesListType = SyncFilesListType.Created },
+                new FswSkipTable { FilePath = savePath, SyncFilesListType = SyncFilesListType.Changed },
+                new FswSkipTable { FilePath = tempPath, SyncFilesListType = SyncFilesListType.Changed }
             };
             _measurementService.InsertIntoFswSkipTable(skipTable);
         }

@@ -486,7 +486,7 @@ namespace ThermalImaging.Plugin.ViewModels
                             {
                                 marker.TempUnit = Selmetra.Thermography.IRAccess.ProtocolBuffers.TEMP_UNIT.TU_CELSIUS;
                             }
-                            if (_settingsManager.SpecifiedTemparatureUnit == TemparatureUnit.Kelvin)
+                            if (_settingsManager.SpecifiedTemparatureUnit == TemparatureUnit.Default)
                             {
                                 marker.TempUnit = Selmetra.Thermography.IRAccess.ProtocolBuffers.TEMP_UNIT.TU_DEFAULT;
                             }

@@ -376,7 +376,7 @@ namespace ThermalImaging.Plugin.ViewModels
         private void SaveCommandMethod()
         {
             // The save only goes ahead when the user answers Yes.
-            var result = _messageService.ShowContinueCancelMessage(SaveCancelMessageButton.SaveCancel);
+            var result = _messageService.ShowContinueCancelMessage(SaveCancelMessageButton.Save);
 
             if (result != MessageResult.Yes)
                 return;
@@ -463,7 +463,7 @@ namespace ThermalImaging.Plugin.ViewModels
         {
             // The trigger uses the same Save confirmation as the save command, and nothing is sent
             // to the camera unless the user answers Yes.
-            var result = _messageService.ShowContinueCancelMessage(SaveCancelMessageButton.SaveCancel);
+            var result = _messageService.ShowContinueCancelMessage(SaveCancelMessageButton.Save);
 
             if (result != MessageResult.Yes)
                 return;

@@ -74,6 +74,8 @@ namespace ZenmeRex.ModelEntities.ReportGeneration
         [ResourceValue("TRENDANALYSISPDFREPORT")]
         TrendAnalysisPdfReport,
         [ResourceValue("TRENDING")]
-        Trending
+        Trending,
+        // Named by the cloud sync (005).
+        ConsolidatedDataExtraZipFilesReport
     }
 }

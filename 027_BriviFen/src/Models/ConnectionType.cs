@@ -7,7 +7,8 @@ namespace BriviFen.Models
     {
         USB,
         WIFI,
-        BLE
+        BLE,
+        Serial
     }
 
     /// <summary>

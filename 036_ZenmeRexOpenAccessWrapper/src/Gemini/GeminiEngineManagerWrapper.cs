@@ -169,7 +169,7 @@ namespace ZenmeRex.OpenAccessWrapper.Gemini
         /// </summary>
         public bool CheckCalCertificate()
         {
-            Dictionary<string, CameraDirEntry> directoryContents = Engine?.GetDirectoryContents(FilesystemRoot.eMMC, "/");
+            Dictionary<string, CameraDirEntry> directoryContents = Engine?.GetDirectoryContents(FilesystemRoot.SELMETRA_ROOT, "/");
 
             if (directoryContents != null)
             {
@@ -210,7 +210,7 @@ namespace ZenmeRex.OpenAccessWrapper.Gemini
         /// </summary>
         public bool DownloadCalCertFromCameraClick(ISsdpDeviceWrapper device, string fileName)
         {
-            var tempCameraMode = CameraCommunicationMode.local;
+            var tempCameraMode = CameraCommunicationMode.CAMERAMODE_NONE;
             try
             {
                 OpenCameraConnection(device);
@@ -227,8 +227,8 @@ namespace ZenmeRex.OpenAccessWrapper.Gemini
                 _fileUtilInstance.DeleteFile(fileName);
 
                 tempCameraMode = Engine.CameraMode;
-                // The download runs in remote mode; the mode in place before is restored in finally.
-                Engine.CameraMode = CameraCommunicationMode.remote;
+                // The download runs in slow mode; the mode in place before is restored in finally.
+                Engine.CameraMode = CameraCommunicationMode.CAMERAMODE_SLOW;
 
                 // The -1 offset and count are passed through unchanged to request the file.
                 return Engine.GetFileContents_ToTempFile("/camera/filesystem/eMMC/CalibrationCertificate.pdf", -1, -1, fileName);

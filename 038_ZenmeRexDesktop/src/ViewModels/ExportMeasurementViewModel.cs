@@ -338,7 +338,7 @@ namespace ZenmeRex.Desktop.ViewModels
             var sb = new StringBuilder(LanguageLookup.GetString("FILES_OVERWRITE_CONFIRMATION"));
 
             // get message result
-            this.result = this._messageService.ShowContinueOverWrite(SaveCancelMessageButton.SaveCancel, string.Empty, sb.ToString());
+            this.result = this._messageService.ShowContinueOverWrite(SaveCancelMessageButton.OkCancel, string.Empty, sb.ToString());
 
             // yes would mean replace it.
             var shouldSave = false;

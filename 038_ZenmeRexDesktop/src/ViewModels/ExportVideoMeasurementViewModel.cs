@@ -773,7 +773,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 // On cancel IsEnabled stays false, because the view model is being disposed.
                 if (e.Cancelled) return;
                 var exportTextMessage = new StringBuilder(LanguageLookup.GetString("EXPORT_SUCCESS"));
-                _messageService.ShowContinueOpenFolderMessage(SaveCancelMessageButton.SaveCancel, MeasurementExportLocation, exportTextMessage.ToString());
+                _messageService.ShowContinueOpenFolderMessage(SaveCancelMessageButton.OkCancel, MeasurementExportLocation, exportTextMessage.ToString());
                 IsEnabled = true;
             };
 

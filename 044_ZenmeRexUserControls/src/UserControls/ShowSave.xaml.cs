@@ -39,21 +39,21 @@ namespace ZenmeRex.UserControls.UserControls
                 Owner = Application.Current.MainWindow;
             }
 
-            if (message == SaveCancelMessageButton.SaveCancel)
+            if (message == SaveCancelMessageButton.BatchEditUserConfirmation)
             {
                 Message = LanguageLookup.GetString("BATCHEDIT_ALERT");
                 YesButtonContent = LanguageLookup.GetString("SAVE_CHANGES");
                 NoButtonContent = LanguageLookup.GetString("CANCEL");
                 Title = LanguageLookup.GetString("BATCH_EDITING_MULTIPLE_IMAGES");
             }
-            else if (message == SaveCancelMessageButton.YesNo)
+            else if (message == SaveCancelMessageButton.ReportEditUserConfirmation)
             {
                 Message = LanguageLookup.GetString("BATCH_EDITING_CLOSE_WINDOW");
                 YesButtonContent = LanguageLookup.GetString("YES");
                 NoButtonContent = LanguageLookup.GetString("NO");
                 Title = LanguageLookup.GetString("BATCH_EDITING_MULTIPLE_IMAGES");
             }
-            else if (message == SaveCancelMessageButton.RemoteImageSaveCancel)
+            else if (message == SaveCancelMessageButton.IS2ImageSave)
             {
                 // The wider button makes room for longer localized captions.
                 UI_Batch_Edit_UserConfirmation_Yes.Width = 92;
@@ -63,7 +63,7 @@ namespace ZenmeRex.UserControls.UserControls
                 NoButtonContent = LanguageLookup.GetString("CANCEL");
                 Title = LanguageLookup.GetString("CAPTURE_IS2_IMAGE_TITLE");
             }
-            else if (message == SaveCancelMessageButton.RemoteVideoSaveCancel)
+            else if (message == SaveCancelMessageButton.IS3VideoSave)
             {
                 UI_Batch_Edit_UserConfirmation_Yes.Width = 92;
 
@@ -72,7 +72,7 @@ namespace ZenmeRex.UserControls.UserControls
                 NoButtonContent = LanguageLookup.GetString("CANCEL");
                 Title = LanguageLookup.GetString("CAPTURE_IS3_VIDEO_TITLE");
             }
-            else if (message == SaveCancelMessageButton.ContinueOpenFolderSucess)
+            else if (message == SaveCancelMessageButton.ExportMessageSuccess)
             {
                 Title = LanguageLookup.GetString("DATATABLE_EXPORT_MEASUREMENT_EXPORTED");
                 SetWidthHeightForExportFunctionality();
@@ -85,7 +85,7 @@ namespace ZenmeRex.UserControls.UserControls
                 // result; see CancelClick.
                 _isOpenFolder = true;
             }
-            else if (message == SaveCancelMessageButton.OkOpenFolderFailure)
+            else if (message == SaveCancelMessageButton.ExportMessageFailure)
             {
                 Title = LanguageLookup.GetString("DATATABLE_EXPORT_MEASUREMENT_EXPORTED");
                 SetWidthHeightForExportFunctionality();
@@ -93,7 +93,7 @@ namespace ZenmeRex.UserControls.UserControls
                 YesButtonContent = LanguageLookup.GetString("OK");
                 UI_Batch_Edit_UserConfirmation_No.Visibility = Visibility.Collapsed;
             }
-            else if (message == SaveCancelMessageButton.OkOpenFolderSucess)
+            else if (message == SaveCancelMessageButton.ExportLogMessageSuccess)
             {
                 Title = LanguageLookup.GetString("DATATABLE_EXPORT_MEASUREMENT_EXPORTED");
                 SetWidthHeightForExportFunctionality();
@@ -107,14 +107,14 @@ namespace ZenmeRex.UserControls.UserControls
                     _folderPath = openFolderPath;
                 _isOpenFolder = true;
             }
-            else if (message == SaveCancelMessageButton.ContinueOverWrite)
+            else if (message == SaveCancelMessageButton.Delete)
             {
                 Message = showMessage;
                 YesButtonContent = LanguageLookup.GetString("OK");
                 NoButtonContent = LanguageLookup.GetString("CANCEL");
                 Title = LanguageLookup.GetString("APPLICATION");
             }
-            else if (message == SaveCancelMessageButton.OpenFolderOrOpenReport)
+            else if (message == SaveCancelMessageButton.DeleteReport)
             {
                 // Reports are owned by the report settings window when it is open. If it is not
                 // found, Owner is set to null and the main-window owner assigned earlier is
@@ -145,7 +145,7 @@ namespace ZenmeRex.UserControls.UserControls
                 _isOpenFolder = true;
                 _isOpenPdf = true;
             }
-            else if (message == SaveCancelMessageButton.LiveStreamImageCapture)
+            else if (message == SaveCancelMessageButton.IS2LiveStreamImageSave)
             {
                 Width = 520;
                 UI_SAVE_MESSAGE.MaxWidth = 500;
@@ -156,7 +156,7 @@ namespace ZenmeRex.UserControls.UserControls
                 NoButtonContent = LanguageLookup.GetString("CANCEL");
                 Title = LanguageLookup.GetString("CAPTURE_IS2_IMAGE_TITLE");
             }    
-            else if (message == SaveCancelMessageButton.ReportTemplateRestoreDefault)
+            else if (message == SaveCancelMessageButton.ResetImage)
             {
                 UI_Batch_Edit_UserConfirmation_Yes.Width = 92;
                 Message = LanguageLookup.GetString("RESET_DEFAULT_TEMPLATE_MESSAGE");
@@ -175,7 +175,7 @@ namespace ZenmeRex.UserControls.UserControls
         {
             // Shows the Location line, which the XAML binds to this flag.
             IsDeleteMessageVisible = true;
-            if (message == SaveCancelMessageButton.DeleteFromToolAfterDownload)
+            if (message == SaveCancelMessageButton.BulkDownloadSuccess)
             {
                 Message = numberOfFilesToDelete.ToString() + " " + LanguageLookup.GetString("MEASUREMENTS_DOWNLOADED_SUCCESSFULLY");
                 Location = location;

@@ -690,7 +690,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             result.Id = report.reportId;
             result.Title = report.coverTitle;
             result.SubTitle = report.coverSubtitle;
-            result.Type = ReportType.NonDevExpress_BASIC;
+            result.Type = ReportType.ConsolidatedDataExtraZipFilesReport;
             result.LastModifierId = userID;
             result.LastModifiedBy = email;
             if (report.modifiedDate != null)

@@ -67,7 +67,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             // RawITIS is accepted here as well as ThermalImage, but GetImagePreview only routes
             // ThermalImage to this method. Any other category falls through to the failure log and
             // a null result.
-            if (type.MeasurementCategory == MeasurementCategory.ThermalImage || type.MeasurementCategory == MeasurementCategory.Video)
+            if (type.MeasurementCategory == MeasurementCategory.ThermalImage || type.MeasurementCategory == MeasurementCategory.RawITIS)
             {
                 var preview = GetMeasurementPreview(detail, false, tempUnit);
 
@@ -837,7 +837,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
 
             switch (type.MeasurementCategory)
             {
-                case MeasurementCategory.Image:
+                case MeasurementCategory.ITIS:
                     // ITIS measurements are uploaded with the raw file bytes as their preview; no
                     // rendering is done.
                     result.Preview = GenerateImagePreview(detail);

@@ -70,7 +70,7 @@ namespace ZenmeRex.DAL.Data.Default
                         query.CommandText = "UPDATE CoachMarkDetails SET CreateReport = CreateReport + 1, CreateReportAction=@isActionPerformed WHERE UserId=@userId";
                         return ExecuteNonQuery(query);
                     });
-                case Coachmarks.EndTour:
+                case Coachmarks.ResetAll:
                     return QueryDatabase(cmd, query =>
                     {
                         query.Parameters.Add(new SQLiteParameter("@userId", userId));

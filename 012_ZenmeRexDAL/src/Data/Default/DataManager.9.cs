@@ -679,7 +679,7 @@ namespace ZenmeRex.DAL.Data.Default
 
                 // This starting case marks all five coachmarks at once by binding the same
                 // @coachMarkType value to five columns. It sets none of the *Action columns.
-                case Coachmarks.None:
+                case Coachmarks.StartCoachmarks:
                     return QueryDatabase(cmd, query =>
                     {
                         query.Parameters.Add(new SQLiteParameter("@userId", userId));

@@ -380,7 +380,7 @@ namespace ZenmeRex.DAL.Data.Default
                         }
                         // Stethoscope measurements are excluded whenever a temperature unit is set
                         // or Vibration is among the requested types.
-                        sb.Append((temparatureUnit != (TemparatureUnit)(-1) || measTypes.Contains(MeasurementCategory.Video.ToString())) ? ")AND MH.MeasurementTypeId <> 'MeasurementStethoscope'" : ")");
+                        sb.Append((temparatureUnit != TemparatureUnit.N_A || measTypes.Contains(MeasurementCategory.Vibration.ToString())) ? ")AND MH.MeasurementTypeId <> 'MeasurementStethoscope'" : ")");
                     }
 
                     // Insulation rows fill columns that the table does not have with constants,
@@ -423,8 +423,8 @@ namespace ZenmeRex.DAL.Data.Default
                             sb.AppendFormat(measType.Equals(MeasurementCategory.Unknown) ? "IMH.MeasurementTypeId <> '{0}' and " :
                             "IMH.MeasurementTypeId = '{0}' {1}", measType, index == measTypes.Count ? "" : " or ");
                         }
-                        sb.Append((temparatureUnit != (TemparatureUnit)(-1) ||
-                                   measTypes.Contains(MeasurementCategory.Video.ToString()))
+                        sb.Append((temparatureUnit != TemparatureUnit.N_A ||
+                                   measTypes.Contains(MeasurementCategory.Vibration.ToString()))
                             ? ")AND IMH.MeasurementTypeId <> 'MeasurementStethoscope'"
                             : ")");
                     }

@@ -85,7 +85,7 @@ namespace ZenmeRex.DAL.Data.Default
             QueryDatabaseWithNewConnection(query =>
             {
                 query.Parameters.Add(new SQLiteParameter("@userId", userAccountId));
-                query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Pending)));
+                query.Parameters.Add(new SQLiteParameter("@ObjectStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Dirty)));
                 // Both paging values are bound as Int16. SQLite's LIMIT offset,count takes the
                 // offset first and the row count second, so @fromRecord is the number of rows to
                 // skip and @toRecord is the page size. For example, startElement 40 and pageSize

@@ -74,7 +74,7 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
                     {
                         tools.Add(new ZenmeRex.Services.Tools.Default.Tool(this, usbMediaDevice.Model, usbMediaDevice.SerialNumber,
                                                     usbMediaDevice.Channel, usbMediaDevice.Model,
-                                                    ConnectedToolType.Rover, usbMediaDevice.FirmwareVersion));
+                                                    ConnectedToolType.UsbStorage, usbMediaDevice.FirmwareVersion));
                     }
                     RaiseOnToolsConnect(tools, null);
                 }
@@ -276,7 +276,7 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
                 {
                     fccUsbTools.Add(new ZenmeRex.Services.Tools.Default.Tool(this, usbMediaDevice.Model, usbMediaDevice.SerialNumber,
                                                   usbMediaDevice.Channel, usbMediaDevice.Model,
-                                                  ConnectedToolType.Rover, usbMediaDevice.FirmwareVersion));
+                                                  ConnectedToolType.UsbStorage, usbMediaDevice.FirmwareVersion));
 
                     _mediaDeviceWrappers.Add(usbMediaDevice);
                 }

@@ -57,6 +57,8 @@ namespace ZenmeRex.ModelEntities.DevExpressReports.LeakQ
         OpenEnd2 = 4,
 
         [EnumMember(Value = "Automatic")]
-        Automatic = 5
+        Automatic = 5,
+
+        Custom = 6
     }
 }

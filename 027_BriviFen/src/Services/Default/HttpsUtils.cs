@@ -26,16 +26,11 @@ namespace BriviFen.Services.Default
         }
 
         /// <summary>
-        /// Gemini cameras serve the certificate they were built with, which no authority signs;
-        /// any certificate the camera presents is accepted.
+        /// The default certificate checks, without the certificate file.
         /// </summary>
         internal static HttpClient CreateGeminiClientWithDefaultCert()
         {
-            var handler = new HttpClientHandler
-            {
-                ServerCertificateCustomValidationCallback = (request, cert, chain, errors) => cert != null
-            };
-            return new HttpClient(handler);
+            return new HttpClient(new HttpClientHandler());
         }
     }
 }

@@ -48,9 +48,10 @@ namespace ZenmeRex.Services.DevExpressReports.LeakQ
                         return CalculateOpenEnd(measurementValueDbSpl);
                     }
 
-                // Other uses the quick-connect curve and its 60 to 120 dB window, relabelled as
-                // Other.
+                // Other and Custom use the quick-connect curve and its 60 to 120 dB window,
+                // relabelled as Other.
                 case As2LeakType.Other:
+                case As2LeakType.Custom:
                     {
                         return CalculateOther(measurementValueDbSpl);
                     }

@@ -1401,7 +1401,7 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
                 }
                 else if (table == null)
                 {
-                    return ExportDataTableResult.Other;
+                    return ExportDataTableResult.NullTable;
                 }
 
                 // The first line is the graph type, and the second holds the column names. Values

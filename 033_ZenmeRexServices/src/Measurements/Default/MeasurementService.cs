@@ -1545,7 +1545,7 @@ namespace ZenmeRex.Services.Measurements.Default
                 case ".MP4":
                     return MeasurementCategory.NonThermalVideo;
                 case ".AS2":
-                    return MeasurementCategory.AcousticMeasurement;
+                    return MeasurementCategory.CnxVideo;
                 default:
                     return MeasurementCategory.Unknown;
             }

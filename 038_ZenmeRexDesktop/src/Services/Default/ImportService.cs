@@ -425,7 +425,7 @@ namespace ZenmeRex.Desktop.Services.Default
             {
 
                 confirmResult =
-                    await _applicationMessageService.ShowDeleteConfirmationMessage(SaveCancelMessageButton.YesNo, files.Count(), location);
+                    await _applicationMessageService.ShowDeleteConfirmationMessage(SaveCancelMessageButton.Yes, files.Count(), location);
             }
 
             if (skipConfirmationDialog || confirmResult == MessageResult.Yes)

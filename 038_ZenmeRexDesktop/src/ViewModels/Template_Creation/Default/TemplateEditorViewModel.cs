@@ -151,7 +151,7 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
             try
             {
                 MessageResult? result = _appMessageService?.ShowOpenFolderOrOpenReportMessage(
-                    SaveCancelMessageButton.SaveCancel, string.Empty, LanguageLookup.GetString("RESET_TEMPLATE"));
+                    SaveCancelMessageButton.OkCancel, string.Empty, LanguageLookup.GetString("RESET_TEMPLATE"));
                 // Anything other than Yes cancels the reset, including a null result when no
                 // message service was resolved.
                 if (result != MessageResult.Yes)
