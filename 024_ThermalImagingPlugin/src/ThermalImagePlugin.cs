@@ -229,7 +229,7 @@ namespace ThermalImaging.Plugin
         /// streams go to the analysis window. The wrapper is unloaded and disposed afterwards in
         /// every case, including a wrapper passed in by the caller.
         /// </summary>
-        public void EditMeasurement(IMeasurementType measurementType, IMeasurementDetail measurementDetail, IMeasurementBaseData measurementBaseData, Action emailMethod, EditWindowTabSelection editWindowTabSelection = EditWindowTabSelection.None, IIsiImageWrapper thermalImageWrapper = null)
+        public void EditMeasurement(IMeasurementType measurementType, IMeasurementDetail measurementDetail, IMeasurementBaseData measurementBaseData, Action emailMethod, EditWindowTabSelection editWindowTabSelection = EditWindowTabSelection.TherImgTab, IIsiImageWrapper thermalImageWrapper = null)
         {
             IApplicationMessageService messageService = this.GetServiceLocator().ResolveType<IApplicationMessageService>();
             _settingsManager = this.GetServiceLocator().ResolveType<ISettingsManager>();

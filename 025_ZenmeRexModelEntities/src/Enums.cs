@@ -236,7 +236,11 @@ namespace ZenmeRex.ModelEntities
         PhotoNotes,
         // Named by the desktop (038_ZenmeRexDesktop).
         Measurements,
-        ThermalView
+        ThermalView,
+        // Named by the plug-in and tool interfaces (024, 033) as their default tab.
+        TherImgTab,
+        ImageTabSelection,
+        Report
     }
 
     public enum EnableType

@@ -55,7 +55,7 @@ namespace ZenmeRex.Services.Tools
         /// </summary>
         /// <param name="measurementType">The measurement type</param>
         /// <param name="measurementDetail">The measurement data object</param>
-        void EditMeasurement(IMeasurementType measurementType, IMeasurementDetail measurementDetail, IMeasurementBaseData measurementBaseData, Action invokeEmail, EditWindowTabSelection editWindowTabSelection = EditWindowTabSelection.None, IIsiImageWrapper thermalImageWrapper = null);
+        void EditMeasurement(IMeasurementType measurementType, IMeasurementDetail measurementDetail, IMeasurementBaseData measurementBaseData, Action invokeEmail, EditWindowTabSelection editWindowTabSelection = EditWindowTabSelection.ImageTabSelection, IIsiImageWrapper thermalImageWrapper = null);
 
         /// <summary>
         /// Imports a measurement from the given file

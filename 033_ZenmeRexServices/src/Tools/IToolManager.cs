@@ -74,7 +74,7 @@ namespace ZenmeRex.Services.Tools
         /// </summary>
         /// <param name="measurementType">The measurement type</param>
         /// <param name="measurementBaseData">Measurement data object</param>
-        void EditMeasurement(IMeasurementType measurementType, IMeasurementBaseData measurementBaseData, Action emailMethod, EditWindowTabSelection editWindowTabSelection = EditWindowTabSelection.None, IIsiImageWrapper thermalImageWrapper = null);
+        void EditMeasurement(IMeasurementType measurementType, IMeasurementBaseData measurementBaseData, Action emailMethod, EditWindowTabSelection editWindowTabSelection = EditWindowTabSelection.ImageTabSelection, IIsiImageWrapper thermalImageWrapper = null);
 
         /// <summary>
         /// Edits the given list measurement headers and measurement details

@@ -167,7 +167,7 @@ namespace ZenmeRex.Services.Tools.Default
         public void EditMeasurement(IMeasurementType measurementType,
             IMeasurementBaseData measurementBaseData,
             Action invokeEmail,
-            EditWindowTabSelection editWindowTabSelection = EditWindowTabSelection.None,
+            EditWindowTabSelection editWindowTabSelection = EditWindowTabSelection.Report,
             IIsiImageWrapper thermalImageWrapper = null)
         {
             // The first plugin that supports the type wins; plugin order follows MEF discovery
