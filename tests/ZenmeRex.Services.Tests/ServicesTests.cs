@@ -144,5 +144,14 @@ namespace ZenmeRex.Services.Tests
             Assert.False(s3.DownloadFile("u1/missing.txt", copy).Item2);
             Assert.False(s3.UploadFile("u1", "u1/none.txt", Path.Combine(_cloud.Folder, "none.txt")));
         }
+
+        [Fact]
+        public void A_data_table_export_without_a_table_writes_nothing_and_is_no_success()
+        {
+            var path = Path.Combine(_cloud.Folder, "table.csv");
+            var result = new ZenmeRex.Services.ExportMeasurement.Default.ExportMeasurement().ExportDataTable(path, null, GraphType.Line);
+            Assert.Equal(ExportDataTableResult.NullTable, result);
+            Assert.False(File.Exists(path));
+        }
     }
 }
