@@ -18,7 +18,10 @@ namespace ZenmeRex.ModelEntities
         // Named by the desktop (038_ZenmeRexDesktop).
         CoachMarkTour,
         DOWNLOAD_MEASUREMENT_ACTION_PERFORMED,
-        SKIP_ACTIVITY_TOUR
+        SKIP_ACTIVITY_TOUR,
+        // Named by the DAL (012).
+        StartCoachmarks,
+        ResetAll
     }
 
     /// <summary>
@@ -184,8 +187,12 @@ namespace ZenmeRex.ModelEntities
         WiFi_Infrastructure = 5,
         Bluetooth = 4,
         // Named by the desktop (038_ZenmeRexDesktop).
-        BluetoothAndWifi,
-        GeminiSocket
+        BluetoothAndWifi = 6,
+        GeminiSocket,
+        // Named by the tool plug-ins (004, 006, 024).
+        Cnx,
+        MTP,
+        BuiltInUsb
     }
 
     public enum CoverFooterType
@@ -229,7 +236,11 @@ namespace ZenmeRex.ModelEntities
         PhotoNotes,
         // Named by the desktop (038_ZenmeRexDesktop).
         Measurements,
-        ThermalView
+        ThermalView,
+        // Named by the plug-in and tool interfaces (024, 033) as their default tab.
+        TherImgTab,
+        ImageTabSelection,
+        Report
     }
 
     public enum EnableType
