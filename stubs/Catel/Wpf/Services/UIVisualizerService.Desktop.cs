@@ -1,5 +1,5 @@
 // Stand-in for Catel's UI visualizer (not served): shows the window registered for a view model,
-// or the one its name leads to (…ViewModels.XViewModel -> …Views.XView / XWindow), as a dialog
+// or the one its name leads to (…ViewModels.XViewModel -> …Views.XView / XWindow / X), as a dialog
 // with the view model as its DataContext; the window closes when its view model does.
 using System;
 using System.Collections.Generic;
@@ -72,7 +72,7 @@ namespace Catel.Services
             var name = viewModelType.FullName.Replace(".ViewModels.", ".Views.");
             name = name.EndsWith("ViewModel") ? name.Substring(0, name.Length - "ViewModel".Length) : name;
             var assemblies = new[] { viewModelType.Assembly }.Concat(AppDomain.CurrentDomain.GetAssemblies());
-            return assemblies.Select(a => a.GetType(name + "View") ?? a.GetType(name + "Window")).FirstOrDefault(t => t != null);
+            return assemblies.Select(a => a.GetType(name + "View") ?? a.GetType(name + "Window") ?? a.GetType(name)).FirstOrDefault(t => t != null && typeof(Window).IsAssignableFrom(t));
         }
 
         private Window CreateWindow(object viewModel)
