@@ -30,9 +30,6 @@ namespace CloudApiServer
         /// <summary>The address to put into ZenmeRexBaseUrl and ZenmeRexMeasurementServiceBaseUrl.</summary>
         public string BaseUrl => "http://127.0.0.1:" + Port + "/";
 
-        /// <summary>The address to put into the S3 service URL setting (path-style buckets).</summary>
-        public string S3Url => BaseUrl + "s3";
-
         public static ApiServer Start(int port = 0)
         {
             if (port == 0)

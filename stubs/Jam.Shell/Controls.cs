@@ -118,14 +118,6 @@ namespace Jam.Shell.WPF.Controls.Winforms
         /// <summary>Raised before the list runs a shell command on its selection; the handler may cancel it.</summary>
         public event EventHandler<BeforeShellCommandEventArgs> BeforeShellCommand;
 
-        /// <summary>Runs the verb on the selection as the shell would, after the handlers had their say.</summary>
-        public bool RunShellCommand(ShellVerb verb)
-        {
-            var args = new BeforeShellCommandEventArgs(verb);
-            BeforeShellCommand?.Invoke(this, args);
-            return !args.Cancel;
-        }
-
         protected override void OnCurrentFolderChanged(object sender, EventArgs e)
         {
             SelectedItemIdLists.Clear();

@@ -7,14 +7,7 @@ namespace Jam.Shell
     /// <summary>A special shell folder that can be a tree root.</summary>
     public partial class ShellFolder
     {
-        public static readonly ShellFolder Drives = new ShellFolder("Drives");
-
-        public ShellFolder(string name)
-        {
-            Name = name;
-        }
-
-        public string Name { get; }
+        public static readonly ShellFolder Drives = new ShellFolder();
     }
 
     /// <summary>The verb a shell command runs ("open", or the item's default verb).</summary>

@@ -1,32 +1,14 @@
 // Stand-in for MahApps.Metro (not served): a range control with a lower and an upper value; a
-// change of either raises LowerValueChanged / UpperValueChanged with the old and new value.
+// change of either raises LowerValueChanged / UpperValueChanged.
 using System.Windows;
 using System.Windows.Controls.Primitives;
 
 namespace MahApps.Metro.Controls
 {
-    public enum RangeParameterChangeType
-    {
-        Lower = 1,
-        Upper = 2
-    }
-
     public delegate void RangeParameterChangedEventHandler(object sender, RangeParameterChangedEventArgs e);
 
     public partial class RangeParameterChangedEventArgs : RoutedEventArgs
     {
-        public RangeParameterChangedEventArgs(RangeParameterChangeType type, double oldValue, double newValue)
-        {
-            ParameterType = type;
-            OldValue = oldValue;
-            NewValue = newValue;
-        }
-
-        public RangeParameterChangeType ParameterType { get; }
-
-        public double OldValue { get; }
-
-        public double NewValue { get; }
     }
 
     public partial class RangeSlider : RangeBase
@@ -46,13 +28,13 @@ namespace MahApps.Metro.Controls
         private static void OnLowerValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var slider = (RangeSlider)d;
-            slider.LowerValueChanged?.Invoke(slider, new RangeParameterChangedEventArgs(RangeParameterChangeType.Lower, (double)e.OldValue, (double)e.NewValue));
+            slider.LowerValueChanged?.Invoke(slider, new RangeParameterChangedEventArgs());
         }
 
         private static void OnUpperValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var slider = (RangeSlider)d;
-            slider.UpperValueChanged?.Invoke(slider, new RangeParameterChangedEventArgs(RangeParameterChangeType.Upper, (double)e.OldValue, (double)e.NewValue));
+            slider.UpperValueChanged?.Invoke(slider, new RangeParameterChangedEventArgs());
         }
     }
 }

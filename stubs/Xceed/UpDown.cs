@@ -1,5 +1,5 @@
-// Stand-in for the Xceed WPF Toolkit (not served): up-down editors as plain controls that keep
-// their value within Minimum and Maximum.
+// Stand-in for the Xceed WPF Toolkit (not served): up-down editors as plain controls holding the
+// limits, step, value and format their XAML gives.
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -23,24 +23,13 @@ namespace Xceed.Wpf.Toolkit
 
     public partial class DoubleUpDown : Control
     {
-        public static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value", typeof(double?), typeof(DoubleUpDown),
-            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, null, CoerceValue));
         public static readonly DependencyProperty MinimumProperty = DependencyProperty.Register("Minimum", typeof(double), typeof(DoubleUpDown), new PropertyMetadata(double.MinValue));
         public static readonly DependencyProperty MaximumProperty = DependencyProperty.Register("Maximum", typeof(double), typeof(DoubleUpDown), new PropertyMetadata(double.MaxValue));
         public static readonly DependencyProperty IncrementProperty = DependencyProperty.Register("Increment", typeof(double), typeof(DoubleUpDown), new PropertyMetadata(1d));
 
-        public double? Value { get { return (double?)GetValue(ValueProperty); } set { SetValue(ValueProperty, value); } }
         public double Minimum { get { return (double)GetValue(MinimumProperty); } set { SetValue(MinimumProperty, value); } }
         public double Maximum { get { return (double)GetValue(MaximumProperty); } set { SetValue(MaximumProperty, value); } }
         public double Increment { get { return (double)GetValue(IncrementProperty); } set { SetValue(IncrementProperty, value); } }
-
-        private static object CoerceValue(DependencyObject d, object value)
-        {
-            var upDown = (DoubleUpDown)d;
-            if (value is double v)
-                return Math.Max(upDown.Minimum, Math.Min(upDown.Maximum, v));
-            return value;
-        }
     }
 
     public partial class DateTimeUpDown : Control
@@ -55,8 +44,5 @@ namespace Xceed.Wpf.Toolkit
 
     public partial class WatermarkTextBox : TextBox
     {
-        public static readonly DependencyProperty WatermarkProperty = DependencyProperty.Register("Watermark", typeof(object), typeof(WatermarkTextBox));
-
-        public object Watermark { get { return GetValue(WatermarkProperty); } set { SetValue(WatermarkProperty, value); } }
     }
 }

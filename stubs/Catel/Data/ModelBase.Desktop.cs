@@ -12,16 +12,10 @@ namespace Catel.Data
 {
     public partial class AdvancedPropertyChangedEventArgs : PropertyChangedEventArgs
     {
-        public AdvancedPropertyChangedEventArgs(object sender, string propertyName, object newValue)
+        public AdvancedPropertyChangedEventArgs(string propertyName)
             : base(propertyName)
         {
-            Sender = sender;
-            NewValue = newValue;
         }
-
-        public object Sender { get; }
-
-        public object NewValue { get; }
     }
 
     public partial class PropertyData
@@ -63,7 +57,7 @@ namespace Catel.Data
             var property = handled.FirstOrDefault(p => p.Name == e.PropertyName);
             if (property != null)
             {
-                property.PropertyChangedEventHandler(this, new AdvancedPropertyChangedEventArgs(this, e.PropertyName, GetValue<object>(property)));
+                property.PropertyChangedEventHandler(this, new AdvancedPropertyChangedEventArgs(e.PropertyName));
             }
         }
     }

@@ -11,13 +11,10 @@ namespace Catel.Data
         public PropertyData(string name, Type type, object defaultValue)
         {
             Name = name;
-            Type = type;
             DefaultValue = defaultValue;
         }
 
         public string Name { get; }
-
-        public Type Type { get; }
 
         public object DefaultValue { get; }
     }
@@ -82,11 +79,6 @@ namespace Catel.Data
 
         protected virtual void OnValidated(IValidationContext validationContext)
         {
-        }
-
-        public void Validate(bool force = false)
-        {
-            OnValidated(new ValidationContext());
         }
     }
 

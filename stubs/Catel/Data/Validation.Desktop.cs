@@ -1,4 +1,4 @@
-// Stand-in for Catel's validation types (not served by the registry): a field result (property,
+// Stand-in for Catel's validation types (not served by the registry): a field result (kind,
 // message, tag) and the summary of a set of results that a view model hands to its view.
 using System.Collections.Generic;
 using System.Linq;
@@ -13,8 +13,6 @@ namespace Catel.Data
 
     public partial interface IFieldValidationResult
     {
-        string PropertyName { get; }
-
         string Message { get; }
 
         object Tag { get; }
@@ -26,24 +24,16 @@ namespace Catel.Data
     {
         public FieldValidationResult(string propertyName, ValidationResultType validationResultType, string message, object tag = null)
         {
-            PropertyName = propertyName;
             ValidationResultType = validationResultType;
             Message = message;
             Tag = tag;
         }
-
-        public string PropertyName { get; }
 
         public string Message { get; }
 
         public object Tag { get; }
 
         public ValidationResultType ValidationResultType { get; }
-
-        public static FieldValidationResult CreateError(string propertyName, string message)
-        {
-            return new FieldValidationResult(propertyName, ValidationResultType.Error, message);
-        }
 
         public static FieldValidationResult CreateErrorWithTag(string propertyName, string message, object tag)
         {

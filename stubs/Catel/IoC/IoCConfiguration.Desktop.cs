@@ -1,5 +1,5 @@
-// Stand-in for Catel's IoC configuration (not served by the registry): the default locator and the
-// dependency resolver over it, as `IoCConfiguration.DefaultDependencyResolver.Resolve<T>()`.
+// Stand-in for Catel's IoC configuration (not served by the registry): the dependency resolver over
+// the default locator, as `IoCConfiguration.DefaultDependencyResolver.Resolve<T>()`.
 using System;
 
 namespace Catel.IoC
@@ -7,18 +7,11 @@ namespace Catel.IoC
     public partial interface IDependencyResolver
     {
         object Resolve(Type type, object tag = null);
-
-        bool CanResolve(Type type, object tag = null);
     }
 
     public static partial class IoCConfiguration
     {
         private static readonly IDependencyResolver Resolver = new ServiceLocatorDependencyResolver(ServiceLocator.Default);
-
-        public static IServiceLocator DefaultServiceLocator
-        {
-            get { return ServiceLocator.Default; }
-        }
 
         public static IDependencyResolver DefaultDependencyResolver
         {
@@ -38,11 +31,6 @@ namespace Catel.IoC
         public object Resolve(Type type, object tag = null)
         {
             return _serviceLocator.ResolveType(type, tag);
-        }
-
-        public bool CanResolve(Type type, object tag = null)
-        {
-            return _serviceLocator.IsTypeRegistered(type, tag);
         }
     }
 

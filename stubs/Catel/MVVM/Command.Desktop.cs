@@ -14,10 +14,7 @@ namespace Catel.MVVM
         {
             _execute = execute;
             _canExecute = canExecute;
-            Tag = tag;
         }
-
-        public object Tag { get; }
 
         public event EventHandler CanExecuteChanged;
 
@@ -55,16 +52,6 @@ namespace Catel.MVVM
         public Command(Action execute, Func<bool> canExecute = null, object tag = null)
             : base(p => execute(), canExecute == null ? (Func<object, bool>)null : p => canExecute(), tag)
         {
-        }
-
-        public bool CanExecute()
-        {
-            return CanExecute(null);
-        }
-
-        public void Execute()
-        {
-            Execute(null);
         }
     }
 }

@@ -26,13 +26,7 @@ namespace Catel.MVVM
         private readonly List<IViewModel> _childViewModels = new List<IViewModel>();
         private List<IFieldValidationResult> _fieldValidationResults = new List<IFieldValidationResult>();
 
-        public IViewModel ParentViewModel { get; private set; }
-
-        /// <summary>Runs Initialize once, as the view does when it is loaded.</summary>
-        public Task InitializeViewModel()
-        {
-            return Initialize();
-        }
+        public IViewModel ParentViewModel { get; }
 
         protected virtual Task Initialize()
         {
@@ -43,31 +37,6 @@ namespace Catel.MVVM
         public Task<bool> CancelAndCloseViewModel()
         {
             return CloseViewModel(false);
-        }
-
-        public void SetParentViewModel(IViewModel parentViewModel)
-        {
-            ParentViewModel = parentViewModel;
-        }
-
-        public void RegisterChildViewModel(IViewModel childViewModel)
-        {
-            lock (_childViewModels)
-            {
-                if (!_childViewModels.Contains(childViewModel))
-                {
-                    _childViewModels.Add(childViewModel);
-                }
-            }
-            (childViewModel as ViewModelBase)?.SetParentViewModel(this);
-        }
-
-        public void UnregisterChildViewModel(IViewModel childViewModel)
-        {
-            lock (_childViewModels)
-            {
-                _childViewModels.Remove(childViewModel);
-            }
         }
 
         public IEnumerable<IViewModel> GetChildViewModels()

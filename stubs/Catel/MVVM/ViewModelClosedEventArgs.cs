@@ -7,11 +7,8 @@ namespace Catel.MVVM
     {
         public ViewModelClosedEventArgs(ViewModelBase viewModel, bool? result)
         {
-            ViewModel = viewModel;
             Result = result;
         }
-
-        public ViewModelBase ViewModel { get; }
 
         public bool? Result { get; }
     }

@@ -8,8 +8,6 @@ namespace Catel.Services
 
         string Filter { get; set; }
 
-        string InitialDirectory { get; set; }
-
         string Title { get; set; }
     }
 
@@ -20,11 +18,6 @@ namespace Catel.Services
         string[] FileNames { get; }
 
         /// <summary>Shows the picker; true when the user chose one or more files.</summary>
-        bool DetermineFile();
-    }
-
-    public partial interface ISaveFileService : IFileSupport
-    {
         bool DetermineFile();
     }
 

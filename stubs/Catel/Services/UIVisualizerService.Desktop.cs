@@ -8,15 +8,6 @@ namespace Catel.Services
 {
     public partial class UICompletedEventArgs : EventArgs
     {
-        public UICompletedEventArgs(object dataContext, bool? result)
-        {
-            DataContext = dataContext;
-            Result = result;
-        }
-
-        public object DataContext { get; }
-
-        public bool? Result { get; }
     }
 
     public partial interface IUIVisualizerService
@@ -64,10 +55,7 @@ namespace Catel.Services
     {
         public MessageService(IDispatcherService dispatcherService)
         {
-            DispatcherService = dispatcherService;
         }
-
-        protected IDispatcherService DispatcherService { get; }
 
         public virtual Task<MessageResult> Show(string message, string caption = "", MessageButton button = MessageButton.OK, MessageImage icon = MessageImage.None)
         {

@@ -24,7 +24,6 @@ namespace Catel
             serviceLocator.RegisterTypeIfNotYetRegistered<IDispatcherService, DispatcherService>();
             serviceLocator.RegisterTypeIfNotYetRegistered<ICommandManager, CommandManager>();
             serviceLocator.RegisterTypeIfNotYetRegistered<IOpenFileService, OpenFileService>(RegistrationType.Transient);
-            serviceLocator.RegisterTypeIfNotYetRegistered<ISaveFileService, SaveFileService>(RegistrationType.Transient);
             serviceLocator.RegisterTypeIfNotYetRegistered<ISelectDirectoryService, SelectDirectoryService>(RegistrationType.Transient);
         }
     }

@@ -1,7 +1,6 @@
 // Stand-in for Catel's command manager (not served): application-wide commands by name, each
 // with an optional key gesture, that view models register their commands to.
 using System.Collections.Generic;
-using System.Linq;
 using ICommand = System.Windows.Input.ICommand;
 using Catel.Windows.Input;
 
@@ -11,13 +10,7 @@ namespace Catel.MVVM
     {
         void CreateCommand(string commandName, InputGesture inputGesture = null, bool throwExceptionWhenCommandIsAlreadyCreated = true);
 
-        bool IsCommandCreated(string commandName);
-
         void RegisterCommand(string commandName, ICommand command, IViewModel viewModel = null);
-
-        void ExecuteCommand(string commandName);
-
-        InputGesture GetInputGesture(string commandName);
     }
 
     public partial class CommandManager : ICommandManager
@@ -39,11 +32,6 @@ namespace Catel.MVVM
             _commands[commandName] = new List<ICommand>();
         }
 
-        public bool IsCommandCreated(string commandName)
-        {
-            return _gestures.ContainsKey(commandName);
-        }
-
         public void RegisterCommand(string commandName, ICommand command, IViewModel viewModel = null)
         {
             if (!_commands.ContainsKey(commandName))
@@ -51,23 +39,6 @@ namespace Catel.MVVM
                 throw new System.InvalidOperationException($"Command '{commandName}' is not created");
             }
             _commands[commandName].Add(command);
-        }
-
-        /// <summary>Runs every command registered under the name that can run now.</summary>
-        public void ExecuteCommand(string commandName)
-        {
-            if (_commands.TryGetValue(commandName, out var commands))
-            {
-                foreach (var command in commands.Where(c => c.CanExecute(null)).ToList())
-                {
-                    command.Execute(null);
-                }
-            }
-        }
-
-        public InputGesture GetInputGesture(string commandName)
-        {
-            return _gestures.TryGetValue(commandName, out var gesture) ? gesture : null;
         }
     }
 }

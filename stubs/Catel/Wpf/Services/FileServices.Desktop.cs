@@ -1,4 +1,4 @@
-// Stand-in for Catel's file and folder pickers (not served): the WPF open / save dialogs; the
+// Stand-in for Catel's file and folder pickers (not served): the WPF open dialog; the
 // folder picker is an open dialog whose chosen folder is taken.
 using System.IO;
 using Microsoft.Win32;
@@ -11,8 +11,6 @@ namespace Catel.Services
 
         public string Filter { get; set; }
 
-        public string InitialDirectory { get; set; }
-
         public string Title { get; set; }
 
         public bool IsMultiSelect { get; set; }
@@ -21,35 +19,13 @@ namespace Catel.Services
 
         public bool DetermineFile()
         {
-            var dialog = new OpenFileDialog { Filter = Filter ?? string.Empty, InitialDirectory = InitialDirectory ?? string.Empty, Title = Title ?? string.Empty, Multiselect = IsMultiSelect, FileName = FileName ?? string.Empty };
+            var dialog = new OpenFileDialog { Filter = Filter ?? string.Empty, Title = Title ?? string.Empty, Multiselect = IsMultiSelect, FileName = FileName ?? string.Empty };
             if (dialog.ShowDialog() != true)
             {
                 return false;
             }
             FileName = dialog.FileName;
             FileNames = dialog.FileNames;
-            return true;
-        }
-    }
-
-    public partial class SaveFileService : ISaveFileService
-    {
-        public string FileName { get; set; }
-
-        public string Filter { get; set; }
-
-        public string InitialDirectory { get; set; }
-
-        public string Title { get; set; }
-
-        public bool DetermineFile()
-        {
-            var dialog = new SaveFileDialog { Filter = Filter ?? string.Empty, InitialDirectory = InitialDirectory ?? string.Empty, Title = Title ?? string.Empty, FileName = FileName ?? string.Empty };
-            if (dialog.ShowDialog() != true)
-            {
-                return false;
-            }
-            FileName = dialog.FileName;
             return true;
         }
     }

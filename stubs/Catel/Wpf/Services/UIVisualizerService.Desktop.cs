@@ -48,7 +48,7 @@ namespace Catel.Services
         {
             var window = CreateWindow(viewModel);
             var result = window.ShowDialog();
-            completedProc?.Invoke(this, new UICompletedEventArgs(viewModel, result));
+            completedProc?.Invoke(this, new UICompletedEventArgs());
             return result;
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for DevExpress.Xpf.Bars' toolbar and button (DevExpress not served): a toolbar holding
-// bar items, and a button item that raises ItemClick when clicked.
+// bar items, and a button item with its ItemClick event.
 using System.Windows.Controls;
 
 namespace DevExpress.Xpf.Bars
@@ -8,12 +8,6 @@ namespace DevExpress.Xpf.Bars
 
     public partial class ItemClickEventArgs : System.EventArgs
     {
-        public ItemClickEventArgs(BarItem item)
-        {
-            Item = item;
-        }
-
-        public BarItem Item { get; }
     }
 
     public partial class BarButtonItem : BarItem
@@ -21,11 +15,6 @@ namespace DevExpress.Xpf.Bars
         public object Content { get; set; }
 
         public event ItemClickEventHandler ItemClick;
-
-        public void PerformClick()
-        {
-            ItemClick?.Invoke(this, new ItemClickEventArgs(this));
-        }
     }
 
     public partial class ToolBarControl : ItemsControl

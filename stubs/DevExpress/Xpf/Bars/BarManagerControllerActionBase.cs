@@ -14,11 +14,6 @@ namespace DevExpress.Xpf.Bars
     {
         public object Container { get; set; }
 
-        public void Execute(DependencyObject context)
-        {
-            ExecuteCore(context);
-        }
-
         protected abstract void ExecuteCore(DependencyObject context);
 
         public abstract object GetObjectCore();

@@ -1,9 +1,7 @@
 // Stand-in for the DevExpress WPF editors (DevExpress not served): the colour picker, a plain
-// control keeping the colour chosen; the XAML namespace of the editors.
-using System.Windows;
+// control; the XAML namespace of the editors.
 using System.Windows.Controls;
 using System.Windows.Markup;
-using System.Windows.Media;
 
 [assembly: XmlnsDefinition("http://schemas.devexpress.com/winfx/2008/xaml/editors", "DevExpress.Xpf.Editors")]
 
@@ -11,9 +9,5 @@ namespace DevExpress.Xpf.Editors
 {
     public partial class PopupColorEdit : Control
     {
-        public static readonly DependencyProperty ColorProperty = DependencyProperty.Register("Color", typeof(Color), typeof(PopupColorEdit),
-            new FrameworkPropertyMetadata(Colors.Black, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
-
-        public Color Color { get { return (Color)GetValue(ColorProperty); } set { SetValue(ColorProperty, value); } }
     }
 }

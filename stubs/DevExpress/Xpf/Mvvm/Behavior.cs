@@ -1,24 +1,12 @@
-// Stand-in for DevExpress.Mvvm.UI.Interactivity.Behavior<T> (DevExpress not served): a behavior
-// keeps the element it is attached to and runs OnAttached / OnDetaching around it.
+// Stand-in for DevExpress.Mvvm.UI.Interactivity.Behavior<T> (DevExpress not served): the element a
+// behavior is attached to and its OnAttached / OnDetaching steps (no view here attaches one).
 using System.Windows;
 
 namespace DevExpress.Mvvm.UI.Interactivity
 {
     public abstract partial class Behavior<T> : DependencyObject where T : DependencyObject
     {
-        protected T AssociatedObject { get; private set; }
-
-        public void Attach(DependencyObject dependencyObject)
-        {
-            AssociatedObject = (T)dependencyObject;
-            OnAttached();
-        }
-
-        public void Detach()
-        {
-            OnDetaching();
-            AssociatedObject = null;
-        }
+        protected T AssociatedObject { get; }
 
         protected virtual void OnAttached()
         {

@@ -1,5 +1,5 @@
 // Stand-in for DevExpress.Mvvm's splash screen view model (DevExpress not served): the status text,
-// progress and title a splash window binds to, with change notification.
+// progress a splash window binds to, with change notification.
 using System.ComponentModel;
 
 namespace DevExpress.Mvvm
@@ -8,7 +8,6 @@ namespace DevExpress.Mvvm
     {
         private string _status;
         private double _progress;
-        private string _title;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -22,12 +21,6 @@ namespace DevExpress.Mvvm
         {
             get { return _progress; }
             set { _progress = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Progress))); }
-        }
-
-        public string Title
-        {
-            get { return _title; }
-            set { _title = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Title))); }
         }
     }
 }

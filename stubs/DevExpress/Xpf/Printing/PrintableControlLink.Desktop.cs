@@ -102,10 +102,5 @@ namespace DevExpress.Xpf.Printing
         {
             _editors[name] = (category, displayName);
         }
-
-        public bool IsEditorRegistered(string name)
-        {
-            return _editors.ContainsKey(name);
-        }
     }
 }

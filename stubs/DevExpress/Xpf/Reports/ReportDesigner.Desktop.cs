@@ -3,7 +3,6 @@
 // document (asking the closing handlers first). No designer surface is drawn.
 using System;
 using System.Windows.Controls;
-using DevExpress.XtraReports.UI;
 
 namespace DevExpress.Xpf.Reports.UserDesigner
 {
@@ -19,13 +18,6 @@ namespace DevExpress.Xpf.Reports.UserDesigner
 
     public partial class ReportDesignerDocument
     {
-        public ReportDesignerDocument(XtraReport report)
-        {
-            Report = report;
-        }
-
-        public XtraReport Report { get; }
-
         public ReportModel ReportModel { get; } = new ReportModel();
 
         public bool HasChanges { get; set; }
@@ -60,13 +52,6 @@ namespace DevExpress.Xpf.Reports.UserDesigner
         public event EventHandler<ReportDesignerDocumentClosingEventArgs> DocumentClosing;
 
         public ReportDesignerDocument ActiveDocument { get; private set; }
-
-        public ReportDesignerDocument OpenDocument(XtraReport report)
-        {
-            ActiveDocument = new ReportDesignerDocument(report);
-            DocumentOpened?.Invoke(this, new ReportDesignerDocumentEventArgs(ActiveDocument));
-            return ActiveDocument;
-        }
 
         /// <summary>Closes the open document unless a closing handler cancels.</summary>
         public void Exit()

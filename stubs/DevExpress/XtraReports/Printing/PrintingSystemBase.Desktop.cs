@@ -1,6 +1,6 @@
 // Stand-in for the DevExpress printing system (DevExpress not served): the page settings, margins
-// and watermark a preview edits, the build and print events, and the in-place editing of fields.
-// CreateDocument raises the build events; the printing events are raised by whoever prints.
+// and watermark a preview edits, the build and print events, and the fields edited in place.
+// CreateDocument raises the build events; no preview prints or edits here, so the others stay quiet.
 using System;
 using System.Drawing;
 using System.Drawing.Printing;
@@ -38,23 +38,6 @@ namespace DevExpress.XtraPrinting
         {
             AfterBuildPages?.Invoke(this, EventArgs.Empty);
         }
-
-        public void RaiseStartPrint(PrintDocumentEventArgs e)
-        {
-            StartPrint?.Invoke(this, e);
-        }
-
-        public void RaiseEndPrint()
-        {
-            EndPrint?.Invoke(this, EventArgs.Empty);
-        }
-
-        /// <summary>Takes the value a preview editor gave a field and tells the listeners.</summary>
-        public void ChangeEditingField(EditingField field, object editValue)
-        {
-            field.EditValue = editValue;
-            EditingFieldChanged?.Invoke(this, new EditingFieldEventArgs(field));
-        }
     }
 
     public partial class XtraPageSettingsBase
@@ -68,12 +51,6 @@ namespace DevExpress.XtraPrinting
 
     public partial class PrintDocumentEventArgs : EventArgs
     {
-        public PrintDocumentEventArgs(PrintDocument printDocument)
-        {
-            PrintDocument = printDocument;
-        }
-
-        public PrintDocument PrintDocument { get; }
     }
 
     public delegate void EditingFieldEventHandler(object sender, EditingFieldEventArgs e);
@@ -111,12 +88,6 @@ namespace DevExpress.XtraPrinting
 
     public partial class ImageSource
     {
-        public ImageSource(Image image)
-        {
-            Image = image;
-        }
-
-        public Image Image { get; }
     }
 
     public enum ImageAlignment
@@ -169,12 +140,9 @@ namespace DevExpress.XtraPrinting.Drawing
     {
         public string Text { get; set; }
 
-        public bool ShowBehind { get; set; }
-
         public void CopyFrom(Watermark watermark)
         {
             Text = watermark.Text;
-            ShowBehind = watermark.ShowBehind;
         }
     }
 }

@@ -45,30 +45,18 @@ namespace DevExpress.XtraReports.UI
 
     public partial class XtraReport
     {
-        private int _updateCount;
-
         public PaperKind PaperKind { get; set; } = PaperKind.A4;
 
         public ReportUnit ReportUnit { get; set; }
 
         public XRWatermark Watermark { get; } = new XRWatermark();
 
-        public bool IsUpdating
-        {
-            get { return _updateCount > 0; }
-        }
-
         public void BeginUpdate()
         {
-            _updateCount++;
         }
 
         public void EndUpdate()
         {
-            if (_updateCount > 0)
-            {
-                _updateCount--;
-            }
         }
 
         /// <summary>Every control of type T in the bands, each with its Band set.</summary>

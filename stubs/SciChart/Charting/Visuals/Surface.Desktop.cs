@@ -1,6 +1,6 @@
 // Stand-in for SciChart's WPF charting (not served): the axes, scatter series, modifiers and
 // annotations the desktop's charts declare in XAML, held as plain WPF elements; no rendering.
-// SetRuntimeLicenseKey keeps the key it is given and grants nothing.
+// SetRuntimeLicenseKey takes the key it is given and grants nothing.
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
@@ -25,12 +25,8 @@ namespace SciChart.Charting.Visuals
         public static readonly DependencyProperty AnnotationsProperty = DependencyProperty.Register("Annotations",
             typeof(ObservableCollection<AnnotationBase>), typeof(SciChartSurface));
 
-        /// <summary>The runtime licence key last given; nothing is checked against it.</summary>
-        public static string RuntimeLicenseKey { get; private set; }
-
         public static void SetRuntimeLicenseKey(string key)
         {
-            RuntimeLicenseKey = key;
         }
 
         public AxisBase XAxis { get { return (AxisBase)GetValue(XAxisProperty); } set { SetValue(XAxisProperty, value); } }

@@ -40,7 +40,6 @@ namespace SciChart.Charting.Visuals.RenderableSeries
     public partial interface IRenderableSeries
     {
         IDataSeries DataSeries { get; set; }
-        Color Stroke { get; set; }
         bool IsVisible { get; set; }
         IPaletteProvider PaletteProvider { get; set; }
     }
@@ -78,7 +77,6 @@ namespace SciChart.Charting.Model.ChartSeries
     public partial interface IChartSeriesViewModel
     {
         IDataSeries DataSeries { get; set; }
-        IRenderableSeries RenderSeries { get; set; }
     }
 
     public partial class ChartSeriesViewModel : IChartSeriesViewModel
@@ -86,12 +84,10 @@ namespace SciChart.Charting.Model.ChartSeries
         public ChartSeriesViewModel(IDataSeries dataSeries, IRenderableSeries renderSeries)
         {
             DataSeries = dataSeries;
-            RenderSeries = renderSeries;
             renderSeries.DataSeries = dataSeries;
         }
 
         public IDataSeries DataSeries { get; set; }
-        public IRenderableSeries RenderSeries { get; set; }
     }
 }
 

@@ -1,5 +1,5 @@
-// Stand-in for Catel's input gesture (not served): a key with its modifiers that triggers a
-// named application command.
+// Stand-in for Catel's input gesture (not served): the key with its modifiers of a named
+// application command; no key is listened to here.
 using System.Windows.Input;
 
 namespace Catel.Windows.Input
@@ -8,12 +8,6 @@ namespace Catel.Windows.Input
     {
         public InputGesture(Key key, ModifierKeys modifiers = ModifierKeys.None)
         {
-            Key = key;
-            Modifiers = modifiers;
         }
-
-        public Key Key { get; }
-
-        public ModifierKeys Modifiers { get; }
     }
 }

@@ -18,10 +18,7 @@ namespace DevExpress.XtraRichEdit.API.Layout
     {
         public RichEditPen(System.Windows.Media.Color color)
         {
-            Color = color;
         }
-
-        public System.Windows.Media.Color Color { get; }
 
         public RichEditDashStyle DashStyle { get; set; }
     }

@@ -36,13 +36,10 @@ namespace DevExpress.XtraRichEdit.API.Native
 
     public partial class DocumentPosition
     {
-        internal DocumentPosition(Document document, int blockIndex)
+        internal DocumentPosition(int blockIndex)
         {
-            Document = document;
             BlockIndex = blockIndex;
         }
-
-        internal Document Document { get; }
 
         /// <summary>The body block the position stands before.</summary>
         internal int BlockIndex { get; }
@@ -57,9 +54,7 @@ namespace DevExpress.XtraRichEdit.API.Native
 
         internal Document Document { get; }
 
-        public DocumentPosition Start => new DocumentPosition(Document, 0);
-
-        public DocumentPosition End => new DocumentPosition(Document, Document.Blocks.Count);
+        public DocumentPosition End => new DocumentPosition(Document.Blocks.Count);
     }
 
     public partial class Margins

@@ -73,8 +73,6 @@ namespace SciChart.Charting.Model.DataSeries
     {
         protected readonly List<TY> y1Values = new List<TY>();
 
-        public IList<TY> Y1Values => y1Values;
-
         public void Append(TX x, TY y, TY y1)
         {
             Insert(Count, x, y, y1);

@@ -1,6 +1,5 @@
 // Stand-in for SciChart's data series contracts (SciChart not served): a series' name, its sort
-// rule and the request to its chart to redraw and fit its range. The parent surface, when one is
-// attached, gets the request; without one the request is kept.
+// rule and the request to its chart to redraw and fit its range (no chart is drawn here).
 using System;
 using System.Collections.Generic;
 
@@ -45,16 +44,9 @@ namespace SciChart.Charting.Model.DataSeries
 
         public bool AcceptsUnsortedData { get; set; }
 
-        /// <summary>The last redraw the series asked its chart for.</summary>
-        public RangeMode LastInvalidateRangeMode { get; private set; }
-
-        /// <summary>Raised when the series asks its chart to redraw; a surface subscribes to it.</summary>
-        public event EventHandler<RangeMode> ParentSurfaceInvalidated;
-
+        /// <summary>Asks the chart to redraw; no chart is drawn here.</summary>
         public void InvalidateParentSurface(RangeMode rangeMode, bool useAnimation)
         {
-            LastInvalidateRangeMode = rangeMode;
-            ParentSurfaceInvalidated?.Invoke(this, rangeMode);
         }
 
         public virtual void Clear()

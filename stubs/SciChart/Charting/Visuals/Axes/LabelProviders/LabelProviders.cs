@@ -1,5 +1,5 @@
-// Stand-in for SciChart's label providers (SciChart not served): they keep the axis they serve
-// and turn data values into axis and cursor label text.
+// Stand-in for SciChart's label providers (SciChart not served): they turn data values into axis
+// and cursor label text.
 using System;
 using System.Globalization;
 
@@ -7,11 +7,8 @@ namespace SciChart.Charting.Visuals.Axes.LabelProviders
 {
     public abstract partial class LabelProviderBase
     {
-        public IAxisCore ParentAxis { get; private set; }
-
         public virtual void Init(IAxisCore parentAxis)
         {
-            ParentAxis = parentAxis;
         }
 
         public virtual void OnBeginAxisDraw()
