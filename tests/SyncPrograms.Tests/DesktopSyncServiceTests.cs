@@ -1,0 +1,80 @@
+using System.Runtime.Serialization;
+using System.Threading;
+using System.Timers;
+using Catel.IoC;
+using DesktopSyncService;
+using Xunit;
+using ZenmeRex.DAL.Factory;
+using ZenmeRex.MeasurementSyncronizeService.Assets.Default;
+using static SyncPrograms.Tests.ProgramFixture;
+
+namespace SyncPrograms.Tests
+{
+    /// <summary>039: the Windows service as mono-service runs it (its start, its timer's tick, OnStop).</summary>
+    [Collection("programs")]
+    public class DesktopSyncServiceTests
+    {
+        private readonly ProgramFixture _machine;
+
+        public DesktopSyncServiceTests(ProgramFixture machine)
+        {
+            _machine = machine;
+        }
+
+        /// <summary>
+        /// Started as OnStart and DoWork start it (the slim-update step needs an entry assembly, which
+        /// a test's domain lacks), with its asset tasks made but not run: their loops sleep a minute
+        /// before they see a stop.
+        /// </summary>
+        private static SyncService Start()
+        {
+            var service = new SyncService();
+            Call(service, "RegisterType");
+            Call(service, "SetUserProperties");
+            var assets = new AssetSynchronizeWrapper();
+            SetField(assets, "_containerFacade", new ContainerFacade());
+            SetField(assets, "_assetFacade", new AssetFacade());
+            SetField(service, "_assetSyncWrapper", assets);
+            ShortenWaits(Field<object>(service, "_cloudSynchronizeWrapper"));
+            ShortenWaits(Field<object>(service, "_seriesReadingWrapper"));
+            ShortenWaits(Field<object>(service, "_reportSyncWrapper"));
+            return service;
+        }
+
+        private static void Tick(SyncService service) => Call(service, "SyncTimer_Elapsed", null, FormatterServices.GetUninitializedObject(typeof(ElapsedEventArgs)));
+
+        [Fact]
+        public void While_the_desktop_runs_a_tick_sends_a_new_reading_up_until_the_stop_ends_it()
+        {
+            var user = _machine.SignIn(true);
+            var group = _machine.NewReading(user);
+            var service = Start();
+            using (var desktop = StartDesktop())
+            {
+                // The tick's series-reading sync runs on until the service stops.
+                var tick = new Thread(() => Tick(service));
+                tick.Start();
+                WaitFor(() => _machine.IsSynced(user, group));
+
+                Call(service, "OnStop");
+                desktop.Kill();
+
+                Assert.True(tick.Join(5000));
+                Assert.False(ServiceLocator.Default.IsTypeRegistered<IDatabaseAccessFactory>());
+            }
+        }
+
+        [Fact]
+        public void Without_the_desktop_a_tick_leaves_the_reading_local()
+        {
+            var user = _machine.SignIn(true);
+            var group = _machine.NewReading(user);
+            var service = Start();
+
+            Tick(service);
+            Call(service, "OnStop");
+
+            Assert.False(_machine.IsSynced(user, group));
+        }
+    }
+}
