@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading;
 using System.Timers;
@@ -6,6 +8,7 @@ using DesktopSyncService;
 using Xunit;
 using ZenmeRex.DAL.Factory;
 using ZenmeRex.MeasurementSyncronizeService.Assets.Default;
+using ZenmeRex.Utils.Interface;
 using static SyncPrograms.Tests.ProgramFixture;
 
 namespace SyncPrograms.Tests
@@ -32,13 +35,29 @@ namespace SyncPrograms.Tests
             Call(service, "RegisterType");
             Call(service, "SetUserProperties");
             var assets = new AssetSynchronizeWrapper();
-            SetField(assets, "_containerFacade", new ContainerFacade());
-            SetField(assets, "_assetFacade", new AssetFacade());
-            SetField(service, "_assetSyncWrapper", assets);
-            ShortenWaits(Field<object>(service, "_cloudSynchronizeWrapper"));
-            ShortenWaits(Field<object>(service, "_seriesReadingWrapper"));
-            ShortenWaits(Field<object>(service, "_reportSyncWrapper"));
+            Set(assets, "_containerFacade", new ContainerFacade());
+            Set(assets, "_assetFacade", new AssetFacade());
+            Set(service, "_assetSyncWrapper", assets);
+            foreach (var wrapper in new[] { "_cloudSynchronizeWrapper", "_seriesReadingWrapper", "_reportSyncWrapper" })
+                ShortenWaits(Field<object>(service, wrapper), new HashSet<object>());
             return service;
+        }
+
+        private static void Set(object item, string field, object value) => item.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(item, value);
+
+        /// <summary>The minute-long waits between polls, shortened in every sync object the service holds.</summary>
+        private static void ShortenWaits(object item, HashSet<object> seen)
+        {
+            for (var type = item != null && seen.Add(item) ? item.GetType() : null; type != null && type.Assembly.GetName().Name.StartsWith("ZenmeRex"); type = type.BaseType)
+            {
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (field.FieldType == typeof(IThreadSleeper))
+                        field.SetValue(item, new ShortSleeper());
+                    else if (!field.FieldType.IsValueType)
+                        ShortenWaits(field.GetValue(item), seen);
+                }
+            }
         }
 
         private static void Tick(SyncService service) => Call(service, "SyncTimer_Elapsed", null, FormatterServices.GetUninitializedObject(typeof(ElapsedEventArgs)));
@@ -47,14 +66,14 @@ namespace SyncPrograms.Tests
         public void While_the_desktop_runs_a_tick_sends_a_new_reading_up_until_the_stop_ends_it()
         {
             var user = _machine.SignIn(true);
-            var group = _machine.NewReading(user);
+            var reading = _machine.NewReading(user);
             var service = Start();
             using (var desktop = StartDesktop())
             {
                 // The tick's series-reading sync runs on until the service stops.
                 var tick = new Thread(() => Tick(service));
                 tick.Start();
-                WaitFor(() => _machine.IsSynced(user, group));
+                WaitFor(() => _machine.IsSynced(user, reading));
 
                 Call(service, "OnStop");
                 desktop.Kill();
@@ -68,13 +87,18 @@ namespace SyncPrograms.Tests
         public void Without_the_desktop_a_tick_leaves_the_reading_local()
         {
             var user = _machine.SignIn(true);
-            var group = _machine.NewReading(user);
+            var reading = _machine.NewReading(user);
             var service = Start();
 
             Tick(service);
             Call(service, "OnStop");
 
-            Assert.False(_machine.IsSynced(user, group));
+            Assert.False(_machine.IsSynced(user, reading));
         }
+    }
+
+    public class ShortSleeper : IThreadSleeper
+    {
+        public void Sleep(int millisecondsTimeout) => Thread.Sleep(20);
     }
 }

@@ -1,9 +1,18 @@
+using System;
+using System.Collections.Specialized;
+using System.Data.SQLite;
+using System.Text;
 using System.Threading;
 using Catel.IoC;
 using ExistingMeasurementSyncService;
+using Newtonsoft.Json;
 using Xunit;
 using ZenmeRex.DAL.Factory;
 using ZenmeRex.MeasurementSyncronizeService.ExistingMeasurentSync.Default;
+using ZenmeRex.ModelEntities.FenlaZaPatchModels;
+using ZenmeRex.ModelEntities.FenlaZaPatchModels.Default;
+using ZenmeRex.ModelEntities.Membership;
+using ZenmeRex.Utils;
 using static SyncPrograms.Tests.ProgramFixture;
 
 namespace SyncPrograms.Tests
@@ -28,18 +37,44 @@ namespace SyncPrograms.Tests
             return service;
         }
 
+        /// <summary>
+        /// A measurement taken before its asset was mapped (rows written directly: the measurement
+        /// classes hold WPF previews), its patch row, and the cloud's asset link. Returns the header id.
+        /// </summary>
+        private string MeasurementWaitingForAsset(IUser user)
+        {
+            var headerId = Guid.NewGuid().ToString();
+            using (var connection = new SQLiteConnection("Data Source=" + FileUtils.DataBasePath))
+            {
+                connection.Open();
+                var command = connection.CreateCommand();
+                command.CommandText = "INSERT INTO MeasurementHeaders (MeasurementHeaderId, UserAccountId) VALUES (@h, @u);" +
+                                      "INSERT INTO MeasurementDetails (MeasurementDetailId, MeasurementHeaderId) VALUES (@h, @h)";
+                command.Parameters.AddWithValue("@h", headerId);
+                command.Parameters.AddWithValue("@u", user.UserId);
+                command.ExecuteNonQuery();
+            }
+            var ids = JsonConvert.SerializeObject(new[] { new MeasurementHeaderIdJsonModel { MeasurementHeaderId = headerId } });
+            _machine.Dal.CreateFenlaZaPatchTableEntry(new FenlaZaAssetMappingPatchModel { PatchType = FenlaZaPatchType.AssetMapping, UserId = user.UserId, OrganizationId = user.OrganizationId, Content = Encoding.UTF32.GetBytes(ids) });
+            var link = JsonConvert.SerializeObject(new { measHeaderId = headerId, assetId = "asset-" + headerId, assetHierarchyDesc = "Pump 1", containerHierarchyDesc = "Plant A" });
+            _machine.Server.Api.Handle("POST", "/measurementheader", new NameValueCollection(), user.Token, Encoding.UTF8.GetBytes(link));
+            return headerId;
+        }
+
+        private int PatchRows(IUser user) => _machine.Dal.ReadFenlaZaPatchTableEntries(user.UserId, FenlaZaPatchType.AssetMapping).Count;
+
         [Fact]
         public void A_tick_brings_the_clouds_asset_link_into_an_earlier_measurement()
         {
             var user = _machine.SignIn(true);
-            var headerId = _machine.MeasurementWaitingForAsset(user);
+            var headerId = MeasurementWaitingForAsset(user);
             var service = Start();
 
             Call(service, "SyncTimer_Elapsed", null, null);
             Call(service, "OnStop");
 
             Assert.Equal("asset-" + headerId, _machine.Dal.GetAssetIdFromMeasurementDetail(headerId));
-            Assert.Equal(0, _machine.PatchRows(user));
+            Assert.Equal(0, PatchRows(user));
         }
 
         [Fact]
@@ -48,22 +83,22 @@ namespace SyncPrograms.Tests
             var user = _machine.SignIn(true);
             for (var i = 0; i < 150; i++)
             {
-                _machine.MeasurementWaitingForAsset(user);
+                MeasurementWaitingForAsset(user);
             }
             var service = Start();
             var wrapper = Field<ExistingMeasurementSyncWrapper>(service, "_wrapper");
             var tick = new Thread(() => Call(service, "SyncTimer_Elapsed", null, null));
             tick.Start();
-            WaitFor(() => _machine.PatchRows(user) < 150);
+            WaitFor(() => PatchRows(user) < 150);
 
             Call(service, "OnStop");
 
             Assert.False(wrapper.IsSyncInProgress);
             Assert.False(ServiceLocator.Default.IsTypeRegistered<IDatabaseAccessFactory>());
-            var left = _machine.PatchRows(user);
+            var left = PatchRows(user);
             Assert.InRange(left, 1, 149);
             tick.Join();
-            Assert.Equal(left, _machine.PatchRows(user));
+            Assert.Equal(left, PatchRows(user));
         }
     }
 }

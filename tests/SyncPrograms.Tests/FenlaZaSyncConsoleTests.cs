@@ -24,12 +24,12 @@ namespace SyncPrograms.Tests
         public void The_thermal_run_sends_a_new_reading_up_and_its_stop_ends_it()
         {
             var user = _machine.SignIn(true);
-            var group = _machine.NewReading(user);
+            var reading = _machine.NewReading(user);
             var console = NewConsole();
             var run = new Thread(() => Call(console, "StartSyncronize", SynchronizeType.Thermal));
             run.Start();
 
-            WaitFor(() => _machine.IsSynced(user, group));
+            WaitFor(() => _machine.IsSynced(user, reading));
             // Stopped as its _syncTimer_Elapsed stops it; the run ends at its poll's next wake (a minute).
             var sync = Field<ICloudSynchronizeWrapper>(console, "cloudSynchronizeWrapper");
             sync.RequestCancelOperation = true;
@@ -42,11 +42,11 @@ namespace SyncPrograms.Tests
         public void With_nothing_to_sync_the_thermal_run_ends_at_once()
         {
             var user = _machine.SignIn(false);
-            var group = _machine.NewReading(user);
+            var reading = _machine.NewReading(user);
 
             Call(NewConsole(), "StartSyncronize", SynchronizeType.Thermal);
 
-            Assert.False(_machine.IsSynced(user, group));
+            Assert.False(_machine.IsSynced(user, reading));
         }
     }
 }
