@@ -77,6 +77,7 @@ namespace SyncPrograms.Tests
 
                 Call(service, "OnStop");
                 desktop.Kill();
+                desktop.WaitForExit();
 
                 Assert.True(tick.Join(5000));
                 Assert.False(ServiceLocator.Default.IsTypeRegistered<IDatabaseAccessFactory>());

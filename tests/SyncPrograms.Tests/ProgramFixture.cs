@@ -115,7 +115,11 @@ namespace SyncPrograms.Tests
             Assert.True(condition());
         }
 
-        public void Dispose() => Server.Dispose();
+        public void Dispose()
+        {
+            Server.Dispose();
+            Directory.Delete(Environment.CurrentDirectory, true);
+        }
     }
 
     [CollectionDefinition("programs")]
