@@ -11,7 +11,7 @@ namespace Selmetra.Thermography.IRAccess1.Tests
     public unsafe class IS2Tests
     {
         // An IS2 file as the tests write it: header, one directory entry, the segment's bytes.
-        private static BufferedIO_RAM FileWith(SegmentType type, byte[] segment, DataSerializer s, TI_FAMILY family)
+        internal static BufferedIO_RAM FileWith(SegmentType type, byte[] segment, DataSerializer s, TI_FAMILY family)
         {
             byte[] file = new byte[16 + 12 + segment.Length];
             fixed (byte* p = file)

@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using Selmetra.Thermography.IRImage.IRImageNemesis;
+using static Selmetra.Thermography.IRImage.IRImageNemesis;
 
 namespace SmartHandles
 {

@@ -456,7 +456,7 @@ namespace Selmetra.Thermography.IRImage
         /// Palette scale view that adds calibration-aware palette size and minimum auto-scale span
         /// to the base proxy.
         /// </summary>
-        private class IRPaletteScaleProxyNemesisInternal : IRPaletteScaleProxy
+        internal class IRPaletteScaleProxyNemesisInternal : IRPaletteScaleProxy
         {
             public IRImageBase        _ownerImage;
             public INemesisCalDataExtension _calDataExtension;

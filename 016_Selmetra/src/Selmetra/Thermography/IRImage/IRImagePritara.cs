@@ -9,7 +9,7 @@ namespace Selmetra.Thermography.IRImage
     using Selmetra.Thermography.IS2;
     using SmartHandles;
 
-    internal class IRImagePritara : IRImageBase
+    internal partial class IRImagePritara : IRImageBase
     {
         protected IIRCameraInfo3 _cameraInfoPritara;
         protected IIRImageInfoV1 _imageInfoPritara;
@@ -707,7 +707,7 @@ namespace Selmetra.Thermography.IRImage
         }
 
         // Nested Types
-        private class IRPaletteScaleProxyPritaraInternal : IRPaletteScaleProxy
+        internal class IRPaletteScaleProxyPritaraInternal : IRPaletteScaleProxy
         {
             // Fields
             public IRImageBase _ownerImage;

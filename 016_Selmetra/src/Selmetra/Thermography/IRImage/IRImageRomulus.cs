@@ -14,7 +14,7 @@ namespace Selmetra.Thermography.IRImage
 	/// _cameraInfoRomulus and _imageInfoRomulus. Setters for emissivity, background temperature and
 	/// transmission keep the stored temperature data in step with the new values.
 	/// </summary>
-	internal class IRImageRomulus : IRImageBase
+	internal partial class IRImageRomulus : IRImageBase
 	{
 		protected IIRCameraInfo3 _cameraInfoRomulus;
 		protected IIRImageInfoV1 _imageInfoRomulus;
@@ -639,7 +639,7 @@ namespace Selmetra.Thermography.IRImage
 		/// Palette proxy for this family. It always reports a palette size of 239 and support for
 		/// ultra contrast, and hands itself out as the palette data.
 		/// </summary>
-		private class IRPaletteScaleProxyRomulusInternal : IRPaletteScaleProxy
+		internal class IRPaletteScaleProxyRomulusInternal : IRPaletteScaleProxy
 		{
 			public IRImageBase _ownerImage;
 

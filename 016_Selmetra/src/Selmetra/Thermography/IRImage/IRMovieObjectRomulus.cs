@@ -16,7 +16,7 @@ namespace Selmetra.Thermography.IRImage
 	/// image info, while emissivity and background temperature are also pushed to the flex-cam
 	/// calculator.
 	/// </summary>
-	internal class IRMovieObjectRomulus : IRMovieObjectBase
+	internal partial class IRMovieObjectRomulus : IRMovieObjectBase
 	{
 		protected IIRCameraInfo3 _cameraInfoRomulus;
 		protected IIRImageInfoV1 _imageInfoRomulus;

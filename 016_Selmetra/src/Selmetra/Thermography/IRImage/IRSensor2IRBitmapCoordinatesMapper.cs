@@ -99,7 +99,7 @@ namespace Selmetra.Thermography.IRImage
         /// <summary>
         /// Contains the mapping matrix - a GDI+ Matrix.
         /// </summary>
-        private readonly SmartHandles.NativeMatrixHandle _matrix;
+        private readonly SmartHandles.NativeMatrixHandle _matrix = new SmartHandles.NativeMatrixHandle();
 
         /// <summary>
         /// Determines if a new IRSensor2IRBitmapCoordinatesMapper with a specific zoom factor could be created

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
-using Selmetra.Thermography.CppHelpers1;
 using Selmetra.Thermography.IRData;
 using Selmetra.Thermography.LibSupport1;
 using SmartHandles;
@@ -101,7 +100,7 @@ namespace Selmetra.Thermography.IRImage
 			return 0;
 		}
 
-		public override int ConvertTempC2SensorValue(int frameIndex, float tempC, float em, float transmissionCoeff, float bgTempC, ref float sensorValue)
+		public override int ConvertTempC2SensorValue(int frameIndex, float tempC, float em, float bgTempC, float transmissionCoeff, ref float sensorValue)
 		{
 			// The output is zeroed first, so callers see 0 whenever the method returns 87.
 			sensorValue = 0f;
@@ -252,6 +251,6 @@ namespace Selmetra.Thermography.IRImage
 
 		private float _transmissionCorrectionCoeff;
 
-		private readonly UInverseTableHandle _uinverseTable;
+		private readonly UInverseTableHandle _uinverseTable = new UInverseTableHandle();
 	}
 }

@@ -11,7 +11,7 @@ using System.Drawing;
 namespace Selmetra.Thermography.IRImage
 {
     // Radiometric IR sensor representation for Nemesis architecture cameras
-    internal class IRSensorNemesis : IRSensorUSPData
+    internal partial class IRSensorNemesis : IRSensorUSPData
     {
         private INemesisCalData _calData;
         private IIRImageInfoV1 _imageInfo;
@@ -250,7 +250,7 @@ namespace Selmetra.Thermography.IRImage
         // Converts the specified temperature in Celsius degrees to the raw IR sensor value
         // using the specified parameters
         public override int ConvertTempC2SensorValue(int frameIndex, float tempC, float em,
-            float transmissionCoeff, float bgTempC, ref float sensorValue)
+            float bgTempC, float transmissionCoeff, ref float sensorValue)
         {
             // sensorValue is cleared first so that early error returns never leave a stale value
             // in it.

@@ -3,17 +3,13 @@ using System.Drawing;
 using System.Linq;
 using Selmetra.Thermography.IRData;
 using Selmetra.Thermography.LibSupport1;
-using IRAccess1_32;
-using Selmetra.Thermography.IRParms;
-using Selmetra.Thermography.Bindings;
-using Selmetra.Thermography.Extensions;
 using SmartHandles;
 using System.Runtime.InteropServices;
 using System.Runtime.ExceptionServices;
 
 namespace Selmetra.Thermography.IRImage
 {
-    abstract class IRSensorPData : IRSensor
+    abstract partial class IRSensorPData : IRSensor
     {
         // error codes
         private const int ErrInvalidParameter = 87;

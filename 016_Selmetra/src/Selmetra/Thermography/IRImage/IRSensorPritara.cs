@@ -121,7 +121,7 @@ namespace Selmetra.Thermography.IRImage
         /// <summary>
         /// No conversion is done here: sensorValue is always 0 and the call always returns 0.
         /// </summary>
-        public override int ConvertTempC2SensorValue(int frameIndex, float tempC, float em, float transmissionCoeff, float bgTempC, ref float sensorValue)
+        public override int ConvertTempC2SensorValue(int frameIndex, float tempC, float em, float bgTempC, float transmissionCoeff, ref float sensorValue)
         {
             sensorValue = 0f;
             return 0;

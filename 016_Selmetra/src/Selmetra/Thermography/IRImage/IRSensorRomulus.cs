@@ -78,7 +78,7 @@ namespace Selmetra.Thermography.IRImage
                 throw new System.ArgumentException("transmissionCorrectionCoeff");
             }
         }
-        public override int ConvertTempC2SensorValue(int frameIndex, float tempC, float em, float transmissionCoeff, float bgTempC, ref float sensorValue)
+        public override int ConvertTempC2SensorValue(int frameIndex, float tempC, float em, float bgTempC, float transmissionCoeff, ref float sensorValue)
         {
             // sensorValue is zeroed first, so any rejected input leaves 0 behind along with the
             // return code 87.

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
-using Selmetra.Thermography.CppHelpers1;
 using Selmetra.Thermography.IRData;
 using Selmetra.Thermography.LibSupport1;
 using SmartHandles;
@@ -12,7 +11,7 @@ namespace Selmetra.Thermography.IRImage
 	/// <summary>
 	/// Gladiator table limits: raw sensor values run from 0 to 32767.
 	/// </summary>
-	internal sealed class UInverseTableGladiator : UInverseTableBase
+	internal sealed partial class UInverseTableGladiator : UInverseTableBase
 	{
 		protected UInverseTableGladiator()
 		{
@@ -143,7 +142,7 @@ namespace Selmetra.Thermography.IRImage
 			return this.GetPixelDataMapUnscaled(valueByteAlignment, ref areaOfInterest, ref err);
 		}
 
-		public override int ConvertTempC2SensorValue(int frameIndex, float tempC, float em, float transmissionCoeff, float bgTempC, ref float sensorValue)
+		public override int ConvertTempC2SensorValue(int frameIndex, float tempC, float em, float bgTempC, float transmissionCoeff, ref float sensorValue)
 		{
 			sensorValue = 0f;
 			if (!TempHelpers.IsValidTempC(tempC))
@@ -473,6 +472,6 @@ namespace Selmetra.Thermography.IRImage
 
 		private float _transmissionCorrectionCoeff;
 
-		private readonly UInverseTableHandle _uinverseTable;
+		private readonly UInverseTableHandle _uinverseTable = new UInverseTableHandle();
 	}
 }

@@ -1,0 +1,92 @@
+using System.Drawing;
+using Selmetra.Thermography.IRAccess;
+using Selmetra.Thermography.IRData;
+using Selmetra.Thermography.IRImage;
+using Selmetra.Thermography.IS2;
+using Selmetra.Thermography.LibSupport1;
+using Xunit;
+
+namespace Selmetra.Thermography.IRAccess1.Tests
+{
+    public unsafe class SensorTests
+    {
+        private sealed class Radiometry : IRadiometryInfo
+        {
+            public float GetEmissivity() => 1f;
+            public float GetBgTempC() => 20f;
+            public InterpolationScheme GetInterpolationScheme() => default(InterpolationScheme);
+        }
+
+        // T = -100 + 0.1 * U: sensor values 1000..1015 read 0.0..1.5 C.
+        private sealed class Coefficients : IIRImageCoefficientsFlexCam
+        {
+            public int GetComputationID() => 1;
+            public int GetCoefficientCount() => 2;
+            public float[] GetCoefficients() => new[] { -100f, 0.1f };
+        }
+
+        // A 4x4 FlexCam sensor (P data of a file) with the values 1000 + i, row by row.
+        private static IRSensorFlexCam Sensor(out IS2Loader loader)
+        {
+            var s = DataSerializer.littleEndianDataSerializer;
+            byte[] seg = new byte[24 + 4 * 4 * 2];
+            fixed (byte* p = seg)
+            {
+                s.U32ToBuffer(p, 0, 2);
+                s.U32ToBuffer(p, 4, 24);
+                s.U32ToBuffer(p, 8, 0);
+                s.U32ToBuffer(p, 12, 4);
+                s.U32ToBuffer(p, 16, 4);
+                s.S32ToBuffer(p, 20, (int)IR_DATA_FORMAT.IR_DATA_USHORT);
+                for (int i = 0; i < 16; i++)
+                    s.U16ToBuffer(p, 24 + 2 * i, (ushort)(1000 + i));
+            }
+            int err = 0;
+            loader = IS2Loader.LoadIS2(IS2Tests.FileWith(SegmentType.PDatSegmentV2, seg, s, TI_FAMILY.TI_FAMILY_OMAP), 0u, ref err);
+            var sensor = IRSensorFlexCam.New(new Radiometry(), (IIRSensorData)loader.GetSegment(0), new Coefficients(), ref err);
+            Assert.Equal(0, err);
+            return sensor;
+        }
+
+        [Fact]
+        public void TempMapOfAnAreaGivesItsTemperaturesAndStatistics()
+        {
+            using (var sensor = Sensor(out var loader))
+            using (loader)
+            {
+                var area = new Rectangle(3, 3, -2, -2);    // reversed: pixels (1,1)..(2,2)
+                int err = 0, minIdx = -1, maxIdx = -1;
+                double average = 0, stdDev = 0;
+                using (MemoryBlock map = sensor.GetTempMap(0, false, false, 1f, 1f, 20f, TemperatureUnit.Fahrenheit, ref area, ref err, ref average, ref stdDev, ref minIdx, ref maxIdx))
+                {
+                    Assert.Equal(0, err);
+                    Assert.Equal(new Rectangle(1, 1, 2, 2), area);
+                    float* t = (float*)map.GetMemoryPtrDirect();
+                    // U 1005, 1006, 1009, 1010 -> 0.5, 0.6, 0.9, 1.0 C
+                    double[] expected = { 32.9, 33.08, 33.62, 33.8 };
+                    for (int i = 0; i < 4; i++)
+                        Assert.Equal(expected[i], t[i], 2);
+                    Assert.Equal(33.35, average, 2);
+                    Assert.Equal(0, minIdx);
+                    Assert.Equal(3, maxIdx);
+                }
+            }
+        }
+
+        [Fact]
+        public void LowerEmissivityReadsTheObjectHotterThanTheBackground()
+        {
+            using (var sensor = Sensor(out var loader))
+            using (loader)
+            {
+                float plain = 0, corrected = 0, sensorValue = 0;
+                Assert.Equal(0, sensor.ConvertSensorValue2TempC(0, 1010, 1f, -10f, 1f, ref plain));
+                Assert.Equal(0, sensor.ConvertSensorValue2TempC(0, 1010, 0.5f, -10f, 1f, ref corrected));
+                Assert.Equal(1.0f, plain, 2);
+                Assert.Equal(12.0f, corrected, 1);    // (U - U(bg)) / em + U(bg): 900 + 20 / 0.5
+                Assert.Equal(0, sensor.ConvertTempC2SensorValue(0, 1.2f, 1f, -10f, 1f, ref sensorValue));
+                Assert.Equal(1012f, sensorValue, 0);
+            }
+        }
+    }
+}
