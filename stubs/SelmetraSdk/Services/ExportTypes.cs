@@ -186,12 +186,12 @@ namespace Selmetra.Thermography.IRAccess
     /// <summary>One layer drawn over a movie frame (0 the frame, 1 the markers, 2 the temperature scale).</summary>
     public partial interface IImageFrame
     {
-        Image OverlayImage { get; }
+        object OverlayImage { get; }
     }
 
     public partial class ImageFrame : IImageFrame
     {
-        public Image OverlayImage { get; set; }
+        public object OverlayImage { get; set; }
     }
 
     /// <summary>One frame of a movie's frame map.</summary>

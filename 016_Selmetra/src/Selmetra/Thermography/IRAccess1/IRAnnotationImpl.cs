@@ -261,7 +261,7 @@ namespace Selmetra.Thermography.IRAccess1
             [return: MarshalAs(UnmanagedType.U1)]            
             get
             {
-                return (_block == null ? false : true);
+                return (_block == null ? true : false);
             }
         }
 
@@ -403,9 +403,8 @@ namespace Selmetra.Thermography.IRAccess1
             if (irAnnotationValue == null)
                 throw new ArgumentNullException("irAnnotationValue == nullptr");
 
-            // IsOrphan true means the value is still linked. It must also belong to this
-            // annotation.
-            if (irAnnotationValue.IsOrphan == true && irAnnotationValue.Annotation == this)
+            // The value must still be linked, and to this annotation.
+            if (irAnnotationValue.IsOrphan == false && irAnnotationValue.Annotation == this)
             {
                 if (DeleteAnnotationValueByName(irAnnotationValue.Value) == false)
                 {
@@ -541,7 +540,7 @@ namespace Selmetra.Thermography.IRAccess1
         /// </summary>
         private void CheckValidity()
         {
-            if (IsOrphan == false)
+            if (IsOrphan == true)
                 throw new InvalidOperationException("Invalid IRAnnotation object state: No method/property calls are allowed on a deleted IR annotation object.");
         }
 

@@ -1,11 +1,8 @@
 using System;
 using System.Drawing;
 using Selmetra.Thermography.IRImage;
-using Selmetra.Thermography.IRCommon.CommonTypes;
 using Selmetra.Thermography.IRAccess;
-using Selmetra.Thermography.IRAccess.UIHelpers;
 using Selmetra.Thermography.LibSupport;
-using Selmetra.Thermography.Printing;
 
 namespace Selmetra.Thermography.IRAccess1 {
 
