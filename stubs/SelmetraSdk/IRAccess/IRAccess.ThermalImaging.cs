@@ -29,18 +29,18 @@ namespace Selmetra.Thermography.IRAccess
         }
     }
 
-    public partial class IRColorAlarmSettings
+    public partial class IRColorAlarmSettings_StandIn
     {
         public ColorAlarmRangeSelection AlarmRange { get; set; }
     }
 
     public partial class IRImageRenderingInfo
     {
-        public IRPalette Palette { get; set; } = new IRPalette();
+        public IRPalette Palette { get; set; } = new IRPalette_StandIn();
     }
 
     /// <summary>An image's rendering settings are its own, so an image is its rendering info.</summary>
-    public abstract partial class IRImageBase : IRImageRenderingInfo
+    public abstract partial class IRImageBase_StandIn : IRImageRenderingInfo
     {
         public Bitmap GetFusedBitmap(int width, int height, int blendingLevel, bool pipMode, PixelFormat pixelFormat,
             InterpolationMode irInterpolation, InterpolationMode visibleInterpolation)
@@ -49,18 +49,18 @@ namespace Selmetra.Thermography.IRAccess
         }
     }
 
-    public partial class IRImg
+    public partial class IRImg_StandIn
     {
         /// <summary>Where the infrared area lies on the infrared bitmap: the sensor's field of view, else the whole bitmap.</summary>
         public Rectangle IRAreaLocationOnIRBitmap => IRSensorFOV.SensorLocation.IsEmpty ? new Rectangle(Point.Empty, IRBitmapSize) : IRSensorFOV.SensorLocation;
     }
 
-    public partial class IRCameraInfo
+    public partial class IRCameraInfo_StandIn
     {
         public Size IRSensorSize { get; set; }
     }
 
-    public partial class IRPalette
+    public partial class IRPalette_StandIn
     {
         /// <summary>The palette bar as a grey ramp from low (black) to high (white), of the given size.</summary>
         public Image GetPaletteBarBitmap(BITMAP_OBJECT_TYPE type, bool vertical, Color background, Color foreground, int width, int height)
@@ -76,7 +76,7 @@ namespace Selmetra.Thermography.IRAccess
         }
     }
 
-    public partial class IRMarker
+    public partial class IRMarker_StandIn
     {
         public RectangleF LocationOnIRImageBitmap { get; set; }
 
@@ -91,7 +91,7 @@ namespace Selmetra.Thermography.IRAccess
         void ExportIS2(int frameIndex, Bitmap frame, string fileName, bool showProgress);
     }
 
-    public partial class IRMovie
+    public partial class IRMovie_StandIn
     {
         public FILE_TYPE FileType { get; set; }
 

@@ -4,7 +4,7 @@ using System.Drawing;
 
 namespace Selmetra.Thermography.IRAccess
 {
-    public partial class IRCameraInfo
+    public partial class IRCameraInfo_StandIn
     {
         public Size VLSensorSize { get; set; }
     }

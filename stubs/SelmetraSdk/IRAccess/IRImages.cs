@@ -39,7 +39,7 @@ namespace Selmetra.Thermography.IRAccess
         IR_LENS_TYPE_SELMETRA_Wide2X_German
     }
 
-    public partial class IRCameraInfo
+    public partial class IRCameraInfo_StandIn
     {
         public IR_CAMERA_FAMILY IRCameraFamily { get; set; }
         public IR_LENS_TYPE IRLensType { get; set; }
@@ -61,12 +61,12 @@ namespace Selmetra.Thermography.IRAccess
     }
 
     /// <summary>What images and movies share: attributes, markers and the picture they were given.</summary>
-    public abstract partial class IRImageBase : IRLoadable, IRImageCommonAttributes, IRImageInfo, MarkersCollection
+    public abstract partial class IRImageBase_StandIn : IRLoadable, IRImageCommonAttributes, IRImageInfo, MarkersCollection
     {
         public bool PIPMode { get; set; }
         public bool IsPIPModeSupported { get; set; }
         public bool HasEmbeddedControlImage { get; set; }
-        public IRCameraInfo CameraInfo { get; set; } = new IRCameraInfo();
+        public IRCameraInfo CameraInfo { get; set; } = new IRCameraInfo_StandIn();
         public EmissivityBGTempTransmission EBT { get; set; }
         public IRSensorFieldOfView IRSensorFOV { get; set; } = new IRSensorFieldOfView();
         public IRImageInfo ImageInfo => this;
@@ -111,12 +111,12 @@ namespace Selmetra.Thermography.IRAccess
     }
 
     /// <summary>A still infrared image.</summary>
-    public partial class IRImg : IRImageBase
+    public partial class IRImg_StandIn : IRImageBase_StandIn
     {
     }
 
     /// <summary>An infrared movie: the same parts as an image, frame by frame.</summary>
-    public partial class IRMovie : IRImageBase
+    public partial class IRMovie_StandIn : IRImageBase_StandIn
     {
     }
 

@@ -50,7 +50,7 @@ namespace Selmetra.Thermography.IRAccess
         IR_MARKER_TYPE_POLYGON = POLYGON_MARKER
     }
 
-    public partial class IRMarker
+    public partial class IRMarker_StandIn
     {
         public string Name { get; set; }
         public IR_MARKER_TYPE Type { get; set; }
@@ -90,7 +90,7 @@ namespace Selmetra.Thermography.IRAccess
     }
 
     /// <summary>A marker whose place and settings can be changed.</summary>
-    public partial class IRMarker2 : IRMarker
+    public partial class IRMarker2_StandIn : IRMarker_StandIn
     {
         public Rectangle Bounds { get; private set; }
         public Point[] Points { get; private set; } = new Point[0];
@@ -133,7 +133,7 @@ namespace Selmetra.Thermography.IRAccess
         int GetUserDefinedMarkerCount();
     }
 
-    public partial class IRImageBase
+    public partial class IRImageBase_StandIn
     {
         /// <summary>Standard markers by type; a type not set here has none.</summary>
         public Dictionary<IR_MARKER_TYPE, IRMarker> StandardMarkers { get; } = new Dictionary<IR_MARKER_TYPE, IRMarker>();
@@ -156,7 +156,7 @@ namespace Selmetra.Thermography.IRAccess
 
 namespace Selmetra.Thermography.IRAccess.OAImageImplementation
 {
-    public partial class IRMarker_Implementation : IRMarker2
+    public partial class IRMarker_Implementation : IRMarker2_StandIn
     {
     }
 

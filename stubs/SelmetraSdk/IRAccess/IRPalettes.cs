@@ -33,7 +33,7 @@ namespace Selmetra.Thermography.IRAccess
         public void SetAlarmMode(ColorAlarmRangeSelection mode) => AlarmMode = mode;
     }
 
-    public partial class IRPaletteSettings
+    public partial class IRPaletteSettings_StandIn
     {
         public bool AutoscaleMode { get; set; } = true;
         public bool UltraContrastMode { get; set; }
@@ -55,22 +55,22 @@ namespace Selmetra.Thermography.IRAccess
         }
     }
 
-    public partial class IRIsothermSettings
+    public partial class IRIsothermSettings_StandIn
     {
         public Color IsothermColor { get; set; } = Color.Red;
         public IRTemperatureBoundaries TempRange { get; } = new IRTemperatureBoundaries();
     }
 
-    public partial class IRColorAlarmSettings
+    public partial class IRColorAlarmSettings_StandIn
     {
         public IRTemperatureBoundaries TempRange { get; } = new IRTemperatureBoundaries();
     }
 
-    public partial class IRPalette
+    public partial class IRPalette_StandIn
     {
-        public IRPaletteSettings Settings { get; } = new IRPaletteSettings();
-        public IRIsothermSettings IsothermSettings { get; } = new IRIsothermSettings();
-        public IRColorAlarmSettings ColorAlarmSettings { get; } = new IRColorAlarmSettings();
+        public IRPaletteSettings Settings { get; } = new IRPaletteSettings_StandIn();
+        public IRIsothermSettings IsothermSettings { get; } = new IRIsothermSettings_StandIn();
+        public IRColorAlarmSettings ColorAlarmSettings { get; } = new IRColorAlarmSettings_StandIn();
         public Selmetra.Thermography.SmartView.Components.PaletteSaturationType SaturationColorType { get; set; }
         public bool IsothermsEnabled { get; private set; }
         public bool ColorAlarmsEnabled { get; private set; }

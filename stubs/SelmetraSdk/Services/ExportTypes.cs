@@ -250,7 +250,7 @@ namespace Selmetra.Thermography.IRAccess
         }
     }
 
-    public partial class IRMarker
+    public partial class IRMarker_StandIn
     {
         public MarkerRaster Raster { get; set; }
 
@@ -274,7 +274,7 @@ namespace Selmetra.Thermography.IRAccess
             TemperatureUnit unit, out double low, out double high, out int width, out int height);
     }
 
-    public partial class IRMovie : IRMovieObject
+    public partial class IRMovie_StandIn : IRMovieObject
     {
         /// <summary>The frame map of the recording.</summary>
         public List<FrameMapEntry> FrameMap { get; } = new List<FrameMapEntry>();
@@ -375,7 +375,7 @@ namespace Selmetra.Thermography.IRAccess
         DateTime Timestamp { get; }
     }
 
-    public abstract partial class IRImageBase
+    public abstract partial class IRImageBase_StandIn
     {
         public DateTime Timestamp { get; set; }
         public GPSInfo GPSInfo { get; set; }

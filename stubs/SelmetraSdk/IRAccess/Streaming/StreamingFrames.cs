@@ -201,7 +201,7 @@ namespace Selmetra.Thermography.IRAccess.Streaming
     /// <summary>The picture and markers of the latest streamed frame.</summary>
     public partial class StreamingDataSource_Image
     {
-        public IRImg Image { get; set; } = new IRImg();
+        public IRImg Image { get; set; } = new IRImg_StandIn();
         public MarkersCollection Markers => Image;
 
         public double SetEmissivity(double emissivity) => Image.EBT?.SetEmissivity(emissivity) ?? emissivity;
@@ -232,11 +232,12 @@ namespace Selmetra.Thermography.IRAccess.Streaming
         {
             var stats = frame.MarkerStats ?? new MarkerStatistics();
             var source = new StreamingDataSource_Image();
-            source.Image.IRBitmapSize = new Size(frame.IrHeader.IrWidth, frame.IrHeader.IrHeight);
-            source.Image.StandardMarkers[IR_MARKER_TYPE.IR_MARKER_HOTSPOT] = new IRMarker2 { Type = IR_MARKER_TYPE.IR_MARKER_HOTSPOT, MinTempC = stats.HotpointTempC, MaxTempC = stats.HotpointTempC, AvgTempC = stats.HotpointTempC };
-            source.Image.StandardMarkers[IR_MARKER_TYPE.IR_MARKER_COLDSPOT] = new IRMarker2 { Type = IR_MARKER_TYPE.IR_MARKER_COLDSPOT, MinTempC = stats.ColdpointTempC, MaxTempC = stats.ColdpointTempC, AvgTempC = stats.ColdpointTempC };
-            source.Image.StandardMarkers[IR_MARKER_TYPE.IR_MARKER_CENTERSPOT] = new IRMarker2 { Type = IR_MARKER_TYPE.IR_MARKER_CENTERSPOT, MinTempC = stats.CenterpointTempC, MaxTempC = stats.CenterpointTempC, AvgTempC = stats.CenterpointTempC };
-            source.Image.StandardMarkers[IR_MARKER_TYPE.IR_MARKER_CENTERBOX] = new IRMarker2 { Type = IR_MARKER_TYPE.IR_MARKER_CENTERBOX, MinTempC = stats.CenterBoxMinTempC, MaxTempC = stats.CenterBoxMaxTempC, AvgTempC = stats.CenterBoxAvgTempC, StdDevC = stats.CenterBoxStdDevC };
+            var image = (IRImg_StandIn)source.Image;
+            image.IRBitmapSize = new Size(frame.IrHeader.IrWidth, frame.IrHeader.IrHeight);
+            image.StandardMarkers[IR_MARKER_TYPE.IR_MARKER_HOTSPOT] = new IRMarker2_StandIn { Type = IR_MARKER_TYPE.IR_MARKER_HOTSPOT, MinTempC = stats.HotpointTempC, MaxTempC = stats.HotpointTempC, AvgTempC = stats.HotpointTempC };
+            image.StandardMarkers[IR_MARKER_TYPE.IR_MARKER_COLDSPOT] = new IRMarker2_StandIn { Type = IR_MARKER_TYPE.IR_MARKER_COLDSPOT, MinTempC = stats.ColdpointTempC, MaxTempC = stats.ColdpointTempC, AvgTempC = stats.ColdpointTempC };
+            image.StandardMarkers[IR_MARKER_TYPE.IR_MARKER_CENTERSPOT] = new IRMarker2_StandIn { Type = IR_MARKER_TYPE.IR_MARKER_CENTERSPOT, MinTempC = stats.CenterpointTempC, MaxTempC = stats.CenterpointTempC, AvgTempC = stats.CenterpointTempC };
+            image.StandardMarkers[IR_MARKER_TYPE.IR_MARKER_CENTERBOX] = new IRMarker2_StandIn { Type = IR_MARKER_TYPE.IR_MARKER_CENTERBOX, MinTempC = stats.CenterBoxMinTempC, MaxTempC = stats.CenterBoxMaxTempC, AvgTempC = stats.CenterBoxAvgTempC, StdDevC = stats.CenterBoxStdDevC };
             Current = source;
             return source;
         }

@@ -123,7 +123,7 @@ namespace Selmetra.Thermography.SmartView.OpenAccessPlugIn
             return index < pixels.Length ? new Temperature(pixels[index]) : null;
         }
 
-        public IRPalette IrPalette { get; set; } = new IRPalette();
+        public IRPalette IrPalette { get; set; } = new IRPalette_StandIn();
         IRPalette IRadiometricPalette.Palette => IrPalette;
         string IRadiometricPalette.Name => IrPalette.Settings.PaletteScheme.ToString();
         public TemperatureRange PaletteLimits { get; set; }
