@@ -13,18 +13,17 @@ namespace Selmetra.Thermography.IRAccess1.Tests
         // An IS2 file as the tests write it: header, one directory entry, the segment's bytes.
         internal static BufferedIO_RAM FileWith(SegmentType type, byte[] segment, DataSerializer s, TI_FAMILY family)
         {
-            byte[] file = new byte[16 + 12 + segment.Length];
+            byte[] file = new byte[12 + 12 + segment.Length];
             fixed (byte* p = file)
             {
-                s.U32ToBuffer(p, 0, IS2Loader.Magic);
-                s.U32ToBuffer(p, 4, IS2Loader.ByteOrderMark);
-                s.S32ToBuffer(p, 8, (int)family);
-                s.S32ToBuffer(p, 12, 1);
-                s.S32ToBuffer(p, 16, (int)type);
-                s.S32ToBuffer(p, 20, 28);
-                s.S32ToBuffer(p, 24, segment.Length);
+                s.U32ToBuffer(p, 0, IS2Loader.ByteOrderMark);
+                s.S32ToBuffer(p, 4, (int)family);
+                s.S32ToBuffer(p, 8, 1);
+                s.S32ToBuffer(p, 12, (int)type);
+                s.S32ToBuffer(p, 16, 24);
+                s.S32ToBuffer(p, 20, segment.Length);
             }
-            Array.Copy(segment, 0, file, 28, segment.Length);
+            Array.Copy(segment, 0, file, 24, segment.Length);
             var ram = new BufferedIO_RAM(false);
             fixed (byte* p = file)
                 Assert.Equal(0, ram.Write(p, file.Length, 0, true));
@@ -61,7 +60,7 @@ namespace Selmetra.Thermography.IRAccess1.Tests
                 }
             }
             // Big-endian text: the 16-bit length of "Title" comes first, high byte first.
-            Assert.Equal(new byte[] { 0, 5, 0, (byte)'T' }, new[] { saved[28], saved[29], saved[30], saved[31] });
+            Assert.Equal(new byte[] { 0, 5, 0, (byte)'T' }, new[] { saved[24], saved[25], saved[26], saved[27] });
         }
 
         [Theory]

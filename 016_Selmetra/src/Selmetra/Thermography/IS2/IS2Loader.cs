@@ -8,16 +8,15 @@ using SmartHandles;
 namespace Selmetra.Thermography.IS2
 {
     /// <summary>
-    /// Reads an IS2 file into its segments and writes them back. The file starts with a 16-byte
-    /// header: "IS2" and a 0 byte, the byte-order mark 0x01020304 in the file's byte order, the
-    /// camera family and the number of segments. A directory of 12 bytes per segment (type,
-    /// offset, size) follows, then the segments' data.
+    /// Reads an IS2 file into its segments and writes them back. The container holds what the
+    /// segment descriptors and serializers need: a 12-byte header with a byte-order mark (0x01020304
+    /// in the file's byte order, which picks the serializer), the camera family and the number of
+    /// segments; then a directory of 12 bytes per segment (type, offset, size); then the data.
     /// </summary>
     internal partial class IS2Loader : DemandLoad_Interface, IDisposable
     {
-        public const uint Magic = 0x00325349;
         public const uint ByteOrderMark = 0x01020304;
-        public const int HeaderSize = 16;
+        public const int HeaderSize = 12;
         public const int DirectoryEntrySize = 12;
 
         protected DataSerializer m_serializer;
@@ -281,17 +280,17 @@ namespace Selmetra.Thermography.IS2
                 err = 13;
                 return null;
             }
-            DataSerializer serializer = DataSerializer.littleEndianDataSerializer.U32FromBuffer(header, 4) == ByteOrderMark
+            DataSerializer serializer = DataSerializer.littleEndianDataSerializer.U32FromBuffer(header, 0) == ByteOrderMark
                 ? DataSerializer.littleEndianDataSerializer
                 : DataSerializer.bigEndianDataSerializer;
-            int count = serializer.S32FromBuffer(header, 12);
-            if (serializer.U32FromBuffer(header, 0) != Magic || serializer.U32FromBuffer(header, 4) != ByteOrderMark
+            int count = serializer.S32FromBuffer(header, 8);
+            if (serializer.U32FromBuffer(header, 0) != ByteOrderMark
                 || count < 0 || (long)HeaderSize + (long)count * DirectoryEntrySize > io.GetDataSizeBytes())
             {
                 err = 13;
                 return null;
             }
-            IS2Loader loader = new IS2Loader((TI_FAMILY)serializer.S32FromBuffer(header, 8), serializer);
+            IS2Loader loader = new IS2Loader((TI_FAMILY)serializer.S32FromBuffer(header, 4), serializer);
             loader.m_sourceIO = io;
             loader.m_readOnly = (openFlags & 1u) != 0;
             err = loader.LoadSegments(count);
@@ -411,10 +410,9 @@ namespace Selmetra.Thermography.IS2
                 offset += size;
             }
             byte* header = stackalloc byte[HeaderSize];
-            m_serializer.U32ToBuffer(header, 0, Magic);
-            m_serializer.U32ToBuffer(header, 4, ByteOrderMark);
-            m_serializer.S32ToBuffer(header, 8, (int)m_tiDeviceFamily);
-            m_serializer.S32ToBuffer(header, 12, written.Count);
+            m_serializer.U32ToBuffer(header, 0, ByteOrderMark);
+            m_serializer.S32ToBuffer(header, 4, (int)m_tiDeviceFamily);
+            m_serializer.S32ToBuffer(header, 8, written.Count);
             if ((err = io.Write(header, HeaderSize, 0, false)) != 0)
                 return err;
             fixed (byte* dir = directory)
