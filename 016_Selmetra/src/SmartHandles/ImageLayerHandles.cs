@@ -100,3 +100,8 @@ namespace SmartHandles
 
     internal class FlexCamHandle : DataInterfaceHandle<IIRImageInfo> { }
 }
+
+namespace SmartHandles
+{
+    internal class TCMapperHandle : OwningHandle<Selmetra.Thermography.IRImage.TCMapper> { }
+}

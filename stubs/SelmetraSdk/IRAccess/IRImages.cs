@@ -150,6 +150,12 @@ namespace Selmetra.Thermography.IRAccess
         FusionAdjustmentDirection_LEFT,
         FusionAdjustmentDirection_RIGHT,
         FusionAdjustmentDirection_TOP,
-        FusionAdjustmentDirection_BOTTOM
+        FusionAdjustmentDirection_BOTTOM,
+        Up = FusionAdjustmentDirection_TOP,
+        Down = FusionAdjustmentDirection_BOTTOM,
+        Left = FusionAdjustmentDirection_LEFT,
+        Right = FusionAdjustmentDirection_RIGHT,
+        Upwards = FusionAdjustmentDirection_TOP,
+        Downwards = FusionAdjustmentDirection_BOTTOM
     }
 }

@@ -7,7 +7,7 @@ namespace Selmetra.Thermography.IRAccess1
     ///     of the <c>IControlImageFlexCam</c> and <c>IControlImageFlexCamItf</c> interfaces for
     ///     FlexCam control image objects.
     /// </title>
-    internal sealed class ControlImageFlexCam : ControlImage
+    internal sealed partial class ControlImageFlexCam : ControlImage
     {
         /// <br>Constructor/Destructor Summary<br>
         ///      This constructor is used to instantiate new <c>ControlImageFlexCam</c> objects.

@@ -101,3 +101,16 @@ namespace Selmetra.Thermography.IRImage
         T_32FLOAT
     }
 }
+
+namespace Selmetra.Thermography.IRData
+{
+    /// <summary>A temperature the camera measured at a point, kept with the parameters it was measured with.</summary>
+    internal partial interface ICalibratedMeasurementPoint : IIRRelatedData
+    {
+    }
+
+    /// <summary>The camera's original reading of the calibrated measurement point, kept before a recalculation.</summary>
+    internal partial interface ICalibratedMeasurementPointBackup : IIRRelatedData
+    {
+    }
+}

@@ -13,7 +13,7 @@ namespace Selmetra.Thermography.IRData
 	// truly managed-side features. In a way, this class can be said to provide a managed side façade
 	// for the underlying implementation that happens to be provided by the native side on some camera
 	// platforms.
-	class VLData: IDisposable
+	partial class VLData: IDisposable
 	{
 		#region constructors
 	    /// <summary>
