@@ -1,5 +1,6 @@
 using System.Drawing;
 using Selmetra.Thermography.IRAccess;
+using Selmetra.Thermography.IRAccess1;
 using Selmetra.Thermography.IRData;
 using Selmetra.Thermography.IRImage;
 using Selmetra.Thermography.IS2;
@@ -69,6 +70,31 @@ namespace Selmetra.Thermography.IRAccess1.Tests
                     Assert.Equal(33.35, average, 2);
                     Assert.Equal(0, minIdx);
                     Assert.Equal(3, maxIdx);
+                }
+            }
+        }
+
+        [Fact]
+        public void ColourArrayPaintsTheScaleAndSaturatesAboveIt()
+        {
+            using (var sensor = Sensor(out var loader))
+            using (loader)
+            {
+                var palette = new IRPaletteScaleProxy(new ImagePaletteScale(loader));
+                palette.SetScaleMin(0f);
+                palette.SetScaleMax(1f);
+                int err = 0;
+                using (TCMapper mapper = TCMapperFactory.New(256, sensor, palette, null, null, ref err))
+                {
+                    var area = new Rectangle(1, 1, 2, 2);
+                    var generator = IRBitmapGenerator.Init(mapper, sensor);
+                    using (MemoryBlock argb = generator.GenerateIRColorArray(0, false, ref area, 1f, 20f, 1f, 0, 0, 0, 255, 2, 2, ref err))
+                    {
+                        Assert.Equal(0, err);
+                        uint* c = (uint*)argb.GetMemoryPtrDirect();
+                        // 0.5 C: half-way up the (grey) palette; 1.0 C: at the top, above the range
+                        Assert.Equal(new uint[] { 0xFF808080, 0xFF999999, 0xFFE6E6E6, 0xFFFFFFFF }, new[] { c[0], c[1], c[2], c[3] });
+                    }
                 }
             }
         }
