@@ -28,8 +28,6 @@ namespace Selmetra.Thermography.IRAccess
     public partial interface IRMovie : IRLoadable, IRImageCommonAttributes, IRImageInfo, MarkersCollection, IRMovieObject
     {
         FrameMapEntry[] GetFrameMap();
-        IImageFrame[] GetOverlays(int frameIndex, OverlayFrameChoice frameChoice, Rectangle displayRect, TEMP_UNIT unit);
-        void GetOverlays(int frameIndex, OverlayFrameChoice frameChoice, Rectangle displayRect, ref IImageFrame[] frames, TEMP_UNIT unit);
         IImageFrame[] GetOverlays(int frameIndex, OverlayFrameChoice frameChoice, Rectangle displayRect, TemperatureUnit unit);
         FILE_TYPE GetFileType();
         byte[] GetMovieBlob(ref Size size);
@@ -41,19 +39,12 @@ namespace Selmetra.Thermography.IRAccess
         ConfigData_Implementation ConfigData { get; }
         double GetAvgTemp(int frameIndex, TemperatureUnit unit);
         double GetAvgTemp(TemperatureUnit unit);
-        double GetAvgTemp(int frameIndex, TEMP_UNIT unit);
-        double GetAvgTemp(TEMP_UNIT unit);
         double GetBackgroundTemp(TemperatureUnit unit);
-        double GetBackgroundTemp(TEMP_UNIT unit);
         double GetEmissivity();
         double GetMaxTemp(int frameIndex, TemperatureUnit unit);
-        double GetMaxTemp(int frameIndex, TEMP_UNIT unit);
         double GetMinTemp(int frameIndex, TemperatureUnit unit);
-        double GetMinTemp(int frameIndex, TEMP_UNIT unit);
         double GetStdDev(TemperatureUnit unit);
         double GetStdDev(int frameIndex, TemperatureUnit unit);
-        double GetStdDev(TEMP_UNIT unit);
-        double GetStdDev(int frameIndex, TEMP_UNIT unit);
         string Name { get; set; }
         IR_MARKER_TYPE Type { get; }
         bool Visible { get; set; }
@@ -64,7 +55,6 @@ namespace Selmetra.Thermography.IRAccess
     public partial interface IRMarker2 : IRMarker
     {
         double SetBackgroundTemp(double value, TemperatureUnit unit);
-        double SetBackgroundTemp(double value, TEMP_UNIT unit);
         double SetEmissivity(double emissivity);
         void SetLineCoordinates(bool pixelCoordinates, Point start, Point end);
         void SetPointRectEllipseCoordinates(bool pixelCoordinates, Rectangle bounds);
@@ -168,5 +158,27 @@ namespace Selmetra.Thermography.IRAccess
 
     public partial class IRColorAlarmSettings_StandIn : IRColorAlarmSettings2
     {
+    }
+
+    /// <summary>
+    /// The protocol-buffer unit forms of the markers' and movies' calls, on the interfaces: they
+    /// convert the unit and call the IRAccess form.
+    /// </summary>
+    public static partial class TemperatureUnitConversion
+    {
+        public static double GetAvgTemp(this IRMarker marker, int frameIndex, TEMP_UNIT unit) => marker.GetAvgTemp(frameIndex, unit.ToTemperatureUnit());
+        public static double GetAvgTemp(this IRMarker marker, TEMP_UNIT unit) => marker.GetAvgTemp(unit.ToTemperatureUnit());
+        public static double GetBackgroundTemp(this IRMarker marker, TEMP_UNIT unit) => marker.GetBackgroundTemp(unit.ToTemperatureUnit());
+        public static double GetMaxTemp(this IRMarker marker, int frameIndex, TEMP_UNIT unit) => marker.GetMaxTemp(frameIndex, unit.ToTemperatureUnit());
+        public static double GetMinTemp(this IRMarker marker, int frameIndex, TEMP_UNIT unit) => marker.GetMinTemp(frameIndex, unit.ToTemperatureUnit());
+        public static double GetStdDev(this IRMarker marker, TEMP_UNIT unit) => marker.GetStdDev(unit.ToTemperatureUnit());
+        public static double GetStdDev(this IRMarker marker, int frameIndex, TEMP_UNIT unit) => marker.GetStdDev(frameIndex, unit.ToTemperatureUnit());
+        public static double SetBackgroundTemp(this IRMarker2 marker, double value, TEMP_UNIT unit) => marker.SetBackgroundTemp(value, unit.ToTemperatureUnit());
+        public static IImageFrame[] GetOverlays(this IRMovie movie, int frameIndex, OverlayFrameChoice frameChoice, Rectangle displayRect, TEMP_UNIT unit) => movie.GetOverlays(frameIndex, frameChoice, displayRect, unit.ToTemperatureUnit());
+
+        public static void GetOverlays(this IRMovie movie, int frameIndex, OverlayFrameChoice frameChoice, Rectangle displayRect, ref IImageFrame[] frames, TEMP_UNIT unit)
+        {
+            frames = movie.GetOverlays(frameIndex, frameChoice, displayRect, unit);
+        }
     }
 }
