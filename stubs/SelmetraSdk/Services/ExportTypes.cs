@@ -186,12 +186,12 @@ namespace Selmetra.Thermography.IRAccess
     /// <summary>One layer drawn over a movie frame (0 the frame, 1 the markers, 2 the temperature scale).</summary>
     public partial interface IImageFrame
     {
-        Image OverlayImage { get; }
+        object OverlayImage { get; }
     }
 
     public partial class ImageFrame : IImageFrame
     {
-        public Image OverlayImage { get; set; }
+        public object OverlayImage { get; set; }
     }
 
     /// <summary>One frame of a movie's frame map.</summary>
@@ -250,7 +250,7 @@ namespace Selmetra.Thermography.IRAccess
         }
     }
 
-    public partial class IRMarker
+    public partial class IRMarker_StandIn
     {
         public MarkerRaster Raster { get; set; }
 
@@ -274,7 +274,7 @@ namespace Selmetra.Thermography.IRAccess
             TemperatureUnit unit, out double low, out double high, out int width, out int height);
     }
 
-    public partial class IRMovie : IRMovieObject
+    public partial class IRMovie_StandIn : IRMovieObject
     {
         /// <summary>The frame map of the recording.</summary>
         public List<FrameMapEntry> FrameMap { get; } = new List<FrameMapEntry>();
@@ -375,7 +375,7 @@ namespace Selmetra.Thermography.IRAccess
         DateTime Timestamp { get; }
     }
 
-    public abstract partial class IRImageBase
+    public abstract partial class IRImageBase_StandIn
     {
         public DateTime Timestamp { get; set; }
         public GPSInfo GPSInfo { get; set; }
