@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using Catel.Services;
 using Catel.IoC;
 using Catel.MVVM;
 using CloudApiServer;
@@ -15,6 +18,7 @@ using ZenmeRex.DAL.Factory;
 using ZenmeRex.DAL.Interface;
 using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.Services.Membership;
+using ZenmeRex.Services.Messages;
 using ZenmeRex.UserControls.Helpers;
 using ZenmeRex.Utils;
 
@@ -27,8 +31,11 @@ namespace ZenmeRex.Desktop.Tests
     /// </summary>
     public sealed class DesktopFixture : IDisposable
     {
+        private static Assembly _presentationCore;
+
         public DesktopFixture()
         {
+            ResolvePresentationCore();
             Server = ApiServer.Start(new Uri(ConfigurationManager.AppSettings["ZenmeRexBaseUrl"]).Port);
             var folder = Path.Combine(Path.GetTempPath(), "zenmerex-desktop-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
@@ -39,13 +46,14 @@ namespace ZenmeRex.Desktop.Tests
             // its default services (Mono does not run module initializers by itself).
             System.Runtime.CompilerServices.RuntimeHelpers.RunModuleConstructor(typeof(ICommandManager).Module.ModuleHandle);
             ReplayRegisterTypes();
+            AnswerDialogs();
             Unregistered = ResolvedServices().Where(t => !ServiceLocator.Default.IsTypeRegistered(t)).Select(t => t.FullName).ToList();
         }
 
         /// <summary>The services the program resolves (ResolveType&lt;T&gt; calls) that the start left unregistered.</summary>
         public List<string> Unregistered { get; }
 
-        public ApiServer Server { get; }
+        public ApiServer Server { get; private set; }
 
         public ModuleDefinition Program { get; }
 
@@ -95,6 +103,46 @@ namespace ZenmeRex.Desktop.Tests
                     typeof(ServiceLocatorUtils).GetMethod("RegisterDefaultFor").MakeGenericMethod(types).Invoke(null, new object[] { locator, RegistrationType.Singleton });
                 else if (call.Name == "RegisterType")
                     locator.RegisterType(types[0], types[1], null, body[i - 2].OpCode == OpCodes.Ldc_I4_1 ? RegistrationType.Transient : RegistrationType.Singleton);
+            }
+        }
+
+        /// <summary>
+        /// The message service names WPF's Cursor (SetCursor), which Mono cannot load; an empty type of
+        /// that name lets the test's message service implement the interface. Nothing makes a Cursor.
+        /// </summary>
+        private static void ResolvePresentationCore() => AppDomain.CurrentDomain.AssemblyResolve += (sender, e) =>
+        {
+            if (!e.Name.StartsWith("PresentationCore,"))
+                return null;
+            if (_presentationCore == null)
+            {
+                var assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName(e.Name), System.Reflection.Emit.AssemblyBuilderAccess.Run);
+                assembly.DefineDynamicModule(e.Name).DefineType("System.Windows.Input.Cursor", System.Reflection.TypeAttributes.Public).CreateType();
+                _presentationCore = assembly;
+            }
+            return _presentationCore;
+        };
+
+        /// <summary>The program's message boxes and dialogs are windows: the test answers them (loaded after the resolver is set).</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void AnswerDialogs()
+        {
+            Ui.Current = new Ui();
+            ServiceLocator.Default.RegisterInstance<IApplicationMessageService>(Ui.Current);
+            ServiceLocator.Default.RegisterInstance<IUIVisualizerService>(Ui.Current);
+        }
+
+        /// <summary>Stops the cloud stand-in for the action (no network), then starts it again on its port.</summary>
+        public void Offline(System.Action action)
+        {
+            Server.Dispose();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Server = ApiServer.Start(Server.Port);
             }
         }
 

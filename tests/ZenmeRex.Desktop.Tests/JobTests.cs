@@ -24,7 +24,7 @@ namespace ZenmeRex.Desktop.Tests
 {
     /// <summary>The desktop's jobs, each through its view model and the real services under it.</summary>
     [Collection("desktop")]
-    public class JobTests
+    public partial class JobTests
     {
         private readonly DesktopFixture _desktop;
 

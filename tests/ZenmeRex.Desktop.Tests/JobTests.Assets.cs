@@ -1,0 +1,61 @@
+using System;
+using Catel.IoC;
+using Xunit;
+using ZenmeRex.CommonServices.EnumMapping;
+using ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.AssetCrud;
+using ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.ContainerCrud;
+using ZenmeRex.Desktop.ViewModels.Assets.Default;
+using ZenmeRex.Desktop.ViewModels.Assets.Helper;
+using ZenmeRex.Language;
+using ZenmeRex.ModelEntities;
+using ZenmeRex.ModelEntities.Assets;
+using ZenmeRex.ModelEntities.Assets.Defualt;
+using ZenmeRex.Services.Assets;
+
+namespace ZenmeRex.Desktop.Tests
+{
+    public partial class JobTests
+    {
+        /// <summary>
+        /// Stores a new asset with its status as the asset-add screen does on save (that screen cannot
+        /// load under Mono: its status picker names a WPF window).
+        /// </summary>
+        private static AssetViewModel AddAsset(string organizationId, string groupId, string name, string serialNumber)
+        {
+            var mapping = ServiceLocator.Default.ResolveType<IEnumMappingService>();
+            var active = mapping.GuessObjectStatusIdFromEnum(ObjectStatus.Active);
+            var asset = new Asset { AssetId = Guid.NewGuid().ToString(), OrganizationId = organizationId, ContainerId = groupId, AssetTypeId = mapping.GetAssetTypeIdFromAssetTypeStatus(AssetType.Motor), ObjectStatusId = active, AdminDesc = name, SerialNumber = serialNumber, DataStatus = LocalDataStatus.New };
+            var status = new AssetSeverity { AssetId = asset.AssetId, AssetSeverityId = Guid.NewGuid().ToString(), SeverityId = mapping.GetAssetSeverityIdFromAssetSeverityStatus(AssetSeverityStatus.Good), ObjectStatusId = active, OrganizationId = organizationId };
+            Assert.True(ServiceLocator.Default.ResolveType<IAssetService>().UpdateDbOnNewAssetCreation(asset, status));
+            return new AssetViewModel(asset);
+        }
+
+        private static EditAssetBasicInfoUserControlViewModel EditAsset(AssetViewModel asset, string name, string serialNumber)
+        {
+            var edit = new EditAssetBasicInfoUserControlViewModel(asset, new AssetHelper()) { AssetName = name, AssetSerialNumber = serialNumber };
+            edit.SaveCommand.Execute(null);
+            return edit;
+        }
+
+        [Fact]
+        public void An_asset_is_edited_but_not_to_an_empty_name_or_a_serial_number_another_asset_has()
+        {
+            var organizationId = _desktop.SignIn().OrganizationId;
+            var group = new AssetContainerAddGroupViewModel(null, null) { NewName = "Site" };
+            group.SaveCommand.Execute(null);
+            var pump = AddAsset(organizationId, group.NewNodeId, "Pump", "SN-1");
+            var spare = AddAsset(organizationId, group.NewNodeId, "Spare", null);
+            Ui.Current.Messages.Clear();
+
+            Assert.False(EditAsset(spare, " ", null).IsSavePerformed);
+            var taken = EditAsset(spare, "Spare pump", "SN-1");
+            Assert.False(taken.IsSavePerformed);
+            Assert.Equal("Spare", taken.AssetName);
+            Assert.True(EditAsset(spare, "Spare pump", "SN-2").IsSavePerformed);
+
+            Assert.Equal(new[] { LanguageLookup.GetString("ASSET_NAME_CANNOT_BE_EMPTY"), LanguageLookup.GetString("ASSET_ALREADY_EXISTS") }, Ui.Current.Messages);
+            var service = ServiceLocator.Default.ResolveType<IAssetService>();
+            Assert.Equal(new[] { "Pump", "Spare pump" }, new[] { service.GetAssetDescriptionByAssetId(pump.AssetId), service.GetAssetDescriptionByAssetId(spare.AssetId) });
+        }
+    }
+}
