@@ -134,6 +134,11 @@ CREATE TABLE InsulationMeasurementDetail (Id TEXT PRIMARY KEY, CaptureDate DATET
 CREATE TABLE InsulationReportCoverPage (CoverPage INTEGER, ReportId TEXT, Id PRIMARY KEY);
 CREATE TABLE KnownTools (UserAccountId TEXT, SerializedObject TEXT, UNIQUE (UserAccountId, SerializedObject));
 CREATE TABLE Languages (LanguageId TEXT PRIMARY KEY, Description TEXT);
+-- The languages LanguageLookup has phrase tables for (a profile offers them; a new user has 'en').
+INSERT INTO Languages (LanguageId, Description) VALUES ('cs', 'Czech'), ('de', 'German'), ('en', 'English'),
+    ('es', 'Spanish'), ('fi', 'Finnish'), ('fr', 'French'), ('it', 'Italian'), ('ja', 'Japanese'), ('ko', 'Korean'),
+    ('pl', 'Polish'), ('pt', 'Portuguese'), ('ru', 'Russian'), ('sv', 'Swedish'), ('tr', 'Turkish'),
+    ('zh-CHS', 'Simplified Chinese'), ('zh-CHT', 'Traditional Chinese');
 CREATE TABLE MeasurementDetails (AssetId TEXT, AssetDescription, AssetContainerDescription, ModifiedDate DATETIME, DataStatusId
     INTEGER, CaptureDate DATETIME, Preview BLOB, MeasurementValue REAL, MaxMeasValue REAL, MinMeasValue
     REAL, MeasurementDetailId TEXT PRIMARY KEY, ObjectStatusId TEXT, UploadRetryCount INTEGER DEFAULT 0,
@@ -193,9 +198,9 @@ CREATE TABLE UserFolder (UserAccountId TEXT PRIMARY KEY, MailIdFolder, ParentFol
 CREATE TABLE Users (CoachMarkCount INTEGER, UserAccountId TEXT PRIMARY KEY, AssetCoachMarkCount INTEGER, IsAppIdle
     INTEGER, Username TEXT, RoleId TEXT, JobRoleId TEXT, MeasurementsFolder, SyncLastRunTime TEXT,
     Password TEXT, FullName TEXT, PhoneNumber TEXT, CountryId TEXT, Deployment INTEGER, OrganizationID
-    TEXT, TemperatureUnit TEXT, ServicePassword TEXT, AssetLicensed INTEGER, Token TEXT, TokenTime
+    TEXT, TemperatureUnit TEXT DEFAULT 1, ServicePassword TEXT, AssetLicensed INTEGER, Token TEXT, TokenTime
     DATETIME, SubscriptionId, ProductId, AssetFreeTrailExp DATETIME, IsAuthorized INTEGER, UserType
-    INTEGER, FirstName TEXT, LastName TEXT, LanguageId TEXT, SYNCDATAOFFSET, ServiceLastModifiedTime,
-    LengthUnit INTEGER, SyncStatus INTEGER, MoveRequested, UserSettings, SyncInProgress INTEGER,
+    INTEGER, FirstName TEXT, LastName TEXT, LanguageId TEXT DEFAULT 'en', SYNCDATAOFFSET, ServiceLastModifiedTime,
+    LengthUnit INTEGER, SyncStatus INTEGER DEFAULT 0, MoveRequested, UserSettings, SyncInProgress INTEGER,
     AssetsLicenseNotificationCount INTEGER);
 CREATE TABLE VoiceNotes (VoiceNoteId PRIMARY KEY, MeasurementGroupId TEXT, SerializedObject TEXT);

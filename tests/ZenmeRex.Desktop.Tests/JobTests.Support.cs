@@ -1,0 +1,61 @@
+using System.Collections.Specialized;
+using System.IO;
+using System.Text;
+using Catel.IoC;
+using Xunit;
+using ZenmeRex.Desktop.ViewModels;
+using ZenmeRex.ModelEntities;
+using ZenmeRex.Services.S3Plugin;
+using ZenmeRex.Services.WebApiClients;
+
+namespace ZenmeRex.Desktop.Tests
+{
+    public partial class JobTests
+    {
+        /// <summary>
+        /// The crash-report and feedback screens send through the calls below, made here as their send
+        /// handlers make them: the handlers name App (a WPF Application), which Mono cannot load, and the
+        /// crash screen reads the Windows system drive when it is made.
+        /// </summary>
+        [Fact]
+        public void A_crash_report_and_feedback_reach_the_cloud_with_their_details()
+        {
+            var user = _desktop.SignIn();
+            var plugin = ServiceLocator.Default.ResolveType<IAmazonS3Plugin>();
+            var logs = Path.GetTempFileName();
+            File.WriteAllText(logs, "log lines");
+            // The upload's download link needs signing credentials, which the sign-in stand-in does not give.
+            plugin.UploadFileWithURLReturn(user.UserId, user.UserId + "/crash.zip", logs);
+            Assert.Equal("log lines", Encoding.UTF8.GetString(_desktop.Server.Api.GetObject("crashreports", user.UserId + "/crash.zip")));
+
+            var client = ServiceLocator.Default.ResolveType<IZenmeRexClient>();
+            client.SendErrorReportEmailAsync(new ErrorReportDetailsDTO { emailAddr = user.Email, reportType = "CRASH", detailInfo = "Closed while importing" }).Wait();
+            client.SendFeedbackEmailAsync(new FeedbackDetailsDTO { emailAddr = user.Email, issueType = "Idea", detailInfo = "Dark theme" }).Wait();
+
+            var sent = Encoding.UTF8.GetString(_desktop.Server.Api.Handle("GET", "feedback", new NameValueCollection(), user.Token, new byte[0]).Body);
+            Assert.Contains("Closed while importing", sent);
+            Assert.Contains("Dark theme", sent);
+        }
+
+        [Fact]
+        public void Settings_and_profile_changes_are_saved_for_the_user_but_not_an_empty_name()
+        {
+            _desktop.SignIn();
+            var settings = new SettingsViewModel();
+            Assert.False(settings.SaveSettings.CanExecute(null));
+            var unit = settings.SelectedtemperatureUnit == TemparatureUnit.CELSIUS ? TemparatureUnit.FAHRENHEIT : TemparatureUnit.CELSIUS;
+            settings.SelectedtemperatureUnit = unit;
+            settings.EditProfileViewModelInstance.FirstName = " ";
+            Assert.False(settings.EditProfileViewModelInstance.OnSaveExecute().Result);
+
+            settings.EditProfileViewModelInstance.FirstName = "Grace";
+            settings.EditProfileViewModelInstance.FirstNameLostFocus.Execute(null);
+            settings.SaveSettings.Execute(null);
+            Ui.Until(() => !settings.EditProfileViewModelInstance.HasPendingChangesExists);
+
+            var reopened = new SettingsViewModel();
+            Assert.Equal(unit, reopened.SelectedtemperatureUnit);
+            Assert.Equal("Grace", reopened.EditProfileViewModelInstance.FirstName);
+        }
+    }
+}
