@@ -118,6 +118,7 @@ CREATE TABLE DeviceTypes (DeviceType TEXT, DisplayDeviceType, ObjectStatusId TEX
 CREATE TABLE FeatureToggle (Version TEXT, FeatureDesc TEXT, FeatureActiveFlag TEXT, FeatureToggleId INTEGER PRIMARY KEY
     AUTOINCREMENT);
 CREATE TABLE FenlaZaPatchTable (UserId TEXT, OrganizationId TEXT, PatchType, Content, Id INTEGER PRIMARY KEY AUTOINCREMENT);
+CREATE TABLE FileNameSuffixMapping (DeviceType TEXT, FilenameSuffix TEXT, DisplayName TEXT);
 CREATE TABLE FswSkipTable (FilePath TEXT, SyncFilesListType INTEGER);
 CREATE TABLE InspectionAssetMapper (InspectionId TEXT, AssetId TEXT, ParentId TEXT, IsExpandable INTEGER, IsSelected INTEGER,
     AssetContainerId TEXT, PRIMARY KEY (InspectionId, AssetId));
@@ -202,5 +203,5 @@ CREATE TABLE Users (CoachMarkCount INTEGER, UserAccountId TEXT PRIMARY KEY, Asse
     DATETIME, SubscriptionId, ProductId, AssetFreeTrailExp DATETIME, IsAuthorized INTEGER, UserType
     INTEGER, FirstName TEXT, LastName TEXT, LanguageId TEXT DEFAULT 'en', SYNCDATAOFFSET, ServiceLastModifiedTime,
     LengthUnit INTEGER, SyncStatus INTEGER DEFAULT 0, MoveRequested, UserSettings, SyncInProgress INTEGER,
-    AssetsLicenseNotificationCount INTEGER);
+    AssetsLicenseNotificationCount INTEGER, AcousticMeasurementGroupId TEXT);
 CREATE TABLE VoiceNotes (VoiceNoteId PRIMARY KEY, MeasurementGroupId TEXT, SerializedObject TEXT);

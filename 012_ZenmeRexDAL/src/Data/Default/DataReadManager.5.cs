@@ -309,7 +309,7 @@ namespace ZenmeRex.DAL.Data.Default
                     // from the FileNameSuffixMapping entry whose suffix appears between
                     // underscores in OriginalName for the same DeviceType. It is empty when no
                     // mapping matches.
-                    sb.Append(@"SELECT MH.MeasurementHeaderId,MH.UserAccountId,U1.RoleId,MD.MeasurementDetailId,MH.CreatedDate,MH.ModifiedDate,MH.ModifiedBy,MH.CreatedBy,MH.ImpulseCount,
+                    sb.Append(@"SELECT MH.MeasurementHeaderId,MH.UserAccountId,R.RoleId,MD.MeasurementDetailId,MH.CreatedDate,MH.ModifiedDate,MH.ModifiedBy,MH.CreatedBy,MH.ImpulseCount,
                                         U.Email as Email, MH.MeasurementTypeId,
                                         Case when MH.MeasurementTypeId = 'MeasurementVibration' Then MD.NameForVibration 
                                             else case when MH.MeasurementTypeId = 'MeasurementBearingCondition' Then MD.NameForBearing 
@@ -320,7 +320,7 @@ namespace ZenmeRex.DAL.Data.Default
 						                                                ) THEN (
 					                                                    SELECT FN.DisplayName FROM FileNameSuffixMapping FN WHERE FN.DeviceType=MD.DeviceType
 						                                                AND MD.OriginalName like '%_' ||FN.FilenameSuffix || '_%' ESCAPE '/'
-						                                        ) ELSE ""END
+						                                        ) ELSE ''END
 						                                            END
 					                                        END
                                         END AS DisplayName, DT.DeviceType, 
@@ -386,7 +386,7 @@ namespace ZenmeRex.DAL.Data.Default
                     // Insulation rows fill columns that the table does not have with constants,
                     // such as '0' for ImpulseCount, '' for Location, and NULL for FileHash and
                     // DiskPath. This keeps the column count equal to the first SELECT.
-                    sb.Append(@" UNION SELECT IMH.MeasurementHeaderId,IMH.UserAccountId,U1.RoleId,IMD.Id,IMH.CreatedDate,IMH.ModifiedDate,IMH.ModifiedBy,IMH.CreatedBy,'0' as ImpulseCount,
+                    sb.Append(@" UNION SELECT IMH.MeasurementHeaderId,IMH.UserAccountId,R.RoleId,IMD.Id,IMH.CreatedDate,IMH.ModifiedDate,IMH.ModifiedBy,IMH.CreatedBy,'0' as ImpulseCount,
                                             U.Email as Email, IMH.MeasurementTypeId, IMD.DeviceType as DisplayName, IMD.DeviceType, Ms.SeverityText AS Name,
                                             '' AS Location, NULL AS FileHash,NULL AS DiskPath,IMH.SystemCreationDate,IMD.OriginalName,'' AS Comment,'' AS ProcessingStatusId,
                                             MS.Style as MeasurementStyle 
@@ -432,7 +432,7 @@ namespace ZenmeRex.DAL.Data.Default
                     // ModelName as both DisplayName and DeviceType. They have no severity, so Name
                     // and MeasurementStyle are ''. Their type filter never adds the Stethoscope
                     // exclusion.
-                    sb.Append(@" UNION SELECT AMD.AcousticMeasurementGroupId AS MeasurementHeaderId,AMG.UserAccountId,U1.RoleId,AMD.AcousticMeasurementDetailId,AMG.CreatedDate,AMG.ModifiedDate,AMG.ModifiedBy,AMG.CreatedBy,'0' AS ImpulseCount,
+                    sb.Append(@" UNION SELECT AMD.AcousticMeasurementGroupId AS MeasurementHeaderId,AMG.UserAccountId,R.RoleId,AMD.AcousticMeasurementDetailId,AMG.CreatedDate,AMG.ModifiedDate,AMG.ModifiedBy,AMG.CreatedBy,'0' AS ImpulseCount,
                                                         U.Email as Email,AMG.MeasurementTypeId, AMD.ModelName AS DisplayName, AMD.ModelName AS DeviceType, '' AS Name,
                                                         AMD.Location AS Location,NULL AS FileHash,NULL AS DiskPath, '' AS SystemCreationDate,AMD.Filename AS OriginalName,'' AS Comment,'' AS ProcessingStatusId,
                                                         '' as MeasurementStyle 

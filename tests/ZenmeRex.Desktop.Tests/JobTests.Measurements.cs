@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Catel.IoC;
+using Xunit;
+using ZenmeRex.Desktop.Services;
+using ZenmeRex.CommonServices.EnumMapping;
+using ZenmeRex.Language;
+using ZenmeRex.ModelEntities;
+using ZenmeRex.ModelEntities.VirtualizationFramework.Default;
+using VirtualizationFramework.Default;
+using ZenmeRex.Utils;
+using ZenmeRex.Services.Settings;
+
+namespace ZenmeRex.Desktop.Tests
+{
+    public partial class JobTests
+    {
+        /// <summary>
+        /// Import takes the files the user picked (from a tool's card or a folder) into a new folder of the
+        /// user's measurements; importing from a connected tool itself names WPF's Mouse, which Mono cannot load.
+        /// </summary>
+        [Fact]
+        public void Picked_measurement_files_are_imported_into_the_measurements_folder()
+        {
+            _desktop.SignIn();
+            var card = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            File.WriteAllText(Path.Combine(card, "IR_0001.IS2"), "image");
+            var import = ServiceLocator.Default.ResolveType<IImportService>();
+            var done = false;
+            import.DownloadCompleted += (sender, failures) => done = true;
+            Ui.Current.Messages.Clear();
+
+            import.ImportFiles(new[] { Path.Combine(card, "IR_0001.IS2") });
+            Ui.Until(() => done);
+
+            Assert.True(import.DownloadSuccess);
+            var folder = ServiceLocator.Default.ResolveType<ISettingsManager>().MeasurementsFolder;
+            Assert.Equal("image", File.ReadAllText(Directory.GetFiles(folder, "IR_0001.IS2", SearchOption.AllDirectories).Single()));
+            Assert.Equal("1 " + LanguageLookup.GetString("FILES_IMPORTED"), Ui.Current.Messages.Single());
+        }
+
+        private string AddMeasurement(string userId, string type, string name)
+        {
+            var active = ServiceLocator.Default.ResolveType<IEnumMappingService>().GetObjectStatusIdFromObjectStatus(ObjectStatus.Active);
+            var header = Guid.NewGuid().ToString();
+            _desktop.Database.InsertData("MeasurementHeaders", new Dictionary<string, object> { { "MeasurementHeaderId", header }, { "UserAccountId", userId }, { "MeasurementTypeId", type }, { "ObjectStatusId", active }, { "CreatedDate", DateTime.UtcNow } });
+            var detail = Guid.NewGuid().ToString();
+            _desktop.Database.InsertData("MeasurementDetails", new Dictionary<string, object> { { "MeasurementDetailId", detail }, { "MeasurementHeaderId", header }, { "OriginalName", name }, { "ObjectStatusId", active }, { "DetailType", "MeasurementDetailOverall" } });
+            return detail;
+        }
+
+        /// <summary>The measurements tab (its view model names WPF's Visibility) lists through the framework model it makes.</summary>
+        [Fact]
+        public void The_measurement_list_holds_the_users_measurements_of_the_chosen_types_that_match_the_search()
+        {
+            var userId = _desktop.SignIn().UserId;
+            var pump = AddMeasurement(userId, "MeasurementThermal", "pump_IR_0001.is2");
+            var fan = AddMeasurement(userId, "MeasurementThermal", "fan_IR_0002.is2");
+            var insulation = AddMeasurement(userId, "MeasurementInsulation", "pump_IT_0003.csv");
+            AddMeasurement(Guid.NewGuid().ToString(), "MeasurementThermal", "pump_IR_0004.is2");
+            var list = new MeasurementFrameworkModel(30, 6, DALEnum.MeasurementsOrReport);
+            string[] Listed(string search, params string[] types) => list.RetrieveData(new MeasurementReportVirtualizationFrameworkModelEntity(userId, search, SortType.NewestToOldest, types.ToList(), TemparatureUnit.CELSIUS), DataSelection.Current)
+                .Select(m => m.MeasurementDetailId).OrderBy(id => id).ToArray();
+
+            Assert.Equal(new[] { pump, fan, insulation }.OrderBy(id => id), Listed("", "MeasurementThermal", "MeasurementInsulation"));
+            Assert.Equal(new[] { pump, fan }.OrderBy(id => id), Listed("", "MeasurementThermal"));
+            Assert.Equal(new[] { pump, insulation }.OrderBy(id => id), Listed("pump", "MeasurementThermal", "MeasurementInsulation"));
+        }
+    }
+}
