@@ -45,7 +45,6 @@ namespace ZenmeRex.Desktop.Tests
             group.SaveCommand.Execute(null);
             var pump = AddAsset(organizationId, group.NewNodeId, "Pump", "SN-1");
             var spare = AddAsset(organizationId, group.NewNodeId, "Spare", null);
-            Ui.Current.Messages.Clear();
 
             Assert.False(EditAsset(spare, " ", null).IsSavePerformed);
             var taken = EditAsset(spare, "Spare pump", "SN-1");

@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Catel.IoC;
+using Catel.Services;
 using Xunit;
 using ZenmeRex.Desktop.Services;
+using ZenmeRex.Desktop.ViewModels;
 using ZenmeRex.CommonServices.EnumMapping;
 using ZenmeRex.Language;
 using ZenmeRex.ModelEntities;
@@ -30,7 +32,6 @@ namespace ZenmeRex.Desktop.Tests
             var import = ServiceLocator.Default.ResolveType<IImportService>();
             var done = false;
             import.DownloadCompleted += (sender, failures) => done = true;
-            Ui.Current.Messages.Clear();
 
             import.ImportFiles(new[] { Path.Combine(card, "IR_0001.IS2") });
             Ui.Until(() => done);
@@ -51,6 +52,10 @@ namespace ZenmeRex.Desktop.Tests
             return detail;
         }
 
+        private static string[] Listed(string userId, string search, params string[] types) => new MeasurementFrameworkModel(30, 6, DALEnum.MeasurementsOrReport)
+            .RetrieveData(new MeasurementReportVirtualizationFrameworkModelEntity(userId, search, SortType.NewestToOldest, types.ToList(), TemparatureUnit.CELSIUS), DataSelection.Current)
+            .Select(m => m.MeasurementDetailId).OrderBy(id => id).ToArray();
+
         /// <summary>The measurements tab (its view model names WPF's Visibility) lists through the framework model it makes.</summary>
         [Fact]
         public void The_measurement_list_holds_the_users_measurements_of_the_chosen_types_that_match_the_search()
@@ -60,13 +65,47 @@ namespace ZenmeRex.Desktop.Tests
             var fan = AddMeasurement(userId, "MeasurementThermal", "fan_IR_0002.is2");
             var insulation = AddMeasurement(userId, "MeasurementInsulation", "pump_IT_0003.csv");
             AddMeasurement(Guid.NewGuid().ToString(), "MeasurementThermal", "pump_IR_0004.is2");
-            var list = new MeasurementFrameworkModel(30, 6, DALEnum.MeasurementsOrReport);
-            string[] Listed(string search, params string[] types) => list.RetrieveData(new MeasurementReportVirtualizationFrameworkModelEntity(userId, search, SortType.NewestToOldest, types.ToList(), TemparatureUnit.CELSIUS), DataSelection.Current)
-                .Select(m => m.MeasurementDetailId).OrderBy(id => id).ToArray();
 
-            Assert.Equal(new[] { pump, fan, insulation }.OrderBy(id => id), Listed("", "MeasurementThermal", "MeasurementInsulation"));
-            Assert.Equal(new[] { pump, fan }.OrderBy(id => id), Listed("", "MeasurementThermal"));
-            Assert.Equal(new[] { pump, insulation }.OrderBy(id => id), Listed("pump", "MeasurementThermal", "MeasurementInsulation"));
+            Assert.Equal(new[] { pump, fan, insulation }.OrderBy(id => id), Listed(userId, "", "MeasurementThermal", "MeasurementInsulation"));
+            Assert.Equal(new[] { pump, fan }.OrderBy(id => id), Listed(userId, "", "MeasurementThermal"));
+            Assert.Equal(new[] { pump, insulation }.OrderBy(id => id), Listed(userId, "pump", "MeasurementThermal", "MeasurementInsulation"));
+        }
+
+        [Fact]
+        public void A_measurement_is_deleted_only_when_the_user_confirms()
+        {
+            var userId = _desktop.SignIn().UserId;
+            var pump = AddMeasurement(userId, "MeasurementThermal", "pump_IR_0001.is2");
+            var deletion = ServiceLocator.Default.ResolveType<IMeasurementDeletionService>();
+            IEnumerable<string> deleted = null;
+            deletion.OnMeasurementsDeleted += (sender, ids) => deleted = ids;
+
+            Ui.Current.Answer = MessageResult.No;
+            deletion.DeleteMeasurements(true, pump, "Delete?", MeasurementCategory.ThermalImage).Wait();
+            Assert.Equal(new[] { pump }, Listed(userId, "", "MeasurementThermal"));
+
+            Ui.Current.Answer = MessageResult.Yes;
+            deletion.DeleteMeasurements(true, pump, "Delete?", MeasurementCategory.ThermalImage).Wait();
+            Assert.Equal(new[] { pump }, deleted);
+            Assert.Empty(Listed(userId, "", "MeasurementThermal"));
+        }
+
+        /// <summary>Renaming the file itself sets WPF's wait cursor (Mouse), which Mono cannot load: the name rules are tested.</summary>
+        [Fact]
+        public void A_measurement_is_not_renamed_to_an_empty_name_or_one_a_file_cannot_have()
+        {
+            var rename = new MeasurementRenameViewModel(Path.Combine(Path.GetTempPath(), "pump_IR_0001.is2"), new BaseMeasurementViewModel(), FileUtilInstance.Instance);
+            Assert.Equal("pump_IR_0001", rename.MeasurementName);
+
+            foreach (var name in new[] { " ", "pump/1", "pump:1" })
+            {
+                rename.MeasurementName = name;
+                Assert.True(rename.IsMeasurementNameInvalid);
+            }
+            Assert.Equal("pump_IR_0001", rename.MeasurementName);
+            rename.MeasurementName = "main pump";
+            Assert.False(rename.IsMeasurementNameInvalid);
+            Assert.True(rename.RenameCommand.CanExecute(null));
         }
     }
 }

@@ -28,7 +28,13 @@ namespace ZenmeRex.Desktop.Tests
     {
         private readonly DesktopFixture _desktop;
 
-        public JobTests(DesktopFixture desktop) => _desktop = desktop;
+        public JobTests(DesktopFixture desktop)
+        {
+            _desktop = desktop;
+            Ui.Current.Messages.Clear();
+            Ui.Current.Answer = Catel.Services.MessageResult.OK;
+            Ui.Current.OnDialog = vm => true;
+        }
 
         [Fact]
         public void A_feature_fetched_from_the_cloud_is_switched_off_and_kept_locally()
