@@ -2,7 +2,10 @@ using Catel.IoC;
 using Xunit;
 using ZenmeRex.Desktop.ViewModels;
 using ZenmeRex.Language;
+using ZenmeRex.ModelEntities;
+using ZenmeRex.Utils;
 using ZenmeRex.Services.Membership;
+using ZenmeRex.Services.WebApiClients;
 
 namespace ZenmeRex.Desktop.Tests
 {
@@ -48,6 +51,28 @@ namespace ZenmeRex.Desktop.Tests
                 SignIn(email, "Secret1!", ref signedIn);
                 Assert.True(signedIn);
             });
+        }
+
+        /// <summary>
+        /// Google's and Apple's own sign-in pages and token services are not reachable here: the Google window is
+        /// closed unfinished, and an Apple token goes to the cloud as the sign-in screen sends it after the exchange.
+        /// </summary>
+        [Fact]
+        public void Google_or_Apple_sign_in_the_cloud_does_not_accept_leaves_the_user_signed_out()
+        {
+            var email = _desktop.SignIn().Email;
+            var membership = ServiceLocator.Default.ResolveType<IMembershipService>();
+            membership.Logout();
+            object shown = null;
+            Ui.Current.OnDialog = vm => (shown = vm) == null;
+            var screen = new SignInViewModel();
+            screen.GoogleSignIn.Execute(null);
+            Ui.Until(() => !screen.IsLoading);
+            Assert.IsType<GoogleAuthenticationViewModel>(shown);
+
+            var apple = membership.GetInitialFCLoginResponseApple(new AppleUserInfoDTO { id_token = "header.payload.signature", email = email }).Result;
+            Assert.Equal(SignInResult.Unsuccessful, membership.GoogleAppleLoginAsync(apple, SocialProviderOptions.APPLE_SIGN_IN, null).Result);
+            Assert.False(membership.IsUserLoggedIn().Result);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Catel.IoC;
 using Xunit;
 using ZenmeRex.CommonServices.EnumMapping;
@@ -38,7 +39,7 @@ namespace ZenmeRex.Desktop.Tests
         }
 
         [Fact]
-        public void An_asset_is_edited_but_not_to_an_empty_name_or_a_serial_number_another_asset_has()
+        public void An_asset_is_edited_but_not_to_an_empty_name_a_used_serial_number_or_one_unchecked_offline()
         {
             var organizationId = _desktop.SignIn().OrganizationId;
             var group = new AssetContainerAddGroupViewModel(null, null) { NewName = "Site" };
@@ -51,10 +52,13 @@ namespace ZenmeRex.Desktop.Tests
             Assert.False(taken.IsSavePerformed);
             Assert.Equal("Spare", taken.AssetName);
             Assert.True(EditAsset(spare, "Spare pump", "SN-2").IsSavePerformed);
+            // Without the cloud a new serial number cannot be checked: on OK the rest is saved without it.
+            _desktop.Offline(() => Assert.True(EditAsset(spare, "Spare pump 2", "SN-3").IsSavePerformed));
 
-            Assert.Equal(new[] { LanguageLookup.GetString("ASSET_NAME_CANNOT_BE_EMPTY"), LanguageLookup.GetString("ASSET_ALREADY_EXISTS") }, Ui.Current.Messages);
+            Assert.Equal(new[] { "ASSET_NAME_CANNOT_BE_EMPTY", "ASSET_ALREADY_EXISTS", "INTERNET_CONNECTIVITY_NOT_AVAILABLE" }.Select(LanguageLookup.GetString), Ui.Current.Messages);
             var service = ServiceLocator.Default.ResolveType<IAssetService>();
-            Assert.Equal(new[] { "Pump", "Spare pump" }, new[] { service.GetAssetDescriptionByAssetId(pump.AssetId), service.GetAssetDescriptionByAssetId(spare.AssetId) });
+            Assert.Equal(new[] { "Pump", "Spare pump 2" }, new[] { service.GetAssetDescriptionByAssetId(pump.AssetId), service.GetAssetDescriptionByAssetId(spare.AssetId) });
+            Assert.Null(service.GetAssetDetailsBasedOnSerialNumber(organizationId, "SN-3"));
         }
     }
 }

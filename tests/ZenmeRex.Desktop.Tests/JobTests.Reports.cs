@@ -4,8 +4,10 @@ using System.Linq;
 using Catel.IoC;
 using Catel.Services;
 using Xunit;
+using ZenmeRex.DevExpressTemplates.DefaultTemplates;
 using ZenmeRex.Desktop.ViewModels;
 using ZenmeRex.Desktop.ViewModels.DevExpressReports.Default;
+using ZenmeRex.ModelEntities.ReportGeneration;
 using ZenmeRex.Services.DevExpressReports.Interface;
 using ZenmeRex.Services.Factory.Interface;
 
@@ -47,6 +49,29 @@ namespace ZenmeRex.Desktop.Tests
             tab.DeleteReport.Execute(report);
             Assert.Empty(tab.ReportsCollection);
             Assert.Empty(service.FetchActiveReportsForCurrentUser());
+        }
+
+        [Fact]
+        public void A_template_from_the_designer_is_saved_under_a_name_and_deleted_on_confirmation()
+        {
+            _desktop.SignIn();
+            var templates = new TemplatesSubTabViewModel();
+            var designer = new DevExpressTemplateDesignerViewModel { Report = new BasicThermalImaging(), TemplateReportType = ReportType.DevExpress_BASIC_THERMAL };
+            Ui.Current.OnDialog = vm =>
+            {
+                var save = (ThermalReportPreviewSaveViewModel)vm;
+                Assert.False(save.SaveCommand.CanExecute(null));
+                save.ReportName = "Plant template";
+                save.SaveCommand.Execute(null);
+                return true;
+            };
+            designer.SaveCustomTemplate.Execute(null);
+
+            var saved = templates.TemplatesCollection.Single(t => t.Name == "Plant template");
+            Assert.Equal(ReportType.DevExpress_BASIC_THERMAL, saved.ReportType);
+            Ui.Current.Answer = MessageResult.Yes;
+            templates.DeleteTemplate.Execute(saved);
+            Assert.DoesNotContain(templates.TemplatesCollection, t => t.Name == "Plant template");
         }
     }
 }
