@@ -17,7 +17,7 @@ namespace ZenmeRex.Desktop.Tests
             var screen = new SignInViewModel { Email = email, Password = password };
             screen.RaiseSignInEvent += (sender, e) => done = true;
             screen.SignIn.Execute(null);
-            Ui.Until(() => done || screen.HasError);
+            Ui.Until(() => done || screen.HasError || screen.HasErrors);
             signedIn = done;
             return screen;
         }
@@ -40,7 +40,7 @@ namespace ZenmeRex.Desktop.Tests
         }
 
         [Fact]
-        public void Without_the_cloud_only_the_last_signed_in_user_gets_in()
+        public void Without_the_cloud_a_user_signed_in_before_gets_in_with_the_same_password_only()
         {
             var email = _desktop.SignIn().Email;
             var signedIn = false;
