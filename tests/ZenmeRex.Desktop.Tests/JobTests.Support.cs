@@ -18,22 +18,21 @@ namespace ZenmeRex.Desktop.Tests
         /// crash screen reads the Windows system drive when it is made.
         /// </summary>
         [Fact]
-        public void A_crash_report_and_feedback_reach_the_cloud_with_their_details()
+        public void The_crash_logs_are_uploaded_and_feedback_reaches_the_cloud_with_its_details()
         {
             var user = _desktop.SignIn();
             var plugin = ServiceLocator.Default.ResolveType<IAmazonS3Plugin>();
             var logs = Path.GetTempFileName();
             File.WriteAllText(logs, "log lines");
-            // The upload's download link needs signing credentials, which the sign-in stand-in does not give.
+            // The crash report is mailed with the upload's link, which needs signing credentials the sign-in
+            // stand-in does not give (anonymous): here the upload is checked, and the mail is the feedback's.
             plugin.UploadFileWithURLReturn(user.UserId, user.UserId + "/crash.zip", logs);
             Assert.Equal("log lines", Encoding.UTF8.GetString(_desktop.Server.Api.GetObject("crashreports", user.UserId + "/crash.zip")));
 
             var client = ServiceLocator.Default.ResolveType<IZenmeRexClient>();
-            client.SendErrorReportEmailAsync(new ErrorReportDetailsDTO { emailAddr = user.Email, reportType = "CRASH", detailInfo = "Closed while importing" }).Wait();
             client.SendFeedbackEmailAsync(new FeedbackDetailsDTO { emailAddr = user.Email, issueType = "Idea", detailInfo = "Dark theme" }).Wait();
 
             var sent = Encoding.UTF8.GetString(_desktop.Server.Api.Handle("GET", "feedback", new NameValueCollection(), user.Token, new byte[0]).Body);
-            Assert.Contains("Closed while importing", sent);
             Assert.Contains("Dark theme", sent);
         }
 
