@@ -24,11 +24,17 @@ namespace ZenmeRex.Desktop.Tests
 {
     /// <summary>The desktop's jobs, each through its view model and the real services under it.</summary>
     [Collection("desktop")]
-    public class JobTests
+    public partial class JobTests
     {
         private readonly DesktopFixture _desktop;
 
-        public JobTests(DesktopFixture desktop) => _desktop = desktop;
+        public JobTests(DesktopFixture desktop)
+        {
+            _desktop = desktop;
+            Ui.Current.Messages.Clear();
+            Ui.Current.Answer = Catel.Services.MessageResult.OK;
+            Ui.Current.OnDialog = vm => true;
+        }
 
         [Fact]
         public void A_feature_fetched_from_the_cloud_is_switched_off_and_kept_locally()

@@ -1,0 +1,78 @@
+using Catel.IoC;
+using Xunit;
+using ZenmeRex.Desktop.ViewModels;
+using ZenmeRex.Language;
+using ZenmeRex.ModelEntities;
+using ZenmeRex.Utils;
+using ZenmeRex.Services.Membership;
+using ZenmeRex.Services.WebApiClients;
+
+namespace ZenmeRex.Desktop.Tests
+{
+    public partial class JobTests
+    {
+        private static SignInViewModel SignIn(string email, string password, ref bool signedIn)
+        {
+            var done = false;
+            var screen = new SignInViewModel { Email = email, Password = password };
+            screen.RaiseSignInEvent += (sender, e) => done = true;
+            screen.SignIn.Execute(null);
+            Ui.Until(() => done || screen.HasError || screen.HasErrors);
+            signedIn = done;
+            return screen;
+        }
+
+        [Fact]
+        public void The_user_signs_in_with_the_password_and_out_again()
+        {
+            var email = _desktop.SignIn().Email;
+            var membership = ServiceLocator.Default.ResolveType<IMembershipService>();
+            membership.Logout();
+            var signedIn = false;
+
+            Assert.Equal(LanguageLookup.GetString("ERROR_LOGIN_NOT_SUCCESSFUL"), SignIn(email, "Wrong1!", ref signedIn).ErrorMessage);
+            Assert.False(signedIn || membership.IsUserLoggedIn().Result);
+
+            SignIn(email, "Secret1!", ref signedIn);
+            Assert.True(signedIn && membership.IsUserLoggedIn().Result);
+            membership.Logout();
+            Assert.False(membership.IsUserLoggedIn().Result);
+        }
+
+        [Fact]
+        public void Without_the_cloud_a_user_signed_in_before_gets_in_with_the_same_password_only()
+        {
+            var email = _desktop.SignIn().Email;
+            var signedIn = false;
+            _desktop.Offline(() =>
+            {
+                Assert.True(SignIn("", "", ref signedIn).HasErrors);
+                Assert.True(SignIn(email, "Wrong1!", ref signedIn).HasError);
+                SignIn(email, "Secret1!", ref signedIn);
+                Assert.True(signedIn);
+            });
+        }
+
+        /// <summary>
+        /// Google's and Apple's own sign-in pages and token services are not reachable here: the Google window is
+        /// closed unfinished, and an Apple token goes to the cloud as the sign-in screen sends it after the exchange.
+        /// </summary>
+        [Fact]
+        public void Google_or_Apple_sign_in_the_cloud_does_not_accept_leaves_the_user_signed_out()
+        {
+            var email = _desktop.SignIn().Email;
+            var membership = ServiceLocator.Default.ResolveType<IMembershipService>();
+            membership.Logout();
+            object shown = null;
+            Ui.Current.OnDialog = vm => (shown = vm) == null;
+            var screen = new SignInViewModel();
+            screen.GoogleSignIn.Execute(null);
+            Ui.Until(() => !screen.IsLoading);
+            Assert.IsType<GoogleAuthenticationViewModel>(shown);
+
+            var apple = membership.GetInitialFCLoginResponseApple(new AppleUserInfoDTO { id_token = "header.payload.signature", email = email }).Result;
+            Assert.Equal(SignInResult.Unsuccessful, membership.GoogleAppleLoginAsync(apple, SocialProviderOptions.APPLE_SIGN_IN, null).Result);
+            Assert.False(membership.IsUserLoggedIn().Result);
+        }
+    }
+}
