@@ -270,7 +270,7 @@ namespace CloudApiServer
                     var selected = Select(kind, items, filters, query);
                     reply[listKey] = new JArray(selected);
                     reply["count"] = selected.Count;
-                    reply["lastModified"] = selected.Select(d => (long?)d["modifiedDate"]).Max() ?? 0;
+                    reply["lastModified"] = selected.OfType<JObject>().Select(d => (long?)d["modifiedDate"]).Max() ?? 0;
                     return Reply.Json(HttpStatusCode.OK, reply);
             }
         }
