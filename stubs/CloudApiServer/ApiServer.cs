@@ -72,7 +72,7 @@ namespace CloudApiServer
                     body = buffer.ToArray();
                 }
                 var reply = Api.Handle(request.HttpMethod, request.Url.AbsolutePath, request.QueryString,
-                    request.Headers["Authenticate"], body);
+                    request.Headers["Authenticate"] ?? request.Headers["Authorization"], body);
                 response.StatusCode = reply.Code;
                 response.ContentType = reply.ContentType;
                 foreach (var header in reply.Headers)

@@ -4,7 +4,7 @@
 // whatever is put or posted to a resource (container, asset, measurementgroup, report, ...) is
 // kept and given back by later reads, filtered by the path's parents and the query. Nothing is
 // answered that was not posted first: no subscription, product or licence exists unless posted.
-// S3 objects are kept under s3/{bucket}/{key}.
+// S3 objects are kept under s3/{bucket}/{key}. The Google and Apple sign-in: SignIn.cs.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -30,7 +30,7 @@ namespace CloudApiServer
         }
     }
 
-    public sealed class CloudApi
+    public sealed partial class CloudApi
     {
         // Status numbers of the API's reply codes (Ok, ObjectExists, BadRequest, InvalidLogin,
         // InvalidToken, NotFound).
@@ -98,6 +98,11 @@ namespace CloudApiServer
                 {
                     return Storage(method, string.Join("/", segments.Skip(1)), body);
                 }
+                var route = string.Join("/", segments).ToLowerInvariant();
+                if (SignInPaths.Contains(route))
+                {
+                    return SignIn(route, query, token, body);
+                }
                 var json = body.Length > 0 ? JToken.Parse(Encoding.UTF8.GetString(body)) : null;
                 var first = segments.Length > 0 ? segments[0].ToLowerInvariant() : string.Empty;
                 if (first == "status")
@@ -106,7 +111,7 @@ namespace CloudApiServer
                 }
                 if (first == "login" && method == "POST")
                 {
-                    return Login(json as JObject);
+                    return (json as JObject)?["authUser"] is JObject auth ? SocialLogin(auth) : Login(json as JObject);
                 }
                 if (first == "user" && segments.Length == 2 && segments[1] == "individual" && method == "PUT")
                 {
@@ -159,7 +164,7 @@ namespace CloudApiServer
         {
             var email = (string)body?["email"];
             JObject user;
-            if (email == null || !_users.TryGetValue(email, out user) || (string)user["pword"] != (string)body["password"])
+            if (email == null || !_users.TryGetValue(email, out user) || user["pword"] == null || (string)user["pword"] != (string)body["password"])
             {
                 return Reply.Json(HttpStatusCode.Unauthorized, new JObject { ["status"] = InvalidLogin, ["message"] = "invalid login" });
             }

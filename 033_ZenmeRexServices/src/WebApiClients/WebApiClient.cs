@@ -167,7 +167,7 @@ namespace ZenmeRex.Services.WebApiClients
                 {
                     // Matched by exact string equality. A base URL without the trailing slash, or
                     // a resource with a leading slash, falls through to the JSON body path.
-                    if (url == "https://appleid.apple.com/" && resource == "auth/token")
+                    if (url == Default.AppleClient.AppleApiBaseUrl && resource == "auth/token")
                     {
                         // A body that cannot be built aborts the call with null instead of sending
                         // a request without it.

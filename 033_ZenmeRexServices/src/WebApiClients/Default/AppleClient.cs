@@ -12,7 +12,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
     public class AppleClient : IAppleClient
     {
         private readonly IWebApiClient _webApiClient;
-        private readonly string AppleApiBaseUrl = "https://appleid.apple.com/";
+        internal static readonly string AppleApiBaseUrl = System.Configuration.ConfigurationManager.AppSettings["AppleApiBaseUrl"] ?? "https://appleid.apple.com/";
 
         /// <summary>
         /// Initializes a new instance of the <see cref="AppleClient" /> class.

@@ -63,12 +63,12 @@ namespace ZenmeRex.Services.WebApiClients.Default
                 data);
         }
 
-        private readonly string GoogleApiBaseUrl = "https://www.googleapis.com/";
+        private readonly string GoogleApiBaseUrl = System.Configuration.ConfigurationManager.AppSettings["GoogleApiBaseUrl"] ?? "https://www.googleapis.com/";
         /// <summary>
         /// Token refresh uses a different host from sign-in and user info, so the two base URLs are
         /// not interchangeable.
         /// </summary>
-        private readonly string GooglRefreshAPIBaseUrl = "https://oauth2.googleapis.com/";
+        private readonly string GooglRefreshAPIBaseUrl = System.Configuration.ConfigurationManager.AppSettings["GoogleRefreshApiBaseUrl"] ?? "https://oauth2.googleapis.com/";
 
         public Task<GoogleTokenDto> GetGoogleTokenAsync(JObject loginDto)
         {
