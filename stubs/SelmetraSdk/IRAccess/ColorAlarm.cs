@@ -21,7 +21,9 @@ namespace Selmetra.Thermography.IRAccess
         ALARM_BELOW = 4,
         ALARM_ABOVE = 5,
         eModeIsotherm = Isotherm,
-        eModeDewpoint = 6
+        eModeDewpoint = 6,
+        // The cloud sync's dew-point check names the temperature alarm mode this way.
+        CAM_TEMPERATURE = 7
     }
 
     public enum ColorAlarmRangeSelection
@@ -48,7 +50,8 @@ namespace Selmetra.Thermography.IRAccess
         ColorAlarmAboveDewPoint = DewPoint,
         AboveAndBelowBounds = DewPoint,
         ALARM_RANGE_NEGATIVE = 7,
-        eSelectionDewpoint = DewPoint
+        eSelectionDewpoint = DewPoint,
+        CAR_DEWPOINT = DewPoint
     }
 
     public enum MeasurementUnitSystem

@@ -431,7 +431,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             if (oanemisisImage != null)
             {
                 var tempAlarm = oanemisisImage?.ColorAlarm;
-                if (tempAlarm != null && tempAlarm.AlarmMode == Selmetra.Thermography.IRAccess.ColorAlarmMode.Color && tempAlarm != null && tempAlarm.AlarmRange == ColorAlarmRangeSelection.DewPoint)
+                if (tempAlarm != null && tempAlarm.AlarmMode == Selmetra.Thermography.IRAccess.ColorAlarmMode.CAM_TEMPERATURE && tempAlarm != null && tempAlarm.AlarmRange == ColorAlarmRangeSelection.CAR_DEWPOINT)
                 {
                     thermalImageInfoDetails.IsDewPointSelected = true;
                     dewPointValue = oanemisisImage.GetDewpoint();
