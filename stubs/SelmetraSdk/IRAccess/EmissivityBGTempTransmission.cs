@@ -51,6 +51,13 @@ namespace Selmetra.Thermography.IRAccess
         TI = IR_CAMERA_FAMILY_TI,
         TIX = IR_CAMERA_FAMILY_TIX,
         MUSE = FLIRPATIENCE + 1,
-        TiX5xx
+        TiX5xx,
+        // The families the image objects report.
+        IR_CAMERA_FAMILY_NEMESIS,
+        IR_CAMERA_FAMILY_PRITARA3_VT,
+        IR_CAMERA_FAMILY_ROMULUS,
+        IRCAMERA_FAMILY_GLADIATOR,
+        IRCAMERA_FAMILY_FLEXCAM,
+        CAMERA_FAMILY_ROMULUS = IR_CAMERA_FAMILY_ROMULUS
     }
 }

@@ -17,7 +17,9 @@ namespace Selmetra.Thermography.IRAccess
     {
         UNKNOWN = 0,
         IS2,
-        IS3
+        IS3,
+        FILE_TYPE_UNKNOWN = UNKNOWN,
+        FILETYPE_MOVIE
     }
 
     /// <summary>Loads an image file; what it gives back is the object the image loader made of it.</summary>

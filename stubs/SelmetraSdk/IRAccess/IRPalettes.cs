@@ -15,7 +15,16 @@ namespace Selmetra.Thermography.IRAccess
         IR_PALETTE_AMBER,
         IR_PALETTE_RAINBOW,
         IR_PALETTE_TEMPERATURE,
-        IR_PALETTE_USER_DEFINED
+        IR_PALETTE_USER_DEFINED,
+        // The palette numbers the Romulus movies store.
+        IR_PLAT_COLOR_PALETTE_IRON,
+        IR_PLAT_COLOR_PALETTE_RAINBOW,
+        IR_PLAT_COLOR_PALETTE_RAINBOW_MATTE,
+        IR_PLAT_COLOR_PALETTE_HC,
+        IR_PLAT_COLOR_PALETTE_GRAYSCALE,
+        IR_PLAT_COLOR_PALETTE_COLOR2,
+        IR_PLAT_COLOR_PALETTE_IRON2,
+        IR_PLAT_COLOR_PALETTE_ARCTIC
     }
 
     /// <summary>Low and high boundary temperatures (Celsius) and the alarm mode applied to them.</summary>

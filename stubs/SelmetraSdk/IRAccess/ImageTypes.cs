@@ -21,7 +21,17 @@ namespace Selmetra.Thermography.IRAccess
         WaveThermogram,
         WaveVideoThermogram,
         // Named by the desktop (038_ZenmeRexDesktop).
-        VISUAL_OR_INFRARED
+        VISUAL_OR_INFRARED,
+        // The image loader's answer when a file is no image it knows.
+        InvalidFileType,
+        // What the IS2 loader found: a still image or a movie; the image objects report
+        // themselves as IRACCESS_IR_IMAGE and ISIS.
+        IR_IMAGE_TYPE_UNKNOWN,
+        IR_IMAGE_TYPE_STATIC,
+        IR_IMAGE_TYPE_MOVIE,
+        RefText = IR_IMAGE_TYPE_STATIC,
+        IRACCESS_IR_IMAGE,
+        ISIS
     }
 
     public partial interface IDebuggingLogger

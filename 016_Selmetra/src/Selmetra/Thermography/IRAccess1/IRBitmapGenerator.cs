@@ -7,7 +7,7 @@ using SmartHandles;
 
 namespace Selmetra.Thermography.IRAccess1
 {
-    internal struct IRBitmapGenerator
+    internal partial struct IRBitmapGenerator
     {
         // Generates color array representing temperatures of image pixels generated from radiometric data
         public MemoryBlock GenerateIRColorArray(int frameIndex, [MarshalAs(UnmanagedType.U1)] bool getPIPScaledData,

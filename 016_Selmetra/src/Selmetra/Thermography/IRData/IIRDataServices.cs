@@ -5,7 +5,7 @@ namespace Selmetra.Thermography.IRData
     /// <summary>The loader's segments read through their data interfaces; null where the file has none.</summary>
     internal static partial class IIRDataServices
     {
-        private static T GetData<T>(IS2Loader loader, params SegmentType[] types) where T : class
+        internal static T GetData<T>(IS2Loader loader, params SegmentType[] types) where T : class
         {
             if (loader == null)
             {

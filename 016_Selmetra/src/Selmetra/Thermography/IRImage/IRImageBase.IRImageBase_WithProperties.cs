@@ -13,7 +13,7 @@ namespace Selmetra.Thermography.IRImage
     /// Adds lazily loaded meter data on top of the loader base. The marker, blending and property
     /// members are abstract, and their behaviour belongs to derived image types.
     /// </summary>
-    internal abstract class IRImageBase_WithProperties : IRLoadableBase, IBlendingLevelControl, Selmetra.Thermography.IRData.IIRMarkersData {
+    internal abstract partial class IRImageBase_WithProperties : IRLoadableBase, IBlendingLevelControl, Selmetra.Thermography.IRData.IIRMarkersData {
         
         #region Constructor Destructor etc
         /// <summary>

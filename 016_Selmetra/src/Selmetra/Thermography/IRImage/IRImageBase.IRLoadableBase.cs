@@ -12,7 +12,7 @@ namespace Selmetra.Thermography.IRImage
     /// Base for loadable IR files. It owns the native IS2Loader through a LoaderHandle, which is
     /// released on Dispose(true).
     /// </summary>
-    internal abstract class IRLoadableBase : System.IDisposable
+    internal abstract partial class IRLoadableBase : System.IDisposable
     {
         #region Constructor Destructor etc
         protected readonly SmartHandles.LoaderHandle _loader;

@@ -53,7 +53,7 @@ namespace Selmetra.Thermography.IRImage
 
         protected IStringProperty GetNamedProperty(ref IStringProperty cachedTextPropertyObject, string propName, bool createIfNotExists)
         {
-            return ImageTextProperties.GetNamedProperty(_loader.get(), ref cachedTextPropertyObject, propName, createIfNotExists);
+            return ImageTextProperties.GetNamedProperty(_loader.Get(), ref cachedTextPropertyObject, propName, createIfNotExists);
         }
 
         public override IStringProperty GetTitleProperty(bool createIfNotExists) => GetNamedProperty(ref _titleProperty, ImageTextProperties.Title, createIfNotExists);
@@ -66,7 +66,7 @@ namespace Selmetra.Thermography.IRImage
         public override string SetPresentationSettings(string str) => SetTextProperty(ref _presentationSettingsProperty, ImageTextProperties.PresentationSettings, str);
         public override string GetSeverity() => ImageTextProperties.GetValue(GetNamedProperty(ref _severityProperty, ImageTextProperties.Severity, false));
         public override string SetSeverity(string severityStr) => SetTextProperty(ref _severityProperty, ImageTextProperties.Severity, severityStr);
-        public override bool ContainsUserAnnotationsSegment() => _loader.get()?.FindNamedTextSegment(ImageTextProperties.UserAnnotations) >= 0;
+        public override bool ContainsUserAnnotationsSegment() => _loader.Get()?.FindNamedTextSegment(ImageTextProperties.UserAnnotations) >= 0;
         public override bool ContainsCNXReadings() => MeterData != null;
         public override System.Drawing.Size GetTIDeviceModelIRSensorSize() => GetTIDeviceIRModelSensorSize_ImageTypeSpecific();
     }
@@ -80,7 +80,7 @@ namespace Selmetra.Thermography.IRImage
 
         protected IStringProperty GetNamedProperty(ref IStringProperty cachedTextPropertyObject, string propName, bool createIfNotExists)
         {
-            return ImageTextProperties.GetNamedProperty(_loader.get(), ref cachedTextPropertyObject, propName, createIfNotExists);
+            return ImageTextProperties.GetNamedProperty(_loader.Get(), ref cachedTextPropertyObject, propName, createIfNotExists);
         }
 
         public override IStringProperty GetTitleProperty(bool createIfNotExists) => GetNamedProperty(ref _titleProperty, ImageTextProperties.Title, createIfNotExists);
@@ -93,7 +93,7 @@ namespace Selmetra.Thermography.IRImage
         public override string SetPresentationSettings(string str) => SetTextProperty(ref _presentationSettingsProperty, ImageTextProperties.PresentationSettings, str);
         public override string GetSeverity() => ImageTextProperties.GetValue(GetNamedProperty(ref _severityProperty, ImageTextProperties.Severity, false));
         public override string SetSeverity(string severityStr) => SetTextProperty(ref _severityProperty, ImageTextProperties.Severity, severityStr);
-        public override bool ContainsUserAnnotationsSegment() => _loader.get()?.FindNamedTextSegment(ImageTextProperties.UserAnnotations) >= 0;
+        public override bool ContainsUserAnnotationsSegment() => _loader.Get()?.FindNamedTextSegment(ImageTextProperties.UserAnnotations) >= 0;
         public override bool ContainsCNXReadings() => MeterData != null;
         public override System.Drawing.Size GetTIDeviceModelIRSensorSize() => GetTIDeviceIRModelSensorSize_ImageTypeSpecific();
     }

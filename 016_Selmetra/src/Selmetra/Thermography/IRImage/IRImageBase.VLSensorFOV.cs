@@ -15,6 +15,10 @@ namespace Selmetra.Thermography.IRImage {
         protected IRImageBase _image;
         protected IRMovieObjectBase _movie;
 
+        public VLSensorFOV(IRImageBase image) { _image = image; }
+
+        public VLSensorFOV(IRMovieObjectBase movie) { _movie = movie; }
+
 
         #region Public Methods
         // IsFOVAdjustable

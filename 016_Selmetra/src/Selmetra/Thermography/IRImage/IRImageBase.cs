@@ -1465,7 +1465,7 @@ namespace Selmetra.Thermography.IRImage
             System.Drawing.Bitmap bitmap;
             using (SmartHandles.BitmapHandle bitmapHandle = new SmartHandles.BitmapHandle()) {
                 bitmapHandle.reset(this.BuildIRBitmapInternal(getPIPScaledData, requiredWidth, requiredHeight, false, -1, requiredPixelFormat, requiredInterpolation));
-                bitmap = this.RotateImage(bitmapHandle.release(), rotationAngle);
+                bitmap = this.RotateImageDirect(bitmapHandle.release(), rotationAngle);
             }
             System.GC.KeepAlive(this);
             return bitmap;
@@ -1570,7 +1570,7 @@ namespace Selmetra.Thermography.IRImage
             // Rotation is skipped only for exactly 0. NaN compares unequal to 0 and is therefore
             // passed on to RotateImage.
             if (((double)rotationAngle) != 0) {
-                bitmap = this.RotateImage(bitmap, rotationAngle);
+                bitmap = this.RotateImageDirect(bitmap, rotationAngle);
             }
             return bitmap;
         }
@@ -1588,7 +1588,7 @@ namespace Selmetra.Thermography.IRImage
                 if (null != thumbnailData) {
                     bitmapHandle.reset(thumbnailData.GetThumbnailImage());
                 }
-                bitmap = this.RotateImage(bitmapHandle.release(), rotationAngle);
+                bitmap = this.RotateImageDirect(bitmapHandle.release(), rotationAngle);
             }
             System.GC.KeepAlive(this);
             return bitmap;

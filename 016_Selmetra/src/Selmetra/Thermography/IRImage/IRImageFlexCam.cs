@@ -15,7 +15,7 @@ namespace Selmetra.Thermography.IRImage
     // NOTE: The family-specific methods on the underlying API class can be used to check whether or not a particular property is supported for all
     //       cameras in the family.
     //
-    internal class IRImageFlexCam : IRImageBase
+    internal partial class IRImageFlexCam : IRImageBase
     {
         /// <summary>
         /// Cache for the formatted serial number; filled on first request and released in Dispose.
@@ -389,7 +389,7 @@ namespace Selmetra.Thermography.IRImage
                 return null;
             }
 
-            IS2.ControlImageSegmentFlexCam segment = _loader.op_MemberSelection().sa(irControlImageSegmentIndex);
+            IS2.ControlImageSegmentFlexCam segment = _loader.op_MemberSelection().GetSegment(irControlImageSegmentIndex) as IS2.ControlImageSegmentFlexCam;
             GC.KeepAlive(this);
             return segment;
         }

@@ -8,7 +8,7 @@ using AccessPrivate = Selmetra.Thermography.IRAccess;
 
 namespace Selmetra.Thermography.IRImage
 {
-    internal class IRImageGladiator : IRImageBase
+    internal partial class IRImageGladiator : IRImageBase
     {
         private readonly SmartHandles.StringHandle _tiDeviceSerialNumber;
         /// <summary>
@@ -227,7 +227,7 @@ namespace Selmetra.Thermography.IRImage
                 return null;
             }
 
-            IS2.ControlImageSegmentGladiator segment = _loader.op_MemberSelection().se(irControlImageSegmentIndex);
+            IS2.ControlImageSegmentGladiator segment = _loader.op_MemberSelection().GetSegment(irControlImageSegmentIndex) as IS2.ControlImageSegmentGladiator;
             GC.KeepAlive(this);
             return segment;
         }
@@ -312,7 +312,7 @@ namespace Selmetra.Thermography.IRImage
                 return null;
             }
 
-            IS2.IRFusionParallaxParams segment = _loader.op_MemberSelection().sd(fusionSegmentIndex);
+            IS2.IRFusionParallaxParams segment = _loader.op_MemberSelection().GetSegment(fusionSegmentIndex) as IS2.IRFusionParallaxParams;
             GC.KeepAlive(this);
             return segment;
         }

@@ -14,7 +14,7 @@ namespace Selmetra.Thermography.IRImage
     /// _imageInfoNemesis, so members that skip the null check assume it was set before they are
     /// called.
     /// </summary>
-    internal class IRImageNemesis: IRImageBase
+    internal partial class IRImageNemesis: IRImageBase
 	{
     // * Public
 
@@ -124,7 +124,7 @@ namespace Selmetra.Thermography.IRImage
         {
             // A connected device's model size takes precedence; the image's own sensor size is
             // only the fallback when the loader yields no device info.
-            IIRCameraInfo3 tiDeviceInfo3 = IIRDataServices.GetTIDeviceInfo3 (_loader.get());
+            IIRCameraInfo3 tiDeviceInfo3 = IIRDataServices.GetTIDeviceInfo3 (_loader.Get());
             if (null != tiDeviceInfo3)
             {
                 return new Size ((int) tiDeviceInfo3.GetModelIRSensorWidth(), (int) tiDeviceInfo3.GetModelIRSensorHeight());

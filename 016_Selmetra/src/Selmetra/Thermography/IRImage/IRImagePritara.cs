@@ -376,7 +376,7 @@ namespace Selmetra.Thermography.IRImage
                 data = this.GetIRSensorData(SegmentType.T_DATA_IR_SENSOR_DATA, null);
                 // Asks the loader to add the backup segment. It is then looked up again, because
                 // the creation call does not return it.
-                this._loader.op_MemberSelection().rf(SegmentType.T_DATA_RAW_BACKUP_AND_RECALC_PARMS, ref num);
+                this._loader.op_MemberSelection().AddDataSegment(SegmentType.T_DATA_RAW_BACKUP_AND_RECALC_PARMS, ref num);
                 backup = this.GetCalibratedMeasurementPoint(SegmentType.T_DATA_RAW_BACKUP_AND_RECALC_PARMS, null) as ICalibratedMeasurementPointBackup;
                 // If the added segment cannot be read back as a backup, nothing is initialized and
                 // the method still reports success.

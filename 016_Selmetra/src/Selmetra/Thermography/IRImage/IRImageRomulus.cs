@@ -54,10 +54,10 @@ namespace Selmetra.Thermography.IRImage
 		{
 			get
 			{
-				IS2Loader loader = _loader.get();
+				IS2Loader loader = _loader.Get();
 				IIRTemperatureData irtsensorData = IIRDataServices.GetIRTSensorData(false, loader);
 				GC.KeepAlive(this);
-				return irtsensorData;
+				return irtsensorData as CompassData;
 			}
 		}
 
@@ -155,7 +155,7 @@ namespace Selmetra.Thermography.IRImage
 
 		protected override Size GetTIDeviceVLSensorSize_ImageTypeSpecific()
 		{
-			short vlsensorHeight = _cameraInfoRomulus.GetVLSensorHeight();
+			ushort vlsensorHeight = _cameraInfoRomulus.GetVLSensorHeight();
 			Size size = new Size((int)_cameraInfoRomulus.GetVLSensorWidth(), (int)vlsensorHeight);
 			Size result = size;
 			GC.KeepAlive(this);
@@ -284,7 +284,7 @@ namespace Selmetra.Thermography.IRImage
 		[return: MarshalAs(UnmanagedType.U1)]
 		protected virtual bool UpdateTDataSegments()
 		{
-			IS2Loader loader = _loader.get();
+			IS2Loader loader = _loader.Get();
 			IIRTemperatureData irtsensorData = IIRDataServices.GetIRTSensorData(true, loader);
 			IIRTemperatureData irtsensorData2 = IIRDataServices.GetIRTSensorData(false, loader);
 			int num = 0;
@@ -312,7 +312,7 @@ namespace Selmetra.Thermography.IRImage
 		protected bool BackupTDataSegment()
 		{
 			bool result = false;
-			IS2Loader loader = _loader.get();
+			IS2Loader loader = _loader.Get();
 			IIRTemperatureData irtsensorData = IIRDataServices.GetIRTSensorData(true, loader);
 			IIRTemperatureData irtsensorData2 = IIRDataServices.GetIRTSensorData(false, loader);
 			int num = 0;
@@ -322,7 +322,7 @@ namespace Selmetra.Thermography.IRImage
 				IIRTemperatureData irtsensorData3 = IIRDataServices.GetIRTSensorData(true, loader);
 				if (null != irtsensorData3 && null != irtsensorData2)
 				{
-					irtsensorData2.CopyToAndCalculate(0, irtsensorData3, irtsensorData2.GetEmissivity(), irtsensorData2.GetBgTempC(), irtsensorData2.GetTransmissionCorrectionCoefficient());
+					irtsensorData2.Recalculate(0, irtsensorData3, irtsensorData2.GetEmissivity(), irtsensorData2.GetBgTempC(), irtsensorData2.GetTransmissionCorrectionCoefficient());
 					result = true;
 				}
 			}
@@ -344,7 +344,7 @@ namespace Selmetra.Thermography.IRImage
 			BackupTDataSegment();
 			_imageInfoRomulus.SetEmissivity(emissivity);
 			_iiFlexCam.get().SetEmissivity(emissivity);
-			IS2Loader loader = _loader.get();
+			IS2Loader loader = _loader.Get();
 			IIRTemperatureData irtsensorData = IIRDataServices.GetIRTSensorData(false, loader);
 			if (null != irtsensorData)
 			{
@@ -361,7 +361,7 @@ namespace Selmetra.Thermography.IRImage
 		{
 			// Defaults to 1 when there is no live temperature data.
 			float result = 1f;
-			IS2Loader loader = _loader.get();
+			IS2Loader loader = _loader.Get();
 			IIRTemperatureData irtsensorData = IIRDataServices.GetIRTSensorData(false, loader);
 			if (null != irtsensorData)
 			{
@@ -380,7 +380,7 @@ namespace Selmetra.Thermography.IRImage
 			float result = 1f;
 			BackupTDataSegment();
 			GetIRSensor().SetTransmissionCorrectionCoeff(transmissivity);
-			IS2Loader loader = _loader.get();
+			IS2Loader loader = _loader.Get();
 			IIRTemperatureData irtsensorData = IIRDataServices.GetIRTSensorData(false, loader);
 			if (null != irtsensorData)
 			{
@@ -402,7 +402,7 @@ namespace Selmetra.Thermography.IRImage
 			BackupTDataSegment();
 			_imageInfoRomulus.SetBgTempC(bgTempC);
 			_iiFlexCam.get().SetBgTempC(bgTempC);
-			IS2Loader loader = _loader.get();
+			IS2Loader loader = _loader.Get();
 			IIRTemperatureData irtsensorData = IIRDataServices.GetIRTSensorData(false, loader);
 			if (null != irtsensorData)
 			{
@@ -517,7 +517,7 @@ namespace Selmetra.Thermography.IRImage
 
 		protected override IIRPaletteData GetPaletteData_ImageTypeSpecific()
 		{
-			IPaletteDataContainer paletteDataContainer = GetDataSegmentContainerGeneralOrTuned(SegmentType.SEG_COLOR_SCALE, null);
+			IPaletteDataContainer paletteDataContainer = GetPaletteData2(SegmentType.SEG_COLOR_SCALE, null);
 			IIRPaletteData result;
 			if (paletteDataContainer == null)
 			{
@@ -537,7 +537,7 @@ namespace Selmetra.Thermography.IRImage
 			// Beyond that point, missing alarm data is an error.
 			if (ContainsEmbeddedControlImage() && IsBlendingLevelAdjustmentSupported())
 			{
-				IPaletteDataContainer paletteDataContainer = GetDataSegmentContainerGeneralOrTuned(SegmentType.SEG_COLOR_SCALE, null);
+				IPaletteDataContainer paletteDataContainer = GetPaletteData2(SegmentType.SEG_COLOR_SCALE, null);
 				ITempAlarmData tempAlarmData;
 				if (paletteDataContainer == null)
 				{
@@ -569,7 +569,7 @@ namespace Selmetra.Thermography.IRImage
 				GC.KeepAlive(this);
 				return 0;
 			}
-			IPaletteDataContainer paletteDataContainer = GetDataSegmentContainerGeneralOrTuned(SegmentType.SEG_COLOR_SCALE, null);
+			IPaletteDataContainer paletteDataContainer = GetPaletteData2(SegmentType.SEG_COLOR_SCALE, null);
 			if (paletteDataContainer != null)
 			{
 				ITempAlarmData tempAlarmData = paletteDataContainer.GetTempAlarmData();

@@ -1532,7 +1532,7 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
         // NaN is not equal to 0.0, so the NaN passed by the shorter GetFusedBitmap overload still
         // goes through RotateImage.
         if( 0.0 != rotationAngle) {
-            irBitmap = RotateImage( irBitmap, rotationAngle );
+            irBitmap = RotateImageDirect( irBitmap, rotationAngle );
         }
         return irBitmap;
     }
@@ -1594,7 +1594,7 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
             if( null != tmbImgHolder ) {
                 refBitmap.reset(tmbImgHolder.GetThumbnailImage());
             }
-            thumbnailBitmap = IRMovieObjectBase.RotateImage( refBitmap.release(), rotationAngle );
+            thumbnailBitmap = IRMovieObjectBase.RotateImageDirect( refBitmap.release(), rotationAngle );
         }
         GC.KeepAlive( this );
         return thumbnailBitmap;

@@ -38,12 +38,12 @@ namespace Selmetra.Thermography.IRImage
 		{
 			get
 			{
-				IS2Loader loader = _loader.get();
+				IS2Loader loader = _loader.Get();
 				try
 				{
 					// GC.KeepAlive keeps this object, and the native state behind the loader,
 					// reachable until the sensor read returns.
-					return IIRDataServices.GetIRTSensorData_Movie(false, loader);
+					return IIRDataServices.GetIRTSensorData_Movie(false, loader) as CompassData;
 				}
 				finally
 				{
@@ -175,7 +175,7 @@ namespace Selmetra.Thermography.IRImage
 			nativeMovieDimensions = new Size(-1, -1);
 
 			byte[] result = null;
-			if (_videoSegment.get() != null)
+			if (_videoSegment.Get() != null)
 			{
 				result = _videoSegment.op_MemberSelection().GetMovieBlob(ref nativeMovieDimensions);
 			}
@@ -210,7 +210,7 @@ namespace Selmetra.Thermography.IRImage
 		//**********************************
 		{
 			FrameMapEntry[] result = null;
-			if (_videoSegment.get() != null)
+			if (_videoSegment.Get() != null)
 			{
 				// Encoded flag values 0 to 2 mean the frame map uses indexed flags; 3 and above do
 				// not.
@@ -218,7 +218,7 @@ namespace Selmetra.Thermography.IRImage
 
 				// Null is returned when either the video segment or the frame map segment is
 				// absent.
-				if (_frameMapSegment.get() != null)
+				if (_frameMapSegment.Get() != null)
 				{
 					result = _frameMapSegment.op_MemberSelection().GetFrameMap(hasIndexedFrameMapFlags);
 				}
@@ -314,7 +314,7 @@ namespace Selmetra.Thermography.IRImage
 				return storedTIDeviceModel;
 			}
 
-			IR_CAMERA_MODEL_ID modelID = _cameraInfoRomulus.GetTIDeviceModelID();
+			IR_CAMERA_MODEL_ID modelID = (IR_CAMERA_MODEL_ID)_cameraInfoRomulus.GetTIDeviceModelID();
 
 			switch (modelID)
 			{

@@ -14,6 +14,11 @@ namespace Selmetra.Thermography.IRImage
         /// </summary>
         protected Rectangle _irSensorRect;
 
+        /// <summary>The IR sensor is the reference of the image it belongs to; nothing of the image is kept.</summary>
+        public IRSensorFOV(IRImageBase_WithProperties image)
+        {
+        }
+
         #region Public Methods
 
         /// <summary>

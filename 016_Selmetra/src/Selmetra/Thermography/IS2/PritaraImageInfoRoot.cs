@@ -134,6 +134,11 @@ namespace Selmetra.Thermography.IS2
             return this.GetPointCoordinates(pixelIndex);
         }
 
+        public virtual Point GetCenterpoint(int irSensorSize)
+        {
+            return this.GetPointCoordinates(this.GetFirstCenterPointPixelIndex());
+        }
+
         public virtual byte GetCenterPointWidth()
         {
             return 1;

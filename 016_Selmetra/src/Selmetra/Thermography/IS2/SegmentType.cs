@@ -40,7 +40,31 @@ namespace Selmetra.Thermography.IS2
         SEGMENT_TEXT,
         SEGMENT_YDATA,
         SegmentType_SourceControlImage,
-        SegmentType_ThumbnailData
+        SegmentType_ThumbnailData,
+        // Names the image objects use: the unknown kinds they reject, the segments above under
+        // their names, and kinds this layer holds no segment for (a file without them reads as
+        // having none).
+        TYPE_UNKNOWN = None,
+        SUBTYPE_UNKNOWN = Invalid,
+        Segment_ColorAlarms = SEGMENT_COLORALARM,
+        ST_COLOR_ALARM_PARAMETERS = SEGMENT_COLORALARM,
+        IR_FLEXCAM_CONTROL_IMAGE_AREA = Control_Image_Full_Res,
+        IR_GLADIATOR_CONTROL_IMAGE_AREA = VLDatSegmentCompressedV1,
+        SEGMENT_CAL_DATA = CALIBRATION_DATA_EXTENSION_SEGMENT,
+        T_DATA_IR_SENSOR_DATA = IS2_IRIS_T3TABLE_1,
+        SEG_TEMP_DELTA_REF_BASE = SEGMENT_TYPE_V1_TD,
+        SEG_TEMP_DELTA_REF_P1 = SEGMENT_TYPE_V1_Original_TD,
+        Segment_Audio = SegmentType_ThumbnailData + 1,
+        ST_AUDIO = Segment_Audio,
+        SEGMENT_EXTENDED_PALETTE_DATA,
+        RADIOMETRIC_PALETTE_DATA,
+        PaletteData,
+        SEG_COLOR_SCALE,
+        IR_GLADIATOR_PALETTE_DATA,
+        T_DATA_IMAGER_MARKERS,
+        T_DATA_RAW_BACKUP_AND_RECALC_PARMS,
+        SEGMENT_METER_INSTR_9_6,
+        IR_FUSION_PARALLAX_PARAMS
     }
 
     /// <summary>

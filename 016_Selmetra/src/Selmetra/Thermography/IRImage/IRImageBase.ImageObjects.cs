@@ -1,0 +1,30 @@
+namespace Selmetra.Thermography.IRImage
+{
+    internal abstract partial class IRImageBase
+    {
+        /// <summary>The embedded control (visible) image; null when the image has none.</summary>
+        public Selmetra.Thermography.IRAccess1.ControlImage GetControlImageObj()
+        {
+            return this._controlImage.get();
+        }
+
+        /// <summary>The palette colours (ARGB, one int a pixel, row by row) of a sensor area, as the IR bitmap paints it.</summary>
+        public virtual Selmetra.Thermography.LibSupport1.MemoryBlock GetColorMapOfIRSensor(int frameIndex, bool getPIPScaledData, ref System.Drawing.Rectangle rectOnSensor, float emissivity, float bgTempC, float transmissionCorrectionCoeff)
+        {
+            int err = 0;
+            return Selmetra.Thermography.IRAccess1.IRBitmapGenerator.Init(this._tcMapper.get(), this._irSensor.get()).GenerateIRColorArray(frameIndex, getPIPScaledData,
+                ref rectOnSensor, emissivity, bgTempC, transmissionCorrectionCoeff, -1, -1, -1, 255, -1, -1, ref err);
+        }
+    }
+
+    internal abstract partial class IRMovieObjectBase
+    {
+        /// <summary>The palette colours (ARGB, one int a pixel, row by row) of a sensor area of a frame, as the IR bitmap paints it.</summary>
+        public virtual Selmetra.Thermography.LibSupport1.MemoryBlock GetColorMapOfIRSensor(int frameIndex, bool getPIPScaledData, ref System.Drawing.Rectangle rectOnSensor, float emissivity, float bgTempC, float transmissionCorrectionCoeff)
+        {
+            int err = 0;
+            return Selmetra.Thermography.IRAccess1.IRBitmapGenerator.Init(this._tcMapper.get(), this._irSensor.get()).GenerateIRColorArray(frameIndex, getPIPScaledData,
+                ref rectOnSensor, emissivity, bgTempC, transmissionCorrectionCoeff, -1, -1, -1, 255, -1, -1, ref err);
+        }
+    }
+}

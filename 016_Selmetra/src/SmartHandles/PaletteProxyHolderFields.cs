@@ -1,0 +1,23 @@
+namespace SmartHandles
+{
+    // The palette-scale proxy each holder owns.
+    partial class HandleHolder
+    {
+        private Selmetra.Thermography.IRImage.IRImageRomulus.IRPaletteScaleProxyRomulusInternal m_handle;
+    }
+
+    partial class HandleHolder2
+    {
+        private Selmetra.Thermography.IRImage.IRImagePritara.IRPaletteScaleProxyPritaraInternal m_handle;
+    }
+
+    partial class PaletteScaleProxyHolder
+    {
+        private Selmetra.Thermography.IRImage.IRImageNemesis.IRPaletteScaleProxyNemesisInternal m_handle;
+    }
+
+    partial class AutoHandle2
+    {
+        private Selmetra.Thermography.IRImage.IRMovieObjectRomulus.IRPaletteScaleProxyRomulusInternal m_handle;
+    }
+}
