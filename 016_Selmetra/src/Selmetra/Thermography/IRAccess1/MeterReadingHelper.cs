@@ -10,7 +10,7 @@ namespace Selmetra.Thermography.IRAccess1
     [ComVisible(true)]
 	[ClassInterface(ClassInterfaceType.None)]
 	[Guid("B3AE0EA8-FC89-4B3A-B75A-D1C6E555AEB3")]
-    public sealed class MeterReadingHelper : ISelmetraWirelessMeterData
+    public sealed partial class MeterReadingHelper : ISelmetraWirelessMeterData
     {
         /// <summary>
         /// Stays null when the parameterless constructor is used, and then both counts report zero
@@ -22,7 +22,7 @@ namespace Selmetra.Thermography.IRAccess1
         private List<SelmetraWirelessMeterMeasurement> _readingRecordList = null;
         
         
-        public MeterReadingHelper(IFWCSData meterData)
+        internal MeterReadingHelper(IFWCSData meterData)
         {
             _meterData      = meterData;
 

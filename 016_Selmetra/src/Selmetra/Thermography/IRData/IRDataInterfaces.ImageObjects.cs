@@ -95,3 +95,26 @@ namespace Selmetra.Thermography.IRData
         System.Drawing.Point GetCenterpoint(int irSensorSize);
     }
 }
+
+namespace Selmetra.Thermography.IRData
+{
+    /// <summary>
+    /// The readings of wireless meters stored with an image: the meters (devices) and the
+    /// measurement records, each with its frame, device and time offset.
+    /// </summary>
+    internal partial interface IFWCSData
+    {
+        int GetDeviceCount();
+        int GetDeviceNumber(int index);
+        string GetDeviceInfo(int index);
+        string GetDeviceUserString(int index);
+        int GetDeviceDisplaySaveMode(int index);
+        int GetRecordCount();
+        /// <summary>The records of one frame as meter data of their own.</summary>
+        IFWCSData SelectReadings(int frameNumber, bool select);
+        int GetRecordFrameIndex(int index);
+        int GetRecordDeviceNumber(int index);
+        long GetRecordOffset_ms(int index);
+        string GetRecordMeasurement(int index);
+    }
+}
