@@ -80,9 +80,9 @@ namespace Selmetra.Thermography.IRAccess
 
     public partial class IRMarker_StandIn
     {
-        public RectangleF LocationOnIRImageBitmap { get; set; }
+        public Rectangle LocationOnIRImageBitmap { get; set; }
 
-        public RectangleF GetLocationOnIRImageBitmap()
+        public Rectangle GetLocationOnIRImageBitmap()
         {
             return LocationOnIRImageBitmap;
         }
@@ -90,7 +90,7 @@ namespace Selmetra.Thermography.IRAccess
 
     public partial interface IRMovieObject
     {
-        void ExportIS2(int frameIndex, Bitmap frame, string fileName, bool showProgress);
+        bool ExportIS2(int frameIndex, Bitmap frame, string fileName, bool showProgress);
     }
 
     public partial class IRMovie_StandIn
@@ -125,13 +125,14 @@ namespace Selmetra.Thermography.IRAccess
         }
 
         /// <summary>Saves one frame as a still image file: a zip holding the frame as PNG.</summary>
-        public void ExportIS2(int frameIndex, Bitmap frame, string fileName, bool showProgress)
+        public bool ExportIS2(int frameIndex, Bitmap frame, string fileName, bool showProgress)
         {
             using (var stream = new MemoryStream())
             {
                 frame.Save(stream, ImageFormat.Png);
                 ZipFileLoader.SaveToZip(fileName, new Dictionary<string, object> { { "Frame" + frameIndex + ".png", stream.ToArray() } });
             }
+            return true;
         }
     }
 

@@ -15,7 +15,7 @@ namespace Selmetra.Thermography.IRAccess
     {
         Bitmap GetFusedBitmap(int width, int height, int blendingLevel, bool pipMode, int frameIndex, string annotation, PixelFormat pixelFormat, InterpolationMode irInterpolation, InterpolationMode visibleInterpolation, float angle);
         Bitmap GetFusedBitmap(int width, int height, int blendingLevel, bool pipMode, PixelFormat pixelFormat, InterpolationMode irInterpolation, InterpolationMode visibleInterpolation);
-        Image GetIRBitmap(BITMAP_OBJECT_TYPE type, int width, int height);
+        object GetIRBitmap(BITMAP_OBJECT_TYPE type, int width, int height);
         Size IRBitmapSize { get; }
         bool IsPIPModeSupported { get; }
         Rectangle IRAreaLocationOnIRBitmap { get; }
@@ -36,7 +36,7 @@ namespace Selmetra.Thermography.IRAccess
 
     public partial interface IRMarker
     {
-        ConfigData_Implementation ConfigData { get; }
+        IConfigDataContainer ConfigData { get; }
         double GetAvgTemp(int frameIndex, TemperatureUnit unit);
         double GetAvgTemp(TemperatureUnit unit);
         double GetBackgroundTemp(TemperatureUnit unit);
@@ -48,17 +48,17 @@ namespace Selmetra.Thermography.IRAccess
         string Name { get; set; }
         IR_MARKER_TYPE Type { get; }
         bool Visible { get; set; }
-        MarkerRaster GetMarkerRaster(int frameIndex);
-        RectangleF GetLocationOnIRImageBitmap();
+        IRasterizedIRMarkerIterator GetMarkerRaster(int frameIndex);
+        Rectangle GetLocationOnIRImageBitmap();
     }
 
     public partial interface IRMarker2 : IRMarker
     {
         double SetBackgroundTemp(double value, TemperatureUnit unit);
         double SetEmissivity(double emissivity);
-        void SetLineCoordinates(bool pixelCoordinates, Point start, Point end);
-        void SetPointRectEllipseCoordinates(bool pixelCoordinates, Rectangle bounds);
-        void SetPolygonCoordinates(bool pixelCoordinates, Point[] points);
+        bool SetLineCoordinates(bool pixelCoordinates, Point start, Point end);
+        bool SetPointRectEllipseCoordinates(bool pixelCoordinates, Rectangle bounds);
+        bool SetPolygonCoordinates(bool pixelCoordinates, Point[] points);
     }
 
     public partial interface IRPalette
@@ -67,8 +67,8 @@ namespace Selmetra.Thermography.IRAccess
         TemperatureRange Range { get; set; }
         Selmetra.Thermography.SmartView.Components.PaletteSaturationType SaturationColorType { get; set; }
         IRColorAlarmSettings ColorAlarmSettings { get; }
-        void EnableColorAlarms(bool enable);
-        void EnableIsotherms(bool enable);
+        bool EnableColorAlarms(bool enable);
+        bool EnableIsotherms(bool enable);
         IRIsothermSettings IsothermSettings { get; }
         Image GetPaletteBarBitmap(BITMAP_OBJECT_TYPE type, bool vertical, Color background, Color foreground, int width, int height);
     }
@@ -100,7 +100,7 @@ namespace Selmetra.Thermography.IRAccess
         void EnableSaturationColors(bool enable);
         void SelectStdSaturationColors();
         void SetSaturationColors(Color belowRange, Color aboveRange);
-        IRTemperatureBoundaries TempRange { get; }
+        IRTempRange TempRange { get; }
         bool UltraContrastMode { get; set; }
     }
 
@@ -111,12 +111,12 @@ namespace Selmetra.Thermography.IRAccess
     public partial interface IRIsothermSettings
     {
         Color IsothermColor { get; set; }
-        IRTemperatureBoundaries TempRange { get; }
+        IRTempRange TempRange { get; }
     }
 
     public partial interface IRColorAlarmSettings
     {
-        IRTemperatureBoundaries TempRange { get; }
+        IRTempRange TempRange { get; }
         ColorAlarmRangeSelection AlarmRange { get; set; }
     }
 

@@ -61,5 +61,6 @@ namespace Selmetra.Thermography.IRAccess
 
     public partial interface ISensorFOV
     {
+        System.Drawing.Rectangle SensorLocation { get; }
     }
 }

@@ -26,7 +26,7 @@ namespace Selmetra.Thermography.IRAccess
         bool HasEmbeddedControlImage { get; }
         IRCameraInfo CameraInfo { get; }
         EmissivityBGTempTransmission EBT { get; }
-        IRSensorFieldOfView IRSensorFOV { get; }
+        ISensorFOV IRSensorFOV { get; }
         IRImageInfo ImageInfo { get; }
         MarkersCollection Markers { get; }
         ISelmetraWirelessMeterData MeterData { get; }
@@ -49,7 +49,7 @@ namespace Selmetra.Thermography.IRAccess
         public string OCASoftwareVersion { get; set; }
     }
 
-    public partial class IRSensorFieldOfView
+    public partial class IRSensorFieldOfView : ISensorFOV
     {
         public Rectangle SensorLocation { get; set; }
     }
@@ -68,7 +68,7 @@ namespace Selmetra.Thermography.IRAccess
         public bool HasEmbeddedControlImage { get; set; }
         public IRCameraInfo CameraInfo { get; set; } = new IRCameraInfo_StandIn();
         public EmissivityBGTempTransmission EBT { get; set; }
-        public IRSensorFieldOfView IRSensorFOV { get; set; } = new IRSensorFieldOfView();
+        public ISensorFOV IRSensorFOV { get; set; } = new IRSensorFieldOfView();
         public IRImageInfo ImageInfo => this;
         public MarkersCollection Markers => this;
         public ISelmetraWirelessMeterData MeterData { get; set; }
@@ -79,7 +79,7 @@ namespace Selmetra.Thermography.IRAccess
         /// <summary>The infrared picture; the bitmaps below are drawn from it.</summary>
         public Bitmap IRBitmap { get; set; }
 
-        public Image GetIRBitmap(BITMAP_OBJECT_TYPE type, int width, int height)
+        public object GetIRBitmap(BITMAP_OBJECT_TYPE type, int width, int height)
         {
             return Scale(width, height);
         }

@@ -55,7 +55,7 @@ namespace Selmetra.Thermography.IRAccess
         public string Name { get; set; }
         public IR_MARKER_TYPE Type { get; set; }
         public bool Visible { get; set; } = true;
-        public ConfigData_Implementation ConfigData { get; } = ConfigData_Implementation.New(string.Empty);
+        public IConfigDataContainer ConfigData { get; } = ConfigData_Implementation.New(string.Empty);
 
         /// <summary>The readings, in Celsius.</summary>
         public double MinTempC { get; set; }
@@ -109,19 +109,22 @@ namespace Selmetra.Thermography.IRAccess
 
         public double SetBackgroundTemp(double value, TEMP_UNIT unit) => SetBackgroundTemp(value, unit.ToTemperatureUnit());
 
-        public void SetPointRectEllipseCoordinates(bool pixelCoordinates, Rectangle bounds)
+        public bool SetPointRectEllipseCoordinates(bool pixelCoordinates, Rectangle bounds)
         {
             Bounds = bounds;
+            return true;
         }
 
-        public void SetLineCoordinates(bool pixelCoordinates, Point start, Point end)
+        public bool SetLineCoordinates(bool pixelCoordinates, Point start, Point end)
         {
             Points = new[] { start, end };
+            return true;
         }
 
-        public void SetPolygonCoordinates(bool pixelCoordinates, Point[] points)
+        public bool SetPolygonCoordinates(bool pixelCoordinates, Point[] points)
         {
             Points = points;
+            return true;
         }
     }
 
@@ -161,7 +164,7 @@ namespace Selmetra.Thermography.IRAccess.OAImageImplementation
     }
 
     /// <summary>Key/value settings of a marker, serialized as XML.</summary>
-    public partial class ConfigData_Implementation
+    public partial class ConfigData_Implementation : IConfigDataContainer
     {
         private readonly Dictionary<string, string> _items = new Dictionary<string, string>();
 
@@ -183,12 +186,19 @@ namespace Selmetra.Thermography.IRAccess.OAImageImplementation
             _items.Clear();
         }
 
-        /// <summary>Adds or replaces the item; result is 0.</summary>
-        public void AddConfigItem(string key, string value, ref int result)
+        /// <summary>Adds or replaces the item; result is 0. Returns the item's index.</summary>
+        public int AddConfigItem(string key, string value, ref int result)
         {
             _items[key] = value;
             result = 0;
+            return new List<string>(_items.Keys).IndexOf(key);
         }
+
+        public int GetConfigItemsCount() => _items.Count;
+
+        public string GetConfigItemKey(int index, ref int err) => new List<string>(_items.Keys)[index];
+
+        public string GetConfigItemData(int index, ref int err) => new List<string>(_items.Values)[index];
 
         public string GetSerializedState()
         {

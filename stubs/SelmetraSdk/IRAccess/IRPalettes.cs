@@ -27,8 +27,23 @@ namespace Selmetra.Thermography.IRAccess
         IR_PLAT_COLOR_PALETTE_ARCTIC
     }
 
+    /// <summary>A temperature range of a palette, isotherm or colour alarm: its boundaries (setting one gives the boundary kept) and alarm mode.</summary>
+    public partial interface IRTempRange
+    {
+        double GetLowBoundaryTemp();
+        double GetHighBoundaryTemp();
+        double SetLowBoundaryTemp(double value);
+        double SetHighBoundaryTemp(double value);
+        ColorAlarmRangeSelection GetAlarmMode();
+        void SetAlarmMode(ColorAlarmRangeSelection mode);
+    }
+
+    public partial interface IRTempRange2 : IRTempRange
+    {
+    }
+
     /// <summary>Low and high boundary temperatures (Celsius) and the alarm mode applied to them.</summary>
-    public partial class IRTemperatureBoundaries
+    public partial class IRTemperatureBoundaries : IRTempRange2
     {
         private double _low;
         private double _high;
@@ -37,8 +52,9 @@ namespace Selmetra.Thermography.IRAccess
 
         public double GetLowBoundaryTemp() => _low;
         public double GetHighBoundaryTemp() => _high;
-        public void SetLowBoundaryTemp(double value) => _low = value;
-        public void SetHighBoundaryTemp(double value) => _high = value;
+        public double SetLowBoundaryTemp(double value) => _low = value;
+        public double SetHighBoundaryTemp(double value) => _high = value;
+        public ColorAlarmRangeSelection GetAlarmMode() => AlarmMode;
         public void SetAlarmMode(ColorAlarmRangeSelection mode) => AlarmMode = mode;
     }
 
@@ -50,7 +66,7 @@ namespace Selmetra.Thermography.IRAccess
         public bool SaturationColorsEnabled { get; private set; }
         public Color BelowRangeColor { get; private set; }
         public Color AboveRangeColor { get; private set; }
-        public IRTemperatureBoundaries TempRange { get; } = new IRTemperatureBoundaries();
+        public IRTempRange TempRange { get; } = new IRTemperatureBoundaries();
 
         public void EnableSaturationColors(bool enable) => SaturationColorsEnabled = enable;
 
@@ -67,12 +83,12 @@ namespace Selmetra.Thermography.IRAccess
     public partial class IRIsothermSettings_StandIn
     {
         public Color IsothermColor { get; set; } = Color.Red;
-        public IRTemperatureBoundaries TempRange { get; } = new IRTemperatureBoundaries();
+        public IRTempRange TempRange { get; } = new IRTemperatureBoundaries();
     }
 
     public partial class IRColorAlarmSettings_StandIn
     {
-        public IRTemperatureBoundaries TempRange { get; } = new IRTemperatureBoundaries();
+        public IRTempRange TempRange { get; } = new IRTemperatureBoundaries();
     }
 
     public partial class IRPalette_StandIn
@@ -86,8 +102,8 @@ namespace Selmetra.Thermography.IRAccess
         /// <summary>The temperature range the palette spans.</summary>
         public TemperatureRange Range { get; set; }
 
-        public void EnableIsotherms(bool enable) => IsothermsEnabled = enable;
-        public void EnableColorAlarms(bool enable) => ColorAlarmsEnabled = enable;
+        public bool EnableIsotherms(bool enable) => IsothermsEnabled = enable;
+        public bool EnableColorAlarms(bool enable) => ColorAlarmsEnabled = enable;
     }
 
     /// <summary>Readings of wireless meters attached to an image.</summary>

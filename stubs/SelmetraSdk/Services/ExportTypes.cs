@@ -207,22 +207,57 @@ namespace Selmetra.Thermography.IRAccess
     }
 
     /// <summary>A temperature map of part of the sensor, row by row.</summary>
-    public partial class TemperatureMap : IDisposable
+    public partial class TemperatureMap : Selmetra.Thermography.LibSupport.IDisposableDataBlock
     {
+        private System.Runtime.InteropServices.GCHandle _pinned;
+
         public double[] Values { get; set; } = new double[0];
         public int Width { get; set; }
         public int Height { get; set; }
 
+        public int GetBlockSizeBytes() => Values.Length * sizeof(double);
+        public int GetElementSizeBytes() => sizeof(double);
+        public int GetNumElements() => Values.Length;
+        public Selmetra.Thermography.LibSupport.BlockOrganization GetBlockOrganization() => Selmetra.Thermography.LibSupport.BlockOrganization.DATA_BY_RASTER_ROWS;
+        public Rectangle GetAssociatedRectangle() => new Rectangle(0, 0, Width, Height);
+
+        /// <summary>The values, pinned until the map is disposed.</summary>
+        public IntPtr GetDataPtrDirectCLI()
+        {
+            if (!_pinned.IsAllocated)
+            {
+                _pinned = System.Runtime.InteropServices.GCHandle.Alloc(Values, System.Runtime.InteropServices.GCHandleType.Pinned);
+            }
+            return _pinned.AddrOfPinnedObject();
+        }
+
         public void Dispose()
         {
+            if (_pinned.IsAllocated)
+            {
+                _pinned.Free();
+            }
             Values = new double[0];
         }
     }
 
     /// <summary>The rows of the sensor area a marker covers.</summary>
-    public partial class MarkerRaster
+    public partial class MarkerRaster : IRasterizedIRMarkerIterator
     {
         private int _row;
+
+        public Rectangle IRSensorAreaOverlap { get; set; }
+
+        public int RasterLineCount => Rows.Count;
+
+        public void Reset()
+        {
+            _row = 0;
+        }
+
+        public void Dispose()
+        {
+        }
 
         /// <summary>Row number and the pixel columns of that row.</summary>
         public List<KeyValuePair<int, int[]>> Rows { get; } = new List<KeyValuePair<int, int[]>>();
@@ -254,7 +289,7 @@ namespace Selmetra.Thermography.IRAccess
     {
         public MarkerRaster Raster { get; set; }
 
-        public MarkerRaster GetMarkerRaster(int frameIndex)
+        public IRasterizedIRMarkerIterator GetMarkerRaster(int frameIndex)
         {
             return Raster;
         }
@@ -270,8 +305,8 @@ namespace Selmetra.Thermography.IRAccess
         IRImageInfo ImageInfo { get; }
         Size GetPIPAreaSize();
         Bitmap GetIRBitmap(int frameIndex, int width, int height, PixelFormat pixelFormat, InterpolationMode interpolationMode);
-        TemperatureMap GetTempMapOfIRSensor3Ex(int frameIndex, bool a, bool b, Rectangle area, double emissivity, double backgroundTemp,
-            TemperatureUnit unit, out double low, out double high, out int width, out int height);
+        Selmetra.Thermography.LibSupport.IDisposableDataBlock GetTempMapOfIRSensor3Ex(int frameIndex, bool tempsInDoubles, bool getPIPScaledData, Rectangle rectOnSensor,
+            double emissivity, double bgTempC, TemperatureUnit desiredTempUnits, out double average, out double stdDev, out int minTempArrayIndex, out int maxTempArrayIndex);
     }
 
     public partial class IRMovie_StandIn : IRMovieObject
@@ -312,10 +347,11 @@ namespace Selmetra.Thermography.IRAccess
             };
         }
 
-        /// <summary>The given temperatures of the frame inside area, converted to unit.</summary>
-        public TemperatureMap GetTempMapOfIRSensor3Ex(int frameIndex, bool a, bool b, Rectangle area, double emissivity, double backgroundTemp,
-            TemperatureUnit unit, out double low, out double high, out int width, out int height)
+        /// <summary>The given temperatures of the frame inside area (doubles, row by row), converted to unit, with their average, deviation and extremes.</summary>
+        public Selmetra.Thermography.LibSupport.IDisposableDataBlock GetTempMapOfIRSensor3Ex(int frameIndex, bool tempsInDoubles, bool getPIPScaledData, Rectangle area,
+            double emissivity, double bgTempC, TemperatureUnit unit, out double average, out double stdDev, out int minTempArrayIndex, out int maxTempArrayIndex)
         {
+            int width, height;
             width = area.Width;
             height = area.Height;
             var values = new double[Math.Max(0, width * height)];
@@ -328,18 +364,21 @@ namespace Selmetra.Thermography.IRAccess
                     values[y * width + x] = i < source.Length ? TemperatureMath.ConvertTemperatureUnits(source[i], TemperatureUnit.Celsius, unit) : 0;
                 }
             }
-            low = values.Length > 0 ? values.Min() : 0;
-            high = values.Length > 0 ? values.Max() : 0;
+            average = values.Length > 0 ? values.Average() : 0;
+            var mean = average;
+            stdDev = values.Length > 0 ? Math.Sqrt(values.Average(v => (v - mean) * (v - mean))) : 0;
+            minTempArrayIndex = values.Length > 0 ? Array.IndexOf(values, values.Min()) : -1;
+            maxTempArrayIndex = values.Length > 0 ? Array.IndexOf(values, values.Max()) : -1;
             return new TemperatureMap { Values = values, Width = width, Height = height };
         }
     }
 
     public partial interface IRImageInfo
     {
-        GPSInfo GPSInfo { get; }
-        CompassInfo CompassInfo { get; }
-        AirTemperatureInfo AirTemperatureInfo { get; }
-        RelativeHumidityInfo RelativeHumidityInfo { get; }
+        GPSData GPSInfo { get; }
+        CompassData CompassInfo { get; }
+        AirTemperatureData AirTemperatureInfo { get; }
+        RelativeHumidityData RelativeHumidityInfo { get; }
     }
 
     public partial class GPSInfo
@@ -378,10 +417,10 @@ namespace Selmetra.Thermography.IRAccess
     public abstract partial class IRImageBase_StandIn
     {
         public DateTime Timestamp { get; set; }
-        public GPSInfo GPSInfo { get; set; }
-        public CompassInfo CompassInfo { get; set; }
-        public AirTemperatureInfo AirTemperatureInfo { get; set; }
-        public RelativeHumidityInfo RelativeHumidityInfo { get; set; }
+        public GPSData GPSInfo { get; set; }
+        public CompassData CompassInfo { get; set; }
+        public AirTemperatureData AirTemperatureInfo { get; set; }
+        public RelativeHumidityData RelativeHumidityInfo { get; set; }
     }
 }
 
@@ -389,15 +428,18 @@ namespace Selmetra.Thermography.IRAccess.Utilities
 {
     public static partial class MatrixUtilities
     {
-        /// <summary>The map's values as [row, column].</summary>
-        public static double[,] ConvertTo2DArray_double(TemperatureMap map)
+        /// <summary>A block of doubles (row by row over its rectangle) as [row, column].</summary>
+        public static double[,] ConvertTo2DArray_double(Selmetra.Thermography.LibSupport.IDisposableDataBlock block)
         {
-            var result = new double[map.Height, map.Width];
-            for (var y = 0; y < map.Height; y++)
+            var size = block.GetAssociatedRectangle().Size;
+            var values = new double[size.Width * size.Height];
+            System.Runtime.InteropServices.Marshal.Copy(block.GetDataPtrDirectCLI(), values, 0, values.Length);
+            var result = new double[size.Height, size.Width];
+            for (var y = 0; y < size.Height; y++)
             {
-                for (var x = 0; x < map.Width; x++)
+                for (var x = 0; x < size.Width; x++)
                 {
-                    result[y, x] = map.Values[y * map.Width + x];
+                    result[y, x] = values[y * size.Width + x];
                 }
             }
             return result;

@@ -23,25 +23,6 @@ namespace Selmetra.Thermography.IRAccess
         TI_OMAPL138 = 7
     }
 
-    /// <summary>The compass reading stored with an image, per frame.</summary>
-    public interface CompassData
-    {
-        bool GetCompassReadingValid(int frameIndex);
-        double GetCompassBearing(int frameIndex);
-        double GetCompassPitch(int frameIndex);
-    }
-
-    /// <summary>Walks the sensor points a marker covers, one raster line at a time.</summary>
-    public interface IRasterizedIRMarkerIterator : IDisposable
-    {
-        Rectangle IRSensorAreaOverlap { get; }
-        int RasterLineCount { get; }
-        bool MoveNext();
-        void Reset();
-        int[] GetFirstRasterLine(out int irSensorRow);
-        int[] GetNextRasterLine(out int irSensorRow);
-    }
-
     /// <summary>A file an image or movie was loaded from.</summary>
     public partial interface IRFile_Base : IDisposable
     {

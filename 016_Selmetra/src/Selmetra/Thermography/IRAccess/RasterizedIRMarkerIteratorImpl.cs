@@ -29,7 +29,7 @@ namespace Selmetra.Thermography.IRAccess
 
 		public abstract int[] GetFirstRasterLine(out int irSensorRow);
 
-		public abstract int[] GetNextRasterLine(out int irSensorRow);
+		public abstract int[] GetNextRasterLine(ref int irSensorRow);
 
 		protected virtual void Dispose(bool disposing)
 		{
@@ -145,7 +145,7 @@ namespace Selmetra.Thermography.IRAccess
 			return null;
 		}
 
-		public unsafe override int[] GetNextRasterLine(out int irSensorRow)
+		public unsafe override int[] GetNextRasterLine(ref int irSensorRow)
 		{
 			ThrowIfDisposed();
 			irSensorRow = -1;

@@ -5,13 +5,10 @@ using System.Windows;
 
 using SmartHandles;
 
-using Selmetra.Thermography.Framework;
 using Selmetra.Thermography.IRAccess;
-using Selmetra.Thermography.IRCameraUtils;
 using Selmetra.Thermography.IRData;
 using Selmetra.Thermography.IRImage;
 using Selmetra.Thermography.IS2;
-using Selmetra.Thermography.Language;
 
 namespace Selmetra.Thermography.IRAccess1
 {

@@ -6,7 +6,6 @@ namespace Selmetra.Thermography.IRAccess1
   using Selmetra.Thermography.LibSupport;
   using Selmetra.Thermography.LibSupport1;
   using Selmetra.Thermography.AudioLib;
-  using Language;
   using SmartHandles;
   using System;
   using System.Collections;

@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Text;
 using Selmetra.Thermography.IRAccess;
 using Selmetra.Thermography.IRAccess.Language;
-using Selmetra.Thermography.IRAccess.UIHelpers;
-using Selmetra.Thermography.Printing;
 
 
 namespace Selmetra.Thermography.IRAccess1 {

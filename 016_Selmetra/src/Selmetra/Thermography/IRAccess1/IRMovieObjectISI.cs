@@ -11,7 +11,6 @@ using Selmetra.Thermography.IRImage;
 using Selmetra.Thermography.IRAccess;
 using Selmetra.Thermography.IRData;
 using SmartHandles;
-using AudioLib;
 
 namespace Selmetra.Thermography.IRAccess1
 {

@@ -6,11 +6,8 @@ using System.Security;
 using SmartHandles;
 using Selmetra.Thermography.IRAccess;
 using Selmetra.Thermography.IRData;
-using Selmetra.Thermography.IRFile;
 using Selmetra.Thermography.IRImage;
-using Selmetra.Thermography.IRInstrument;
 using Selmetra.Thermography.IS2;
-using Selmetra.Thermography.Visualization;
 
 namespace Selmetra.Thermography.IRAccess1
 {

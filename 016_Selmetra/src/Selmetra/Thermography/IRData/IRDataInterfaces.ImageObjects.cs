@@ -118,3 +118,11 @@ namespace Selmetra.Thermography.IRData
         string GetRecordMeasurement(int index);
     }
 }
+
+namespace Selmetra.Thermography.IRData
+{
+    /// <summary>A marker's items, handed out to the library's callers.</summary>
+    internal partial interface IConfigDataContainerIRData : Selmetra.Thermography.IRAccess.IConfigDataContainer
+    {
+    }
+}
