@@ -17,7 +17,9 @@ namespace Selmetra.Thermography.IRAccess
     {
         UNKNOWN = 0,
         IS2,
-        IS3
+        IS3,
+        FILE_TYPE_UNKNOWN = UNKNOWN,
+        FILETYPE_MOVIE
     }
 
     /// <summary>Loads an image file; what it gives back is the object the image loader made of it.</summary>
@@ -78,9 +80,9 @@ namespace Selmetra.Thermography.IRAccess
 
     public partial class IRMarker_StandIn
     {
-        public RectangleF LocationOnIRImageBitmap { get; set; }
+        public Rectangle LocationOnIRImageBitmap { get; set; }
 
-        public RectangleF GetLocationOnIRImageBitmap()
+        public Rectangle GetLocationOnIRImageBitmap()
         {
             return LocationOnIRImageBitmap;
         }
@@ -88,7 +90,7 @@ namespace Selmetra.Thermography.IRAccess
 
     public partial interface IRMovieObject
     {
-        void ExportIS2(int frameIndex, Bitmap frame, string fileName, bool showProgress);
+        bool ExportIS2(int frameIndex, Bitmap frame, string fileName, bool showProgress);
     }
 
     public partial class IRMovie_StandIn
@@ -123,13 +125,14 @@ namespace Selmetra.Thermography.IRAccess
         }
 
         /// <summary>Saves one frame as a still image file: a zip holding the frame as PNG.</summary>
-        public void ExportIS2(int frameIndex, Bitmap frame, string fileName, bool showProgress)
+        public bool ExportIS2(int frameIndex, Bitmap frame, string fileName, bool showProgress)
         {
             using (var stream = new MemoryStream())
             {
                 frame.Save(stream, ImageFormat.Png);
                 ZipFileLoader.SaveToZip(fileName, new Dictionary<string, object> { { "Frame" + frameIndex + ".png", stream.ToArray() } });
             }
+            return true;
         }
     }
 
