@@ -23,7 +23,8 @@ namespace Selmetra.Thermography.IRAccess
         eModeIsotherm = Isotherm,
         eModeDewpoint = 6,
         // The cloud sync's dew-point check names the temperature alarm mode this way.
-        CAM_TEMPERATURE = 7
+        CAM_TEMPERATURE = 7,
+        OutOfRange = 8
     }
 
     public enum ColorAlarmRangeSelection
@@ -51,7 +52,10 @@ namespace Selmetra.Thermography.IRAccess
         AboveAndBelowBounds = DewPoint,
         ALARM_RANGE_NEGATIVE = 7,
         eSelectionDewpoint = DewPoint,
-        CAR_DEWPOINT = DewPoint
+        CAR_DEWPOINT = DewPoint,
+        ColorAlarmOff = Off,
+        ColorAlarmAboveRange = Above,
+        ColorAlarmBelowRange = Below
     }
 
     public enum MeasurementUnitSystem

@@ -19,7 +19,9 @@ namespace Selmetra.Thermography.IRAccess
         IS2,
         IS3,
         FILE_TYPE_UNKNOWN = UNKNOWN,
-        FILETYPE_MOVIE
+        FILETYPE_MOVIE,
+        FILE_TYPE_IF_NORMAL,
+        FILE_TYPE_IF_FORWARD
     }
 
     /// <summary>Loads an image file; what it gives back is the object the image loader made of it.</summary>

@@ -50,6 +50,10 @@ namespace Selmetra.Thermography.IRAccess
         bool Visible { get; set; }
         IRasterizedIRMarkerIterator GetMarkerRaster(int frameIndex);
         Rectangle GetLocationOnIRImageBitmap();
+        bool IsOrphan { get; }
+        bool IsStandard { get; }
+        Rectangle GetSensorLocation(int frameIndex);
+        Point[] GetPolygonCoordinates(bool irSensorCoordinates);
     }
 
     public partial interface IRMarker2 : IRMarker

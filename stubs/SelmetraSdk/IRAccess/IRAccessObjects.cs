@@ -91,6 +91,8 @@ namespace Selmetra.Thermography.IRAccess
         int GetConfigItemsCount();
         string GetConfigItemKey(int configItemIndex, ref int err);
         string GetConfigItemData(int configItemIndex, ref int err);
+        int DeleteConfigItem(int configItemIndex);
+        int ChangeConfigItem(int configItemIndex, string configItemKey, string configItemData);
     }
 
     /// <summary>The reference images stored with an image, by kind.</summary>
@@ -110,12 +112,18 @@ namespace Selmetra.Thermography.IRAccess
     }
 
     /// <summary>A file the IRAccess library opens images from.</summary>
-    public partial interface IRFile
+    /// <summary>A file an image or movie was loaded from.</summary>
+    public partial interface IRFile_Base : IDisposable
+    {
+        void SaveAs(string fileName, IDebuggingLogger log, bool showProgressBar);
+    }
+
+    public partial interface IRFile : IRFile_Base
     {
     }
 
     /// <summary>A file the IRAccess library opens images and movies from.</summary>
-    public partial interface IRFileEx
+    public partial interface IRFileEx : IRFile_Base
     {
     }
 

@@ -49,6 +49,7 @@ namespace Selmetra.Thermography.IRAccess
         int AnnotationsCount { get; }
         bool HasSelectedAnnotations { get; }
         IRAnnotation GetAnnotationByIndex(int index);
+        IRAnnotation GetFirstSelectedAnnotation();
     }
 
     public partial interface IImageCloning

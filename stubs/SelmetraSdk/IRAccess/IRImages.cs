@@ -10,6 +10,8 @@ namespace Selmetra.Thermography.IRAccess
     /// <summary>An object the SDK loaded from a file (image or movie).</summary>
     public partial interface IRLoadable : IDisposable
     {
+        /// <summary>The file the image or movie was loaded from.</summary>
+        IRFile_Base File { get; }
     }
 
     public partial interface IRImageInfo
@@ -36,7 +38,12 @@ namespace Selmetra.Thermography.IRAccess
     public enum IR_LENS_TYPE
     {
         UNKNOWN = 0,
-        IR_LENS_TYPE_SELMETRA_Wide2X_German
+        IR_LENS_TYPE_SELMETRA_Wide2X_German,
+        IR_LENS_TYPE_NONE,
+        IR_LENS_TYPE_IR_MACROLENS,
+        IR_LENS_TYPE_24MM_OPTO,
+        IR_LENS_TYPE_36MM_OPTO,
+        IR_LENS_TYPE_GENERIC
     }
 
     public partial class IRCameraInfo_StandIn
@@ -57,12 +64,16 @@ namespace Selmetra.Thermography.IRAccess
     public enum BITMAP_OBJECT_TYPE
     {
         IR_BITMAP_OBJECT_IR = 0,
-        BITMAP_OBJECT_TYPE_PALETTE
+        BITMAP_OBJECT_TYPE_PALETTE,
+        BOT_GDI_BITMAP,
+        BOT_GDIPLUS_BITMAP,
+        BOT_FIXED_GDIPLUS_BITMAP
     }
 
     /// <summary>What images and movies share: attributes, markers and the picture they were given.</summary>
     public abstract partial class IRImageBase_StandIn : IRLoadable, IRImageCommonAttributes, IRImageInfo, MarkersCollection
     {
+        public IRFile_Base File { get; set; }
         public bool PIPMode { get; set; }
         public bool IsPIPModeSupported { get; set; }
         public bool HasEmbeddedControlImage { get; set; }

@@ -47,11 +47,68 @@ namespace Selmetra.Thermography.IRAccess
         IR_MARKER_TYPE_ELLIPSE = ELLIPSE,
         IR_MARKER_TYPE_CIRCLE = IR_MARKER_CIRCLE,
         IR_MARKER_TYPE_ISOTHERM_SPHERE = IR_MARKER_ISOTHERM,
-        IR_MARKER_TYPE_POLYGON = POLYGON_MARKER
+        IR_MARKER_TYPE_POLYGON = POLYGON_MARKER,
+        // The image and movie objects' names for the kinds above, as the objects that make
+        // markers and the marker objects that read them back use them; the full-sensor box and
+        // the kinds the drawing code alone names are of their own.
+        IR_MARKER_FULL_ARRAY_BOX = 17,
+        IR_MARKER_TYPE_AUTOTEMPSPOT = 18,
+        HORIZONTAL_LINE = 19,
+        VERTICAL_LINE = 20,
+        HOT_POINT = 21,
+        COLD_POINT = 22,
+        IR_MARKER_USER_DEFINED_POINT = POINT_MARKER,
+        IR_MARKER_TYPE_POINT = POINT_MARKER,
+        IRMARKERTYPE_POINT = POINT_MARKER,
+        POINT = POINT_MARKER,
+        IR_MARKER_USER_DEFINED_RECT = RECTANGLE_MARKER,
+        IR_MARKER_TYPE_RECTANGE = RECTANGLE_MARKER,
+        IRMARKERTYPE_RECT = RECTANGLE_MARKER,
+        RECTANGLE = RECTANGLE_MARKER,
+        IR_MARKER_USER_DEFINED_POLYGON = POLYGON_MARKER,
+        IRMARKERTYPE_POLYGON = POLYGON_MARKER,
+        POLYGON = POLYGON_MARKER,
+        IR_MARKER_USER_DEFINED_LINE = LINE,
+        LINE_MARKER = LINE,
+        IRMARKERTYPE_LINE = LINE,
+        IR_MARKER_USER_DEFINED_ELLIPSE = ELLIPSE,
+        ELLIPSE_MARKER = ELLIPSE,
+        IRMARKERTYPE_ELLIPSE = ELLIPSE,
+        IR_MARKER_HOT_POINT = IR_MARKER_HOTSPOT,
+        IR_MARKER_TYPE_MAX = IR_MARKER_HOTSPOT,
+        IRMARKERTYPE_POINT_HOT = IR_MARKER_HOTSPOT,
+        IR_MARKER_TYPE_HOTSPOT = IR_MARKER_HOTSPOT,
+        IR_MARKER_COLD_POINT = IR_MARKER_COLDSPOT,
+        IR_MARKER_TYPE_MIN = IR_MARKER_COLDSPOT,
+        IRMARKERTYPE_POINT_COLD = IR_MARKER_COLDSPOT,
+        IR_MARKER_TYPE_COLDSPOT = IR_MARKER_COLDSPOT,
+        IR_MARKER_CENTER_POINT = IR_MARKER_CENTERSPOT,
+        IR_MARKER_TYPE_CENTER_SPOT = IR_MARKER_CENTERSPOT,
+        IRMARKERTYPE_POINT_CENTER = IR_MARKER_CENTERSPOT,
+        CENTER_POINT = IR_MARKER_CENTERSPOT,
+        IR_MARKER_CENTER_BOX = IR_MARKER_CENTERBOX,
+        IR_MARKER_TYPE_HOT_SPOT = IR_MARKER_CENTERBOX,
+        IRMARKERTYPE_BOX_CENTER = IR_MARKER_CENTERBOX,
+        IR_MARKER_TYPE_BOX_SPOTS = IR_MARKER_CENTERBOX,
+        IR_MARKER_TYPE_REF = IR_MARKER_FULL_ARRAY_BOX,
+        IRMARKERTYPE_FULL_IR_SENSOR = IR_MARKER_FULL_ARRAY_BOX,
+        FULL_SENSOR_BOX = IR_MARKER_FULL_ARRAY_BOX,
+        FULL_IR_SENSOR = IR_MARKER_FULL_ARRAY_BOX
     }
 
     public partial class IRMarker_StandIn
     {
+        public bool IsOrphan { get; set; }
+        public bool IsStandard => Type == IR_MARKER_TYPE.IR_MARKER_HOTSPOT || Type == IR_MARKER_TYPE.IR_MARKER_COLDSPOT
+            || Type == IR_MARKER_TYPE.IR_MARKER_CENTERSPOT || Type == IR_MARKER_TYPE.IR_MARKER_CENTERBOX || Type == IR_MARKER_TYPE.IR_MARKER_FULL_ARRAY_BOX;
+
+        /// <summary>Where the marker lies on the sensor, and a polygon's corners there.</summary>
+        public Rectangle SensorLocation { get; set; }
+        public Point[] PolygonCoordinates { get; set; } = new Point[0];
+
+        public Rectangle GetSensorLocation(int frameIndex) => SensorLocation;
+        public Point[] GetPolygonCoordinates(bool irSensorCoordinates) => PolygonCoordinates;
+
         public string Name { get; set; }
         public IR_MARKER_TYPE Type { get; set; }
         public bool Visible { get; set; } = true;
@@ -134,6 +191,7 @@ namespace Selmetra.Thermography.IRAccess
         IRMarker GetStdMarker(IR_MARKER_TYPE type);
         IRMarker GetUserDefinedMarkerByIndex(int index);
         int GetUserDefinedMarkerCount();
+        bool MarkersVisible { get; set; }
     }
 
     public partial class IRImageBase_StandIn
@@ -145,6 +203,7 @@ namespace Selmetra.Thermography.IRAccess
         public IRMarker GetStdMarker(IR_MARKER_TYPE type) => StandardMarkers.TryGetValue(type, out var marker) ? marker : null;
         public IRMarker GetUserDefinedMarkerByIndex(int index) => index >= 0 && index < UserDefinedMarkers.Count ? UserDefinedMarkers[index] : null;
         public int GetUserDefinedMarkerCount() => UserDefinedMarkers.Count;
+        public bool MarkersVisible { get; set; } = true;
     }
 
     public static partial class TemperatureUnitConversion
@@ -199,6 +258,24 @@ namespace Selmetra.Thermography.IRAccess.OAImageImplementation
         public string GetConfigItemKey(int index, ref int err) => new List<string>(_items.Keys)[index];
 
         public string GetConfigItemData(int index, ref int err) => new List<string>(_items.Values)[index];
+
+        /// <summary>Removes the item at the index; 0, or 87 for an index out of range.</summary>
+        public int DeleteConfigItem(int configItemIndex)
+        {
+            if (configItemIndex < 0 || configItemIndex >= _items.Count)
+                return 87;
+            _items.Remove(new List<string>(_items.Keys)[configItemIndex]);
+            return 0;
+        }
+
+        /// <summary>Gives the item at the index the key and data given; 0, or 87 for an index out of range.</summary>
+        public int ChangeConfigItem(int configItemIndex, string configItemKey, string configItemData)
+        {
+            int err = DeleteConfigItem(configItemIndex);
+            if (err == 0)
+                _items[configItemKey] = configItemData;
+            return err;
+        }
 
         public string GetSerializedState()
         {

@@ -147,6 +147,12 @@ namespace Selmetra.Thermography.IRAccess.ProtocolBuffers
             return new IRPaletteDef { Scheme = scheme, Size = size };
         }
 
+        /// <summary>Whether a palette scheme has a definition (the scheme numbers the definitions are made for).</summary>
+        public static bool IsSupportedPaletteScheme(IR_PALETTE scheme)
+        {
+            return System.Enum.IsDefined(typeof(PaletteSchemes), (int)scheme);
+        }
+
         /// <summary>The palette drawn as a strip: length entries along, thickness across (-1: as long as the palette).</summary>
         public Bitmap GetPaletteImage(bool vertical, int thickness, int length)
         {

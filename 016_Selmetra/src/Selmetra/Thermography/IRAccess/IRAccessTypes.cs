@@ -22,9 +22,4 @@ namespace Selmetra.Thermography.IRAccess
         /// <summary>The Gladiator cameras.</summary>
         TI_OMAPL138 = 7
     }
-
-    /// <summary>A file an image or movie was loaded from.</summary>
-    public partial interface IRFile_Base : IDisposable
-    {
-    }
 }

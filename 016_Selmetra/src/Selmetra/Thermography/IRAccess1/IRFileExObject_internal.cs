@@ -17,7 +17,7 @@ namespace Selmetra.Thermography.IRAccess1
     /// of replacing it.
     /// </summary>
     [Guid("5BFF9ACD-EEBF-44CE-BA5E-68E693BD13AD")]
-    public class IRFileExObject_internal : IRFileEx
+    public partial class IRFileExObject_internal : IRFileEx
     {
         private const uint          IR_OPEN_FLAG_LOAD_READ_ONLY = 2;
         /// <summary>
@@ -536,19 +536,19 @@ namespace Selmetra.Thermography.IRAccess1
                 switch (family)
                 {
                 	case IR_CAMERA_FAMILY.IRCAMERA_FAMILY_FLEXCAM:
-            			image   = new IRImageFlexCam(this, imageObj, bmpGenerationSettings, irCameraBehaviorMode);
+            			image   = new IRImageFlexCam(this, imageObj, (IRBitmapGenerationSettings)bmpGenerationSettings, irCameraBehaviorMode);
 						break;
                 	case IR_CAMERA_FAMILY.IRCAMERA_FAMILY_GLADIATOR:
-            			image   = new IRImageGladiator(this, imageObj, bmpGenerationSettings, irCameraBehaviorMode);
+            			image   = new IRImageGladiator(this, imageObj, (IRBitmapGenerationSettings)bmpGenerationSettings, irCameraBehaviorMode);
 						break;
                 	case IR_CAMERA_FAMILY.IRCAMERA_FAMILY_NEMESIS:
-            			image   = new IRImageNemesis(this, imageObj, bmpGenerationSettings, irCameraBehaviorMode);
+            			image   = new IRImageNemesis(this, imageObj, (IRBitmapGenerationSettings)bmpGenerationSettings, irCameraBehaviorMode);
 						break;
                 	case IR_CAMERA_FAMILY.IRCAMERA_FAMILY_ROMULUS:
-            			image   = new IRImageRomulus(this, imageObj, bmpGenerationSettings, irCameraBehaviorMode);
+            			image   = new IRImageRomulus(this, imageObj, (IRBitmapGenerationSettings)bmpGenerationSettings, irCameraBehaviorMode);
 						break;
                 	case IR_CAMERA_FAMILY.IRCAMERA_FAMILY_PRITARA:
-                		image   = new IRImagePritara(this, imageObj, bmpGenerationSettings, irCameraBehaviorMode);
+                		image   = new IRImagePritara(this, imageObj, (IRBitmapGenerationSettings)bmpGenerationSettings, irCameraBehaviorMode);
                 		break;
                 }
 
@@ -648,7 +648,7 @@ namespace Selmetra.Thermography.IRAccess1
                 switch (family)
                 {
                 	case IR_CAMERA_FAMILY.IRCAMERA_FAMILY_ROMULUS:
-                        movie   = new IRMovieObjectRomulus(this, imageObj, bmpGenerationSettings,
+                        movie   = new IRMovieObjectRomulus(this, imageObj, (IRBitmapGenerationSettings)bmpGenerationSettings,
                                                            irCameraBehaviorMode);
                         break;
                 }

@@ -3,6 +3,7 @@ namespace Selmetra.Thermography.IRAccess1
   using Selmetra.Thermography.IRAccess;
   using Selmetra.Thermography.IRData;
   using Selmetra.Thermography.IS2;
+  using Selmetra.Thermography.IRImage;
   using Selmetra.Thermography.LibSupport;
   using Selmetra.Thermography.LibSupport1;
   using Selmetra.Thermography.AudioLib;

@@ -304,7 +304,7 @@ namespace Selmetra.Thermography.IRAccess1
 				{
 					return (IRAnnotationsBlock)annotationsBlock;
 				}
-				string value = GetPrivatePropertyInternal(_aGuid, growListAsNecessary: true);
+				string value = GetPrivatePropertyInternal(_aGuid, true);
 				if (string.IsNullOrEmpty(value))
 				{
 					value = IRAnnotationsBlockObject.EMPTY_ANNOTATIONS_BLOCK_XML;
@@ -404,14 +404,14 @@ namespace Selmetra.Thermography.IRAccess1
 				StartAccumulatingChanges();
 				try
 				{
-					ChangeFractionalZoom(fireChangeMarkers: true, value);
+					ChangeFractionalZoom(true, value);
 				}
 				catch (Exception)
 				{
-					StopAccumulatingChanges(fireChangeMarkers: false);
+					StopAccumulatingChanges(false);
 					throw;
 				}
-				StopAccumulatingChanges(fireChangeMarkers: true);
+				StopAccumulatingChanges(true);
 			}
 		}
 
@@ -421,7 +421,7 @@ namespace Selmetra.Thermography.IRAccess1
 		public virtual Size GetPIPAreaSize()
 		{
 			Size result = default(Size);
-			Rectangle sensorPixelsRect = _imageObj.GetSensorPixelsRect(pipPixels: true);
+			Rectangle sensorPixelsRect = _imageObj.GetSensorPixelsRect(true);
 			result = new Size(sensorPixelsRect.Width, sensorPixelsRect.Height);
 			Size result2 = result;
 			GC.KeepAlive(this);
@@ -508,7 +508,7 @@ namespace Selmetra.Thermography.IRAccess1
 		/// </summary>
 		public virtual string GetPrivatePropertyValue(Guid propertySetGuid, string keyName)
 		{
-			string privatePropertyInternal = GetPrivatePropertyInternal(propertySetGuid, growListAsNecessary: true);
+			string privatePropertyInternal = GetPrivatePropertyInternal(propertySetGuid, true);
 			string text = string.Empty;
 			if (null != privatePropertyInternal)
 			{

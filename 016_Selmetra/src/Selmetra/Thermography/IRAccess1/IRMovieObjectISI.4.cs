@@ -759,7 +759,7 @@ internal abstract partial class IRMovieObjectISI :
 					// family-specific object and overrides the one in the file.
 					if (CameraInfo.IRCameraFamily == IR_CAMERA_FAMILY.ROMULUS)
 					{
-						Rectangle centerBoxRect = ((IRMovieObjectRomulus)imageObj).GetCenterBoxRectangle();
+						Rectangle centerBoxRect = ((Selmetra.Thermography.IRImage.IRMovieObjectRomulus)imageObj).GetCenterBoxRectangle();
 						irSensorBox.SetRectLocation(centerBoxRect);
 					}
 					_centerBox = new IRMarkerImpl(this, IR_MARKER_TYPE.CENTER_BOX, irSensorBox);

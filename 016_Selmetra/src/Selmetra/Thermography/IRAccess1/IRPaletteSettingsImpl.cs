@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using Selmetra.Thermography.IRAccess;
+using IRPaletteDef = Selmetra.Thermography.IRAccess.ProtocolBuffers.IRPaletteDef;
 using Selmetra.Thermography.IRImage;
 using Selmetra.Thermography.IRData;
 

@@ -49,11 +49,12 @@ namespace Selmetra.Thermography.IRAccess1
 		}
 
 		/// <summary>
-		/// Write-only: changing the unit goes through ChangeTempUnitsTo so the cached bounds are
+		/// Changing the unit goes through ChangeTempUnitsTo so the cached bounds are
 		/// converted along with it.
 		/// </summary>
 		public virtual TemperatureUnit TempUnits
 		{
+			get { return ActiveTempUnits; }
 			set
 			{
 				ChangeTempUnitsTo(value);

@@ -49,6 +49,18 @@ namespace Selmetra.Thermography.IRData
             return null;
         }
 
+        /// <summary>The marker the camera measured (the center point); create adds an empty one when the file has none.</summary>
+        public static IIRMarkerSetup GetTIDeviceSideCalibratedMarkerData(IS2Loader loader, bool create)
+        {
+            return GetOrCreate<IIRMarkerSetup>(loader, create, SegmentType.T_DATA_IMAGER_MARKERS);
+        }
+
+        /// <summary>The image information of the family's cameras (Nemesis or Pritara layout).</summary>
+        public static IIRImageInfoBase GetThermalImageInfo(TI_FAMILY family, IS2Loader loader)
+        {
+            return GetData<IIRImageInfoBase>(loader, family == TI_FAMILY.TI_FAMILY_OMAP ? SegmentType.SegmentType_NemesisInfo : SegmentType.SEGMENT_IMAGEINFO);
+        }
+
         private static bool IsRomulus(IS2Loader loader)
         {
             return loader != null && loader.GetDetectedTIDeviceFamily() == TI_FAMILY.Romulus;

@@ -79,7 +79,11 @@ namespace Selmetra.Thermography.IRData
         ISO_COLOR_CHOICE_BLACK = 0,
         ISO_COLOR_CHOICE_RED,
         ISO_COLOR_CHOICE_WHITE,
-        ISO_COLOR_CHOICE_CUSTOM
+        ISO_COLOR_CHOICE_CUSTOM,
+        Black = ISO_COLOR_CHOICE_BLACK,
+        Red = ISO_COLOR_CHOICE_RED,
+        White = ISO_COLOR_CHOICE_WHITE,
+        Custom = ISO_COLOR_CHOICE_CUSTOM
     }
 
     /// <summary>Whether the palette's temperatures and span follow the image or are set by hand.</summary>

@@ -10,7 +10,7 @@ namespace Selmetra.Thermography.IRImage
     /// setups it was made with (TCMapperFactory picks the kind by the sensor's data type). A
     /// mapper that cannot be set up reports it through err.
     /// </summary>
-    internal abstract class TCMapper : IDisposable
+    internal abstract partial class TCMapper : IDisposable
     {
         protected readonly int _numDistinctPaletteColors;
         protected readonly IRSensor _irSensor;

@@ -64,7 +64,26 @@ namespace Selmetra.Thermography.IS2
         T_DATA_IMAGER_MARKERS,
         T_DATA_RAW_BACKUP_AND_RECALC_PARMS,
         SEGMENT_METER_INSTR_9_6,
-        IR_FUSION_PARALLAX_PARAMS
+        IR_FUSION_PARALLAX_PARAMS,
+        // The image objects' names for marker, thumbnail and audio segments above, and kinds of
+        // other file formats this layer holds no segment for.
+        PointMarkers = ST_IRPOINT_MARKER,
+        RectangleMarkers = ST_IRRECT_MARKER,
+        LineMarkers = ST_IRLINE_MARKER,
+        EllipseMarkers = ST_IRELLIPSE_MARKER,
+        PolygonMarkers = ST_IRPOLYGON_MARKER,
+        ThumbnailImage = SegmentType_ThumbnailData,
+        SEG_TYPE_AUDIO_DATA = Segment_Audio,
+        AUDIO_DATA = Segment_Audio,
+        StreamedImage = IR_FUSION_PARALLAX_PARAMS + 1,
+        Metadata,
+        RADIOMETRICIMAGE,
+        FRLRADIOMETRICMOVIE,
+        ISOTHERMALHIGH,
+        ISOTHERMALMEDIUM,
+        ISOTHERMALLOW,
+        ISOTHERMALBILEVELHIGH,
+        ISOTHERMALBILEVELLOW
     }
 
     /// <summary>

@@ -12,7 +12,7 @@ namespace Selmetra.Thermography.LibSupport1
 	/// Holds its data through a MemoryBlockHandle. Disposing this object disposes that handle,
 	/// which frees the block.
 	/// </summary>
-	public abstract class DisposableDataBlock: IDisposableDataBlock, IDisposable
+	public abstract partial class DisposableDataBlock: IDisposableDataBlock, IDisposable
 	{
 		// Helper function to be used by derived classes to verify that the block has been initialized correctly.
 		// Returns true if successful (all ok) false otherwise.

@@ -46,5 +46,64 @@ namespace Selmetra.Thermography.LibSupport1
             }
             return new Size((int)((long)bounds.Height * shape.Width / shape.Height), bounds.Height);
         }
+        /// <summary>The point moved onto the nearest pixel of the rectangle.</summary>
+        public static Point MakeSurePointIsWithinRect(Point pt, Rectangle rect)
+        {
+            return new Point(Math.Max(rect.Left, Math.Min(rect.Right - 1, pt.X)), Math.Max(rect.Top, Math.Min(rect.Bottom - 1, pt.Y)));
+        }
+
+        /// <summary>The rectangle moved (and, when larger, cut) so that it lies within the bounds.</summary>
+        public static Rectangle MakeSureRectIsWithinRect(Rectangle rect, Rectangle bounds)
+        {
+            int width = Math.Min(rect.Width, bounds.Width);
+            int height = Math.Min(rect.Height, bounds.Height);
+            int x = Math.Max(bounds.Left, Math.Min(bounds.Right - width, rect.X));
+            int y = Math.Max(bounds.Top, Math.Min(bounds.Bottom - height, rect.Y));
+            return new Rectangle(x, y, width, height);
+        }
+
+        public static bool IsLineSegmentHorizontal(Point start, Point end)
+        {
+            return start.Y == end.Y;
+        }
+
+        public static bool IsLineSegmentVertical(Point start, Point end)
+        {
+            return start.X == end.X;
+        }
+
+        /// <summary>
+        /// Cuts the line to the part inside the rectangle (Liang-Barsky, on the pixels of the
+        /// rectangle); false when no part of it lies inside.
+        /// </summary>
+        public static bool ClipLine(ref Point start, ref Point end, Rectangle rect)
+        {
+            double t0 = 0, t1 = 1;
+            double dx = end.X - start.X, dy = end.Y - start.Y;
+            double[] p = { -dx, dx, -dy, dy };
+            double[] q = { start.X - rect.Left, rect.Right - 1 - start.X, start.Y - rect.Top, rect.Bottom - 1 - start.Y };
+            for (int i = 0; i < 4; i++)
+            {
+                if (p[i] == 0)
+                {
+                    if (q[i] < 0)
+                        return false;
+                }
+                else
+                {
+                    double t = q[i] / p[i];
+                    if (p[i] < 0)
+                        t0 = Math.Max(t0, t);
+                    else
+                        t1 = Math.Min(t1, t);
+                }
+            }
+            if (t0 > t1)
+                return false;
+            Point s = start;
+            start = new Point((int)Math.Round(s.X + t0 * dx), (int)Math.Round(s.Y + t0 * dy));
+            end = new Point((int)Math.Round(s.X + t1 * dx), (int)Math.Round(s.Y + t1 * dy));
+            return true;
+        }
     }
 }

@@ -9,7 +9,9 @@ namespace Selmetra.Thermography.AudioLib
     {
         Unknown = 0,
         AudioDataSource,
-        AudioDataSink
+        AudioDataSink,
+        STREAM_WAV,
+        FULL_AUDIO_STREAM
     }
 
     /// <summary>Raised when a playback has ended, normally, by a stop or by an error.</summary>

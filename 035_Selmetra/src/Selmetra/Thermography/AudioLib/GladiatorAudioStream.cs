@@ -139,6 +139,22 @@ namespace Selmetra.Thermography.AudioLib {
 
 
         /// <summary>
+        /// Builds the stream from a file of device samples (16-bit, little-endian) open for reading;
+        /// the handle is closed afterwards. The stream is an audio source of either kind.
+        /// </summary>
+        public GladiatorAudioStream(Microsoft.Win32.SafeHandles.SafeFileHandle audioFile, AudioStreamType streamType)
+            : this(ReadAll(audioFile), MAX_HARDWARE_AUDIO_SAMPLE_AMPLITUDE) {
+        }
+
+        private static byte[] ReadAll(Microsoft.Win32.SafeHandles.SafeFileHandle audioFile) {
+            using (FileStream stream = new FileStream(audioFile, FileAccess.Read)) {
+                byte[] data = new byte[stream.Length];
+                stream.Read(data, 0, data.Length);
+                return data;
+            }
+        }
+
+        /// <summary>
         /// Builds the stream from an existing wave file, converting its format if needed. No
         /// amplitude offset is applied.
         /// </summary>
