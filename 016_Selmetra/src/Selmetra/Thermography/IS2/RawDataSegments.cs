@@ -50,9 +50,16 @@ namespace Selmetra.Thermography.IS2
     {
         public AudioDataSegment(DemandLoad_Interface loader, SegmentType type) : base(loader, type) { }
 
+        /// <summary>Takes the samples; from then on the segment is saved with the file (an empty one is not).</summary>
         public unsafe void LoadAudioStream(MemoryBlockHandle audioData, ref int err)
         {
             LoadFromTopLevelData(audioData, true, ref err);
+            IS2Loader loader = (IS2Loader)m_loader;
+            for (int i = 0; i < loader.GetSegmentCount(); i++)
+            {
+                if (loader.GetSegment(i) == this)
+                    loader.MarkInMemoryOnly(i, m_data.Length == 0);
+            }
         }
 
         /// <summary>The samples in a temporary file (deleted on close), opened for reading.</summary>
@@ -97,9 +104,13 @@ namespace Selmetra.Thermography.IS2
 
     internal partial class IS2Loader
     {
+        /// <summary>Adds an empty audio segment, kept in memory until samples are loaded into it.</summary>
         public AudioDataSegment AddAudioSegment(SegmentType type, ref int err)
         {
-            return AddNew(new AudioDataSegment(this, type), ref err);
+            AudioDataSegment segment = AddNew(new AudioDataSegment(this, type), ref err);
+            if (segment != null)
+                MarkInMemoryOnly(GetSegmentCount() - 1, true);
+            return segment;
         }
 
         public AudioDataSegment GetAudioSegment(int index) { return GetSegment(index) as AudioDataSegment; }
