@@ -16,7 +16,7 @@ namespace Selmetra.Thermography.IRAccess1
         {
             // The centre box takes the rectangle, ellipse and line path with no colour argument,
             // unlike the point markers.
-            IRMarker marker = GetStdMarker(IR_MARKER_TYPE.BOX);
+            IRMarker marker = GetStdMarker(IR_MARKER_TYPE.CENTER_BOX);
             DrawRectangleEllipseLineMarker(frameIndex, marker, rotationAngle, g, rectParent, topLevelDrawingSurfaceSize, displayRect, units, forPrinting);
         }
 
@@ -39,7 +39,7 @@ namespace Selmetra.Thermography.IRAccess1
             Color c = new Color();
             if (drawHotMarker)
             {
-                marker = GetStdMarker(IR_MARKER_TYPE.HOT);
+                marker = GetStdMarker(IR_MARKER_TYPE.HOT_POINT);
                 if (marker.Visible)
                 {
                     c = Color.FromArgb(255, 255, 0, 0);
@@ -47,7 +47,7 @@ namespace Selmetra.Thermography.IRAccess1
             }
             else
             {
-                marker = GetStdMarker(IR_MARKER_TYPE.COLD);
+                marker = GetStdMarker(IR_MARKER_TYPE.COLD_POINT);
                 if (marker.Visible)
                 {
                     c = Color.FromArgb(255, 0, 0, 255);
