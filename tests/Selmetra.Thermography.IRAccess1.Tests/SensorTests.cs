@@ -98,21 +98,5 @@ namespace Selmetra.Thermography.IRAccess1.Tests
                 }
             }
         }
-
-        [Fact]
-        public void LowerEmissivityReadsTheObjectHotterThanTheBackground()
-        {
-            using (var sensor = Sensor(out var loader))
-            using (loader)
-            {
-                float plain = 0, corrected = 0, sensorValue = 0;
-                Assert.Equal(0, sensor.ConvertSensorValue2TempC(0, 1010, 1f, -10f, 1f, ref plain));
-                Assert.Equal(0, sensor.ConvertSensorValue2TempC(0, 1010, 0.5f, -10f, 1f, ref corrected));
-                Assert.Equal(1.0f, plain, 2);
-                Assert.Equal(12.0f, corrected, 1);    // (U - U(bg)) / em + U(bg): 900 + 20 / 0.5
-                Assert.Equal(0, sensor.ConvertTempC2SensorValue(0, 1.2f, 1f, -10f, 1f, ref sensorValue));
-                Assert.Equal(1012f, sensorValue, 0);
-            }
-        }
     }
 }

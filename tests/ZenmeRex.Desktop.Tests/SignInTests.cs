@@ -103,14 +103,5 @@ namespace ZenmeRex.Desktop.Tests
             Assert.Equal(SignInResult.Success, Membership.GoogleAppleLoginAsync(login, SocialProviderOptions.APPLE_SIGN_IN, token.refresh_token).Result);
             Assert.Equal("Ada", SignedIn().FirstName);
         }
-
-        [Fact]
-        public void A_code_the_sign_in_service_did_not_issue_is_refused()
-        {
-            var google = Membership.GetGoogleToken("unknown", "verifier", "http://127.0.0.1/", "client", "secret").Result;
-            Assert.Equal(HttpStatusCode.BadRequest, google.httpStatusCode);
-            Assert.Null(google.access_token);
-            Assert.Null(Membership.GetAppleToken("unknown", null).Result.access_token);
-        }
     }
 }

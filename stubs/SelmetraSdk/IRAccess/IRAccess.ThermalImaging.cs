@@ -95,49 +95,6 @@ namespace Selmetra.Thermography.IRAccess
         bool ExportIS2(int frameIndex, Bitmap frame, string fileName, bool showProgress);
     }
 
-    public partial class IRMovie_StandIn
-    {
-        public FILE_TYPE FileType { get; set; }
-
-        /// <summary>The file the movie plays from; empty when it is held as a blob.</summary>
-        public string MovieFileName { get; set; }
-
-        public byte[] MovieBlob { get; set; }
-
-        public Size MovieSize { get; set; } = new Size(-1, -1);
-
-        public FILE_TYPE GetFileType() => FileType;
-
-        public string GetMovieFileName() => MovieFileName;
-
-        public byte[] GetMovieBlob(ref Size size)
-        {
-            size = MovieSize;
-            return MovieBlob;
-        }
-
-        public IImageFrame[] GetOverlays(int frameIndex, OverlayFrameChoice frameChoice, Rectangle displayRect, TEMP_UNIT unit)
-        {
-            return GetOverlays(frameIndex, frameChoice, displayRect, unit.ToTemperatureUnit());
-        }
-
-        public void GetOverlays(int frameIndex, OverlayFrameChoice frameChoice, Rectangle displayRect, ref IImageFrame[] frames, TEMP_UNIT unit)
-        {
-            frames = GetOverlays(frameIndex, frameChoice, displayRect, unit);
-        }
-
-        /// <summary>Saves one frame as a still image file: a zip holding the frame as PNG.</summary>
-        public bool ExportIS2(int frameIndex, Bitmap frame, string fileName, bool showProgress)
-        {
-            using (var stream = new MemoryStream())
-            {
-                frame.Save(stream, ImageFormat.Png);
-                ZipFileLoader.SaveToZip(fileName, new Dictionary<string, object> { { "Frame" + frameIndex + ".png", stream.ToArray() } });
-            }
-            return true;
-        }
-    }
-
     public partial interface IImageFrame
     {
         Point ImageLocationWithinAVI { get; }

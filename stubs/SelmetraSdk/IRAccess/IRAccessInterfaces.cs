@@ -132,10 +132,6 @@ namespace Selmetra.Thermography.IRAccess
     {
     }
 
-    public partial class IRMovie_StandIn : IRMovie
-    {
-    }
-
     public partial class IRMarker_StandIn : IRMarker
     {
     }

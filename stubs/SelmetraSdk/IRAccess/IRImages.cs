@@ -126,11 +126,6 @@ namespace Selmetra.Thermography.IRAccess
     {
     }
 
-    /// <summary>An infrared movie: the same parts as an image, frame by frame.</summary>
-    public partial class IRMovie_StandIn : IRImageBase_StandIn
-    {
-    }
-
     public partial class IRDataFrame
     {
         public int FrameIndex { get; set; }

@@ -185,7 +185,7 @@ namespace Selmetra.Thermography.IRAccess1
         }
 
         /// <summary>
-        /// After this call, IsOrphan returns false and every member that calls CheckValidity
+        /// After this call, IsOrphan returns true and every member that calls CheckValidity
         /// throws.
         /// </summary>
         internal void UnlinkFromAnnotationBlock()
@@ -253,8 +253,7 @@ namespace Selmetra.Thermography.IRAccess1
         }
 
         /// <summary>
-        /// The naming is inverted: the property returns true while the annotation is still linked
-        /// to a block, and false once it has been unlinked.
+        /// True once the annotation has been unlinked from its block.
         /// </summary>
         public virtual Boolean IsOrphan
         {

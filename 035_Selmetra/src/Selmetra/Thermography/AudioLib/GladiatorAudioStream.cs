@@ -139,11 +139,20 @@ namespace Selmetra.Thermography.AudioLib {
 
 
         /// <summary>
-        /// Builds the stream from a file of device samples (16-bit, little-endian) open for reading;
-        /// the handle is closed afterwards. The stream is an audio source of either kind.
+        /// Builds the stream from a file open for reading: a wave file (STREAM_WAV) or device samples
+        /// (16-bit, little-endian); the handle is closed afterwards.
         /// </summary>
         public GladiatorAudioStream(Microsoft.Win32.SafeHandles.SafeFileHandle audioFile, AudioStreamType streamType)
-            : this(ReadAll(audioFile), MAX_HARDWARE_AUDIO_SAMPLE_AMPLITUDE) {
+            : this(streamType == AudioStreamType.STREAM_WAV ? new byte[0] : ReadAll(audioFile), MAX_HARDWARE_AUDIO_SAMPLE_AMPLITUDE) {
+            if (streamType == AudioStreamType.STREAM_WAV) {
+                string waveFileName = Path.GetTempFileName();
+                try {
+                    File.WriteAllBytes(waveFileName, ReadAll(audioFile));
+                    ExtendFromWaveFile(waveFileName);
+                } finally {
+                    File.Delete(waveFileName);
+                }
+            }
         }
 
         private static byte[] ReadAll(Microsoft.Win32.SafeHandles.SafeFileHandle audioFile) {
