@@ -26,7 +26,20 @@ namespace Catel.MVVM
         private readonly List<IViewModel> _childViewModels = new List<IViewModel>();
         private List<IFieldValidationResult> _fieldValidationResults = new List<IFieldValidationResult>();
 
-        public IViewModel ParentViewModel { get; }
+        public IViewModel ParentViewModel { get; private set; }
+
+        /// <summary>Sets the view model of the view this one stands in, and joins its children.</summary>
+        public void SetParentViewModel(IViewModel parentViewModel)
+        {
+            ParentViewModel = parentViewModel;
+            if (parentViewModel is ViewModelBase parent)
+            {
+                lock (parent._childViewModels)
+                {
+                    parent._childViewModels.Add(this);
+                }
+            }
+        }
 
         protected virtual Task Initialize()
         {
