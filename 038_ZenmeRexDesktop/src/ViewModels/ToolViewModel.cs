@@ -1895,7 +1895,7 @@ namespace ZenmeRex.Desktop.ViewModels
                             await _messageService.Show(LanguageLookup.GetString("CAMERA_MEMORY_EMPTY"), LanguageLookup.GetString("DOWNLOAD"), MessageButton.OK, MessageImage.None);
                         }
                     }
-                    else if (actionType == ActionType.DownloadAll)
+                    else if (actionType == ActionType.SelectFiles)
                     {
                         _messageService.ShowPleaseWaitHelper(LanguageLookup.GetString("FETCHING_MEASUREMENTS"));
 
