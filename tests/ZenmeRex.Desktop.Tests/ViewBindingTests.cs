@@ -207,7 +207,11 @@ namespace ZenmeRex.Desktop.Tests
             {
                 if (type == null || segment.StartsWith("(") || segment.StartsWith("["))
                     return null;
-                var property = Property(type, segment.Split('[')[0].Trim());
+                var name = segment.Split('[')[0].Trim();
+                // Bound on the object at run time: behind an interface, a member of the classes that implement it.
+                var property = Property(type, name) ?? (type.IsInterface
+                    ? _types.Values.Where(t => !t.IsInterface && Implements(t, type)).Select(t => Property(t, name)).FirstOrDefault(p => p != null)
+                    : null);
                 if (property == null)
                 {
                     _errors.Add($"{file}: {{Binding {path}}}: {type.FullName} has no public property {segment}");
@@ -272,6 +276,14 @@ namespace ZenmeRex.Desktop.Tests
             {
                 return null;
             }
+        }
+
+        private static bool Implements(TypeDefinition type, TypeDefinition contract)
+        {
+            for (var t = type; t != null; t = Resolve(t.BaseType))
+                if (t.Interfaces.Any(i => i.InterfaceType.FullName == contract.FullName || (Resolve(i.InterfaceType) is TypeDefinition d && d != t && Implements(d, contract))))
+                    return true;
+            return false;
         }
 
         private static bool IsViewModel(TypeDefinition type)

@@ -1,8 +1,9 @@
-// Stand-in for the DevExpress WPF grid (DevExpress not served): the rows a grid shows and its view,
-// which is what the grid prints; the tree list with its view.
+// Stand-in for the DevExpress WPF grid (DevExpress not served): the rows a grid shows (bindable, with
+// the row selected) and its view, which is what the grid prints; the tree list with its view.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.Printing;
 
@@ -17,7 +18,24 @@ namespace DevExpress.Xpf.Grid
             View = new TableView();
         }
 
-        public object ItemsSource { get; set; }
+        public static readonly DependencyProperty ItemsSourceProperty =
+            DependencyProperty.Register(nameof(ItemsSource), typeof(object), typeof(GridControl));
+
+        public static readonly DependencyProperty SelectedItemProperty =
+            DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(GridControl),
+                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+
+        public object ItemsSource
+        {
+            get { return GetValue(ItemsSourceProperty); }
+            set { SetValue(ItemsSourceProperty, value); }
+        }
+
+        public object SelectedItem
+        {
+            get { return GetValue(SelectedItemProperty); }
+            set { SetValue(SelectedItemProperty, value); }
+        }
 
         public DataViewBase View
         {
