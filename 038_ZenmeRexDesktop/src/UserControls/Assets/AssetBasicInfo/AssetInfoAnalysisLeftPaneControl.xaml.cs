@@ -10,8 +10,8 @@ namespace ZenmeRex.Desktop.UserControls.Assets.AssetBasicInfo
     {
         public AssetInfoAnalysisLeftPaneControl()
         {
-            // The XAML for this pane holds only an empty Grid, so this call creates no named
-            // elements.
+            // The XAML for this pane holds the analysis test-point tree, named so its selection
+            // can be handed to the command.
             this.InitializeComponent();
         }
 
