@@ -15,8 +15,8 @@ namespace ZenmeRex.Desktop.Views
         public AssetAssignView(AssetAssignViewModel viewModel)
             : base(viewModel)
         {
-            // Only an empty grid is created here, so everything this dialog shows comes from the
-            // view model passed to the base.
+            // The grid shows the container tree and asset list of the view model passed to the
+            // base.
             InitializeComponent();
         }
     }
