@@ -10,8 +10,8 @@ namespace ZenmeRex.Desktop.UserControls.InspectionRounds
     public partial class EditAndDisplayInspectionRoundAssetInfoUserControl : UserControl
     {
         /// <summary>
-        /// Builds the add-assets button from the XAML; the control has no other behaviour, so its
-        /// content is whatever the XAML defines.
+        /// Builds the add-assets, edit and done buttons from the XAML; the control has no other
+        /// behaviour, so its content is whatever the XAML defines.
         /// </summary>
         public EditAndDisplayInspectionRoundAssetInfoUserControl()
         {

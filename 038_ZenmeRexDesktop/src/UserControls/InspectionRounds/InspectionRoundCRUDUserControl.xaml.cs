@@ -8,7 +8,7 @@ namespace ZenmeRex.Desktop.UserControls.InspectionRounds
     public partial class InspectionRoundCRUDUserControl : UserControl
     {
         /// <summary>
-        /// Loads an empty grid; this control shows nothing until content is added to the XAML.
+        /// Loads the header and asset info panes of the create or edit view model it is shown with.
         /// </summary>
         public InspectionRoundCRUDUserControl()
         {
