@@ -1,4 +1,6 @@
 using System.Windows.Controls;
+using ZenmeRex.Desktop.Services.InspectionRounds.Default;
+using ZenmeRex.Desktop.ViewModels.InspectionRounds;
 
 namespace ZenmeRex.Desktop.UserControls.InspectionRounds
 {
@@ -7,6 +9,7 @@ namespace ZenmeRex.Desktop.UserControls.InspectionRounds
         public InspectionRoundTabUserControl()
         {
             InitializeComponent();
+            DataContext = new InspectionRoundTabControlViewModel(InspectionRoundViewModelCreator.Instance);
         }
     }
 }
