@@ -28,6 +28,7 @@ namespace ZenmeRex.Desktop.Tests
         private readonly HashSet<string> _visited = new HashSet<string>();
         private readonly List<string> _errors = new List<string>();
         private readonly HashSet<string> _bound = new HashSet<string>();
+        private TypeReference _lastPropertyType;
 
         public ViewBindingTests()
         {
@@ -164,9 +165,10 @@ namespace ZenmeRex.Desktop.Tests
             TypeDefinition items = null;
             foreach (var attribute in element.Attributes().Where(a => a != dataContext && !a.IsNamespaceDeclaration))
             {
-                var type = Check(context, attribute.Value, file, element, ancestors);
+                _lastPropertyType = null;
+                Check(context, attribute.Value, file, element, ancestors);
                 if (attribute.Name.LocalName == "ItemsSource")
-                    items = ElementType(type);
+                    items = ElementType(_lastPropertyType);
             }
             var viewName = ClrName(element, element.Name);
             if (viewName != null && _views.ContainsKey(viewName) && element.Parent != null)
@@ -218,6 +220,7 @@ namespace ZenmeRex.Desktop.Tests
                     return null;
                 }
                 _bound.Add(type.FullName + "." + property.Name);
+                _lastPropertyType = property.PropertyType;
                 type = Find(property.PropertyType);
             }
             return type;
@@ -235,11 +238,11 @@ namespace ZenmeRex.Desktop.Tests
             return null;
         }
 
-        /// <summary>The T of a list of T (the collection itself or its base class).</summary>
-        private TypeDefinition ElementType(TypeDefinition collection)
+        /// <summary>The T of a library's list of T that the collection is or derives from.</summary>
+        private TypeDefinition ElementType(TypeReference collection)
         {
-            for (var t = (TypeReference)collection; t != null; t = Resolve(t)?.BaseType)
-                if (t is GenericInstanceType generic && generic.GenericArguments.Count == 1)
+            for (var t = collection; t != null; t = Resolve(t)?.BaseType)
+                if (!_types.ContainsKey(t.GetElementType().FullName) && t is GenericInstanceType generic && generic.GenericArguments.Count == 1)
                     return Find(generic.GenericArguments[0]);
             return null;
         }
