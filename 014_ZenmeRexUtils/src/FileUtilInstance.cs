@@ -207,7 +207,7 @@ namespace ZenmeRex.Utils
         /// <returns></returns>
         public string GetSelmetraCommonProgramDataFolder()
         {
-            return Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), @"Contoso\ZenmeRex");
+            return Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), FileUtils.SELMETRA + FileUtils.FOLDER_PATH + FileUtils.ZENMEREX);
         }
 
         /// <summary>
@@ -298,7 +298,7 @@ namespace ZenmeRex.Utils
         public string GetApplicationDataPath()
         {
             string dataFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-            return Combine(dataFolder, "Contoso", "ZenmeRex");
+            return Combine(dataFolder, FileUtils.SELMETRA, FileUtils.ZENMEREX);
         }
 
         /// <summary>
@@ -1026,7 +1026,7 @@ namespace ZenmeRex.Utils
         /// <returns></returns>
         private static string BuildDatabasePath()
         {
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Contoso", "ZenmeRex", "ZenmeRex.sqlite");
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), FileUtils.SELMETRA, FileUtils.ZENMEREX, FileUtils.ZENMEREX_DB_NAME);
         }
 
         /// <summary>
