@@ -1,10 +1,12 @@
 using System.Collections.Specialized;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Catel.IoC;
 using Xunit;
 using ZenmeRex.Desktop.ViewModels;
 using ZenmeRex.ModelEntities;
+using ZenmeRex.Services.Membership;
 using ZenmeRex.Services.S3Plugin;
 using ZenmeRex.Services.WebApiClients;
 
@@ -55,6 +57,20 @@ namespace ZenmeRex.Desktop.Tests
             var reopened = new SettingsViewModel();
             Assert.Equal(unit, reopened.SelectedtemperatureUnit);
             Assert.Equal("Grace", reopened.EditProfileViewModelInstance.FirstName);
+
+            // After a restart the user comes back from the saved settings: the names as saved, and a
+            // language change is saved with the profile.
+            var membership = ServiceLocator.Default.ResolveType<IMembershipService>();
+            Assert.True(membership.IsUserLoggedIn().Result);
+            var restarted = new SettingsViewModel();
+            var profile = restarted.EditProfileViewModelInstance;
+            Assert.Equal("Grace Lovelace", profile.FirstName + " " + profile.LastName);
+            profile.SelectedLanguage = profile.Languages.Single(l => l.LanguageId == "de");
+            profile.LastNameLostFocus.Execute(null);
+            restarted.SaveSettings.Execute(null);
+            Ui.Until(() => !profile.HasPendingChangesExists);
+            Assert.True(membership.IsUserLoggedIn().Result);
+            Assert.Equal("de", new SettingsViewModel().EditProfileViewModelInstance.SelectedLanguage.LanguageId);
         }
     }
 }

@@ -504,6 +504,8 @@ namespace ZenmeRex.Services.Membership.Default
                 loggedUser.PhoneNumber = SecurityUtils.Instance.Unprotect(loggedUser.PhoneNumber, string.Empty, false);
                 loggedUser.CountryId = SecurityUtils.Instance.Unprotect(loggedUser.CountryId, string.Empty, false);
                 loggedUser.Password = SecurityUtils.Instance.Unprotect(loggedUser.Password, string.Empty, false);
+                loggedUser.FirstName = SecurityUtils.Instance.Unprotect(loggedUser.FirstName, string.Empty, false);
+                loggedUser.LastName = SecurityUtils.Instance.Unprotect(loggedUser.LastName, string.Empty, false);
                 _authenticationProvider.CurrentUser = loggedUser;
                 // Licence status, language and trial expiry are not in the saved settings, so they
                 // are read from the local database. Any exception along the way makes this method
@@ -1390,8 +1392,8 @@ namespace ZenmeRex.Services.Membership.Default
             userCopy.PhoneNumber = SecurityUtils.Instance.Protect(user.PhoneNumber, string.Empty, true);
             userCopy.CountryId = SecurityUtils.Instance.Protect(user.CountryId, string.Empty, true);
             userCopy.Password = SecurityUtils.Instance.Protect(user.Password, string.Empty, true);
-            // First and last names are protected as well, but IsUserLoggedIn does not unprotect
-            // them.
+            // First and last names are protected as well; IsUserLoggedIn unprotects them with the
+            // others.
             userCopy.FirstName = SecurityUtils.Instance.Protect(user.FirstName, string.Empty, true);
             userCopy.LastName = SecurityUtils.Instance.Protect(user.LastName, string.Empty, true);
             return userCopy;
