@@ -129,7 +129,8 @@ namespace CloudApiServer
                 var user = email != null ? _users[email] : null;
                 if (first == "user" && segments.Length == 1 && method == "POST")
                 {
-                    foreach (var property in ((JObject)json).Properties().Where(p => p.Name != "pword" && p.Name != "userAccountId"))
+                    // An update keeps the stored values of the fields it leaves out or sends as null.
+                    foreach (var property in ((JObject)json).Properties().Where(p => p.Name != "pword" && p.Name != "userAccountId" && p.Value.Type != JTokenType.Null))
                     {
                         user[property.Name] = property.Value;
                     }
@@ -149,7 +150,7 @@ namespace CloudApiServer
             }
             if (_users.ContainsKey(email))
             {
-                return Reply.Json(HttpStatusCode.Conflict, new JObject { ["status"] = ObjectExists, ["message"] = "user exists" });
+                return Reply.Json(HttpStatusCode.Conflict, new JObject { ["status"] = ObjectExists, ["message"] = "user exists", ["user"] = Public(_users[email]) });
             }
             user = (JObject)user.DeepClone();
             user["userAccountId"] = (string)user["userAccountId"] ?? NewId();

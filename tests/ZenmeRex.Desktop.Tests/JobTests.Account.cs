@@ -1,3 +1,4 @@
+using System.Linq;
 using Catel.IoC;
 using Xunit;
 using ZenmeRex.Desktop.ViewModels;
@@ -20,6 +21,37 @@ namespace ZenmeRex.Desktop.Tests
             Ui.Until(() => done || screen.HasError || screen.HasErrors);
             signedIn = done;
             return screen;
+        }
+
+        private static RegisterViewModel Register(string email, ref bool registered)
+        {
+            var done = false;
+            var screen = new RegisterViewModel { FirstName = "Ada", LastName = "Lovelace", Email = email, Password = "Secret1!" };
+            screen.SelectedCountry = screen.Countries.First(c => c.Code == "DE");
+            screen.RaiseCreateAccountCompleted += (sender, e) => done = true;
+            screen.CreateAccount.Execute(null);
+            Ui.Until(() => done || screen.HasError);
+            registered = done;
+            return screen;
+        }
+
+        [Fact]
+        public void A_new_account_is_registered_once_and_signs_in_again_after_a_profile_edit()
+        {
+            var email = System.Guid.NewGuid().ToString("N") + "@example.com";
+            var registered = false;
+            Register(email, ref registered);
+            Assert.True(registered);
+            Assert.Equal(LanguageLookup.GetString("A_USER_WITH_THIS_EMAIL_ALREADY_EXISTS"), Register(email, ref registered).ErrorMessage);
+            Assert.False(registered);
+
+            var signedIn = false;
+            SignIn(email, "Secret1!", ref signedIn);
+            Assert.True(signedIn);
+            Assert.True(new EditProfileViewModel { LastName = "Byron" }.OnSaveExecute().Result);
+            ServiceLocator.Default.ResolveType<IMembershipService>().Logout();
+            SignIn(email, "Secret1!", ref signedIn);
+            Assert.True(signedIn);
         }
 
         [Fact]
