@@ -265,7 +265,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             Controls.Add(_progress);
             Controls.Add(_versions);
             _update.Click += (s, e) => StartUpdate();
-            Shown += (s, e) => _versions.Text = string.Format("{0}: {1}\n{2}: {3}", LanguageLookup.GetString("CAMERA"), CameraFirmwareVersion, LanguageLookup.GetString("UPDATE_FIRMWARE"), AvailableFirmwareVersion);
+            Shown += (s, e) => _versions.Text = string.Format("{0}: {1}\n{2}: {3}", LanguageLookup.GetString("CAMERA"), Numbers(CameraFirmwareVersion), LanguageLookup.GetString("UPDATE_FIRMWARE"), Numbers(AvailableFirmwareVersion));
         }
 
         public GeminiCamera Engine { get; set; }
@@ -273,6 +273,12 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
         public MemoryStream ZipFilestream { get; set; }
         public VersionInfo AvailableFirmwareVersion { get; set; }
         public VersionInfo CameraFirmwareVersion { get; set; }
+
+        /// <summary>A version as its numbers: major.mid.minor.</summary>
+        private static string Numbers(VersionInfo version)
+        {
+            return string.Format("{0}.{1}.{2}", version.Major, version.Mid, version.Minor);
+        }
 
         /// <summary>True once an update has run to its end successfully.</summary>
         public bool UpdateSucceeded { get; private set; }

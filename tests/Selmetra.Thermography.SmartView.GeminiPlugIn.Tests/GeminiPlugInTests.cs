@@ -7,6 +7,8 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
+using BriviFen.Models.Default;
 using BriviFen.Utils;
 using Selmetra.Thermography.SmartView.GeminiPlugIn;
 using Xunit;
@@ -89,6 +91,19 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn.Tests
                 Assert.StartsWith("POST /camera/firmware", writes[1]);
                 Assert.Contains("soc-image", writes[1]);
                 Assert.Equal(100, progress.ProgressPercent);
+            }
+        }
+
+        [Fact]
+        public void FirmwareDialog_ShowsTheCamerasAndTheAvailableVersionNumbers()
+        {
+            using (var form = new FirmwareUpdateForm { CameraFirmwareVersion = VersionInfo.New(2, 49, 3), AvailableFirmwareVersion = VersionInfo.New("7.1.12") })
+            {
+                form.Show();
+                Application.DoEvents();
+                var text = form.Controls.OfType<Label>().Single().Text;
+                Assert.Contains("2.49.3", text);
+                Assert.Contains("7.1.12", text);
             }
         }
 
