@@ -273,9 +273,10 @@ namespace CloudApiServer
                         reply[info[1]] = item;
                         return Reply.Json(HttpStatusCode.OK, reply);
                     }
-                    var selected = Select(kind, items, filters, query);
+                    int total;
+                    var selected = Select(kind, items, filters, query, out total);
                     reply[listKey] = new JArray(selected);
-                    reply["count"] = selected.Count;
+                    reply["count"] = total;
                     reply["lastModified"] = selected.OfType<JObject>().Select(d => (long?)d["modifiedDate"]).Max() ?? 0;
                     return Reply.Json(HttpStatusCode.OK, reply);
             }
@@ -329,7 +330,7 @@ namespace CloudApiServer
             return item;
         }
 
-        private List<JToken> Select(string kind, List<JToken> items, List<KeyValuePair<string, string>> filters, NameValueCollection query)
+        private List<JToken> Select(string kind, List<JToken> items, List<KeyValuePair<string, string>> filters, NameValueCollection query, out int total)
         {
             var info = Info(kind);
             IEnumerable<JToken> selected = items.Where(d => filters.All(f => f.Key == Owner
@@ -355,6 +356,8 @@ namespace CloudApiServer
                 var containerIds = List("asset").Where(a => assetIds.Contains(Id(a, "assetId"))).Select(a => (string)a["containerId"]).ToList();
                 selected = selected.Where(d => containerIds.Contains(Id(d, info[0])));
             }
+            // count answers the total of the list, the page cut from it below.
+            total = selected.Count();
             int offset, count;
             selected = selected.Skip(int.TryParse(query["offset"], out offset) ? offset : 0);
             if (int.TryParse(query["count"], out count))

@@ -1,13 +1,20 @@
+using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
+using System.Text;
 using System.Threading;
 using System.Timers;
 using Catel.IoC;
 using DesktopSyncService;
+using Newtonsoft.Json.Linq;
 using Xunit;
 using ZenmeRex.DAL.Factory;
 using ZenmeRex.MeasurementSyncronizeService.Assets.Default;
+using ZenmeRex.MeasurementSyncronizeService.Base.Interface;
+using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.Utils.Interface;
 using static SyncPrograms.Tests.ProgramFixture;
 
@@ -81,6 +88,45 @@ namespace SyncPrograms.Tests
 
                 Assert.True(tick.Join(5000));
                 Assert.False(ServiceLocator.Default.IsTypeRegistered<IDatabaseAccessFactory>());
+            }
+        }
+
+        /// <summary>An insulation reading of the user that the cloud holds from another computer; gives its header id.</summary>
+        private string CloudReading(IUser user)
+        {
+            string group = Guid.NewGuid().ToString(), header = Guid.NewGuid().ToString();
+            var reading = new JObject { ["measGroupId"] = group, ["objectStatusId"] = "StatusActive", ["measurementHeader"] = new JArray(new JObject
+            {
+                ["measHeaderId"] = header, ["measGroupId"] = group, ["measTypeId"] = "MeasurementInsulation", ["userAccountId"] = user.UserId, ["objectStatusId"] = "StatusActive",
+                ["eeveeMeasurementDetail"] = new JObject { ["eeveeMeasDetailId"] = Guid.NewGuid().ToString(), ["tagName"] = "Motor B", ["eeveeTestRange"] = 500, ["seriesReading"] = new JArray() },
+            }) };
+            _machine.Server.Api.Handle("POST", "measurementgroup", new NameValueCollection(), user.Token, Encoding.UTF8.GetBytes(reading.ToString()));
+            return header;
+        }
+
+        [Fact]
+        public void A_tick_brings_down_more_cloud_readings_than_a_page_and_its_download_ends()
+        {
+            var user = _machine.SignIn(true);
+            var headers = Enumerable.Range(0, 21).Select(i => CloudReading(user)).ToList();
+            var service = Start();
+            using (var desktop = StartDesktop())
+            {
+                var tick = new Thread(() => Tick(service));
+                tick.Start();
+                try
+                {
+                    WaitFor(() => headers.All(header => _machine.Dal.RetrieveCnxMeasurementDetailsByHeaderIdAndStatus(header) != null));
+                    // The cloud sync of the tick ends once its download has paged to the end.
+                    WaitFor(() => !Field<ICloudSynchronizeWrapper>(service, "_cloudSynchronizeWrapper").IsSyncInProgress);
+                }
+                finally
+                {
+                    Call(service, "OnStop");
+                    desktop.Kill();
+                    desktop.WaitForExit();
+                }
+                Assert.True(tick.Join(5000));
             }
         }
 
