@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using ZenmeRex.CloudSyncronizer.DBController;
 using ZenmeRex.MeasurementSyncronizeService.Base.Interface;
 
@@ -16,6 +17,10 @@ namespace FenlaZaSyncConsole
         /// </summary>
         static void Main(string[] args)
         {
+            // The sync and asset tasks wait inside pool threads (sleep loops); a pool that starts
+            // with one thread a core (Mono grows it slowly) runs the start's 5 s server check too
+            // late, and the uploads then take the cloud for offline.
+            ThreadPool.SetMinThreads(64, 64);
             CloudSyncServiceDebug cloudSyncServiceDebug = new CloudSyncServiceDebug();
             cloudSyncServiceDebug.StartSyncronize(SynchronizeType.Thermal);
             Console.ReadKey();

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading;
 using FenlaZaSyncConsole;
 using ZenmeRex.MeasurementSyncronizeService.Base.Interface;
@@ -21,15 +22,15 @@ namespace SyncPrograms.Tests
         private static object NewConsole() => Activator.CreateInstance(typeof(SynchronizeType).Assembly.GetType("FenlaZaSyncConsole.CloudSyncServiceDebug"));
 
         [Fact]
-        public void The_thermal_run_sends_a_new_reading_up_and_its_stop_ends_it()
+        public void The_thermal_run_sends_the_new_readings_up_and_its_stop_ends_it()
         {
             var user = _machine.SignIn(true);
-            var reading = _machine.NewReading(user);
+            var readings = new[] { _machine.NewReading(user), _machine.NewReading(user) };
             var console = NewConsole();
             var run = new Thread(() => Call(console, "StartSyncronize", SynchronizeType.Thermal));
             run.Start();
 
-            WaitFor(() => _machine.IsSynced(user, reading));
+            WaitFor(() => readings.All(reading => _machine.IsSynced(user, reading)));
             // Stopped as its _syncTimer_Elapsed stops it; the run ends at its poll's next wake (a minute).
             var sync = Field<ICloudSynchronizeWrapper>(console, "cloudSynchronizeWrapper");
             sync.RequestCancelOperation = true;

@@ -33,7 +33,7 @@ namespace SyncPrograms.Tests
     {
         public ProgramFixture()
         {
-            ThreadPool.SetMinThreads(64, 64); // as 039's Main
+            ThreadPool.SetMinThreads(64, 64); // as 030's and 039's Main
             Server = ApiServer.Start(47311);
             Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "zenmerex-programs-" + Guid.NewGuid().ToString("N"))).FullName;
             FileUtils.DataBasePath = Path.GetFullPath("ZenmeRex.sqlite");
