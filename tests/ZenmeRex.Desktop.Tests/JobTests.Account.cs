@@ -25,9 +25,13 @@ namespace ZenmeRex.Desktop.Tests
 
         private static RegisterViewModel Register(string email, ref bool registered)
         {
-            var done = false;
+            bool done = false, loaded = false;
             var screen = new RegisterViewModel { FirstName = "Ada", LastName = "Lovelace", Email = email, Password = "Secret1!" };
-            screen.SelectedCountry = screen.Countries.First(c => c.Code == "DE");
+            screen.PropertyChanged += (sender, e) => loaded |= e.PropertyName == nameof(screen.Countries);
+            var country = screen.Countries.First(c => c.Code == "DE");
+            // The cloud's list (empty in the stand-in) replaces the one shown and resets the choice: chosen after it.
+            Ui.Until(() => loaded);
+            screen.SelectedCountry = country;
             screen.RaiseCreateAccountCompleted += (sender, e) => done = true;
             screen.CreateAccount.Execute(null);
             Ui.Until(() => done || screen.HasError);
