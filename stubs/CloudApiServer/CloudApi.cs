@@ -129,7 +129,8 @@ namespace CloudApiServer
                 var user = email != null ? _users[email] : null;
                 if (first == "user" && segments.Length == 1 && method == "POST")
                 {
-                    foreach (var property in ((JObject)json).Properties().Where(p => p.Name != "pword" && p.Name != "userAccountId"))
+                    // An update keeps the stored values of the fields it leaves out or sends as null.
+                    foreach (var property in ((JObject)json).Properties().Where(p => p.Name != "pword" && p.Name != "userAccountId" && p.Value.Type != JTokenType.Null))
                     {
                         user[property.Name] = property.Value;
                     }
@@ -149,7 +150,7 @@ namespace CloudApiServer
             }
             if (_users.ContainsKey(email))
             {
-                return Reply.Json(HttpStatusCode.Conflict, new JObject { ["status"] = ObjectExists, ["message"] = "user exists" });
+                return Reply.Json(HttpStatusCode.Conflict, new JObject { ["status"] = ObjectExists, ["message"] = "user exists", ["user"] = Public(_users[email]) });
             }
             user = (JObject)user.DeepClone();
             user["userAccountId"] = (string)user["userAccountId"] ?? NewId();
@@ -272,9 +273,10 @@ namespace CloudApiServer
                         reply[info[1]] = item;
                         return Reply.Json(HttpStatusCode.OK, reply);
                     }
-                    var selected = Select(kind, items, filters, query);
+                    int total;
+                    var selected = Select(kind, items, filters, query, out total);
                     reply[listKey] = new JArray(selected);
-                    reply["count"] = selected.Count;
+                    reply["count"] = total;
                     reply["lastModified"] = selected.OfType<JObject>().Select(d => (long?)d["modifiedDate"]).Max() ?? 0;
                     return Reply.Json(HttpStatusCode.OK, reply);
             }
@@ -328,7 +330,7 @@ namespace CloudApiServer
             return item;
         }
 
-        private List<JToken> Select(string kind, List<JToken> items, List<KeyValuePair<string, string>> filters, NameValueCollection query)
+        private List<JToken> Select(string kind, List<JToken> items, List<KeyValuePair<string, string>> filters, NameValueCollection query, out int total)
         {
             var info = Info(kind);
             IEnumerable<JToken> selected = items.Where(d => filters.All(f => f.Key == Owner
@@ -354,6 +356,8 @@ namespace CloudApiServer
                 var containerIds = List("asset").Where(a => assetIds.Contains(Id(a, "assetId"))).Select(a => (string)a["containerId"]).ToList();
                 selected = selected.Where(d => containerIds.Contains(Id(d, info[0])));
             }
+            // count answers the total of the list, the page cut from it below.
+            total = selected.Count();
             int offset, count;
             selected = selected.Skip(int.TryParse(query["offset"], out offset) ? offset : 0);
             if (int.TryParse(query["count"], out count))
