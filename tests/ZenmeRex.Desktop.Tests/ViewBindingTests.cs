@@ -74,6 +74,10 @@ namespace ZenmeRex.Desktop.Tests
                 "ZenmeRex.Desktop.ViewModels.StartViewModel.ShowRegister", "ZenmeRex.Desktop.ViewModels.MainViewModel.OpenSettings",
                 "ZenmeRex.Desktop.ViewModels.MainViewModel.SignOut", "ZenmeRex.Desktop.ViewModels.MainViewModel.ToolsTabViewModel",
                 "ZenmeRex.Desktop.ViewModels.MainViewModel.AssetsTabControlViewModel", "ZenmeRex.Desktop.ViewModels.MainViewModel.ReportsTabViewModelInstance",
+                "ZenmeRex.Desktop.ViewModels.ReportTemplatesViewModel.IsSelected", "ZenmeRex.Desktop.ViewModels.ReportTemplatesViewModel.GroupDelete",
+                "ZenmeRex.Desktop.ViewModels.ReportTemplateViewModel.CheckCommand", "ZenmeRex.Desktop.ViewModels.ReportTemplateViewModel.UnCheckCommand",
+                "ZenmeRex.Desktop.ViewModels.ReportTemplateViewModel.EditCommand", "ZenmeRex.Desktop.ViewModels.ReportTemplateViewModel.DuplicateCommand",
+                "ZenmeRex.Desktop.ViewModels.ReportTemplateViewModel.DeleteCommand", "ZenmeRex.Desktop.ViewModels.ReportTemplateViewModel.Id",
             })
                 Assert.True(_bound.Contains(job), job + " is bound nowhere the shell leads to");
             foreach (var view in new[] { "UserControls.MeasurementsTab@ViewModels.MeasurementsTabViewModel", "UserControls.ReportsControl@ViewModels.ReportsViewModel" })
@@ -222,6 +226,10 @@ namespace ZenmeRex.Desktop.Tests
                 _bound.Add(type.FullName + "." + property.Name);
                 _lastPropertyType = property.PropertyType;
                 type = Find(property.PropertyType);
+                // A property typed as a base class holds, at run time, the type of the field its getter returns.
+                var field = property.GetMethod?.HasBody == true ? property.GetMethod.Body.Instructions.Select(i => i.Operand).OfType<FieldReference>().LastOrDefault() : null;
+                if (field != null && Find(field.FieldType) is TypeDefinition held && DerivesFrom(held, type))
+                    type = held;
             }
             return type;
         }
@@ -285,6 +293,14 @@ namespace ZenmeRex.Desktop.Tests
         {
             for (var t = type; t != null; t = Resolve(t.BaseType))
                 if (t.Interfaces.Any(i => i.InterfaceType.FullName == contract.FullName || (Resolve(i.InterfaceType) is TypeDefinition d && d != t && Implements(d, contract))))
+                    return true;
+            return false;
+        }
+
+        private static bool DerivesFrom(TypeDefinition type, TypeDefinition baseType)
+        {
+            for (var t = Resolve(type.BaseType); t != null && baseType != null; t = Resolve(t.BaseType))
+                if (t.FullName == baseType.FullName)
                     return true;
             return false;
         }
