@@ -1,6 +1,7 @@
 // Stand-in for the DevExpress WPF document preview (DevExpress not served): a plain control that
 // exports its report's document through the printing system; no preview is drawn, no printer used.
 using System.Collections.Generic;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using DevExpress.Mvvm;
@@ -21,7 +22,14 @@ namespace DevExpress.Xpf.Printing
 
     public partial class DocumentPreviewControl : Control
     {
-        public object DocumentSource { get; set; }
+        public static readonly DependencyProperty DocumentSourceProperty =
+            DependencyProperty.Register(nameof(DocumentSource), typeof(object), typeof(DocumentPreviewControl));
+
+        public object DocumentSource
+        {
+            get { return GetValue(DocumentSourceProperty); }
+            set { SetValue(DocumentSourceProperty, value); }
+        }
 
         /// <summary>The preview's own export dialog.</summary>
         public virtual void Export(ExportFormat? format = null)
