@@ -1,5 +1,7 @@
 using System.Windows;
+using System.Windows.Controls;
 using ZenmeRex.Desktop.ViewModels;
+using ZenmeRex.Desktop.ViewModels.Assets.Default;
 
 namespace ZenmeRex.Desktop.Views
 {
@@ -17,6 +19,18 @@ namespace ZenmeRex.Desktop.Views
             // The assign button pinned bottom-right is created here, after the base has received
             // the view model.
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// At the end of the test-point tree, fetches its next page (100 at a time). The handler
+        /// casts the parameter to short and loads nothing for zero, so the page size is passed.
+        /// </summary>
+        private void AssignTestPointsTree_ScrollChanged(object sender, ScrollChangedEventArgs e)
+        {
+            if (e.VerticalChange > 0 && e.VerticalOffset + e.ViewportHeight >= e.ExtentHeight)
+            {
+                (((FrameworkElement)sender).DataContext as AssetTestPointsTreeBaseViewModel)?.FetchMoreDataCommand.Execute((short)100);
+            }
         }
     }
 }
