@@ -539,6 +539,13 @@ namespace ThermalImaging.Plugin.UserControls
 			set { SetValue(VolumeCommandProperty, value); }
 		}
 
+		private static DependencyProperty ExpandScreenCommandProperty = DependencyProperty.Register("ExpandScreenCommand", typeof(ICommand), typeof(MovieUserControl));
+		public ICommand ExpandScreenCommand
+		{
+			get { return (ICommand)GetValue(ExpandScreenCommandProperty); }
+			set { SetValue(ExpandScreenCommandProperty, value); }
+		}
+
 		private void SelmetraMediaPlayer_SizeChanged(object sender, SizeChangedEventArgs e)
 		{
 			InfraRedImage.Width = SelmetraMediaPlayer.RenderSize.Width;
