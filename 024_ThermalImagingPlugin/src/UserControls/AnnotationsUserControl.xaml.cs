@@ -1,4 +1,5 @@
 using System.Windows.Controls;
+using ZenmeRex.Language;
 
 namespace ThermalImaging.Plugin.UserControls
 {
@@ -10,6 +11,9 @@ namespace ThermalImaging.Plugin.UserControls
         public AnnotationsUserControl()
         {
             this.InitializeComponent();
+            // The category type command compares its parameter, the radio's label, with these phrases.
+            rbSingleSelect.Content = LanguageLookup.GetString("SINGLE_SELECT_CATEGORY");
+            rbMultiSelect.Content = LanguageLookup.GetString("MULTI_SELECT_CATEGORY");
         }
     }
 }
