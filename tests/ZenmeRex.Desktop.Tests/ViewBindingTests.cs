@@ -28,7 +28,9 @@ namespace ZenmeRex.Desktop.Tests
         private readonly HashSet<string> _visited = new HashSet<string>();
         private readonly List<string> _errors = new List<string>();
         private readonly HashSet<string> _bound = new HashSet<string>();
+        private readonly Dictionary<string, TypeDefinition> _named = new Dictionary<string, TypeDefinition>();
         private TypeReference _lastPropertyType;
+        private TypeDefinition _place;
 
         public ViewBindingTests()
         {
@@ -143,9 +145,12 @@ namespace ZenmeRex.Desktop.Tests
             return null;
         }
 
-        private void CheckView(string view, TypeDefinition context, Dictionary<string, TypeDefinition> ancestors = null)
+        private void CheckView(string view, TypeDefinition context, Dictionary<string, TypeDefinition> ancestors = null, TypeDefinition place = null)
         {
-            ancestors = new Dictionary<string, TypeDefinition>(ancestors ?? new Dictionary<string, TypeDefinition>()) { [view] = context };
+            // A catel:UserControl shows its view model on its content; its own DataContext stays the one of its place.
+            var catel = _views[view].Name.NamespaceName == "http://schemas.catelproject.com";
+            ancestors = new Dictionary<string, TypeDefinition>(ancestors ?? new Dictionary<string, TypeDefinition>()) { [view] = catel ? place : context };
+            _place = ancestors[view];
             if (_visited.Add(view + "@" + context.FullName))
                 Walk(_views[view], context, null, _files[view], ancestors);
         }
@@ -166,6 +171,9 @@ namespace ZenmeRex.Desktop.Tests
             var dataContext = element.Attribute("DataContext");
             if (dataContext != null)
                 context = Check(context, (string)dataContext, file, element, ancestors);
+            var elementName = (string)element.Attribute(Xaml + "Name");
+            if (elementName != null)
+                _named[file + "#" + elementName] = element.Parent == null ? _place : context;
             TypeDefinition items = null;
             foreach (var attribute in element.Attributes().Where(a => a != dataContext && !a.IsNamespaceDeclaration))
             {
@@ -179,7 +187,7 @@ namespace ZenmeRex.Desktop.Tests
             {
                 var own = OwnViewModel(_types[viewName]) ?? context;
                 if (own != null)
-                    CheckView(viewName, own, ancestors);
+                    CheckView(viewName, own, ancestors, context);
             }
             foreach (var child in element.Elements())
                 Walk(child, context, items ?? item, file, ancestors);
@@ -200,6 +208,11 @@ namespace ZenmeRex.Desktop.Tests
             if (ancestor.Success && path != null && path.StartsWith("DataContext."))
             {
                 ancestors.TryGetValue(ClrName(element, ancestor.Groups[1].Value) ?? "", out context);
+                path = path.Substring("DataContext.".Length);
+            }
+            else if (Regex.Match(value, @"ElementName=(\w+)") is Match named && named.Success && path != null && path.StartsWith("DataContext."))
+            {
+                _named.TryGetValue(file + "#" + named.Groups[1].Value, out context);
                 path = path.Substring("DataContext.".Length);
             }
             else if (parts.Any(p => Regex.IsMatch(p, @"^(ElementName|RelativeSource|Source)\s*=")))
