@@ -80,6 +80,8 @@ namespace ZenmeRex.Desktop.Tests
                 "ZenmeRex.Desktop.ViewModels.ReportTemplateViewModel.CheckCommand", "ZenmeRex.Desktop.ViewModels.ReportTemplateViewModel.UnCheckCommand",
                 "ZenmeRex.Desktop.ViewModels.ReportTemplateViewModel.EditCommand", "ZenmeRex.Desktop.ViewModels.ReportTemplateViewModel.DuplicateCommand",
                 "ZenmeRex.Desktop.ViewModels.ReportTemplateViewModel.DeleteCommand", "ZenmeRex.Desktop.ViewModels.ReportTemplateViewModel.Id",
+                "ZenmeRex.Desktop.ViewModels.ToolsTabViewModel.CoachMarkOkCommand", "ZenmeRex.Desktop.ViewModels.ToolsTabViewModel.CoachMarkEndCommand",
+                "ZenmeRex.Desktop.ViewModels.MeasurementsTabViewModel.MeasurementClick", "ZenmeRex.Desktop.ViewModels.MainViewModel.UserNameRightClickClicked",
             })
                 Assert.True(_bound.Contains(job), job + " is bound nowhere the shell leads to");
             foreach (var view in new[] { "UserControls.MeasurementsTab@ViewModels.MeasurementsTabViewModel", "UserControls.ReportsControl@ViewModels.ReportsViewModel" })
