@@ -65,11 +65,7 @@ namespace ZenmeRex.ModelEntities
         [ResourceValue("MODIFIEDBYALPHADESC")]
         ModifiedByAlphaDesc,
         [ResourceValue("NONE")]
-        NONE,
-        [ResourceValue("SORTBYLOCATION")]
-        SortByLocation,
-        [ResourceValue("SORTBYLOCATIONANDMEASTYPE")]
-        SortByLocationAndMeasType
+        NONE
     }
     /// <summary>
     /// Unknown is first, so a category that was never set reads as Unknown. Cnx is shown under the

@@ -186,10 +186,10 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
 
                 foreach (ICollectionViewCustomGroup virtualizationGrp in VirtualizationCollection)
                 {
-                    // Every sort other than the two location sorts groups by day. The group key is
+                    // Every sort other than the asset and asset-group sorts groups by day. The group key is
                     // compared as a formatted date string, so it has to match how the group builds
                     // its GroupBy.
-                    if (_sortType != SortType.SortByLocation && _sortType != SortType.SortByLocationAndMeasType)
+                    if (_sortType != SortType.Asset && _sortType != SortType.AssetGroup)
                     {
                         if (!virtualizationGrp.GroupBy.Equals(measurementModel.GroupingDate.ToString("MMMM dd, yyyy")))
                         {
@@ -200,7 +200,7 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
                     }
                     else
                     {
-                        if (_sortType == SortType.SortByLocation)
+                        if (_sortType == SortType.Asset)
                         {
                             if (measurementModel.MeasurementAssetId == null || 
                                 !virtualizationGrp.GroupBy.Equals(measurementModel.MeasurementAssetId))
@@ -210,7 +210,7 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
                             group = virtualizationGrp;
                             break;
                         }
-                        // SortByLocationAndMeasType groups by container id, and an item with a
+                        // The asset-group sort groups by container id, and an item with a
                         // null container id never joins an existing group.
                         if (measurementModel.MeasAssetContainerId != null && 
                             virtualizationGrp.GroupBy.Equals(measurementModel.MeasAssetContainerId))
@@ -231,12 +231,12 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
                 }
                 else
                 {
-                    if (_sortType != SortType.SortByLocation && _sortType != SortType.SortByLocationAndMeasType)
+                    if (_sortType != SortType.Asset && _sortType != SortType.AssetGroup)
                     {
                         group = new CollectionViewCustomGroup(measurementModel.GroupingDate);
                         group.InsertItemToGroup(measurementModel);
                     }
-                    else if (_sortType == SortType.SortByLocation)
+                    else if (_sortType == SortType.Asset)
                     {
                         group = new CollectionViewCustomGroup(measurementModel.MeasurementAssetId, measurementModel.MeasurementAssetDescription);
                         group.AddItemToGroup(measurementModel);
@@ -504,7 +504,7 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
 
                 foreach (ICollectionViewCustomGroup virtualizationGrp in VirtualizationCollection)
                 {
-                    if (_sortType != SortType.SortByLocation && _sortType != SortType.SortByLocationAndMeasType)
+                    if (_sortType != SortType.Asset && _sortType != SortType.AssetGroup)
                     {
                         if (!virtualizationGrp.GroupBy.Equals(measurementModel.GroupingDate.ToString("MMMM dd, yyyy")))
                         {
@@ -515,7 +515,7 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
                     }
                     else
                     {
-                        if (_sortType == SortType.SortByLocation)
+                        if (_sortType == SortType.Asset)
                         {
                             if (measurementModel.MeasurementAssetId == null ||
                                 !virtualizationGrp.GroupBy.Equals(measurementModel.MeasurementAssetId))
@@ -542,12 +542,12 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
                 }
                 else
                 {
-                    if (_sortType != SortType.SortByLocation && _sortType != SortType.SortByLocationAndMeasType)
+                    if (_sortType != SortType.Asset && _sortType != SortType.AssetGroup)
                     {
                         group = new CollectionViewCustomGroup(measurementModel.GroupingDate);
                         group.AddItemToGroup(measurementModel);
                     }
-                    else if (_sortType == SortType.SortByLocation)
+                    else if (_sortType == SortType.Asset)
                     {
                         group = new CollectionViewCustomGroup(measurementModel.MeasurementAssetId, measurementModel.MeasurementAssetDescription);
                         group.AddItemToGroup(measurementModel);
