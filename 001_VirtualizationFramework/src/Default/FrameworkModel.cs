@@ -152,7 +152,7 @@ namespace VirtualizationFramework.Default
             }
             else if (_lessRecords > 0 && _nextDbRetrivalIndex > _pageSize * (_maxPagesToMaintainInMemory - 1))
             {
-                past = _frameworkReadDataAccessLayer.RetrieveData<T>(model, _previousDbRetrivalIndex, _lessRecords);
+                past = _frameworkReadDataAccessLayer.RetrieveData<T>(model, 0, _lessRecords);
                 var rowsRetrieved = past.Count;
 
                 if (rowsRetrieved > 0)
