@@ -111,7 +111,7 @@ namespace VirtualizationFramework.Default
             }
             else if (_lessRecords > 0 && _nextDbRetrivalIndex > _pageSize* _maxPagesToMaintainInMemory)
             {
-                past = _frameworkReadDataAccessLayer.RetrieveData<IMeasurementBaseData>(model, _previousDbRetrivalIndex, _lessRecords);
+                past = _frameworkReadDataAccessLayer.RetrieveData<IMeasurementBaseData>(model, 0, _lessRecords);
                 var rowsRetrieved = past.Count;
 
                 if (rowsRetrieved > 0)
