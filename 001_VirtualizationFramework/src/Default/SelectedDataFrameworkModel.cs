@@ -153,8 +153,8 @@ namespace VirtualizationFramework.Default
             int currentDataCount = (_pageSize <= _selectedDataCount) ? _pageSize : _selectedDataCount;
             var list = RetrieveData(_selectedDataIds.GetRange(0, currentDataCount));
             _lessRecords = 0;
-            _previousDbRetrivalIndex = 0;
             _nextDbRetrivalIndex = list.Count;
+            _previousDbRetrivalIndex = _nextDbRetrivalIndex - _pageSize * (_maxPagesToMaintainInMemory + 1);
             return list;
         }
         #endregion Private
