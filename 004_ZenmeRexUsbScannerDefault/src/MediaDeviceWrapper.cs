@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq; 
+using System.Text.RegularExpressions;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.Services.Tools; 
 using ZenmeRex.Services.Tools.Default;
@@ -84,12 +85,11 @@ namespace ZenmeRex.UsbScanner.Default
                     mediaFileInfo = _mediaDevice.GetFileInfo(file);
                     availableFiles.Add(new MimeLin(file, mediaFileInfo.LastWriteTime ?? DateTime.Now, file, mediaFileInfo.Directory.Name));
 
-                    // Replace is case-sensitive and replaces every ".as2" in the path, so an
-                    // uppercase ".AS2" yields the same path and the check finds the recording
-                    // itself. Companions get the recording's own timestamp and folder name.
-                    string jpgPath = file.Replace(".as2", ".jpg");
-                    string pngPath = file.Replace(".as2", ".png");
-                    string mp4Path = file.Replace(".as2", ".mp4");
+                    // Only a trailing ".as2" extension is replaced, in any letter case.
+                    // Companions get the recording's own timestamp and folder name.
+                    string jpgPath = Regex.Replace(file, @"\.as2$", ".jpg", RegexOptions.IgnoreCase);
+                    string pngPath = Regex.Replace(file, @"\.as2$", ".png", RegexOptions.IgnoreCase);
+                    string mp4Path = Regex.Replace(file, @"\.as2$", ".mp4", RegexOptions.IgnoreCase);
 
                     if (_mediaDevice.FileExists(jpgPath) == true)
                     {
