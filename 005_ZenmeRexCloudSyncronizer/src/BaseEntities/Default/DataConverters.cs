@@ -166,9 +166,9 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             result.rightFootTypeId = "9A0FA5D9-10FE-4B8F-8A49-B7A314990A76";
             result.leftFootTypeId = "9A0FA5D9-10FE-4B8F-8A49-B7A314990A76";
             result.pdfDataFile = fileName;
-            result.createdDate = report.LastModified.Ticks;
+            result.createdDate = ConvertDateTimeToTicks(report.LastModified);
             result.createdBy = report.LastModifiedBy;
-            result.modifiedDate = report.LastModified.Ticks;
+            result.modifiedDate = ConvertDateTimeToTicks(report.LastModified);
 
             return result;
         }
@@ -1544,7 +1544,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
                     bool.TryParse(dict.isNegative.Value, out isNegative);
                     if (isNegative)
                     {
-                        value = value * (-1);
+                        value = -Math.Abs(value);
                     }
                 }
 
@@ -1591,7 +1591,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
                     bool.TryParse(dict.isNegative.Value, out isNegative);
                     if (isNegative)
                     {
-                        value = value * (-1);
+                        value = -Math.Abs(value);
                     }
                 }
 
