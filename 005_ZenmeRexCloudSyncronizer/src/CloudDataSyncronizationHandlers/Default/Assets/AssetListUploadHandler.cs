@@ -74,8 +74,12 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
                     }
                     else
                     {
-                        // This branch also handles failed image, severity or deletion steps, yet
-                        // it still marks the asset synced and returns success.
+                        // A failed image, severity or deletion step reports failure so the asset
+                        // is sent again later.
+                        if (!(isImageUploadSucess && isAssetSeverityUploaded && isCompositeViewDeleted))
+                        {
+                            return obj.SetSucess(false);
+                        }
                         SyneNix.Logger.LogDebug("Cloud copy is latest. hence skipping the upload");
                         dbController.UpdateAssetDataStatus(LocalDataStatus.Clean, data.AssetId);
                         return obj.SetSucess(true);
@@ -98,12 +102,13 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
             // update.
             foreach (ICompositeView compositeViewDto in compositeViewDtos)
             {
+                response = null;
                 if (compositeViewDto.ObjectStatusId == _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Deleted))
                 {
                     response = _zenmeRexClient.DeleteAssetImage(assetId, compositeViewDto.CompositeViewId);
+                    isUpdateSucceesful = IsReponseOk(response);
                 }
-                // A response from an earlier deleted view carries over to later views that are not
-                // deleted, which marks them synced again.
+                // Only a view whose deletion was accepted in this pass is marked synced.
                 if (IsReponseOk(response))
                 {
                     isUpdateSucceesful = dbController.UpdateAssetCompositeViewDataStatus(LocalDataStatus.Clean, compositeViewDto.CompositeViewId);
