@@ -77,7 +77,16 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Exis
         /// </summary>
         public override ISyncronizeHandlerResponse<IMappedAssetDetail> ProcessSaveData(SaveCommandType cmdType, object parentObject, AssetMeasurementHeaderDTO dto)
         {
-            var entity = _dataconverter.ConvertFromDto(dto);
+            IMappedAssetDetail entity;
+            try
+            {
+                entity = _dataconverter.ConvertFromDto(dto);
+            }
+            catch (Exception ex)
+            {
+                SyneNix.Logger.LogException("MappedAssetDetailDownloadHandler ProcessSaveData ", ex);
+                return new SyncronizeHandlerResponse<IMappedAssetDetail>(default(IMappedAssetDetail)).SetSucess(false);
+            }
             var processResult = new SyncronizeHandlerResponse<IMappedAssetDetail>(entity);
             if (_cancellationToken.IsCancellationRequested)
                 return processResult.SetSucess(false);
