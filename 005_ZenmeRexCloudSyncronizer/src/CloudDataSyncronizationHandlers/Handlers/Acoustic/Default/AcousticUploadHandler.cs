@@ -247,8 +247,8 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
         }
         /// <summary>
         /// Returns false without calling the service when the group id is empty, because
-        /// deleteResponse stays null. A successful delete still returns false if the measurement
-        /// has no local file path.
+        /// deleteResponse stays null. After a successful delete, a measurement with no local file
+        /// path has its group and detail rows removed.
         /// </summary>
         private bool ProcessDeleteMeasurements(IAcousticMeasurementGroup data, string detailId, string measFilePath)
         {
@@ -263,7 +263,8 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
                 SyneNix.Logger.LogDebug("Updated delete GROUP status to web service successfully");
                 if (string.IsNullOrEmpty(measFilePath))
                 {
-                    return false;
+                    _cloudSyncDatabaseControllor.DeleteAcousticMeasurementFromDbByGroupId(data.MeasurementGroupId, detailId);
+                    return true;
                 }
 
                 // If the measurement still exists in the cloud and its file is on disk, the local
