@@ -63,9 +63,9 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
             catch (Exception ex)
             {
                 SyneNix.Logger.LogException("Exception in IsUploadRequired", ex);
-                // Any failure while asking the cloud counts as "no upload needed", so the caller
-                // marks the record as synchronized.
-                return false;
+                // Any failure while asking the cloud counts as "upload needed", so the local
+                // change is not marked as synchronized without being sent.
+                return true;
             }
         }
 
@@ -197,8 +197,8 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
         // Update status
         private void UpdateIsS3UploadRequired(string detailId)
         {
-            // This always writes true, whatever the upload result was.
-            _cloudSyncDatabaseControllor.UpdateIsS3UploadRequired(true, detailId);
+            // This clears the flag once the measurement has been processed.
+            _cloudSyncDatabaseControllor.UpdateIsS3UploadRequired(false, detailId);
         }
 
         private void UpdateLocalDataStatus(string groupId, string headerId, IMeasurementDetail measurementDetail)
