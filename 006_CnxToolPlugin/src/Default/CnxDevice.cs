@@ -294,8 +294,10 @@ namespace CnxTool.Plugin.Default
                     _serialPortWrapper.Open();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                _isSerialCommandInProgress = false;
+                SyneNix.Logger.LogException("In CheckDeviceStatus : ", ex);
             }
         }
 
@@ -556,6 +558,8 @@ namespace CnxTool.Plugin.Default
             }
             else
             {
+                _serialCommandType = SerialCommandType.DeviceStatus;
+                _isSerialCommandInProgress = false;
                 OnFirmwareUpdateComplete?.Invoke("Failed", false);
             }
         }
@@ -659,7 +663,11 @@ namespace CnxTool.Plugin.Default
             var fileData = File.ReadAllLines(FileUtils.GetCommonProgramDataFolder() + "\\" + _eeVeeFirmwareFileName);
             if (fileData.Count() > 0 && !fileData[0].Equals("@" + _location))
             {
+                _firmwareUpdateTimer.Stop();
+                _serialCommandType = SerialCommandType.DeviceStatus;
+                _isSerialCommandInProgress = false;
                 OnFirmwareUpdateComplete?.Invoke("Failed", false);
+                return;
             }
             var counter = 0;
 
@@ -840,6 +848,8 @@ namespace CnxTool.Plugin.Default
 
         private void DeviceStatusTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
+            _deviceStatusTimer.Stop();
+
             UpdateDeviceStatusOnTimeExpire();
         }
 
