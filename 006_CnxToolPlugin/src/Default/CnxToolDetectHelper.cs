@@ -153,8 +153,8 @@ namespace CnxTool.Plugin.Default
         #region Private Methods
 
         /// <summary>
-        /// The flag is a plain bool with no lock, and an exception from the scan leaves it true,
-        /// which then skips every later tick.
+        /// The flag is a plain bool with no lock; it is cleared even when the scan throws, so
+        /// later ticks still scan.
         /// </summary>
         private void TimerWrapper_TimerElapsed()
         {
@@ -165,8 +165,14 @@ namespace CnxTool.Plugin.Default
             }
 
             _isDeviceScanInProgress = true;
-            CheckForEeVeeDevice();
-            _isDeviceScanInProgress = false;
+            try
+            {
+                CheckForEeVeeDevice();
+            }
+            finally
+            {
+                _isDeviceScanInProgress = false;
+            }
         }
 
         private void CheckForEeVeeDevice()
