@@ -1,6 +1,7 @@
 using log4net;
 using log4net.Appender;
 using log4net.Config;
+using log4net.Core;
 using log4net.Repository.Hierarchy;
 using System;
 using System.IO;
@@ -111,9 +112,12 @@ namespace BriviFen.Logger
                     roller.ActivateOptions();
                     result.Root.AddAppender(roller);
 
-                    var memory = new MemoryAppender();
-                    memory.ActivateOptions();
-                    result.Root.AddAppender(memory);
+                    if (result.Root.GetAppender("SelmetraMemoryAppender") == null)
+                    {
+                        var memory = new MemoryAppender { Name = "SelmetraMemoryAppender", Threshold = Level.Off };
+                        memory.ActivateOptions();
+                        result.Root.AddAppender(memory);
+                    }
                     result.Configured = true;
 
 
