@@ -1698,7 +1698,7 @@ namespace ZenmeRex.DAL.Data.Default
         {
             Func<DbCommand, bool> query = (query1) =>
             {
-                query1.Parameters.Add(new SQLiteParameter("@NewAssetAvailability", DbType.AnsiString));
+                query1.Parameters.Add(new SQLiteParameter("@NewAssetAvailability", 0));
                 query1.Parameters.Add(new SQLiteParameter("@ContainerId", containerId));
                 query1.CommandText = @"UPDATE AssetContainers SET NewAssetAvailability=@NewAssetAvailability WHERE ContainerId = @ContainerId"; return query1.ExecuteNonQuery() > 0;
             };
