@@ -225,14 +225,14 @@ namespace ZenmeRex.DAL.Data.Default
                 query.Parameters.Add(new SQLiteParameter("@RenameNewOriginalName", newOriginalName));
                 query.Parameters.Add(new SQLiteParameter("@RenameOldPath", oldPath));
                 query.Parameters.Add(new SQLiteParameter("@RenameNewPath", newPath));
-                query.Parameters.Add(new SQLiteParameter("@RenameOldPathPattern", oldPath + "%"));
-                // Every row whose MeasurementFilePath starts with oldPath is selected, so a folder
+                query.Parameters.Add(new SQLiteParameter("@RenameOldPathPattern", oldPath + System.IO.Path.DirectorySeparatorChar + "%"));
+                // Every row whose MeasurementFilePath equals oldPath or lies below it is selected, so a folder
                 // rename also moves everything inside it. Because LIKE is used, a '%' or '_' in
                 // oldPath works as a wildcard, and SQLite's LIKE ignores ASCII case. replace()
                 // swaps every occurrence of the old text in the path, not just the leading one.
                 // For example, with oldPath "C:\A" and newPath "C:\B", the path "C:\A\x.csv"
                 // becomes "C:\B\x.csv".
-                idsBuilder.Append(" OriginalName=replace(OriginalName,@RenameOldOriginalName,@RenameNewOriginalName),MeasurementFilePath = replace(MeasurementFilePath,@RenameOldPath,@RenameNewPath) WHERE MeasurementFilePath LIKE @RenameOldPathPattern");
+                idsBuilder.Append(" OriginalName=replace(OriginalName,@RenameOldOriginalName,@RenameNewOriginalName),MeasurementFilePath = replace(MeasurementFilePath,@RenameOldPath,@RenameNewPath) WHERE (MeasurementFilePath = @RenameOldPath OR MeasurementFilePath LIKE @RenameOldPathPattern)");
                 query.CommandText = idsBuilder.ToString();
                 return ExecuteNonQuery(query);
             });
@@ -336,6 +336,10 @@ namespace ZenmeRex.DAL.Data.Default
                 idsBuilder.Append(ConstructIsS3UploadRerquiredQuery());
                 idsBuilder.Append(",");
                 idsBuilder.Append(" MeasurementFilePath = @MeasurementFilePath,");
+                if (isMarkedForDelete)
+                {
+                    idsBuilder.Append(" ObjectStatusId=@DeletedObjectStatusId,");
+                }
 
                 // For report updated OriginalFileName according the new file name
                 if (string.IsNullOrEmpty(oldOriginalFileName))
