@@ -122,7 +122,7 @@ namespace ZenmeRex.DAL.Data.Default
         {
             try
             {
-                QueryDatabase(cmd, query =>
+                bool updated = QueryDatabase(cmd, query =>
                 {
                     query.Parameters.Add(new SQLiteParameter("@ID", data.Id));
                     query.Parameters.Add(new SQLiteParameter("@UserID", data.UserId));
@@ -135,12 +135,12 @@ namespace ZenmeRex.DAL.Data.Default
                     query.Parameters.Add(new SQLiteParameter("@taskType", (int)data.TaskType));
                     query.Parameters.Add(new SQLiteParameter("@dataStatusType", (int)data.DataStatusType));
 
-                    // If any filter value differs from the stored row, the update silently affects
-                    // zero rows.
+                    // If any filter value differs from the stored row, the update affects zero
+                    // rows and false is returned.
                     query.CommandText = "UPDATE SyncStatusInformation SET TotalDataCount =  @TotalDataCount, \r\n                        ModifiedTime = @ModifiedTime, DownloadedDataCount = @DownloadedDataCount WHERE ID=@ID AND UserID=@UserID\r\n                        and DataType=@DataType and taskType=@taskType and dataStatusType=@dataStatusType ";
                     return ExecuteNonQuery(query);
                 });
-                return true;
+                return updated;
             }
             catch (Exception ex)
             {
