@@ -96,10 +96,8 @@ namespace ZenmeRex.DAL.Data.Default
                     query.Parameters.Add(new SQLiteParameter("@roleId", roleId));
                     query.Parameters.Add(new SQLiteParameter("@jobRoleId", jobRoleId));
                     query.Parameters.Add(new SQLiteParameter("@measurementsFolder", measurementsFolder));
-                    // lastSyncTime.Value throws InvalidOperationException when null. That
-                    // exception is raised inside the try, so the catch logs it and the method
-                    // returns false.
-                    query.Parameters.Add(new SQLiteParameter("@syncLastRunTime", lastSyncTime.Value));
+                    // A null lastSyncTime is stored as NULL, as for a user that never synced.
+                    query.Parameters.Add(new SQLiteParameter("@syncLastRunTime", lastSyncTime.HasValue ? (object)lastSyncTime.Value : DBNull.Value));
                     // Password and ServicePassword are both stored from the same input value, each
                     // protected by its own call.
                     query.Parameters.Add(new SQLiteParameter("@password", SecurityUtils.Instance.Protect(password, string.Empty, true)));
