@@ -222,12 +222,13 @@ namespace ZenmeRex.DAL.Data.Default
                 // The trailing "%" turns oldPath into a LIKE prefix pattern. Any "%" or "_" inside
                 // oldPath is also read by LIKE as a wildcard.
                 query.Parameters.Add(new SQLiteParameter("@OldLocalFilePathPattern", oldPath + "%"));
-                // Matches every row whose path starts with oldPath, so renaming a folder also
+                // Matches the row whose path is oldPath and every row stored beneath it, where the
+                // character after oldPath is a path separator, so renaming a folder also
                 // moves every measurement stored beneath it. replace() swaps each occurrence of
                 // oldPath within the path. For example, renaming "C:\A" to "C:\B" turns
                 // "C:\A\m1.x" into "C:\B\m1.x".
                 query.CommandText =
-                    "UPDATE AcousticMeasurementDetail SET FcCloudMeasurement=@FcCloudMeasurement, LocalFilePath = replace(LocalFilePath,@OldLocalFilePath,@LocalFilePath) WHERE LocalFilePath LIKE @OldLocalFilePathPattern";
+                    "UPDATE AcousticMeasurementDetail SET FcCloudMeasurement=@FcCloudMeasurement, LocalFilePath = replace(LocalFilePath,@OldLocalFilePath,@LocalFilePath) WHERE LocalFilePath LIKE @OldLocalFilePathPattern AND (length(LocalFilePath) = length(@OldLocalFilePath) OR substr(@OldLocalFilePath, -1) IN ('\\', '/') OR substr(LocalFilePath, length(@OldLocalFilePath) + 1, 1) IN ('\\', '/'))";
 
                 var result = ExecuteNonQuery(query);
                 if (!result)
