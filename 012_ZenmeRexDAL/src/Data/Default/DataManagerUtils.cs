@@ -93,10 +93,9 @@ namespace ZenmeRex.DAL.Data.Default
             if (imgData.Length < 10)
                 return null;
 
-            using (var ms = new MemoryStream(imgData))
-            {
-                return Image.FromStream(ms);
-            }
+            // The stream must stay open for the lifetime of the image, as GDI+ reads from it later.
+            var ms = new MemoryStream(imgData);
+            return Image.FromStream(ms);
         }
         #endregion
     }
