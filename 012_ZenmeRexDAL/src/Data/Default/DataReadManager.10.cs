@@ -86,8 +86,8 @@ namespace ZenmeRex.DAL.Data.Default
                 {
                     reader.Read();
                     // The indexer returns DBNull rather than null for a SQL NULL, so this check
-                    // passes for a NULL column and Convert.ToInt32 then throws on it.
-                    if (reader["UpdatedMeasurementsOffset"] != null)
+                    // tests for DBNull and leaves the offset at 0 for a NULL column.
+                    if (!Convert.IsDBNull(reader["UpdatedMeasurementsOffset"]))
                     {
                         offset = Convert.ToInt32(reader["UpdatedMeasurementsOffset"]);
                     }
@@ -121,7 +121,7 @@ namespace ZenmeRex.DAL.Data.Default
                 if (reader.HasRows)
                 {
                     reader.Read();
-                    if (reader["LoadDataToUI"] != null)
+                    if (!Convert.IsDBNull(reader["LoadDataToUI"]))
                     {
                         loadData = Convert.ToInt32(reader["LoadDataToUI"]);
                     }
@@ -152,7 +152,7 @@ namespace ZenmeRex.DAL.Data.Default
                 if (reader.HasRows)
                 {
                     reader.Read();
-                    if (reader["SyncInProgress"] != null)
+                    if (!Convert.IsDBNull(reader["SyncInProgress"]))
                     {
                         _syncInProgress = Convert.ToInt32(reader["SyncInProgress"]);
                     }
@@ -176,10 +176,10 @@ namespace ZenmeRex.DAL.Data.Default
             {
                 query.Parameters.Add(new SQLiteParameter("@userId", userId));
                 query.CommandText = @"SELECT SYNCDATAOFFSET FROM Users WHERE UserAccountId=@userId";
-                // ExecuteScalar yields DBNull, not null, for a NULL column, and Convert.ToInt32 of
-                // DBNull gives 0.
+                // ExecuteScalar yields DBNull, not null, for a NULL column, so DBNull is skipped
+                // as well.
                 var scalar = ExecuteScalar(query);
-                if (scalar != null)
+                if (scalar != null && !Convert.IsDBNull(scalar))
                 {
                     offset = Convert.ToInt32(scalar);
                 }
@@ -207,9 +207,9 @@ namespace ZenmeRex.DAL.Data.Default
                 // the value comes from the reader.
                 var scalar = ExecuteScalar(query);
                 var reader = ExecuteReader(query);
-                // If the column is NULL, the scalar is DBNull (not null) and GetString throws on
-                // the NULL value.
-                if (scalar != null && reader.Read())
+                // If the column is NULL, the scalar is DBNull (not null) and the reader is not
+                // consulted.
+                if (scalar != null && !Convert.IsDBNull(scalar) && reader.Read())
                 {
                     pwd = reader.GetString(reader.GetOrdinal("ServicePassword"));
                 }
