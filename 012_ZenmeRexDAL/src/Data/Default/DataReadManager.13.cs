@@ -466,7 +466,7 @@ namespace ZenmeRex.DAL.Data.Default
                 StringBuilder stringBuilder = new StringBuilder();
                 // Same status rule as the tile queries: local rows match when active or deleted,
                 // cloud rows only when active.
-                stringBuilder.Append("Select MeasurementDetailId from MeasurementDetails where \r\n                    ((FcCloudMeasurement=0 AND ObjectStatusId=@ActiveStatusId OR ObjectStatusId=@DeleteStatusId) \r\n                    OR (FcCloudMeasurement=1 AND ObjectStatusId=@ActiveStatusId)) \r\n                    AND MeasurementFilePath In (");
+                stringBuilder.Append("Select MeasurementDetailId from MeasurementDetails where \r\n                    ((FcCloudMeasurement=0 AND (ObjectStatusId=@ActiveStatusId OR ObjectStatusId=@DeleteStatusId)) \r\n                    OR (FcCloudMeasurement=1 AND ObjectStatusId=@ActiveStatusId)) \r\n                    AND MeasurementFilePath In (");
                 int index = 0;
                 foreach (string detailId in detailIds)
                 {
