@@ -137,7 +137,7 @@ namespace ZenmeRex.DAL.Data.Default
                 // tables; every other extension goes to MeasurementDetails.
                 if (Path.GetExtension(filePath).Equals(".AS2", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    query.CommandText = "SELECT count(1) FROM AcousticMeasurementDetail AMD JOIN AcousticMeasurementGroup AMG WHERE AMD.LocalFilePath = @MeasurementFilePath and AMG.ObjectStatusId=@ObjectStatusId and AMD.FcCloudMeasurement=@FcCloudMeasurement";
+                    query.CommandText = "SELECT count(1) FROM AcousticMeasurementDetail AMD JOIN AcousticMeasurementGroup AMG ON AMG.AcousticMeasurementGroupId = AMD.AcousticMeasurementGroupId WHERE AMD.LocalFilePath = @MeasurementFilePath and AMG.ObjectStatusId=@ObjectStatusId and AMD.FcCloudMeasurement=@FcCloudMeasurement";
                 }
                 else
                 {
