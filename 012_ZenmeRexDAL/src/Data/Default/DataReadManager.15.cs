@@ -703,11 +703,11 @@ namespace ZenmeRex.DAL.Data.Default
                         StringBuilder sqlQuery = new StringBuilder();
                         // A local measurement matches when its group is active or deleted, and a
                         // cloud measurement matches only when its group is active. AND binds
-                        // tighter than OR, so the first group reads as (local AND active) OR
-                        // deleted.
+                        // tighter than OR, so the two status checks of the first group are
+                        // bracketed together.
                         sqlQuery.Append(@"Select AMD.AcousticMeasurementDetailId from AcousticMeasurementDetail AMD Join AcousticMeasurementGroup AMG
                     on AMD.AcousticMeasurementGroupId == AMG.AcousticMeasurementGroupId where 
-                    ((AMD.FcCloudMeasurement=0 AND AMG.ObjectStatusId=@ActiveStatusId OR AMG.ObjectStatusId=@DeleteStatusId) 
+                    ((AMD.FcCloudMeasurement=0 AND (AMG.ObjectStatusId=@ActiveStatusId OR AMG.ObjectStatusId=@DeleteStatusId)) 
                     OR (AMD.FcCloudMeasurement=1 AND AMG.ObjectStatusId=@ActiveStatusId)) 
                     AND AMD.LocalFilePath In (");
 
