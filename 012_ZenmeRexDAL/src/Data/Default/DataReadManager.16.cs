@@ -229,6 +229,18 @@ namespace ZenmeRex.DAL.Data.Default
 
                     strBuilder.Append(" MH.ObjectStatusId=@ObjectStatusId AND IMD.ObjectStatusId=@ObjectStatusId AND MG.ObjectStatusId=@ObjectStatusId");
 
+                    if (!string.IsNullOrEmpty(searchText))
+                    {
+                        if (searchText == "_")
+                        {
+                            strBuilder.AppendFormat(@" AND (IMD.ReadingTag like '%/{0}%' ESCAPE '/')", searchText);
+                        }
+                        else
+                        {
+                            strBuilder.Append(" AND (IMD.ReadingTag like @searchText)");
+                        }
+                    }
+
                     if (measTypes != null && measTypes.Count > 0)
                     {
                         strBuilder.AppendFormat(" AND MH.MeasurementTypeId IN ({0}) ", measTypesList);
@@ -294,10 +306,10 @@ namespace ZenmeRex.DAL.Data.Default
                     }
                     if (!string.IsNullOrEmpty(userAccountId))
                     {
-                        strBuilder.Append(" AMG.UserAccountId = @userId ");
+                        strBuilder.Append(" AMG.UserAccountId = @userId AND ");
                     }
 
-                    strBuilder.Append(" AND AMG.ObjectStatusId=@ObjectStatusId ");
+                    strBuilder.Append(" AMG.ObjectStatusId=@ObjectStatusId ");
 
                     if (!string.IsNullOrEmpty(searchText))
                     {
@@ -457,7 +469,7 @@ namespace ZenmeRex.DAL.Data.Default
                       JOIN MeasurementHeaders MH ON (MH.MeasurementHeaderId = MD.MeasurementHeaderId) and(MH.ObjectStatusId = @ObjectStatusId)
                       JOIN Users user ON(user.UserAccountId = MH.UserAccountId)
                       JOIN MeasurementGroups MG ON MG.MeasurementGroupId = MH.MeasurementGroupId and(MG.ObjectStatusId = @ObjectStatusId)
-                      WHERE ((MD.ObjectStatusId = @ObjectStatusId OR MD.FcCloudMeasurement=0)");          // OR MD.FcCloudMeasurement=0 Added to get measurements created through AMR without syncing.
+                      WHERE ((MD.ObjectStatusId = @ObjectStatusId OR MD.FcCloudMeasurement=0))");          // OR MD.FcCloudMeasurement=0 Added to get measurements created through AMR without syncing.
 
                         if (!string.IsNullOrEmpty(userAccountId))
                         {
@@ -470,7 +482,7 @@ namespace ZenmeRex.DAL.Data.Default
 
                         if (measTypes != null && measTypes.Count > 0)
                         {
-                            strBuilder.AppendFormat(" AND MH.MeasurementTypeId IN ({0})) ", CommonUtils.FormatValues(measTypes));
+                            strBuilder.AppendFormat(" AND MH.MeasurementTypeId IN ({0}) ", CommonUtils.FormatValues(measTypes));
                         }
 
                         strBuilder.Append(" UNION ");
@@ -487,17 +499,17 @@ namespace ZenmeRex.DAL.Data.Default
                         JOIN MeasurementGroups MG ON MG.MeasurementGroupId = MH.MeasurementGroupId 
                         LEFT JOIN CnxPrimaryMeasurement CPR ON CPR.CnxMeasurementDetailId = IMD.ID
                         LEFT JOIN CnxSecondaryMeasurement CSR ON CSR.CnxMeasurementDetailId = IMD.ID
-                        LEFT JOIN CnxTertiaryMeasurement CTR ON CTR.CnxMeasurementDetailId = IMD.ID WHERE  MH.ObjectStatusId=@ObjectStatusId AND IMD.ObjectStatusId=@ObjectStatusId AND MG.ObjectStatusId=@ObjectStatusId AND ");
+                        LEFT JOIN CnxTertiaryMeasurement CTR ON CTR.CnxMeasurementDetailId = IMD.ID WHERE  MH.ObjectStatusId=@ObjectStatusId AND IMD.ObjectStatusId=@ObjectStatusId AND MG.ObjectStatusId=@ObjectStatusId ");
 
                         if (!string.IsNullOrEmpty(userAccountId))
                         {
                             query.Parameters.Add(new SQLiteParameter("@userId", userAccountId));
-                            strBuilder.Append("MH.UserAccountId = @userId AND ");                           
+                            strBuilder.Append(" AND MH.UserAccountId = @userId ");                           
                         }
 
                         if (measTypes != null && measTypes.Count > 0)
                         {
-                            strBuilder.AppendFormat("MH.MeasurementTypeId IN ({0}) ", CommonUtils.FormatValues(measTypes));
+                            strBuilder.AppendFormat(" AND MH.MeasurementTypeId IN ({0}) ", CommonUtils.FormatValues(measTypes));
                         }
 
                         strBuilder.Append(" UNION ");
@@ -511,16 +523,16 @@ namespace ZenmeRex.DAL.Data.Default
                         FROM AcousticMeasurementDetail AMD 
                         JOIN AcousticMeasurementGroup AMG ON AMG.AcousticMeasurementGroupId = AMD.AcousticMeasurementGroupId
                         JOIN AcousticMeasurementSurvey AMS ON AMD.AcousticMeasurementDetailId = AMS.AcousticMeasurementDetailId 
-                        WHERE ");
+                        WHERE 1=1 ");
 
                         if (!string.IsNullOrEmpty(userAccountId))
                         {
-                            strBuilder.Append(" AMG.UserAccountId = @userId AND ");                           
+                            strBuilder.Append(" AND AMG.UserAccountId = @userId ");                           
                         }
 
                         if (measTypes != null && measTypes.Count > 0)
                         {
-                            strBuilder.AppendFormat(" AMG.MeasurementTypeId IN ({0}) ", CommonUtils.FormatValues(measTypes));
+                            strBuilder.AppendFormat(" AND AMG.MeasurementTypeId IN ({0}) ", CommonUtils.FormatValues(measTypes));
                         }
 
                         // There is no asset or container sort here, so those orders fall to the
