@@ -100,7 +100,7 @@ namespace ZenmeRex.DAL.Data.Default
                 user.FullName = SecurityUtils.Instance.Unprotect(SafelyGetString(reader, "FullName"), "", false);
                 user.PhoneNumber = SecurityUtils.Instance.Unprotect(SafelyGetString(reader, "PhoneNumber"), "", false);
 
-                user.Id = SafelyGetString(reader, "UserAccountId ");
+                user.Id = SafelyGetString(reader, "UserAccountId");
                 user.UserId = SafelyGetString(reader, "UserAccountId");
                 user.RoleId = SafelyGetString(reader, "RoleId");
                 user.OrganizationId = SafelyGetString(reader, "OrganizationID");
