@@ -94,9 +94,9 @@ namespace ZenmeRex.DAL.Data.Default
                 query.Parameters.Add(new SQLiteParameter("@toRecord") {DbType = DbType.Int16,Value =pageSize});
 
                 StringBuilder sb = new StringBuilder();
-                // Only group columns are selected, but the joins run once per detail row. A group
-                // with several dirty details can therefore appear more than once.
-                sb.Append(@"SELECT MG.* FROM MeasurementDetails MD
+                // Only group columns are selected, but the joins run once per detail row. DISTINCT
+                // keeps each group once, so paging counts groups rather than detail rows.
+                sb.Append(@"SELECT DISTINCT MG.* FROM MeasurementDetails MD
                       JOIN MeasurementHeaders MH ON MH.MeasurementHeaderId = MD.MeasurementHeaderId
                       JOIN MeasurementGroups MG ON MG.MeasurementGroupId = MH.MeasurementGroupId
                       WHERE 
