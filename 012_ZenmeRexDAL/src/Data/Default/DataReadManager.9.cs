@@ -224,6 +224,10 @@ namespace ZenmeRex.DAL.Data.Default
                     query.Parameters.Add(new SQLiteParameter("@userId", userAccountId));
                     stb.Append(" AMG.UserAccountId = @userId ");
                 }
+                else
+                {
+                    stb.Append(" 1=1 ");
+                }
                 if (!string.IsNullOrEmpty(searchText))
                 {
                     stb.AppendFormat(" AND (AMS.MeasurementName like @searchText)");
@@ -337,6 +341,10 @@ namespace ZenmeRex.DAL.Data.Default
                 {
                     query.Parameters.Add(new SQLiteParameter("@userId", userAccountId));
                     stb.Append(" AMG.UserAccountId = @userId ");
+                }
+                else
+                {
+                    stb.Append(" 1=1 ");
                 }
                 if (!string.IsNullOrEmpty(searchText))
                 {
