@@ -36,7 +36,7 @@ namespace ZenmeRex.DAL.Data.Default
                 query.Parameters.Add(new SQLiteParameter("@DataStatusId", 1));//Modified DataStatus to '1'
                 query.Parameters.Add(new SQLiteParameter("@ModifiedBy", modifiedBy));
 
-                query.CommandText = " UPDATE InspectionDetails SET ModifiedDate=@ModifiedDate, ObjectStatusId=@ObjectStatusId, \n" +
+                query.CommandText = " UPDATE InspectionDetails SET ModifiedDate=@ModifiedDate, ModifiedBy=@ModifiedBy, ObjectStatusId=@ObjectStatusId, \n" +
                                     "                                    DataStatusId = CASE WHEN DataStatusId = 2 THEN (0) ELSE 1 END WHERE Id=@Id";
 
                 return ExecuteNonQuery(query);
@@ -68,6 +68,8 @@ namespace ZenmeRex.DAL.Data.Default
                 var executed = ExecuteNonQuery(query);
                 foreach (var inspectionRoundAssetMapModel in inspectionRoundAssetMapModels)
                 {
+                    query.Parameters.Clear();
+                    query.Parameters.Add(new SQLiteParameter("@Id", irDetails.Id));
                     if (!executed)
                         break;
                     query.Parameters.Add(new SQLiteParameter("@AssetId", inspectionRoundAssetMapModel.AssetId));
@@ -108,6 +110,8 @@ namespace ZenmeRex.DAL.Data.Default
 
                 foreach (var inspectionRoundAssetMapModel in inspectionRoundAssetMapModels)
                 {
+                    query.Parameters.Clear();
+                    query.Parameters.Add(new SQLiteParameter("@Id", irDetails.Id));
                     if (!executed)
                         break;
                     query.Parameters.Add(new SQLiteParameter("@AssetId", inspectionRoundAssetMapModel.AssetId));
