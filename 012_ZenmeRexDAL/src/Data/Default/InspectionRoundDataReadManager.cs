@@ -232,6 +232,8 @@ namespace ZenmeRex.DAL.Data.Default
                     {
                         string parentId = string.Empty;
                         var curentTestpoint = PrepareSelectedTestpoint(query, testpoint, ref parentId);
+                        if (curentTestpoint == null)
+                            continue;
                         while (true)
                         {
                             var testpointByAssetId = VerifyInCreatedDataCollection(testpointHierarchy, parentId);
