@@ -295,7 +295,7 @@ namespace ZenmeRex.DAL.Data.Default
                         KeyValuePair<string, object> kpti = temp.Value;
                         // Null-check markers are part of the SQL text, not values, so they get no
                         // parameter; any other value is bound as "@" followed by the inner key.
-                        if (!kpti.Value.Equals(CommonQueries.NullCheck) && !kpti.Value.Equals(CommonQueries.NotNullCheck))
+                        if (kpti.Value != null && !kpti.Value.Equals(CommonQueries.NullCheck) && !kpti.Value.Equals(CommonQueries.NotNullCheck))
                             query.Parameters.Add(new SQLiteParameter() { ParameterName = "@" + kpti.Key, Value = kpti.Value });
                     }
                 }
