@@ -145,13 +145,12 @@ namespace ZenmeRex.DAL.Default
         {
             try
             {
-                // The sortOrder and startElement parameters are not forwarded: the read always
-                // uses the default sort and starts at element 0, so only pageSize and the filters
-                // affect the result.
+                // The sortOrder, startElement and pageSize parameters are forwarded together with
+                // the filters.
                 return _readManager.GetAllMeasurementGroupsByUserIdAndStatus(userAccountId, showActiveOnly,
-                                  default(SortType),
+                                  sortOrder,
                                   status,
-                                  0, pageSize, measGroupId);
+                                  startElement, pageSize, measGroupId);
             }
             catch (Exception ex)
             {
