@@ -836,6 +836,7 @@ namespace ZenmeRex.DAL.Default
         /// </summary>
         public bool CreateEeVeeMeasurements(IList<CnxInterface.IMeasurementGroup<CnxInterface.IMeasurementHeader<CnxInterface.IEeVeeMeasurementDetail>>> measurements)
         {
+            bool allCreated = true;
             foreach (var measurement in measurements)
             {
                 using (ITransactionManager transactionManager = new TransactionManager())
@@ -844,10 +845,11 @@ namespace ZenmeRex.DAL.Default
                     {
                         using (var command = transactionManager.BeginTransaction())
                         {
-                            // transResult only decides how this group's transaction is completed.
-                            // The method's own return value does not depend on it.
+                            // transResult decides how this group's transaction is completed.
+                            // A false result also makes the method return false.
                             bool transResult = _sqliteDataManager.CreateCnxMeasurements(command, measurement);
                             CompleteTransaction(transactionManager, transResult);
+                            allCreated &= transResult;
 
                         }
                     }
@@ -860,17 +862,18 @@ namespace ZenmeRex.DAL.Default
                     }
                 }
             }
-            // Reaching this line means no group threw. It returns true whatever the individual
-            // transResult values were.
-            return true;
+            // Reaching this line means no group threw. It returns true only if every individual
+            // transResult value was true.
+            return allCreated;
         }
 
         /// <summary>
         /// This is the single-group form of CreateEeVeeMeasurements and uses the same
-        /// CreateCnxMeasurements call. It returns true whenever no exception was thrown.
+        /// CreateCnxMeasurements call. It returns the result of that call when no exception was thrown.
         /// </summary>
         public bool CreateEeVeeMeasurement(CnxInterface.IMeasurementGroup<CnxInterface.IMeasurementHeader<CnxInterface.IEeVeeMeasurementDetail>> measurement)
         {
+            bool result = false;
             using (ITransactionManager transactionManager = new TransactionManager())
             {
                 try
@@ -879,6 +882,7 @@ namespace ZenmeRex.DAL.Default
                     {
                         bool transResult = _sqliteDataManager.CreateCnxMeasurements(command, measurement);
                         CompleteTransaction(transactionManager, transResult);
+                        result = transResult;
 
                     }
                 }
@@ -889,7 +893,7 @@ namespace ZenmeRex.DAL.Default
                     throw;
                 }
             }
-            return true;
+            return result;
         }
 
         /// <summary>
