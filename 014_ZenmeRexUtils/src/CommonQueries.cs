@@ -374,9 +374,9 @@ namespace ZenmeRex.Utils
 
             foreach (var item in values)
             {
-                // Every value is written as a quoted text literal. A null value becomes '' (an
-                // empty string), not SQL NULL.
-                valueString.Append(item.Key + " = '" + CommonQueries.EscapeSqlValue(item.Value?.ToString()) + "',");
+                // Every non-null value is written as a quoted text literal. A null value becomes
+                // SQL NULL.
+                valueString.Append(item.Key + " = " + (item.Value == null ? "NULL" : "'" + CommonQueries.EscapeSqlValue(item.Value.ToString()) + "'") + ",");
             }
 
             // An empty dictionary makes this Remove call throw ArgumentOutOfRangeException.
