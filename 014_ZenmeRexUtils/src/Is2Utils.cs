@@ -41,9 +41,9 @@ public static partial class Is2Utils
 
 	public static Bitmap GetIs2Bitmap(string filename, bool includeTemperatureScale, TemperatureUnit unit)
 	{
-		// Only Celsius maps to Celsius; every other TemperatureUnit, Fahrenheit included, is
+		// Celsius maps to Celsius and Fahrenheit to Fahrenheit; every other TemperatureUnit is
 		// passed on as Kelvin.
-		ProtocolBuffers.TEMP_UNIT tempUnit = ((unit == TemperatureUnit.Celsius) ? ProtocolBuffers.TEMP_UNIT.TEMP_UNIT_CELSIUS : ProtocolBuffers.TEMP_UNIT.TEMP_UNIT_KELVIN);
+		ProtocolBuffers.TEMP_UNIT tempUnit = ((unit == TemperatureUnit.Celsius) ? ProtocolBuffers.TEMP_UNIT.TEMP_UNIT_CELSIUS : ((unit == TemperatureUnit.Fahrenheit) ? ProtocolBuffers.TEMP_UNIT.TEMP_UNIT_FAHRENHEIT : ProtocolBuffers.TEMP_UNIT.TEMP_UNIT_KELVIN));
 		return GetIs2Bitmap(filename, includeTemperatureScale, tempUnit, isCameraModelTi100: false);
 	}
 
