@@ -18,7 +18,7 @@ public static class ReportUtils
 	public static byte[] ReSizeImage(byte[] bytes, bool isComparisonReport)
 	{
 		double num = 0.0;
-		Bitmap bitmap = new Bitmap(new MemoryStream(bytes));
+		using Bitmap bitmap = new Bitmap(new MemoryStream(bytes));
 		if (bitmap.Height <= 240)
 		{
 			num = ((!isComparisonReport) ? ((double)bitmap.Height * 0.23) : ((double)bitmap.Height * 0.05));
@@ -44,8 +44,8 @@ public static class ReportUtils
 			num5 = bitmap.Height + (int)Math.Floor((float)bitmap.Height * num4);
 			num6 = bitmap.Width + (int)Math.Floor((float)bitmap.Width * num4);
 		}
-		Bitmap bitmap2 = new Bitmap(num6, num5);
-		Graphics graphics = Graphics.FromImage(bitmap2);
+		using Bitmap bitmap2 = new Bitmap(num6, num5);
+		using Graphics graphics = Graphics.FromImage(bitmap2);
 		graphics.CompositingQuality = CompositingQuality.HighSpeed;
 		graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
 		graphics.DrawImage(bitmap, 0, 0, num6, num5);
