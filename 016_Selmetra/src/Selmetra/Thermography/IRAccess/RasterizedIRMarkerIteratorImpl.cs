@@ -106,6 +106,12 @@ namespace Selmetra.Thermography.IRAccess
 				{
 					return false;
 				}
+				_y = num4;
+				_x = num5;
+			}
+			else
+			{
+				_x = num3;
 			}
 			_coord = coord;
 			return true;
