@@ -50,7 +50,7 @@ namespace Selmetra.Thermography.IRAccess1
 
 		public override sealed ColorAlarmRangeSelection GetAlarmMode()
 		{
-			// Reports "above range" whenever alarms are off, and also when only the maximum is
+			// Reports "off" whenever alarms are off, and "above range" when only the maximum is
 			// enabled or neither bound is.
 			ColorAlarmRangeSelection alarmMode = ColorAlarmRangeSelection.ColorAlarmAboveRange;
 
@@ -78,6 +78,10 @@ namespace Selmetra.Thermography.IRAccess1
 					}
 				}
 			}
+			else
+			{
+				alarmMode = ColorAlarmRangeSelection.ColorAlarmOff;
+			}
 			GC.KeepAlive(this);
 			return alarmMode;
 		}
@@ -85,8 +89,8 @@ namespace Selmetra.Thermography.IRAccess1
 		public override sealed void SetAlarmMode(ColorAlarmRangeSelection alarmMode)
 		{
 
-			// ColorAlarmOff shares the "below range" branch and turns alarms on. Every listed mode
-			// enables alarms; any other value leaves the settings as they are.
+			// ColorAlarmOff turns alarms off. Every other listed mode enables alarms; any other
+			// value leaves the settings as they are.
 			switch (alarmMode)
 			{
 				case ColorAlarmRangeSelection.ColorAlarmAboveRange:
@@ -95,8 +99,10 @@ namespace Selmetra.Thermography.IRAccess1
 					_colorAlarmSettings.EnableScaleMax(true);
 					_colorAlarmSettings.EnableScaleMin(false);
 					break;
-				case ColorAlarmRangeSelection.ColorAlarmBelowRange:
 				case ColorAlarmRangeSelection.ColorAlarmOff:
+					_palette.EnableColorAlarms(false);
+					break;
+				case ColorAlarmRangeSelection.ColorAlarmBelowRange:
 					_palette.EnableColorAlarms(true);
 					_colorAlarmSettings.SetInsideRange(false);
 					_colorAlarmSettings.EnableScaleMax(false);
