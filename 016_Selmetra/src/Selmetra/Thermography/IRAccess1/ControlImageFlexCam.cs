@@ -314,15 +314,13 @@ namespace Selmetra.Thermography.IRAccess1
              */
             int dx = 0, dy = 0;
 
-            // The axes are deliberately swapped here, Up/Down changing dx and Left/Right changing
-            // dy, to suit this camera's inverted parallax convention. Any other direction gives
-            // (0,0).
+            // Up/Down change dy and Left/Right change dx. Any other direction gives (0,0).
             switch (direction)
             {
-                case Selmetra.Thermography.IRAccess.FusionAdjustmentDirection.Up: dx = -1; break;
-                case Selmetra.Thermography.IRAccess.FusionAdjustmentDirection.Down: dx = 1; break;
-                case Selmetra.Thermography.IRAccess.FusionAdjustmentDirection.Left: dy = -1; break;
-                case Selmetra.Thermography.IRAccess.FusionAdjustmentDirection.Right: dy = 1; break;
+                case Selmetra.Thermography.IRAccess.FusionAdjustmentDirection.Up: dy = -1; break;
+                case Selmetra.Thermography.IRAccess.FusionAdjustmentDirection.Down: dy = 1; break;
+                case Selmetra.Thermography.IRAccess.FusionAdjustmentDirection.Left: dx = -1; break;
+                case Selmetra.Thermography.IRAccess.FusionAdjustmentDirection.Right: dx = 1; break;
             }
 
             System.Drawing.Point delta = new System.Drawing.Point(dx, dy);
