@@ -107,7 +107,7 @@ namespace Selmetra.Thermography.IRAccess1
 
         /// <summary>
         /// Continues from the slot's cursor. It returns null when no further match exists, and
-        /// throws if the cursor is -1 or already at the last entry.
+        /// throws if the cursor is -1.
         /// </summary>
         internal IRAnnotationValueImpl GetNext([MarshalAs(UnmanagedType.U1)]Boolean selectFlag, [MarshalAs(UnmanagedType.U1)]Boolean childCall)
         {
@@ -127,9 +127,9 @@ namespace Selmetra.Thermography.IRAccess1
                 iterIdx = (selectFlag == false) ? 3 : 2;
             }
 
-            // Example with 3 values: a cursor at 2 fails the test (2 + 1 < 3 is false), so the
-            // call throws rather than returning null.
-            if (_valueIterators[iterIdx] >= 0 && _valueIterators[iterIdx] + 1 < valuesVector.Count)
+            // Example with 3 values: a cursor at 2 passes the test (2 < 3), the loop finds no
+            // further entry, and the call returns null.
+            if (_valueIterators[iterIdx] >= 0 && _valueIterators[iterIdx] < valuesVector.Count)
             {
                 _valueIterators[iterIdx]++;
                 for (idx = _valueIterators[iterIdx]; idx < valuesVector.Count; _valueIterators[iterIdx]++, idx = _valueIterators[iterIdx])
