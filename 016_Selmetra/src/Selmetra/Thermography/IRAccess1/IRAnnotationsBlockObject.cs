@@ -177,9 +177,9 @@ namespace Selmetra.Thermography.IRAccess1
         // The slot holds the index of the last hit, so the search resumes one position after it.
         ixQuery = _annotationsIterators[iteratorIndex] + 1;
 
-        // When the last hit was at the final index, this test fails and the call throws rather
-        // than returning null.
-        if (ixQuery < iRAnnotations.Count)
+        // When the last hit was at the final index, this test still passes and the scan below
+        // ends with null.
+        if (ixQuery <= iRAnnotations.Count)
         {
           _annotationsIterators[iteratorIndex] = ixQuery;
 
