@@ -292,16 +292,16 @@ namespace Selmetra.Thermography.IRAccess1
                         addonLensDesc = _IRMovieObject.GetAddOnIRLensDescription();
                     }
 
-                    // The add-on description is used for the listed add-on types, including NONE.
-                    // Other types fall back to the primary lens description.
+                    // The add-on description is used for the listed add-on types.
+                    // NONE and other types fall back to the primary lens description.
                     switch (addonLensType)
                     {
-                        case IR_LENS_TYPE.IR_LENS_TYPE_NONE:
                         case IR_LENS_TYPE.IR_LENS_TYPE_IR_MACROLENS:
                         case IR_LENS_TYPE.IR_LENS_TYPE_36MM_OPTO:
                         case IR_LENS_TYPE.IR_LENS_TYPE_GENERIC:
                             _lensDescription = addonLensDesc;
                             break;
+                        case IR_LENS_TYPE.IR_LENS_TYPE_NONE:
                         default:
                             _lensDescription = primaryLensDesc;
                             break;
