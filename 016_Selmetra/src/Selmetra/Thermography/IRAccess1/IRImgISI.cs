@@ -2032,9 +2032,10 @@ namespace Selmetra.Thermography.IRAccess1
         GC.KeepAlive((object) this);
         return num != 0;
       }
-      if (null != this._irFile as IRFileExObject_internal)
+      IRFileExObject irFileExObject = this._irFile as IRFileExObject;
+      if (null != irFileExObject)
       {
-        int num = ~((int) irFileObject1.GetOpenFlagsInternal() & 1) & 1;
+        int num = ~((int) irFileExObject.GetOpenFlagsInternal() & 1) & 1;
         GC.KeepAlive((object) this);
         return num != 0;
       }
