@@ -73,10 +73,11 @@ namespace Selmetra.Thermography.IRAccess1
         else
           isothermColor = IsothermColorChoice.Custom;
         IsothermColorChoice colorChoice = this._isothermSettings.GetColorChoice();
+        uint oldColor = this._isothermSettings.GetColor(true);
         this._isothermSettings.SetColorChoice(isothermColor, (uint) value.ToArgb(), true);
-        // The palette is redrawn only when the choice kind changed and isotherms are shown; a new
-        // Custom colour replacing an old Custom one does not invalidate.
-        if ((isothermColor != colorChoice) && this._palette.IsIsothermsEnabled)
+        // The palette is redrawn only when the choice kind or the colour changed and isotherms are
+        // shown.
+        if ((isothermColor != colorChoice || oldColor != (uint) value.ToArgb()) && this._palette.IsIsothermsEnabled)
           this._palette.Invalidate();
         GC.KeepAlive((object) this);
       }
