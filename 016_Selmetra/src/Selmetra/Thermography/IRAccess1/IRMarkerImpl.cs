@@ -249,7 +249,7 @@ namespace Selmetra.Thermography.IRAccess1
                         _markerSetup.SetBgTempC(newBackgroundTempC2);
                     }
                 }
-                _markerSetup.SetEmissivity((float)newEmissivity);
+                _markerSetup.SetEmissivity((float)normalizedEmissivity);
                 // Read back what the setup actually stored, since the float conversion may change
                 // the value slightly.
                 normalizedEmissivity = _markerSetup.GetEmissivity();
