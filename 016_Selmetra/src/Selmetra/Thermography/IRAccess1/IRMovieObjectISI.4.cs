@@ -828,6 +828,7 @@ internal abstract partial class IRMovieObjectISI :
 						if (!setup.IsInitialized())
 						{
 							imageObj.DeleteMarker(setup);
+							--iPoly;
 							continue;
 						}
 
