@@ -49,9 +49,9 @@ namespace Selmetra.Thermography.IRAccess1 {
 			//
 			// Find bounding box
 			//
-			int maxX = adjustedPolygonCoordinates[0].X;
+			int maxX = (adjustedPolygonCoordinates.Length > 0) ? adjustedPolygonCoordinates[0].X : 0;
 			int minX = maxX;
-			int maxY = adjustedPolygonCoordinates[0].Y;
+			int maxY = (adjustedPolygonCoordinates.Length > 0) ? adjustedPolygonCoordinates[0].Y : 0;
 			int minY = maxY;
 
 			int ctr = 1;
