@@ -198,6 +198,7 @@ namespace Selmetra.Thermography.IRAccess1
 
                 if (ist != null)
                 {
+                    EnableColorAlarms(false);
                     if (ist.IsEnabled() == false)
                     {
                         _internalIsothermSettings.Enable(enable);
@@ -216,6 +217,7 @@ namespace Selmetra.Thermography.IRAccess1
 
                 if (ptr != null)
                 {
+                    EnableColorAlarms(false);
                     if (ptr.IsEnabled() == false)
                     {
                         _internalIsothermSettings.Enable(enable);
@@ -683,6 +685,7 @@ namespace Selmetra.Thermography.IRAccess1
 
                 uint[] toReturn =  temporaryPalette._tcMapper.get().GetPaletteARGBEntries(
                                                                 0, 0, isotherms, coloralarm, ref bodgy);
+                temporaryPalette.Dispose();
                 GC.KeepAlive(this);
                 return toReturn;
             }
@@ -723,6 +726,7 @@ namespace Selmetra.Thermography.IRAccess1
                 IRPaletteObject temporaryPalette = new IRPaletteObject(numEntries, this);
 
                 float[] toReturn = temporaryPalette._tcMapper.get().GetPaletteBucketsSetup(frameIndex, 0, desiredTempUnits, ref bodgy);
+                temporaryPalette.Dispose();
                 GC.KeepAlive(this);
                 return toReturn;
             }
