@@ -193,6 +193,7 @@ namespace Selmetra.Thermography.IRAccess1
 					// settings change reaches the subscribers.
 					this.StartAccumulatingChanges();
 					string propertyName = args.PropertyName;
+					this._accumulatedChanges.AddPropertyChange(propertyName);
 					this.StopAccumulatingChanges(true);
 				}
 				return;
