@@ -217,7 +217,10 @@ namespace Selmetra.Thermography.IRImage
                 switch (normalizedLevel)
                 {
                     case 0:
+                        normalizedLevel = 255;
+                        break;
                     case 255:
+                        normalizedLevel = 0;
                         break;
                     default:
                         // This factor is also 1, so constrained middle levels pass through
