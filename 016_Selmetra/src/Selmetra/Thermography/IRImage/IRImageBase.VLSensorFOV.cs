@@ -58,9 +58,8 @@ namespace Selmetra.Thermography.IRImage {
                 y = fLim.GetYParallaxOffset(pipMode);
             }
             
-            // No null check on fLim. When the image has no ControlImage, IsFOVAdjustable returns
-            // false and this call still dereferences the null.
-            rect = fLim.GetSensorFOVRectForDesktop(pipMode, adj, y);
+            // When the image has no ControlImage, an empty rectangle is returned.
+            rect = (null != fLim) ? fLim.GetSensorFOVRectForDesktop(pipMode, adj, y) : Rectangle.Empty;
   
             
             GC.KeepAlive(this);
@@ -94,8 +93,11 @@ namespace Selmetra.Thermography.IRImage {
 
             Point value;
             Point point2;
-            // Unlike the other members, no null check is made here, so a missing ControlImage
-            // throws.
+            // With no ControlImage, the offset is (0,0), as in the other members.
+            if (null == rImg1) {
+                GC.KeepAlive(this);
+                return new Point(0, 0);
+            }
             int num = rImg1.GetYParallaxOffset(pipMode);
             point2 = new Point(rImg1.GetXParallaxOffset(pipMode), num);
             value = point2;
@@ -115,8 +117,10 @@ namespace Selmetra.Thermography.IRImage {
 
             // The casts to Int16 keep only the low 16 bits without a range check. For example, X =
             // 40000 is stored as -25536.
-            rImg1.SetXParallaxOffset(pipMode, (Int16)value.X);
-            rImg1.SetYParallaxOffset(pipMode, (Int16)value.Y);
+            if (null != rImg1) {
+                rImg1.SetXParallaxOffset(pipMode, (Int16)value.X);
+                rImg1.SetYParallaxOffset(pipMode, (Int16)value.Y);
+            }
 
             GC.KeepAlive(this);
         }
