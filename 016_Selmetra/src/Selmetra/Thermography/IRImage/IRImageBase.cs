@@ -1756,7 +1756,7 @@ namespace Selmetra.Thermography.IRImage
                     entries = content.Split(new char[] { ',' });
                     for (int entryIndex = 0; entryIndex < entries.Length; entryIndex++) {
                         keyValue = entries[entryIndex].Split(new char[] { ':' });
-                        if (null != keyValue && keyValue.Length > 0) {
+                        if (null != keyValue && keyValue.Length > 1) {
                             key = keyValue[0].Trim(new char[] { '"' });
                             value = keyValue[1].Trim(new char[] { '"' });
                             if (0 == keyName.CompareTo(key)) {
