@@ -274,7 +274,12 @@ namespace Selmetra.Thermography.IRImage
 
         protected override long GetCaptureDateTimeInWindowsFormat_ImageTypeSpecific()
         {
-            // No null check on camera info here, unlike the other camera-info getters.
+            // Without camera info the capture date is reported as 0.
+            if (_cameraInfo.get() == null)
+            {
+                GC.KeepAlive(this);
+                return 0;
+            }
             long rv = _cameraInfo.op_MemberSelection().GetImageTimestampInWindowsFormat();
             GC.KeepAlive(this);
             return rv;
