@@ -354,7 +354,7 @@ namespace Selmetra.Thermography.IRImage
             backup = this.GetCalibratedMeasurementPointBackup(SegmentType.T_DATA_RAW_BACKUP_AND_RECALC_PARMS, null);
             // Without a backup segment there is nothing to recalculate from, so the method returns
             // false and the marker point keeps its current value.
-            if (null != backup)
+            if (null != backup && null != point)
             {
                 data0 = this.GetIRSensorData(SegmentType.T_DATA_IR_SENSOR_DATA, null);
                 local1 = point.Recalculate(backup, data0.GetEmissivity(), data0.GetBgTempC());
