@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
+using System.Globalization;
 using Selmetra.Thermography.IRAccess;
 using Selmetra.Thermography.IRAccess1;
 using Selmetra.Thermography.IRData;
@@ -971,7 +972,7 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
     public double ConvertSensorValue2TempC( int frameIndex, float sensorValue, float em, float bgTempC, float transmissionCoeff )
     {
         float tempC = 0.0f;
-        this._irSensor.op_MemberSelection().ConvertSensorValue2TempC( 0, sensorValue, em, bgTempC, transmissionCoeff, ref tempC );
+        this._irSensor.op_MemberSelection().ConvertSensorValue2TempC( frameIndex, sensorValue, em, bgTempC, transmissionCoeff, ref tempC );
         GC.KeepAlive( this );
         return tempC;
     }
@@ -979,7 +980,7 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
     public double ConvertTempC2SensorValue( int frameIndex, float tempC, float em, float bgTempC, float transmissionCoeff )
     {
         float sensorValue = 0.0f;
-        this._irSensor.op_MemberSelection().ConvertTempC2SensorValue( 0, tempC, em, bgTempC, transmissionCoeff, ref sensorValue );
+        this._irSensor.op_MemberSelection().ConvertTempC2SensorValue( frameIndex, tempC, em, bgTempC, transmissionCoeff, ref sensorValue );
         GC.KeepAlive( this );
         return sensorValue;
     }
@@ -2002,10 +2003,10 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
         //   "PaletteOriginalBgTemp":"2712.232178","PaletteVersion":"0","__other":"*""}
         if( null != rotationAngleStr) {
             // A present but empty value counts as found with a 0 angle. Only a missing segment
-            // makes this return false. float.Parse reads the text with the current culture's
+            // makes this return false. float.Parse reads the text with the invariant culture's
             // number format and throws on text it cannot parse.
             if( false == string.IsNullOrEmpty( rotationAngleStr )) {
-                rotationAngle = float.Parse( rotationAngleStr );
+                rotationAngle = float.Parse( rotationAngleStr, CultureInfo.InvariantCulture );
             }
             retValue = true;
         }
