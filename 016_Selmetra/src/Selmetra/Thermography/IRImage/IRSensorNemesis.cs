@@ -347,9 +347,14 @@ namespace Selmetra.Thermography.IRImage
             unsafe
             {
                 int dataErr = 0;
-                // Reads frame frameIndex as unsigned 16-bit values. The data error is not checked
-                // before the pointer is used.
+                // Reads frame frameIndex as unsigned 16-bit values. A data error or a missing
+                // pointer is returned before the pointer is used.
                 ushort* basePtr = (ushort*)_sensorData.GetIRSensorDataPtrDirect(frameIndex, ref dataErr);
+                if (0 != dataErr || null == basePtr)
+                {
+                    GC.KeepAlive(this);
+                    return (0 != dataErr) ? dataErr : 87; // Thermography__eFuncErrorInvalidInputParameter
+                }
                 int rVal = ConvertUShortMinMaxToArea(basePtr,
                     sensorArea, ref minValueIdx, ref maxValueIdx);
                 GC.KeepAlive(this);
@@ -633,6 +638,10 @@ namespace Selmetra.Thermography.IRImage
                     unsafe
                     {
                         ushort* s = (ushort*)_sensorData.GetIRSensorDataPtrDirect(0, ref err);
+                        if (0 == err && null == s)
+                        {
+                            err = 87; // Thermography__eFuncErrorInvalidInputParameter
+                        }
                         short* d2 = null;
                         int* d4 = null;
                         long* d8 = null;
@@ -650,7 +659,7 @@ namespace Selmetra.Thermography.IRImage
                         }
 
                         int pValueIdx = 0;
-                        for (int currRow = 0; currRow < height; ++currRow)
+                        for (int currRow = 0; 0 == err && currRow < height; ++currRow)
                         {
                             // Nearest-neighbour sampling at pixel centres: source = size_in ×
                             // (2i+1) / (2 × size_out). For example, 240 rows resampled to 300 map
