@@ -156,7 +156,11 @@ namespace Selmetra.Thermography.IRImage
                             sensorValuesUShort = (ushort*)_sensorData.GetIRSensorDataPtrDirect(frameIndex, ref err);
                         }
 
-                        if (4 == valueByteAlignment)  // 32-bit integers are requested
+                        if (0 != err)
+                        {
+                            // no sensor data available for this frame
+                        }
+                        else if (4 == valueByteAlignment)  // 32-bit integers are requested
                         {
                             int* sensorReadingPtr = (int*)sensorReading.op_MemberSelection().GetMemoryPtrDirect();
 
@@ -435,6 +439,12 @@ namespace Selmetra.Thermography.IRImage
 #pragma warning restore 618 // obsolete
                     (GetPixelDataMap(frameIndex, valueByteAlignment, getPIPScaledData, ref areaOfInterest, ref err));
 
+                if (null == sensorReading.get())
+                {
+                    GC.KeepAlive(this);
+                    return null;
+                }
+
                 IR_SENSOR_DATA_TYPE sensorType = GetIRSensorDataType();
 
                 int firstValidSensorValue = GetLowestPossibleSensorValue(-1);
@@ -639,7 +649,7 @@ namespace Selmetra.Thermography.IRImage
             _tempConversionTableBgTempC = bgTempC;
 
             // calc conversion table for required data range
-            recalcResult = ComputeTempConversionTableForSensorDataRange(GetSensorValue_Energy(0, GetMinTempIndex(0)), GetSensorValue_Energy(0, GetMaxTempIndex(0)), tempConversionTable.GetMemoryPtrDirect(), em, transmissionCoeff, bgTempC);
+            recalcResult = ComputeTempConversionTableForSensorDataRange(GetLowestPossibleSensorValue(-1), GetHighestPossibleSensorValue(-1), tempConversionTable.GetMemoryPtrDirect(), em, transmissionCoeff, bgTempC);
             if (0 != recalcResult)
             {
                 MarkTempConversionTableAsDirty();
@@ -751,7 +761,7 @@ namespace Selmetra.Thermography.IRImage
         protected unsafe override int DetermineMinMaxOfArea(int frameIndex, Rectangle sensorArea, ref int minValueIdx, ref int maxValueIdx)
         {
             int err = 0;
-            int* sensorValues = (int*)_sensorData.GetIRSensorDataPtrDirect(frameIndex, ref err);
+            short* sensorValues = _sensorData.GetIRSensorDataPtrDirect(frameIndex, ref err);
             if (0 == (nint)sensorValues)
             {
                 maxValueIdx = 0;
@@ -760,7 +770,12 @@ namespace Selmetra.Thermography.IRImage
                 return ErrInvalidData;
             }
 
-            return ConvertIntMinMaxToArea(sensorValues, sensorArea, ref minValueIdx, ref maxValueIdx);
+            if (GetIRSensorDataType() == IR_SENSOR_DATA_TYPE.IR_SENSOR_DATA_TYPE_UINT16_08)
+            {
+                return ConvertShortMinMaxToArea(sensorValues, sensorArea, ref minValueIdx, ref maxValueIdx);
+            }
+
+            return ConvertUShortMinMaxToArea((ushort*)sensorValues, sensorArea, ref minValueIdx, ref maxValueIdx);
         }
 
         // sensor-value limits for this sensor type
