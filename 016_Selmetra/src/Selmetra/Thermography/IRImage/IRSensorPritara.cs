@@ -432,8 +432,8 @@ namespace Selmetra.Thermography.IRImage
 
         /// <summary>
         /// Nearest-neighbour rescale to outWidth x outHeight; -1 for an override keeps the built-in
-        /// default for that side. Pixels are copied only for T_32FLOAT data, so a 16-bit sensor
-        /// gets an allocated block with its contents left unwritten.
+        /// default for that side. Pixels are copied for T_32FLOAT and T_16UNSIGNED data; 16-bit
+        /// values are widened as integers, as in the unscaled copy.
         /// </summary>
         protected unsafe MemoryBlock GetPixelDataMapScaled(IIRSensorData2 dataFrame, int frameIndex, int width_out_override, int height_out_override, int valueByteAlignment, ref int err)
         {
@@ -452,6 +452,42 @@ namespace Selmetra.Thermography.IRImage
                 if (blockHandle.get() == null)
                 {
                     err = 8;
+                }
+                else if (ir_sensor_data_type == IR_SENSOR_DATA_TYPE.T_16UNSIGNED)
+                {
+                    short* shortSource = dataFrame.GetIRSensorDataPtrDirect(frameIndex, ref err);
+                    if (shortSource != null)
+                    {
+                        int* intTarget = null;
+                        long* longTarget = null;
+                        if (4 == valueByteAlignment)
+                        {
+                            intTarget = (int*) blockHandle.get().GetMemoryPtrDirect();
+                        }
+                        else if (8 == valueByteAlignment)
+                        {
+                            longTarget = (long*) blockHandle.get().GetMemoryPtrDirect();
+                        }
+                        int outIndex = 0;
+                        for (int r = 0; r < outHeight; r++)
+                        {
+                            int sourceRow = (sensorHeight * ((r << 1) + 1)) / (outHeight << 1);
+                            for (int c = 0; c < outWidth; c++)
+                            {
+                                int sourceColumn = (sensorWidth * ((c << 1) + 1)) / (outWidth << 1);
+                                short value = shortSource[(this._sensorWidth * sourceRow) + sourceColumn];
+                                if (intTarget != null)
+                                {
+                                    intTarget[outIndex] = value;
+                                }
+                                else if (longTarget != null)
+                                {
+                                    longTarget[outIndex] = value;
+                                }
+                                outIndex = outIndex + 1;
+                            }
+                        }
+                    }
                 }
                 else if (ir_sensor_data_type == IR_SENSOR_DATA_TYPE.T_32FLOAT)
                 {
