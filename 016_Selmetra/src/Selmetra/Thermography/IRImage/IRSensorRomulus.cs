@@ -87,7 +87,7 @@ namespace Selmetra.Thermography.IRImage
             {
                 return 87;
             }
-            if (!TempHelpers.IsValidTempC(transmissionCoeff))
+            if (!TempHelpers.IsValidTempC(bgTempC))
             {
                 return 87;
             }
@@ -97,7 +97,7 @@ namespace Selmetra.Thermography.IRImage
             }
             float normalizedEm = em;
             TempHelpers.NormalizeEmissivity(ref normalizedEm);
-            sensorValue = _sensorData.EnergyFromTempC(frameIndex, tempC, em, transmissionCoeff, bgTempC);
+            sensorValue = _sensorData.EnergyFromTempC(frameIndex, tempC, em, bgTempC, transmissionCoeff);
             return 0;
         }
         public override unsafe Selmetra.Thermography.LibSupport1.MemoryBlock GetPixelDataMap(int frameIndex, int valueByteAlignment, bool getPIPScaledData, ref System.Drawing.Rectangle areaOfInterest, float em, float bgTempC, float transmissionCoeff, ref int err)
