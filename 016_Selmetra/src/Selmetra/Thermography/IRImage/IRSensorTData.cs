@@ -129,7 +129,10 @@ namespace Selmetra.Thermography.IRImage
                 else
                 {
                     float* sensorValues = this._sensorData.GetIRSensorDataPtrDirect(frameIndex, ref err);
-                    if (4 == valueByteAlignment)
+                    if (0 != err)
+                    {
+                    }
+                    else if (4 == valueByteAlignment)
                     {
                         int* targetValues = (int*) handle.op_MemberSelection().GetMemoryPtrDirect();
                         for (int row = 0; row < height; row++)
@@ -245,10 +248,10 @@ namespace Selmetra.Thermography.IRImage
                         if (err == 0)
                         {
                             float* sensorValues = this._sensorData.GetIRSensorDataPtrDirect(frameIndex, ref err);
-                            // The minimum and maximum are searched over the whole sensor
-                            // rectangle, not the chosen area, so the reported indices are relative
-                            // to the sensor rectangle.
-                            int minMaxResult = this.FindMinMaxIndicesFloat(sensorValues, sensorRect, ref minValueIdx, ref maxValueIdx);
+                            // The minimum and maximum are searched over the chosen area, so the
+                            // reported indices are relative to the returned area map. A PIP-scaled
+                            // map is not a crop of the sensor, so there the whole sensor is searched.
+                            int minMaxResult = this.FindMinMaxIndicesFloat(sensorValues, getPIPScaledData ? sensorRect : area, ref minValueIdx, ref maxValueIdx);
                             err = minMaxResult;
                             if (minMaxResult == 0)
                             {
