@@ -192,7 +192,7 @@ namespace Selmetra.Thermography.IS2 {
     /// </summary>
     public virtual ulong GetEncodedCalibrationDate64() {
       ushort enc = this.m_CalibrationDate;
-      return ((((((ulong) ((ushort) (((enc >> 0x0B) & 0x7EF))) << 0x08) |
+      return ((((((ulong) ((ushort) (((enc >> 0x0B) & 0x1F))) << 0x08) |
         (ushort) (((ushort) (enc & 0x780) >> 0x07))) << 0x08) | (ushort) (((ushort) (enc & 0x7C) >> 0x02))) << 0x20) |
         (ushort) ((enc & 0x03));
     }
