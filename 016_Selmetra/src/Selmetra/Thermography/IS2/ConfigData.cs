@@ -28,8 +28,9 @@ namespace Selmetra.Thermography.IS2
 
         public unsafe virtual void ClearConfig()
         {
-            // Only drops the array. m_NumConfigItems is left unchanged here.
+            // Drops the array and resets m_NumConfigItems to match.
             m_ConfigItems.reset(null);
+            m_NumConfigItems = 0;
         }
 
         public unsafe virtual int GetConfigItemsCount()
