@@ -326,7 +326,12 @@ namespace Selmetra.Thermography.IS2
 				err = 5023;
 				return null;
 			}
-			ChangeVLDataFormat(false);
+			int formatResult = ChangeVLDataFormat(false);
+			if (formatResult != 0)
+			{
+				err = formatResult;
+				return null;
+			}
 			err = 0;
 			int cachedDataOffset = m_cachedDataOffset;
 			return (ushort*)((byte*)m_cachedData.op_MemberSelection().GetMemoryPtrDirect() + cachedDataOffset);
@@ -632,7 +637,7 @@ namespace Selmetra.Thermography.IS2
 		[return: MarshalAs(UnmanagedType.U1)]
 		public virtual bool SetRectangle(Rectangle newArea)
 		{
-			Rectangle rectangle = Rectangle.FromLTRB(newArea.Left, newArea.Top, newArea.Right, newArea.Bottom);
+			Rectangle rectangle = Rectangle.FromLTRB(newArea.Left, newArea.Top, newArea.Right - 1, newArea.Bottom - 1);
 			m_centerboxCoordinates = rectangle;
 			GC.KeepAlive(this);
 			return true;
