@@ -20,8 +20,8 @@ namespace Selmetra.Thermography.IS2
         #region DataSegment
 
         /// <summary>
-        /// The size is 4 bytes per coefficient plus an 8-byte header. For example, 10 coefficients
-        /// give 10*4+8 = 48 bytes.
+        /// The size is 4 bytes per coefficient plus a 12-byte header. For example, 10 coefficients
+        /// give 10*4+12 = 52 bytes.
         /// </summary>
         public override int GetSegmentSize(int fileOffset)
         {
@@ -29,7 +29,7 @@ namespace Selmetra.Thermography.IS2
             if(IsInitialized() == false)
                 return 0;
 
-            return (m_coeffCount*4) + 8;
+            return (m_coeffCount*4) + (int)GetMinSegmentSize();
         }
 
         public override SegmentType   GetSegmentType()
