@@ -784,7 +784,7 @@ namespace Selmetra.Thermography.IS2
 			int tempMarkerIdx = 0;
 			DemandLoad_Interface loader = m_loader;
 			// Returns null with ERROR_INVALID_PARAMETER if the point list is null, for example
-			// after DeleteAllMarkers.
+			// after ResetData.
 			IRMarkerSegment pm = AddMarkerToArray(SegmentType.ST_IRPOINT_MARKER,
 				markerName, m_pointMarkers.get(), loader, ref tempMarkerIdx, ref err);
 			GC.KeepAlive(this);
@@ -1005,16 +1005,15 @@ namespace Selmetra.Thermography.IS2
 		/// <param name="markerTypeSelector">The type of marker that should be deleted.</param>
 		public virtual int DeleteAllMarkers(int markerTypeSelector)
 		{
-			// Resets the whole list of that type to null rather than emptying it. After this,
-			// Create* for that type returns ERROR_INVALID_PARAMETER and the count is 0. Standard
-			// markers are never affected.
+			// Empties the whole list of that type. After this the count is 0 and Create* for
+			// that type can add markers again. Standard markers are never affected.
 			switch (markerTypeSelector)
 			{
-				case ((int)SegmentType.ST_IRPOINT_MARKER): { m_pointMarkers.reset(null); break; }
-				case ((int)SegmentType.ST_IRLINE_MARKER): { m_lineMarkers.reset(null); break; }
-				case ((int)SegmentType.ST_IRRECT_MARKER): { m_rectMarkers.reset(null); break; }
-				case ((int)SegmentType.ST_IRELLIPSE_MARKER): { m_ellipseMarkers.reset(null); break; }
-				case ((int)SegmentType.ST_IRPOLYGON_MARKER): { m_polygonMarkers.reset(null); break; }
+				case ((int)SegmentType.ST_IRPOINT_MARKER): { ClearMarkersArray(m_pointMarkers.get()); break; }
+				case ((int)SegmentType.ST_IRLINE_MARKER): { ClearMarkersArray(m_lineMarkers.get()); break; }
+				case ((int)SegmentType.ST_IRRECT_MARKER): { ClearMarkersArray(m_rectMarkers.get()); break; }
+				case ((int)SegmentType.ST_IRELLIPSE_MARKER): { ClearMarkersArray(m_ellipseMarkers.get()); break; }
+				case ((int)SegmentType.ST_IRPOLYGON_MARKER): { ClearMarkersArray(m_polygonMarkers.get()); break; }
 				default: 
 				{
 					GC.KeepAlive(this);
@@ -1452,6 +1451,18 @@ namespace Selmetra.Thermography.IS2
 				return ERROR_INVALID_PARAMETER;
 			}
 			return markersArray.DeleteAt(markerIdx);
+		}
+
+		private static void ClearMarkersArray(SegmentList markersArray)
+		{
+			if (markersArray == null)
+			{
+				return;
+			}
+			for (int i = markersArray.GetLength() - 1; i >= 0; i--)
+			{
+				markersArray.DeleteAt(i);
+			}
 		}
 
 		protected static int GetMinSegmentSize()
