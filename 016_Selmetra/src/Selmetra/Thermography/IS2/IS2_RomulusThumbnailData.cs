@@ -74,7 +74,8 @@ namespace Selmetra.Thermography.IS2
             // A header counts as valid when its first int is the V2 or V3 magic. Both casts read
             // the same address, so this test is only a magic check. The IS2 data pointer must also
             // be non-null.
-            return (ThumbnailImageHeaderMagicV2 == *(int*)hdrV2 || ThumbnailImageHeaderMagicV3 == *(int*)hdrV3)
+            return hdrV2 != null
+                && (ThumbnailImageHeaderMagicV2 == *(int*)hdrV2 || ThumbnailImageHeaderMagicV3 == *(int*)hdrV3)
                 && ((IS2DataProxy)this).GetIS2DataPtr() != null;
         }
 
