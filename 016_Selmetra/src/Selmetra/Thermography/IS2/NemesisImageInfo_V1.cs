@@ -70,10 +70,10 @@ internal partial class NemesisImageInfo_V1 : NemesisImageInfoRoot
 		// original value is the one tested below.
 		int num = ((dataPtr_V != null) ? (*(int*)((byte*)dataPtr_V + 64)) : 0);
 		bool result = false;
-		// The width and height test uses "or", so only one of 320 wide or 240 high has to match.
+		// The width and height test requires both 320 wide and 240 high to match.
 		if (GetIS2DataEmbeddedVersion() == 1
 			&& (GetIS2DataEmbeddedSize() == 356 || (uint)GetIS2DataEmbeddedSize() == 376u)
-			&& (iRDataWidth == 320 || iRDataHeight == 240)
+			&& (iRDataWidth == 320 && iRDataHeight == 240)
 			&& GetVLDataWidth() == 640 && GetVLDataHeight() == 480 && GetIRLensType() == IRLENS_TYPE.IRLENS_TYPE_NEMESIS_FOV_16DEG && TempHelpers.NormalizeEmissivity(ref emissivity) == 0 && TempHelpers.NormalizeTransmissionCorrectionCoefficient(ref transmissionCorrectionCoefficient) == 0 && TempHelpers.IsValidTempC(bgTempC))
 		{
 			ADDON_IRLENS_TYPE addOnIRLensType = GetAddOnIRLensType();
