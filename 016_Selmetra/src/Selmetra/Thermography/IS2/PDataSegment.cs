@@ -53,10 +53,12 @@ internal partial class PDataSegment : DataSegment, IIRSensorData
 
   public override unsafe int FeedIdentityData(UUIDGenerator uuidGenerator)
   {
-    // Identity is only computed over data still in storage byte order, so the hash matches the
+    // Identity is only computed over data in storage byte order, so the hash matches the
     // file bytes whatever order the display path has swapped the cache into.
-    if (!IsInitialized() || !m_irSensorDataInStorageFormat)
+    if (!IsInitialized())
       return 5023;
+    bool wasInStorageFormat = m_irSensorDataInStorageFormat;
+    ChangePDataFormat(true);
     int cachedDataOffset = m_cachedDataOffset;
     byte* buffer = (byte*)m_cachedData.op_MemberSelection().GetMemoryPtrDirect() + cachedDataOffset;
     uint irSensorHeight = m_irSensorHeight;
@@ -74,6 +76,7 @@ internal partial class PDataSegment : DataSegment, IIRSensorData
     else
       nByte = uint.MaxValue;
     int identityData = uuidGenerator.StartContinueGeneration(buffer, nByte);
+    ChangePDataFormat(wasInStorageFormat);
     // Keeps this object, and so the cached block behind the raw pointer, reachable until the
     // generator call has finished.
     GC.KeepAlive(this);
@@ -192,8 +195,8 @@ internal partial class PDataSegment : DataSegment, IIRSensorData
       }
       else
       {
-        // The cropped copy is built once and reused on later calls, so changing the subset
-        // definition does not rebuild it.
+        // The cropped copy is built once and reused on later calls until the subset
+        // definition changes.
         if (null == this.m_availableDataBlock.get())
         {
           // Two bytes per pixel of the subset area.
@@ -217,15 +220,20 @@ internal partial class PDataSegment : DataSegment, IIRSensorData
         pdataPtrDirect = (short*) this.m_availableDataBlock.op_MemberSelection().GetMemoryPtrDirect();
       }
     }
-    // err is cleared even when the full-field read failed and null is returned.
-    err = 0;
+    // err is cleared only when the full-field read succeeded.
+    if (fullFieldPtr != null)
+      err = 0;
     GC.KeepAlive(this);
     return pdataPtrDirect;
   }
 
   public unsafe short* GetPDataPtrDirect(int frameIndex, ref int err) => this.GetIRSensorDataPtrDirect(frameIndex, ref err);
 
-  public virtual void SetAreaSubsetDefinition(ICameraAvailableIRData subsetSegment) => this.m_availableIRData = subsetSegment;
+  public virtual void SetAreaSubsetDefinition(ICameraAvailableIRData subsetSegment)
+  {
+    this.m_availableIRData = subsetSegment;
+    this.m_availableDataBlock.reset(null);
+  }
 
   protected unsafe short* GetIRSensorDataPtrDirect_FullField(int frameIndex, ref int err)
   {
@@ -234,8 +242,8 @@ internal partial class PDataSegment : DataSegment, IIRSensorData
       err = 5023;
       return null;
     }
-    // Callers get the data in platform byte order, so a later identity feed sees
-    // m_irSensorDataInStorageFormat as false and returns 5023.
+    // Callers get the data in platform byte order; a later identity feed converts it back to
+    // storage order for the hash.
     this.ChangePDataFormat(false);
     err = 0;
     int cachedDataOffset = this.m_cachedDataOffset;
