@@ -275,10 +275,10 @@ namespace Selmetra.Thermography.IS2
         public virtual unsafe bool GetPIPMode()
         {
             uint flags = 0;
-            // flags stays 0, so this always returns false, whatever the block holds.
+            // flags stays 0, so this returns false, unless PIP is supported and a block exists.
             if (this.IsPIPModeSupported() && (null != this.GetDataPtr_Common()))
             {
-                return false;
+                flags = this.GetDataPtr_Common()->ShowAnnotations.UInt32;
             }
             return 0 != ((flags >> 14) & 1);
         }
