@@ -1142,7 +1142,7 @@ namespace Selmetra.Thermography.IS2
                 pHdr = (T_DATA_HEADER_V3*)((IS2DataHost)this).GetIS2DataPtr();
                 if (null != pHdr)
                 {
-                    pHdr->magic = 2;
+                    pHdr->magic = 3;
                     pHdr->headerSize = (int)payloadSize;
                 }
 
