@@ -384,6 +384,10 @@ namespace Selmetra.Thermography.IS2
 				byte* pDest = (byte*)pDestHeader;
 				byte* pHeader = (byte*)GetHeaderDataPtr_V1();
 				byte* pFrame = (byte*)GetFramePointer(frameIndex);
+				if (pFrame == null)
+				{
+					return false;
+				}
 				*(int*)(pDest + 8) = 0;
 				*(int*)(pDest + 12) = *(int*)(pHeader + VideoHeader_WidthOffset);
 				*(int*)(pDest + 16) = *(int*)(pHeader + VideoHeader_HeightOffset);
@@ -398,6 +402,10 @@ namespace Selmetra.Thermography.IS2
 				*(float*)(pDest + 52) = *(float*)(pFrame + Frame_CompassBearingOffset);
 				*(float*)(pDest + 56) = *(float*)(pFrame + Frame_CompassPitchOffset);
 				float* pTemps = GetIRSensorDataPtrDirect(frameIndex, ref err);
+				if (pTemps == null || err != 0)
+				{
+					return false;
+				}
 				short* pDestPixels = (short*)(pDest + TDataHeaderV2Size);
 				double scale = (float)*(uint*)(pDest + 28);
 				int sourceIndex = 0;
