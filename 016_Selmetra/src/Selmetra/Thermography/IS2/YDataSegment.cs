@@ -202,7 +202,7 @@ namespace Selmetra.Thermography.IS2
                         }
                         else if (GetSegmentVer() == 2)
                         {
-                            validSize = (uint)(m_highDataSize + m_lowDataSize + 20);
+                            validSize = (uint)(((m_highDataSize != 0) ? m_highDataSize : pixelCount) + m_lowDataSize + 20);
                         }
                         validSize += 4u;
                         using (MemoryBlockHandle clone = new MemoryBlockHandle(MemoryBlock.NewCopyOfMemory(data.op_MemberSelection().GetMemoryPtrDirect(), validSize)))
