@@ -137,7 +137,8 @@ namespace Selmetra.Thermography.IS2
 	
 		/// <summary>
 		/// Returns 0 on success, 5023 without a schema 4 header, 8 when allocation fails, and 87
-		/// when pointer and size disagree (one null or zero, the other not).
+		/// when pointer and size disagree (one null or zero, the other not) or the data block is
+		/// too small for the image.
 		/// </summary>
 		public virtual unsafe int SetThumbnailImageBlobPtr(void* thumbnailBlobPtr, uint stride, uint blobSizeBytes)
 		{
@@ -164,6 +165,9 @@ namespace Selmetra.Thermography.IS2
 					byte* pixArray = GetIS2DataPtr();
 					if(DATA_ORIENT.DATA_ORIENT_UPRIGHT == imOrient)
 					{
+						if(!IsThumbnailBlobInRange(wd, ht))
+							return 87;
+
 						ushort* pixH_out = (ushort*)(pixArray + m_thumbnailDataBlobOffset);
 
 						for(int sy = 0; sy < ht; sy++)
@@ -202,6 +206,7 @@ namespace Selmetra.Thermography.IS2
 		{
 			THUMBNAIL_DATA_HEADER_V3* headerV3;
 			int blobSizeBytes;
+			int ret = 0;
 
 			if(null == bmp)
 			{ // free our allocated data
@@ -257,9 +262,9 @@ namespace Selmetra.Thermography.IS2
 				Rectangle rect = new Rectangle(0, 0, srcImg.op_MemberSelection().Width, srcImg.op_MemberSelection().Height);
 				srcImgData = srcImg.op_MemberSelection().LockBits(rect, ImageLockMode.ReadOnly, srcImg.op_MemberSelection().PixelFormat);
 
-				// The header is written as schema 3 with a 56-byte struct size, raw blob format
+				// The header is written as schema 4 with a 56-byte struct size, raw blob format
 				// and the locked image size.
-				headerV3->m_schemaVersion = 3;
+				headerV3->m_schemaVersion = 4;
 				headerV3->m_structSize = 56; 
 				headerV3->m_extendedDataBlobSize = 0;
 				headerV3->m_sourceControlState = 2; 
@@ -275,7 +280,7 @@ namespace Selmetra.Thermography.IS2
 				if(srcImgData.Stride > 0)
 				{
 					blobSizeBytes = Math.Abs(srcImgData.Stride) * srcImgData.Height;
-					SetThumbnailImageBlobPtr(srcImgData.Scan0.ToPointer(), (uint)Math.Abs(srcImgData.Stride), (uint)blobSizeBytes);
+					ret = SetThumbnailImageBlobPtr(srcImgData.Scan0.ToPointer(), (uint)Math.Abs(srcImgData.Stride), (uint)blobSizeBytes);
 				}
 
 				srcImg.op_MemberSelection().UnlockBits(srcImgData);
@@ -290,7 +295,7 @@ namespace Selmetra.Thermography.IS2
 				GC.KeepAlive(this);
 			}
 
-			return 0;
+			return ret;
 		}
 	
 		private unsafe bool IsThumbnailBlobInRange(int wd, int ht)
