@@ -144,7 +144,7 @@ namespace Selmetra.Thermography.LibSupport1
 			int num2 = ((grow > 0) ? grow : DEFAULT_GROW_CONSTANT);
 			int num3 = num;
 			int num4 = num2;
-			int num5 = num3 + num4;
+			int num5 = (maxCapacity > 0) ? Math.Min(num3 + num4, maxCapacity) : (num3 + num4);
 			int num6 = SetCapacity(num5);
 			if (num6 != 0)
 			{
