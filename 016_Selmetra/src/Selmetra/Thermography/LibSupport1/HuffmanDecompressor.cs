@@ -54,6 +54,10 @@ namespace Selmetra.Thermography.LibSupport1
             ushort* huffSort = HuffSort;
             if (huffSort != null)
                 Module1.pd((void*)huffSort);
+            Histogram = null;
+            CodeTable = null;
+            HuffTree = null;
+            HuffSort = null;
             GC.KeepAlive(this);
         }
 
