@@ -132,8 +132,8 @@ namespace Selmetra.Thermography.LibSupport1
                 return index;
             }
             int grow = m_maxCapacity;
-            // Fails with 8 once a positive maximum is reached. Growth itself does not clamp to the
-            // maximum: with size 15, maximum 20 and grow 10, the target of 25 is refused with 87.
+            // Fails with 8 once a positive maximum is reached. Growth clamps to the maximum:
+            // with size 15, maximum 20 and grow 10, the target of 25 becomes 20.
             if (grow > 0 && size == grow)
             {
                 err = 8;
@@ -143,6 +143,8 @@ namespace Selmetra.Thermography.LibSupport1
             // A grow constant of 0 or less uses 10, so an empty list with no free slots grows to
             // capacity 10.
             int localNewCapacity = (grow > 0 ? grow : DEFAULT_GROW_CONSTANT) + size;
+            if (m_maxCapacity > 0 && localNewCapacity > m_maxCapacity)
+                localNewCapacity = m_maxCapacity;
             result = SetCapacity(localNewCapacity);
             err = result;
             if (result != 0)
