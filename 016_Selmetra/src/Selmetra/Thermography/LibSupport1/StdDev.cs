@@ -54,7 +54,7 @@ namespace Selmetra.Thermography.LibSupport1
 				return 0.0; // can't calculate variance with less than 2 samples
 
 			// Sample variance with an n−1 divisor; for samples 2 and 4, (20−36/2)/1 = 2.
-			return ((sumOfSquares - (sumOfValues * sumOfValues / numSamples)) / (numSamples - 1));
+			return Math.Max(0.0, (sumOfSquares - (sumOfValues * sumOfValues / numSamples)) / (numSamples - 1));
 		}
 
 		public double GetAvg()
