@@ -1,6 +1,7 @@
 using log4net;
 using log4net.Appender;
 using log4net.Config;
+using log4net.Core;
 using log4net.Repository.Hierarchy;
 using System;
 using System.IO;
@@ -114,6 +115,7 @@ namespace ZenmeRex.Logger
                     hier.Root.AddAppender(fileAppender);
 
                     MemoryAppender memAppnder = new MemoryAppender();
+                    memAppnder.Threshold = Level.Off;
                     memAppnder.ActivateOptions();
                     hier.Root.AddAppender(memAppnder);
 
@@ -160,7 +162,9 @@ namespace ZenmeRex.Logger
             var strUsersFolder = Path.Combine(pathRoot, LoggerConstants.USERS);
 
             //C:\Users\<user>\AppData\Roaming
-            var strUserRoamingAppDataDir = Path.Combine(strUsersFolder, currentUserName, LoggerConstants.APP_DATA, LoggerConstants.ROAMING);
+            var strUserRoamingAppDataDir = currentUserName == null
+                ? Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)
+                : Path.Combine(strUsersFolder, currentUserName, LoggerConstants.APP_DATA, LoggerConstants.ROAMING);
 
             // The date is fixed when the path is built, e.g. Log_jsmith_05032024; it does not
             // change until SetLogPath runs again.
