@@ -241,8 +241,8 @@ namespace DiagnosticScope.Plugin.Default
 
         private Tool CreateTool(IPriraTor availableCamera)
         {
-            // The tool name is the model when the device has no Name, and empty otherwise.
-            return new Tool(_toolType, availableCamera.Name == null ? availableCamera.Model : string.Empty,
+            // The tool name is the model when the device has no Name, and the Name otherwise.
+            return new Tool(_toolType, availableCamera.Name == null ? availableCamera.Model : availableCamera.Name,
                                                availableCamera.SerialNumber, availableCamera, GetCommunicationChannel(availableCamera.ConnectionType), GetWirelessId(availableCamera),
                                                availableCamera.Model, availableCamera.FirmwareVersion);
         }
@@ -302,9 +302,9 @@ namespace DiagnosticScope.Plugin.Default
                 if (device == null)
                     return;
 
-                // Not awaited: this returns before deletion finishes, so the catch covers only
-                // failures raised before the task is returned.
-                device.DeleteFilesAsync(fileinfos, poptions, progressUpdate);
+                // Blocks until deletion finishes, so the catch covers failures raised by the task.
+                // Callers may pass no options (the desktop does for DS70); the local set is used then.
+                device.DeleteFilesAsync(fileinfos, parallelOptions ?? poptions, progressUpdate).Wait();
             }
             catch (Exception ex)
             {
