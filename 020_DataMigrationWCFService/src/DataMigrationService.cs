@@ -234,7 +234,13 @@ namespace DataMigrationWCFService
 		/// </summary>
 		void BroadCastCallBack(DataMigrationCallBackEntity entity)
 		{
-			foreach (KeyValuePair<string, IDataMigrationServiceCallBack> pair in _clientCallbackList)
+			List<KeyValuePair<string, IDataMigrationServiceCallBack>> callbacks;
+			lock (_clientCallbackList)
+			{
+				callbacks = _clientCallbackList.ToList();
+			}
+
+			foreach (KeyValuePair<string, IDataMigrationServiceCallBack> pair in callbacks)
 			{
 				try
 				{
@@ -456,14 +462,20 @@ namespace DataMigrationWCFService
 		{
 			// Dictionary.Add throws if the same guid registers twice.
 			var callback = OperationContext.Current?.GetCallbackChannel<IDataMigrationServiceCallBack>();
-			_clientCallbackList.Add(guid, callback);
+			lock (_clientCallbackList)
+			{
+				_clientCallbackList.Add(guid, callback);
+			}
 		}
 
 		public void RemoveClientEntry(string guid)
 		{
-			if (_clientCallbackList.ContainsKey(guid))
+			lock (_clientCallbackList)
 			{
-				_clientCallbackList.Remove(guid);
+				if (_clientCallbackList.ContainsKey(guid))
+				{
+					_clientCallbackList.Remove(guid);
+				}
 			}
 
 		}
