@@ -555,9 +555,9 @@ namespace Selmetra.Thermography.IRAccess.GuideIS2Export
         // The record layout is: emissivity byte (percent), Int16 background in tenths of °C,
         // transmissivity byte (percent), segment count byte, then per segment UInt16 y_min and
         // y_max, float min and max temperatures, and three float coefficients c2, c1, c0. The
-        // casts truncate, so 0.95 may be written as 94 due to float scaling. More than 255
+        // emissivity is rounded to the nearest percent; the other casts truncate. More than 255
         // segments wraps.
-        bw.Write((byte) (100.0f * curveSegmentSet.emissivity));
+        bw.Write((byte) Math.Round(100.0f * curveSegmentSet.emissivity));
         // For example, 50 °C is written as 500. This range fits easily in Int16.
         bw.Write((Int16)Math.Round(10 * curveSegmentSet.bgTempCelsius));
         bw.Write((byte)(100.0f * curveSegmentSet.transmissivity));
@@ -927,8 +927,8 @@ namespace Selmetra.Thermography.IRAccess.GuideIS2Export
 
       FilterDuplicatesOut(calRangeMinC,calRangeMaxC,y_to_temperature_data, out ydata_full, out temperature_data_full);
       
-      // Throws if every table entry is NaN or the table is empty.
-      double pixelRangeMin                                    = y_to_temperature_data.Where(value => !float.IsNaN(value)).Min();
+      // NaN if every table entry is NaN or the table is empty.
+      double pixelRangeMin                                    = y_to_temperature_data.Where(value => !float.IsNaN(value)).DefaultIfEmpty(float.NaN).Min();
       subrange_length                                         = 0;
       if (ydata_full != null)
       {
