@@ -27,6 +27,11 @@ namespace Selmetra.Thermography.IRAccess.Utilities
 
 			// replace old extension with the preferred extension
 			string filename = Path.GetFileNameWithoutExtension(_filepath) + "."+ preferredFileExtension;
+			try
+			{
+				File.Delete(_filepath);
+			}
+			catch (Exception){}
 				
 			_filepath = Path.Combine(directory, filename);
 			_refCount = 1;
