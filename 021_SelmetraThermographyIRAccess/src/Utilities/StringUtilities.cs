@@ -115,7 +115,7 @@ namespace Selmetra.Thermography.IRAccess.Utilities
 			for (i = 0; i < len; i += 1)
 			{
 				c = s[i];
-				if ((c == '\\') || (c == '"') || (c == '>'))
+				if ((c == '\\') || (c == '"'))
 				{
 					sb.Append('\\');
 					sb.Append(c);
@@ -168,15 +168,15 @@ namespace Selmetra.Thermography.IRAccess.Utilities
 			for (i = 0; i < len; i += 1)
 			{
 				c = s[i];
-				d = s[i + 1];
+				d = (i + 1 < len) ? s[i + 1] : '\0';
 				if (c == '\\')
 				{
-					if (d == '\b' || d == '\t' || d == '\n' || d == '\f' || d == '\r')
+					if (d == 'b' || d == 't' || d == 'n' || d == 'f' || d == 'r')
 					{
-						sb.Append(d);
+						sb.Append(d == 'b' ? '\b' : d == 't' ? '\t' : d == 'n' ? '\n' : d == 'f' ? '\f' : '\r');
 						i++;
 					}
-					else if (d == '\\')
+					else if (d == 'u')
 					{
 						StringBuilder buff = new StringBuilder();
 						i += 2;
@@ -188,11 +188,21 @@ namespace Selmetra.Thermography.IRAccess.Utilities
 
 						int hex = Int32.Parse(buff.ToString(), NumberStyles.HexNumber);
 						sb.Append((char)hex);
+						i--;
+					}
+					else if (i + 1 < len)
+					{
+						sb.Append(d);
+						i++;
 					}
 					else
 					{
 						sb.Append(c);
 					}
+				}
+				else
+				{
+					sb.Append(c);
 				}
 			}
 			sb.Append('"');
