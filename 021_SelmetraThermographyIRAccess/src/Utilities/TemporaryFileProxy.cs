@@ -91,6 +91,9 @@ namespace Selmetra.Thermography.IRAccess.Utilities
 			string filename = Path.GetTempFileName();
 			string directory = Path.GetDirectoryName(filename);
 
+			// We only want the filename, not the file, so delete it after it is created
+			File.Delete(filename);
+
 			// replace old extension with the preferred extension
 			filename = Path.GetFileNameWithoutExtension(filename) + "." + preferredFileExtension;
 			filename = Path.Combine(directory, filename);
@@ -133,7 +136,7 @@ namespace Selmetra.Thermography.IRAccess.Utilities
 			lock (this)
 			{
 				--_referenceCount;
-				if (1 == _referenceCount)
+				if (0 == _referenceCount)
 				{
 					// try to remove the file (if it has been deleted before)
 					try
