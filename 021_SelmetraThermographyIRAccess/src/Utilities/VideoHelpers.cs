@@ -163,7 +163,7 @@ namespace Selmetra.Thermography.IRAccess.Utilities
 					backgroundWorker.DoWork += new DoWorkEventHandler(RunFFMPEG);
 					backgroundWorker.WorkerReportsProgress = true;
 
-					object[] args2 = { outputFile, timeout, psi, videoDurationMS };
+					object[] args2 = { outputFile, timeout, psi, videoDurationMS, new ManualResetEvent(false), false };
 
 					// launch the external process in another thread to monitor progress
 					backgroundWorker.RunWorkerAsync(args2);
@@ -175,7 +175,9 @@ namespace Selmetra.Thermography.IRAccess.Utilities
 							.ShowDialog();
 					}
 
-					result = true;
+					// wait for the background conversion to finish and take its outcome
+					((ManualResetEvent)args2[4]).WaitOne();
+					result = (bool)args2[5];
 				}
 			}
 
@@ -194,7 +196,10 @@ namespace Selmetra.Thermography.IRAccess.Utilities
 		{
 			object[] args = e.Argument as object[];
 			if(null == args[0] || null == args[1] || null == args[2])
+			{
+				((ManualResetEvent)args[4]).Set();
 				return;
+			}
 
 			string outputFile = (string)args[0];
 			int timeout = (int)args[1];
@@ -229,7 +234,7 @@ namespace Selmetra.Thermography.IRAccess.Utilities
 				while (!runit.HasExited)
 				{
 					// update the progress bar
-					int progress = currentTimeMS / videoDurationMS * 100;
+					int progress = 0 < videoDurationMS ? currentTimeMS / videoDurationMS * 100 : 0;
 					backgroundWorker.ReportProgress(progress);
 
 					// check for token stream
@@ -239,7 +244,7 @@ namespace Selmetra.Thermography.IRAccess.Utilities
 						string line = tcpResponseReader.ReadLine();
 
 						// "frame=  123 fps= 52 q=31.0 size=     774kB time=16.38 bitrate= 384.0kbits/s"
-						if (line.Contains("time"))
+						if (null != line && line.Contains("time"))
 						{
 							// split the line along token indicators
 							char[] delimiterChars = { ' ', ',', '=' };
@@ -251,7 +256,7 @@ namespace Selmetra.Thermography.IRAccess.Utilities
 									currentTimeMS = convertToMS(strings[i + 1]);
 								}
 							}
-							progress = (int)((currentTimeMS * 1.0) / (videoDurationMS * 1.0) * 100.00);
+							progress = 0 < videoDurationMS ? (int)((currentTimeMS * 1.0) / (videoDurationMS * 1.0) * 100.00) : 0;
 							backgroundWorker.ReportProgress(progress);
 						}
 					} while (!tcpResponseReader.EndOfStream);
@@ -263,12 +268,17 @@ namespace Selmetra.Thermography.IRAccess.Utilities
 					}
 				}
 
+				args[5] = runit.HasExited;
 				runit.Close();
 
 				// for completion
 				backgroundWorker.ReportProgress(100);
 			}
 			catch { }
+			finally
+			{
+				((ManualResetEvent)args[4]).Set();
+			}
 
 		}
 
@@ -550,6 +560,16 @@ namespace Selmetra.Thermography.IRAccess.Utilities
 		{
 			_bw = bw;
 			_bw.ProgressChanged += BwOnProgressChanged;
+			_bw.RunWorkerCompleted += BwOnRunWorkerCompleted;
+		}
+
+		//------------------------------------------------------------------
+		private void BwOnRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+		{
+			if (Visible)
+			{
+				this.Close();
+			}
 		}
 
 		//------------------------------------------------------------------
