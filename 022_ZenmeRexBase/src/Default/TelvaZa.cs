@@ -47,11 +47,21 @@ public abstract class TelvaZa : ViewModelBase, ITelvaZa
         // Queued on the calling thread's dispatcher, so the result is set back on that thread.
         Dispatcher.CurrentDispatcher.InvokeAsync(async () =>
         {
-            var valueToSet = await asyncCall();
-            SetValue(property, valueToSet);
-            // The flag is cleared only after a successful set; if asyncCall throws, the entry
-            // stays and no later call retries.
-            _propertyRequests.TryRemove(property.Name, out _);
+            try
+            {
+                var valueToSet = await asyncCall();
+                SetValue(property, valueToSet);
+            }
+            catch (Exception ex)
+            {
+                ErrorMessage = ex.Message;
+                HasError = true;
+            }
+            finally
+            {
+                // The flag is cleared whether or not the load succeeded, so a later call can retry.
+                _propertyRequests.TryRemove(property.Name, out _);
+            }
         });
         // The first request returns the current null or default value; the loaded value arrives
         // through SetValue's change notification.
