@@ -168,7 +168,12 @@ namespace MeasurementImportWcfService.FileSystemMonitor.Default
         }
         public void Dispose()
         {
-            // Once the lists are set to null, any event that arrives later will throw on Add.
+            // Handlers are detached before the lists are set to null, so later events are not delivered here.
+            _fswWrapper.OnChanged -= new FileSystemEventHandler(OnChanged);
+            _fswWrapper.OnCreated -= new FileSystemEventHandler(OnCreated);
+            _fswWrapper.OnRenamed -= new RenamedEventHandler(OnRenamed);
+            _fswWrapper.OnDeleted -= new FileSystemEventHandler(OnDeleted);
+            _fswWrapper.OnError -= new ErrorEventHandler(OnError);
             FswAddRenameList.Clear();
             FswDeleteList.Clear();
             FswAddRenameList = null;
