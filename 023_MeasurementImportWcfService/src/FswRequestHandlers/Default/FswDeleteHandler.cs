@@ -318,11 +318,13 @@ namespace MeasurementImportWcfService.FswRequestHandlers.Default
             catch (Exception e)
             {
                 SyneNix.Logger.LogException("Exception in FetchFswDeleteList", e);
+                // Delete entries stay in FswDeleteList so the update is tried again on a later pass.
+                deleteEntries.Clear();
             }
             finally
             {
-                // Every classified path is cleared, even after an exception in the update calls;
-                // those updates are not retried.
+                // Every classified path is cleared, except delete entries whose update calls threw;
+                // those stay queued and are retried.
                 _fileSystemWatcherService.FswDeleteList.RemoveAll(x => moveEntries.Contains(x.FullPath));
                 _fileSystemWatcherService.FswDeleteList.RemoveAll(x => deleteEntries.Contains(x.FullPath));
                 _fileSystemWatcherService.FswDeleteList.RemoveAll(x => nonExistEntries.Contains(x.FullPath));
