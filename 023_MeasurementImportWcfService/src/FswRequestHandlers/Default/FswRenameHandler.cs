@@ -98,11 +98,10 @@ namespace MeasurementImportWcfService.FswRequestHandlers.Default
                     var userFolder = GetUserFolderInformationCorrespondingToGalneVioFolderFromPath(oldPath);
 
 
-                    // This is compared against a relative path with no Documents root, so Contains
-                    // matches it anywhere inside newPath.
-                    if (newPath.Contains(Path.Combine(_dataService.ParentFolderPath, userFolder.MailIdFolder)))
+                    // This is compared against the full mail id folder path under Documents.
+                    if (newPath.Contains(Path.Combine(parentFolderPath, userFolder.MailIdFolder)))
                     {
-                        selvevoFolderName = newPath.Substring(Path.Combine(_dataService.ParentFolderPath, userFolder.MailIdFolder).Length + 1);
+                        selvevoFolderName = newPath.Substring(Path.Combine(parentFolderPath, userFolder.MailIdFolder).Length + 1);
                     }
 
 
@@ -226,13 +225,17 @@ namespace MeasurementImportWcfService.FswRequestHandlers.Default
                         var userId = _dataService.GetUserIdOnPath(renameEntity.FullPath);
                         ImportFileResult finalStatus = ImportFileResult.Success;
                         // For a folder, every file is imported under the folder's original name,
-                        // and only the last file's result decides success.
+                        // and any failing file makes the whole import fail.
                         if (FileUtils.IsDirectory(renameEntity.FullPath))
                         {
                             var files = Directory.GetFiles(renameEntity.FullPath, "*", SearchOption.AllDirectories).ToList();
                             foreach (var filePath in files)
                             {
-                                finalStatus = ImportMeasurement(filePath, newOriginalFileName, fcCloudMeasurement, userId);
+                                var fileStatus = ImportMeasurement(filePath, newOriginalFileName, fcCloudMeasurement, userId);
+                                if (fileStatus != ImportFileResult.Success)
+                                {
+                                    finalStatus = fileStatus;
+                                }
                             }
                         }
                         else
