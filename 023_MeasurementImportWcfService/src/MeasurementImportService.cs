@@ -85,7 +85,10 @@ namespace MeasurementImportWcfService
             IMeasurementImportServiceCallBack callBack = OperationContext.Current.GetCallbackChannel<IMeasurementImportServiceCallBack>();
             // Add throws if the guid is already registered, so a client must call
             // RemoveClientEntry before registering again with the same guid.
-            _clientCallbackList.Add(guid, callBack);
+            lock (_clientCallbackList)
+            {
+                _clientCallbackList.Add(guid, callBack);
+            }
         }
 
         /// <summary>
@@ -101,9 +104,12 @@ namespace MeasurementImportWcfService
 
         public void RemoveClientEntry(string guid)
         {
-            if (_clientCallbackList.ContainsKey(guid))
+            lock (_clientCallbackList)
             {
-                _clientCallbackList.Remove(guid);
+                if (_clientCallbackList.ContainsKey(guid))
+                {
+                    _clientCallbackList.Remove(guid);
+                }
             }
         }
     }
