@@ -152,7 +152,7 @@ namespace ThermalImaging.Plugin.Controls
         }
 
         public static readonly DependencyProperty AverageRangeProperty =
-            DependencyProperty.Register("AverageRange", typeof(double), typeof(TemperatureRangeControl),
+            DependencyProperty.Register("AverageRange", typeof(double), typeof(BaseTemperatureControl),
             new PropertyMetadata(0d, onAverageRangeChanged));
 
 
