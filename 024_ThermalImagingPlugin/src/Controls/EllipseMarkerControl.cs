@@ -771,8 +771,7 @@ namespace ThermalImaging.Plugin.Controls
                     new System.Drawing.Rectangle(0, 0, (int)canvasControl.Width, (int)canvasControl.Height));
 
                 // The new marker starts as a zero-size rectangle at the press point. It is created
-                // only for radiometric images, so for any other source _ellipseMarker keeps its
-                // earlier value.
+                // only for radiometric images, and for any other source _ellipseMarker is cleared.
                 if (canvasControl.ImageSource is IRadiometric)
                     _ellipseMarker = new MarkerEllipse(
                         ((IRadiometric)canvasControl.ImageSource).AccurateRange,
@@ -780,6 +779,8 @@ namespace ThermalImaging.Plugin.Controls
                         ((IRadiometric)canvasControl.ImageSource).CalculationsRange,
                         TemperatureUnit.Celcius, new RectangleF(imagePoint, new SizeF(0, 0)),
                         new RectangleF(imagePoint, new SizeF(0, 0)));
+                else
+                    _ellipseMarker = null;
 
                 // Cast to UI elements' size so there should be no difference.
                 double imagePointX = imagePoint.X * canvasControl.Width;
@@ -1048,6 +1049,8 @@ namespace ThermalImaging.Plugin.Controls
                     MarkerCanvas.MouseMove += MarkerCanvas_MouseMoveRectangleBottomRight;
                     break;
             }
+            MarkerCanvas.MouseLeftButtonUp -= MarkerCanvas_MouseLeftButtonUp;
+            MarkerCanvas.MouseLeftButtonUp += MarkerCanvas_MouseLeftButtonUp;
 
             // Marks the press handled so the bubbling event does not also reach the body handler
             // and start a move.
