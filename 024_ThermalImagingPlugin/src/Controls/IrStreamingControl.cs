@@ -161,15 +161,17 @@ namespace ThermalImaging.Plugin.Controls
         {
           
             // Reloads the measurement file on every palette change.
+            if (_measurementDetail == null)
+            {
+                return;
+            }
             var file = new IRFileExObject();
             var dip = file.Load(_measurementDetail.MeasFilePath, null, false);
             image = dip as IRImg;
             var bmp = image.GetFusedBitmap(-1, -1, image.BlendingLevel, false, PixelFormat.Format32bppArgb, InterpolationMode.Default, InterpolationMode.Default);
             irRectangleOnBitmap = image.IRAreaLocationOnIRBitmap;
-            // Markers are drawn into the fused bitmap. The next line then replaces bmp with the
-            // palette bar, sized to the IR sensor, and only that bar is shown.
+            // Markers are drawn into the fused bitmap, which is then shown.
             DrawMarkersOnBitmap(bmp, irRectangleOnBitmap);
-            bmp = image.Palette.GetPaletteBarBitmap(BITMAP_OBJECT_TYPE.BITMAP_OBJECT_TYPE_PALETTE, true, System.Drawing.Color.White, System.Drawing.Color.White, image.CameraInfo.IRSensorSize.Width, image.CameraInfo.IRSensorSize.Height) as Bitmap;
             _partImage.Source = Bitmap2BitmapImage(bmp);
         }
 
