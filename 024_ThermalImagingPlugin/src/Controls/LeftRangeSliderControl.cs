@@ -15,12 +15,12 @@ namespace ThermalImaging.Plugin.Controls
         public static readonly DependencyProperty LowerValueUpperLimitProperty = DependencyProperty.Register("LowerValueUpperLimit", typeof(double), typeof(LeftRangeSliderControl), new PropertyMetadata(double.MinValue));
 
         /// <summary>
-        /// The null default metadata cannot be unboxed by the bool and double getters. Reading
-        /// these properties before they are set throws.
+        /// The default metadata uses the bool and double type defaults, so the getters can
+        /// read these properties before they are set.
         /// </summary>
-        public static readonly DependencyProperty IsDewPointSelectedProperty = DependencyProperty.Register("IsDewPointSelected", typeof(bool), typeof(LeftRangeSliderControl), new PropertyMetadata(null));
+        public static readonly DependencyProperty IsDewPointSelectedProperty = DependencyProperty.Register("IsDewPointSelected", typeof(bool), typeof(LeftRangeSliderControl), new PropertyMetadata(false));
 
-        public static readonly DependencyProperty DewPointValueProperty = DependencyProperty.Register("DewPointValue", typeof(double), typeof(LeftRangeSliderControl), new PropertyMetadata(null));
+        public static readonly DependencyProperty DewPointValueProperty = DependencyProperty.Register("DewPointValue", typeof(double), typeof(LeftRangeSliderControl), new PropertyMetadata(default(double)));
 
         public LeftRangeSliderControl()
         {
