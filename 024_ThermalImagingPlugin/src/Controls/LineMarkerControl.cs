@@ -571,9 +571,6 @@ namespace ThermalImaging.Plugin.Controls
                 return;
             }
 
-            // Capture keeps move and up events coming when the pointer leaves the canvas mid-draw.
-            markerCanvas.CaptureMouse();
-
             if (markerCanvas.ImageSource != null)
             {
                 // The mouse position is rounded to whole pixels before conversion to image space.
@@ -585,7 +582,7 @@ namespace ThermalImaging.Plugin.Controls
                 var xAbs = imagePoint.X * markerCanvas.Width;
                 var yAbs = imagePoint.Y * markerCanvas.Height;
 
-                // A NaN product means no usable position. Returning here leaves capture on but
+                // A NaN product means no usable position. Returning here takes no capture and
                 // attaches no move/up handlers.
                 if (double.IsNaN(xAbs) || double.IsNaN(yAbs))
                 {
@@ -611,8 +608,13 @@ namespace ThermalImaging.Plugin.Controls
                     if (!markerCanvas.OverlayCanvas.Children.Contains(_shapeOverlay)) markerCanvas.OverlayCanvas.Children.Add(_shapeOverlay);
                 }
 
+                // Capture keeps move and up events coming when the pointer leaves the canvas mid-draw.
+                markerCanvas.CaptureMouse();
+
                 // Attached per press and removed in MarkerCanvas_MouseLeftButtonUp, so move
                 // tracking lives exactly for one gesture.
+                markerCanvas.MouseMove -= MarkerCanvas_MouseMove;
+                markerCanvas.MouseLeftButtonUp -= MarkerCanvas_MouseLeftButtonUp;
                 markerCanvas.MouseMove += MarkerCanvas_MouseMove;
                 markerCanvas.MouseLeftButtonUp += MarkerCanvas_MouseLeftButtonUp;
             }
@@ -802,6 +804,14 @@ namespace ThermalImaging.Plugin.Controls
                 
             }
 
+            if (this.GetDataContext() == null)
+            {
+                _shapeOverlay.Visibility = System.Windows.Visibility.Hidden;
+                markerCanvas.OverlayCanvas.Children.Remove(_shapeOverlay);
+            }
+
+            _rect1Selected = false;
+
             // Detaching here stops the handlers from stacking, since every mouse-down attaches
             // them again.
             markerCanvas.MouseLeftButtonUp -= MarkerCanvas_MouseLeftButtonUp;
@@ -875,6 +885,8 @@ namespace ThermalImaging.Plugin.Controls
 
                 // Uses the stored MarkerCanvas rather than a sender. Removal happens in the
                 // mouse-up handler.
+                MarkerCanvas.MouseMove -= MarkerCanvas_MouseMove;
+                MarkerCanvas.MouseLeftButtonUp -= MarkerCanvas_MouseLeftButtonUp;
                 MarkerCanvas.MouseMove += MarkerCanvas_MouseMove;
                 MarkerCanvas.MouseLeftButtonUp += MarkerCanvas_MouseLeftButtonUp;
             }
@@ -995,6 +1007,8 @@ namespace ThermalImaging.Plugin.Controls
                 _rect1Selected = true;
             }
 
+            MarkerCanvas.MouseMove -= MarkerCanvas_MouseMove;
+            MarkerCanvas.MouseLeftButtonUp -= MarkerCanvas_MouseLeftButtonUp;
             MarkerCanvas.MouseMove += MarkerCanvas_MouseMove;
             MarkerCanvas.MouseLeftButtonUp += MarkerCanvas_MouseLeftButtonUp;
             // Marked handled so the press does not bubble up to the control's own handler and also
