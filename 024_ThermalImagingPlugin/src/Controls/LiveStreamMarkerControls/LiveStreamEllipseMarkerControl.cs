@@ -198,7 +198,7 @@ namespace ThermalImaging.Plugin.Controls.LiveStreamMarkerControls
             _shapeOverlay.Width = width;
             _shapeOverlay.Height = height;
 
-            if (vm != null)
+            if (vm != null && vm.CanModify)
             {
                 // With a bound marker, this handler moves the existing ellipse. It keeps the
                 // offset between the original click and the top-left corner, so the shape does not
@@ -306,10 +306,14 @@ namespace ThermalImaging.Plugin.Controls.LiveStreamMarkerControls
             {
                 LiveStreamEllipseMarkerControl ellipse = (LiveStreamEllipseMarkerControl)sender;
                 ellipse.IsSelected = true;
-                // Selecting the marker reuses the canvas move and up handlers, so dragging right
-                // after selection moves the marker.
-                MarkerCanvas.MouseMove += MarkerCanvas_MouseMove;
-                MarkerCanvas.MouseLeftButtonUp += MarkerCanvas_MouseLeftButtonUp;
+                // Selecting a modifiable marker reuses the canvas move and up handlers, so dragging
+                // right after selection moves the marker.
+                var vm = GetDataContext();
+                if (vm == null || vm.CanModify)
+                {
+                    MarkerCanvas.MouseMove += MarkerCanvas_MouseMove;
+                    MarkerCanvas.MouseLeftButtonUp += MarkerCanvas_MouseLeftButtonUp;
+                }
             }
         }
         #endregion
