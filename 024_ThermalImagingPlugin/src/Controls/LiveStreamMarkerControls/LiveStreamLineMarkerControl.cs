@@ -289,22 +289,22 @@ namespace ThermalImaging.Plugin.Controls.LiveStreamMarkerControls
                 newY2 = Math.Max(newY2, 0);
                 newY2 = Math.Min(newY2, markerCanvas.ActualHeight -1);
 
-                if (CommonUtils.NearlyEqual(newX1, 0))
+                if (CommonUtils.NearlyEqual(newX1, 0) && _pointBegin.X <= _pointEnd.X)
                     newX2 = Math.Abs(_pointBegin.X - _pointEnd.X);
-                if (CommonUtils.NearlyEqual(newY1, 0))
+                if (CommonUtils.NearlyEqual(newY1, 0) && _pointBegin.Y <= _pointEnd.Y)
                     newY2 = Math.Abs(_pointBegin.Y - _pointEnd.Y);
-                if (CommonUtils.NearlyEqual(newX1, markerCanvas.ActualWidth - 1))
+                if (CommonUtils.NearlyEqual(newX1, markerCanvas.ActualWidth - 1) && _pointBegin.X >= _pointEnd.X)
                     newX2 = (markerCanvas.ActualWidth - 1) - Math.Abs(_pointBegin.X - _pointEnd.X);
-                if (CommonUtils.NearlyEqual(newY1, markerCanvas.ActualHeight - 1))
+                if (CommonUtils.NearlyEqual(newY1, markerCanvas.ActualHeight - 1) && _pointBegin.Y >= _pointEnd.Y)
                     newY2 = (markerCanvas.ActualHeight - 1) - Math.Abs(_pointBegin.Y - _pointEnd.Y);
 
-                if (CommonUtils.NearlyEqual(newX2, 0))
+                if (CommonUtils.NearlyEqual(newX2, 0) && _pointEnd.X <= _pointBegin.X)
                     newX1 = Math.Abs(_pointBegin.X - _pointEnd.X);
-                if (CommonUtils.NearlyEqual(newY2, 0))
+                if (CommonUtils.NearlyEqual(newY2, 0) && _pointEnd.Y <= _pointBegin.Y)
                     newY1 = Math.Abs(_pointBegin.Y - _pointEnd.Y);
-                if (CommonUtils.NearlyEqual(newX2, markerCanvas.ActualWidth - 1))
+                if (CommonUtils.NearlyEqual(newX2, markerCanvas.ActualWidth - 1) && _pointEnd.X >= _pointBegin.X)
                     newX1 = (markerCanvas.ActualWidth - 1) - Math.Abs(_pointBegin.X - _pointEnd.X);
-                if (CommonUtils.NearlyEqual(newY2, markerCanvas.ActualHeight - 1))
+                if (CommonUtils.NearlyEqual(newY2, markerCanvas.ActualHeight - 1) && _pointEnd.Y >= _pointBegin.Y)
                     newY1 = (markerCanvas.ActualHeight - 1) - Math.Abs(_pointBegin.Y - _pointEnd.Y);
 
                 Canvas.SetLeft(_partThumb1, newX1);
