@@ -152,9 +152,9 @@ namespace ThermalImaging.Plugin.Controls.LiveStreamMarkerControls
             // The saved point is the thumb center; with a thumb 4 wide at left 98, x is 100.
             double x = Canvas.GetLeft(dragThumb) + dragThumb.ActualWidth / 2;
             double y = Canvas.GetTop(dragThumb) + dragThumb.ActualHeight / 2;
-            // The thumb is then moved 2 right and down of the center, not back to its left 98.
-            Canvas.SetLeft(dragThumb, x + 2);
-            Canvas.SetTop(dragThumb, y + 2);
+            // The thumb is then moved 2 up and left of the center, back to its left 98.
+            Canvas.SetLeft(dragThumb, x - 2);
+            Canvas.SetTop(dragThumb, y - 2);
             GetDataContext().Modify(new[] {new Point(x, y)});
         }
     }
