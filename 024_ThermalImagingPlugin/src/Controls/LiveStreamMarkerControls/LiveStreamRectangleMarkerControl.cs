@@ -167,6 +167,8 @@ namespace ThermalImaging.Plugin.Controls.LiveStreamMarkerControls
             _startPoint = position;
             _shapeOverlay.Width = 0;
             _shapeOverlay.Height = 0;
+            Canvas.SetLeft(_shapeOverlay, position.X);
+            Canvas.SetTop(_shapeOverlay, position.Y);
             _shapeOverlay.Visibility = Visibility.Visible;
             _shapeOverlay.Stroke = new SolidColorBrush(Colors.White);
             markerCanvas.OverlayCanvas.Children.Add(_shapeOverlay);
@@ -339,8 +341,11 @@ namespace ThermalImaging.Plugin.Controls.LiveStreamMarkerControls
                 LiveStreamRectangleMarkerControl control = (LiveStreamRectangleMarkerControl)sender;
                 control.IsSelected = true;
 
-                MarkerCanvas.MouseMove += MarkerCanvas_MouseMove;
-                MarkerCanvas.MouseLeftButtonUp += MarkerCanvas_MouseLeftButtonUp;
+                if (GetDataContext().CanModify)
+                {
+                    MarkerCanvas.MouseMove += MarkerCanvas_MouseMove;
+                    MarkerCanvas.MouseLeftButtonUp += MarkerCanvas_MouseLeftButtonUp;
+                }
             }
         }
         #endregion
