@@ -89,7 +89,9 @@ namespace ThermalImaging.Plugin.Controls
             // Resolved from the Catel service locator at construction, so the settings service
             // must be registered before the first control is created.
             _settingsManager = this.GetServiceLocator().ResolveType<ISettingsManager>();
+            SetCurrentValue(LiveStreamMarkersProperty, new ObservableCollection<LiveStreamMarkerControl>());
 
+            this.Loaded += MarkerCanvasControl_Loaded;
             this.Unloaded += MarkerCanvasControl_Unloaded;
         }
 
@@ -241,8 +243,25 @@ namespace ThermalImaging.Plugin.Controls
         }
 
         /// <summary>
-        /// Detaches handlers and drops template references; OnApplyTemplate must run again before
-        /// the control is used after reloading.
+        /// Restores handlers and template references after the control was unloaded.
+        /// </summary>
+        private void MarkerCanvasControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (_partCanvas == null)
+                return;
+            _partCanvas.MouseMove -= _partCanvas_MouseMove;
+            _partCanvas.MouseLeave -= _partCanvas_MouseLeave;
+            _partCanvas.MouseMove += _partCanvas_MouseMove;
+            _partCanvas.MouseLeave += _partCanvas_MouseLeave;
+            _popUp = GetTemplateChild("PART_Popup") as Popup;
+            _partTextBlock = GetTemplateChild("PART_TextBlock") as TextBlock;
+            _parentWindow = FindParent<Window>(this);
+            _parentControl = FindParent<Zoombox>(this);
+        }
+
+        /// <summary>
+        /// Detaches handlers and drops template references; they are restored when the control is
+        /// loaded again.
         /// </summary>
         private void MarkerCanvasControl_Unloaded(object sender, RoutedEventArgs e)
         {
