@@ -475,6 +475,8 @@ namespace ThermalImaging.Plugin.Controls
 					// instances, so the check avoids adding it twice.
 					if (markerViewModel == null)
 					{
+						_markerCanvasWidth = markerCanvas.Width;
+						_markerCanvasHeight = markerCanvas.Height;
 						if (!markerCanvas.OverlayCanvas.Children.Contains(_shapeOverlay))
 							markerCanvas.OverlayCanvas.Children.Add(_shapeOverlay);
 					}
@@ -709,6 +711,7 @@ namespace ThermalImaging.Plugin.Controls
 					MarkerControl.MarkerCanvas.MouseMove += MarkerCanvas_MouseMoveRectangleBottomRight;
 					break;
 			}
+			MarkerControl.MarkerCanvas.MouseLeftButtonUp += MarkerCanvas_MouseLeftButtonUp;
 
 			// Marking the event handled stops it from bubbling to
 			// ParentRectangle_MouseLeftButtonDown. Without this, a resize would also start a
@@ -758,9 +761,9 @@ namespace ThermalImaging.Plugin.Controls
 
 						markerViewModel.ModifyLocation(location);
 						PaintMarker();
-						// This subscribes again on every move, so the mouse-up handler can be
-						// attached many times. Each extra subscription runs once more on release.
-						// Its unsubscribe removes only one instance.
+						// The mouse-up handler is removed before it is added, so it stays attached
+						// only once however many moves occur.
+						MarkerControl.MarkerCanvas.MouseLeftButtonUp -= MarkerCanvas_MouseLeftButtonUp;
 						MarkerControl.MarkerCanvas.MouseLeftButtonUp += MarkerCanvas_MouseLeftButtonUp;
 					}
 				}
@@ -805,6 +808,7 @@ namespace ThermalImaging.Plugin.Controls
 
 						markerViewModel.ModifyLocation(location);
 						PaintMarker();
+						MarkerControl.MarkerCanvas.MouseLeftButtonUp -= MarkerCanvas_MouseLeftButtonUp;
 						MarkerControl.MarkerCanvas.MouseLeftButtonUp += MarkerCanvas_MouseLeftButtonUp;
 					}
 				}
@@ -848,6 +852,7 @@ namespace ThermalImaging.Plugin.Controls
 
 						markerViewModel.ModifyLocation(location);
 						PaintMarker();
+						MarkerControl.MarkerCanvas.MouseLeftButtonUp -= MarkerCanvas_MouseLeftButtonUp;
 						MarkerControl.MarkerCanvas.MouseLeftButtonUp += MarkerCanvas_MouseLeftButtonUp;
 					}
 				}
@@ -889,6 +894,7 @@ namespace ThermalImaging.Plugin.Controls
 						location.LocationRel.Size = new SizeF(point.X - location.LocationRel.Left, point.Y - location.LocationRel.Top);
 						markerViewModel.ModifyLocation(location);
 						PaintMarker();
+						MarkerControl.MarkerCanvas.MouseLeftButtonUp -= MarkerCanvas_MouseLeftButtonUp;
 						MarkerControl.MarkerCanvas.MouseLeftButtonUp += MarkerCanvas_MouseLeftButtonUp;
 					}
 				}
