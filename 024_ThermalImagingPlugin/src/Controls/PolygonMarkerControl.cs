@@ -92,7 +92,7 @@ namespace ThermalImaging.Plugin.Controls
             // Leaving the canvas counts as finishing the outline. The flag is set before closing
             // so that a polygon with three or more points is reported.
             _isReadyToComplete = true;
-            ClosePolygonMarkerOnSelectButtonClick(markerCanvas);
+            EndAddingMarker(markerCanvas);
             // This handler is detached after the first leave, so a later leave does not close
             // again.
             if (markerCanvas != null)
@@ -627,6 +627,7 @@ namespace ThermalImaging.Plugin.Controls
             // The whole-outline drag handler is detached while a corner is held, so the same click
             // does not also start moving the entire polygon. It is attached again in the mouse-up
             // handler when moveCornerControl is set.
+            if (!GetDataContext().CanModify) return;
             this.MouseLeftButtonDown -= new MouseButtonEventHandler(PolygonMarkerControl_OnMouseLeftButtonDown);
             Rectangle vertex = (Rectangle)sender;
             // Handle names are built as "Rect_N" with N counting from 1, so the number after the
@@ -643,6 +644,7 @@ namespace ThermalImaging.Plugin.Controls
             // gives an offset of 0.15.
             _dragOffsetPoint = new PointF(pointInImage.X - vmMarker.Marker.Location.LocationRel.X, pointInImage.Y - vmMarker.Marker.Location.LocationRel.Y);
             MarkerCanvas.MouseMove += MarkerCanvas_MouseMove;
+            MarkerCanvas.MouseLeftButtonUp += MarkerCanvas_MouseLeftButtonUp;
         }
 
         /// <summary>
