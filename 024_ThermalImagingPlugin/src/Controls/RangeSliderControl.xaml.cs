@@ -105,16 +105,16 @@ namespace ThermalImaging.Plugin.Controls
         }
 
         public static readonly DependencyProperty LowerLimitProperty
-            = DependencyProperty.Register(nameof(LowerLimit), typeof(double), typeof(RangeSliderControl), new PropertyMetadata(null));
+            = DependencyProperty.Register(nameof(LowerLimit), typeof(double), typeof(RangeSliderControl), new PropertyMetadata(0.0));
 
         public static readonly DependencyProperty UpperLimitProperty
-            = DependencyProperty.Register(nameof(UpperLimit), typeof(double), typeof(RangeSliderControl), new PropertyMetadata(null));
+            = DependencyProperty.Register(nameof(UpperLimit), typeof(double), typeof(RangeSliderControl), new PropertyMetadata(0.0));
 
         public static readonly DependencyProperty IsDewPointSelectedProperty
-            = DependencyProperty.Register(nameof(IsDewPointSelected), typeof(bool), typeof(RangeSliderControl), new PropertyMetadata(null));
+            = DependencyProperty.Register(nameof(IsDewPointSelected), typeof(bool), typeof(RangeSliderControl), new PropertyMetadata(false));
 
         public static readonly DependencyProperty DewPointValueProperty
-            = DependencyProperty.Register(nameof(DewPointValue), typeof(double), typeof(RangeSliderControl), new PropertyMetadata(null));
+            = DependencyProperty.Register(nameof(DewPointValue), typeof(double), typeof(RangeSliderControl), new PropertyMetadata(0.0));
 
 
     }
