@@ -432,10 +432,9 @@ namespace ThermalImaging.Plugin.Controls
         /// <param name="e">Mouse event args.</param>
         private void MarkerCanvas_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            // Capture is taken before the image check, so mouse input stays with the canvas even
-            // when no image is loaded. Button-up releases it.
+            // Capture is taken only once a valid start point exists and the release handler is
+            // attached. Button-up releases it.
             MarkerCanvasControl markerCanvas = (MarkerCanvasControl)sender;
-            markerCanvas.CaptureMouse();
             if (markerCanvas != null && markerCanvas.ImageSource != null)
             {
                 // The mouse position is rounded to whole units before conversion. Converting to
@@ -477,6 +476,7 @@ namespace ThermalImaging.Plugin.Controls
                 // point leaves the canvas without handlers.
                 markerCanvas.MouseMove += MarkerCanvas_MouseMove;
                 markerCanvas.MouseLeftButtonUp += MarkerCanvas_MouseLeftButtonUp;
+                markerCanvas.CaptureMouse();
             }
         }
 
@@ -493,12 +493,13 @@ namespace ThermalImaging.Plugin.Controls
             {
                 System.Drawing.Point pos = new System.Drawing.Point(Convert.ToInt32(e.GetPosition(markerCanvas).X), Convert.ToInt32(e.GetPosition(markerCanvas).Y));
                 // A pointer at or beyond the edges, less half the box size on the right and
-                // bottom, releases capture instead of updating. The NaN checks treat an unset box
-                // size as 0.
+                // bottom, skips the update. Capture is kept while the button is down, so the
+                // release still reaches the canvas. The NaN checks treat an unset box size as 0.
                 if (pos.X > markerCanvas.ActualWidth - (!this.rectangle.Width.Equals(Double.NaN) ? this.rectangle.Width / 2 : 0) || pos.X <= 0
                     || pos.Y > markerCanvas.ActualHeight - (!this.rectangle.Height.Equals(Double.NaN) ? this.rectangle.Height / 2 : 0) || pos.Y <= 0)
                 {
-                    markerCanvas.ReleaseMouseCapture();
+                    if (e.LeftButton != MouseButtonState.Pressed)
+                        markerCanvas.ReleaseMouseCapture();
                 }
                 else
                 {
@@ -657,6 +658,7 @@ namespace ThermalImaging.Plugin.Controls
             // Set before the move handlers run, so MarkerCanvas_MouseMove skips moving the box
             // during a resize.
             this._movingCornerRectangle = true;
+            MarkerCanvas.MouseLeftButtonUp += MarkerCanvas_MouseLeftButtonUp;
             Rectangle rectangle = (Rectangle)sender;
             MarkerViewModel markerViewModel = GetDataContext();
             RectangleMarker rectangleMarker = (RectangleMarker)markerViewModel.Marker;
@@ -722,8 +724,8 @@ namespace ThermalImaging.Plugin.Controls
                             temp.LocationRel.Y = imagePoint.Y;
                             m.ModifyLocation(temp);
                             PaintMarker();
-                            // The release handler is attached on each update, because a corner
-                            // drag attaches only a move handler on press.
+                            // The release handler is attached again on each update, in addition
+                            // to the one attached on press.
                             markerCanvas.MouseLeftButtonUp += MarkerCanvas_MouseLeftButtonUp;
                         }
                     }
