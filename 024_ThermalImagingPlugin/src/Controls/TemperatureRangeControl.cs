@@ -34,16 +34,16 @@ namespace ThermalImaging.Plugin.Controls
 
         #region [ dependency properties ]
 
-        public static readonly DependencyProperty IsBatchEditSupportedProperty = DependencyProperty.Register("IsBatchEditSupported", typeof(bool), typeof(TemperatureRangeControl), new PropertyMetadata(null));
+        public static readonly DependencyProperty IsBatchEditSupportedProperty = DependencyProperty.Register("IsBatchEditSupported", typeof(bool), typeof(TemperatureRangeControl), new PropertyMetadata(false));
 
 
-        public static readonly DependencyProperty MinRangeProperty = DependencyProperty.Register("MinRange", typeof(double), typeof(TemperatureRangeControl), new PropertyMetadata(null));
+        public static readonly DependencyProperty MinRangeProperty = DependencyProperty.Register("MinRange", typeof(double), typeof(TemperatureRangeControl), new PropertyMetadata(default(double)));
 
 
-        public static readonly DependencyProperty MaxRangeProperty = DependencyProperty.Register("MaxRange", typeof(double), typeof(TemperatureRangeControl), new PropertyMetadata(null));
+        public static readonly DependencyProperty MaxRangeProperty = DependencyProperty.Register("MaxRange", typeof(double), typeof(TemperatureRangeControl), new PropertyMetadata(default(double)));
 
 
-        public static readonly DependencyProperty AlarmColorProperty = DependencyProperty.Register("AlarmColor", typeof(System.Windows.Media.Color), typeof(TemperatureRangeControl), new PropertyMetadata(null));
+        public static readonly DependencyProperty AlarmColorProperty = DependencyProperty.Register("AlarmColor", typeof(System.Windows.Media.Color), typeof(TemperatureRangeControl), new PropertyMetadata(default(System.Windows.Media.Color)));
 
 
 
@@ -70,10 +70,10 @@ namespace ThermalImaging.Plugin.Controls
         /// Paired with DewPointValue; the value is held separately from whether the dew point is
         /// selected.
         /// </summary>
-        public static readonly DependencyProperty IsDewPointSelectedProperty = DependencyProperty.Register("IsDewPointSelected", typeof(bool), typeof(TemperatureRangeControl), new PropertyMetadata(null));
+        public static readonly DependencyProperty IsDewPointSelectedProperty = DependencyProperty.Register("IsDewPointSelected", typeof(bool), typeof(TemperatureRangeControl), new PropertyMetadata(false));
 
 
-        public static readonly DependencyProperty DewPointValueProperty = DependencyProperty.Register("DewPointValue", typeof(double), typeof(TemperatureRangeControl), new PropertyMetadata(null));
+        public static readonly DependencyProperty DewPointValueProperty = DependencyProperty.Register("DewPointValue", typeof(double), typeof(TemperatureRangeControl), new PropertyMetadata(default(double)));
 
         #endregion
 
