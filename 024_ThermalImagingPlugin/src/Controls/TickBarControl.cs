@@ -39,11 +39,11 @@ namespace ThermalImaging.Plugin.Controls
 
             for (int index = 0; index < tickCount; index++)
             {
-                // The first and last labels show the exact bounds, so rounding in the step never
-                // shifts the ends.
+                // The first label, and the last when its row falls on the bottom edge, show the
+                // exact bounds, so rounding in the step never shifts the ends.
                 if (index == 0)
                     text = (Maximum * maxValue).ToString("F1");
-                else if (index == tickCount - 1)
+                else if (index == tickCount - 1 && tickGap * index == area.Height)
                     text = (Minimum * minValue).ToString("F1");
                 else
                     text = Convert.ToDouble((Maximum * maxValue) - (TickFrequency *index)).ToString("F1");
