@@ -35,7 +35,10 @@ namespace ThermalImaging.Plugin.Model
                 // The requested path is made absolute first, so segments such as ".." are resolved
                 // before the case-insensitive prefix test. A path outside the base throws before
                 // any file is read.
-                if (!safeFilePath.StartsWith(_allowedBaseDirectory, StringComparison.OrdinalIgnoreCase))
+                string baseWithSeparator = _allowedBaseDirectory.EndsWith(Path.DirectorySeparatorChar.ToString(), StringComparison.Ordinal)
+                    ? _allowedBaseDirectory
+                    : _allowedBaseDirectory + Path.DirectorySeparatorChar;
+                if (!safeFilePath.StartsWith(baseWithSeparator, StringComparison.OrdinalIgnoreCase))
                 {
                     throw new UnauthorizedAccessException("Access to the file is denied due to invalid path.");
                 }
