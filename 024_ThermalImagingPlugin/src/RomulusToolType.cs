@@ -615,15 +615,16 @@ namespace ThermalImaging.Plugin {
             }
             if (didnotRetrive) {
                 // The zip file is either not there, or it is empty - let's see if the component files are there
-                appFile = GetFirmwareFilesFromServer(romulusUpdateLocations[0] + "Ti125FW\\Romulus App.bin");
-                spiFile = GetFirmwareFilesFromServer(romulusUpdateLocations[0] + "Ti125FW\\SPI_UBL.bin");
-                if (RadioAvailable || forceRadioGet) {
-                    radioFile = GetFirmwareFilesFromServer(romulusUpdateLocations[0] + "Ti125FW\\FWCS.bin");
+                string familyFolder = romulusCameraFamily ? "Ti125FW" : "Ti90FW";
+                appFile = GetFirmwareFilesFromServer(romulusUpdateLocations[0] + familyFolder + "\\" + (romulusCameraFamily ? "Romulus App.bin" : "Mulish App.bin"));
+                spiFile = GetFirmwareFilesFromServer(romulusUpdateLocations[0] + familyFolder + "\\SPI_UBL.bin");
+                if (romulusCameraFamily && (RadioAvailable || forceRadioGet)) {
+                    radioFile = GetFirmwareFilesFromServer(romulusUpdateLocations[0] + familyFolder + "\\FWCS.bin");
                 }
 
                 foreach (string filename in languages) {
                     try {
-                        byte[] languageData = GetDataFileFromServer(romulusUpdateLocations[0] + "Ti125FW\\Languages\\" + filename);
+                        byte[] languageData = GetDataFileFromServer(romulusUpdateLocations[0] + familyFolder + "\\Languages\\" + filename);
                         if (languageData != null) {
                             lang[langIndex] = languageData;
                             langIndex++;
