@@ -313,9 +313,9 @@ namespace ThermalImaging.Plugin
                 {
                     // If the angle was reset to 0 since the window opened and nothing was saved,
                     // the image is turned back to the recorded angle. This runs before unloading
-                    // so that the shared wrapper's image is restored. The wrapper's IsiImage must
-                    // not be null when the wrapper is set.
-                    if (thermalImageWrapper != null && (angle != thermalImageWrapper.IsiImage.Angle) && (thermalImageWrapper.IsiImage.Angle == 0) && !IsSaveRequested)
+                    // so that the shared wrapper's image is restored. A null IsiImage skips this
+                    // step.
+                    if (thermalImageWrapper != null && thermalImageWrapper.IsiImage != null && (angle != thermalImageWrapper.IsiImage.Angle) && (thermalImageWrapper.IsiImage.Angle == 0) && !IsSaveRequested)
                     {
                         thermalImageWrapper.IsiImage.RotateImageTo(angle);
                     }
