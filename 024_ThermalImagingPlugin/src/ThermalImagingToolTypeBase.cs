@@ -34,6 +34,10 @@ namespace ThermalImaging.Plugin
         /// still running.
         /// </summary>
         private bool _isToolsCheckInProgress;
+        /// <summary>
+        /// Guards reads and writes of _isToolsCheckInProgress across timer threads.
+        /// </summary>
+        private readonly object _toolsCheckLock = new object();
 
         /// <summary>
         /// Used for controlling interactions with the externally provided SDK.
@@ -711,20 +715,29 @@ namespace ThermalImaging.Plugin
 
         /// <summary>
         /// Runs on each timer tick. The in-progress flag skips a tick while an earlier scan is
-        /// still inside GetAvailableTools, so a slow scan is not entered twice. The flag is a plain
-        /// bool with no lock or volatile, so it only guards against overlap when ticks arrive one
-        /// after another. If GetAvailableTools throws, the flag is never reset to false and every
-        /// later tick is skipped.
+        /// still inside GetAvailableTools, so a slow scan is not entered twice. The flag is read
+        /// and written under a lock, so concurrent ticks cannot overlap. If GetAvailableTools
+        /// throws, the flag is still reset to false so later ticks can scan.
         /// </summary>
         private void TimerWrapper_TimerElapsed()
         {
-            if (_isToolsCheckInProgress == false)
+            lock (_toolsCheckLock)
             {
+                if (_isToolsCheckInProgress) return;
                 // Set before the scan and cleared after it, so the next tick can scan again only
                 // once this one has returned.
                 _isToolsCheckInProgress = true;
+            }
+            try
+            {
                 GetAvailableTools();
-                _isToolsCheckInProgress = false;
+            }
+            finally
+            {
+                lock (_toolsCheckLock)
+                {
+                    _isToolsCheckInProgress = false;
+                }
             }
         }
         /// <summary>
