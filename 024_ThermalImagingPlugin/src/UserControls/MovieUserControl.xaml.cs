@@ -130,7 +130,7 @@ namespace ThermalImaging.Plugin.UserControls
 			InitializeComponent();
 			// handledEventsToo is true, so the mouse-up still arrives after the slider has handled
 			// it. A release on the slider therefore seeks.
-			this.AddHandler(MouseLeftButtonUpEvent, new MouseButtonEventHandler(slider_MouseLeftButtonUp), true);
+			movieProgressSlider.AddHandler(MouseLeftButtonUpEvent, new MouseButtonEventHandler(slider_MouseLeftButtonUp), true);
 			InitializeDispatcherTimer();
 		}
 
@@ -224,7 +224,8 @@ namespace ThermalImaging.Plugin.UserControls
 				_dispatcherTimer.Stop();
 			else
 				_dispatcherTimer = new DispatcherTimer();
-			// Each call adds another Tick subscription to the same timer.
+			// The Tick handler is removed before it is added, so the timer keeps one subscription.
+			_dispatcherTimer.Tick -= dispatcherTimer_Tick;
 			_dispatcherTimer.Tick += dispatcherTimer_Tick;
 			// A 5 ms tick keeps the overlay and progress bar close to the video position.
 			_dispatcherTimer.Interval = new TimeSpan(0, 0, 0, 0, 5);
@@ -252,8 +253,8 @@ namespace ThermalImaging.Plugin.UserControls
 			if (c._isVideoPlaying && !c.AviIsPlaying)
 			{
 				// A bound request to play is ignored when already on the last frame.
-				int mapLastEntry = c._frameMap.Length - 1;
-				if (c._currentIrFrameNumber < mapLastEntry)
+				int mapLastEntry = c._frameMap != null ? c._frameMap.Length - 1 : 0;
+				if (c._frameMap == null || c._currentIrFrameNumber < mapLastEntry)
 					c.PlayPauseAvi();
 			}
 			else if (!c._isVideoPlaying && c.AviIsPlaying)
@@ -987,9 +988,9 @@ namespace ThermalImaging.Plugin.UserControls
 			_atStartOfAvi = false;
 			if (!AviIsPlaying)
 			{
-				int mapLastEntry = _frameMap.Length - 1;
+				int mapLastEntry = _frameMap != null ? _frameMap.Length - 1 : 0;
 				// Play from the last frame restarts from zero with the first overlay.
-				if (_currentIrFrameNumber >= mapLastEntry)
+				if (_frameMap != null && _currentIrFrameNumber >= mapLastEntry)
 				{
 					AviIsPlaying = true;
 					_wasAtEndOfAvi = true;
