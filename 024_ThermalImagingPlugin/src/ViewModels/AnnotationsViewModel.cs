@@ -422,9 +422,11 @@ namespace ThermalImaging.Plugin.ViewModels
                 if (confirmDelete == MessageResult.Yes)
                 {
                     AnnotationCategoryViewModel selectedCategoryVM = (obj as FrameworkElement).DataContext as AnnotationCategoryViewModel;
-                    // Remove works by reference equality, which removes this exact instance and no
-                    // other.
-                    _savedAnnotationCategoryViewModelList.Remove(selectedCategoryVM);
+                    // The entry is looked up by CategoryId, since the undo above may have put the
+                    // clone in the list in place of the bound instance.
+                    IAnnotationCategoryViewModel categoryToRemove = _savedAnnotationCategoryViewModelList
+                        .FirstOrDefault(x => x.CategoryId.Equals(selectedCategoryVM.CategoryId));
+                    _savedAnnotationCategoryViewModelList.Remove(categoryToRemove);
                     RaisePropertyChanged(nameof(SavedAnnotationCategoryViewModelList));
                     HasPendingChanges = true;
                     SaveMethod();
