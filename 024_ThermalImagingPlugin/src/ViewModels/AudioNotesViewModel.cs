@@ -111,6 +111,7 @@ namespace ThermalImaging.Plugin.ViewModels
                     PlaybackPosition = 0;
                     AudioStatus = _audioAnnotationModel.GetAudioDurationAndPosInfo(false);
                     _audioAnnotationModel.StopPlayback();
+                    IsAnnotationPlaying = false;
                 }
                 catch (Exception ex)
                 {
