@@ -149,7 +149,7 @@ namespace ThermalImaging.Plugin.ViewModels
                     _currentselectedImageModel = parameter.ImageSource;
                     _currentSelectedIndex = parameter.SelectedIndex;
                 }
-                if (_currentselectedImageModel._model == null)
+                if (_currentselectedImageModel == null || _currentselectedImageModel._model == null)
                     return;
 
                 if (_currentselectedImageModel != null)
