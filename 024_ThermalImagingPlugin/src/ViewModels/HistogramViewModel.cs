@@ -678,9 +678,9 @@ namespace ThermalImaging.Plugin.ViewModels
 
         private void HistogramValuesChanged(object sender, EventArgs e)
         {
-            // Assigning the auto count writes it to the wrapper even when the BinCountMode is not
-            // AUTO.
-            BinCount = CalculateAutoBinCount();
+            // The auto count is written to the wrapper only while the BinCountMode is AUTO.
+            if (HistogramInterface.BinCountMode == BinCountMode.AUTO)
+                BinCount = CalculateAutoBinCount();
         }
 
         private int CalculateAutoBinCount()
@@ -728,8 +728,8 @@ namespace ThermalImaging.Plugin.ViewModels
                     IsDataTableEnabled = false;
                     NoMarkerMessageVisibility = Visibility.Visible; // Message to Notify user to add line marker
                 }
-                // Series are reloaded even without line markers, so any existing series stay
-                // visible next to the message.
+                // Series are reloaded even without line markers, so series of removed markers
+                // are cleared next to the message.
                 LoadXYScatter(SelectedGraphType, null); // Loading XY graph
             }
         }
@@ -764,6 +764,7 @@ namespace ThermalImaging.Plugin.ViewModels
             {
                 if (ChartSeries == null )
                     ChartSeries = new ObservableCollection<IChartSeriesViewModel>();
+                ChartSeries.Clear();
                 int index = 0;
                 IMarkers markersInstance = IsiImage.MarkersWrapper.MarkersInstance;
                 if (null != markersInstance)
@@ -810,8 +811,8 @@ namespace ThermalImaging.Plugin.ViewModels
                             FastLineRenderableSeries newLineShape = new FastLineRenderableSeries();
                             newLineShape.Stroke = Color.FromArgb(radMarker.Color.A, radMarker.Color.R, radMarker.Color.G, radMarker.Color.B);
                             // Any existing series with the same name is replaced rather than
-                            // duplicated. Series for markers that no longer exist are not removed
-                            // here.
+                            // duplicated. Series for markers that no longer exist were cleared
+                            // above.
                             IChartSeriesViewModel existingDataSeries = ChartSeries.FirstOrDefault(cs => cs.DataSeries.SeriesName.Equals(radMarker.Name));
                             if (null != existingDataSeries) ChartSeries.Remove(existingDataSeries);
                             newDataSeries.SeriesName = radMarker.Name;
