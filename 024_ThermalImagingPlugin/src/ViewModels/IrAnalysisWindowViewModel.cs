@@ -1772,6 +1772,12 @@ namespace ThermalImaging.Plugin.ViewModels
                         m.DataContext is MarkerViewModel && (MarkerViewModel)m.DataContext == marker);
                     if (markerControl != null)
                         MarkerControls.Remove(markerControl);
+
+                    var seriesToRemove = MarkerRenderableSeries.Where(s => s is DependencyObject
+                        && ReferenceEquals(BindingOperations.GetBinding((DependencyObject)s,
+                            BaseRenderableSeries.StrokeProperty)?.Source, marker)).ToList();
+                    foreach (var series in seriesToRemove)
+                        MarkerRenderableSeries.Remove(series);
                 }
             }
 
