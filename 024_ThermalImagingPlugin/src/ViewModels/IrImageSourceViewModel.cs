@@ -789,11 +789,12 @@ namespace ThermalImaging.Plugin.ViewModels
         }
 
         /// <summary>
-        /// Throws if nothing is subscribed to the autoscale event.
+        /// Does nothing if nothing is subscribed to the autoscale event.
         /// </summary>
         public void RaiseAutoscaleChange(object sender, EventArgs e)
         {
-            RaiseAutoscaleChangedEvent(sender, new EventArgs());
+            if (RaiseAutoscaleChangedEvent != null)
+                RaiseAutoscaleChangedEvent(sender, new EventArgs());
         }
 
 
