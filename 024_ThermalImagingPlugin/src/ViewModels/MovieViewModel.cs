@@ -415,7 +415,8 @@ namespace ThermalImaging.Plugin.ViewModels
             {
                 // The handler is attached each time this branch runs. Markers is replaced with a
                 // new collection in VideoExecuteControlLoaded, so a handler stays on the old
-                // collection. It is detached only in Dispose.
+                // collection. It is detached before each attach and in Dispose.
+                Markers.CollectionChanged -= MarkersVm_CollectionChanged;
                 Markers.CollectionChanged += MarkersVm_CollectionChanged;
                 // Each Marker gets a MarkerViewModel. Adding it to Markers raises
                 // CollectionChanged, and the handler builds the matching control. The order of
@@ -494,11 +495,12 @@ namespace ThermalImaging.Plugin.ViewModels
                             // Details are read for frame 0 in the unit chosen above.
                             ImageSourceModel.GetDetailsOfUserDefinedMarker(marker.IrMarker, marker, 0, marker.TempUnit);
                             // The background temperature is copied from the first hot-point
-                            // marker. If there is none, HotMarker is null and the next line
-                            // throws.
+                            // marker. If there is none, the background temperature is left as it
+                            // is.
                             Marker HotMarker = ImageSourceModel.Markers.ToList().Find(ma => ma is HotPointMarker);
 
-                            marker.BackgroundTemperature = HotMarker.BackgroundTemperature;
+                            if (HotMarker != null)
+                                marker.BackgroundTemperature = HotMarker.BackgroundTemperature;
                         }
                     }
                     if (newItem.Marker is PointMarker)
