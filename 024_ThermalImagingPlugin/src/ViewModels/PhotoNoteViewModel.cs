@@ -215,11 +215,12 @@ namespace ThermalImaging.Plugin.ViewModels
                     {
                         foreach (var irImage in vlReferenceImages)
                         {
-                            // This can add null to the list when the reference image's main image
-                            // is not a Bitmap.
+                            // Entries whose main image is not a Bitmap convert to null and are
+                            // skipped.
                             BitmapImageProcess irImageProcess = ConvertIReferenceImageToBitImageProcess(irImage);
 
-                            IrImages.Add(irImageProcess);
+                            if (irImageProcess != null)
+                                IrImages.Add(irImageProcess);
                         }
                     }
                 }
@@ -569,7 +570,7 @@ namespace ThermalImaging.Plugin.ViewModels
                         // A file already stored as a reference image is not added a second time.
                         // Reference images that are not IsiImageFile are never counted as
                         // duplicates.
-                        if (fn.CompareTo(existingisiImageFile.FileName) == 0)
+                        if (string.Equals(fn, existingisiImageFile.FileName, StringComparison.OrdinalIgnoreCase))
                         {
                             // found is passed by value, so this change stays inside the method.
                             found = true;
@@ -633,7 +634,7 @@ namespace ThermalImaging.Plugin.ViewModels
                                         var foundImage = IRFusionImages.Where(x => x.ImageName == selectedImage.Label).FirstOrDefault<BitmapImageProcess>();
                                         _fusionImageDict?.Remove(foundImage.ImageBitMap);
                                         IRFusionImages.Remove(foundImage);
-                                        _oANemesisImageWrapper?.VisibleReferenceImages.Remove(selectedImage);
+                                        _oANemesisImageWrapper?.InfraredReferenceImages.Remove(selectedImage);
                                         return;
                                     }
                                     ReferenceImagesContainer.RemoveVisible(selectedImage);
