@@ -1645,8 +1645,8 @@ namespace ThermalImaging.Plugin.ViewModels
 
                     _capturedImageFileName = fileSavePath;
 
-                    // Only the live streaming source writes a file here. For other sources the
-                    // name is chosen but nothing is saved.
+                    // The live streaming source writes the file through SaveStreamingIs2 and the
+                    // phantom source through SavePhantomIs2.
                     if (ImageSourceModel is LiveStreamingImageSourceModel)
                     {
                         if (irDataFramesMulti != null)
@@ -1665,6 +1665,10 @@ namespace ThermalImaging.Plugin.ViewModels
                             irDataFrames,
                             vlDataFrame as VisibleDataFrame_Streaming);
                         }
+                    }
+                    else if (ImageSourceModel is PhantomImageSourceModel)
+                    {
+                        SavePhantomIs2((irDataFrames ?? irDataFramesMulti).FirstOrDefault() as IRDataFrame_Phantom);
                     }
                 }
             }
