@@ -283,6 +283,7 @@ namespace ThermalImaging.Plugin.ViewModels
                     // the rendering thread.
                     imageSource.Freeze();
                     Source = imageSource;
+                    CameraStatusMessage = string.Empty;
                 }
                 else if (!_toolType.IsConnected())
                 {
