@@ -28,11 +28,11 @@ namespace ZenmeRex.ModelEntities
         }
 
         /// <summary>
-        /// With no predicate the command always reports executable, even during a run; the busy
-        /// flag only takes effect when a predicate was supplied.
+        /// The command reports not executable during a run; otherwise, with no predicate, it
+        /// always reports executable.
         /// </summary>
         public bool CanExecute(object parameter) =>
-            (_canExecute == null || (!_isExecuting && _canExecute(parameter)));
+            (!_isExecuting && (_canExecute == null || _canExecute(parameter)));
 
         event EventHandler InternalCanExecuteChanged;
         public event EventHandler CanExecuteChanged
