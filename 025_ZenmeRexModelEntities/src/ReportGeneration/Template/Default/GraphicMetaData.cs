@@ -71,6 +71,7 @@ namespace ZenmeRex.ModelEntities.ReportGeneration.Template.Default
             ObjectColor = graphicMetaData.ObjectColor;
             TextFontSize = graphicMetaData.TextFontSize;
             TextDecorator = graphicMetaData.TextDecorator;
+            Alignment = graphicMetaData.Alignment;
         }
 
     }
