@@ -416,9 +416,9 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin
                     _state = InternalState.AudioPlaybackPaused;
                     this.InternalControlState = InternalState.AudioPlaybackPaused;
                 }
-                // Seeks only when the requested position differs from the player's current
-                // position in milliseconds.
-                if (_player != null && _player.PlaybackControl != null && (_playBackPosition * 100) != _player.PlaybackControl.ApproximateAudioPositionMs)
+                // Seeks only for positions not set by playback progress, and only when the requested
+                // position differs from the player's current position in milliseconds.
+                if (!autoStreamPosAdjustment && _player != null && _player.PlaybackControl != null && (_playBackPosition * 100) != _player.PlaybackControl.ApproximateAudioPositionMs)
                 {
                     _player.PlaybackControl.AdjustAudioPositionMs(this.PlaybackPosition * 100, true);
                 }
@@ -448,6 +448,8 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin
             if ( null != _player)
             {
                 _player.Stop();
+                _player.ProgressChanged -= AudioProgressChanged;
+                _player.Dispose();
                 // _audioData is disposed without a null check; it is assumed to be set whenever
                 // _player is.
                 _audioData.Dispose();
@@ -545,8 +547,8 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin
         /// </summary>
         public void Dispose()
         {
-            // Only drops the container reference; a player that is still active is neither stopped
-            // nor released here.
+            // Stops and releases any active player, then drops the container reference.
+            StopPlayback();
             _container = null;
         }
         #endregion
