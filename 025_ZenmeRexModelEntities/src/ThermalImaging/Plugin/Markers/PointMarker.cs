@@ -128,9 +128,9 @@ public class PointMarker : Marker
                     // If the IsReferenceMarker is true
                     // set the CurrentRefernceMarkerName
                     MarkerNotificationHelper.CurrentRefernceMarkerName = this.Name;
-                    // LatestAvg must hold a value here, since reading Value on an empty nullable
-                    // throws InvalidOperationException.
-                    _args = ConstructMarkerNotificationHelperEventArgs(Name, LatestAvg.Value, Name, true);
+                    // When LatestAvg has not been measured yet, the current reference temperature
+                    // is sent instead.
+                    _args = ConstructMarkerNotificationHelperEventArgs(Name, LatestAvg ?? MarkerNotificationHelper.CurrentRefernceMarkerAvgTemp, Name, true);
                 }
                 else
                 {
@@ -138,7 +138,7 @@ public class PointMarker : Marker
                     // then set the CurrentRefernceMarkerName to null.
                     MarkerNotificationHelper.CurrentRefernceMarkerName = null;
 
-                    _args = ConstructMarkerNotificationHelperEventArgs(null, LatestAvg.Value, Name, true);
+                    _args = ConstructMarkerNotificationHelperEventArgs(null, LatestAvg ?? MarkerNotificationHelper.CurrentRefernceMarkerAvgTemp, Name, true);
                 }
 
                 // Notify parent markers state
