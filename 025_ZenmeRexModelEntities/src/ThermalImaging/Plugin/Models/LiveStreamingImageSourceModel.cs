@@ -850,13 +850,20 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             if (httpWebRequest != null)
             {
                 // EndGetResponse runs on a thread-pool callback. Any exception thrown here, such
-                // as a timeout or an HTTP error, is not caught in this method.
-                using (var response = httpWebRequest.EndGetResponse(result))
-                using (var streamReader = new StreamReader(response.GetResponseStream()))
+                // as a timeout or an HTTP error, is caught and logged in this method.
+                try
                 {
-                    _cameraCommandStringResult = streamReader.ReadToEnd().Trim();
-                    response.Close();
-                    streamReader.Close();
+                    using (var response = httpWebRequest.EndGetResponse(result))
+                    using (var streamReader = new StreamReader(response.GetResponseStream()))
+                    {
+                        _cameraCommandStringResult = streamReader.ReadToEnd().Trim();
+                        response.Close();
+                        streamReader.Close();
+                    }
+                }
+                catch (Exception e)
+                {
+                    SyneNix.Logger.LogException("FinishCameraRequest", e);
                 }
             }
         }
@@ -873,7 +880,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
                 httpWebRequest.Timeout = 2000;
                 // The call is fire-and-forget. True means only that the request was queued, not
                 // that the camera accepted it.
-                IAsyncResult request = httpWebRequest.BeginGetResponse(FinishWebRequest, null);
+                IAsyncResult request = httpWebRequest.BeginGetResponse(FinishWebRequest, httpWebRequest);
                 return true;
             }
             catch (Exception e)
@@ -1002,6 +1009,18 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
 
         private void FinishWebRequest(IAsyncResult result)
         {
+            var httpWebRequest = result.AsyncState as HttpWebRequest;
+            if (httpWebRequest == null) return;
+            try
+            {
+                using (var response = httpWebRequest.EndGetResponse(result))
+                {
+                }
+            }
+            catch (Exception e)
+            {
+                SyneNix.Logger.LogException("FinishWebRequest", e);
+            }
         }
 
         private bool ForceFocusUpdate(string distance)
@@ -1015,7 +1034,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
                 httpWebRequest.Timeout = 2000;
                 // The call is fire-and-forget, as in TurnOffAutoRange. The caller treats true as
                 // success before any reply has arrived.
-                IAsyncResult request = httpWebRequest.BeginGetResponse(FinishWebRequest, null);
+                IAsyncResult request = httpWebRequest.BeginGetResponse(FinishWebRequest, httpWebRequest);
                 return true;
             }
             catch (Exception e)
@@ -1371,11 +1390,11 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
                     var boundsBottom = height * 3 / 4;
                     inner.markerPixelIndexUL.X = boundsLeft;
                     inner.markerPixelIndexUL.Y = boundsTop;
-                    // The LR index stored in the instance is half of the bound sent to
-                    // OnBoundsChanged. For 320x240, the stored LR is (120, 90), while the marker
+                    // The LR index stored in the instance equals the bound sent to
+                    // OnBoundsChanged. For 320x240, the stored LR is (240, 180), and the marker
                     // receives (240, 180).
-                    inner.markerPixelIndexLR.X = boundsRight/2;
-                    inner.markerPixelIndexLR.Y = boundsBottom/2;
+                    inner.markerPixelIndexLR.X = boundsRight;
+                    inner.markerPixelIndexLR.Y = boundsBottom;
                     ((RectangleMarker) centerBox).OnBoundsChanged(boundsLeft, boundsTop, boundsRight, boundsBottom);
 
                     var cbM = _irImg.Markers.GetStdMarker(IR_MARKER_TYPE.CENTERBOX_MARKER);
