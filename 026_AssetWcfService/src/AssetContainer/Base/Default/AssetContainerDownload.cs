@@ -52,13 +52,20 @@ namespace AssetWcfService.AssetContainer.Base.Default
 						}
 						var response = assetContainerDownloadHandler?.ProcessDownload(null, responseDto.ContainerList, false);
 
-						// If the handler fails or is absent, the offset does not move and the same
-						// page is requested again. The loop ends only on cancellation or once the
-						// count is reached.
+						// If the handler fails or is absent, the download stops at this page.
+						// Otherwise the loop ends on cancellation or once the count is reached.
 						if (response != null && !response.HasError)
 						{
 							page += responseDto.ContainerList.Count;
 						}
+						else
+						{
+							break;
+						}
+					}
+					else
+					{
+						break;
 					}
 				} while (page < totalCount && !cancellationToken.IsCancellationRequested);
 				// True also covers a cancelled run or a null response, because it only means that
