@@ -67,7 +67,7 @@ namespace AssetWcfService
             _assetContainerDownload = new AssetContainerDownload(_syncFactory, _serviceClient, _cloudSyncDatabaseControllor);
             _assetDownload = new AssetDownload(_syncFactory);
             // With no signed-in user, nothing logs in and no background task starts. A later
-            // NotifyLoggedInUserChange logs in but does not start the task.
+            // NotifyLoggedInUserChange logs in and starts the task.
             _userId = RetrieveCurrentUser();
 
             if (!string.IsNullOrEmpty(_userId))
@@ -149,6 +149,10 @@ namespace AssetWcfService
                     _currentUser = GetGivenUserInformation(_userId);
                     _serviceClient.Login_SC(_currentUser);
                     //Sync Task
+                    if (_assetTagTask == null && _assetSyncWrapper == null)
+                    {
+                        StartAssetTagBackgroundTask();
+                    }
                     _assetSyncWrapper?.UpdateCurrentUser(_currentUser);
                 }
             }
