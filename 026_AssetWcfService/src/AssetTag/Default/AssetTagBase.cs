@@ -107,11 +107,12 @@ namespace AssetWcfService.AssetTag.Default
 					return false;
 				}
 
-				// The login runs before the check, so the check compares against the token just
-				// obtained, and the stored one is updated when they differ.
+				// The check runs before the login, so it compares against the stored token, and
+				// the stored one is updated after the login when it was out of date.
+				bool tokenUpdateRequired = _zenmeRexClient.IsTokenUpdateRequired(GetLoginDto(currentUserDetails), currentUserDetails.Item1);
 				_zenmeRexClient.Login_SC(currentUserDetails.Item1);
 
-				if (_zenmeRexClient.IsTokenUpdateRequired(GetLoginDto(currentUserDetails), currentUserDetails.Item1))
+				if (tokenUpdateRequired)
 				{
 					_cloudSyncDatabaseControllor.UpdateUserTokenRelatedProperties(_currentUser.UserId, currentUserDetails.Item1.Token,
 						currentUserDetails.Item1.TokenTime);
