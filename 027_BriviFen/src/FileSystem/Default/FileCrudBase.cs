@@ -231,6 +231,10 @@ namespace BriviFen.FileSystem.Default
                 GC.GetTotalMemory(forceFullCollection: true);
             }
 
+            if (string.IsNullOrEmpty(uniqueFileName))
+            {
+                return retval;
+            }
             var downloadedFileSize = _fileOperations.GetFileSize(Path.Combine(hostFolder, uniqueFileName));
             if (-1 != downloadedFileSize && downloadedFileSize == dirEntry.Size)
             {
