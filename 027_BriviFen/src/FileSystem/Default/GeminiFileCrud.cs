@@ -209,8 +209,10 @@ namespace BriviFen.FileSystem.Default
             }
             // Set before the task starts so a second call racing in right after sees the flag.
             _isStreaming = true;
-            return Task.Factory.StartNew(() =>
+            var bodyStarted = false;
+            var streamTask = Task.Factory.StartNew(() =>
             {
+                bodyStarted = true;
                 try
                 {
                     while (!cancellationToken.IsCancellationRequested)
@@ -251,6 +253,9 @@ namespace BriviFen.FileSystem.Default
                 // normally.
                 cancellationToken.ThrowIfCancellationRequested();
             }, cancellationToken);
+            // A task cancelled before its body ran never reaches the finally above.
+            streamTask.ContinueWith(t => { if (!bodyStarted) _isStreaming = false; }, TaskContinuationOptions.ExecuteSynchronously);
+            return streamTask;
         }
         public void PostGUIEventKey(string resourcePath, GUIAction action, Qt_Keymapping key, string protocol = null, string token = null)
         {
