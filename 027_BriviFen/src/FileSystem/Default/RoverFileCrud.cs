@@ -40,10 +40,10 @@ namespace BriviFen.FileSystem.Default
                 roverFileSystem = new Dictionary<string, object>();
                 foreach (var fs in roverFs.Filesystem)
                 {
-                    // Keeps IMAGE and VIDEO entries and UNKNOWN entries whose name ends in
+                    // Keeps IMAGE and VIDEO entries and VIDEO_THUMBNAIL entries whose name ends in
                     // "thumb"; everything else is skipped.
                     if ((int)fs.Type != (int)RoverFileTypes.IMAGE && (int)fs.Type != (int)RoverFileTypes.VIDEO &&
-                        ((int)fs.Type != (int)RoverFileTypes.UNKNOWN || !fs.Filename.EndsWith("thumb")))
+                        ((int)fs.Type != (int)RoverFileTypes.VIDEO_THUMBNAIL || !fs.Filename.EndsWith("thumb")))
                     {
                         continue;
                     }
