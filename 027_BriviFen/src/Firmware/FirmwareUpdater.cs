@@ -351,7 +351,7 @@ namespace BriviFen.Firmware
 
                 socImage = null;
 
-                retval = true;
+                retval = retval && true;
             }
 
             return retval;
