@@ -54,6 +54,7 @@ namespace BriviFen.Model.DeviceSpecific
                 if (fileCrud == null)
                 {
                     fileCrud = ServiceLocator.Get<IStreamableFileCrud>(new ParameterOverride("address", Address));
+                    _deviceType = fileCrud.GetDevType(Config.ResourcePaths["platform"], Config.ResourcePaths["sensor"]);
                 }
                 _cameraVersion = fileCrud.GetVersion(fileName);
                 return _cameraVersion;
