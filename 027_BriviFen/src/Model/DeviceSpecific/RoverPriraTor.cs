@@ -247,7 +247,7 @@ namespace BriviFen.Model.DeviceSpecific
 
         private string UpdateViaWifi(string filePath)
         {
-            string firmwareFileName = "";
+            string firmwareFileName = Path.GetFileName(filePath);
             var    uploadUrl        = string.Format(Config.ResourcePaths["fileListMMC"], Protocol);
             if(!this._fileCrud.WriteToDevice(uploadUrl, filePath))
             {
