@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -140,7 +141,7 @@ namespace BriviFen.Model.Response
 			DateTime dateTime = FlashAirUtils.DecodeDate(encodedDate);
 			DateTime time = FlashAirUtils.DecodeTime(encodedTime);
 
-			file.moddate = dateTime.ToShortDateString();
+			file.moddate = dateTime.ToString("d", CultureInfo.GetCultureInfo("en-US"));
 			// The modification time is left empty, even though it is decoded above.
 			file.modtime = "";
 
