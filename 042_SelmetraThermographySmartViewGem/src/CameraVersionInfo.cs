@@ -274,8 +274,8 @@ namespace BriviFen.Models.Default
             else if (v1._versionString != string.Empty && v2._versionString != string.Empty)
             {
                 // Used when either side lacks numbers; this is a culture-based text comparison
-                // with the opposite sign convention to the numeric branch.
-                retVal = string.Compare(v1._versionString, v2._versionString);
+                // with the same sign convention as the numeric branch.
+                retVal = Math.Sign(string.Compare(v2._versionString, v1._versionString));
             }
 
             return retVal;
