@@ -62,9 +62,9 @@ namespace BriviFen.Plugins.Default
                         result.EngineSerialNumber = geminiResponse.GeminiSerialNumber;
                     }
 
-                    // Calling Equals on a null deviceModel throws, and the catch below then
-                    // returns null for the whole device.
-                    if(!deviceModel.Equals(null) && deviceModel.CameraModel!=null)
+                    // Without a matching deviceModel the device is returned without feature
+                    // flags.
+                    if(deviceModel.CameraModel!=null)
                     {
                         // Any positive flag value enables the feature.
                         result.CanLiveStream = (deviceModel.CameraModel.LiveViewAvailable > 0) ? true : false;
