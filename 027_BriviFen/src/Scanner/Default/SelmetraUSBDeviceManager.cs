@@ -137,9 +137,10 @@ namespace BriviFen.Scanner.Default
             foreach (PropertyData item in ((ManagementBaseObject)e.NewEvent[TARGETINSTANCE]).Properties)
             {
                 // Any property value containing the device id triggers removal, not only DeviceID.
-                if (item.Value != null && (item.Value.ToString().Contains(SelmetraConfigurationConstants.INTERESTED_DEVICES.FirstOrDefault())) && _connectedDevDictinary.ContainsKey(SelmetraConfigurationConstants.INTERESTED_DEVICES.FirstOrDefault()))
+                var removedCamera = item.Value == null ? null : SelmetraConfigurationConstants.INTERESTED_DEVICES.FirstOrDefault(id => item.Value.ToString().Contains(id));
+                if (removedCamera != null && _connectedDevDictinary.ContainsKey(removedCamera))
                 {
-                    _connectedDevDictinary.Remove(SelmetraConfigurationConstants.INTERESTED_DEVICES.FirstOrDefault());
+                    _connectedDevDictinary.Remove(removedCamera);
                 }
             }
 
@@ -152,7 +153,7 @@ namespace BriviFen.Scanner.Default
         /// </summary>
         public void GetAlreadyConnectedDevices()
         {
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_USBDevice");
+            ManagementObjectSearcher searcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_USBHub");
 
             foreach (var mgtObject in searcher.Get().OfType<ManagementObject>())
             {
