@@ -97,13 +97,14 @@ namespace BriviFen.Scanner.Default
 
                 // A new dictionary is built on every scan, so devices no longer seen drop out of
                 // the next event and can be reported as disconnected.
-                _wifiAndDhcpDevices = new Dictionary<string, ConnectionInfo>();
+                var devices = new Dictionary<string, ConnectionInfo>();
                 networkInterfaces = NetworkInterface.GetAllNetworkInterfaces();
 
                 // An early return here skips MangeAndFire, so no event is raised for this scan.
                 if (networkInterfaces == null || networkInterfaces.Length < 1)
                 {                    
                     Console.WriteLine("No network interfaces found.");
+                    _wifiAndDhcpDevices = devices;
                     return;
                 }
 
@@ -116,14 +117,14 @@ namespace BriviFen.Scanner.Default
                     // Each device address is registered under both an https and an http key so a
                     // configuration keyed by either scheme can match. The ContainsKey checks stop
                     // a duplicate-key exception when two interfaces yield the same address.
-                    if (!string.IsNullOrEmpty(dhcpAddress) && !_wifiAndDhcpDevices.ContainsKey($"https://{dhcpAddress}"))
+                    if (!string.IsNullOrEmpty(dhcpAddress) && !devices.ContainsKey($"https://{dhcpAddress}"))
                     {
-                        _wifiAndDhcpDevices.Add($"https://{dhcpAddress}", new ConnectionInfo() { Type = "USB", ConnectionIndentity = staticLocalAddres });
+                        devices.Add($"https://{dhcpAddress}", new ConnectionInfo() { Type = "USB", ConnectionIndentity = staticLocalAddres });
                     }
 
-                    if (!string.IsNullOrEmpty(dhcpAddress) && !_wifiAndDhcpDevices.ContainsKey($"{HTTTP}{dhcpAddress}"))
+                    if (!string.IsNullOrEmpty(dhcpAddress) && !devices.ContainsKey($"{HTTTP}{dhcpAddress}"))
                     {
-                        _wifiAndDhcpDevices.Add($"{HTTTP}{dhcpAddress}", new ConnectionInfo() { Type = "USB", ConnectionIndentity = staticLocalAddres });
+                        devices.Add($"{HTTTP}{dhcpAddress}", new ConnectionInfo() { Type = "USB", ConnectionIndentity = staticLocalAddres });
                     }
 
                     if (networkInterface.NetworkInterfaceType == NetworkInterfaceType.Wireless80211)
@@ -138,14 +139,14 @@ namespace BriviFen.Scanner.Default
                             {
                                 if (!string.IsNullOrEmpty(ipaddress))
                                 {
-                                    if (!_wifiAndDhcpDevices.ContainsKey($"https://{ipaddress}"))
+                                    if (!devices.ContainsKey($"https://{ipaddress}"))
                                     {
-                                        _wifiAndDhcpDevices.Add($"https://{ipaddress}", new ConnectionInfo() { Type = "WIFI" });
+                                        devices.Add($"https://{ipaddress}", new ConnectionInfo() { Type = "WIFI" });
                                     }
 
-                                    if (!_wifiAndDhcpDevices.ContainsKey($"{HTTTP}{ipaddress}"))
+                                    if (!devices.ContainsKey($"{HTTTP}{ipaddress}"))
                                     {
-                                        _wifiAndDhcpDevices.Add($"{HTTTP}{ipaddress}", new ConnectionInfo() { Type = "WIFI" });
+                                        devices.Add($"{HTTTP}{ipaddress}", new ConnectionInfo() { Type = "WIFI" });
                                     }
                                 }
                             }
@@ -154,6 +155,7 @@ namespace BriviFen.Scanner.Default
                 }
                 // The wired and Wi-Fi results are published together with the latest mass-storage
                 // set.
+                _wifiAndDhcpDevices = devices;
                 MangeAndFire();
             }
             catch (Exception ex)
@@ -304,7 +306,8 @@ namespace BriviFen.Scanner.Default
                 // each match overwrites the previous result.
                 foreach (var linkAddress in properties.UnicastAddresses)
                 {
-                    if (linkAddress.PrefixOrigin == PrefixOrigin.Dhcp || linkAddress.PrefixOrigin == PrefixOrigin.WellKnown)
+                    if (linkAddress.Address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork &&
+                        (linkAddress.PrefixOrigin == PrefixOrigin.Dhcp || linkAddress.PrefixOrigin == PrefixOrigin.WellKnown))
                     {
                         // The matching suffix is recorded as the connection identity, which the
                         // configuration lookup later uses with the address.
