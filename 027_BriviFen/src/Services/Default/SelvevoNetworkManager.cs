@@ -307,6 +307,11 @@ namespace BriviFen.Services.Default
                 {
                     try
                     {
+                        if (!response.IsSuccessStatusCode)
+                        {
+                            succeeded = false;
+                            return;
+                        }
                         FileStream tempFileStream = File.Create(tempFilename);
                         using (Stream stream = response.Content.ReadAsStreamAsync().Result)
                         {
