@@ -525,6 +525,7 @@ namespace BriviFen.Utils
                 return null;
 
             var sb = new StringBuilder();
+            bool payloadFlipped = false;
             try
             {
                 // determine number of chars in string to read
@@ -539,6 +540,7 @@ namespace BriviFen.Utils
                 // string payload reading may require endianness be the opposite of what we're already reading in
                 if (flipEndiannessForPayload)
                     LittleEndian = !LittleEndian;
+                payloadFlipped = flipEndiannessForPayload;
 
                 // read chars in and append to return value
                 for (var i = 0; i < strLen; i++)
@@ -550,10 +552,14 @@ namespace BriviFen.Utils
                 // reset endianness
                 if (flipEndiannessForPayload)
                     LittleEndian = !LittleEndian;
+                payloadFlipped = false;
 
             }
             catch
             {
+                if (payloadFlipped)
+                    LittleEndian = !LittleEndian;
+                throw;
             }
 
             return sb.ToString();
