@@ -74,8 +74,8 @@ namespace FlashAir.Plugin
                         }
                     };
 
-                    client.DownloadData(request);
-                    if (!success)
+                    IRestResponse response = client.Execute(request);
+                    if (!success || response.ResponseStatus != ResponseStatus.Completed || response.StatusCode != HttpStatusCode.OK)
                     {
                         return false;
                     }
