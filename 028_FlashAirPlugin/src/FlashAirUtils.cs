@@ -36,12 +36,12 @@ namespace FlashAir.Plugin
         public static DateTime DecodeTime(int encodedTime)
         {
             // Bits are split 5/6/5 into hour, minute and seconds. For example, 0x6000 gives
-            // 12:00:00. The seconds field is used as stored, so values up to 31 are possible, and
-            // anything above 59 throws.
+            // 12:00:00. The seconds field counts two-second units, so it is doubled, and a stored
+            // value above 29 throws.
             string timeAsBinary = Convert.ToString(encodedTime, 2).PadLeft(16, '0');
             int hours = Convert.ToInt32(timeAsBinary.Substring(0, 5), 2);
             int minutes = Convert.ToInt32(timeAsBinary.Substring(5, 6), 2);
-            int seconds = Convert.ToInt32(timeAsBinary.Substring(11, 5), 2);
+            int seconds = Convert.ToInt32(timeAsBinary.Substring(11, 5), 2) * 2;
 
             // Field doesn't contain any date data, only use the current date.
             DateTime now = DateTime.Now;
