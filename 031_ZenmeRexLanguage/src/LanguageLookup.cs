@@ -1336,7 +1336,7 @@ namespace ZenmeRex.Language
 
         public const string ALIGN_CENTER = "ALIGN_CENTER";
 
-        public const string ALIGN_RIGHT = "BOLD";
+        public const string ALIGN_RIGHT = "ALIGN_RIGHT";
 
         public const string TEMPLATE_NAME = "TEMPLATE_NAME";
 
@@ -2014,7 +2014,7 @@ namespace ZenmeRex.Language
 
         public const string ASSET_COMING_SOON_DESC2 = "ASSET_COMING_SOON_DESC2";
 
-        public const string ASSET_COMING_SOON_DESC3 = "ASSET_COMING_SOON_DESC2";
+        public const string ASSET_COMING_SOON_DESC3 = "ASSET_COMING_SOON_DESC3";
 
         public const string ZENMEREX_WEB_APP = "ZENMEREX_WEB_APP";
 
@@ -3544,14 +3544,11 @@ namespace ZenmeRex.Language
             }
             catch (Exception ex)
             {
-                // Switching UserLanguage also switches the thread and default cultures, so the old
-                // language is captured here to restore both afterwards.
-                string oldLang = UserLanguage;
-                UserLanguage = LanguageLookup.EN;
+                // The English phrase is formatted with the English culture directly, so neither
+                // UserLanguage nor any thread or default culture is switched.
+                string englishPhrase = GetTranslationStatic(resourceID, LanguageLookup.EN);
                 // If the English phrase cannot be formatted either, this throws out of the method.
-                // In that case UserLanguage stays English, because the restore below is skipped.
-                translatedString = String.Format(GetString(resourceID), args);
-                UserLanguage = oldLang;
+                translatedString = String.Format(CultureInfo.GetCultureInfo(en_US), englishPhrase, args);
                 SyneNix.Logger.LogException("Resource Error for : "+resourceID, ex);
             }
             return translatedString;
