@@ -278,8 +278,9 @@ namespace WcfServiceHelpers.MeasurementImport.DataService.Default
         public string GetUserIdOnPath(string fullPath)
         {
             var dictionary = GetAllUsersMailFolderPath();
-            // Gives null when no mail folder is a prefix, since the default pair's Key is null.
-            return dictionary.FirstOrDefault(x => fullPath.StartsWith(x.Value)).Key;
+            // Gives null when no mail folder contains the path, since the default pair's Key is null.
+            return dictionary.FirstOrDefault(x => fullPath == x.Value ||
+                                                  fullPath.StartsWith(x.Value + Path.DirectorySeparatorChar)).Key;
         }
 
         public bool CheckIfPathIsMovedFromFcToNonFc(string filePath)
