@@ -2856,11 +2856,14 @@ namespace Selmetra.Thermography.IRAccess1
         {
           IIRMarkerSetup markerSetup1 = imageBase.GetPolygonMarker(index5, ref imageFrameIndex);
           // Polygon markers loaded without initialized data are removed from the image instead of
-          // being wrapped. The loop condition calls GetPolygonMarkersCount again on each pass.
+          // being wrapped; the next one then takes this index, so the index stays. The loop
+          // condition calls GetPolygonMarkersCount again on each pass.
           if (!markerSetup1.IsInitialized())
+          {
             imageBase.DeleteMarker(markerSetup1);
-          else
-            this._userDefinedMarkers.Add((object) new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_POLYGON, markerSetup1));
+            continue;
+          }
+          this._userDefinedMarkers.Add((object) new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_POLYGON, markerSetup1));
           ++index5;
         }
         while (index5 < imageBase.GetPolygonMarkersCount());
