@@ -23,5 +23,21 @@ namespace Selmetra.Thermography.IRAccess1.Tests
             Assert.True(back.GetAnnotationValueByName("High").IsSelected);
             Assert.Equal(1, loaded.AnnotationsCount);
         }
+
+        [Fact]
+        public void WalkingTheSelectedItemsEndsWithNullAfterTheLastOne()
+        {
+            var block = new IRAnnotationsBlockObject();
+            block.CreateAnnotation("Area", IR_ANNOTATION_TYPE.IRA_TYPE_MULTIPLE_CHOICE).CreateAnnotationValue("Roof", null, false);
+            var severity = (IRAnnotationImpl)block.CreateAnnotation("Severity", IR_ANNOTATION_TYPE.IRA_TYPE_UNIQUE_MULTIPLE_CHOICE);
+            severity.CreateAnnotationValue("High", null, false);
+            severity.CreateAnnotationValue("Low", null, true);
+
+            // Both the selected annotation and its selected value are the last ones in name order.
+            Assert.Equal("Low", severity.GetFirstSelectedValue().Value);
+            Assert.Null(severity.GetNextSelectedValue());
+            Assert.Same(severity, block.GetFirstSelectedAnnotation());
+            Assert.Null(block.GetNextSelectedAnnotation());
+        }
     }
 }
