@@ -1204,7 +1204,7 @@ namespace Selmetra.Thermography.IRAccess1
         for (int index = 0; index < strArray1.Length; ++index)
         {
           string[] strArray2 = strArray1[index].Split(':');
-          if (null != strArray2 && strArray2.Length > 0 && 0 == keyName.CompareTo(strArray2[0]))
+          if (null != strArray2 && strArray2.Length > 1 && 0 == keyName.CompareTo(strArray2[0]))
           {
             privatePropertyValue = strArray2[1];
             break;
