@@ -464,12 +464,16 @@ namespace Selmetra.Thermography.IRImage
                         {
                             basePtr2 = (ushort*)_sensorData.GetIRSensorDataPtrDirect(0, ref err);
                         }
+                        if (0 == err && null == basePtr && null == basePtr2)
+                        {
+                            err = 87; // Thermography__eFuncErrorInvalidInputParameter
+                        }
 
                         // Output is packed row after row with no padding. Source rows are indexed
-                        // with the full sensor width as the stride.
+                        // with the full sensor width as the stride. Nothing is copied on an error.
                         int pValueIdx = 0;
 
-                        switch (valueByteAlignment)
+                        switch ((0 == err) ? valueByteAlignment : 0)
                         {
                         case 2:
                         {
