@@ -225,6 +225,7 @@ namespace Selmetra.Thermography.IS2
 
         public virtual unsafe int SetThumbnailImage(System.Drawing.Bitmap bmp)
         {
+            int ret = 0;
             // A null bitmap drops the IS2 data and resets the blob offset, which clears the
             // thumbnail.
             if (null == bmp)
@@ -300,7 +301,7 @@ namespace Selmetra.Thermography.IS2
                 // blob size is stride*height bytes, so any row padding is included.
                 if (0 < srcImage.Stride)
                 {
-                    SetThumbnailImageBlobPtr(srcImage.Scan0.ToPointer(), (uint)Math.Abs(srcImage.Stride), (uint)(Math.Abs(srcImage.Stride) * srcImage.Height));
+                    ret = SetThumbnailImageBlobPtr(srcImage.Scan0.ToPointer(), (uint)Math.Abs(srcImage.Stride), (uint)(Math.Abs(srcImage.Stride) * srcImage.Height));
                 }
                 convertedTgtImg.op_MemberSelection().UnlockBits(srcImage);
                 // Only a bitmap this method created is disposed here.
@@ -314,7 +315,7 @@ namespace Selmetra.Thermography.IS2
                 }
                 GC.KeepAlive(this);
             }
-            return 0;
+            return ret;
         }
 
         /// <summary>
