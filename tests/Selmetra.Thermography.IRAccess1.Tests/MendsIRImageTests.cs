@@ -2,6 +2,7 @@ using Selmetra.Thermography.IRAccess;
 using Selmetra.Thermography.IRData;
 using Selmetra.Thermography.IRImage;
 using Selmetra.Thermography.IS2;
+using Selmetra.Thermography.LibSupport1;
 using Xunit;
 
 namespace Selmetra.Thermography.IRAccess1.Tests
@@ -27,6 +28,42 @@ namespace Selmetra.Thermography.IRAccess1.Tests
                 Assert.Equal(0, sensor.ConvertSensorValue2TempC(0, sensorValue, 0.8f, 30f, 0.9f, ref tempC));
                 Assert.Equal(50.0, tempC, 1);
             }
+        }
+
+        [Fact]
+        public void YDataWithAFullSizeHighPartIsSavedWhole()
+        {
+            var s = DataSerializer.littleEndianDataSerializer;
+            const int pixels = 160 * 120;
+            // version 2, 160x120, 16 bits; high and low sizes 0 mean pixels bytes each
+            byte[] seg = new byte[20 + pixels + pixels + 4];
+            fixed (byte* p = seg)
+            {
+                s.U16ToBuffer(p, 0, 2);
+                s.U16ToBuffer(p, 2, 120);
+                s.U16ToBuffer(p, 4, 160);
+                s.U16ToBuffer(p, 6, 16);
+                for (int i = 20; i < seg.Length; i++)
+                    p[i] = (byte)i;
+            }
+            BufferedIO_RAM file = IS2Tests.FileWith(SegmentType.SEGMENT_YDATA, seg, s, TI_FAMILY.TI_FAMILY_OMAP);
+            byte[] original = ReadAll(file);
+            int err = 0;
+            using (var loader = IS2Loader.LoadIS2(file, 0u, ref err))
+            {
+                Assert.Equal(160, ((YDataSegment)loader.GetSegment(0)).GetIRDataWidth());
+                var copy = new BufferedIO_RAM(false);
+                Assert.Equal(0, loader.Save(copy));
+                Assert.Equal(original, ReadAll(copy));
+            }
+        }
+
+        private static byte[] ReadAll(BufferedIO_RAM ram)
+        {
+            byte[] bytes = new byte[ram.GetDataSizeBytes()];
+            fixed (byte* p = bytes)
+                Assert.Equal(0, ram.Read(p, bytes.Length, 0));
+            return bytes;
         }
     }
 }
