@@ -58,6 +58,22 @@ namespace Selmetra.Thermography.IRAccess1.Tests
             }
         }
 
+        [Fact]
+        public void ConfigClearedAndRefilledHoldsOnlyTheNewItem()
+        {
+            using (var config = new ConfigData())
+            {
+                int err = 0;
+                config.AddConfigItem("Lens", "25", ref err);
+                config.ClearConfig();
+                Assert.Equal(0, config.GetConfigItemsCount());
+                Assert.Null(config.GetConfigItemKey(0, ref err));
+                Assert.Equal(0, config.AddConfigItem("Range", "2", ref err));
+                Assert.Equal("Range", config.GetConfigItemKey(0, ref err));
+                Assert.Equal("2", config.GetConfigItemData("Range", ref err));
+            }
+        }
+
         private static byte[] ReadAll(BufferedIO_RAM ram)
         {
             byte[] bytes = new byte[ram.GetDataSizeBytes()];
