@@ -52,6 +52,7 @@ namespace ThermalImaging.Plugin.Default
         private IFileUtilInstance _fileUtilInstance;
         private string _cameraModel;
         private bool _isDeviceScanInProgress;
+        private readonly object _deviceScanLock = new object();
         private bool _isFirmwareUpdateInProgress;
         private readonly List<ITool> _connectedTools = new List<ITool>();
         private readonly List<IPriraTor> _availableDevices = new List<IPriraTor>();
@@ -1062,14 +1063,26 @@ namespace ThermalImaging.Plugin.Default
 
         private void TimerWrapper_TimerElapsed()
         {
-            // The flag skips overlapping ticks. It is not thread-safe, and an exception in
-            // GetConnectedTools leaves it set, which stops all later scans.
-            if (_isDeviceScanInProgress)
-                return;
+            // The flag skips overlapping ticks. It is read and written under a lock, and it is
+            // cleared even when GetConnectedTools throws, so later ticks still scan.
+            lock (_deviceScanLock)
+            {
+                if (_isDeviceScanInProgress)
+                    return;
 
-            _isDeviceScanInProgress = true;
-            GetConnectedTools();
-            _isDeviceScanInProgress = false;
+                _isDeviceScanInProgress = true;
+            }
+            try
+            {
+                GetConnectedTools();
+            }
+            finally
+            {
+                lock (_deviceScanLock)
+                {
+                    _isDeviceScanInProgress = false;
+                }
+            }
         }
         #endregion Private Methods
     }
