@@ -751,15 +751,13 @@ namespace ThermalImaging.Plugin.Controls
         }
 
         /// <summary>
-        /// Starts drawing a new oval. The canvas captures the mouse, so moves and the release still
-        /// arrive when the pointer leaves it.
+        /// Starts drawing a new oval. Once a valid start point exists the canvas captures the
+        /// mouse, so moves and the release still arrive when the pointer leaves it.
         /// </summary>
         private void MarkerCanvas_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             MarkerCanvasControl canvasControl = (MarkerCanvasControl)sender;
             if (canvasControl == null) return;
-
-            canvasControl.CaptureMouse();
 
             if (canvasControl.ImageSource != null)
             {
@@ -812,8 +810,13 @@ namespace ThermalImaging.Plugin.Controls
                 Canvas.SetLeft(ShapeOverlay, imagePointX);
                 Canvas.SetTop(ShapeOverlay, imagePointY);
 
+                canvasControl.CaptureMouse();
+
                 // Move and release handlers are attached only after a valid start point exists.
-                // They are detached again in MarkerCanvas_MouseLeftButtonUp.
+                // They are detached again in MarkerCanvas_MouseLeftButtonUp, and before attaching
+                // in case a release outside the canvas left them attached.
+                canvasControl.MouseMove -= MarkerCanvas_MouseMove;
+                canvasControl.MouseLeftButtonUp -= MarkerCanvas_MouseLeftButtonUp;
                 canvasControl.MouseMove += MarkerCanvas_MouseMove;
                 canvasControl.MouseLeftButtonUp += MarkerCanvas_MouseLeftButtonUp;
             }
@@ -940,6 +943,11 @@ namespace ThermalImaging.Plugin.Controls
                     MarkerAdded?.Invoke(sender, _ellipseMarker.Location);
                     canvasControl.OverlayCanvas.Children.Remove(ShapeOverlay);
                 }
+            }
+            else if (GetDataContext() == null)
+            {
+                // No marker is made on a non-radiometric image, but the outline still goes.
+                canvasControl.OverlayCanvas.Children.Remove(ShapeOverlay);
             }
 
             // Unsubscribing from events.
