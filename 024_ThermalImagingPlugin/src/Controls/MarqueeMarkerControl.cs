@@ -443,9 +443,7 @@ namespace ThermalImaging.Plugin.Controls
 			try
 			{
 				MarkerCanvasControl markerCanvas = (MarkerCanvasControl)sender;
-				// The mouse is captured before the image check. If ImageSource is null, capture is
-				// not released here.
-				markerCanvas.CaptureMouse();
+				// The mouse is captured only once an image is there and the handlers are attached.
 				if (markerCanvas != null && markerCanvas.ImageSource != null)
 				{
 					Point mousePoint = new System.Drawing.Point(Convert.ToInt32(e.GetPosition(markerCanvas).X), Convert.ToInt32(e.GetPosition(markerCanvas).Y));
@@ -481,8 +479,12 @@ namespace ThermalImaging.Plugin.Controls
 							markerCanvas.OverlayCanvas.Children.Add(_shapeOverlay);
 					}
 
+					// Removed first, in case a release outside the canvas left them attached.
+					markerCanvas.MouseMove -= MarkerCanvas_MouseMove;
+					markerCanvas.MouseLeftButtonUp -= MarkerCanvas_MouseLeftButtonUp;
 					markerCanvas.MouseMove += MarkerCanvas_MouseMove;
 					markerCanvas.MouseLeftButtonUp += MarkerCanvas_MouseLeftButtonUp;
+					markerCanvas.CaptureMouse();
 				}
 			}
 			catch (Exception ex)
