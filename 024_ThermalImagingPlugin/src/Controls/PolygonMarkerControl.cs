@@ -684,6 +684,7 @@ namespace ThermalImaging.Plugin.Controls
             // The mouse is captured so the drag keeps receiving moves even when the pointer leaves
             // the control.
             MarkerCanvas.CaptureMouse();
+            MarkerCanvas.MouseLeftButtonUp -= MarkerCanvas_MouseLeftButtonUp;
             MarkerCanvas.MouseLeftButtonUp += MarkerCanvas_MouseLeftButtonUp;
             if (markerCanvas != null && markerCanvas.ImageSource != null)
             {
