@@ -167,6 +167,8 @@ namespace ThermalImaging.Plugin.Controls.LiveStreamMarkerControls
             // move.
             _shapeOverlay.Width = 0;
             _shapeOverlay.Height = 0;
+            Canvas.SetLeft(_shapeOverlay, _startPoint.X);
+            Canvas.SetTop(_shapeOverlay, _startPoint.Y);
             _shapeOverlay.Visibility = Visibility.Visible;
             _shapeOverlay.Stroke = new SolidColorBrush(System.Windows.Media.Colors.White);
             markerCanvas.OverlayCanvas.Children.Add(_shapeOverlay);
