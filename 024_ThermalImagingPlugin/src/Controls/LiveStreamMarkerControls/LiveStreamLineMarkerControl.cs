@@ -176,26 +176,26 @@ namespace ThermalImaging.Plugin.Controls.LiveStreamMarkerControls
                 newY2 = Math.Max(newY2, 0);
                 newY2 = Math.Min(newY2, markerCanvas.ActualHeight - 1);
 
-                // When one end hits an edge, the other end is placed from that edge at the
-                // original span; with ends at x 10 and 60, X1 pinned at 0 puts X2 at 50.
-                if (CommonUtils.NearlyEqual(newX1, 0))
+                // When the end nearer an edge hits it, the other end is placed from that edge at
+                // the original span; with ends at x 10 and 60, X1 pinned at 0 puts X2 at 50.
+                if (CommonUtils.NearlyEqual(newX1, 0) && _pointBegin.X <= _pointEnd.X)
                     newX2 = Math.Abs(_pointBegin.X - _pointEnd.X);
-                if (CommonUtils.NearlyEqual(newY1, 0))
+                if (CommonUtils.NearlyEqual(newY1, 0) && _pointBegin.Y <= _pointEnd.Y)
                     newY2 = Math.Abs(_pointBegin.Y - _pointEnd.Y);
-                if (CommonUtils.NearlyEqual(newX1, markerCanvas.ActualWidth - 1))
+                if (CommonUtils.NearlyEqual(newX1, markerCanvas.ActualWidth - 1) && _pointBegin.X >= _pointEnd.X)
                     newX2 = (markerCanvas.ActualWidth - 1) - Math.Abs(_pointBegin.X - _pointEnd.X);
-                if (CommonUtils.NearlyEqual(newY1, markerCanvas.ActualHeight - 1))
+                if (CommonUtils.NearlyEqual(newY1, markerCanvas.ActualHeight - 1) && _pointBegin.Y >= _pointEnd.Y)
                     newY2 = (markerCanvas.ActualHeight - 1) - Math.Abs(_pointBegin.Y - _pointEnd.Y);
 
-                // The second pass pins the first end against the second end's edge and uses the
-                // same span.
-                if (CommonUtils.NearlyEqual(newX2, 0))
+                // The second pass pins the first end when the second end is the one nearer the
+                // edge, and uses the same span.
+                if (CommonUtils.NearlyEqual(newX2, 0) && _pointEnd.X <= _pointBegin.X)
                     newX1 = Math.Abs(_pointBegin.X - _pointEnd.X);
-                if (CommonUtils.NearlyEqual(newY2, 0))
+                if (CommonUtils.NearlyEqual(newY2, 0) && _pointEnd.Y <= _pointBegin.Y)
                     newY1 = Math.Abs(_pointBegin.Y - _pointEnd.Y);
-                if (CommonUtils.NearlyEqual(newX2, markerCanvas.ActualWidth - 1))
+                if (CommonUtils.NearlyEqual(newX2, markerCanvas.ActualWidth - 1) && _pointEnd.X >= _pointBegin.X)
                     newX1 = (markerCanvas.ActualWidth - 1) - Math.Abs(_pointBegin.X - _pointEnd.X);
-                if (CommonUtils.NearlyEqual(newY2, markerCanvas.ActualHeight - 1))
+                if (CommonUtils.NearlyEqual(newY2, markerCanvas.ActualHeight - 1) && _pointEnd.Y >= _pointBegin.Y)
                     newY1 = (markerCanvas.ActualHeight - 1) - Math.Abs(_pointBegin.Y - _pointEnd.Y);
 
                 Canvas.SetLeft(_partThumb1, newX1);
