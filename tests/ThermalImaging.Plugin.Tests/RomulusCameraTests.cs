@@ -25,7 +25,9 @@ namespace ThermalImaging.Plugin.Tests
         public IRomDeviceInfoWrapper DeviceInformation { get; }
         public IRomulusEngineWrapper RomDeviceEngineWrapper { get; }
         public string UpdateLocationFile => "";
-        public EngineState State => Manager.State;
+        /// <summary>Reads of the state that fail, as on a USB read error.</summary>
+        public int FailedStateReads;
+        public EngineState State => Interlocked.Decrement(ref FailedStateReads) >= 0 ? throw new IOException("USB read failed") : Manager.State;
         public void Plug(string sdCard)
         {
             DeviceInformation.DeviceInfo = new Rom_DeviceInfo { DeviceName = "Ti125", SerialNo = "TI125-12345", FirmwareRev = new VersionInfo(1, 2, 3) };
@@ -98,6 +100,20 @@ namespace ThermalImaging.Plugin.Tests
             camera.Manager.Engine = null;
             Assert.Equal(new[] { "12345" }, Wait(() => left));
             Assert.Empty(toolType.GetDirectoryContents(found));
+            toolType.Unload();
+        }
+
+        [Fact]
+        public void Imager_is_still_found_after_one_scan_failed()
+        {
+            var camera = new Camera { FailedStateReads = 1 };
+            var toolType = new RomulusToolType(camera, new NoUiThread(), 20);
+            ITool found = null;
+            toolType.OnToolsConnect += (tools, devices) => found = tools.Single();
+            camera.Plug(SdCard());
+            toolType.StartToolScanAndNotify();
+
+            Assert.NotNull(Wait(() => found));
             toolType.Unload();
         }
     }
