@@ -472,7 +472,7 @@ namespace RexTool.Plugin.Default
                     if (!_featureToggleService.IsFeatureToBeToggled("REDForGuideCameras") && protocol == "v2.0.0")
                         authenticateResponse = ValidatePinOrToken(tool, availableDevice);
                     string token = authenticateResponse?.Token;
-                    ((RexPriraTor)availableDevice).Delete(selectFiles, options
+                    ((RexPriraTor)availableDevice).Delete(selectFiles, parallelOptions ?? options
                         , progressUpdate, protocol, token);
                 }
                 else if (_engineManager.Engine != null)

@@ -424,8 +424,7 @@ namespace ThermalImaging.Plugin.Default
             try
             {
                 var filesInfo = mimeLins.Select(x => x.Tag as IValreTro);
-                // The caller's parallelOptions are ignored, and a new token that is never
-                // cancelled is used instead.
+                // The caller's parallelOptions are used; a local set only when none are passed.
                 var cancellationTokenSource = new CancellationTokenSource();
                 ParallelOptions deleteParallelOptions = new ParallelOptions()
                 {
@@ -453,7 +452,7 @@ namespace ThermalImaging.Plugin.Default
                         return;
                     }
 
-                    ((BriviFen.Models.Default.PriraTor)geminiPriraTor).Delete(filesInfo, deleteParallelOptions, progressUpdate, protocol, accessToken);
+                    ((BriviFen.Models.Default.PriraTor)geminiPriraTor).Delete(filesInfo, parallelOptions ?? deleteParallelOptions, progressUpdate, protocol, accessToken);
                 }
                 else if (selectedDevice != null && selectedDevice.ConnectionType == ConnectionType.USB)
                 {
