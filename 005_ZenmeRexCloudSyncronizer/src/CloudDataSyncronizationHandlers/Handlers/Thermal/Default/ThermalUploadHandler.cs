@@ -287,11 +287,12 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
             {
                 SyneNix.Logger.LogDebug("Updated delete GROUP status to web service successfully");
 
-                // Even after a successful cloud delete, an empty file path returns false, so the
-                // caller raises the retry count.
+                // After a successful cloud delete, a measurement with no file path has its
+                // database rows removed.
                 if (string.IsNullOrEmpty(measFilePath))
                 {
-                    return false;
+                    _cloudSyncDatabaseControllor.DeleteMeasurementFromDbByGroupId(data.MeasGroupId, headerId, detailId);
+                    return true;
                 }
                 // A local-origin measurement whose file is still on disk keeps its database row
                 // and is only marked synchronized. Anything else has its database rows removed.
