@@ -265,7 +265,13 @@ namespace MeasurementImportWcfService.MeasurementImportServiceWrapper.Default
             try
             {
                 var removeKeyArray = new List<string>();
-                foreach (var kvp in _clientCallBackList)
+                List<KeyValuePair<string, IMeasurementImportServiceCallBack>> callbacks;
+                lock (_clientCallBackList)
+                {
+                    callbacks = _clientCallBackList.ToList();
+                }
+
+                foreach (var kvp in callbacks)
                 {
                     try
                     {
@@ -301,11 +307,14 @@ namespace MeasurementImportWcfService.MeasurementImportServiceWrapper.Default
                     }
                 }
 
-                foreach (var key in removeKeyArray)
+                lock (_clientCallBackList)
                 {
-                    if (_clientCallBackList.ContainsKey(key))
+                    foreach (var key in removeKeyArray)
                     {
-                        _clientCallBackList.Remove(key);
+                        if (_clientCallBackList.ContainsKey(key))
+                        {
+                            _clientCallBackList.Remove(key);
+                        }
                     }
                 }
 
