@@ -329,7 +329,8 @@ namespace WcfServiceHelpers.MeasurementImport.DataService.Default
                 // Ordinal and case-sensitive, unlike the culture-based prefix checks elsewhere;
                 // despite the local's name this compares against the mail-id folder, not the cloud
                 // folder.
-                return path.StartsWith(CurrentFCCloudPath, StringComparison.Ordinal);
+                return path == CurrentFCCloudPath ||
+                       path.StartsWith(CurrentFCCloudPath + Path.DirectorySeparatorChar, StringComparison.Ordinal);
             }
             catch (Exception e)
             {
