@@ -78,7 +78,7 @@ namespace VirtualizationFramework.Default
                     var rowCount = list.Count;
                     // A reload starts with no short last page recorded.
                     _lessRecords = 0;
-                    _previousDbRetrivalIndex = 0;
+                    _previousDbRetrivalIndex = rowCount - _pageSize * _maxPagesToMaintainInMemory;
                     // The next page starts right after the rows actually returned, which may be
                     // fewer than one page.
                     _nextDbRetrivalIndex = rowCount;
