@@ -54,7 +54,7 @@ namespace VirtualizationFramework.Default
                     var list = _frameworkReadDataAccessLayer.RetrieveData<IMeasurementBaseData>(model, 0, _pageSize);
                     var rowCount = list.Count;
                     _lessRecords = 0;
-                    _previousDbRetrivalIndex = 0;
+                    _previousDbRetrivalIndex = rowCount - _pageSize * (_maxPagesToMaintainInMemory + 1);
                     _nextDbRetrivalIndex = rowCount;
                     return list;
                 case DataSelection.Next:
