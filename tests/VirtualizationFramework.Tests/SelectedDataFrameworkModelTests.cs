@@ -44,5 +44,22 @@ namespace VirtualizationFramework.Tests
 
             Assert.Equal(new[] { "0:30", "30:30", "60:10", "10:30", "0:10" }, model.Reads.Select(r => r[0] + ":" + r.Count));
         }
+
+        [Fact]
+        public void Previous_right_after_Current_gives_nothing_and_Next_goes_on_after_the_first_page()
+        {
+            ServiceLocator.Default.RegisterInstance<IDatabaseAccessFactory>(new NoFactory());
+            var shortList = new IdsModel(Enumerable.Range(0, 10).Select(i => i.ToString()).ToList());
+            shortList.RetrieveData(DataSelection.Current);
+            Assert.Empty(shortList.RetrieveData(DataSelection.Previous));
+
+            var model = new IdsModel(Enumerable.Range(0, 70).Select(i => i.ToString()).ToList());
+            foreach (var selection in new[] { DataSelection.Current, DataSelection.Previous, DataSelection.Next })
+            {
+                model.RetrieveData(selection);
+            }
+
+            Assert.Equal(new[] { "0:30", "30:30" }, model.Reads.Select(r => r[0] + ":" + r.Count));
+        }
     }
 }
