@@ -109,5 +109,17 @@ namespace WcfServices.Tests
             Assert.False(data.IsMovedPathTobeMarkedAsDelete(inMail, inCloud));
             Assert.True(data.IsOldPathMovedFromNonFcToFcCloudFolder(inMail, inCloud));
         }
+
+        [Fact]
+        public void A_folder_whose_name_only_begins_with_the_users_mail_folder_is_not_the_users()
+        {
+            var data = new MeasurementImportDataService();
+            data.FillCurrentUserFolderInformation();
+            data.FillCurrentUser();
+            var inSibling = Path.Combine(_fixture.MailFolder + "2", "a.as2");
+
+            Assert.Null(data.GetUserIdOnPath(inSibling));
+            Assert.False(data.CheckIfPathBelongsToCurrentUser(inSibling));
+        }
     }
 }
