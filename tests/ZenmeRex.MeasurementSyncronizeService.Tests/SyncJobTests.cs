@@ -61,10 +61,10 @@ namespace ZenmeRex.MeasurementSyncronizeService.Tests
         private static string Active => ServiceLocator.Default.ResolveType<ZenmeRex.CommonServices.EnumMapping.IEnumMappingService>().GetObjectStatusIdFromObjectStatus(ObjectStatus.Active);
 
         /// <summary>A new insulation reading of the user, as the CNX tool stores it.</summary>
-        private MeasurementGroup<IMeasurementHeader<IEeVeeMeasurementDetail>> NewReading(string userId)
+        private MeasurementGroup<IMeasurementHeader<IEeVeeMeasurementDetail>> NewReading(string userId, double value = 1.5)
         {
             var active = Active;
-            var reading = new CnxComplexData(EeVeeStateCode.NotAssigned, "", "Ohm", 1.5) { DisplayValue = "1.5" };
+            var reading = new CnxComplexData(EeVeeStateCode.NotAssigned, "", "Ohm", value) { DisplayValue = value.ToString(System.Globalization.CultureInfo.InvariantCulture) };
             var detail = new EeVeeMeasurementDetail { MeasurementDetailId = Guid.NewGuid().ToString(), ReadingTag = "Motor A", TestVoltage = 500, CaptureDate = DateTime.UtcNow, Measured_Resistance = reading, Measured_Voltage = reading, Measured_Current = reading, Measured_Capacitance = reading, DataStatus = LocalDataStatus.New, ObjectStatusId = active };
             var header = new MeasurementHeader<IEeVeeMeasurementDetail> { MeasurementHeaderId = Guid.NewGuid().ToString(), UserAccountId = userId, ObjectStatusId = active, DataStatus = LocalDataStatus.New, MeasurementType = new MeasurementType("MeasurementInsulation", "Insulation", "", "", "") };
             var group = new MeasurementGroup<IMeasurementHeader<IEeVeeMeasurementDetail>> { MeasurementGroupId = Guid.NewGuid().ToString(), ObjectStatusId = active, DataStatus = LocalDataStatus.New };
@@ -106,6 +106,22 @@ namespace ZenmeRex.MeasurementSyncronizeService.Tests
             NewWrapper().SyncronizeData();
 
             Assert.Equal("Motor B", Local(group).ReadingTag);
+        }
+
+        [Fact]
+        public void A_negative_reading_keeps_its_sign_when_a_change_made_in_the_cloud_comes_down()
+        {
+            var userId = _sync.SignIn(true);
+            var group = NewReading(userId, -1.5);
+
+            NewWrapper().SyncronizeData();
+            var inCloud = CloudOf(userId).GetNewMeasurements(0, 20).measurementGroup.Single(x => x.measGroupId == group.MeasurementGroupId);
+            inCloud.measurementHeader[0].eeveeMeasurementDetail.tagName = "Motor B";
+            CloudOf(userId).EditMeasurementGroup_SC(inCloud, true);
+            NewWrapper().SyncronizeData();
+
+            Assert.Equal("Motor B", Local(group).ReadingTag);
+            Assert.Equal(-1.5, Local(group).Measured_Resistance.Value);
         }
 
         [Fact]
