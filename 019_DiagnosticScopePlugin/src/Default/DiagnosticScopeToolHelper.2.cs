@@ -300,10 +300,9 @@ namespace DiagnosticScope.Plugin.Default
                 {
                     return;
                 }
-                // The task is not awaited, so the method returns before the deletes finish and
-                // their errors are not caught here. The parallelOptions argument is ignored in
-                // favour of a local set.
-                device.DeleteFilesAsync(files, parallelOptionsLocal, progressUpdate);
+                // Blocks until the deletes finish, so their errors are caught here. The caller's
+                // parallelOptions are used; the local set only when none are passed.
+                device.DeleteFilesAsync(files, parallelOptions ?? parallelOptionsLocal, progressUpdate).Wait();
             }
             catch (Exception ex)
             {
