@@ -74,7 +74,7 @@ namespace BriviFen.Tests
                 var entry = (CameraDirEntry)Assert.Single(Crud("Romulus", dev.Address).GetDirectoryContents("/list?DIR=").Item1).Value;
                 Assert.Equal("/DCIM/IMG_1.JPG", entry.Filename);
                 Assert.Equal(2048u, entry.size);
-                Assert.Equal(new DateTime(2018, 1, 1).ToShortDateString(), entry.ModDate);
+                Assert.Equal("1/1/2018", entry.ModDate);
             }
         }
 
