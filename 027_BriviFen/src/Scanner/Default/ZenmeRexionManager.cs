@@ -45,15 +45,16 @@ namespace BriviFen.Scanner.Default
             // Each USB notification replaces the whole mass-storage set, so a null or empty
             // argument clears it. The device's value becomes the key, and its key becomes the
             // identity.
-            _massStorageDevices = new Dictionary<string, ConnectionInfo>();
+            var massStorageDevices = new Dictionary<string, ConnectionInfo>();
             if (e != null && e.Any())
             {
                 foreach (var item in e)
                 {
                     // Add throws if two entries share the same value.
-                    _massStorageDevices.Add(item.Value, new ConnectionInfo() { Type="USB",  ConnectionIndentity = item.Key });
+                    massStorageDevices.Add(item.Value, new ConnectionInfo() { Type="USB",  ConnectionIndentity = item.Key });
                 }
             }
+            _massStorageDevices = massStorageDevices;
             MangeAndFire();
         }
 
