@@ -274,10 +274,13 @@ namespace BriviFen.Services.Default
             {
                 SetUpHttpsDownload(url, offset, byteCount, (response) =>
                 {
-                    // The HTTPS path reads the body whatever the status code, while the plain path
+                    // The HTTPS path reads the body only for a success status, while the plain path
                     // only calls its action when ContentLength is positive. On plain HTTP an empty
                     // or chunked body therefore leaves null.
-                    bodyContent = response.Content.ReadAsByteArrayAsync().Result;
+                    if (response.IsSuccessStatusCode)
+                    {
+                        bodyContent = response.Content.ReadAsByteArrayAsync().Result;
+                    }
                 }, accept: "", protocol, token);
             }
             else
