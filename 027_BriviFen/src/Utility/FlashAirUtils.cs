@@ -23,12 +23,12 @@ namespace BriviFen.Utility
 
         public static DateTime DecodeTime(int encodedTime)
         {
-            // Bits 15-11 are hours, 10-5 minutes and 4-0 seconds. Seconds are taken as stored,
-            // without doubling.
+            // Bits 15-11 are hours, 10-5 minutes and 4-0 seconds. Seconds are stored in
+            // two-second units, so they are doubled.
             var binaryString = Convert.ToString(encodedTime, 2).PadLeft(16, '0');
             int hour = Convert.ToInt32(binaryString.Substring(0, 5), 2);
             int minutes = Convert.ToInt32(binaryString.Substring(5, 6), 2);
-            int seconds = Convert.ToInt32(binaryString.Substring(11, 5), 2);
+            int seconds = Convert.ToInt32(binaryString.Substring(11, 5), 2) * 2;
             var now = DateTime.Now;
             // Only the time of day is decoded; the date part is today's local date, so callers
             // must join it with DecodeDate themselves.
