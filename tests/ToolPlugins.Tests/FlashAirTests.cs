@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using FlashAir.Plugin;
@@ -36,6 +37,25 @@ namespace ToolPlugins.Tests
             Assert.True(Env.Wait(() => gone != null));
             Assert.Equal("flashair_cam", gone);
             toolType.Unload();
+        }
+
+        [Fact]
+        public void ListedTime_KeepsItsSeconds_AndAFileTheCardLacks_IsNotDownloaded()
+        {
+            using (var card = Card(@"DCIM\100__TSB\IMG_0001.JPG", "img1"))
+            {
+                var taken = new DateTime(2024, 5, 6, 12, 34, 56);
+                File.SetLastWriteTime(Path.Combine(card.Folder, "DCIM", "100__TSB", "IMG_0001.JPG"), taken);
+                var toolType = new FlashAirToolType();
+                ITool tool = null;
+                toolType.OnToolsConnect += (tools, devices) => tool = tools.Single();
+                toolType.StartToolScanAndNotify();
+                Assert.True(Env.Wait(() => tool != null));
+
+                Assert.Equal(taken, toolType.GetDirectoryContents(tool).Single().ModifiedDate);
+                Assert.Null(toolType.DownloadFile(tool, "/DCIM/100__TSB/IMG_0002.JPG", Env.NewFolder()));
+                toolType.Unload();
+            }
         }
     }
 }
