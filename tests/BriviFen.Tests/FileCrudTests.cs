@@ -1,9 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using BriviFen.CustomException;
 using BriviFen.FileSystems;
 using BriviFen.Locator;
 using BriviFen.Model.Files;
+using BriviFen.Models;
 using Unity.Resolution;
 using Xunit;
 
@@ -101,6 +104,22 @@ namespace BriviFen.Tests
                 var crud = AppServiceLocator.ServiceLocator.Get<IStreamableFileCrud>(new ParameterOverride("address", dev.Address));
                 Assert.Equal(54, crud.GetVersion("/v1").SOCVersion.Mid);
                 Assert.Equal(16, crud.GetVersion("/v2").SOCVersion.Minor);
+            }
+        }
+
+        [Fact]
+        public void Gemini_StreamCancelledBeforeItRuns_CanBeStartedAgain()
+        {
+            using (var dev = new FakeDevice())
+            {
+                var crud = AppServiceLocator.ServiceLocator.Get<IStreamableFileCrud>(new ParameterOverride("address", dev.Address));
+                var cancelled = new CancellationToken(true);
+                crud.StartStreaming(frame => { }, "/live", cancelled, CoreLibrary_DeviceType.Unknown, null);
+                Assert.True(SpinWait.SpinUntil(() =>
+                {
+                    try { crud.StartStreaming(frame => { }, "/live", cancelled, CoreLibrary_DeviceType.Unknown, null); return true; }
+                    catch (AlreadyRunningException) { return false; }
+                }, 2000));
             }
         }
     }
