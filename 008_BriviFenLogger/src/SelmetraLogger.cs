@@ -146,7 +146,7 @@ namespace BriviFen.Logger
             }
             // Strips a "DOMAIN\" prefix, e.g. "CORP\jdoe" becomes "jdoe"; with no backslash
             // IndexOf returns -1 and the whole string is kept.
-            strMachine = strMachine.Substring(strMachine.IndexOf("\\") + 1);
+            strMachine = strMachine?.Substring(strMachine.IndexOf("\\") + 1);
             Logger.LogDebug($"[ReturnWindowsUserAccountName]UserName Fetched:" + strMachine);
             return strMachine;
 
@@ -155,7 +155,9 @@ namespace BriviFen.Logger
         private string GetLocalLogFilePath()
         {
             string windowsUserAccountName = GetWindowsUserAccountName();
-            String winUserAppDataPath = Path.Combine("C:\\", "Users", windowsUserAccountName, "AppData", "Roaming");
+            String winUserAppDataPath = windowsUserAccountName == null
+                ? Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)
+                : Path.Combine("C:\\", "Users", windowsUserAccountName, "AppData", "Roaming");
             String appDirPath = Path.Combine(winUserAppDataPath, "ExampleVendor", "ExampleApp", "logs", "Service");
             // The date is taken once, when the path is set, e.g. 05 March 2024 gives
             // "Log_jdoe_05032024"; the name does not change at midnight.
