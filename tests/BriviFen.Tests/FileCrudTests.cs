@@ -29,7 +29,7 @@ namespace BriviFen.Tests
         {
             using (var dev = new FakeDevice().On("GET /fs", "{\"filesystem\":[" +
                 "{\"filename\":\"a.jpg\",\"type\":1,\"size\":\"12\",\"moddate\":\"d\",\"modtime\":\"t\"},{\"filename\":\"b.wav\",\"type\":2,\"size\":\"5\"}," +
-                "{\"filename\":\"c.mp4\",\"type\":3,\"size\":\"7\",\"moddate\":\"d\",\"modtime\":\"t\"},{\"filename\":\"c_thumb\",\"type\":0,\"size\":\"1\",\"moddate\":\"d\",\"modtime\":\"t\"}]}"))
+                "{\"filename\":\"c.mp4\",\"type\":3,\"size\":\"7\",\"moddate\":\"d\",\"modtime\":\"t\"},{\"filename\":\"c_thumb\",\"type\":4,\"size\":\"1\",\"moddate\":\"d\",\"modtime\":\"t\"}]}"))
             {
                 var files = Crud("Rover", dev.Address).GetDirectoryContents("/fs").Item1;
                 Assert.Equal(new[] { "a.jpg", "c.mp4", "c_thumb" }, files.Keys.ToArray());
