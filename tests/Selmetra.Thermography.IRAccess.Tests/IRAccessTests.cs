@@ -82,6 +82,33 @@ namespace Selmetra.Thermography.IRAccess.Tests
         }
 
         [Fact]
+        public void CurveSet_DumpWritesSweepEmissivityAsNearestPercent()
+        {
+            var set = new GuideIS2ExportHelper.CurveSegmentSet { emissivity = 0.58, bgTempCelsius = 20 };
+            var ms = new MemoryStream();
+            var bw = new Selmetra.Thermography.IRAccess.OAImageImplementation.EndianBinaryWriter(ms);
+            new GuideIS2ExportHelper().DumpCurveTableBinary(bw, new Dictionary<string, GuideIS2ExportHelper.CurveSegmentSet> { { "k", set } });
+            bw.Flush();
+            Assert.Equal(58, ms.ToArray()[0]);
+        }
+
+        [Fact]
+        public void TemporaryFileProxy_KeepsFileUntilLastReferenceIsReleased()
+        {
+            var proxy = TemporaryFileProxy.NewWithExtension("is2");
+            proxy.AddReference();
+            string path = proxy.Filename;
+            File.WriteAllText(path, "data");
+
+            Assert.Same(proxy, proxy.ReleaseReference());
+            Assert.True(File.Exists(path));
+            Assert.Equal(path, proxy.Filename);
+
+            Assert.Null(proxy.ReleaseReference());
+            Assert.False(File.Exists(path));
+        }
+
+        [Fact]
         public void StringUtilities_MatchesAnyOfSeveralPatterns()
         {
             Assert.True(StringUtilities.StringMatchesRegularExpression("TIX560-1", "T.X520\\-.*", "T.X560\\-.*"));
