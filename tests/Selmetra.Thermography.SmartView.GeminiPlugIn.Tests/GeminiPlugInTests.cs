@@ -107,6 +107,14 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn.Tests
             }
         }
 
+        [Fact]
+        public void VersionCompare_TextVersionsUseTheNumericSignConvention()
+        {
+            // -1 means v1 is newer, 1 means v1 is older.
+            Assert.Equal(1, VersionInfo.Compare(VersionInfo.New("1.0.2,PLT"), VersionInfo.New("1.0.3,PLT")));
+            Assert.Equal(-1, VersionInfo.Compare(VersionInfo.New("1.0.3,PLT"), VersionInfo.New("1.0.2,PLT")));
+        }
+
         /// <summary>A camera on port 80 of the configured address: answers each "METHOD path" with its given text.</summary>
         static HttpListener Camera(List<string> seen, params string[] answers)
         {
