@@ -25,6 +25,21 @@ namespace Foundation.Tests
         }
 
         [Fact]
+        public void Failed_format_leaves_the_user_language_unchanged()
+        {
+            try
+            {
+                LanguageLookup.UserLanguage = LanguageLookup.DE;
+                Assert.ThrowsAny<System.Exception>(() => LanguageLookup.GetString("NO_SUCH_PHRASE", 1));
+                Assert.Equal(LanguageLookup.DE, LanguageLookup.UserLanguage);
+            }
+            finally
+            {
+                LanguageLookup.UserLanguage = LanguageLookup.EN;
+            }
+        }
+
+        [Fact]
         public void Phrase_ids_are_cleaned_into_key_form()
         {
             Assert.Equal("ONOFF", LanguageLookup.CleanPhraseID("On/Off"));
