@@ -107,7 +107,7 @@ namespace ZenmeRex.DAL.Data.Default
         {
             try
             {
-                QueryDatabase(cmd, query =>
+                bool updated = QueryDatabase(cmd, query =>
                 {
                     query.Parameters.Add(new SQLiteParameter("@ID", data.Id));
                     query.Parameters.Add(new SQLiteParameter("@UserID", data.UserId));
@@ -128,7 +128,7 @@ namespace ZenmeRex.DAL.Data.Default
                     return ExecuteNonQuery(query);
                 });
 
-                return true;
+                return updated;
             }
             catch (Exception ex)
             {
