@@ -602,10 +602,9 @@ namespace ZenmeRex.DAL.Data.Default
                 query.Parameters.Add(new SQLiteParameter("@ActiveStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Active)));
                 query.Parameters.Add(new SQLiteParameter("@DeleteStatusId", _enumMappingService.GetObjectStatusIdFromObjectStatus(ObjectStatus.Deleted)));
                 var queryBuilder = new StringBuilder();
-                // AND binds tighter than OR, so the first group reads as (non-cloud AND active) OR
-                // deleted. Deleted rows are therefore included whatever their cloud flag is.
+                // Non-cloud rows match when active or deleted; cloud rows only when active.
                 queryBuilder.Append(@"Select MeasurementDetailId from MeasurementDetails where 
-                    ((FcCloudMeasurement=0 AND ObjectStatusId=@ActiveStatusId OR ObjectStatusId=@DeleteStatusId) 
+                    ((FcCloudMeasurement=0 AND (ObjectStatusId=@ActiveStatusId OR ObjectStatusId=@DeleteStatusId)) 
                     OR (FcCloudMeasurement=1 AND ObjectStatusId=@ActiveStatusId)) 
                     AND MeasurementFilePath ");
                 // A single set of @FilePath parameters serves both halves of the UNION, since both
