@@ -282,7 +282,7 @@ namespace ZenmeRex.DAL.Data.Default
                if (reader.HasRows)
                {
                    reader.Read();
-                   if (reader["UpdatedAssetConatinerOffset"] != null)
+                   if (!Convert.IsDBNull(reader["UpdatedAssetConatinerOffset"]))
                    {
                        offset = Convert.ToInt32(reader["UpdatedAssetConatinerOffset"]);
                    }
@@ -836,7 +836,7 @@ namespace ZenmeRex.DAL.Data.Default
                if (reader.HasRows)
                {
                    reader.Read();
-                   if (reader["UpdatedAssetListOffset"] != null)
+                   if (!Convert.IsDBNull(reader["UpdatedAssetListOffset"]))
                    {
                        offset = Convert.ToInt32(reader["UpdatedAssetListOffset"]);
                    }
