@@ -433,10 +433,10 @@ namespace ZenmeRex.DAL.Data.Default
                 if (reader.HasRows)
                 {
                     reader.Read();
-                    if (reader["SyncStatus"] != null)
+                    if (!Convert.IsDBNull(reader["SyncStatus"]))
                     {
-                        // Convert.ToInt32 accepts the long SQLite returns, but a database NULL
-                        // here would throw.
+                        // Convert.ToInt32 accepts the long SQLite returns; a database NULL leaves
+                        // the status at 0.
                         status = Convert.ToInt32(reader["SyncStatus"]);
                     }
                     return true;
@@ -464,7 +464,7 @@ namespace ZenmeRex.DAL.Data.Default
                 if (reader.HasRows)
                 {
                     reader.Read();
-                    if (reader["IsAppIdle"] != null)
+                    if (!Convert.IsDBNull(reader["IsAppIdle"]))
                     {
                         status = Convert.ToInt32(reader["IsAppIdle"]);
                     }
