@@ -44,7 +44,7 @@ namespace ZenmeRex.Utils.Tests
         public void Literal_values_have_their_quotes_doubled()
         {
             Assert.Equal("Name  >  'O''Brien'", CommonQueries.PrepareWhereClause(new Dictionary<string, object> { { "Name", "O'Brien" } }, CommonQueries.GREATER_THAN));
-            Assert.Equal("UPDATE T SET Name = 'O''Brien',Note = '' WHERE Id = '1''2'",
+            Assert.Equal("UPDATE T SET Name = 'O''Brien',Note = NULL WHERE Id = '1''2'",
                 CommonQueries.UpdateItemsTo("T", new Dictionary<string, object> { { "Name", "O'Brien" }, { "Note", null } }, "Id", "1'2"));
             // The operator-keyed overload binds every value as a parameter instead.
             Assert.Equal("Age  > @Age", CommonQueries.PrepareWhereClause(new Dictionary<string, KeyValuePair<string, object>> { { CommonQueries.GREATER_THAN, new KeyValuePair<string, object>("Age", "O'Brien") } }));
