@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
+using System.IO;
 using System.Linq;
 using Xunit;
 using ZenmeRex.DAL.Interface;
@@ -75,6 +76,43 @@ namespace ZenmeRex.DAL.Tests
 
             Assert.Equal(1, Dal.DeleteData("MeasurementDetails", "MeasurementDetailId", id));
             Assert.Equal(string.Empty, Dal.GetOriginalName(id));
+        }
+
+        [Fact]
+        public void RenamingAFolderLeavesASiblingWhoseNameStartsTheSameAlone()
+        {
+            var site = Path.Combine(_db.Folder, "site");
+            var sibling = Path.Combine(_db.Folder, "site2");
+            var plant = Path.Combine(_db.Folder, "plant");
+            Directory.CreateDirectory(plant);
+            var moved = Guid.NewGuid().ToString();
+            var kept = Guid.NewGuid().ToString();
+            var group = Guid.NewGuid().ToString();
+            var keptAcoustic = Guid.NewGuid().ToString();
+            Dal.InsertData("MeasurementDetails", new Dictionary<string, object> { { "MeasurementDetailId", moved }, { "MeasurementFilePath", Path.Combine(site, "a.is2") }, { "OriginalName", "a.is2" }, { "ObjectStatusId", Active } });
+            Dal.InsertData("MeasurementDetails", new Dictionary<string, object> { { "MeasurementDetailId", kept }, { "MeasurementFilePath", Path.Combine(sibling, "b.is2") }, { "OriginalName", "b.is2" }, { "ObjectStatusId", Active } });
+            Dal.InsertData("AcousticMeasurementGroup", new Dictionary<string, object> { { "AcousticMeasurementGroupId", group }, { "ObjectStatusId", Active }, { "DataStatusId", 0 } });
+            Dal.InsertData("AcousticMeasurementDetail", new Dictionary<string, object> { { "AcousticMeasurementDetailId", Guid.NewGuid().ToString() }, { "LocalFilePath", Path.Combine(site, "a.AS2") }, { "AcousticMeasurementGroupId", group }, { "FcCloudMeasurement", 0 } });
+            Dal.InsertData("AcousticMeasurementDetail", new Dictionary<string, object> { { "AcousticMeasurementDetailId", keptAcoustic }, { "LocalFilePath", Path.Combine(sibling, "b.AS2") }, { "AcousticMeasurementGroupId", group }, { "FcCloudMeasurement", 0 } });
+
+            Assert.True(Dal.RenameMeasurement(site, plant, false, "plant", "site"));
+            Assert.True(Dal.RenameAcousticMeasurement(site, plant, false, "plant"));
+
+            Assert.Equal(Path.Combine(plant, "a.is2"), Dal.RetriveMeasurementFilePathByMeasurementDetailId(moved));
+            Assert.Equal(Path.Combine(sibling, "b.is2"), Dal.RetriveMeasurementFilePathByMeasurementDetailId(kept));
+            Assert.Equal(new[] { keptAcoustic }, Dal.RetrieveAcousticMeasurementIdsByFilePaths(new[] { Path.Combine(sibling, "b.AS2") }));
+        }
+
+        [Fact]
+        public void SyncStateOfANewUserReadsAsZero()
+        {
+            var user = new User { UserId = Guid.NewGuid().ToString(), Email = "new@example.org" };
+            Assert.True(Dal.CreateUserIfNotExist(user));
+
+            Assert.True(Dal.GetSyncProgressStatus(user.UserId, out var inProgress));
+            Assert.Equal(0, inProgress);
+            Assert.True(Dal.GetApplicationIdleStatus(user.UserId, out var idle));
+            Assert.Equal(0, idle);
         }
 
         [Fact]
