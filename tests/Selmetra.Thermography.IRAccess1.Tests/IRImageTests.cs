@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Selmetra.Thermography.IRAccess1.Tests
 {
-    public unsafe class MendsIRImageTests
+    public unsafe class IRImageTests
     {
         private sealed class RomulusOver : IRSensorRomulus
         {
