@@ -68,10 +68,13 @@ namespace ZenmeRex.Services.Analytics.Default
             }
             catch (WebException)
             {
-                // Network errors become InvalidOperationException. An exception thrown inside the
-                // try, including the one for a "0" response, is caught by the general handler
-                // below and only logged.
+                // Network errors become InvalidOperationException. Other exceptions thrown inside
+                // the try are caught by the general handler below and only logged.
                 throw new InvalidOperationException();
+            }
+            catch (InvalidOperationException)
+            {
+                throw;
             }
             catch (Exception ex)
             {
@@ -97,6 +100,10 @@ namespace ZenmeRex.Services.Analytics.Default
             catch (WebException)
             {
                 throw new InvalidOperationException();
+            }
+            catch (InvalidOperationException)
+            {
+                throw;
             }
             catch (Exception ex)
             {
