@@ -395,7 +395,7 @@ namespace ZenmeRex.Services.CnxMeasurementService.Default
                 return 0.0;
             if (temparatureUnit == TemparatureUnit.Fahrenheit)
             {
-                compensatedResistance = Math.Pow(0.5, (104 - temperatureCompensation) / 10);
+                compensatedResistance = Math.Pow(0.5, (104 - temperatureCompensation) / 18);
             }
             else if (temparatureUnit == TemparatureUnit.Kelvin)
             {
