@@ -63,8 +63,12 @@ namespace ZenmeRex.Services.DataAccess.Default
             {
                 var primaryColumn = PrimaryColumn;
                 count = _dataAccessLayer.DeleteData(TableName, primaryColumn, data.Id);
-                // The delete hook runs even when no row was deleted.
-                OnDeleteSuccess(data);
+                // The delete hook and deleted event fire only when at least one row was deleted.
+                if (count > 0)
+                {
+                    OnDeleteSuccess(data);
+                    OnReportDeledEvent?.Invoke(this, data);
+                }
             }
             return count;
         }
@@ -143,8 +147,8 @@ namespace ZenmeRex.Services.DataAccess.Default
                     {"ObjectStatusId", data.ObjectStatusId}
                 };
                 var primaryColumn = PrimaryColumn;
-                // Always writes to the Reports table, whatever TableName the derived class gives.
-                count = _dataAccessLayer.UpdateData("Reports", newRecord, primaryColumn, data.Id);
+                // Writes to the table given by the derived class.
+                count = _dataAccessLayer.UpdateData(TableName, newRecord, primaryColumn, data.Id);
                 OnItemObjectStatusChanged(data);
             }
             return count;
