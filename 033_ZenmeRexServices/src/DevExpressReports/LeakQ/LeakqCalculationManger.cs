@@ -224,9 +224,9 @@ namespace ZenmeRex.Services.DevExpressReports.LeakQ
 			UpdateReportParam(report, "SpecificPowerValueParam", unitSystem.SpecificPower.Value.ToString("0.##"));
 			UpdateReportParam(report, "OperatingHoursValueParam", unitSystem.OperatingHoursPerYear.ToString("0.#####"));
 			// Both capture-mode spellings are accepted; any item that is not acoustic data becomes
-			// null and fails on CaptureMode.
+			// null and is skipped.
 			IEnumerable<IAcousticMeasurementData> enumerable = from x in measData.Select((IMeasurementData x) => x as IAcousticMeasurementData)
-															   where x.CaptureMode.Equals("LeakQ") || x.CaptureMode.Equals("LeaQ")
+															   where x != null && (x.CaptureMode.Equals("LeakQ") || x.CaptureMode.Equals("LeaQ"))
 															   select x;
 			ILeakRateService leakRateService = new CurveFittedMeasurementsLeakRateService();
 			foreach (IAcousticMeasurementData item in enumerable)
