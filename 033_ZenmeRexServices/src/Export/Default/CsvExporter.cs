@@ -56,9 +56,8 @@ namespace ZenmeRex.Services.Export.Default
                 return ((DateTime)value).ToString("yyyy-MM-dd HH:mm:ss");
             }
             string output = value.ToString();
-            // Quoting checks the configured separator and double quotes only; embedded line breaks
-            // are not quoted.
-            if (output.Contains(COMMA) || output.Contains("\""))
+            // Quoting checks the configured separator, double quotes and embedded line breaks.
+            if (output.Contains(COMMA) || output.Contains("\"") || output.Contains("\n") || output.Contains("\r"))
             {
                 // Inner quotes are doubled, so a"b becomes "a""b".
                 output = '"' + output.Replace("\"", "\"\"") + '"';
