@@ -192,10 +192,14 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
             Func<string, int> ProcessOverWrite)
         {
             int exportInformation = CONST_ZERO;
+            Image resizedImage = null;
+            // Only bitmaps rendered for this export are disposed; the infrared and visible-light
+            // pictures a fusion image hands out belong to the image.
+            bool isRendered = fusionImageType == SVComponents.FusionImageType.Composite || !(image is SVComponents.IFusion);
 
             try
             {
-                Image resizedImage = PrepareImageInfo(image, fusionImageType);
+                resizedImage = PrepareImageInfo(image, fusionImageType);
 
                 if (includeDateTime)
                 {
@@ -204,7 +208,18 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
 
                 if (includeScale)
                 {
-                    resizedImage = AddScale(resizedImage, image);
+                    Image scaledImage = AddScale(resizedImage, image);
+                    if (!ReferenceEquals(scaledImage, resizedImage))
+                    {
+                        if (isRendered)
+                        {
+                            resizedImage.Dispose();
+                        }
+
+                        isRendered = true;
+                    }
+
+                    resizedImage = scaledImage;
                 }
 
                 // Any existing file at the target is removed before saving, so the export always
@@ -231,6 +246,13 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
                 SyneNix.Logger.LogException(ex.Message, ex);
                 exportInformation = EXPORTIMAGE_FAILURE;
             }
+            finally
+            {
+                if (resizedImage != null && isRendered)
+                {
+                    resizedImage.Dispose();
+                }
+            }
 
             return exportInformation;
         }
@@ -253,12 +275,19 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
 
             if (includeTemperatureScale)
             {
-                resizedImage = this.AddScale(resizedImage, image);
+                Image scaledImage = this.AddScale(resizedImage, image);
+                if (!ReferenceEquals(scaledImage, resizedImage))
+                {
+                    resizedImage.Dispose();
+                }
+
+                resizedImage = scaledImage;
             }
 
             FileUtils.DeleteFile(exportFile);
 
-            this.SaveBitmap(resizedImage, ImageFormat.Jpeg, exportFile);
+            this.SaveBitmap(resizedImage, ImageFormat.Png, exportFile);
+            resizedImage.Dispose();
 
             return exportFile;
         }
