@@ -159,7 +159,7 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
             // ffmpeg reads the frames as a numbered image sequence MIX_1.jpg, MIX_2.jpg and so on,
             // so the input pattern here must match the names WriteFrame produces, and numbering
             // must start at 1 with no gaps or ffmpeg stops at the first missing number.
-            exeProcess.StartInfo.Arguments = "-r " + temp + " -f image2 -i \""
+            exeProcess.StartInfo.Arguments = "-y -r " + temp + " -f image2 -i \""
                 + _tempDirectory + "\\MIX_%d.jpg\" -vcodec mpeg4 -q:v 5 -s "
                 + _width + "x" + _height + " \"" + _exportFullPath + "\"";
             exeProcess.EnableRaisingEvents = false;
