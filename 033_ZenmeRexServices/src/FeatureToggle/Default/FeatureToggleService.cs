@@ -53,6 +53,7 @@ namespace ZenmeRex.Services.FeatureToggle.Default
             // rewritten from whatever the in-memory list already holds.
             if (result?.features != null)
             {
+                _featureToggles.Clear();
                 foreach (var feature in result.features)
                 {
                     var featureToggle = new Feature()
@@ -61,8 +62,7 @@ namespace ZenmeRex.Services.FeatureToggle.Default
                         FeatureVersion = feature.version,
                         IsEnable = feature.isVisible,
                     };
-                    // Appends without clearing, so a second call adds every feature again and the
-                    // list then holds duplicates.
+                    // The list was cleared above, so it holds only the features from this response.
                     _featureToggles.Add(featureToggle);
                 }
             }
