@@ -162,9 +162,8 @@ namespace ZenmeRex.Services.S3Plugin.Default
                 // any existing file at localPath is left untouched.
                 var response = await _s3Client.GetObjectAsync(request);
                 FileUtils.DeleteFile(localPath);
-                // Reading ResponseStream.Length here needs a stream that reports its length. If it
-                // throws, the catch below returns false.
-                SyneNix.Logger.LogDebug($"Response Received from _s3Client Stream Size {response.ResponseStream.Length}");
+                // The size logged here is the Content-Length reported by the response headers.
+                SyneNix.Logger.LogDebug($"Response Received from _s3Client Stream Size {response.ContentLength}");
                 response.WriteResponseStreamToFile(localPath);
                 SyneNix.Logger.LogDebug("Completed WriteResponseStreamToFile");
 
@@ -388,7 +387,7 @@ namespace ZenmeRex.Services.S3Plugin.Default
                 {
                     BucketName = CrashReportProfileName,
                     Key = s3Path,
-                    Expires = DateTime.MaxValue
+                    Expires = DateTime.UtcNow.AddDays(7)
                 };
 
                 var response = this._s3Client.PutObject(request);
