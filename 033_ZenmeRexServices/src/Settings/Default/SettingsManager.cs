@@ -248,9 +248,10 @@ namespace ZenmeRex.Services.Settings.Default
 
         public string ReadUserSettings(string userId)
         {
-            // One cache key serves all users, so a cached value written for one user is returned
-            // for any userId until ClearUserCache runs.
-            var valueFromCache = _cache.Get(UserSettingsCacheKey) as string;
+            // One cache key serves all users; a cached value is returned only for the userId it
+            // was written for.
+            var cachedEntry = _cache.Get(UserSettingsCacheKey) as Tuple<string, string>;
+            var valueFromCache = cachedEntry != null && cachedEntry.Item1 == userId ? cachedEntry.Item2 : null;
             if (string.IsNullOrEmpty(valueFromCache))
             {
                 // Values read from the store are not cached here; only WriteUserSettings fills the
@@ -264,7 +265,7 @@ namespace ZenmeRex.Services.Settings.Default
         {
             if (_dataAccessLayer.UpdateUserSettings(userId, value))
             {
-                _cache.Set(UserSettingsCacheKey, value, GetCachePolicy());
+                _cache.Set(UserSettingsCacheKey, Tuple.Create(userId, value), GetCachePolicy());
             }
         }
 
