@@ -537,7 +537,7 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
             _downloadFileName = _file;
             _tempFolder = _fileUtilInstance.Combine(Path.GetTempPath(), FENLAZA_UPDATE_FOLDER, RequiredVersion);
 
-            if (File.Exists(_fileUtilInstance.Combine(_tempFolder, _downloadFileName)) && (decimal)(new FileInfo(_fileUtilInstance.Combine(_tempFolder, _downloadFileName)).Length) == System.Convert.ToDecimal(Size))
+            if (File.Exists(_fileUtilInstance.Combine(_tempFolder, _downloadFileName)) && (double)(new FileInfo(_fileUtilInstance.Combine(_tempFolder, _downloadFileName)).Length) == _sizeBytes)
             {
                 _updateStatus = SoftwareUpdateStatus.UpdateDownloaded;
             }
