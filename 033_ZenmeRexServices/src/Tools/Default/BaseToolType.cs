@@ -36,10 +36,10 @@ namespace ZenmeRex.Services.Tools.Default
 
         protected void OnFirmwareDownloadStarted(KeyValuePair<int, int> param)
         {
-            // BeginInvoke runs handlers on a thread-pool thread and returns at once; on a
-            // multicast delegate with more than one handler it throws, and handlers must marshal
+            // Handlers run on a thread-pool thread and this returns at once; handlers must marshal
             // to the UI thread themselves.
-            this.OnFirmwareUpdateStart?.BeginInvoke(this, param, null, null);
+            var handler = this.OnFirmwareUpdateStart;
+            if (handler != null) { Task.Run(() => handler(this, param)); }
         }
 
         protected void OnFirmwareDownloadComplete(KeyValuePair<int, string> param)
@@ -53,7 +53,8 @@ namespace ZenmeRex.Services.Tools.Default
         {
             // Fired asynchronously, so progress handlers may run out of order with each other and
             // with completion.
-            this.OnFirmwareUpdateInProgress?.BeginInvoke(this, param, null, null);
+            var handler = this.OnFirmwareUpdateInProgress;
+            if (handler != null) { Task.Run(() => handler(this, param)); }
         }
 
         public virtual void DeleteFilesAsync(
