@@ -597,11 +597,10 @@ namespace ZenmeRex.Services.WebApiClients.Default
 
             if (_loginData.IsLoggedIn)
             {
-                // Only the first asset id in the list is sent; the others are ignored. An empty
-                // list throws ArgumentOutOfRangeException, and a null list throws
-                // NullReferenceException.
+                // All asset ids in the list are sent, separated by commas. An empty list sends an
+                // empty assetIds value, and a null list throws ArgumentNullException.
                 var resource = string.Format("sync/{0}/asset/container?assetIds={1}&offset={2}&count={3}&activeOnly=true",
-                                             orgId, assetIds[0], offset, count);
+                                             orgId, string.Join(",", assetIds), offset, count);
 
                 var containers = SendAuthRequest<ContainerListResponseDto>(resource, Method.GET);
 
