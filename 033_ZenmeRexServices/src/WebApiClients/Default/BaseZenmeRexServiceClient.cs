@@ -64,8 +64,8 @@ namespace ZenmeRex.Services.WebApiClients.Default
         {
             get
             {
-                // This and the other user properties dereference _loginData, so they throw before
-                // Login_SC has been called.
+                // _loginData is a struct that holds no user before Login_SC has been called, so
+                // this and the user name, email and organization properties return string.Empty.
                 if (!_loginData.IsLoggedIn)
                 {
                     return string.Empty;
@@ -226,15 +226,14 @@ namespace ZenmeRex.Services.WebApiClients.Default
                         else if (user.UserType == SocialProviderOptions.GOOGLE_SIGN_IN && _isFeatureToggleEnabled)
                         {
                             var refreshToken = GetLoggedInRefreshToken(user.UserId);
-                            // .Result blocks until the refresh task finishes; if it faults, the
-                            // AggregateException is not caught by the HttpResponseFailedException
-                            // handler below.
-                            loginRes = _socialLoginUtils.GoogleLoginRefresh(refreshToken).Result;
+                            // GetAwaiter().GetResult() blocks until the refresh task finishes; if it
+                            // faults, the original exception is rethrown to the handler below.
+                            loginRes = _socialLoginUtils.GoogleLoginRefresh(refreshToken).GetAwaiter().GetResult();
                         }
                         else if (user.UserType == SocialProviderOptions.APPLE_SIGN_IN && _isFeatureToggleEnabled)
                         {
                             var refreshToken = GetLoggedInRefreshToken(user.UserId);
-                            loginRes = _socialLoginUtils.AppleLoginRefresh(refreshToken).Result;
+                            loginRes = _socialLoginUtils.AppleLoginRefresh(refreshToken).GetAwaiter().GetResult();
                         }
                         if (loginRes != null && loginRes.status == StatusCode.Ok)
                         {
