@@ -231,11 +231,9 @@ namespace ZenmeRex.Services.WebApiClients.Default
 
                 if (tasks.Count > 0)
                 {
-                    // The continuation runs only when a task faulted and logs the exception;
-                    // awaiting it does not rethrow, so the method returns true even when some
-                    // updates failed.
-                    await Task.WhenAll(tasks).ContinueWith(task => { SyneNix.Logger.LogException("In ContinueWith", task.Exception); }, TaskContinuationOptions.OnlyOnFaulted);
-                   return true;
+                    // The continuation logs the exception when a task faulted; the method then
+                    // returns false, and true when all updates completed.
+                    return await Task.WhenAll(tasks).ContinueWith(task => { if (task.IsFaulted) { SyneNix.Logger.LogException("In ContinueWith", task.Exception); return false; } return true; });
                 }
                 return false;
             }
