@@ -195,9 +195,9 @@ namespace ZenmeRex.Services.WebApiClients.Default
             }
             else
             {
-                // Returns a null Task rather than a completed Task holding null, so awaiting this
-                // result when signed out throws NullReferenceException.
-                return null;
+                // Returns a completed Task holding null when signed out, so callers must handle
+                // a null response.
+                return Task.FromResult<ReportsAPIResponseDto>(null);
             }
         }
         #endregion
