@@ -232,7 +232,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             {
                 SyneNix.Logger.LogDebug("AssetContainerDownload: GetContainersOnRequest > DownloadNewAssetContainersIfAny");
 
-                if (!CheckIfClientApplicationIsRunning() || IsApplicationIdle(_user.UserId))
+                if (_user == null || !CheckIfClientApplicationIsRunning() || IsApplicationIdle(_user.UserId))
                 {
                     SyneNix.Logger.LogDebug("App is idle: AssetContainerDownload: GetContainersOnRequest > AssetOnDemandFacade_GetContainersOnRequest" );
                     return;
@@ -246,7 +246,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
         {
             SyneNix.Logger.LogDebug("AssetContainerDownload: Timer_Elapsed > DownloadNewAssetContainersIfAny");
 
-            if (!CheckIfClientApplicationIsRunning() || IsApplicationIdle(_user.UserId))
+            if (_user == null || !CheckIfClientApplicationIsRunning() || IsApplicationIdle(_user.UserId))
             {
                 SyneNix.Logger.LogDebug("App is idle: AssetContainerDownload: Timer_Elapsed > DownloadNewAssetContainersIfAny" );
                 return;
