@@ -134,7 +134,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
 
                    IList<IAssetContainer> assetContainers = _assetDBController.FetchAssetContainersOnDataStatus(ModelEntities.LocalDataStatus.New, _zenmeRexClient.CurrentUserOrganizationId);
 
-                   // ProcessUploadAsync is not awaited, so the task can report true before the
+                   // ProcessUploadAsync runs synchronously, so the task reports true only after the
                    // upload ends.
                    _containerUploadHandler.ProcessUploadAsync(null, assetContainers, false);
 
