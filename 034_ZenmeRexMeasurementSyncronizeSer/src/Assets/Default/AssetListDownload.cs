@@ -207,7 +207,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             try
             {
                 // Raised first so the background sweep pauses during the compare; the finally
-                // block always clears it.
+                // block clears it unless a running list download owns it.
                 onDemandFlag = true;
                 DateTime LastModifiedLocalDate = _assetDBController.ReadAssetIfModifiedSince(containerID);
 
@@ -264,7 +264,9 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             }
             finally 
             {
-                onDemandFlag = false;
+                // A running list download owns the flag and clears it when it ends.
+                if (AssetListTask == null || AssetListTask.IsCompleted)
+                    onDemandFlag = false;
             }
 
         }
@@ -403,7 +405,8 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
 
         /// <summary>
         /// Downloads every page of one container until the cloud returns an empty page,
-        /// cancellation is requested or the session expires, then marks the container synced.
+        /// cancellation is requested, the session expires or a page fails to save; only the empty
+        /// page marks the container synced.
         /// </summary>
         private void DownloadAssetLists(CancellationToken token , string containerId , string direction , IAssetDataService dataService)
         {
@@ -424,6 +427,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                     lastModifiedDateTime = new DateTime(1970, 1, 1, 00, 00, 00, DateTimeKind.Utc);
                 }
                 long uploadDateTimevalue = ApplicationUtils.ConvertToUnixUniversalTime(lastModifiedDateTime);
+                bool listCompleted = false;
                 while (true)
                 {
                     if (token.IsCancellationRequested)
@@ -460,6 +464,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                         _assetDBController.UpdateTotalAssetCount(containerId, totalAssetCount);
                         SyneNix.Logger.LogDebug("Total asset count for container Id: " + containerId + " is: " + totalAssetCount); 
                     }
+                    listCompleted = assetListFromService.Asset?.Count <= 0;
                     if (assetListFromService == null || assetListFromService.Asset?.Count <= 0)
                     {                        
                         break; 
@@ -467,6 +472,10 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
 
                     SyneNix.Logger.LogDebug("Total assets count: " + assetListFromService?.Asset?.Count);
                     var syncronizeHandlerResponse = assetSyncronizerHandler?.ProcessDownload(null, assetListFromService?.Asset);
+                    if (syncronizeHandlerResponse == null || syncronizeHandlerResponse.HasError)
+                    {
+                        break;
+                    }
 
                     if (syncronizeHandlerResponse != null && !syncronizeHandlerResponse.HasError)
                     {
@@ -485,11 +494,14 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                         Facade_notifyClient(ResponeseNotification);
                     }
                 }
-                // Also reached on cancellation, null response or expired session, so the container
-                // is marked synced even when paging stopped early.
-                _assetDBController.UpdateContainerWithNewAssetAvailablityStatus(containerId);
-                _assetDBController.UpdateAssetDownloadedCount(containerId, 0);
-                _assetDBController.UpdateAssetIfModifiedSince(containerId, DateTime.UtcNow);
+                // Only an empty page marks the container synced; any other stop keeps the saved
+                // offset and mark so the download can resume.
+                if (listCompleted)
+                {
+                    _assetDBController.UpdateContainerWithNewAssetAvailablityStatus(containerId);
+                    _assetDBController.UpdateAssetDownloadedCount(containerId, 0);
+                    _assetDBController.UpdateAssetIfModifiedSince(containerId, DateTime.UtcNow);
+                }
                 Facade_notifyClient(ResponeseNotification);
             }
             catch (Exception ex)
