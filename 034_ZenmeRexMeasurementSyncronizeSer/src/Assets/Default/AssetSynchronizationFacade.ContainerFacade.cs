@@ -141,16 +141,17 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                 {
                     // A user change cancels the upload worker's running tasks and gives it a fresh
                     // token, so work for the previous user stops before new uploads begin.
-                    if (_assetContainerUpload.IsCurrentUserChanged())
+                    var assetContainerUpload = _assetContainerUpload;
+                    if (assetContainerUpload != null && assetContainerUpload.IsCurrentUserChanged())
                     {
-                        _assetContainerUpload.CancelAllTasks();
-                        _assetContainerUpload.CreateNewCancellationTokenInstance();
+                        assetContainerUpload.CancelAllTasks();
+                        assetContainerUpload.CreateNewCancellationTokenInstance();
                     }
                     // A new upload is started only when the previous one has finished, so runs
                     // never overlap.
-                    if (!_assetContainerUpload.IsUploadOperationInprogress)
+                    if (assetContainerUpload != null && !assetContainerUpload.IsUploadOperationInprogress)
                     {
-                        _assetContainerUpload.StartUpload();
+                        assetContainerUpload.StartUpload();
                     }
                     Thread.Sleep(60000);
                 }
