@@ -93,6 +93,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                     }
                     // The offset is the count saved so far: with 10 per call and 25 feeds, calls
                     // use offsets 0, 10 and 20.
+                    int previousFetchedAssetFeeds = fetchedAssetFeeds;
                     assetFeedResponse = _dataService.GetAssetFeed(assetID, fetchedAssetFeeds, PER_CALL_COUNT);
                     if (assetFeedResponse != null)
                     {
@@ -124,13 +125,17 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                         {
                             if (!dbResponseData.HasError)
                             {
-                                // The offset moves only after a successful save, so a failed page
-                                // is requested again on the next pass.
+                                // The offset moves only after a successful save; a pass that
+                                // saves nothing ends the loop.
                                 fetchedAssetFeeds += assetFeedResponse.assetFeeds.Count;
                                 
                             }
                            
                         }
+                    }
+                    if (fetchedAssetFeeds == previousFetchedAssetFeeds)
+                    {
+                        break;
                     }
                 }
                 while (fetchedAssetFeeds < totalAssetFeedCount);
