@@ -71,6 +71,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                         {
                             // Requests 100 containers from the offset saved so far, for this asset
                             // only.
+                            int previousFetchedContainers = fetchedContainers;
                             ContainerListResponseDto containerResponse = _zenmeRexClient.GetContainersRelatedToAsset(_zenmeRexClient.CurrentUserOrganizationId, new List<string>() { assetId }, fetchedContainers, 100);
                             if (containerResponse != null)
                             {
@@ -83,12 +84,22 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
 
                                 ISyncronizeHandlerResponseWrapper <IAssetContainer> dbResponseData = syncHandler?.ProcessDownload(null, containerResponse.ContainerList, false);
 
-                                // The offset moves only after a successful save, so a failed page
-                                // is fetched again.
+                                // The offset moves only after a successful save; a failed save
+                                // ends the download.
                                 if (dbResponseData != null && !dbResponseData.HasError)
                                 {
                                     fetchedContainers += containerResponse.ContainerList.Count;
                                 }
+                                else
+                                {
+                                    return false;
+                                }
+                            }
+                            // A pass that adds nothing (no response or an empty page) ends the
+                            // download; it succeeded only if nothing is missing.
+                            if (fetchedContainers == previousFetchedContainers)
+                            {
+                                return fetchedContainers >= totalContainer;
                             }
                         }
                         while (fetchedContainers < totalContainer && !downloadCancellationTokenSource.IsCancellationRequested);
