@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using ZenmeRex.CloudSyncronizer;
 using ZenmeRex.CloudSyncronizer.Assets;
 using ZenmeRex.CloudSyncronizer.DBController;
@@ -90,8 +91,10 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                     // from the pending table only after its containers have been downloaded.
                     _assetDownloadTask?.Wait();
                     _containerDownloadTask?.Wait();
-                    // The row is deleted even when the root lookup returned nothing, so that asset
-                    // is not retried.
+                    // A failed download keeps the row for a later pass; otherwise the row is deleted,
+                    // even when the root lookup returned nothing, so that asset is not retried.
+                    if ((_assetDownloadTask as Task<bool>)?.Result == false || (_containerDownloadTask as Task<bool>)?.Result == false)
+                        continue;
                     _assetDBController.DeleteFromeasurementRelatedToAssetsTable(assetID);
                 }
             }
