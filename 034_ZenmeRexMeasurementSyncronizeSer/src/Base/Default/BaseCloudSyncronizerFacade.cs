@@ -198,8 +198,22 @@ namespace ZenmeRex.MeasurementSyncronizeService.Base.Default
             {
                 // Both tasks are awaited even after an exception, so the method never returns
                 // while they still run.
-                _upLoadTask.Wait();
-                _downLoadTask.Wait();
+                try
+                {
+                    _upLoadTask?.Wait();
+                }
+                catch (Exception ex)
+                {
+                    SyneNix.Logger.LogException("SynchronizeData:_upLoadTask", ex);
+                }
+                try
+                {
+                    _downLoadTask?.Wait();
+                }
+                catch (Exception ex)
+                {
+                    SyneNix.Logger.LogException("SynchronizeData:_downLoadTask", ex);
+                }
             }
         }
     }
