@@ -265,9 +265,14 @@ namespace ZenmeRex.MeasurementSyncronizeService.Base.Default
                     {
                         // Waits for all three tasks before clearing the in-progress flag, so the
                         // flag is never cleared while a sync task still runs.
-                        _thermalMeasurementsTask?.Wait();
-                        _cnxMeasurementsTask?.Wait();
-                        _acousticMeasurementsTask?.Wait();
+                        try
+                        {
+                            Task.WaitAll(new[] { _thermalMeasurementsTask, _cnxMeasurementsTask, _acousticMeasurementsTask }.Where(t => t != null).ToArray());
+                        }
+                        catch (AggregateException ex)
+                        {
+                            SyneNix.Logger.LogException($"SyncronizeData task issue for userId : {currentLoggedUserId} ", ex);
+                        }
 
                         _cloudSynchronizeWrapperDataService.UpdateSyncInProgress(currentLoggedUserId, 0);
                         // The last sync time is recorded only while sync is still enabled for the
