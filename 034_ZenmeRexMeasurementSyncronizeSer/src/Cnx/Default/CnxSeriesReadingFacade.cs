@@ -123,8 +123,8 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
             if (downloadResponseDTO == null)
                 SyneNix.Logger.LogDebug("[Cnx Series Reading Measurement Detail]responseDTO is null");
             SyneNix.Logger.LogDebug($"CNX: _cnxSeriesReadingDataService.GetSeriesReadingListFromWebService2");
-            // With an invalid session the counts stay unchanged; the caller's loop then calls
-            // again with the same offset until cancellation or an on-demand request stops it.
+            // With an invalid session the counts stay unchanged; the caller's loop then ends, and
+            // the same offset is asked for again on a later pass.
             if (downloadResponseDTO != null && downloadResponseDTO.status == StatusCode.InvalidToken)
             {
                 return; // We no need to proceed the sync in case of the invalid user session, so the sync process will get halt.
@@ -178,7 +178,12 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
                         SyneNix.Logger.LogDebug("[CnxSeriesReadingListDownload]Task cancellation requested. breaking loop...");
                         break;
                     }
+                    int previousDownloadedCount = cnxSeriesReadingDownloadedCount;
                     CnxSeriesReadingInividualDownload(measurementHeaderId, seriesReadingdownloadHandler, out cnxSeriesReadingDownloadedCount, out cnxSeriesReadingTotalCount);
+                    if (cnxSeriesReadingDownloadedCount == previousDownloadedCount)
+                    {
+                        break;
+                    }
                 }
                 while (!_isOnDemandRequested && (cnxSeriesReadingDownloadedCount < cnxSeriesReadingTotalCount));
             }
@@ -226,13 +231,13 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
                     {
                         try
                         {
-                            // Set before the on-demand task starts so the background loops yield
-                            // at once; the on-demand task's finally block clears it.
-                            _isOnDemandRequested = true;
                             if (_cnxSeriesReadingCancellationTokenSource.IsCancellationRequested)
                             {
                                 break;
                             }
+                            // Set before the on-demand task starts so the background loops yield
+                            // at once; the on-demand task's finally block clears it.
+                            _isOnDemandRequested = true;
                             StartOnDemandThread();
 
                             // Polls every five seconds until the on-demand task clears the flag.
@@ -244,6 +249,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
                         }
                         catch (Exception ex)
                         {
+                            _isOnDemandRequested = false;
                             SyneNix.Logger.LogException("[CnxServerSemaphore]Exception happened:", ex);
                         }
                     }
@@ -423,7 +429,12 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
                                 SyneNix.Logger.LogDebug("[CnxSeriesReadingListDownload]Task cancellation requested. breaking loop...");
                                 break;
                             }
+                            int previousDownloadedCount = cnxSeriesReadingDownloadedCount;
                             CnxSeriesReadingInividualDownload(measurementHeaderId, seriesReadingdownloadHandler, out cnxSeriesReadingDownloadedCount, out cnxSeriesReadingTotalCount);
+                            if (cnxSeriesReadingDownloadedCount == previousDownloadedCount)
+                            {
+                                break;
+                            }
 
                         } while (cnxSeriesReadingDownloadedCount < cnxSeriesReadingTotalCount);
 
