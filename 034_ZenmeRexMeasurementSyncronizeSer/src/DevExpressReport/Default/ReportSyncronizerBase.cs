@@ -202,8 +202,9 @@ namespace ZenmeRex.MeasurementSyncronizeService.DevExpressReport.Default
         }
 
         /// <summary>
-        /// Blocks the calling thread until both tasks are idle with nothing pending, or until
-        /// cancellation, then pushes pending analytics.
+        /// Blocks the calling thread until both tasks have finished in the same pass, or until
+        /// cancellation, then pushes pending analytics; reports still pending then wait for the
+        /// next run.
         /// </summary>
         public virtual void SyncronizeData(string userId, string orgId, CancellationToken cancellationToken)
         {
