@@ -66,16 +66,15 @@ namespace ZenmeRex.MeasurementSyncronizeService.ExistingMeasurentSync.Default
                         IList<MeasurementHeaderIdJsonModel> measHeaderIds =
                             JsonConvert.DeserializeObject<IList<MeasurementHeaderIdJsonModel>>(Encoding.UTF32.GetString(fenlaZaPatchModel.Content));
 
-                        if (measHeaderIds != null)
+                        if (measHeaderIds != null && measHeaderIds.Count > 0)
                         {
                             measHeaderIds.ToList().ForEach(x =>
                                                             {
                                                                 measHeadIdsString.Append(x.MeasurementHeaderId + "&mhIds=");
                                                             });
 
-                            // On an empty id list nothing is appended, LastIndexOf returns -1 and
-                            // Substring throws; the outer catch then ends the whole download with
-                            // false.
+                            // The id list is not empty here, so LastIndexOf always finds the
+                            // trailing separator.
                             var lastPosIndex = measHeadIdsString.ToString().LastIndexOf("&mhIds", StringComparison.InvariantCulture);
 
                             string ids = measHeadIdsString.ToString().Substring(0, lastPosIndex);
