@@ -419,11 +419,11 @@ namespace Selmetra.Thermography.AudioLib
             long pos = _stream.Position;
 
             // When truncating, the position is moved to the new end so that it never lies past the
-            // data; the shown code moves it even when it was already before the new end.
+            // data; a position already before the new end is left as it is.
             if (value < _audioDataSizeBytes)
             { // only seek and update the position if truncating
 
-                if (pos != value)
+                if (pos > value)
                 {
                     _stream.Seek(value, SeekOrigin.Begin);
                 }
