@@ -486,15 +486,23 @@ namespace Selmetra.Thermography.AudioLib
                         waitHandles[1] = _playbackResult.AsyncWaitHandle;
 
                         // Only this lock is released so the playback thread can take it;
-                        // _posControl stays held until setup returns.
+                        // _posControl stays held until setup returns, except while a blocking
+                        // call waits for playback to end.
                         Monitor.Exit(this);
                         // Index 0 means the playback thread signalled the semaphore; index 1 means
                         // the thread already finished. Only in the first case does a blocking call
                         // wait for it to end.
                         if (WaitHandle.WaitAny(waitHandles) == 0 && playSynchronously)
                         {
-                            _playbackResult.AsyncWaitHandle.WaitOne();
-                            _playbackResult = null;
+                            IAsyncResult playbackResult = _playbackResult;
+
+                            Monitor.Exit(_posControl);
+                            playbackResult.AsyncWaitHandle.WaitOne();
+                            Monitor.Enter(_posControl);
+                            if (_playbackResult == playbackResult)
+                            {
+                                _playbackResult = null;
+                            }
                         }
                         // Taken again so the finally block below always exits a lock this thread
                         // holds.
