@@ -7,8 +7,8 @@ using ZenmeRex.OpenAccessWrapper.Gemini.Interface;
 namespace ZenmeRex.OpenAccessWrapper.Gemini
 {
     /// <summary>
-    /// Re-raises the HTTP live-view listener's frames through its own event. Each add or remove
-    /// also hooks or unhooks the inner handler once.
+    /// Re-raises the HTTP live-view listener's frames through its own event. The inner handler
+    /// is hooked while at least one subscriber is attached.
     /// </summary>
     public class LiveViewListenerHTTPWrapper : ILiveViewListenerWrapper
     {
@@ -19,16 +19,19 @@ namespace ZenmeRex.OpenAccessWrapper.Gemini
         {
             add 
             { 
+                bool hadSubscribers = _imageReceived != null;
                 _imageReceived += value;
-                // One inner subscription is added per outer subscriber, so each frame reaches
-                // every subscriber once per subscriber count. Removal unhooks one each time, which
-                // keeps the counts matched.
-                _liveViewListener.ImageReceived += ImageReceived_Handler;
+                // The inner handler is hooked once for the first outer subscriber and unhooked
+                // when the last one is removed, so each frame reaches every subscriber once.
+                if (!hadSubscribers && _imageReceived != null)
+                    _liveViewListener.ImageReceived += ImageReceived_Handler;
             }
             remove 
             { 
+                bool hadSubscribers = _imageReceived != null;
                 _imageReceived -= value;
-                _liveViewListener.ImageReceived -= ImageReceived_Handler;
+                if (hadSubscribers && _imageReceived == null)
+                    _liveViewListener.ImageReceived -= ImageReceived_Handler;
             }
         }
 
@@ -50,6 +53,12 @@ namespace ZenmeRex.OpenAccessWrapper.Gemini
         {
             // After dispose, adding a handler, StartListening or StopThread throws because the
             // listener is null.
+            if (!disposedValue && _liveViewListener != null)
+            {
+                _liveViewListener.StopThread();
+                _liveViewListener.ImageReceived -= ImageReceived_Handler;
+                _imageReceived = null;
+            }
             _liveViewListener = null;
             disposedValue = true;
         }
