@@ -164,11 +164,11 @@ namespace ZenmeRex.OpenAccessWrapper.IsiImageWrapper.Default
                 }
                 var isiImage = _imageInfo as IsiImage;
                 IRImg iRImg = isiImage?.LoadableObject as IRImg;
-                if (iRImg != null)
+                if (iRImg?.CameraInfo != null)
                 {
                     // Uses the visible-light sensor size, and only when the loaded object is an
-                    // IRImg.
-                    thermalImageInfoDetails.FileResolution = iRImg.CameraInfo?.VLSensorSize.Width + "X" + iRImg.CameraInfo.VLSensorSize.Height;
+                    // IRImg with camera info.
+                    thermalImageInfoDetails.FileResolution = iRImg.CameraInfo?.VLSensorSize.Width + "X" + iRImg.CameraInfo?.VLSensorSize.Height;
                 }
                 UpdateThermalInfoDetails(temperatureUnit, thermalImageInfoDetails);
             }
