@@ -177,12 +177,14 @@ namespace ZenmeRex.OpenAccessWrapper.IsiImageWrapper
         }
 
         /// <summary>
-        /// Replaces the current image. The cached wrappers are not cleared, so ImageInfoWrapper
-        /// reads the previous image unless Dispose was called before.
+        /// Replaces the current image. The cached wrappers are cleared, so ImageInfoWrapper
+        /// reads the newly loaded image.
         /// </summary>
         public void LoadImage(string path)
         {
-            this.IsiImage = ImageLoader.LoadImage(path, null, false);
+            IsiImage loadedImage = ImageLoader.LoadImage(path, null, false);
+            Dispose();
+            this.IsiImage = loadedImage;
             this.AssetInfo.ModelName = ImageInfoWrapper.Model;
             this.AssetInfo.SerialNumber = ImageInfoWrapper.SerialNumber;
         }
