@@ -37,9 +37,9 @@ namespace ZenmeRex.OpenAccessWrapper.PocketThermalImager.Default
             remove
             {
                 _firmwareUpdateFormClosed -= value;
-                // Also unhooks the form, so removing a handler needs the dialog to have been
-                // shown.
-                _firmwareUpdateForm.Closed -= Closed;
+                // Also unhooks the form, if the dialog has been shown.
+                if (_firmwareUpdateForm != null)
+                    _firmwareUpdateForm.Closed -= Closed;
             }
         }
 
