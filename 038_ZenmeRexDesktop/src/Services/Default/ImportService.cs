@@ -447,9 +447,15 @@ namespace ZenmeRex.Desktop.Services.Default
                     {
                         var progressCts = new CancellationTokenSource();
                         InitProgressBar(progressCts);
-                        await tool.DeleteFilesAsync(files, null, UpdateProgress);
-                        await _progressbar?.CancelAndCloseViewModel();
-                        _progressbar = null;
+                        try
+                        {
+                            await tool.DeleteFilesAsync(files, null, UpdateProgress);
+                        }
+                        finally
+                        {
+                            await _progressbar?.CancelAndCloseViewModel();
+                            _progressbar = null;
+                        }
                     }
                 }
                 else
@@ -559,6 +565,13 @@ namespace ZenmeRex.Desktop.Services.Default
                 foreach (var importFile in measurementFiles)
                 {
                     var destinationFile = Path.Combine(measDetailsFolder, Path.GetFileName(importFile));
+                    if (File.Exists(destinationFile) || File.Exists(Path.ChangeExtension(destinationFile, ".IS2")))
+                    {
+                        // A file of the same name was already copied; keep both by using a separate subfolder.
+                        var subFolder = Path.Combine(measDetailsFolder, Guid.NewGuid().ToString());
+                        FileUtils.CreateDirectory(subFolder);
+                        destinationFile = Path.Combine(subFolder, Path.GetFileName(importFile));
+                    }
 
                     try
                     {
@@ -933,6 +946,7 @@ namespace ZenmeRex.Desktop.Services.Default
 
             if (_cancellationTokenSource.IsCancellationRequested)
             {
+                cnxDownloadProgressViewModel.CloseViewModel(false);
                 return downloadedMeasurements;
             }
 
