@@ -202,6 +202,7 @@ namespace ZenmeRex.Desktop.Services.Default
                             _irImageLayoutDictionary.Remove(item.Key);
                         }
                     }
+                    _allTags.RemoveAll(tag => tag.StartsWith(id));
                 }
                 else
                 {
@@ -217,6 +218,7 @@ namespace ZenmeRex.Desktop.Services.Default
                             _irImageLayoutDictionary.Remove(item.Key);
                         }
                     }
+                    _allTags.RemoveAll(tag => tag.EndsWith(graphicEndId));
                 }
             }
         }
