@@ -124,6 +124,7 @@ namespace ZenmeRex.Desktop.Services.Default
                 // The flag tells AnnotationDataPlacement to skip this widget when the outer loop
                 // reaches its own key.
                 reportAnnotationsViewModel.IsPlacementModified = true;
+                remainingHeight -= MARKERINFOHEADERHEIGHT;
 
                 List<ReportAnnotationViewModel> remaningNoteValues = reportAnnotationsViewModel.ReportAnnotationViewModels.ToList();
 
@@ -296,7 +297,7 @@ namespace ZenmeRex.Desktop.Services.Default
                     {
                         ReportAnnotationViewModel reportAnnotationViewModel = remaningNoteValues[0];
                         double heightForNotes = GetHeightRequiredForNotes(reportAnnotationViewModel);
-                        if (heightForNotes < _remainingHeightInChildPage)
+                        if (heightForNotes < _remainingHeightInChildPage || (totalHeight == 0 && reportAnnotationsViewModel.Y == 10))
                         {
                             reportAnnotationsViewModel.ReportAnnotationViewModels.Add(reportAnnotationViewModel);
                             _remainingHeightInChildPage -= heightForNotes;
@@ -421,8 +422,8 @@ namespace ZenmeRex.Desktop.Services.Default
                     }
 
                     // A key that does not follow another starts at Y 10 with the whole page
-                    // height, not 740.
-                    int remainingRowsCount = Convert.ToInt32(_remainingHeightInChildPage / PHOTONOTEIMAGE_HEIGHT) * PHOTONOTES_PERROW;
+                    // height, not 740. Only whole rows that fit are counted.
+                    int remainingRowsCount = Convert.ToInt32(Math.Floor(_remainingHeightInChildPage / PHOTONOTEIMAGE_HEIGHT)) * PHOTONOTES_PERROW;
                     remainingRowsCount = remainingRowsCount > 0 ? remainingRowsCount : 0;
                     // The widget is left untouched for the next child page when not even one row
                     // of images fits.
@@ -450,14 +451,14 @@ namespace ZenmeRex.Desktop.Services.Default
                         _thermalReportChildPageMeasurementViewModelData.Remove(id);
                     }
 
-                    // This uses the same even-count height rule as on the main page: two images
-                    // per 200-unit row.
+                    // This uses the same height rule as on the main page: two images per 200-unit
+                    // row.
                     if (reportPhotoNoteViewModel.PhotoNotes?.Count() % 2 == 0)
                     {
                         reportPhotoNoteViewModel.Height = Convert.ToDouble((reportPhotoNoteViewModel.PhotoNotes?.Count() * 100));
                     }
                     else
-                        reportPhotoNoteViewModel.Height = Convert.ToDouble((reportPhotoNoteViewModel.PhotoNotes?.Count() * PHOTONOTEIMAGE_HEIGHT));
+                        reportPhotoNoteViewModel.Height = Convert.ToDouble(((reportPhotoNoteViewModel.PhotoNotes?.Count() + 1) / PHOTONOTES_PERROW * PHOTONOTEIMAGE_HEIGHT));
 
                     _currentYAxis = reportPhotoNoteViewModel.Y + reportPhotoNoteViewModel.Height;
                     _remainingHeightInChildPage = PAGEHEIGHT - _currentYAxis;
@@ -479,10 +480,10 @@ namespace ZenmeRex.Desktop.Services.Default
                 if (reportPhotoNoteViewModel.IsPlacementModified) return;
 
                 // Photo notes fit in whole rows of two. The space from Y to the page bottom is
-                // divided by the 200-unit image height, rounded to the nearest whole number, then
+                // divided by the 200-unit image height, rounded down to a whole number, then
                 // doubled. For example, 450 units of space gives 2.25, which rounds to 2 rows, so
                 // 4 images fit.
-                int rowsCount = Convert.ToInt32(Convert.ToInt32((PAGEHEIGHT - reportPhotoNoteViewModel.Y)) / PHOTONOTEIMAGE_HEIGHT) * PHOTONOTES_PERROW;
+                int rowsCount = Convert.ToInt32(Math.Floor(Convert.ToInt32((PAGEHEIGHT - reportPhotoNoteViewModel.Y)) / PHOTONOTEIMAGE_HEIGHT)) * PHOTONOTES_PERROW;
 
                 if (reportPhotoNoteViewModel.PhotoNotes.Count > rowsCount)
                 {
@@ -507,7 +508,7 @@ namespace ZenmeRex.Desktop.Services.Default
                     reportPhotoNoteViewModel.Height = Convert.ToDouble((reportPhotoNoteViewModel.PhotoNotes?.Count() * 100));
                 }
                 else
-                    reportPhotoNoteViewModel.Height = Convert.ToDouble((reportPhotoNoteViewModel.PhotoNotes?.Count() * PHOTONOTEIMAGE_HEIGHT));
+                    reportPhotoNoteViewModel.Height = Convert.ToDouble(((reportPhotoNoteViewModel.PhotoNotes?.Count() + 1) / PHOTONOTES_PERROW * PHOTONOTEIMAGE_HEIGHT));
             }
         }
         private void MarkerInfoPlacement(string item)
@@ -622,9 +623,8 @@ namespace ZenmeRex.Desktop.Services.Default
                     }
 
 
-                    // This is a separate if, not an else-if. Split widgets handled above also fall
-                    // through to the height check below.
-                    if (item.StartsWith("Acoustic Photo Notes Image"))
+                    // Widgets handled by their own branch above skip the height check below.
+                    else if (item.StartsWith("Acoustic Photo Notes Image"))
                     {
                         CalculateNextPhotoNotesPlacement(remainingHeight, item);
                         if (_reportData.TryGetValue(item, out reportTemplateUtilizationViewModelBase))
@@ -709,11 +709,9 @@ namespace ZenmeRex.Desktop.Services.Default
                 // This marks the widget as already placed so that PhotoNotesPlacement returns
                 // early for its key.
                 reportPhotoNoteViewModel.IsPlacementModified = true;
-                // The space is rounded twice, first to an int and then the row quotient.
-                // Convert.ToInt32 on a double rounds to nearest, with ties to even, so 500 units
-                // gives 2.5, which rounds to 2 rows and 4 images. A quotient of 2.6 would round up
-                // to 3 rows.
-                int remainingRowsCount = Convert.ToInt32(Convert.ToInt32(remainingHeight) / PHOTONOTEIMAGE_HEIGHT) * PHOTONOTES_PERROW;
+                // The space is rounded to an int, then the row quotient is rounded down, so 500
+                // units gives 2.5, which becomes 2 rows and 4 images, and 2.6 also gives 2 rows.
+                int remainingRowsCount = Convert.ToInt32(Math.Floor(Convert.ToInt32(remainingHeight) / PHOTONOTEIMAGE_HEIGHT)) * PHOTONOTES_PERROW;
                 remainingRowsCount = remainingRowsCount > 0 ? remainingRowsCount : 0;
                 // With no room for even one row, the whole widget moves on. Without this,
                 // GetRange(0, Count) would copy every image and leave an empty widget on this
@@ -743,7 +741,7 @@ namespace ZenmeRex.Desktop.Services.Default
                     reportPhotoNoteViewModel.Height = Convert.ToDouble((reportPhotoNoteViewModel.PhotoNotes?.Count() * 100));
                 }
                 else
-                    reportPhotoNoteViewModel.Height = Convert.ToDouble((reportPhotoNoteViewModel.PhotoNotes?.Count() * PHOTONOTEIMAGE_HEIGHT));
+                    reportPhotoNoteViewModel.Height = Convert.ToDouble(((reportPhotoNoteViewModel.PhotoNotes?.Count() + 1) / PHOTONOTES_PERROW * PHOTONOTEIMAGE_HEIGHT));
 
             }
         }
