@@ -46,9 +46,9 @@ namespace ZenmeRex.Desktop.Services.InspectionRounds.Default
 
         public ISaveInspectionViewModel CreateSaveInspectionViewModel(IIRDetails irDetails, IList<IIRAssetContainer> assetData, int totalAssetsAndTestPointsSelected, List<string> selectedAssetOrder)
         {
-            // The view model is built from the asset data, the total count and the order list
-            // only.
-            return new SaveInspectionViewModel(null, assetData, totalAssetsAndTestPointsSelected, selectedAssetOrder);
+            // The view model is built from the inspection details, the asset data, the total count
+            // and the order list.
+            return new SaveInspectionViewModel(irDetails, assetData, totalAssetsAndTestPointsSelected, selectedAssetOrder);
         }
 
         public IInspectionRoundTabDataViewModel CreateInspectionRoundTabDataViewModel()
