@@ -128,6 +128,11 @@ namespace ZenmeRex.Desktop.Services
                     NotifyMeasuremetDeletionMessage(deletedItems);
                 }
             }
+            else
+            {
+                var deletedItems = DeleteSelectedSingleMeasurement(id, category);
+                NotifyMeasuremetDeletionMessage(deletedItems);
+            }
             return resut;
         }
         #endregion
@@ -170,6 +175,7 @@ namespace ZenmeRex.Desktop.Services
         private IEnumerable<string> DeleteSelectedSingleMeasurement(string id, MeasurementCategory category)
         {
             List<string> deletedItemsIndex = new List<string>();
+            _acousticMeasurementService = this.GetServiceLocator().ResolveType<IFcServicesFactory>().GetFcService<IAcousticMeasurementService>();
             if (DeleteSingleMeasurement(id, category))
             {
                 deletedItemsIndex.Add(id);
