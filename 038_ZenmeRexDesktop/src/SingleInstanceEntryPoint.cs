@@ -47,7 +47,8 @@ namespace ZenmeRex.Desktop
             manager.Run(args);
             // Runs only after the WPF application has returned from Run, so exit handling happens
             // once here with a null event argument rather than from a window event.
-            manager.Application.Application_Exit(manager.Application, null);
+            if (manager.Application != null)
+                manager.Application.Application_Exit(manager.Application, null);
             Environment.Exit(0);
         }
     }
