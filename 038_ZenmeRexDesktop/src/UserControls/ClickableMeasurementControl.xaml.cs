@@ -43,17 +43,30 @@ namespace ZenmeRex.Desktop.UserControls
         {
             InitializeComponent();
 
+            Loaded += MeasurementControl_Loaded;
             Unloaded += MeasurementControl_Unloaded;
             MouseLeftButtonDown += MeasurementControl_MouseLeftButtonDown;
             MouseDoubleClick += MeasurementControl_MouseDoubleClick;
 
-            // Registered once in the constructor and removed on Unload, after which the timer is
-            // disposed and cannot be restarted.
+            // Registered in the constructor, removed on Unload (the timer is stopped) and
+            // registered again on Load.
             _clickWaitTimer.Elapsed += MouseWaitTimer_Tick;
         }
         #endregion
 
         #region UIEvents
+        private void MeasurementControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            Unloaded -= MeasurementControl_Unloaded;
+            Unloaded += MeasurementControl_Unloaded;
+            MouseLeftButtonDown -= MeasurementControl_MouseLeftButtonDown;
+            MouseLeftButtonDown += MeasurementControl_MouseLeftButtonDown;
+            MouseDoubleClick -= MeasurementControl_MouseDoubleClick;
+            MouseDoubleClick += MeasurementControl_MouseDoubleClick;
+            _clickWaitTimer.Elapsed -= MouseWaitTimer_Tick;
+            _clickWaitTimer.Elapsed += MouseWaitTimer_Tick;
+        }
+
         private void MeasurementControl_Unloaded(object sender, RoutedEventArgs e)
         {
             Unloaded -= MeasurementControl_Unloaded;
@@ -61,7 +74,7 @@ namespace ZenmeRex.Desktop.UserControls
             MouseDoubleClick -= MeasurementControl_MouseDoubleClick;
 
             _clickWaitTimer.Elapsed -= MouseWaitTimer_Tick;
-            _clickWaitTimer.Dispose();
+            _clickWaitTimer.Stop();
         }
 
         /// <summary>
