@@ -186,6 +186,12 @@ namespace ZenmeRex.Desktop.UserControls.FolderView
         /// </summary>
         private void FolderView_Loaded(object sender, RoutedEventArgs e)
         {
+            if (_communicateView != null)
+            {
+                _communicateView.UpdateFileSelection -= ViewModel_UpdateFileSelection;
+                _communicateView.UpdateFileSelection += ViewModel_UpdateFileSelection;
+            }
+
             var source = PresentationSource.FromVisual((Visual)sender);
             if (source != null)
                 source.ContentRendered += FolderView_ContentRendered;
