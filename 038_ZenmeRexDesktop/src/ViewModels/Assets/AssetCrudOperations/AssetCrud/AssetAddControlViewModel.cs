@@ -191,7 +191,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.AssetCrud
                     var messageResult = _applicationMessageService.Show(LanguageLookup.GetString("INTERNET_CONNECTIVITY_NOT_AVAILABLE"), LanguageLookup.GetString("SAVE_CHANGES"), MessageButton.YesNoCancel, MessageImage.Error);
                     // When offline the serial number is cleared before saving, so it is never
                     // stored without the online check.
-                    if (messageResult.Result == MessageResult.OK)
+                    if (messageResult.Result == MessageResult.Yes)
                     {
                         _assetBasicInfoViewModelInstance.AssetSerialNumber = string.Empty;
                         CreateAsset();
