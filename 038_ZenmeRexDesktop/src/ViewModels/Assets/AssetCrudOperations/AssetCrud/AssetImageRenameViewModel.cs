@@ -48,6 +48,12 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.AssetCrud
                     return;
                 }
 
+                if (FileUtils.FileExists(destinationPath))
+                {
+                    //Another file already has the new name
+                    return;
+                }
+
                 if (FileUtils.FileExists(sourcePath))
                 {
                     FileUtils.CopyAndOverwrite(sourcePath, destinationPath, true);
