@@ -11,9 +11,9 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.BaseViewModels {
         protected AssetInfoOverviewAssetStatusControlBaseViewModel _assetInfoOverviewAssetStatusControlBaseViewModel;
 
         protected override void OnDispose(bool disposing) {
-            // This throws if the status view model was never assigned, because no null check is
-            // made.
-            AssetInfoOverviewAssetStatusControlBaseViewModel.Dispose();
+            // The status view model may never have been assigned, so it is only disposed when
+            // present.
+            AssetInfoOverviewAssetStatusControlBaseViewModel?.Dispose();
             AssetInfoOverviewAssetStatusControlBaseViewModel = null;
         }
 
