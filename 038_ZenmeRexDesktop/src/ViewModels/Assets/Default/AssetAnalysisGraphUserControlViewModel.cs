@@ -242,10 +242,11 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
                     .Select(x => x.CenterPointTemperature).ToList();
                 GetTemperature(temprList);
                 LoadGraphData();
-                // Index 1 is the second point, so a collection with exactly one measurement throws
-                // here.
-                XIndex = SeriesList.XValues[1];
-                YIndex = SeriesList.YValues[1];
+                // Index 1 is the second point; a collection with exactly one measurement uses the
+                // first point instead.
+                var pointIndex = SeriesList.XValues.Count > 1 ? 1 : 0;
+                XIndex = SeriesList.XValues[pointIndex];
+                YIndex = SeriesList.YValues[pointIndex];
             }
         }
 
