@@ -34,10 +34,15 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
         }
         /// <summary>
         /// Builds "root&gt;...&gt;leaf" from the given node upward, skipping the top node that has
-        /// no parent. The result builds up in a field that is never reset here, so a second call
-        /// prepends to the previous path.
+        /// no parent. The result builds up in a field that is reset at the start of each call.
         /// </summary>
         public string GeneratePath(AssetTestPointViewModel viewModel)
+        {
+            _selectedPath = string.Empty;
+            return AppendToPath(viewModel);
+        }
+
+        private string AppendToPath(AssetTestPointViewModel viewModel)
         {
             if (viewModel?.Parent != null)
             {
@@ -51,7 +56,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
                     _selectedPath = viewModel.AssetTestPointPropertiesViewModelInstance.AssetDescription + ">" + _selectedPath;
                 }
                 // Recursion climbs one parent per call and stops at the node whose Parent is null.
-                GeneratePath(viewModel.Parent);
+                AppendToPath(viewModel.Parent);
             }
             return _selectedPath;
         }
