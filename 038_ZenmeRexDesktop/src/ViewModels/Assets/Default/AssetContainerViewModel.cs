@@ -41,21 +41,26 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
         public AssetContainerViewModel Parent { get; set; }
         bool _contextMenudotVisibility;
         bool _isAssignAsset;
+        bool _contextMenuVisibleBeforeAssign;
         public bool IsAssignAsset
         {
             get => _isAssignAsset;
             set
             {
+                if (value && !_isAssignAsset)
+                {
+                    _contextMenuVisibleBeforeAssign = _assetContainerContextMenuVisibility;
+                }
                 _isAssignAsset = value;
                 // Assign mode hides the context menu. Leaving assign mode sets it back to true
-                // only if it is already true, so a menu hidden earlier stays hidden.
+                // only if it was visible before assign mode, so a menu hidden earlier stays hidden.
                 if (value)
                 {
                     AssetContainerContextMenuVisibility = false;
                 }
                 else
                 {
-                    if (_assetContainerContextMenuVisibility)
+                    if (_contextMenuVisibleBeforeAssign)
                     {
                         AssetContainerContextMenuVisibility = true;
                     }
