@@ -312,7 +312,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
 
       // The background loader starts again for the new container, since it stops once the list
       // reaches 30 rows.
-      _assetLoadTimer.Start();  // restart the timer
+      _assetLoadTimer?.Start();  // restart the timer
 
       return ret;
     }
@@ -409,7 +409,10 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
     protected override void OnDispose(bool disposing)
     {
       AssetViewModel.OnAssetSelectionChanged -= AssetViewModel_OnAssetSelectionChanged;
-      _assetLoadTimer.Elapsed -= new ElapsedEventHandler(AssetLoadTimer_Elapsed);
+      if (_assetLoadTimer != null)
+      {
+        _assetLoadTimer.Elapsed -= new ElapsedEventHandler(AssetLoadTimer_Elapsed);
+      }
       _selectedAssetIds?.Clear();
       if (AssetList != null)
       {
@@ -467,6 +470,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
         x.IsSelected = false;
         return;
       });
+      _selectedAssetIds.Clear();
       IsAssetListEditSelected = false;
     }
 
