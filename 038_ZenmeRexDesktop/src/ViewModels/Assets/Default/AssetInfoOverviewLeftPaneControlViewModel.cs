@@ -34,13 +34,16 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
             asset = null;
             AssetImagesViewModelInstance?.Dispose();
 
-            _testPointInstance.RefreshTestPointTreeEvent -= TestPointInstance_RefreshTestPointTreeEvent;
-            _testPointInstance.TestPointRenamedEvent -= TestPointInstance_TestPointRenamedEvent;
-            _testPointInstance.TestPointDeletedEvent -= TestPointInstance_TestPointDeletedEvent;
+            if (_testPointInstance != null)
+            {
+                _testPointInstance.RefreshTestPointTreeEvent -= TestPointInstance_RefreshTestPointTreeEvent;
+                _testPointInstance.TestPointRenamedEvent -= TestPointInstance_TestPointRenamedEvent;
+                _testPointInstance.TestPointDeletedEvent -= TestPointInstance_TestPointDeletedEvent;
+            }
 
             ((AssetBasicInfoViewModel)AssetBasicInfoViewModelInstance).RaiseOnAssetNameChanged -= AssetInfoOverviewLeftPaneControlViewModel_RaiseOnAssetNameChanged;
             AssetBasicInfoViewModelInstance.Dispose();
-            TestPointsViewModelInstance.Dispose();
+            TestPointsViewModelInstance?.Dispose();
 
             base.OnDispose(disposing);
         }
@@ -72,12 +75,15 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
         }
 
         /// <summary>
-        /// Rebuilds the tree from the database on request. The new instance gets no handlers, so
-        /// later refresh, rename and delete events from it go unheard.
+        /// Rebuilds the tree from the database on request. The handlers move from the old
+        /// instance to the new one.
         /// </summary>
         private void TestPointInstance_RefreshTestPointTreeEvent(object sender, System.EventArgs e)
         {
-            TestPointsViewModelInstance = new AssetOverviewTreeViewModel(asset.AssetId, AssetsViewModelCreator.Instance);
+            _testPointInstance.RefreshTestPointTreeEvent -= TestPointInstance_RefreshTestPointTreeEvent;
+            _testPointInstance.TestPointRenamedEvent -= TestPointInstance_TestPointRenamedEvent;
+            _testPointInstance.TestPointDeletedEvent -= TestPointInstance_TestPointDeletedEvent;
+            GetTestPointAssetsFromDb();
         }
         #endregion
 
