@@ -138,6 +138,19 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
         {
             foreach (IAsset assetTestPoint in assetTestPoints)
             {
+                if (string.IsNullOrEmpty(assetTestPoint.ParentAssetId))
+                {
+                    AssetTestPointViewModel topViewModel = new AssetTestPointViewModel(assetTestPoint, this);
+                    System.Windows.Application.Current.Dispatcher.Invoke(() =>
+                    {
+                        foreach (AssetTestPointViewModel existing in _children.Where(item => item.AssetId == topViewModel.AssetId).ToList())
+                        {
+                            _children.Remove(existing);
+                        }
+                        _children.Add(topViewModel);
+                    });
+                    continue;
+                }
                 await AddChildren(_children, assetTestPoint, assetTestPoint.DataStatus);
             }
         }
