@@ -125,9 +125,8 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
         }
 
         /// <summary>
-        /// Takes prebuilt child view models; unlike the other constructor it does not resolve the
-        /// data layer, the dialog service or the current user, so opening the guide from this
-        /// instance would hit null fields.
+        /// Takes prebuilt child view models and, like the other constructor, resolves the data
+        /// layer, the dialog service and the current user from the locator.
         /// </summary>
         public AssetsTabControlViewModel(IAssetsMainDisplayUserControlViewModel assetsMainDisplayUserControlViewModel, IAssetsHeaderUserControlViewModel assetsHeaderUserControlViewModel, IAssetEditListViewModel assetListViewModel, IAssetAddControlViewModel assetAddControlViewModel, IAssetInfoControl assetInfoControlViewModel,IAsyncUtilsSingleton asyncUtilsSingleton)
         {
@@ -145,6 +144,13 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
             _assetHeaderUserControlViewModel.RefreshEvent += AssetHeaderUserControlViewModel_AssetRefreshEvent;
             _importService = CatelServiceLocator.ResolveType<IImportService>();
             _importService.DownloadCompleted += ImportServiceDownloadCompleted;
+            _uiVisualizerService = CatelServiceLocator.ResolveType<IUIVisualizerService>();
+
+            var databaseaccessfactory = this.GetServiceLocator().ResolveType<IDatabaseAccessFactory>();
+            _dataAccessLayer = databaseaccessfactory.GetDataAccessLayer<IDataAccessLayer>();
+
+            _authenticationProvider = (IApplicationAuthenticationProvider)CatelServiceLocator.ResolveType(typeof(IApplicationAuthenticationProvider));
+            _currentUser = _authenticationProvider.CurrentUser;
             AssetAddControlViewModel = assetAddControlViewModel;
             AssetAddControlViewModel.NotifyNewAssetCreationEvent += AssetAddControlViewModel_NotifyNewAssetCreationEvent;
             AssetAddControlViewModel.CloseAssetInfoViewEevent += AssetAddControlViewModel_CloseAssetInfoViewEevent;
