@@ -305,6 +305,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
             // 3 values.
             ScichartData.MaxValueForResistanceGraph = maxTime;
             ScichartData.MinValueForResistanceGraph = minTime;
+            YIndex = ScichartData.MaxValueForResistanceGraph;
         }
 
         private void UpdateResistanceDataWithMagnitude(IList<IAssetAnalysisCnxMeasurementGraphData> assetAnalysisCnxMeasurementGraphData)
