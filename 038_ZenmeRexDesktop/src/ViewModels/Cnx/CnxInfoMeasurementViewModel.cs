@@ -934,7 +934,7 @@ namespace ZenmeRex.Desktop.ViewModels.Cnx
             IsHumidityEditable = true;
             // The previous value goes back through the setter, so it is re-parsed and checked
             // against the 99 limit again.
-            Humidity = _previousHumidityValue.ToString(CultureInfo.InvariantCulture);
+            Humidity = _previousHumidityValue.ToString(CultureInfo.CurrentCulture);
         }
 
         /// <summary>
@@ -960,9 +960,9 @@ namespace ZenmeRex.Desktop.ViewModels.Cnx
             {
                 double temperatureCompensation;
                 double.TryParse(_temperatureCompensation, out temperatureCompensation);
-                // The text is normalised to its parsed invariant form before saving, so
+                // The text is normalised to its parsed form before saving, so
                 // unparseable input is committed as "0".
-                _temperatureCompensation = temperatureCompensation.ToString(CultureInfo.InvariantCulture);
+                _temperatureCompensation = temperatureCompensation.ToString(CultureInfo.CurrentCulture);
                 RaisePropertyChanged("TemperatureCompensation");
 
                 // The service is given the value from PrepareTemperatureCompensation rather than
@@ -1083,8 +1083,8 @@ namespace ZenmeRex.Desktop.ViewModels.Cnx
         /// <returns>returns compensated resistance</returns>
         private double PrepareCompensatedResistance(double measuredResistanceValue, double temperatureCompensation)
         {
-            // Compensation factor k = 0.5^((reference - entered) / 10), with a reference of 40 °C,
-            // 104 °F or 313.15 K, so the resistance halves for every 10 units below the reference.
+            // Compensation factor k = 0.5^((reference - entered) / 10 °C), with a reference of 40 °C,
+            // 104 °F or 313.15 K, so the resistance halves for every 10 °C (18 °F, 10 K) below the reference.
             // Example in Celsius: entered 20 gives k = 0.5^2 = 0.25, and 1000 becomes 250. At 40
             // the factor is exactly 1. Any other unit leaves k at 0, so the result is 0.
             double k = 0;
@@ -1098,7 +1098,7 @@ namespace ZenmeRex.Desktop.ViewModels.Cnx
 
             if (_temparatureUnit.Equals(TemparatureUnit.Fahrenheit))
             {
-                k = Math.Pow(0.5, (104.0 - temperatureCompensation) / 10);
+                k = Math.Pow(0.5, (104.0 - temperatureCompensation) / 18);
             }
             else if (_temparatureUnit.Equals(TemparatureUnit.Kelvin))
             {
