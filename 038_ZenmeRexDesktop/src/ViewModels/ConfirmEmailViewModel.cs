@@ -307,7 +307,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// <summary>
         /// Gets or sets the email validation summary.
         /// </summary>
-        [ValidationToViewModel(Tag = "EmailValidation")]
+        [ValidationToViewModel(Tag = "CreateAccountValidation")]
         public IValidationSummary EmailValidationSummary { get; set; }
 
         #endregion
