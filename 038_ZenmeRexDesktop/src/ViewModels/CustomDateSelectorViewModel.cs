@@ -48,7 +48,7 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 _startDate = value;
                 // A start later than the end is rejected by showing an error and resetting the
-                // start to today, not to the previous value.
+                // start to today, or to the end date when that is earlier, not to the previous value.
                 if (_startDate > EndDate)
                 {
                     _messageService.Show(LanguageLookup.GetString("CUSTOM_DATE_VALIDATION_ERROR"),
@@ -56,9 +56,9 @@ namespace ZenmeRex.Desktop.ViewModels
                     MessageButton.OK,
                     MessageImage.Error);
 
-                    // Resetting to today can itself leave the start after an earlier end date, for
-                    // example end yesterday; that is not checked again here.
-                    _startDate = DateTime.Today;
+                    // When the end date is earlier than today, for example end yesterday, the start
+                    // is set to the end date instead so the range stays ordered.
+                    _startDate = DateTime.Today > EndDate ? EndDate : DateTime.Today;
                 }
                 RaisePropertyChanged("StartDate");
             }
@@ -73,7 +73,8 @@ namespace ZenmeRex.Desktop.ViewModels
             set
             {
                 _endDate = value;
-                // Same rule as StartDate, applied from the end side; the end resets to today.
+                // Same rule as StartDate, applied from the end side; the end resets to today, or to
+                // the start date when that is later.
                 if (StartDate > _endDate)
                 {
                     _messageService.Show(LanguageLookup.GetString("CUSTOM_DATE_VALIDATION_ERROR"),
@@ -81,7 +82,7 @@ namespace ZenmeRex.Desktop.ViewModels
                     MessageButton.OK,
                     MessageImage.Error);
 
-                    _endDate = DateTime.Today;
+                    _endDate = StartDate > DateTime.Today ? StartDate : DateTime.Today;
                 }
                 RaisePropertyChanged("EndDate");
             }
