@@ -196,6 +196,11 @@ namespace ZenmeRex.Desktop.ViewModels
                 if (result == MessageResult.Yes)
                 {
                     OnSaveReport(null);
+                    if (_hasPendingChanges)
+                    {
+                        e.Cancel = true;
+                        return;
+                    }
 
                     // Marked as clean and closing right after the save call. Any refresh raised
                     // later is then ignored, and closing is not blocked by the dirty flag.
