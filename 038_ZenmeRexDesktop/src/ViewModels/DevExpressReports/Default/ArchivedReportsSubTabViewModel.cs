@@ -124,12 +124,11 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
 
             if (reportDownloadViewModel.IsProcessDownload)
             {
-                IReport fetchedReport = await _dataController.GetPerticular(report.Id);
-
                 string filePath = reportDownloadViewModel.FilePath;
 
                 try
                 {
+                    IReport fetchedReport = await _dataController.GetPerticular(report.Id);
                     if (reportDownloadViewModel.SelectedFileFormat == ReportExportOptions.PDF)
                     {
                         using (FileStream fs = File.Create(filePath, fetchedReport.Content.Length))
@@ -142,8 +141,9 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
                         if (fetchedReport.DocxContent == null)
                         {
                             await _messageService.Show(LanguageLookup.GetString("ERROR_DOWNLOAD_DOCX"), LanguageLookup.GetString("DOWNLOAD_REPORT"), MessageButton.OK, MessageImage.None);
-                            // This early return skips the call that hides the wait indicator at
-                            // the end of the method.
+                            // This early return skips the end of the method, so the wait
+                            // indicator is hidden here first.
+                            _messageService.HidePleaseWaitHelper();
                             return;
                         }
 
