@@ -467,8 +467,18 @@ namespace ZenmeRex.Desktop.ViewModels
                     IsDeleteMeasurementProcess = true;
                     // Deletion only happens when the user asked for it, and it finishes before the
                     // delete flag is cleared.
-                    await DeleteFilesFromTool();
-                    IsDeleteMeasurementProcess = false;
+                    try
+                    {
+                        await DeleteFilesFromTool();
+                    }
+                    catch (Exception ex)
+                    {
+                        Debug.WriteLine(ex);
+                    }
+                    finally
+                    {
+                        IsDeleteMeasurementProcess = false;
+                    }
                 }
             }
         }
@@ -492,6 +502,10 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             // Connectivity is checked at click time on the calling thread. On failure no step flag
             // changes, so the user can press Continue again.
+            if (IsDeleteMeasurementProcess)
+            {
+                return;
+            }
             if (_internetConnectivityService.CheckForInternetConnection())
             {
                 // The step flags switch before assignment starts, so the view shows the assignment
