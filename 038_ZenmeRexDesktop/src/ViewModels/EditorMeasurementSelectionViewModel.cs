@@ -41,6 +41,9 @@ namespace ZenmeRex.Desktop.ViewModels
                     // marker flag instead of the basic-info one.
                     if (isMarker && name.Equals("Emissivity"))
                         name = "Emmisivity1";
+                    // The standard deviation flag's property name differs from its display name.
+                    if (name.Equals("StandardDeviation"))
+                        name = "StadDeviation";
                     // GetProperty matches case-sensitively, so a list entry must match the
                     // property's casing exactly once its spaces are removed.
                     PropertyInfo prop = this.GetType().GetProperty(name);
@@ -276,8 +279,8 @@ namespace ZenmeRex.Desktop.ViewModels
         #region Temperature Area
 
         /// <summary>
-        /// Reflection matches this name as written, so "Standard Deviation" in a list finds no
-        /// property.
+        /// Reflection matches this name as written, so "Standard Deviation" in a list is mapped
+        /// to it in SetPropertyValues.
         /// </summary>
         public bool StadDeviation
         {
