@@ -377,26 +377,27 @@ namespace ZenmeRex.Desktop.ViewModels
 
         private void CnxMeasurementService_SaveComplete(object sender, EventArgs e)
         {
-            // Checked before dispatching; a completion that arrives before the dialog was created
-            // leaves nothing to close.
-            if (_cnxDownloadProgressViewModel != null)
+            // Checked on the UI thread, after any queued progress dialog has been created; if no
+            // dialog exists there is nothing to close.
+            _asyncUtilsSingleton.ExecuteOnUIThread(() =>
             {
-                _asyncUtilsSingleton.ExecuteOnUIThread(() =>
+                if (_cnxDownloadProgressViewModel != null)
                 {
                     _cnxDownloadProgressViewModel.CloseViewModel(false);
                     _cnxDownloadProgressViewModel = null;
-                });
-            }
+                }
+            });
         }
 
         /// <summary>
         /// Marks a save in progress so DrawGraph does not clear the reading list while the save
-        /// reads it. Any answer other than OK, or an empty list, saves nothing; failures are
+        /// reads it. Any answer other than Yes, or an empty list, saves nothing; failures are
         /// logged, not shown.
         /// </summary>
         private async void OnSaveExecute()
         {
             _isSaveInProgress = true;
+            var readings = _parsedLiveDataList?.ToList();
             try
             {
                 var saveResult = await _messageService.Show(
@@ -405,9 +406,9 @@ namespace ZenmeRex.Desktop.ViewModels
                     MessageButton.YesNo,
                     MessageImage.None);
 
-                if (saveResult == MessageResult.OK && _parsedLiveDataList != null && _parsedLiveDataList.Any())
+                if (saveResult == MessageResult.Yes && readings != null && readings.Any())
                 {
-                    await _cnxMeasurementService.CreateLiveDataEeVeeMeasurementsFromInDataBase(_parsedLiveDataList, _tool.Name, IsRampMode);
+                    await _cnxMeasurementService.CreateLiveDataEeVeeMeasurementsFromInDataBase(readings, _tool.Name, IsRampMode);
                 }
             }
             catch (Exception error)
@@ -446,29 +447,40 @@ namespace ZenmeRex.Desktop.ViewModels
                     bool isProcessFinished = false;
                     _asyncUtilsSingleton.ExecuteAsync(() =>
                     {
-                        _cnxLiveData = _importService.ImportLiveData(_tool, cancellationTokenSource);
-
-                        if (!string.IsNullOrEmpty(_cnxLiveData))
+                        try
                         {
-                            // The raw reading carries an 11-character prefix; the next two
-                            // characters are the test mode code that SetDataMode switches on, and
-                            // one more separator character follows before the payload. A string
-                            // shorter than 14 characters throws here.
-                            _cnxLiveData = _cnxLiveData.Remove(0, 11);
-                            TestMode = _cnxLiveData.Substring(0, 2);
-                            _cnxLiveData = _cnxLiveData.Remove(0, 3);
-                            int x = _cnxLiveData.Length;
-                            // Drops the last two characters of the payload before it is handed to
-                            // the parser; the parser receives the trimmed text only.
-                            _cnxLiveData = _cnxLiveData.Remove(x - 2, 2);
+                            _cnxLiveData = _importService.ImportLiveData(_tool, cancellationTokenSource);
+
+                            if (!string.IsNullOrEmpty(_cnxLiveData))
+                            {
+                                // The raw reading carries an 11-character prefix; the next two
+                                // characters are the test mode code that SetDataMode switches on, and
+                                // one more separator character follows before the payload. A string
+                                // shorter than 14 characters throws here.
+                                _cnxLiveData = _cnxLiveData.Remove(0, 11);
+                                TestMode = _cnxLiveData.Substring(0, 2);
+                                _cnxLiveData = _cnxLiveData.Remove(0, 3);
+                                int x = _cnxLiveData.Length;
+                                // Drops the last two characters of the payload before it is handed to
+                                // the parser; the parser receives the trimmed text only.
+                                _cnxLiveData = _cnxLiveData.Remove(x - 2, 2);
+                            }
                         }
-                        isProcessFinished = true;
+                        catch (Exception importError)
+                        {
+                            SyneNix.Logger.LogException(nameof(ShowCnxLiveData), importError);
+                            _cnxLiveData = null;
+                        }
+                        finally
+                        {
+                            isProcessFinished = true;
+                        }
                     });
 
                     // Blocks the UI thread, polling every 10 ms, until the background import sets
                     // the flag; the tick handler therefore does not return until the instrument
-                    // read completes, and an exception inside the background action would leave
-                    // this loop spinning.
+                    // read completes, and an exception inside the background action is logged and
+                    // still sets the flag.
                     while (!isProcessFinished)
                     {
                         Thread.Sleep(10);
@@ -600,6 +612,9 @@ namespace ZenmeRex.Desktop.ViewModels
                 _parsedLiveDataList.Add(_parsedCnxLiveData);
                 ResistanceMagnitudeChangeCheck();
                 VoltageMagnitudeChangeCheck();
+                CnxLiveDataSetProperties();
+                SetVisibleRangeValues();
+                SetDataMode();
 
                 // A new unit magnitude (for example the resistance moving from kilo to mega)
                 // invalidates every plotted point, so the affected series is cleared and rebuilt
@@ -621,9 +636,6 @@ namespace ZenmeRex.Desktop.ViewModels
                 }
                 else
                 {
-                    CnxLiveDataSetProperties();
-                    SetVisibleRangeValues();
-                    SetDataMode();
                     PlotResistanceValue(_parsedCnxLiveData.Measured_Resistance, _testDurationSeconds);
                     if (IsRampMode)
                     {
@@ -633,8 +645,8 @@ namespace ZenmeRex.Desktop.ViewModels
                 }
 
                 // The end of a timed test triggers the save prompt; OnSaveExecute is not awaited,
-                // so the list is cleared before the user answers unless the save has already taken
-                // its data, and the graph is reset for the next test.
+                // but it copies the readings before prompting, so the list is cleared here and the
+                // graph is reset for the next test.
                 if (_parsedCnxLiveData.ReasonForTestEnd == TIME_LIMITED)
                 {
                     OnSaveExecute();
