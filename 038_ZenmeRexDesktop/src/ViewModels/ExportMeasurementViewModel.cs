@@ -236,7 +236,18 @@ namespace ZenmeRex.Desktop.ViewModels
             this._messageService.SetCursor(Cursors.Wait);
 
             // Calling export action from backend thread
-            var resultString = await AsyncUtils.ExecuteAsync(() => { return this.RunExportAction(); });
+            string resultString;
+            try
+            {
+                resultString = await AsyncUtils.ExecuteAsync(() => { return this.RunExportAction(); });
+            }
+            catch (Exception e)
+            {
+                SyneNix.Logger.LogException(e.Message, e);
+                this._messageService.SetCursor(null);
+                this.WindowEnabled = true;
+                return;
+            }
 
             // Cursor and window are restored before the result message is shown, so the user can
             // read and dismiss it.
@@ -244,7 +255,8 @@ namespace ZenmeRex.Desktop.ViewModels
             this.WindowEnabled = true;
             this.ShowExportResult(resultString);
 
-            // The dialog closes after every export, whether it succeeded, failed or was aborted.
+            // The dialog closes after every export that returns a result, whether it succeeded,
+            // failed or was aborted.
             await this.CloseViewModel(true);
         }
 
