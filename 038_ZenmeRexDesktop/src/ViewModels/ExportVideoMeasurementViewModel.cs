@@ -16,6 +16,7 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Input;
+using System.Windows.Threading;
 using System.Windows.Media.Imaging;
 using TemperatureUnit = Selmetra.Thermography.IRAccess.ProtocolBuffers.TEMP_UNIT;
 
@@ -747,6 +748,7 @@ namespace ZenmeRex.Desktop.ViewModels
         private void ExportBakgroundProcess(StringBuilder sb)
         {
             IsEnabled = false;
+            _isBackgroundProcessCompleted = false;
             // Each export uses a new worker; the previous one is disposed so its handlers cannot
             // run again.
             _exportOkBgworker?.Dispose();
@@ -772,6 +774,12 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 // On cancel IsEnabled stays false, because the view model is being disposed.
                 if (e.Cancelled) return;
+                if (e.Error != null)
+                {
+                    MessageBox.Show(e.Error.Message);
+                    IsEnabled = true;
+                    return;
+                }
                 var exportTextMessage = new StringBuilder(LanguageLookup.GetString("EXPORT_SUCCESS"));
                 _messageService.ShowContinueOpenFolderMessage(SaveCancelMessageButton.OkCancel, MeasurementExportLocation, exportTextMessage.ToString());
                 IsEnabled = true;
@@ -962,11 +970,13 @@ namespace ZenmeRex.Desktop.ViewModels
                     isInitialLoadFinished = _exportVideoMeasurement.InitializeData(measurementDetailId, _tempUnit);
                 });
 
-                // Busy-waits for the load flag; since Invoke is synchronous, a false result means
-                // this loop never ends.
-                do
+                // Invoke is synchronous, so the load result is known here; a failed load skips the
+                // frame setup.
+                if (isInitialLoadFinished == false)
                 {
-                } while (isInitialLoadFinished == false);
+                    _isBackgroundProcessCompleted = true;
+                    return;
+                }
 
                 InitializeData();
 
@@ -1030,6 +1040,8 @@ namespace ZenmeRex.Desktop.ViewModels
                 }
                 while (_initializeDataBgworker.CancellationPending && _isBackgroundProcessCompleted == false)
                 {
+                    // Lets a pending load call from the worker run on the UI thread while waiting.
+                    Application.Current.Dispatcher.Invoke(DispatcherPriority.Background, new Action(() => { }));
                 }
             }
 
@@ -1043,6 +1055,8 @@ namespace ZenmeRex.Desktop.ViewModels
                 }
                 while (_exportOkBgworker.CancellationPending && _isBackgroundProcessCompleted == false)
                 {
+                    // Lets a pending progress call from the worker run on the UI thread while waiting.
+                    Application.Current.Dispatcher.Invoke(DispatcherPriority.Background, new Action(() => { }));
                 }
             }
 
