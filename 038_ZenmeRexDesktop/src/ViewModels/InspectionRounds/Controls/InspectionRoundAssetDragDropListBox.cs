@@ -109,14 +109,16 @@ namespace ZenmeRex.Desktop.ViewModels.InspectionRounds.Controls
                     // here.
                     LoadCommand.Execute("DOWN");
                     var targetOffset = _scrollViewer.ScrollableHeight * VerticalOffsetValue;
-                    _scrollViewer.ScrollToVerticalOffset(targetOffset);
+                    if (!CommonUtils.NearlyEqual(VerticalOffsetValue, 1234))
+                        _scrollViewer.ScrollToVerticalOffset(targetOffset);
                 }
             }
             else if (e.VerticalChange < 0 && CommonUtils.NearlyEqual(_scrollViewer.VerticalOffset, 0) && !IsFirstPage) 
             {
                 LoadCommand.Execute("UP");
                 var targetOffset = _scrollViewer.ScrollableHeight * VerticalOffsetValue;
-                _scrollViewer.ScrollToVerticalOffset(targetOffset);
+                if (!CommonUtils.NearlyEqual(VerticalOffsetValue, 1234))
+                    _scrollViewer.ScrollToVerticalOffset(targetOffset);
             }
 
         }
