@@ -286,11 +286,11 @@ namespace ZenmeRex.Desktop.ViewModels.InspectionRounds
 
         /// <summary>
         /// Blocks the calling thread, polling every 10 ms, until the initial load has finished. The
-        /// loop only ends when the task runs to completion.
+        /// loop ends when the task completes, faults or is cancelled.
         /// </summary>
         protected override void ProcessAddAssetsToInspection()
         {
-            while (_initialInspectionRoundSelectedAssetContainerTask.Status != TaskStatus.RanToCompletion)
+            while (!_initialInspectionRoundSelectedAssetContainerTask.IsCompleted)
             {
                 Thread.Sleep(10);
             }
