@@ -185,7 +185,7 @@ namespace ZenmeRex.Desktop.ViewModels
 
         public LeakqOperatingConditionsViewModel(IList<UnitSystem> unitSystems, UnitSystemType selectedUnitSystemType) : base()
         {
-            UnitSystem = unitSystems;
+            UnitSystem = unitSystems.ToList();
             // First throws when no unit system matches the requested type, so the list must
             // contain it.
             _selectedUnitSystem = unitSystems.First(x => x.UnitSystemType == selectedUnitSystemType);
@@ -227,8 +227,7 @@ namespace ZenmeRex.Desktop.ViewModels
         #endregion
         public void Dispose()
         {
-            // Clears the list passed in by the caller, not a copy, so the caller's list is emptied
-            // as well.
+            // Clears this view model's own copy of the list, so the caller's list is left intact.
             UnitSystem?.Clear();
             UnitSystem = null;
         }
