@@ -339,10 +339,9 @@ namespace ZenmeRex.Desktop.ViewModels
                 //if DM was in progress trigger once if it didn't complete.
                 AsyncUtilsSingleton.Instance.ExecuteAsync(() =>
                 {
-                    // This polls once a second while a migration is in progress and its dialog is
-                    // open, so a rerun does not overlap a running migration. If the dialog is
-                    // never created, the loop exits at once.
-                    while (_fileUtilInstance.IsDMInProgress() && _showInProgressVM != null)
+                    // This polls once a second while a migration is in progress, so a rerun does
+                    // not overlap a running migration.
+                    while (_fileUtilInstance.IsDMInProgress())
                     {
                         Thread.Sleep(1000);
                     }
