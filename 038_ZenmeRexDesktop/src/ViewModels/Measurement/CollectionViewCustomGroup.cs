@@ -20,14 +20,14 @@ namespace ZenmeRex.Desktop.ViewModels.Measurement
         private string _groupName;
 
         /// <summary>
-        /// Runs on any property change of any member item. The check is true only if no item with
-        /// the sender's grouping date is still unselected.
+        /// Runs on any property change of any member item. The check is true only if no item in
+        /// the group is still unselected.
         /// </summary>
         private void CollectionViewCustomGroup_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             BaseMeasurementViewModel meas = sender as BaseMeasurementViewModel;
             var result = false;
-            result = Groups.ToList<BaseMeasurementViewModel>().Exists((m) => { return m.GroupingDate == meas.GroupingDate && m.IsSelected == false; });
+            result = Groups.ToList<BaseMeasurementViewModel>().Exists((m) => { return m.IsSelected == false; });
             IsGroupChecked = result == false ? true : false;
         }
         /// <summary>
