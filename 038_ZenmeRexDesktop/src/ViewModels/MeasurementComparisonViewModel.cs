@@ -86,7 +86,7 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             // Clears selection flags so the shared item view models do not stay marked as selected
             // after the window closes.
-            foreach (MeasurementCompareDataViewModel vm in Measurements.Where(x => x.IsSelected == true))
+            foreach (MeasurementCompareDataViewModel vm in (Measurements ?? Enumerable.Empty<MeasurementCompareDataViewModel>()).Where(x => x.IsSelected == true))
             {
                 vm.IsSelected = false;
             }
@@ -198,9 +198,9 @@ namespace ZenmeRex.Desktop.ViewModels
                 var viewModel = new MeasurementCompareDataViewModel(measurementDetails[index], isSelected);
                 Measurements.Add(viewModel);
 
-                // Slots are filled once the second item is added; with a single detail this never
-                // runs and both slots keep their defaults.
-                if (index == 1)
+                // Slots are filled once the second item is added, or once the only item is added
+                // when there is a single detail.
+                if (index == Math.Min(1, measurementDetails.Count - 1))
                 {//Fetching new image after collection changed every time
                     AssignSelectedImage();
                 }
