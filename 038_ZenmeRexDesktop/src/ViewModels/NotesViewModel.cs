@@ -154,6 +154,7 @@ namespace ZenmeRex.Desktop.ViewModels
             this._enumMappingService = enumMappingService;
             this._measurementService = measurementService;
             this._authProvider = authenticationProvider;
+            this._measurementDetailId = measurementDetailId;
             NewNoteComments = null;
             SaveNoteCommentsCommand = new Command(SaveNoteCommentsMethod);
             CancelNoteCommentsCommand = new Command(CancelNoteCommentsMethod);
