@@ -228,7 +228,7 @@ namespace ZenmeRex.Desktop.ViewModels
         }
 
         /// <summary>
-        /// Images that fail to convert come back as null and are still added, so the list may hold
+        /// Images that fail to convert come back as null and are skipped, so the list holds no
         /// null entries. Any exception ends the loop and keeps the entries converted so far.
         /// </summary>
         private IList<BitmapImageProcess> IRImageConversionMethod()
@@ -246,7 +246,10 @@ namespace ZenmeRex.Desktop.ViewModels
                         foreach (IReferenceImage referenceImage in irReferenceImgs)
                         {
                             BitmapImageProcess bitmap = ConvertIReferenceImageToBitImageProcess(referenceImage);
-                            list.Add(bitmap);
+                            if (bitmap != null)
+                            {
+                                list.Add(bitmap);
+                            }
                         }
                     }
                 }
