@@ -174,7 +174,6 @@ namespace ZenmeRex.Desktop.ViewModels
             catch (Exception ex)
             {
                 SyneNix.Logger.LogException("ReportTemplatesViewModel : Problem Loading Data", ex);
-                throw;
             }
         }
 
