@@ -234,6 +234,8 @@ namespace ZenmeRex.Desktop.ViewModels
 
                     // The e-mail path fetches the stored report again rather than using Model, so
                     // the attachment holds the controller's current content.
+                    try
+                    {
                     var reportData = await _reportController.GetPerticular((Model as IDataSkeleton)?.Id);
                     // Export Report
                     List<string> exportFileName = new List<string>();
@@ -261,6 +263,12 @@ namespace ZenmeRex.Desktop.ViewModels
                         // inserted into the message is empty too.
                         string alertMessage = string.Format(LanguageLookup.GetString("MESSAGE_THE_FILE_PATH_PERCENT_1_DOES_NOT_EXIST"), path);
                         Dialog.ShowInformation(LanguageLookup.GetString("DOWNLOAD"), alertMessage);
+                    }
+                    }
+                    catch (Exception ex)
+                    {
+                        SyneNix.Logger.LogException("Exception in ReportiViewModel during email", ex);
+                        await _messageService.Show(ex.Message, LanguageLookup.GetString("DOWNLOAD_ERROR"), MessageButton.OK, MessageImage.Error);
                     }
                     break;
             }
