@@ -15,6 +15,7 @@ using System.IO;
 using System.Text;
 using System.Windows;
 using System.Windows.Media.Imaging;
+using System.Windows.Threading;
 using System.Xml;
 using System.Xml.Serialization;
 using Catel.IoC;
@@ -94,7 +95,7 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BaseViewModels
         #endregion
 
         #region Private Fields
-        private bool _isCancelCompleted = false;
+        private volatile bool _isCancelCompleted = false;
         private BackgroundWorker _bgworker;
         private bool _isInitializeCancelCompleted = false;
         private BackgroundWorker _initializeDataBgworker = null;
@@ -124,16 +125,23 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BaseViewModels
                 _previewViewModel.IsDataLoaded = false;
                 _toolBarViewModel.IsLoading = true;
                 //Bg process
+                _isCancelCompleted = false;
                 _bgworker = new BackgroundWorker();
                 _bgworker.WorkerSupportsCancellation = true;
                 var filepath = string.Empty;
                 _bgworker.DoWork += (s, e) =>
                 {
                     //save and conversion to happen here inside background thread
-                    filepath = _previewViewModel.ProcessUserRequestFromToolBar(action, data, exportOption, e);
-                    // This flag releases the spin-wait in OnDispose. It is set only when the work
-                    // returns normally, so an exception inside the work leaves it unset.
-                    _isCancelCompleted = true;
+                    try
+                    {
+                        filepath = _previewViewModel.ProcessUserRequestFromToolBar(action, data, exportOption, e);
+                    }
+                    finally
+                    {
+                        // This flag releases the spin-wait in OnDispose. It is set however the
+                        // work ends, so an exception inside the work also sets it.
+                        _isCancelCompleted = true;
+                    }
                 };
                 _bgworker.RunWorkerCompleted += (s, e) =>
                 {
@@ -145,7 +153,12 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BaseViewModels
                     {
                         _toolBarViewModel.IsLoading = false;
                         _previewViewModel.IsDataLoaded = true;
-                        if (action.Equals("Download"))
+                        if (e.Error != null)
+                        {
+                            SyneNix.Logger.LogException("Exception in OnReportPreviewToolBarItemSelected", e.Error);
+                            _messageService?.Show(e.Error.Message, LanguageLookup.GetString("DOWNLOAD_ERROR"), Catel.Services.MessageButton.OK, Catel.Services.MessageImage.Error);
+                        }
+                        else if (action.Equals("Download"))
                         {
                             StringBuilder message;
                             if (_previewViewModel.IsReportCreateSuccess)
@@ -198,7 +211,11 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BaseViewModels
                 // The loop ends as soon as cancellation is not pending, for example when the
                 // worker was idle, or once the work body has set the completion flag.
                 while (_bgworker.CancellationPending && !_isCancelCompleted)
-                { }
+                {
+                    // Lets a synchronous UI call from the worker run while waiting, so the two
+                    // threads do not wait on each other.
+                    Application.Current?.Dispatcher.Invoke(DispatcherPriority.Background, new Action(() => { }));
+                }
             }
             if (_initializeDataBgworker != null)
             {
@@ -208,7 +225,9 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BaseViewModels
                     _previewViewModel.CancelPending = true;
                 }
                 while (_initializeDataBgworker.CancellationPending && !_isInitializeCancelCompleted)
-                { }
+                {
+                    Application.Current?.Dispatcher.Invoke(DispatcherPriority.Background, new Action(() => { }));
+                }
             }
             // Handlers are detached before the child view models are disposed, so a late event
             // cannot reach this instance.
@@ -234,14 +253,26 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BaseViewModels
             _initializeDataBgworker.WorkerSupportsCancellation = true;
             _initializeDataBgworker.DoWork += (s, e) =>
             {
-                IntializeData(templateSelected, isActualTemplate);
-                // Tells OnDispose that loading has finished, so its wait can end.
-                _isInitializeCancelCompleted = true;
+                try
+                {
+                    IntializeData(templateSelected, isActualTemplate);
+                }
+                finally
+                {
+                    // Tells OnDispose that loading has finished, also after an exception, so its
+                    // wait can end.
+                    _isInitializeCancelCompleted = true;
+                }
             };
             _initializeDataBgworker.RunWorkerCompleted += (s, e) =>
             {
                 if (!e.Cancelled)
                 {
+                    if (e.Error != null)
+                    {
+                        SyneNix.Logger.LogException("Exception in BGProcess", e.Error);
+                        _messageService?.Show(e.Error.Message, LanguageLookup.GetString("STR_ERROR"), Catel.Services.MessageButton.OK, Catel.Services.MessageImage.Error);
+                    }
                     _toolBarViewModel.IsLoading = false;
                     _previewViewModel.IsDataLoaded = true;
                     _previewViewModel.ShowProgresss(false, "");
