@@ -443,10 +443,12 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BaseViewModels
             {
                 SyneNix.Logger.LogException("Access to report path denied", ex);
                 _appMessageService.Show(ex.Message, LanguageLookup.GetString("DOWNLOAD_ERROR"), MessageButton.OKCancel, MessageImage.Warning);
+                _isReportCreateSuccess = false;
             }
             catch (Exception ex)
             {
                 SyneNix.Logger.LogException("Error downloading report", ex);
+                _isReportCreateSuccess = false;
                 _appMessageService.Show(ex.Message, LanguageLookup.GetString("DOWNLOAD_ERROR"), MessageButton.OKCancel, MessageImage.Warning);
             }
         }
@@ -547,7 +549,7 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BaseViewModels
                         // by then.
                         resultFilePath = FileUtils.GetAppTempPath();
 
-                        resultFilePath = Path.Combine(resultFilePath, "Document_" + DateTime.Now.ToString("yyyyMMddHHmmssFFF") + ".pdf");
+                        resultFilePath = Path.Combine(resultFilePath, "Document_" + DateTime.Now.ToString("yyyyMMddHHmmssFFF") + (exportOption == ReportExportOptions.PDF ? ".pdf" : ".docx"));
 
                         PrepareDocumentForMeasurementData(resultFilePath, e, exportOption);
                         if (!CancelPending && _isReportCreateSuccess)
