@@ -96,7 +96,7 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BasicInsulationReport
                             ReportImageViewModel = new ReportImageViewModel();
                             GenerateReportImageViewModel(tagElement, ref ReportImageViewModel);
                             // Dictionary.Add throws on a duplicate key, so a template with two
-                            // logo, title or divider tags fails here.
+                            // logo or title tags fails here.
                             viewModelsForPreview.Add("Company Logo", ReportImageViewModel);
                         break;
 
@@ -116,7 +116,7 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BasicInsulationReport
                             ReportDividerViewModel reportDividerViewModel = new ReportDividerViewModel();
                             tagElement.RelativeY += 20;
                             GenerateRepoteDividerViewModel(tagElement, ref reportDividerViewModel);
-                            viewModelsForPreview.Add(tagElement.Tag, reportDividerViewModel);
+                            viewModelsForPreview.Add(tagElement.Tag + viewModelsForPreview.Count, reportDividerViewModel);
                        
                         break;
                     case "Selmetra Logo":
