@@ -387,6 +387,12 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation
                     // the bottom goes to y 20 and the cascade stops.
                     Canvas.SetLeft(element, (newPoint.X + width) < _canvas.ActualWidth ? newPoint.X : 0);
                     Canvas.SetTop(element, ((newPoint.Y + height) < _canvas.ActualHeight ? newPoint.Y + 20 : 20));
+                    var positionInfo = element.DataContext as IReportWidgetPositionInfo;
+                    if (positionInfo != null)
+                    {
+                        positionInfo.X = Canvas.GetLeft(element);
+                        positionInfo.Y = Canvas.GetTop(element);
+                    }
                     if ((newPoint.Y + height) >= _canvas.ActualHeight)//if element come to the end 
                     {
                         break;
