@@ -5,7 +5,8 @@ using ZenmeRex.Utils;
 namespace ZenmeRex.Desktop.ViewModels.Report_Generation
 {
     /// <summary>
-    /// Image widget; the exported layout carries the image's source URI as its single attachment.
+    /// Image widget; the exported layout carries the image's source URI, when it has one, as its
+    /// single attachment.
     /// </summary>
     public class ReportImageViewModel : ReportTemplateUtilizationViewModelBase
     {
@@ -55,8 +56,10 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation
             AdvanceReportTagItem _item = new AdvanceReportTagItem(base.GetWidgetInfo());
             _item.Type = _item.SelectionType =  "IMAGE";
             _item.Attachment = new System.Collections.Generic.List<string>();
-            // Requires Source to be a BitmapImage with a UriSource; any other source throws here.
-            _item.Attachment.Add((Source as BitmapImage).UriSource.ToString());
+            // Only a BitmapImage with a UriSource contributes an attachment; other sources leave the list empty.
+            var uri = (Source as BitmapImage)?.UriSource;
+            if (uri != null)
+                _item.Attachment.Add(uri.ToString());
             return _item;
         }
     }
