@@ -185,8 +185,8 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation
                     if (handle >= 0)
                     {
                         minWidth = (((child as FrameworkElement).DataContext) as IReportWidgetPositionInfo).MinWidth;
-                        // Both minimums are taken from MinWidth.
-                        minHeight = (((child as FrameworkElement).DataContext) as IReportWidgetPositionInfo).MinWidth;
+                        // Each minimum is taken from its own dimension on the widget model.
+                        minHeight = (((child as FrameworkElement).DataContext) as IReportWidgetPositionInfo).MinHeight;
                         this._handle = handle;
                         this._selectMode = SelctMode.SIZE;
                         canvas.Cursor = GetHandleCursor(handle);
