@@ -191,9 +191,9 @@ namespace ZenmeRex.Desktop.ViewModels
                 if (_shouldShowOnlyMyRecords != value)
                 {
                     _shouldShowOnlyMyRecords = value;
-                    // Blocks the calling thread until the list is reloaded from the user or scoped
-                    // records, and the search text is applied again.
-                    ShowRelaventReportsAsync().Wait();
+                    // Starts reloading the list from the user or scoped records, and the search
+                    // text is applied again.
+                    var reloadTask = ShowRelaventReportsAsync();
                 }
             }
         }
