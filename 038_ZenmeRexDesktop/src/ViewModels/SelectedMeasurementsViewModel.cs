@@ -144,7 +144,7 @@ namespace ZenmeRex.Desktop.ViewModels
 
             // The load cursor moves back by one when the removed id lay in the part already
             // loaded.
-            if (oldPosition < _nextIndex)
+            if (oldPosition >= 0 && oldPosition < _nextIndex)
                 _nextIndex--;
 
             if (!_measurementDetailIds.Remove(itemDeleted))
@@ -348,9 +348,9 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 _nextIndex += count;
                 _prevIndex = _nextIndex - (_pageSize * 3);
-                // Every id in the list gets an entry here, not only the fetched page; ids the
+                // Every id of the fetched page gets an entry here, in list order; ids the
                 // service did not return get an entry built from null.
-                foreach (string item in _measurementDetailIds)
+                foreach (string item in nextIDs)
                 {
                     var measurementCollectionData = new SelectedReportMeasurements(next.FirstOrDefault(x => x.MeasurementDetailId.Equals(item)));
                     tempMeasurements.Add(measurementCollectionData);
@@ -382,6 +382,14 @@ namespace ZenmeRex.Desktop.ViewModels
                     // thread.
                     System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
                     {
+                        if (_initializeDataBgworker.CancellationPending)
+                        {
+                            foreach (var item in tempMeasurements)
+                            {
+                                item.Dispose();
+                            }
+                            return;
+                        }
                         foreach (var item in tempMeasurements)
                         {
                             _selectedMeasurements.Add(item);
@@ -408,9 +416,8 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             if(!_isForTestProcess)
             {
-                // Waits until the background load finishes so it does not fill the collection
-                // after disposal.
-                while (_initializeDataBgworker.IsBusy) { }
+                // Cancels the background load so it does not fill the collection after disposal.
+                _initializeDataBgworker.CancelAsync();
             }
 
             DeleteCommand = null;
