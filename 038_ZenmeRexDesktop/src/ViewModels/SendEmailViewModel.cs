@@ -116,6 +116,7 @@ namespace ZenmeRex.Desktop.ViewModels
                             {
                                 ImageLoader.UnloadImage(isi);
                             }
+                            isiImageList.Clear();
                         }
                     }
                 });
