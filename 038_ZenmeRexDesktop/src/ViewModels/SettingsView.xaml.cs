@@ -44,8 +44,8 @@ namespace ZenmeRex.Desktop.ViewModels
         /// </summary>
         private bool _isChangesCanceled;
         /// <summary>
-        /// Starts true, so on its own it never makes HasPendingChangesExists report changes. In the
-        /// code here it is only ever set to true.
+        /// Starts true, so on its own it never makes HasPendingChangesExists report changes. It is
+        /// set to false when a different measurements folder is picked, and back to true by SaveChanges.
         /// </summary>
         private bool _isChangesSaved = true;
         private bool _hasSelectedUpdateIntervalChanges;
@@ -314,6 +314,7 @@ namespace ZenmeRex.Desktop.ViewModels
             _selectDirectoryService.InitialDirectory = MeasurementsFolder;
             if (_selectDirectoryService.DetermineDirectory())
             {
+                _isChangesSaved &= MeasurementsFolder == _selectDirectoryService.DirectoryName;
                 MeasurementsFolder = _selectDirectoryService.DirectoryName;
             }
         }
