@@ -339,6 +339,10 @@ namespace  ZenmeRex.Desktop.ViewModels
             catch (Exception ex)
             {
                 SyneNix.Logger.LogException("OnSignInExecute", ex);
+                IsLoading = false;
+                this.HasError = true;
+                this.ErrorMessage = LanguageLookup.GetString("ERROR_LOGIN_NOT_SUCCESSFUL");
+                _applicationMessageService.HidePleaseWaitHelper();
 
             }
         }
@@ -477,6 +481,7 @@ namespace  ZenmeRex.Desktop.ViewModels
                 {
                     IsLoading = false;
                     SyneNix.Logger.LogException("OnAppleSignInExecute", ex);
+                    _applicationMessageService.HidePleaseWaitHelper();
                 }
             }
         }
@@ -521,6 +526,7 @@ namespace  ZenmeRex.Desktop.ViewModels
             {
                 IsLoading = false;
                 SyneNix.Logger.LogException("GoogleAppleFCLogin", ex);
+                _applicationMessageService.HidePleaseWaitHelper();
             }
         }
 
