@@ -83,6 +83,11 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
         /// </summary>
         bool _isAutoUpdate;
 
+        /// <summary>
+        /// The element last copied into the toolbar by Notify.
+        /// </summary>
+        private ITextDecorator _selectedData;
+
         
 
         public bool IsDecoratorVisible
@@ -304,8 +309,8 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
         public override event EventHandler<string> OnActionRequested;
 
         /// <summary>
-        /// Builds a new snapshot from the current toolbar state each time. An index of -1 makes
-        /// ElementAtOrDefault give 0 for the size and null for the family.
+        /// Builds a new snapshot from the current toolbar state each time. An index of -1 keeps
+        /// the selected element's own size or family.
         /// </summary>
         private void NotifyChange()
         {
@@ -313,6 +318,14 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
             graphicMetaData.ObjectColor = TextFontColor;
             graphicMetaData.TextFontSize = this.FontSizes.ElementAtOrDefault(FontSizeIndex);
             graphicMetaData.TextFontFamilyName = this.FontFamilies.ElementAtOrDefault(FontFamilyIndex);
+            if (FontSizeIndex < 0 && _selectedData != null)
+            {
+                graphicMetaData.TextFontSize = _selectedData.TextFontSize;
+            }
+            if (FontFamilyIndex < 0 && _selectedData != null)
+            {
+                graphicMetaData.TextFontFamilyName = _selectedData.TextFontFamilyName;
+            }
             graphicMetaData.TextDecorator = (this.IsUnderLinlined) ? TextDecorations.Underline : null;
             // If no alignment flag is set, Alignment keeps the default that GraphicMetaData gives
             // it.
@@ -351,6 +364,7 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
                 // The flag must be reset at the end, or later user edits would never raise
                 // OnStatusChanged. An exception thrown in between would leave it set.
                 _isAutoUpdate = true;
+                _selectedData = data;
                 IsBold = (data.TextFontWeight == FontWeights.Bold);
                 IsItalic = (data.TextFontStyle == FontStyles.Italic);
                 IsUnderLinlined = (data.TextDecorator != null);
