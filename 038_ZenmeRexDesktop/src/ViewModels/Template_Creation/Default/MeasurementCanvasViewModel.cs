@@ -171,9 +171,9 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
                             GraphicsList.Remove(note);
                             // ir.Height is already the bottom edge after the assignment above, so
                             // the note sits below that coordinate plus 5.
-                            note.Start = new Point(xp, yp + ir.Height + 5);
+                            note.Start = new Point(xp, ir.Height + 5);
                             note.Width = xp + note.Width;
-                            note.Height = (yp + ir.Height + 5) + note.Height;
+                            note.Height = (ir.Height + 5) + note.Height;
                             GraphicsList.Add(note);
                         }
                     }
@@ -439,9 +439,10 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
                     {
                         var imageSource = _sampleData.GetBasicInfoImgSource(TemplateConstants.VL_IMAGE);
                         var imgBrush = new ImageBrush((ImageSource)imageSource);
-                        GraphicObject gObject = new GraphicObject()
+                        GraphicObject gObject = new GraphicObjectEx()
                         {
                             Tag = propId,
+                            ActualTag = propId,
                             Data = imgBrush,
                             Width = 360,
                             Height = 130 + imageSource.Height,
