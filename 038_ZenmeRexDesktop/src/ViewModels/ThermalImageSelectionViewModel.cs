@@ -106,8 +106,8 @@ namespace ZenmeRex.Desktop.ViewModels
             InitializeConfiguration(frameworkViewModel);
             // Ids that the caller had already selected are merged in before loading, so that
             // restored groups show as checked. Union also removes duplicate ids.
-            _frameworkViewModel.SelectedItems = _frameworkViewModel.SelectedItems.Union(thermalMeasurementDetailIds).ToList();
-            _frameworkViewModel.SelectedItems = _frameworkViewModel.SelectedItems.Union(nonThermalMeasurementDetailIds).ToList();
+            _frameworkViewModel.SelectedItems = _frameworkViewModel.SelectedItems.Union(thermalMeasurementDetailIds ?? Enumerable.Empty<string>()).ToList();
+            _frameworkViewModel.SelectedItems = _frameworkViewModel.SelectedItems.Union(nonThermalMeasurementDetailIds ?? Enumerable.Empty<string>()).ToList();
             BGworkLoad();
             // Group checks are re-applied after the first load so that dates which were already
             // selected show up checked.
