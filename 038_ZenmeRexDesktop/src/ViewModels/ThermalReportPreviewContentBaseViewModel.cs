@@ -102,10 +102,10 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 // A null or empty match means this page does not accept the widget.
                 var matchedWidgetId = _allowedItems.FirstOrDefault(item => item.Equals(modelData.Id));
-                // SingleOrDefault throws if two placed widgets share this exact id. Text and image
+                // FirstOrDefault takes the first placed widget with this exact id. Text and image
                 // widgets get a Guid suffix, so they never collide here. Header, footer, date and
                 // divider widgets keep the bare id, so each can appear only once.
-                var existingWidget = this.ViewModels.SingleOrDefault(item => item.Id.Equals(modelData.Id));
+                var existingWidget = this.ViewModels.FirstOrDefault(item => item.Id.Equals(modelData.Id));
 
                 // Ids already on the page are rejected unless they are TemplateConstants.OTHER,
                 // which may be dropped repeatedly.
