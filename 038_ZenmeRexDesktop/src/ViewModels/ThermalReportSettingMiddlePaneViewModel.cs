@@ -1128,7 +1128,8 @@ namespace ZenmeRex.Desktop.ViewModels
 
         /// <summary>
         /// In test mode pages are added synchronously. Otherwise they are added on the dispatcher,
-        /// and only while the worker has not been cancelled. Trimming the front follows each add.
+        /// when called on it directly or while the worker has not been cancelled. Trimming the
+        /// front follows each add.
         /// </summary>
         private void AddNextMeasurementDataToCollection(List<ThermalReportPreviewContentBaseViewModel> tempData)
         {
@@ -1145,7 +1146,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 }
                 else
                 {
-                    if (_eventArgs != null && !_eventArgs.Cancel)
+                    if (Application.Current.Dispatcher.CheckAccess() || (_eventArgs != null && !_eventArgs.Cancel))
                     {
                         Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
@@ -1356,8 +1357,8 @@ namespace ZenmeRex.Desktop.ViewModels
 
         /// <summary>
         /// Walks backward, one page per step. Extra template pages come first, then measurement
-        /// ids, then parked standard pages in the order summary, TOC, cover. Only one id is taken
-        /// per step even when several fit on a page. When nothing is left at all,
+        /// ids, then parked standard pages in the order summary, TOC, cover. Each step takes the
+        /// ids of one whole page, matching the pages built going forward. When nothing is left at all,
         /// IsFirstPageAvailable is set.
         /// </summary>
         private void AddPreviousMeasurementData(int noOfMeasurementsToLoad = 0)
@@ -1394,14 +1395,18 @@ namespace ZenmeRex.Desktop.ViewModels
                         }
                         else
                         {
-                            measurement.Append(measurementSeparator + _measurementDetailIds[_prevIndex]);
+                            measurement.Insert(0, _measurementDetailIds[_prevIndex] + measurementSeparator);
                         }
                         singleMeasurement.Add(_measurementDetailIds[_prevIndex]);
                         _prevIndex--;
                     }
                     if (singleMeasurement.Count != 0)
                     {
-                        break;
+                        if ((_prevIndex + 1) % _measurementsPerPage == 0)
+                        {
+                            break;
+                        }
+                        continue;
                     }
                     viewModel = AddStandardPreviewData();
                     if (viewModel != null)
@@ -1475,7 +1480,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 }
                 else
                 {
-                    if (_eventArgs != null && !_eventArgs.Cancel)
+                    if (Application.Current.Dispatcher.CheckAccess() || (_eventArgs != null && !_eventArgs.Cancel))
                     {
                         Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
@@ -1645,12 +1650,11 @@ namespace ZenmeRex.Desktop.ViewModels
                 else
                 {
 
-                    ClearCurrentPreviewData();
-
                     if (_bgworker != null && _bgworker.IsBusy)
                     {
                         return;
                     }
+                    ClearCurrentPreviewData();
                     ShowLoadingAnimation();
                     CreateBackgroundWorker();
                     _bgworker.DoWork += (s, e) =>
@@ -1827,6 +1831,10 @@ namespace ZenmeRex.Desktop.ViewModels
         /// </summary>
         private void PrepareMeasurementDataForCurrentViewUpdate(int currentIndex)
         {
+            if (_bgworker != null && _bgworker.IsBusy)
+            {
+                return;
+            }
             ShowLoadingAnimation();
             ClearCurrentPreviewData();
             _prevNewPageIndex = -1;
@@ -1903,6 +1911,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 {
                     if (_bgworker != null && _bgworker.IsBusy)
                     {
+                        HideLoadingAnimation();
                         return;
                     }
                     CreateBackgroundWorker();
@@ -2814,6 +2823,7 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 if (_bgworker != null && _bgworker.IsBusy)
                 {
+                    HideLoadingAnimation();
                     return;
                 }
                 CreateBackgroundWorker();
@@ -2849,12 +2859,11 @@ namespace ZenmeRex.Desktop.ViewModels
 
         /// <summary>
         /// Standard pages, the "Measurements" entry (the first measurement), extra pages and
-        /// measurement ids each go to their own loader. Only the first TOC page is routed as
-        /// standard.
+        /// measurement ids each go to their own loader. Every TOC page is routed as standard.
         /// </summary>
         public override void UpdateCurrentViewModel(string page, bool isCheck = true)
         {
-            if (page.Equals("Cover Page") || page.Equals("Table Of Contents1") || page.Equals("Report Summary"))
+            if (page.Equals("Cover Page") || page.StartsWith("Table Of Contents") || page.Equals("Report Summary"))
             {
                 UpdateCurrentViewWithStandardData(page);
             }
