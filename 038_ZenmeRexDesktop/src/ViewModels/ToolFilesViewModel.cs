@@ -96,7 +96,7 @@ namespace ZenmeRex.Desktop.ViewModels
             if (_selectedFilterValues.Count < _supportedTypes.Count)
             {
                 // Get the extensions enabled
-                var extensionsToAllow = _selectedFilterValues.Select(item => _supportedTypes[item.Value.ToString()]);
+                var extensionsToAllow = _selectedFilterValues.Where(item => _supportedTypes.ContainsKey(item.Value.ToString())).Select(item => _supportedTypes[item.Value.ToString()]);
 
                 _filteredFiles = new List<IMimeLin>();
                 foreach (var file in _directoryContents)
