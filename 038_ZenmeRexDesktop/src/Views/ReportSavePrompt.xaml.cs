@@ -143,11 +143,13 @@ namespace ZenmeRex.Desktop.Views
         /// <param name="e">The <see cref="CancelEventArgs" /> instance containing the event data.</param>
         private void StyledWindow_Closing(object sender, CancelEventArgs e)
         {
-            // This runs on every close, including after a button click, so it replaces the
-            // DialogResult and MessageResult that SetResult just set; callers get true and
-            // MessageResult.None whichever way the window closes.
-            DialogResult = true;
-            MessageResult = MessageResult.None;
+            // This runs on every close, including after a button click; only a close without a
+            // button choice is given a result here, so SetResult's values are kept.
+            if (DialogResult == null)
+            {
+                DialogResult = false;
+                MessageResult = MessageResult.None;
+            }
         }
         #endregion
     }
