@@ -86,10 +86,11 @@ namespace ZenmeRex.Desktop.Views
             InitializeComponent();
         }
 
+        private bool _downloadCloseConfirmed;
+
         /// <summary>
-        /// async void means base.OnClosing and e.Cancel run after the first await, once WPF has
-        /// already read the event args; the dialog result cannot hold the window open as the code
-        /// expects.
+        /// While a download runs, closing is held back before the first await; once the user
+        /// confirms, the download is stopped and the window is closed again.
         /// </summary>
         protected override async void OnClosing(CancelEventArgs e)
         {
@@ -103,14 +104,14 @@ namespace ZenmeRex.Desktop.Views
             var importService = ServiceLocator.Default.ResolveType<IImportService>();
             // The prompt appears only while a download runs; otherwise closing proceeds without
             // asking.
-            if (importService.IsDownloading)
+            if (importService.IsDownloading && !_downloadCloseConfirmed)
             {
+                e.Cancel = true;
+                base.OnClosing(e);
                 var result = await ServiceLocator.Default.ResolveType<IApplicationMessageService>().Show(LanguageLookup.GetString("CANT_CLOSE_APP_BECAUSE_DOWNLOAD_IN_PROGRESS"), LanguageLookup.GetString("DOWNLOAD_PROGRESS"), MessageButton.OKCancel, MessageImage.None);
                 if (result == MessageResult.Cancel)
                 {
                     // Cancel keeps the window open and leaves the download running.
-                    e.Cancel = true;
-                    base.OnClosing(e);
                     return;
                 }
                 if (result == MessageResult.OK)
@@ -118,7 +119,10 @@ namespace ZenmeRex.Desktop.Views
                     // OK stops the download before the window closes, so no transfer outlives the
                     // main window.
                     ServiceLocator.Default.ResolveType<IImportService>().CancelDownload();
+                    _downloadCloseConfirmed = true;
+                    Close();
                 }
+                return;
             }
             base.OnClosing(e);
         }
