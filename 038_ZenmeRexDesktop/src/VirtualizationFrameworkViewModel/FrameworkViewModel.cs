@@ -60,8 +60,7 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
             else
             {
                 this._frameworkModel = frameworkModel;
-                // A supplied model sets the page size here only. The other constructors keep 30
-                // even if the supplied model pages differently.
+                // A supplied model sets the page size.
                 _pageSize = _frameworkModel.PageSize;
             }
             _asyncUtilsSingleton = asyncUtilsSingleton;
@@ -82,6 +81,7 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
             else
             {
                 this._frameworkModel = frameworkModel;
+                _pageSize = _frameworkModel.PageSize;
             }
 
             _asyncUtilsSingleton = asyncUtilsSingleton;
@@ -103,6 +103,7 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
             else
             {
                 this._frameworkModel = frameworkModel;
+                _pageSize = _frameworkModel.PageSize;
             }
 
             _asyncUtilsSingleton = asyncUtilsSingleton;
