@@ -107,7 +107,6 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
 
         public void RetrieveData(string userAccountId, DataSelection dataSelection, SortType sortType, string searchText, List<string> measTypes, TemparatureUnit temparatureUnit)
         {
-            _sortType = sortType;
             _measurementReportVirtualizationFrameworkModelEntity = new MeasurementReportVirtualizationFrameworkModelEntity(
                 userAccountId, searchText, sortType, measTypes, temparatureUnit);
             RetrieveModelData(dataSelection);
@@ -115,7 +114,6 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
 
         public void RetrieveData(string userAccountId, DataSelection dataSelection, SortType sortType, string searchText, List<string> measTypes, TemparatureUnit temparatureUnit, string startDate, string endDate)
         {
-            _sortType = sortType;
             _measurementReportVirtualizationFrameworkModelEntity = new MeasurementReportVirtualizationFrameworkModelEntity(
                 userAccountId, searchText, sortType, measTypes, temparatureUnit, startDate, endDate);
             RetrieveModelData(dataSelection);
@@ -126,17 +124,19 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
         }
 
         /// <summary>
-        /// The pending fetch tasks are disposed before the view models are cleared; disposing a
-        /// task that has not finished throws.
+        /// The pending fetch tasks are waited for and disposed before the view models are cleared;
+        /// disposing a task that has not finished throws.
         /// </summary>
         protected virtual void OnDispose()
         {
             if(_nextDataSetRetrivalTask!=null)
             {
+                CheckForNextSetRetrivalTaskCompletion();
                 _nextDataSetRetrivalTask.Dispose();
             }
             if(_previousDataSetRetrivalTask != null)
             {
+                CheckForPreviousSetRetrivalTaskCompletion();
                 _previousDataSetRetrivalTask.Dispose();
             }
             ClearCurrentData();
@@ -256,6 +256,7 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
 
         private void RemoveLastData()
         {
+            CheckForNextSetRetrivalTaskCompletion();
             RemoveDataAtTheBottom();
             RemoveNextVirtualizationCollection();
         }
@@ -390,6 +391,7 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
 
         private void RemovePreviousData()
         {
+            CheckForPreviousSetRetrivalTaskCompletion();
             RemoveDataAtTheTop();
             RemovePreviousVirtualizationCollection();
         }
@@ -715,14 +717,14 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
        
 
         /// <summary>
-        /// Busy-waits on the calling thread in steps of 100 ms. A task that faults or is cancelled
-        /// never reaches RanToCompletion, so this loop never ends.
+        /// Busy-waits on the calling thread in steps of 100 ms. The loop ends once the task has
+        /// completed, faulted or been cancelled.
         /// </summary>
         private void CheckForNextSetRetrivalTaskCompletion()
         {
             if (_nextDataSetRetrivalTask != null)
             {
-                while (_nextDataSetRetrivalTask.Status != TaskStatus.RanToCompletion)
+                while (!_nextDataSetRetrivalTask.IsCompleted)
                 {
                     Thread.Sleep(100);
                 }
@@ -733,7 +735,7 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
         {
             if (_previousDataSetRetrivalTask != null)
             {
-                while (_previousDataSetRetrivalTask.Status != TaskStatus.RanToCompletion)
+                while (!_previousDataSetRetrivalTask.IsCompleted)
                 {
                     Thread.Sleep(100);
                 }
