@@ -51,13 +51,16 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
 		/// </summary>
 		void CleanUp()
 		{
-			foreach (T2 viewModel in _virtualizationCollection)
+			_asyncUtilsSingleton.ExecuteOnUIThread(() =>
 			{
-				var virtualizationFrameworkClientViewModel = viewModel as IOptimalFrameworkClientViewModel;
-				virtualizationFrameworkClientViewModel?.Dispose();
-			}
+				foreach (T2 viewModel in _virtualizationCollection)
+				{
+					var virtualizationFrameworkClientViewModel = viewModel as IOptimalFrameworkClientViewModel;
+					virtualizationFrameworkClientViewModel?.Dispose();
+				}
 
-			_virtualizationCollection.Clear();
+				_virtualizationCollection.Clear();
+			});
 		}
 		void RetrieveInitialData(IList<T1> modelData)
 		{
