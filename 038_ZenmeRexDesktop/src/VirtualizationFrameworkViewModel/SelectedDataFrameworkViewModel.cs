@@ -37,14 +37,14 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
 
 		/// <summary>
 		/// Blocks the caller in 100 ms steps until the prefetch has finished, so that its list is
-		/// complete before being read or cleared. Only RanToCompletion ends the wait, so a faulted
-		/// or cancelled task keeps it looping.
+		/// complete before being read or cleared. Any completed state, including faulted or
+		/// cancelled, ends the wait.
 		/// </summary>
 		private void CheckForNextSetRetrivalTaskCompletion()
 		{
 			if (_nextDataSetRetrivalTask != null)
 			{
-				while (_nextDataSetRetrivalTask.Status != TaskStatus.RanToCompletion)
+				while (!_nextDataSetRetrivalTask.IsCompleted)
 				{
 					Thread.Sleep(100);
 				}
@@ -54,7 +54,7 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
 		{
 			if (_previousDataSetRetrivalTask != null)
 			{
-				while (_previousDataSetRetrivalTask.Status != TaskStatus.RanToCompletion)
+				while (!_previousDataSetRetrivalTask.IsCompleted)
 				{
 					Thread.Sleep(100);
 				}
@@ -109,6 +109,7 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
 		}
 		private void RemovePreviousData()
 		{
+			CheckForPreviousSetRetrivalTaskCompletion();
 			RemoveDataAtTheTop();
 			RemovePreviousVirtualizationCollection();
 		}
@@ -211,6 +212,7 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
 
 		private void RemoveLastData()
 		{
+			CheckForNextSetRetrivalTaskCompletion();
 			RemoveDataAtTheBottom();
 			RemoveNextVirtualizationCollection();
 		}
@@ -310,6 +312,8 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
 		}
 		public void Dispose()
 		{
+			CheckForPreviousSetRetrivalTaskCompletion();
+			CheckForNextSetRetrivalTaskCompletion();
 			ClearCurrentData();
 		}
 	}
