@@ -40,6 +40,7 @@ namespace DesktopSyncService
             this.serviceProcessInstaller1.Username = null;
             this.SyncService.ServiceName = "SyncService";
             this.SyncService.StartType = ServiceStartMode.Automatic;
+            this.AfterInstall += new InstallEventHandler(this.ProjectInstaller_AfterInstall);
             this.Installers.AddRange(new Installer[] {
             this.serviceProcessInstaller1,
             this.SyncService});
