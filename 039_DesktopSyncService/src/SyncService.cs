@@ -94,6 +94,7 @@ namespace DesktopSyncService
                 SyneNix.Logger.SetLogPath(FCLogType.FCSyncService);
                 RegisterType();
                 var newThread = new Thread(DoWork);
+                newThread.IsBackground = true;
                 newThread.Start();
                 base.OnStart(args);
                 SyneNix.Logger.LogDebug("Service OnStart");
@@ -118,6 +119,10 @@ namespace DesktopSyncService
                 File.Create(slimUpdateFile).Dispose();
                 DirectoryCopy(updatePath, assemblyFolder);
                 Directory.Delete(Path.Combine(GetSelmetraCommonProgramDataFolder(), SLIM_UPDATES), true);
+            }
+            catch (Exception ex)
+            {
+                SyneNix.Logger.LogException("Exception in ApplySlimUpdate:", ex);
             }
             finally
             {
@@ -166,7 +171,7 @@ namespace DesktopSyncService
             }
             catch (Exception)
             {
-                //swallow
+                throw;
             }
         }
 
