@@ -9,7 +9,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
 {
     public class BinaryDownloader
     {
-        private static HttpClient _client;
+        private readonly HttpClient _client;
 
         public BinaryDownloader(bool ignoreCertErrors)
         {
