@@ -165,10 +165,21 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             CancelButton.Enabled = false;
             
             // For the enable radio workflow we dont need to get any firmware files
-            Engine.EnableRadio(EnableRadioForm.EnableType.WiFi);
-            Engine.EnableRadio(EnableRadioForm.EnableType.CNX);
-            Engine.EnableRadio(EnableRadioForm.EnableType.BluetoothClassic);
-            Engine.EnableRadio(EnableRadioForm.EnableType.BluetoothLowEnergy);
+            try
+            {
+                Engine.EnableRadio(EnableRadioForm.EnableType.WiFi);
+                Engine.EnableRadio(EnableRadioForm.EnableType.CNX);
+                Engine.EnableRadio(EnableRadioForm.EnableType.BluetoothClassic);
+                Engine.EnableRadio(EnableRadioForm.EnableType.BluetoothLowEnergy);
+            }
+            catch
+            {
+                updateButton.Text = LanguageLookup.GetString("ENABLE_RADIO_WIFI");
+                updateButton.Enabled = true;
+                CancelButton.Enabled = true;
+                SetUpdating(false);
+                throw;
+            }
 
             this.ActiveControl = progressBar;
             // Called directly with success to reuse the finished-state UI and clear the updating
