@@ -297,7 +297,8 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             bool currentConnectedDeviceStillExists = false;
 
             /// Store currentconnected device
-            SsdpDevice currentConnectedDevice = this.GetCurrentConnectedDevice();
+            GeminiCamera checkedEngine = _engine;
+            SsdpDevice currentConnectedDevice = checkedEngine != null ? checkedEngine.CurrentConnectedDevice : null;
 
             /// get everything discovered from the CameraDiscovery process
             if (_ipHelper.HostEntry != null)
@@ -324,8 +325,8 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             // ConnectionChanged each cycle, and twice when cameras are listed.
             if((camerasDevicesCollection.Count == 0 || !currentConnectedDeviceStillExists) )
             {
-                _engine = null;
-                _engineState = EngineState.NOT_CONNECTED;
+                if (Interlocked.CompareExchange(ref _engine, null, checkedEngine) == checkedEngine)
+                    _engineState = EngineState.NOT_CONNECTED;
                 if (ConnectionChanged != null)
                     ConnectionChanged.Invoke(sender, e);
             }
