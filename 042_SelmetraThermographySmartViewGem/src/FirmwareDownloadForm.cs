@@ -9,7 +9,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
 {
 	/// <summary>
 	/// Starts the download as soon as it is constructed. OK means DownloadedFileStream holds the
-	/// bytes. Cancel covers both the user button and the no-progress timeout.
+	/// bytes. Cancel covers the user button, the no-progress timeout and a failed download.
 	/// </summary>
 	public class FirmwareDownloadForm : Form
 	{
@@ -84,7 +84,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
 		{
             tmTimer.Stop();
             timeoutCount = 0; 
-            if (e.Cancelled)
+            if (e.Cancelled || e.Error != null)
             {
                 // Setting DialogResult closes the form when it is shown modally.
                 this.DialogResult = DialogResult.Cancel;
