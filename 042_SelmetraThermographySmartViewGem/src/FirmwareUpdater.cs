@@ -236,9 +236,9 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             bool flag2 = true;
             for (int j = 0; j < array.Length; j++)
             {
-                if (array[j] >= array2[j])
+                if (array[j] != array2[j])
                 {
-                    flag2 = false;
+                    flag2 = array[j] < array2[j];
                     break;
                 }
             }
@@ -250,9 +250,9 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             bool flag3 = true;
             for (int k = 0; k < array.Length; k++)
             {
-                if (array[k] <= array2[k])
+                if (array[k] != array2[k])
                 {
-                    flag3 = false;
+                    flag3 = array[k] > array2[k];
                     break;
                 }
             }
@@ -452,6 +452,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                             if (dtfield.CompareTo(node_name.ToUpper()) == 0 || rdt.CompareTo(node_name.ToUpper()) == 0)
                             {
                                 matched++;
+                                hwcheck = string.IsNullOrEmpty(hwConfig);
                                 if (!string.IsNullOrEmpty(hwConfig))
                                 {
                                     if (node.Attributes.Count == 0)
