@@ -3185,7 +3185,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                 throw new InvalidDataException("JSON returns EMPTY string!");
             }
 
-            if (flashDelayMs < 0)
+            if (flashDelayMs <= 0)
             {
                 throw new InvalidDataException("Unexpected result (time out?) or NAK for flash write");
             }
@@ -3211,6 +3211,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             }
             catch (Exception)
             {
+                returnResp = "Failed";
             }
 
             return returnResp;
