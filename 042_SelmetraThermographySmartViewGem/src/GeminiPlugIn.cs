@@ -923,6 +923,9 @@ sa85gEEy
                 if (!regionNameToShort.TryGetValue(regionName, out regionShort))
                     return allowed;
 
+                if (Array.IndexOf(_iso3166List_Europe_raw, regionShort) >= 0)
+                    regionShort = "EU";
+
                 for (int i = 1; i < GetRawRadioCerts().Length; i++)
                 {
                     string[] aRow = GetRawRadioCerts()[i].Split(',');
@@ -1941,6 +1944,7 @@ sa85gEEy
                     {
                         string uniqueFileName = string.Empty;
                         bool incrementActionCounter = false;
+                        bool downloaded = false;
                         if (action == RecursiveAction.Download || action == RecursiveAction.DownloadThenDelete)
                         {
                             if (cde.Filename.Contains(" "))
@@ -1957,6 +1961,7 @@ sa85gEEy
 
                                         if (DownloadFileFromSDCard(dirLabel, hostFolder, uniqueFileName, cde))
                                         {
+                                            downloaded = true;
                                             string status;
                                             if (String.Compare(cde.Filename, uniqueFileName, true) != 0)
                                             {
@@ -1983,7 +1988,7 @@ sa85gEEy
                             }
                         }
 
-                        if (action == RecursiveAction.Delete || action == RecursiveAction.DownloadThenDelete)
+                        if (action == RecursiveAction.Delete || (action == RecursiveAction.DownloadThenDelete && downloaded))
                         {
                             GeminiCamera.FilesystemRoot root = GeminiCamera.FilesystemRoot.eMMC;
                             string newDirLabel = string.Empty;
