@@ -89,7 +89,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             if (address.ToUpper().StartsWith("HTTP://"))
             {
                 string[] splitées = address.Split(':');
-                if (splitées.Length > 2)
+                if (splitées.Length > 1)
                 {
                     address = splitées[1].TrimStart('/');
                 }
@@ -132,6 +132,21 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                         }
 
                     }
+                }
+            }
+            if (foundIPAddress == null)
+            {
+                // Let the routing table pick the local address that reaches the camera
+                try
+                {
+                    using (Socket routeSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+                    {
+                        routeSocket.Connect(camIpAddress, UDP_BROADCAST_PORT);
+                        foundIPAddress = ((IPEndPoint)routeSocket.LocalEndPoint).Address;
+                    }
+                }
+                catch (SocketException)
+                {
                 }
             }
             localIpAddress.Add(foundIPAddress);
@@ -609,7 +624,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                         {
                             doneDecoding = true;
                         }
-                        else if ((bitmapRow >= height - 1) && (bitmapCol >= width - 1))
+                        else if ((bitmapRow >= height - 1) && (bitmapCol >= width))
                         {
                             doneDecoding = true;
                         }
@@ -618,7 +633,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             }
             catch (Exception ex)
             {
-                if (ex.Message.Contains("Unable to read beyond the end of the stream."))
+                if (ex is EndOfStreamException || ex.Message.Contains("Unable to read beyond the end of the stream."))
                 {
                     usedAllData = true;
                 }
