@@ -247,9 +247,9 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             }
             else
             {
-                // Unchecking the graphics box sets the overlay to null, and after that nothing is
-                // drawn until the listener delivers a new overlay frame.
-                if (OsdImage != null && OsdText != null)
+                // Unchecking the graphics box sets the overlay to null, and after that only the
+                // thermal picture is drawn until the listener delivers a new overlay frame.
+                if (OsdImage != null)
                 {
                     // Holding the pool lock keeps the buffer switch and the picture box assignment
                     // together as one step with respect to other users of the pool.
@@ -272,7 +272,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                         using (Graphics g = Graphics.FromImage(newBuffer))
                         {
                             lock (OsdImage) g.DrawImage(OsdImage, 0, 0, newBuffer.Width, newBuffer.Height);
-                            if (onScreenDisplayCheckBox.Checked)
+                            if (onScreenDisplayCheckBox.Checked && OsdText != null)
                             {
                                 lock (OsdText) g.DrawImage(OsdText, 0, 0, newBuffer.Width, newBuffer.Height);
                             }
@@ -632,11 +632,11 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
 
                     case 1: // osd
                         {
-                            lock (OsdText)
+                            lock ((object)OsdText ?? MyBitmapPool)
                             {
                                 Bitmap oldImage = OsdText;
                                 OsdText = image;
-                                MyBitmapPool.PutBitmap(oldImage);
+                                if (oldImage != null) MyBitmapPool.PutBitmap(oldImage);
                                 _receivedFrameCount_GUI++;
                             }
                             break;
