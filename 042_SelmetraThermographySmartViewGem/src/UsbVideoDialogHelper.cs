@@ -20,6 +20,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
 
         public UsbVideoDialogHelper(GeminiCamera engine, Form parentWindow)
         {
+            Engine = engine;
             _parentWindow = parentWindow;
         }
 
@@ -221,7 +222,10 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
 
         public void button_TopMenu_Click(object sender, System.EventArgs e)
         {
-            Engine.PostGUIEvent_ResetGUI();
+            if (Engine != null)
+            {
+                Engine.PostGUIEvent_ResetGUI();
+            }
             SendButtonMessage(GeminiCamera.GUIAction.press, GeminiCamera.Qt_Keymapping.Qt_Key_F2);
         }
     }
