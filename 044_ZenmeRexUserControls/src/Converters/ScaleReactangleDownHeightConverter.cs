@@ -29,11 +29,11 @@ namespace ZenmeRex.UserControls.Converters
             var temperatureAlarm = values.OfType<TemperatureAlarm>().FirstOrDefault();
             var temperatureAlarmRange = values.OfType<TemperatureAlarmRange>().FirstOrDefault();
             // Indices below count the double bindings in binding order, skipping non-double
-            // values, and at least five are needed or indexing throws.
+            // values, and at least five are needed.
             var valueList = values.OfType<double>().ToList();
             double val = 0;
-            // Without any doubles or either alarm object the height is zero, which hides the bar.
-            if (valueList.Any() && temperatureAlarm != null && temperatureAlarmRange != null)
+            // With fewer than five doubles or without either alarm object the height is zero, which hides the bar.
+            if (valueList.Count >= 5 && temperatureAlarm != null && temperatureAlarmRange != null)
             {
                 // Only the negative range draws this lower bar; every other range keeps height
                 // zero.
