@@ -30,7 +30,7 @@ namespace ZenmeRex.UserControls.Converters
             var valueList = values.OfType<double>().Select(d => Math.Round(d, 2)).ToList();
             double val = 0;
             // A position is computed only for a negative range, otherwise the bar sits at zero.
-            if (valueList.Any() && temperatureAlarm != null && temperatureAlarmRange != null && temperatureAlarmRange.Range == ColorAlarmRangeSelection.ALARM_RANGE_NEGATIVE)
+            if (valueList.Count >= 4 && temperatureAlarm != null && temperatureAlarmRange != null && temperatureAlarmRange.Range == ColorAlarmRangeSelection.ALARM_RANGE_NEGATIVE)
             {
                 // Pixels per degree over the range between doubles 2 and 3.
                 double MaxLevel = valueList[0] / (valueList[3] - valueList[2]);
