@@ -30,7 +30,7 @@ namespace ZenmeRex.UserControls.Converters
             // Doubles are rounded to two decimals; six are needed for the indices below.
             var valueList = values.OfType<double>().Select(d => Math.Round(d, 2)).ToList();
             double val = 0;
-            if (valueList.Any() && temperatureAlarm != null)
+            if (valueList.Count >= 6 && temperatureAlarm != null)
             {
                 // Pixels per degree, for example 200 / (40 - 0) = 5; equal doubles 1 and 2 give
                 // infinity.
