@@ -29,7 +29,7 @@ namespace ZenmeRex.UserControls.Converters
             // Needs four doubles, rounded to two decimals, in binding order.
             var valueList = values.OfType<double>().Select(d => Math.Round(d, 2)).ToList();
             double val = 0;
-            if (valueList.Any() && temperatureAlarm != null)
+            if (valueList.Count >= 4 && temperatureAlarm != null)
             {
                 // Pixels per degree, for example 300 / (50 - 10) = 7.5.
                 double MaxLevel = valueList[0] / (valueList[3] - valueList[2]);
