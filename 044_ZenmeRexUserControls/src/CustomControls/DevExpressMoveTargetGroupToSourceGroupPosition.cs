@@ -50,7 +50,7 @@ namespace ZenmeRex.UserControls.CustomControls
             ribbonPage.Groups.Remove(targetRibbonPageGroup);
             // The index is read after the removal, so the target lands right before the source,
             // e.g. groups A,B,T with source B give A,T,B.
-            ribbonPage.Groups.Insert(ribbonPage.ActualGroups.IndexOf(sourceRibbonPageGroup), targetRibbonPageGroup);
+            ribbonPage.Groups.Insert(ribbonPage.Groups.IndexOf(sourceRibbonPageGroup), targetRibbonPageGroup);
         }
 
         private RibbonPageGroup FindGroup(DependencyObject context, string name)
