@@ -42,7 +42,7 @@ namespace ZenmeRex.UserControls.CustomControls
             {
                 var info = ((node.Content as FieldListInfo));
                 var virtualChilds = info?.VirtualChilds;
-                if (virtualChilds != null && virtualChilds.Any())
+                if (virtualChilds != null && virtualChilds.Any() && node.ParentNode != null)
                 {
                     // Siblings whose FieldName appears in the checked node's VirtualChilds are
                     // checked together with it.
