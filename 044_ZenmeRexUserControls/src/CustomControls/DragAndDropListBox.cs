@@ -106,14 +106,14 @@ namespace ZenmeRex.UserControls.CustomControls
         {
             if (sender is ListBoxItem)
             {
-                // Data that is not a T gives null, which Move ignores.
+                // Data that is not a T, or an item not in this list, gives index -1 and is ignored.
                 var source = (e.Data.GetData(typeof(T)) as T)!;
                 var target = (((ListBoxItem)sender).DataContext as T)!;
 
                 var sourceIndex = Items.IndexOf(source);
                 var targetIndex = Items.IndexOf(target);
 
-                if (sourceIndex != targetIndex)
+                if (sourceIndex >= 0 && sourceIndex != targetIndex)
                 {
                     // The command gets the indexes from before the move.
                     ActionCommand?.Execute(new KeyValuePair<int, int>(sourceIndex, targetIndex));
