@@ -13,7 +13,7 @@ namespace ZenmeRex.UserControls.CustomControls
         {
             // Rejects input whose last character is not a Unicode decimal digit. For
             // multi-character input, only that last character is checked.
-            if (!char.IsDigit(e.Text, e.Text.Length - 1))
+            if (e.Text.Length > 0 && !char.IsDigit(e.Text, e.Text.Length - 1))
                 e.Handled = true;
         }
     }
