@@ -39,6 +39,10 @@ namespace ZenmeRex.UserControls.CustomControls
                 firstIndex = text.IndexOf(syntaxOpenValue, System.StringComparison.InvariantCulture);
 
                 secondIndex = text.IndexOf(syntaxCloseValue, System.StringComparison.InvariantCulture);
+                if (secondIndex == defaultIndex)
+                {
+                    break;
+                }
 
                 Inlines.Add(new Run(text.Substring(0, firstIndex)));
                 Inlines.Add(new Bold(new Run(text.Substring(firstIndex + nextIndexPosition, secondIndex - (firstIndex + nextIndexPosition)))));
@@ -46,8 +50,8 @@ namespace ZenmeRex.UserControls.CustomControls
                 text = text.Replace(text.Substring(0, secondIndex + nextIndexToRemove), "");
             }
 
-            // Trailing text is only added when at least one bold pair was found.
-            if (secondIndex > defaultIndex)
+            // Trailing text is added whenever any remains.
+            if (text.Length > zero)
             {
                 Inlines.Add(new Run(text));
             }
