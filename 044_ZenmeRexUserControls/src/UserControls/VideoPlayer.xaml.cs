@@ -29,12 +29,14 @@ namespace ZenmeRex.UserControls.UserControls
         {
             InitializeComponent();
 
-            // Every 500 ms the seek bar is moved to the current position. The timer runs from
-            // construction until Unloaded or Dispose stops it.
+            // Every 500 ms the seek bar is moved to the current position, except while the thumb
+            // is dragged. The timer runs from construction until Unloaded or Dispose stops it;
+            // Loaded starts it again.
             _timer = new DispatcherTimer();
             _timer.Interval = TimeSpan.FromMilliseconds(500);
             _timer.Tick += timer_Tick;
             _timer.Start();
+            Loaded += VideoPlayer_Loaded;
             HandlePlayButtonVisibility(true);
             volumeSlider.Value = _soundVolume;
             // With LoadedBehavior Manual, only explicit calls drive playback. Play, a 100 ms wait
@@ -50,7 +52,7 @@ namespace ZenmeRex.UserControls.UserControls
             {
                 // NaturalDuration has no TimeSpan until media has opened, so the seek bar is left
                 // alone until then.
-                if (SelmetraVideoPlayer.NaturalDuration.HasTimeSpan)
+                if (SelmetraVideoPlayer.NaturalDuration.HasTimeSpan && !userIsDraggingSlider)
                 {
                     movieProgressSlider.Minimum = 0;
                     movieProgressSlider.Maximum = SelmetraVideoPlayer.NaturalDuration.TimeSpan.TotalSeconds;
@@ -172,7 +174,7 @@ namespace ZenmeRex.UserControls.UserControls
         private void Change_MediaVolume(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             _soundVolume = volumeSlider.Value;
-            SelmetraVideoPlayer.Volume = _soundVolume;
+            SelmetraVideoPlayer.Volume = _soundVolume / 100;
 
             object param = _soundVolume;
             // The command receives the slider value boxed as a double. Nothing is sent when no
@@ -227,6 +229,18 @@ namespace ZenmeRex.UserControls.UserControls
         private void SelmetraVideoPlayer_MediaEnded(object sender, RoutedEventArgs e)
         {
             HandlePlayButtonVisibility(true);
+        }
+
+        private void VideoPlayer_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (SelmetraVideoPlayer == null)
+            {
+                SelmetraVideoPlayer = (MediaElement) FindName("SelmetraVideoPlayer");
+                SelmetraVideoPlayer.MediaOpened += SelmetraVideoPlayer_MediaOpened;
+                SelmetraVideoPlayer.MediaEnded += SelmetraVideoPlayer_MediaEnded;
+            }
+
+            _timer.Start();
         }
 
         private void SelmetraVideoPlayer_Unloaded(object sender, RoutedEventArgs e)
