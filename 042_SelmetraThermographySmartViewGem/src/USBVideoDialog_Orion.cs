@@ -266,7 +266,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             }
             else
             {
-                if ((OsdImage != null) && (OsdText != null))
+                if (OsdImage != null)
                 {
                     Bitmap buffer = null;
 
@@ -288,7 +288,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                             imgBufferGraph.DrawImage(OsdImage, 0, 0, buffer.Width, buffer.Height);
                         }
 
-                        if (onScreenDisplayCheckBox.Checked)
+                        if (onScreenDisplayCheckBox.Checked && OsdText != null)
                         {
                             lock (OsdText)
                             {
@@ -661,13 +661,13 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
 
                         break;
                     case 1: // image WITH OVERLAY
-                        lock (OsdText)
+                        lock ((object)OsdText ?? MyBitmapPool)
                         {
                             Bitmap imgNotNeeded = OsdText;
 
                             OsdText = image;
 
-                            MyBitmapPool.PutBitmap(imgNotNeeded);
+                            if (imgNotNeeded != null) MyBitmapPool.PutBitmap(imgNotNeeded);
                         }
 
                         _receivedFrameCount_GUI++;
@@ -681,8 +681,8 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             }
         }
         /// <summary>
-        /// Unchecking the box clears the overlay and redraws at once. RedrawScreen draws nothing
-        /// while OsdText is null, and the overlay returns with the next overlay frame.
+        /// Unchecking the box clears the overlay and redraws at once. RedrawScreen draws only the
+        /// image while OsdText is null, and the overlay returns with the next overlay frame.
         /// </summary>
         public void onScreenDisplayCheckBox_Click(object sender, EventArgs e)
         {
