@@ -31,7 +31,7 @@ namespace ZenmeRex.UserControls.Converters
             double val = 0;
             // Every condition must hold, so a missing range object or a non-negative range gives
             // zero height.
-            if (valueList.Any() && temperatureAlarm != null && temperatureAlarmRange != null && temperatureAlarmRange.Range == ColorAlarmRangeSelection.ALARM_RANGE_NEGATIVE)
+            if (valueList.Count >= 4 && temperatureAlarm != null && temperatureAlarmRange != null && temperatureAlarmRange.Range == ColorAlarmRangeSelection.ALARM_RANGE_NEGATIVE)
             {
                 double MaxLevel = valueList[0];
                 // Doubles 2 and 3 bound the range here, unlike the slider height converter where

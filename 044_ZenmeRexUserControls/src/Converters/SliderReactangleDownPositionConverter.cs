@@ -30,7 +30,7 @@ namespace ZenmeRex.UserControls.Converters
             var valueList = values.OfType<double>().Select(d => Math.Round(d, 2)).ToList();
             double val = 0;
             // Only a negative range gets a position; any missing input gives zero.
-            if (valueList.Any() && temperatureAlarm != null && temperatureAlarmRange != null && temperatureAlarmRange.Range == ColorAlarmRangeSelection.ALARM_RANGE_NEGATIVE)
+            if (valueList.Count >= 4 && temperatureAlarm != null && temperatureAlarmRange != null && temperatureAlarmRange.Range == ColorAlarmRangeSelection.ALARM_RANGE_NEGATIVE)
             {
                 double MaxLevel = valueList[0];
                 double MinMaxRange = valueList[3] - valueList[2];

@@ -27,11 +27,11 @@ namespace ZenmeRex.UserControls.Converters
             var temperatureAlarm = values.OfType<TemperatureAlarm>().FirstOrDefault();
             var temperatureAlarmRange = values.OfType<TemperatureAlarmRange>().FirstOrDefault();
             // Rounding to two decimals keeps small float noise from moving the bar; a list shorter
-            // than five doubles throws on indexing.
+            // than five doubles gives zero.
             var valueList = values.OfType<double>().Select(d => Math.Round(d, 2)).ToList();
             double val = 0;
             // The range object is optional here; it only picks the branch under ALARM_ABOVE.
-            if (valueList.Any() && temperatureAlarm != null)
+            if (valueList.Count >= 5 && temperatureAlarm != null)
             {
                 double MaxLevel = valueList[0];
                 // When doubles 3 and 4 are equal this is zero, and the division below yields
