@@ -95,6 +95,33 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn.Tests
         }
 
         [Fact]
+        public void FirmwarePackage_CameraWithoutHwConfigStillGetsItsModules()
+        {
+            var zip = new MemoryStream();
+            using (var z = new ZipArchive(zip, ZipArchiveMode.Create, true))
+            {
+                using (var w = new StreamWriter(z.CreateEntry("versions.xml").Open()))
+                    w.Write("<FirmwarePackage><Module><ID>SOC</ID><Filename>soc.bin</Filename><RelevantDevice>GeminiCamera</RelevantDevice></Module></FirmwarePackage>");
+                using (var w = new StreamWriter(z.CreateEntry("soc.bin").Open())) w.Write("soc-image");
+            }
+            zip.Position = 0;
+            var updater = new FirmwareUpdater(GeminiCamera.CoreLibrary_DeviceType.GeminiCamera, "", zip);
+            Assert.Equal("soc-image", Encoding.ASCII.GetString(updater.FirmwareComponents["SOC"]));
+        }
+
+        [Fact]
+        public void VideoDialog_TakesAnOverlayFrameAfterGraphicsWereTurnedOff()
+        {
+            using (var dialog = new USBVideoDialog_Gemini(null))
+            {
+                dialog.OsdText = null; // what unchecking "Display Graphics" does
+                var overlay = new Bitmap(240, 320);
+                dialog._listener_ImageReceived(null, 1, 1, overlay);
+                Assert.Same(overlay, dialog.OsdText);
+            }
+        }
+
+        [Fact]
         public void FirmwareDialog_ShowsTheCamerasAndTheAvailableVersionNumbers()
         {
             using (var form = new FirmwareUpdateForm { CameraFirmwareVersion = VersionInfo.New(2, 49, 3), AvailableFirmwareVersion = VersionInfo.New("7.1.12") })
