@@ -3831,7 +3831,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                     {
                         bDone = true;  //we rendered the entire image
                     }
-                    else if ((row >= height - 1) && (col >= width - 1))
+                    else if ((row >= height - 1) && (col >= width))
                     {
                         bDone = true;  //we rendered the entire image
                     }
