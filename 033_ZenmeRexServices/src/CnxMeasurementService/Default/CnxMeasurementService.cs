@@ -240,10 +240,10 @@ namespace ZenmeRex.Services.CnxMeasurementService.Default
 
         protected virtual void OnSaveProgress(string operation)
         {
-            // BeginInvoke raises the progress event asynchronously, so the caller does not wait
-            // for handlers to finish. On .NET Framework this delegate call works only when there
-            // is a single subscriber and throws when there are several.
-            SaveProgress?.BeginInvoke(this, operation, null, null);
+            // The progress event is raised on a thread-pool thread, so the caller does not wait
+            // for handlers to finish.
+            var handler = SaveProgress;
+            if (handler != null) { Task.Run(() => handler(this, operation)); }
         }
 
         protected virtual void OnSaveComplete(EventArgs e)
