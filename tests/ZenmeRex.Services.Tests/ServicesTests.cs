@@ -146,6 +146,42 @@ namespace ZenmeRex.Services.Tests
         }
 
         [Fact]
+        public void A_saved_report_comes_back_in_the_report_list_and_by_id()
+        {
+            var membership = ServiceLocator.Default.ResolveType<IMembershipService>();
+            var email = CloudFixture.NewEmail();
+            membership.RegisterAsync(email, "Secret1!", "Ada", "Lovelace", null, false).Wait();
+            Assert.Equal(SignInResult.Success, membership.LoginAsync(email, "Secret1!").Result);
+            var reports = ServiceLocator.Default.ResolveType<IReportAccessController<IReport>>();
+            var report = new Report { Id = Guid.NewGuid().ToString(), Title = "Boiler room", LastModified = DateTime.Now, Content = new byte[] { 1, 2, 3 } };
+
+            Assert.Equal(1, reports.Insert(report));
+
+            Assert.Contains(reports.GetAll().Result, item => item.Id == report.Id && item.Title == "Boiler room");
+            Assert.Equal(new byte[] { 1, 2, 3 }, reports.GetPerticular(report.Id).Result.Content);
+        }
+
+        [Fact]
+        public void Each_user_reads_back_the_settings_stored_for_that_user()
+        {
+            var membership = ServiceLocator.Default.ResolveType<IMembershipService>();
+            var ids = new string[2];
+            for (var i = 0; i < 2; i++)
+            {
+                var email = CloudFixture.NewEmail();
+                membership.RegisterAsync(email, "Secret1!", "Ada", "Lovelace", null, false).Wait();
+                Assert.Equal(SignInResult.Success, membership.LoginAsync(email, "Secret1!").Result);
+                ids[i] = ServiceLocator.Default.ResolveType<IApplicationAuthenticationProvider>().CurrentUser.UserId;
+            }
+            var settings = ServiceLocator.Default.ResolveType<ISettingsManager>();
+
+            settings.WriteUserSettings(ids[1], "{\"unit\":\"F\"}");
+            settings.WriteUserSettings(ids[0], "{\"unit\":\"C\"}");
+
+            Assert.Equal("{\"unit\":\"F\"}", settings.ReadUserSettings(ids[1]));
+        }
+
+        [Fact]
         public void A_data_table_export_without_a_table_writes_nothing_and_is_no_success()
         {
             var path = Path.Combine(_cloud.Folder, "table.csv");
