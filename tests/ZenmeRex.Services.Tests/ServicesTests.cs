@@ -182,6 +182,14 @@ namespace ZenmeRex.Services.Tests
         }
 
         [Fact]
+        public void A_cnx_resistance_halves_per_18_fahrenheit_below_104()
+        {
+            var cnx = new ZenmeRex.Services.CnxMeasurementService.Default.CnxMeasurementService(null) { UnchangedTemparatureUnit = TemparatureUnit.Fahrenheit };
+
+            Assert.Equal(50.0, cnx.PrepareCompensatedResistance(100.0, 86.0, 4, true));
+        }
+
+        [Fact]
         public void A_data_table_export_without_a_table_writes_nothing_and_is_no_success()
         {
             var path = Path.Combine(_cloud.Folder, "table.csv");
