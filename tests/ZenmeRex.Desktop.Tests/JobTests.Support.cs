@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using Catel.IoC;
+using Catel.Services;
 using Xunit;
 using ZenmeRex.Desktop.ViewModels;
 using ZenmeRex.ModelEntities;
@@ -71,6 +72,28 @@ namespace ZenmeRex.Desktop.Tests
             Ui.Until(() => !profile.HasPendingChangesExists);
             Assert.True(membership.IsUserLoggedIn().Result);
             Assert.Equal("de", new SettingsViewModel().EditProfileViewModelInstance.SelectedLanguage.LanguageId);
+        }
+
+        /// <summary>The folder picker is a Windows dialog: it answers with the folder the user picked.</summary>
+        private class FolderPicker : ISelectDirectoryService
+        {
+            public string InitialDirectory { get; set; }
+            public string DirectoryName { get; set; }
+            public bool DetermineDirectory() => true;
+        }
+
+        [Fact]
+        public void A_measurements_folder_picked_in_the_settings_is_saved_for_the_user()
+        {
+            _desktop.SignIn();
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            ServiceLocator.Default.RegisterInstance<ISelectDirectoryService>(new FolderPicker { DirectoryName = folder });
+            var settings = new SettingsViewModel();
+            settings.ChangeMeasurementsFolder.Execute(null);
+            Assert.True(settings.SaveSettings.CanExecute(null));
+            settings.SaveSettings.Execute(null);
+
+            Assert.Equal(folder, new SettingsViewModel().MeasurementsFolder);
         }
     }
 }
