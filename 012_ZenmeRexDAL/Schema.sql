@@ -170,7 +170,7 @@ CREATE TABLE ReportSyncStatusInformation (OrganizationId TEXT, TotalDataCount IN
     ModifiedTime DATETIME, TaskType INTEGER, DataStatusType INTEGER, ID INTEGER PRIMARY KEY
     AUTOINCREMENT, UpdatedDataOffset INTEGER);
 CREATE TABLE ReportTypes (ReportTypeId TEXT);
-CREATE TABLE Reports (Id PRIMARY KEY, Title TEXT, SubTitle, Type, CreationTime, CreatedBy TEXT, LastModifiedTime,
+CREATE TABLE Reports (Id PRIMARY KEY, Title TEXT, SubTitle, Type, CreationTime, CreatedBy TEXT, LastModifiedTime TEXT,
     LastModifiedBy TEXT, SyncStatus INTEGER, FilePath TEXT, FileContent, Details, ObjectStatusId TEXT,
     TemplateId, MeasurementDetailIds, DocxContent, DocxFilePath);
 CREATE TABLE SavedReports (ReportId TEXT, ReportStatusId, GenerateType, ReportTypeId TEXT);
@@ -181,7 +181,7 @@ CREATE TABLE SyncStatusInformation (UserID TEXT, TotalDataCount INTEGER, Downloa
     DATETIME, ModifiedTime DATETIME, taskType, dataStatusType, ID INTEGER PRIMARY KEY AUTOINCREMENT,
     UpdatedMeasurementsOffset INTEGER DEFAULT 0, LoadDataToUI INTEGER);
 CREATE TABLE Templates (Type INTEGER, Id PRIMARY KEY, Title TEXT, FileContent, IsDefaultTemplate, SubTitle, CreationTime,
-    CreatedBy TEXT, LastModifiedTime, LastModifiedBy TEXT, SyncStatus INTEGER, ObjectStatusId TEXT);
+    CreatedBy TEXT, LastModifiedTime TEXT, LastModifiedBy TEXT, SyncStatus INTEGER, ObjectStatusId TEXT);
 CREATE TABLE TextNotes (MeasurementGroupId TEXT, TextNoteId TEXT PRIMARY KEY, TextTitle TEXT, Note TEXT, ObjectId TEXT,
     ObjectType TEXT, CreatedDate DATETIME, CreatedBy TEXT, ModifiedDate DATETIME, ObjectStatusId TEXT,
     DataStatusId INTEGER);
