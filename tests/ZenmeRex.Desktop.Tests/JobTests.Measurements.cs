@@ -14,6 +14,7 @@ using ZenmeRex.ModelEntities.VirtualizationFramework.Default;
 using VirtualizationFramework.Default;
 using ZenmeRex.Utils;
 using ZenmeRex.Services.Settings;
+using ZenmeRex.Services.Measurements;
 
 namespace ZenmeRex.Desktop.Tests
 {
@@ -40,6 +41,29 @@ namespace ZenmeRex.Desktop.Tests
             var folder = ServiceLocator.Default.ResolveType<ISettingsManager>().MeasurementsFolder;
             Assert.Equal("image", File.ReadAllText(Directory.GetFiles(folder, "IR_0001.IS2", SearchOption.AllDirectories).Single()));
             Assert.Equal("1 " + LanguageLookup.GetString("FILES_IMPORTED"), Ui.Current.Messages.Single());
+        }
+
+        [Fact]
+        public void Picked_files_of_the_same_name_from_two_folders_are_both_imported()
+        {
+            _desktop.SignIn();
+            var name = "IR_" + Guid.NewGuid().ToString("N") + ".IS2";
+            var picked = new[] { "first", "second" }.Select(text =>
+            {
+                var card = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+                File.WriteAllText(Path.Combine(card, name), text);
+                return Path.Combine(card, name);
+            }).ToArray();
+            var import = ServiceLocator.Default.ResolveType<IImportService>();
+            var done = false;
+            import.DownloadCompleted += (sender, failures) => done = true;
+
+            import.ImportFiles(picked);
+            Ui.Until(() => done);
+
+            Assert.True(import.DownloadSuccess);
+            var folder = ServiceLocator.Default.ResolveType<ISettingsManager>().MeasurementsFolder;
+            Assert.Equal(new[] { "first", "second" }, Directory.GetFiles(folder, name, SearchOption.AllDirectories).Select(File.ReadAllText).OrderBy(text => text));
         }
 
         private string AddMeasurement(string userId, string type, string name)
@@ -88,6 +112,29 @@ namespace ZenmeRex.Desktop.Tests
             deletion.DeleteMeasurements(true, pump, "Delete?", MeasurementCategory.ThermalImage).Wait();
             Assert.Equal(new[] { pump }, deleted);
             Assert.Empty(Listed(userId, "", "MeasurementThermal"));
+        }
+
+        [Fact]
+        public void An_acoustic_measurement_is_deleted_when_the_user_confirms()
+        {
+            var userId = _desktop.SignIn().UserId;
+            var group = Guid.NewGuid().ToString();
+            var detail = Guid.NewGuid().ToString();
+            var file = Path.Combine(Path.GetTempPath(), detail + ".sv2");
+            File.WriteAllText(file, "sound");
+            Directory.CreateDirectory(Path.Combine(FileUtilInstance.Instance.GetAcousticMeasurementsPath(), detail));
+            var active = ServiceLocator.Default.ResolveType<IEnumMappingService>().GetObjectStatusIdFromObjectStatus(ObjectStatus.Active);
+            _desktop.Database.InsertData("AcousticMeasurementGroup", new Dictionary<string, object> { { "AcousticMeasurementGroupId", group }, { "UserAccountId", userId }, { "ObjectStatusId", active }, { "DataStatusId", 1 } });
+            _desktop.Database.InsertData("AcousticMeasurementDetail", new Dictionary<string, object> { { "AcousticMeasurementDetailId", detail }, { "AcousticMeasurementGroupId", group }, { "LocalFilePath", file } });
+            var deletion = new MeasurementDeletionService(Ui.Current, ServiceLocator.Default.ResolveType<IMeasurementService>());
+            IEnumerable<string> deleted = null;
+            deletion.OnMeasurementsDeleted += (sender, ids) => deleted = ids;
+
+            Ui.Current.Answer = MessageResult.Yes;
+            deletion.DeleteMeasurements(true, detail, "Delete?", MeasurementCategory.AcousticMeasurement).Wait();
+
+            Assert.Equal(new[] { detail }, deleted);
+            Assert.False(File.Exists(file));
         }
 
         /// <summary>Renaming the file itself sets WPF's wait cursor (Mouse), which Mono cannot load: the name rules are tested.</summary>
