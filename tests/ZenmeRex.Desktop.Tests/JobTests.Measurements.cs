@@ -137,6 +137,28 @@ namespace ZenmeRex.Desktop.Tests
             Assert.False(File.Exists(file));
         }
 
+        [Fact]
+        public void A_cnx_resistance_is_compensated_for_a_temperature_typed_in_fahrenheit()
+        {
+            var settings = ServiceLocator.Default.ResolveType<ISettingsManager>();
+            var unit = settings.SpecifiedTemparatureUnit;
+            try
+            {
+                settings.SpecifiedTemparatureUnit = TemparatureUnit.Fahrenheit;
+                var info = new ZenmeRex.Desktop.ViewModels.Cnx.CnxInfoMeasurementViewModel { MeasuredResistance = "1000", MeasuredResistanceValue = 1000, CompensatedResistanceUnit = "Ω" };
+
+                // 86 °F is 30 °C, 10 °C below the 40 °C reference: the resistance halves.
+                info.TemperatureCompensation = "86.0";
+                info.PrepareCompensatedResistance();
+
+                Assert.Equal("500 Ω", info.CompensatedResistanceToolTip);
+            }
+            finally
+            {
+                settings.SpecifiedTemparatureUnit = unit;
+            }
+        }
+
         /// <summary>Renaming the file itself sets WPF's wait cursor (Mouse), which Mono cannot load: the name rules are tested.</summary>
         [Fact]
         public void A_measurement_is_not_renamed_to_an_empty_name_or_one_a_file_cannot_have()
