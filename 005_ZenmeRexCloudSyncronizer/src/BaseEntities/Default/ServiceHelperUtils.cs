@@ -386,10 +386,10 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
                     // this field always gets a value.
                     thermalImageInfoDetails.HumidityAdjustment = (20).ToString();
                 }
-                // FileResolution is set only when the underlying loadable object is an IRImg.
-                // Otherwise it stays at its default.
+                // FileResolution is set only when the underlying loadable object is an IRImg with
+                // camera info. Otherwise it stays at its default.
                 var renderingObj = ((IsiImage)imageInfo)?.LoadableObject as Selmetra.Thermography.IRAccess.IRImg;
-                if (renderingObj != null)
+                if (renderingObj?.CameraInfo != null)
                 {
                     thermalImageInfoDetails.FileResolution = renderingObj.CameraInfo?.VLSensorSize.Width + "X" + renderingObj.CameraInfo.VLSensorSize.Height;
                 }
