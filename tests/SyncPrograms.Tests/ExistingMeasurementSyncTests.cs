@@ -78,6 +78,20 @@ namespace SyncPrograms.Tests
         }
 
         [Fact]
+        public void A_patch_row_with_no_measurements_does_not_stop_the_later_rows()
+        {
+            var user = _machine.SignIn(true);
+            _machine.Dal.CreateFenlaZaPatchTableEntry(new FenlaZaAssetMappingPatchModel { PatchType = FenlaZaPatchType.AssetMapping, UserId = user.UserId, OrganizationId = user.OrganizationId, Content = Encoding.UTF32.GetBytes("[]") });
+            var headerId = MeasurementWaitingForAsset(user);
+            var service = Start();
+
+            Call(service, "SyncTimer_Elapsed", null, null);
+            Call(service, "OnStop");
+
+            Assert.Equal("asset-" + headerId, _machine.Dal.GetAssetIdFromMeasurementDetail(headerId));
+        }
+
+        [Fact]
         public void Stopping_during_a_sync_waits_for_it_to_end_early_and_removes_the_services()
         {
             var user = _machine.SignIn(true);
