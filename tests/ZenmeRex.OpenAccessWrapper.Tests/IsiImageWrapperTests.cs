@@ -92,6 +92,20 @@ namespace ZenmeRex.OpenAccessWrapper.Tests
         }
 
         [Fact]
+        public void Loading_a_second_image_gives_its_own_camera_model()
+        {
+            Load(new OANemesisImage());
+            string first = System.IO.Path.GetTempFileName(), second = System.IO.Path.GetTempFileName();
+            ImageLoader.Cache[first] = new OANemesisImage { Model = "TiX" };
+            ImageLoader.Cache[second] = new OANemesisImage { Model = "Ti480" };
+
+            IsiImageWrapper.IsiImageWrapper.Instance.LoadImage(first);
+            IsiImageWrapper.IsiImageWrapper.Instance.LoadImage(second);
+
+            Assert.Equal("Ti480", IsiImageWrapper.IsiImageWrapper.Instance.AssetInfo.ModelName);
+        }
+
+        [Fact]
         public void Measurement_properties_read_point_markers_and_default_the_severity()
         {
             var image = Load(new OANemesisImage { ImageTime = new DateTime(2020, 1, 2, 3, 4, 5, DateTimeKind.Utc) });
