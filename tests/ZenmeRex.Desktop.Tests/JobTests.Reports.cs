@@ -1,15 +1,22 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using Catel.IoC;
 using Catel.Services;
 using Xunit;
+using ZenmeRex.CommonServices.EnumMapping;
 using ZenmeRex.DevExpressTemplates.DefaultTemplates;
 using ZenmeRex.Desktop.ViewModels;
 using ZenmeRex.Desktop.ViewModels.DevExpressReports.Default;
+using ZenmeRex.Language;
+using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.ReportGeneration;
+using ZenmeRex.Services.DataAccess;
 using ZenmeRex.Services.DevExpressReports.Interface;
 using ZenmeRex.Services.Factory.Interface;
+using ZenmeRex.Services.Messages;
+using ZenmeRex.Utils;
 
 namespace ZenmeRex.Desktop.Tests
 {
@@ -72,6 +79,54 @@ namespace ZenmeRex.Desktop.Tests
             Ui.Current.Answer = MessageResult.Yes;
             templates.DeleteTemplate.Execute(saved);
             Assert.DoesNotContain(templates.TemplatesCollection, t => t.Name == "Plant template");
+        }
+
+        /// <summary>The message service, with the please-wait overlay that blocks the window while it is shown.</summary>
+        private sealed class WaitUi : Ui, IApplicationMessageService
+        {
+            public bool Waiting { get; private set; }
+            public new void ShowPleaseWaitHelper(string message = "") => Waiting = true;
+            public new void HidePleaseWaitHelper() => Waiting = false;
+        }
+
+        [Fact]
+        public void An_archived_report_without_word_content_asked_for_as_word_is_refused_and_the_wait_ends()
+        {
+            _desktop.SignIn();
+            var id = System.Guid.NewGuid().ToString();
+            ServiceLocator.Default.ResolveType<IReportAccessController<IReport>>().Insert(new Report
+            {
+                Id = id, Title = "Plant survey", LastModified = System.DateTime.Now, Content = Encoding.ASCII.GetBytes("%PDF-1.4"),
+                TemplateId = _desktop.Database.GetDefaultReportTemplateIdByName("Basic Thermal imaging"),
+                ObjectStatusId = ServiceLocator.Default.ResolveType<IEnumMappingService>().GetObjectStatusIdFromObjectStatus(ObjectStatus.Active)
+            });
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            var ui = new WaitUi();
+            ServiceLocator.Default.RegisterInstance<IApplicationMessageService>(ui);
+            try
+            {
+                var tab = new ArchivedReportsSubTabViewModel();
+                Ui.Until(() => tab.ReportsCollection != null);
+                Ui.Current.OnDialog = vm =>
+                {
+                    var download = (ThermalReportPreviewDownloadViewModel)vm;
+                    download.DestinationPath = folder;
+                    download.FileName = "Plant survey";
+                    download.SelectedFileFormat = ReportExportOptions.DOCX;
+                    download.ContinueCommand.Execute(null);
+                    return true;
+                };
+                tab.DownloadReport.Execute(tab.ReportsCollection.Single());
+                Ui.Until(() => ui.Messages.Count > 0 && !ui.Waiting);
+
+                Assert.Equal(LanguageLookup.GetString("ERROR_DOWNLOAD_DOCX"), ui.Messages.Single());
+                Assert.False(ui.Waiting);
+                Assert.Empty(Directory.GetFiles(folder));
+            }
+            finally
+            {
+                ServiceLocator.Default.RegisterInstance<IApplicationMessageService>(Ui.Current);
+            }
         }
     }
 }
