@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Catel.IoC;
 using Catel.Services;
+using CnxTool.Plugin.ToolTypes.Default;
 using Xunit;
 using ZenmeRex.Desktop.Services;
 using ZenmeRex.Desktop.ViewModels;
@@ -15,6 +17,8 @@ using VirtualizationFramework.Default;
 using ZenmeRex.Utils;
 using ZenmeRex.Services.Settings;
 using ZenmeRex.Services.Measurements;
+using ZenmeRex.Services.Tools;
+using ZenmeRex.Services.Tools.Default;
 
 namespace ZenmeRex.Desktop.Tests
 {
@@ -175,6 +179,37 @@ namespace ZenmeRex.Desktop.Tests
             rename.MeasurementName = "main pump";
             Assert.False(rename.IsMeasurementNameInvalid);
             Assert.True(rename.RenameCommand.CanExecute(null));
+        }
+
+        /// <summary>An insulation tester that hands out the live readings queued for it.</summary>
+        private sealed class LiveTester : BaseCnxToolType
+        {
+            public Queue<string> Readings { get; } = new Queue<string>();
+            public override string GetCnxLiveDataFromTool(ITool tool, CancellationTokenSource cancellationToken) => Readings.Dequeue();
+        }
+
+        /// <summary>A timed insulation test read live ends with the question whether to keep its result; Yes hands
+        /// the readings to the store, whose progress dialog opens.</summary>
+        [Fact]
+        public void A_timed_insulation_test_read_live_is_handed_to_the_store_when_the_user_says_yes()
+        {
+            _desktop.SignIn();
+            var tester = new LiveTester();
+            // 11 characters of frame, the test mode (03, PI), a separator, the reading, 2 closing characters.
+            tester.Readings.Enqueue("#LIVEDATA0003,1,T1,3C,1E,1F4,NotAvailable,0,0,500V,0,2nA,0,250MO,0,1nF,0,0,0,0\r\n");
+            tester.Readings.Enqueue("#LIVEDATA0003,2,T1,3C,3C,1F4,TimeLimited,0,0,500V,0,2nA,0,260MO,0,1nF,0,0,0,0\r\n");
+            var storing = false;
+            Ui.Current.OnDialog = vm => storing |= vm is CnxDownloadProgressViewModel;
+            Ui.Current.Answer = MessageResult.Yes;
+
+            var screen = new EeVeeLiveDataViewModel(new Tool(tester, "1587 FC", "1587", "123", CommunicationChannel.USB, "COM3", true), AsyncUtilsSingleton.Instance);
+            screen.PrepareCnxLiveData();
+            screen.PrepareCnxLiveData();
+            Ui.Until(() => storing);
+            screen.Dispose();
+
+            Assert.Single(Ui.Current.Messages);
+            Assert.True(storing);
         }
     }
 }
