@@ -19,7 +19,7 @@ namespace ZenmeRex.Desktop.Tests
     public class ViewBindingTests
     {
         private static readonly XNamespace Xaml = "http://schemas.microsoft.com/winfx/2006/xaml";
-        private static readonly string[] Parts = { "038_ZenmeRexDesktop", "024_ThermalImagingPlugin", "044_ZenmeRexUserControls" };
+        private static readonly string[] Parts = { "ZenmeRex.Desktop", "ThermalImaging.Plugin", "ZenmeRex.UserControls" };
         private static readonly string[] Assemblies = { "ZenmeRex.exe", "ThermalImaging.Plugin.dll", "ZenmeRex.UserControls.dll" };
 
         private readonly Dictionary<string, TypeDefinition> _types = new Dictionary<string, TypeDefinition>();

@@ -20,7 +20,7 @@ namespace Selmetra.Thermography.IRAccess
         AVIThermogram = Panorama + 1,
         WaveThermogram,
         WaveVideoThermogram,
-        // Named by the desktop (038_ZenmeRexDesktop).
+        // Named by the desktop (ZenmeRex.Desktop).
         VISUAL_OR_INFRARED,
         // The image loader's answer when a file is no image it knows.
         InvalidFileType,

@@ -132,7 +132,7 @@ namespace Selmetra.Thermography.IRAccess.ProtocolBuffers
         VTU_UNIT_FAHRENHEIT = TEMP_UNIT_FAHRENHEIT,
         VTU_UNIT_KELVIN = TEMP_UNIT_KELVIN,
         TU_DEFAULT = TEMP_UNIT_KELVIN,
-        // Named by the desktop (038_ZenmeRexDesktop).
+        // Named by the desktop (ZenmeRex.Desktop).
         TEMP_UNIT_ABS_C,
         TEMP_UNIT_ABS_F,
         TEMP_UNIT_ABS_K
