@@ -122,10 +122,10 @@ namespace ZenmeRex.Desktop.ViewModels
                 }
                 // Values within a group are ascending, so for example readings of 5, 2 and 9 on
                 // one day are plotted as 2, 5, 9.
-                foreach (var item2 in record.OrderBy(x=>x.Item1))
+                foreach (var point in record.OrderBy(x=>x.Item1))
                 {
-                    convertedValues.Add(item2.Item1);
-                    dateTimeList.Add(item2.Item2);
+                    convertedValues.Add(point.Item1);
+                    dateTimeList.Add(point.Item2);
                 }
                     
             }

@@ -319,12 +319,12 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 if (Tools.Count > 1)
                 {
-                    var item = Tools[0];
+                    var first = Tools[0];
                     Tools.RemoveAt(0);
-                    Tools.Insert(0, item);
-                    var item2 = Tools[1];
+                    Tools.Insert(0, first);
+                    var second = Tools[1];
                     Tools.RemoveAt(1);
-                    Tools.Insert(1, item2);
+                    Tools.Insert(1, second);
 
                 }
             }
