@@ -76,7 +76,7 @@ namespace ZenmeRex.Desktop.ViewModels
         private TimeSpan _timeSpan;
         public bool SuppressToolAdd { get; set; }
         private IMembershipService _membershipService;
-        private IList<IPriraTor> _priraTorList;
+        private IList<IPriraTor> _devices;
         private bool _pinDialogShown;
         public static int DownloadFromToolCoachmarkDisplayCount;
         public ToolsTabViewModel() : base(null)
@@ -167,18 +167,18 @@ namespace ZenmeRex.Desktop.ViewModels
             });
         }
 
-        private void ToolManager_OnToolsConnect(IList<ITool> e, IList<IPriraTor> priraTors = default)
+        private void ToolManager_OnToolsConnect(IList<ITool> e, IList<IPriraTor> devices = default)
         {
             SuppressToolAdd = false;
             _asyncUtilsSingleton.ExecuteAsyncOnUIThread(() =>
             {
-                // USB/Ethernet handling runs first and refreshes _priraTorList, which the Wi‑Fi
+                // USB/Ethernet handling runs first and refreshes _devices, which the Wi‑Fi
                 // path sets again afterwards.
                 if (e.Any())
                 {
 
-                    UpdateUSBConnectedCamerasOnUI(e, priraTors);
-                    DisplayWifiConnectedCamera(e, priraTors);
+                    UpdateUSBConnectedCamerasOnUI(e, devices);
+                    DisplayWifiConnectedCamera(e, devices);
                 }
             });
         }
@@ -338,13 +338,13 @@ namespace ZenmeRex.Desktop.ViewModels
         /// When device is connected via wifi , display that device tool in the measurement application
         /// </summary>
         /// <param name="connectedTools"></param>
-        /// <param name="priraTors"></param>
-        private void DisplayWifiConnectedCamera(IEnumerable<ITool> connectedTools, IList<IPriraTor> priraTors = default)
+        /// <param name="devices"></param>
+        private void DisplayWifiConnectedCamera(IEnumerable<ITool> connectedTools, IList<IPriraTor> devices = default)
         {
             try
             {
                 SyneNix.Logger.LogDebug("Start DisplayWifiConnectedCamera");
-                _priraTorList = priraTors;
+                _devices = devices;
                 //to be called to see the devices which are in range.
                 var wifiDevicesInRangeIsAvailable = _wirelessManager.GetDevicesInRange();
                 var currentConnectedDevice = _wirelessManager.GetCurrentConnectedDevice();
@@ -523,7 +523,7 @@ namespace ZenmeRex.Desktop.ViewModels
             else
             {
                 // Old camera
-                var device = _priraTorList.OfType<IPriraTor>().FirstOrDefault(x => x.SerialNumber == toolVM.Tool?.SerialNumber && toolVM.Tool.Channel == CommunicationChannel.WiFi_Infrastructure);
+                var device = _devices.OfType<IPriraTor>().FirstOrDefault(x => x.SerialNumber == toolVM.Tool?.SerialNumber && toolVM.Tool.Channel == CommunicationChannel.WiFi_Infrastructure);
                 // Only older guide cameras that use protocol "v2.0.0", have no
                 // calibration-certificate delegates, and have the "REDForGuideCameras" toggle off
                 // get the PIN dialog.
@@ -624,9 +624,9 @@ namespace ZenmeRex.Desktop.ViewModels
                 }
                 else if (tool.Channel == CommunicationChannel.WiFi_Infrastructure)
                 {
-                    if (tool.Device is IPriraTor priraTor)
+                    if (tool.Device is IPriraTor device)
                     {
-                        response = Authenticate(priraTor, response, cameraPin);
+                        response = Authenticate(device, response, cameraPin);
                     }
 
                 }
@@ -634,7 +634,7 @@ namespace ZenmeRex.Desktop.ViewModels
             // Explicitly Handling only for REDi
             else if (CommonConstants.GUIDE_CAMERAS.Contains(tool.Model))
             {
-                var device = _priraTorList.OfType<IPriraTor>().FirstOrDefault(x => x.SerialNumber == tool?.SerialNumber);
+                var device = _devices.OfType<IPriraTor>().FirstOrDefault(x => x.SerialNumber == tool?.SerialNumber);
                 response = Authenticate(device, response, cameraPin);
             }
 
@@ -693,7 +693,7 @@ namespace ZenmeRex.Desktop.ViewModels
             LockStatusResponse response = null;
             // Returns null when no known device has the tool's serial number, including when the
             // tool itself is null.
-            var device = _priraTorList.OfType<IPriraTor>().FirstOrDefault(x => x.SerialNumber == tool?.SerialNumber);
+            var device = _devices.OfType<IPriraTor>().FirstOrDefault(x => x.SerialNumber == tool?.SerialNumber);
             if (device is not null)
             {
                 // Unlike Authenticate, this awaits the callback with no timeout, so the returned
@@ -770,13 +770,13 @@ namespace ZenmeRex.Desktop.ViewModels
         /// Displays Connected USB camera.
         /// </summary>
         /// <param name="connectedTools"></param>
-        /// <param name="priraTors"></param>
-        private void UpdateUSBConnectedCamerasOnUI(IEnumerable<ITool> connectedTools, IList<IPriraTor> priraTors = default)
+        /// <param name="devices"></param>
+        private void UpdateUSBConnectedCamerasOnUI(IEnumerable<ITool> connectedTools, IList<IPriraTor> devices = default)
         {
             try
             {
                 SyneNix.Logger.LogDebug("Start UpdateUSBConnectedCamerasOnUI");
-                _priraTorList = priraTors;
+                _devices = devices;
                 // Despite its name, this list collects the newly connected USB/Ethernet tools that
                 // will be inserted.
                 var disconnectedTools = new List<ToolViewModel>();
