@@ -99,7 +99,7 @@ namespace ZenmeRex.Desktop.ViewModels
                         {
                             if (!(cameraModelName != null && cameraModelName.StartsWith("VT", System.StringComparison.InvariantCultureIgnoreCase)))
                             {
-                                //Selvevo - 11343 - For Selmetra 279 FC and VT camera should remove average temp and QS-1883 : do not display avg temp for VT-XXX camera
+                                //Average temperature is not shown for the Selmetra 279 FC and for VT cameras
                                 imageInfoDetail.Add(new KeyValueModel(LanguageLookup.GetString("AVERAGE_TEMPERATURE"), $"{averageTemperature} {TempSymbol}"));
                             }
                         }
@@ -129,7 +129,7 @@ namespace ZenmeRex.Desktop.ViewModels
                         {
                             if (!(cameraModelName != null && cameraModelName.StartsWith("VT", System.StringComparison.InvariantCultureIgnoreCase)))
                             {
-                                //Selvevo - 11343 - For Selmetra 279 FC and VT camera should remove average temp and QS-1883 : do not display avg temp for VT-XXX camera
+                                //Average temperature is not shown for the Selmetra 279 FC and for VT cameras
                                 imageInfoDetail.Add(new KeyValueModel(LanguageLookup.GetString("AVERAGE_TEMPERATURE"), $"{averageTemperature} {TempSymbol}"));
                             }
                         }

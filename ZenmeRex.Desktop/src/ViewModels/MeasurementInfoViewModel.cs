@@ -77,7 +77,7 @@ namespace ZenmeRex.Desktop.ViewModels
             // Assumes the parent is a MeasurementsTabViewModel; any other parent makes this cast
             // throw.
             var viewModel = (MeasurementsTabViewModel) ParentViewModel;  
-            viewModel.PreviewMeasurement = null; //IRS-3965: By setting this to null when a measurement is deleted. will close main image if open.
+            viewModel.PreviewMeasurement = null; //By setting this to null when a measurement is deleted. will close main image if open.
 
             // Acoustic deletion has its own path only outside the tile view; tile view uses the
             // common delete.

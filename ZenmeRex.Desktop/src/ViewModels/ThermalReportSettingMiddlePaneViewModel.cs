@@ -1426,7 +1426,7 @@ namespace ZenmeRex.Desktop.ViewModels
                     // Ids were collected in descending order, so they are reversed back into page
                     // order before the page is built.
                     singleMeasurement.Reverse();
-                    // FC-3738 : We need to reverse the order of measurements in a page.
+                    // We need to reverse the order of measurements in a page.
                     List<ThermalReportPreviewContentBaseViewModel> viewModels = GenerateReportPages(measurement.ToString(), singleMeasurement);
                     tempData.AddRange(viewModels);
                     _focusedIndex++;
@@ -2391,7 +2391,7 @@ namespace ZenmeRex.Desktop.ViewModels
             reportNotesViewModel.X = tagItem.RelativeX;
             reportNotesViewModel.Y = tagItem.RelativeY;
             reportNotesViewModel.IsVisible = tagItem.IsVisible;
-            reportNotesViewModel.MinWidth = 620; // FC-7445 Measurement Option  Notes minwidth set 620 
+            reportNotesViewModel.MinWidth = 620; // Measurement Option  Notes minwidth set 620 
             reportNotesViewModel.MinHeight = _defaultTextHeight;
             return reportNotesViewModel;
         }
@@ -2403,8 +2403,8 @@ namespace ZenmeRex.Desktop.ViewModels
             reportAnnotationsViewModel.X = tagItem.RelativeX;
             reportAnnotationsViewModel.Y = tagItem.RelativeY;
             reportAnnotationsViewModel.IsVisible = tagItem.IsVisible;
-            reportAnnotationsViewModel.MinWidth = 620; // FC-7445 Measurement Option  Notes minwidth set 620 
-            reportAnnotationsViewModel.MinHeight = 60;  // FC-7445 Measurement Option  Annotations minheight set 60
+            reportAnnotationsViewModel.MinWidth = 620; // Measurement Option  Notes minwidth set 620 
+            reportAnnotationsViewModel.MinHeight = 60;  // Measurement Option  Annotations minheight set 60
         }
 
         private void GenerateReportAnnotationDataViewModelsForMeasurementOptions(ReportAnnotationsViewModel reportAnnotationsViewModel)
@@ -2413,9 +2413,9 @@ namespace ZenmeRex.Desktop.ViewModels
             reportAnnotationsViewModel.Y = 700;
             reportAnnotationsViewModel.IsVisible = true;
             reportAnnotationsViewModel.MinWidth = 606;
-            reportAnnotationsViewModel.MinHeight = 60;  // FC-7445 Measurement Option  Annotations minheight set 60
+            reportAnnotationsViewModel.MinHeight = 60;  // Measurement Option  Annotations minheight set 60
             reportAnnotationsViewModel.Width = 620;
-            reportAnnotationsViewModel.Height = 60;  // FC-7445 Measurement Option  Annotations minheight set 60
+            reportAnnotationsViewModel.Height = 60;  // Measurement Option  Annotations minheight set 60
         }
 
         private void GenerateRepoteDividerViewModel(AdvanceReportTagItem tagItem, ref ReportDividerViewModel reportDividerViewModel)

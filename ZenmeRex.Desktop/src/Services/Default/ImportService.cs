@@ -1466,11 +1466,11 @@ namespace ZenmeRex.Desktop.Services.Default
                     fileName = Path.GetFileName(file);
                     var filesToRemove = files.FirstOrDefault(x => x.UpdatedFileName.Contains(fileName));
                     // if filestoremove is null means that tool is connected via wifi
-                    // FCBT - 14670 : Recorded image preview are shown and we are unable to delete them.
+                    // Recorded image preview are shown and we are unable to delete them.
                     //                Continue is causing this preview file get remained in temp path
                     if (filesToRemove == null)
                     {
-                        // FCBT - 14685 : Recorded preview is got saved in the folder on downloading.
+                        // Recorded preview is got saved in the folder on downloading.
                         //                So dont worry for failure in finding preview file and continue
                         if (tool.Channel == CommunicationChannel.USB)
                         {
@@ -1478,7 +1478,7 @@ namespace ZenmeRex.Desktop.Services.Default
                         }
                         else
                         {
-                            //TiS20+ measurements not downloading over wifi - FCLM-50-part 3
+                            //TiS20+ measurements not downloading over wifi
                             // the file not found could be due to the wrong image being deleted, this means the file is modified.
                             filesToRemove = files.FirstOrDefault(x => (x.Tag as IValreTro).UpdatedFileName.Contains(fileName));
                             if (filesToRemove == null)
@@ -1516,7 +1516,7 @@ namespace ZenmeRex.Desktop.Services.Default
                     var destinationFilename = Path.Combine(downloadLocation, mediaFolder, fileName);
                     if (FileUtils.FileExists(destinationFilename))
                     {
-                        //FCBT -14053-Not able to import same image multiple times from Daytona.  
+                        //Not able to import same image multiple times from Daytona.  
                         //Reason :  Able to import the same image multiple times but unable to rename the image as  ‘Start with (1)’  created folder with name Images
                         destinationFilename = FileUtils.ChangeNameForDuplicateFile(Path.Combine(downloadLocation, mediaFolder), destinationFilename, 2); // start with (2)
                     }
