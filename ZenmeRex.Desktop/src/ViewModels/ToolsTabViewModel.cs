@@ -777,12 +777,12 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 SyneNix.Logger.LogDebug("Start UpdateUSBConnectedCamerasOnUI");
                 _devices = devices;
-                // Despite its name, this list collects the newly connected USB/Ethernet tools that
+                // Collects the newly connected USB/Ethernet tools that
                 // will be inserted.
-                var disconnectedTools = new List<ToolViewModel>();
+                var newToolViewModels = new List<ToolViewModel>();
                 foreach (var newDevice in connectedTools)
                 {
-                    var knowtool = _knownTools.FirstOrDefault(x => x.SerialNumber == newDevice.SerialNumber && x.Channel == newDevice.Channel);
+                    var knownTool = _knownTools.FirstOrDefault(x => x.SerialNumber == newDevice.SerialNumber && x.Channel == newDevice.Channel);
 
                     var channel = newDevice.Channel;
                     // This path handles only USB and Ethernet channels; other channels such as
@@ -792,20 +792,20 @@ namespace ZenmeRex.Desktop.ViewModels
                         continue;
                     }
 
-                    var toolVm = CreateToolViewModel(newDevice, knowtool, null);
-                    disconnectedTools.Add(toolVm);
+                    var toolVm = CreateToolViewModel(newDevice, knownTool, null);
+                    newToolViewModels.Add(toolVm);
 
                     LogTrack(newDevice.Model, newDevice.FirmwareVersion);
                     SyneNix.Logger.LogDebug($"Tool {toolVm.Tool?.Model} connected via {toolVm.Tool?.Channel}");
                 }
 
-                if (disconnectedTools.Any())
+                if (newToolViewModels.Any())
                 {
                     SyneNix.Logger.LogDebug("UpdateUSBConnectedCamerasOnUI: Adding tool to list");
                     // Inserted as one batch at index 0, so new wired tools keep their relative
                     // order ahead of existing ones.
-                    Tools.InsertItems(disconnectedTools, 0);
-                    foreach (var item in disconnectedTools)
+                    Tools.InsertItems(newToolViewModels, 0);
+                    foreach (var item in newToolViewModels)
                     {
                         // Update the tool if needed
                         if (item.UpdateFirmwareCommand != null && item.UpdateFirmwareCommand.CanExecute(item) && !item.Tool.IsCnxTool)
