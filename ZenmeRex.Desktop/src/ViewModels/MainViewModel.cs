@@ -860,11 +860,11 @@ namespace ZenmeRex.Desktop.ViewModels
 
         private void UpdateDataExportVisibility()
         {
-            // Despite its name, this variable is true when "EU Data Act" is not toggled. Export is
-            // visible only in that case and only for either admin role.
-            var isFeatureToggled = !_featureToggleService.IsFeatureToBeToggled("EU Data Act");
+            // Export is visible only when "EU Data Act" is not toggled and only for either admin
+            // role.
+            var isEuDataActNotToggled = !_featureToggleService.IsFeatureToBeToggled("EU Data Act");
             var isOrgAdmin = IsOrgAdmin();
-            IsDataExportVisible = isFeatureToggled && isOrgAdmin;
+            IsDataExportVisible = isEuDataActNotToggled && isOrgAdmin;
         }
 
         #endregion  Data Export Public Methods

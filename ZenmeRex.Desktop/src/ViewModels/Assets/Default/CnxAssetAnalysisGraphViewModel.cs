@@ -539,12 +539,12 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
             List<DateTime> xValues = assetAnalysisCnxMeasurementGraphData.Select(x => x.CapturedDate).ToList();
             List<double> yValues = assetAnalysisCnxMeasurementGraphData.Select(x => x.TemperatureCompensatedResistanceValue).ToList();
 
-            // Despite the names, these hold state 0 and 1 readings: compensated points are drawn
+            // These hold state 0 and 1 readings: compensated points are drawn
             // only for valid readings.
-            List<DateTime> xValuesOnlyForExceptionCode = assetAnalysisCnxMeasurementGraphData.Where(x => x.StateCode == 1 || x.StateCode == 0).Select(x => x.CapturedDate).ToList();
-            List<double> yValuesOnlyForExceptionCode = assetAnalysisCnxMeasurementGraphData.Where(x => x.StateCode == 1 || x.StateCode == 0).Select(x => x.TemperatureCompensatedResistanceValue).ToList();
+            List<DateTime> xValuesOnlyForValidCode = assetAnalysisCnxMeasurementGraphData.Where(x => x.StateCode == 1 || x.StateCode == 0).Select(x => x.CapturedDate).ToList();
+            List<double> yValuesOnlyForValidCode = assetAnalysisCnxMeasurementGraphData.Where(x => x.StateCode == 1 || x.StateCode == 0).Select(x => x.TemperatureCompensatedResistanceValue).ToList();
             CompensatedResistanceSeriesForPointGraph = new XyDataSeries<DateTime, double>();
-            CompensatedResistanceSeriesForPointGraph.Append(xValuesOnlyForExceptionCode.ToArray(), new[] { yValuesOnlyForExceptionCode });
+            CompensatedResistanceSeriesForPointGraph.Append(xValuesOnlyForValidCode.ToArray(), new[] { yValuesOnlyForValidCode });
             CompensatedResistanceSeriesForPointGraph.AcceptsUnsortedData = true;
 
             CompensatedResistanceSeries = new XyDataSeries<DateTime, double>();
