@@ -197,32 +197,32 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
         private string ReturnOperationType(string opType)
         {
             _ = Enum.TryParse(opType, out AssetFeedOperationType opTypeEnum);
-            string mywish = string.Empty;
+            string operationText = string.Empty;
             switch (opTypeEnum)
             {
                 case AssetFeedOperationType.UPDATE:
-                    mywish = LanguageLookup.GetString("UPDATED");
+                    operationText = LanguageLookup.GetString("UPDATED");
                     break;
 
                 case AssetFeedOperationType.CREATE:
-                    mywish = LanguageLookup.GetString("ADDED");
+                    operationText = LanguageLookup.GetString("ADDED");
                     break;
 
                 case AssetFeedOperationType.DELETE:
                 case AssetFeedOperationType.REMOVE:
-                    mywish = LanguageLookup.GetString("REMOVED");
+                    operationText = LanguageLookup.GetString("REMOVED");
                     break;
                 case AssetFeedOperationType.RENAME:
-                    mywish = LanguageLookup.GetString("RENAMED");
+                    operationText = LanguageLookup.GetString("RENAMED");
                     break;
                 case AssetFeedOperationType.DELETE_IMAGE:
-                    mywish = LanguageLookup.GetString("UPDATED");
+                    operationText = LanguageLookup.GetString("UPDATED");
                     break;
                 case AssetFeedOperationType.ADD:
-                    mywish = LanguageLookup.GetString("UPDATED");
+                    operationText = LanguageLookup.GetString("UPDATED");
                     break;
             }
-            return mywish;
+            return operationText;
         }
 
         /// <summary>
