@@ -555,28 +555,28 @@ namespace ZenmeRex.Desktop.ViewModels
                     }
                     else
                     {
-                        bool flag = false;
+                        bool skipFile = false;
                         // Unlike the infrared branch, a self-reference here only flags this file
                         // and the loop goes on with the rest of the selection.
                         if (!string.IsNullOrEmpty(loadedFile) && (string.Compare(file, loadedFile) == ZERO))
                         {
-                            flag = true;
+                            skipFile = true;
                             MessageBox.Show(LanguageLookup.GetString("AN_IMAGE_CANNOT_REFER_TO_ITSELF").Replace(PERCENT_ONE, currentFile), "", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                         }
 
                         // Runs even when the file was already flagged as self-referencing; the
-                        // result is the same, since flag only ever turns true.
+                        // result is the same, since skipFile only ever turns true.
                         foreach (IReferenceImage elementImg in ReferenceImagesContainer.VisibleReferenceImages)
                         {
                             IIsiImageFile isiFileName = elementImg.IsiImage as IIsiImageFile;
                             if (isiFileName != null && string.Compare(file, isiFileName.FileName) == ZERO)
                             {
-                                flag = true;
+                                skipFile = true;
                                 break;
                             }
                         }
 
-                        if (!flag)
+                        if (!skipFile)
                         {
                             list.Add(file);
                         }
@@ -592,18 +592,18 @@ namespace ZenmeRex.Desktop.ViewModels
         /// so two images with the same label cannot be told apart. With requestConfirmation false
         /// nothing is removed, since the removal sits inside the confirmation branch.
         /// </summary>
-        private void RemoveSelectedReferenceImage(bool requestConfirmation, bool isIR, List<IReferenceImage> ctl)
+        private void RemoveSelectedReferenceImage(bool requestConfirmation, bool isIR, List<IReferenceImage> referenceImages)
         {
-            bool flag = false;
+            bool noConfirmationRequested = false;
             //If SVW does not need to request user confirmation for removing a reference image, just remove it.
             if (!requestConfirmation)
             {
-                flag = true;
+                noConfirmationRequested = true;
             }
 
-            if (ctl != null && ctl.Count > 0)
+            if (referenceImages != null && referenceImages.Count > 0)
             {
-                foreach (IReferenceImage elementImg in ctl)
+                foreach (IReferenceImage elementImg in referenceImages)
                 {
                     // Selection is matched by label, not by object, because the list holds
                     // thumbnails that only carry the label.
@@ -621,7 +621,7 @@ namespace ZenmeRex.Desktop.ViewModels
                         }
 
                         //If SVW needs to request user confirmation for removing a reference image, then request it.
-                        if ((flag != true) &&
+                        if ((noConfirmationRequested != true) &&
                             (_messageService.Show(LanguageLookup.GetString("DELETE_CONFIRMATION"), LanguageLookup.GetString("DELETE_PERCENT_1").Replace(PERCENT_ONE, selectedImage.Label), MessageButton.YesNo).Result == MessageResult.Yes))
                         {
                             if (isIR)//時候為紅外圖片

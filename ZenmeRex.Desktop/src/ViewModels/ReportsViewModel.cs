@@ -233,8 +233,8 @@ namespace ZenmeRex.Desktop.ViewModels
 
         private void onDeleteReports()
         {
-            bool flag = Dialog.PromptForConfirmation(LanguageLookup.GetString("DELETE_REPORT"), LanguageLookup.GetString("ARE_YOU_SURE_YOU_WANT_TO_DELETE_SELECTED_REPORTS"));
-            if (!flag)
+            bool isConfirmed = Dialog.PromptForConfirmation(LanguageLookup.GetString("DELETE_REPORT"), LanguageLookup.GetString("ARE_YOU_SURE_YOU_WANT_TO_DELETE_SELECTED_REPORTS"));
+            if (!isConfirmed)
                 return;
             try
             {
