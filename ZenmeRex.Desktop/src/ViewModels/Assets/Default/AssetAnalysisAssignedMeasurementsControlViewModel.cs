@@ -197,9 +197,9 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
         /// </summary>
         private void DisposeCollection()
         {
-            foreach (var ast in SelectedMeasurements)
+            foreach (var measurement in SelectedMeasurements)
             {
-                ast.Dispose();
+                measurement.Dispose();
             }
             SelectedMeasurements.Clear();
         }

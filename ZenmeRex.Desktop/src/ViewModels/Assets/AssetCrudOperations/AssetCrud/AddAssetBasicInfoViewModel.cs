@@ -85,8 +85,8 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.AssetCrud
 
             foreach (var assetType in containerTypeStatusCollection)
             {
-                var itemback = new AssetTypeComboboxViewModel(_assetHelper.GetResourceStringForAssetType(assetType), assetType);
-                AssetTypes.Add(itemback);
+                var assetTypeItem = new AssetTypeComboboxViewModel(_assetHelper.GetResourceStringForAssetType(assetType), assetType);
+                AssetTypes.Add(assetTypeItem);
             }
 
             // Stays null if AssetType.Other has no entry, and saving reads this item without a
