@@ -200,7 +200,7 @@ namespace ZenmeRex.Desktop.ViewModels
                                 }
                                 fileName = Path.Combine(thermalReportPreviewDownloadViewModel.DestinationPath,
                                   String.Concat(FilePrefix, DateTime.Now.ToString("yyyyMMddHHmmssFFF"), ".docx"));
-                                using (FileStream f = File.Create(fileName, (int)report.DocxContent.Length))
+                                using (FileStream f = File.Create(fileName, report.DocxContent.Length))
                                 {
                                     f.Write(report.DocxContent, 0, report.DocxContent.Length);
                                 }
