@@ -115,7 +115,7 @@ namespace ZenmeRex.Desktop.ViewModels
                         IsEnableSelection = true; 
                         break;
                     // When we get 2 mesurement
-                    case 2:
+                    case MAX_MEASUERMENT_SELECTION:
 
                         SelectedMeasuerment1 = (MeasurementCompareDataViewModel)_selectedMeasuermentView.GetItemAt(0);
                         SelectedMeasuerment2 = (MeasurementCompareDataViewModel)_selectedMeasuermentView.GetItemAt(1);

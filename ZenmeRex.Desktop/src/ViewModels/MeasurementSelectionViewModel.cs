@@ -91,7 +91,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// This holds the size of the current preview page, set by DisplayPreviewImage. It is
         /// between 0 and MAX_MEASUREMEN_PER_PAGE.
         /// </summary>
-        private int MeasurementPerPage = 6;
+        private int MeasurementPerPage = MAX_MEASUREMEN_PER_PAGE;
 
         /// <summary>
         /// Maximum number of measurement displayed in expanding view.
@@ -650,7 +650,7 @@ namespace ZenmeRex.Desktop.ViewModels
         private void OnRightButtonClick()
         {
             int count = SelectedMeasurements.Instance.Count;
-            int remainder = count / 6;
+            int remainder = count / MAX_MEASUREMEN_PER_PAGE;
 
 
             // "<" is shown first, because after any forward move the user is no longer on page 0.

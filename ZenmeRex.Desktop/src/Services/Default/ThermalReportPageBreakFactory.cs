@@ -453,7 +453,7 @@ namespace ZenmeRex.Desktop.Services.Default
 
                     // This uses the same height rule as on the main page: two images per 200-unit
                     // row.
-                    if (reportPhotoNoteViewModel.PhotoNotes?.Count() % 2 == 0)
+                    if (reportPhotoNoteViewModel.PhotoNotes?.Count() % PHOTONOTES_PERROW == 0)
                     {
                         reportPhotoNoteViewModel.Height = Convert.ToDouble((reportPhotoNoteViewModel.PhotoNotes?.Count() * 100));
                     }
@@ -503,7 +503,7 @@ namespace ZenmeRex.Desktop.Services.Default
                 }
                 // An even count is laid out two per row, so the height is count/2 rows of 200,
                 // which equals count*100. For example, 6 images give a height of 600.
-                if (reportPhotoNoteViewModel.PhotoNotes?.Count() % 2 == 0)
+                if (reportPhotoNoteViewModel.PhotoNotes?.Count() % PHOTONOTES_PERROW == 0)
                 {
                     reportPhotoNoteViewModel.Height = Convert.ToDouble((reportPhotoNoteViewModel.PhotoNotes?.Count() * 100));
                 }
@@ -736,7 +736,7 @@ namespace ZenmeRex.Desktop.Services.Default
                     currentPageMarkers.RemoveRange(remainingRowsCount, reportPhotoNoteViewModel.PhotoNotes.Count - remainingRowsCount);
                     reportPhotoNoteViewModel.PhotoNotes = currentPageMarkers;
                 }
-                if (reportPhotoNoteViewModel.PhotoNotes?.Count() % 2 == 0)
+                if (reportPhotoNoteViewModel.PhotoNotes?.Count() % PHOTONOTES_PERROW == 0)
                 {
                     reportPhotoNoteViewModel.Height = Convert.ToDouble((reportPhotoNoteViewModel.PhotoNotes?.Count() * 100));
                 }
