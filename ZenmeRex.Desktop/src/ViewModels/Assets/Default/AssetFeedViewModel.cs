@@ -233,8 +233,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
         {
             IAssetHelper assetHelper = new AssetHelper();
             Enum.TryParse(status, out AssetSeverityStatus statusType);
-            var result = assetHelper.GetResourceStringForAssetStatus(statusType);
-            return result;
+            return assetHelper.GetResourceStringForAssetStatus(statusType);
         }
 
         /// <summary>

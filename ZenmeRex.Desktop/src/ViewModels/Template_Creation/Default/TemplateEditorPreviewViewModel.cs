@@ -265,8 +265,7 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
                 try
                 {
                     var serializer = new SerializationHelper();
-                    var data = serializer.SaveAsString(typeof(AdvanceReportBasic), templateInfo);
-                    return data;
+                    return serializer.SaveAsString(typeof(AdvanceReportBasic), templateInfo);
                 }
                 catch (Exception ex)
                 {
