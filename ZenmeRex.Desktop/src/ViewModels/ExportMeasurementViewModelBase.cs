@@ -53,8 +53,8 @@ namespace ZenmeRex.Desktop.ViewModels
         protected string _imageHint;
         #endregion
 
-        protected ExportMeasurementViewModelBase(ISelriRix selriRix)
-            : base(selriRix)
+        protected ExportMeasurementViewModelBase(ISelriRix model)
+            : base(model)
         {
             this.OpenDialog = new RelayCommand(param => OnOpenDialogButton());
             this.OkCommand = new RelayCommand(param => this.OkCommandExecute(),

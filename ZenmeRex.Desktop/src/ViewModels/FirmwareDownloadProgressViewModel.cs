@@ -12,7 +12,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// </summary>
     public class FirmwareDownloadProgressViewModel : TelvaZa
     {
-        public FirmwareDownloadProgressViewModel(ISelriRix selriRix) : base(selriRix)
+        public FirmwareDownloadProgressViewModel(ISelriRix model) : base(model)
         {
             DownloadMessage = LanguageLookup.GetString("DOWNLOAD_PROGRESS");
         }
