@@ -460,10 +460,10 @@ namespace ZenmeRex.Desktop.ViewModels
                                 _cnxLiveData = _cnxLiveData.Remove(0, 11);
                                 TestMode = _cnxLiveData.Substring(0, 2);
                                 _cnxLiveData = _cnxLiveData.Remove(0, 3);
-                                int x = _cnxLiveData.Length;
+                                int length = _cnxLiveData.Length;
                                 // Drops the last two characters of the payload before it is handed to
                                 // the parser; the parser receives the trimmed text only.
-                                _cnxLiveData = _cnxLiveData.Remove(x - 2, 2);
+                                _cnxLiveData = _cnxLiveData.Remove(length - 2, 2);
                             }
                         }
                         catch (Exception importError)

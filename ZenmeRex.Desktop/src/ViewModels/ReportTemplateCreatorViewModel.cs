@@ -281,10 +281,10 @@ namespace ZenmeRex.Desktop.ViewModels
                     // whitespace in the stored template reaches the serializer as written.
                     using (XmlReader reader = new XmlTextReader(sreader) { Normalization = false, DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null })
                     {
-                        XmlSerializer s = new XmlSerializer(typeof(AdvanceReportBasic));
+                        XmlSerializer serializer = new XmlSerializer(typeof(AdvanceReportBasic));
                         // Malformed XML throws here; nothing in this class catches it on the load
                         // or reset path.
-                        basic = (AdvanceReportBasic)s.Deserialize(reader);
+                        basic = (AdvanceReportBasic)serializer.Deserialize(reader);
                     }
                 }
 

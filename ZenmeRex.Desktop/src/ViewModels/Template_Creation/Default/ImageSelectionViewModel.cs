@@ -58,12 +58,12 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
                     // update the template graphics
                     if (_graphic is TemplateCreationLibrary.IGraphic && !string.IsNullOrEmpty(fileName))
                     {
-                        var g = _graphic as TemplateCreationLibrary.IGraphic;
-                        if (g != null)
+                        var templateGraphic = _graphic as TemplateCreationLibrary.IGraphic;
+                        if (templateGraphic != null)
                         {
                             // The attachment list is replaced, not appended to, so the graphic
                             // always holds exactly one image path.
-                            g.Attachment = new List<string>() { fileName };
+                            templateGraphic.Attachment = new List<string>() { fileName };
                         }
                     }
 

@@ -110,11 +110,11 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
                 if (graphic.Tag.Equals(TemplateConstants.PAGE_FOOTER))
                 {
                     // a footer has been added, so need to update the cover page drop down 
-                    var g = _lastSelectedPageInfo as CoverPageSelectionViewModel;
+                    var coverPage = _lastSelectedPageInfo as CoverPageSelectionViewModel;
 
-                    if (g != null)
+                    if (coverPage != null)
                     {
-                        g.HasNoFooter = false;
+                        coverPage.HasNoFooter = false;
                     }
                 }
             }

@@ -230,15 +230,15 @@ namespace ZenmeRex.Desktop.Services.Default.AcousticReport.Default
             int destWidth = (int)(sourceWidth * nPercent);
             int destHeight = (int)(sourceHeight * nPercent);
 
-            Bitmap b = new Bitmap(destWidth, destHeight);
+            Bitmap resizedBitmap = new Bitmap(destWidth, destHeight);
             
-            System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(b);
-            g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
-            g.DrawImage(imgToResize, 0, 0, destWidth, destHeight);
+            System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(resizedBitmap);
+            graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
+            graphics.DrawImage(imgToResize, 0, 0, destWidth, destHeight);
             
-            g.Dispose();
+            graphics.Dispose();
 
-            return b;
+            return resizedBitmap;
         }
 
         private BitmapSource GetImageFromPreviewBytes(byte[] previewBytes)
