@@ -1428,9 +1428,9 @@ namespace ZenmeRex.Desktop.ViewModels
         /// </summary>
         private void RefreshMeasurementGroupsAftereDelete(IEnumerable<string> itemsToRemove)
         {
-            foreach (var i in itemsToRemove)
+            foreach (var measurementId in itemsToRemove)
             {
-                SelectedMeasurements.Instance.Remove(i);
+                SelectedMeasurements.Instance.Remove(measurementId);
             }
 
             for (var k = CollectionViewCustomGroups.Count - 1; k >= 0; k--) 
@@ -1757,9 +1757,9 @@ namespace ZenmeRex.Desktop.ViewModels
 
             var mtypes = new List<MeasurementCategory>();
 
-            foreach (var i in SelectedFilterValues)
+            foreach (var selectedFilter in SelectedFilterValues)
             {
-                switch (i.Value)
+                switch (selectedFilter.Value)
                 {
                     case FilterType.IRImages:
                         mtypes.Add(MeasurementCategory.ThermalImage);

@@ -68,9 +68,9 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation
                 if (string.IsNullOrEmpty(_annotationValue))
                 {
                     var sb = new StringBuilder();
-                    foreach (var a in AnnotationValues)
+                    foreach (var annotation in AnnotationValues)
                     {
-                        sb.Append(a);
+                        sb.Append(annotation);
                         sb.AppendLine();
                     }
 
