@@ -243,7 +243,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
         {
             UpdateResistanceDataWithMagnitude(assetAnalysisCnxMeasurementGraphData);
             IEnumerable<double> exceptionMeasurements = assetAnalysisCnxMeasurementGraphData.Where(x => x.StateCode == 2 || x.StateCode == 3).Select(x => x.MeasuredResistanceValue);
-            double minTime, maxTime;
+            double minResistance, maxResistance;
 
             if (exceptionMeasurements.Any())
             {
@@ -289,22 +289,21 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
             // values; ties on the same date are ordered by value.
             assetAnalysisCnxMeasurementGraphData = assetAnalysisCnxMeasurementGraphData.OrderBy(x => x.CapturedDate).ThenBy(x => x.MeasuredResistanceValue).ToList();
             List<double> measurementValues = CreateResistanceGraph(assetAnalysisCnxMeasurementGraphData);
-            // These hold resistance values despite their names; they become the Y axis limits, not
-            // times.
-            minTime = measurementValues.Min();
-            maxTime = measurementValues.Max();
+            // The lowest and highest plotted resistance become the Y axis limits.
+            minResistance = measurementValues.Min();
+            maxResistance = measurementValues.Max();
 
             // A single reading, or all readings equal, would give a zero-height axis, so the lower
             // limit is pushed one unit below the upper one. Example: 4.0 and 4.0 give a range of
             // 3.0 to 4.0.
-            if (CommonUtils.NearlyEqual(minTime, maxTime))
+            if (CommonUtils.NearlyEqual(minResistance, maxResistance))
             {
-                minTime = maxTime - 1;
+                minResistance = maxResistance - 1;
             }
             // This is applied after CreateResistanceGraph, so the limits reflect the capped state
             // 3 values.
-            ScichartData.MaxValueForResistanceGraph = maxTime;
-            ScichartData.MinValueForResistanceGraph = minTime;
+            ScichartData.MaxValueForResistanceGraph = maxResistance;
+            ScichartData.MinValueForResistanceGraph = minResistance;
             YIndex = ScichartData.MaxValueForResistanceGraph;
         }
 
