@@ -124,12 +124,12 @@ namespace ZenmeRex.Desktop.ViewModels
                 // their merged order.
                 foreach (ITemplate template in templates.OrderByDescending(x => x.IsDefaultTemplate))
                 {
-                    ThermalReportSelectionIndividualTemplateViewModel temp = new ThermalReportSelectionIndividualTemplateViewModel(template);
+                    ThermalReportSelectionIndividualTemplateViewModel templateViewModel = new ThermalReportSelectionIndividualTemplateViewModel(template);
                     // Acoustic templates are hidden whenever the feature toggle keyed by "Basic
                     // Insulation Report" is on; every other type is always added.
-                    if (temp.Type != TemplateType.BASIC_ACOUSTIC || !_featureToggleService.IsFeatureToBeToggled("Basic Insulation Report"))
+                    if (templateViewModel.Type != TemplateType.BASIC_ACOUSTIC || !_featureToggleService.IsFeatureToBeToggled("Basic Insulation Report"))
                     {
-                        ThermalReportTemplates.Add(temp);
+                        ThermalReportTemplates.Add(templateViewModel);
                     }
                 }
             }

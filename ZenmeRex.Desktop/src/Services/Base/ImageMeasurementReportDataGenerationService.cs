@@ -206,8 +206,8 @@ namespace ZenmeRex.Desktop.Services.Base
             }
             if (_thermalReportMeasurementViewModelData.TryGetValue($"Annotations{i.ToString()}", out viewModel))
             {
-                var temp = viewModel as ReportAnnotationsViewModel;
-                if ((temp is null || !(temp.ReportAnnotationViewModels.Any())))
+                var annotationsViewModel = viewModel as ReportAnnotationsViewModel;
+                if ((annotationsViewModel is null || !(annotationsViewModel.ReportAnnotationViewModels.Any())))
                 {
                     _ = _thermalReportMeasurementViewModelData.Remove($"Annotations{i.ToString()}");
                 }

@@ -778,17 +778,17 @@ namespace ZenmeRex.Desktop.ViewModels.Cnx
             // 1234.56 shows as "1234." and 0.125 shows as "0.125". The tooltip keeps the full
             // text. Large or small values written in exponent form, such as "1E+20", can lose
             // their exponent when cut.
-            string temp = compensatedResistanceValue.ToString(CultureInfo.InvariantCulture);
-            if (temp.Length > 5)
+            string valueText = compensatedResistanceValue.ToString(CultureInfo.InvariantCulture);
+            if (valueText.Length > 5)
             {
-                strCompensatedResistanceValue = temp.Substring(0, 5);
+                strCompensatedResistanceValue = valueText.Substring(0, 5);
             }
             else
             {
-                strCompensatedResistanceValue = temp;
+                strCompensatedResistanceValue = valueText;
             }
             CompensatedResistance = strCompensatedResistanceValue + DELIMITER_BETWRRN_VALUE_AND_NIT + CompensatedResistanceUnit;
-            CompensatedResistanceToolTip = temp + DELIMITER_BETWRRN_VALUE_AND_NIT + CompensatedResistanceUnit;
+            CompensatedResistanceToolTip = valueText + DELIMITER_BETWRRN_VALUE_AND_NIT + CompensatedResistanceUnit;
         }
         #endregion
 
