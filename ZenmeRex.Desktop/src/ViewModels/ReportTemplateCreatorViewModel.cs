@@ -297,9 +297,7 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             // Must stay UTF-32 to match CreateModel; decoding with another encoding would hand the
             // XML reader a garbled string.
-            string test = System.Text.Encoding.UTF32.GetString(content);
-
-            return test;
+            return System.Text.Encoding.UTF32.GetString(content);
 
         }
 
