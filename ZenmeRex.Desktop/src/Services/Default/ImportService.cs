@@ -156,7 +156,7 @@ namespace ZenmeRex.Desktop.Services.Default
             IList<IMimeLin> files,
             string downloadLocation)
         {
-            // BUG FLUKECO-12168:Startup - Unhandled exception - When mouse pointer is busy and if any exceptions occurs   
+            // Startup - Unhandled exception - When mouse pointer is busy and if any exceptions occurs   
             // Cursor is not getting restored.
             SetDownloadPreConditions(tool);
             IList<IMimeLin> downloadMeas = new List<IMimeLin>();
@@ -198,7 +198,7 @@ namespace ZenmeRex.Desktop.Services.Default
         public async Task DownloadFromTool(ITool tool, IEnumerable<IMimeLin> files, bool checkDuplicateMeasurement
             = false, bool localDrive = false, String downloadLocation = "")
         {
-            // BUG FLUKECO-12168:Startup - Unhandled exception - When mouse pointer is busy and if any exceptions occurs   
+            // Startup - Unhandled exception - When mouse pointer is busy and if any exceptions occurs   
             // Cursor is not getting restored.
             IsNewAssetsCreated = false;
             SetDownloadPreConditions(tool);
@@ -438,7 +438,7 @@ namespace ZenmeRex.Desktop.Services.Default
                 }
                 else if (model.Contains("PTi120") || model.Contains("TiS20+") || model.Contains("TiS55+") || model.Contains("TiS75+"))
                 {
-                    //BUG FLUKECO - 12730  # Progressbar UI for delete isnt displaying for PTi120 & Tis* over WiFi
+                    //Progressbar UI for delete isnt displaying for PTi120 & Tis* over WiFi
                     if (tool.Channel == CommunicationChannel.USB)
                     {
                         await tool.DeleteFilesAsync(files, null, null);
@@ -460,7 +460,7 @@ namespace ZenmeRex.Desktop.Services.Default
                 }
                 else
                 {
-                    //BUG FLUKECO - 12730  # Progressbar UI for delete isnt displaying for PTi120 & Tis* over WiFi
+                    //Progressbar UI for delete isnt displaying for PTi120 & Tis* over WiFi
                     var progressCts = new CancellationTokenSource();
                     InitProgressBar(progressCts);
 
@@ -595,7 +595,6 @@ namespace ZenmeRex.Desktop.Services.Default
                             // level up, and never overwrites an existing note.
                             CreateMetaDataDirectory(destinationFile, importFile);
                             // defect measurement call to MetaData\Voice.Wav fails
-                            //bug FLUKECO - 14011
                             FileUtils.RemoveReadOnlyAttribute(destinationFile);
                             downloadedMeasurements.Add(destinationFile);
 
@@ -1084,7 +1083,7 @@ namespace ZenmeRex.Desktop.Services.Default
                     {
                         assetInfo = accessWrapper.AssetInfo;
                     }
-                    // BUG FLUKECO- 13069 : Measurements (SVA)Unable to assign same asset to another if the images are similar 
+                    // Measurements (SVA)Unable to assign same asset to another if the images are similar 
                     if (assetInfo != null && !string.IsNullOrEmpty(assetInfo.SerialNumber))
                     {
                         assetInfo.MeasurementId = returnValue.Item3;
