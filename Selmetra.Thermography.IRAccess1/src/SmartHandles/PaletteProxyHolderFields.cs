@@ -6,7 +6,7 @@ namespace SmartHandles
         private Selmetra.Thermography.IRImage.IRImageRomulus.IRPaletteScaleProxyRomulusInternal m_handle;
     }
 
-    partial class HandleHolder2
+    partial class PritaraPaletteScaleProxyHolder
     {
         private Selmetra.Thermography.IRImage.IRImagePritara.IRPaletteScaleProxyPritaraInternal m_handle;
     }

@@ -198,7 +198,7 @@ namespace Selmetra.Thermography.IRImage
     {
         public IRImagePritara(LoaderHandle loader, uint openFlags) : base(loader, openFlags)
         {
-            _internalPaletteScaleSetupView = new HandleHolder2();
+            _internalPaletteScaleSetupView = new PritaraPaletteScaleProxyHolder();
             _cameraInfoPritara = IIRDataServices.GetTIDeviceInfo3(loader.Get());
             _imageInfoPritara = IIRDataServices.GetData<IIRImageInfoV1>(loader.Get(), SegmentType.SEGMENT_IMAGEINFO);
         }

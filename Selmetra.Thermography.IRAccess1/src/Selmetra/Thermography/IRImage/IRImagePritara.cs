@@ -13,7 +13,7 @@ namespace Selmetra.Thermography.IRImage
     {
         protected IIRCameraInfo3 _cameraInfoPritara;
         protected IIRImageInfoV1 _imageInfoPritara;
-        protected readonly HandleHolder2 _internalPaletteScaleSetupView;
+        protected readonly PritaraPaletteScaleProxyHolder _internalPaletteScaleSetupView;
 
         // Methods
         private void ReleaseResources()

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 
 namespace SmartHandles
 {
-	internal partial class HandleHolder2 : IDisposable
+	internal partial class PritaraPaletteScaleProxyHolder : IDisposable
 	{
 		private void DisposeHandle()
 		{
@@ -38,7 +38,7 @@ namespace SmartHandles
 			GC.KeepAlive(this);
 		}
 
-		public HandleHolder2()
+		public PritaraPaletteScaleProxyHolder()
 		{
 			m_handle = null;
 		}
