@@ -1,7 +1,7 @@
 namespace SmartHandles
 {
     // The palette-scale proxy each holder owns.
-    partial class HandleHolder
+    partial class RomulusPaletteScaleProxyHolder
     {
         private Selmetra.Thermography.IRImage.IRImageRomulus.IRPaletteScaleProxyRomulusInternal m_handle;
     }

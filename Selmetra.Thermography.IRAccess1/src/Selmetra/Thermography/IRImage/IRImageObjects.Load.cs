@@ -213,7 +213,7 @@ namespace Selmetra.Thermography.IRImage
     {
         public IRImageRomulus(LoaderHandle loader, uint openFlags) : base(loader, openFlags)
         {
-            _internalPaletteScaleSetupView = new HandleHolder();
+            _internalPaletteScaleSetupView = new RomulusPaletteScaleProxyHolder();
             _cameraInfoRomulus = IIRDataServices.GetTIDeviceInfo3(loader.Get());
             _imageInfoRomulus = IIRDataServices.GetData<IIRImageInfoV1>(loader.Get(), SegmentType.ST_IRIMAGE_INFO, SegmentType.SEGMENT_IMAGEINFO);
         }

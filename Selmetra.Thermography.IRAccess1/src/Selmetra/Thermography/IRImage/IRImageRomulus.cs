@@ -19,7 +19,7 @@ namespace Selmetra.Thermography.IRImage
 		protected IIRCameraInfo3 _cameraInfoRomulus;
 		protected IIRImageInfoV1 _imageInfoRomulus;
 
-		protected readonly HandleHolder _internalPaletteScaleSetupView;
+		protected readonly RomulusPaletteScaleProxyHolder _internalPaletteScaleSetupView;
 
 		/// <summary>
 		/// Disposes the two info objects only when they implement IDisposable. Resetting the holder

@@ -6,7 +6,7 @@ using Selmetra.Thermography.IRImage;
 
 namespace SmartHandles
 {
-    partial class HandleHolder : IDisposable
+    partial class RomulusPaletteScaleProxyHolder : IDisposable
     {
         /// <summary>
         /// Disposes the held palette proxy if one is held; the handle itself is not cleared here.
@@ -55,7 +55,7 @@ namespace SmartHandles
         }
         #endregion
 
-        public HandleHolder()
+        public RomulusPaletteScaleProxyHolder()
         {
             this.m_handle = null;
         }
