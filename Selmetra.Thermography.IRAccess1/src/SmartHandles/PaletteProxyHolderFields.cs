@@ -16,7 +16,7 @@ namespace SmartHandles
         private Selmetra.Thermography.IRImage.IRImageNemesis.IRPaletteScaleProxyNemesisInternal m_handle;
     }
 
-    partial class AutoHandle2
+    partial class RomulusMoviePaletteScaleProxyHolder
     {
         private Selmetra.Thermography.IRImage.IRMovieObjectRomulus.IRPaletteScaleProxyRomulusInternal m_handle;
     }

@@ -303,7 +303,7 @@ namespace Selmetra.Thermography.IRImage
     {
         public IRMovieObjectRomulus(LoaderHandle loader, uint openFlags) : base(loader, openFlags)
         {
-            _internalPaletteScaleSetupView = new AutoHandle2();
+            _internalPaletteScaleSetupView = new RomulusMoviePaletteScaleProxyHolder();
             _cameraInfoRomulus = IIRDataServices.GetTIDeviceInfo3(loader.Get());
             _imageInfoRomulus = IIRDataServices.GetData<IIRImageInfoV1>(loader.Get(), SegmentType.ST_IRIMAGE_INFO, SegmentType.SEGMENT_IMAGEINFO);
         }

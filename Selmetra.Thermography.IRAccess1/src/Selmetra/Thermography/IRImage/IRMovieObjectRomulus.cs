@@ -23,7 +23,7 @@ namespace Selmetra.Thermography.IRImage
 		/// <summary>
 		/// Owned by this object and disposed in Dispose(true) even when base disposal throws.
 		/// </summary>
-		protected readonly AutoHandle2 _internalPaletteScaleSetupView;
+		protected readonly RomulusMoviePaletteScaleProxyHolder _internalPaletteScaleSetupView;
 
 		//****************************
 		public override IR_CAMERA_FAMILY GetIRCameraFamily()

@@ -2,7 +2,7 @@ using System;
 
 namespace SmartHandles
 {
-    internal partial class AutoHandle2 : IDisposable
+    internal partial class RomulusMoviePaletteScaleProxyHolder : IDisposable
     {
 		//****************************
 		private void ReleaseHandle() { if (m_handle != null) { m_handle.Dispose(); } GC.KeepAlive(this); }
@@ -21,7 +21,7 @@ namespace SmartHandles
 		//****************************
 		public void Dispose() { this.Dispose(true); GC.SuppressFinalize(this); GC.KeepAlive(this); }
 		//****************************
-		public AutoHandle2() { m_handle = null; }
+		public RomulusMoviePaletteScaleProxyHolder() { m_handle = null; }
 
 		public Selmetra.Thermography.IRImage.IRMovieObjectRomulus.IRPaletteScaleProxyRomulusInternal Get()
 		{
