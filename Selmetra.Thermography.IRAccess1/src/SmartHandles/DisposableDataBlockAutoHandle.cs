@@ -4,7 +4,7 @@ namespace SmartHandles {
 	/// <summary>
 	/// Owns a disposable data block and disposes it when released.
 	/// </summary>
-	internal class AutoHandle3 : IDisposable {
+	internal class DisposableDataBlockAutoHandle : IDisposable {
 		#region Data members
 
 		/// <summary>
@@ -14,7 +14,7 @@ namespace SmartHandles {
 
 		#endregion
 
-		public AutoHandle3(Selmetra.Thermography.LibSupport.IDisposableDataBlock _ptr) {
+		public DisposableDataBlockAutoHandle(Selmetra.Thermography.LibSupport.IDisposableDataBlock _ptr) {
 			m_handle = _ptr;
 		}
 
@@ -73,7 +73,7 @@ namespace SmartHandles {
 		#endregion Implementation of IDisposable
 
 		#region Public members
-		public AutoHandle3() {
+		public DisposableDataBlockAutoHandle() {
 			m_handle = null;
 		}
 
