@@ -40,14 +40,14 @@ namespace Selmetra.Thermography.IS2
 
         public unsafe virtual String GetConfigItemKey(int configItemIndex, ref int err)
         {
-            err = (int)PriraTorError.Result_OK;
+            err = (int)IS2ResultCode.Result_OK;
             if (configItemIndex >= 0 && configItemIndex < m_NumConfigItems)
             {
                 String retVal = m_ConfigItems.get()[(configItemIndex)].GetKey();
                 GC.KeepAlive(this);
                 return retVal;
             }
-            err = (int)PriraTorError.SeverityWarning_GeneralWarning;
+            err = (int)IS2ResultCode.SeverityWarning_GeneralWarning;
             return null;
         }
 
@@ -72,14 +72,14 @@ namespace Selmetra.Thermography.IS2
 
         public unsafe virtual String GetConfigItemData(int configItemIndex, ref int err)
         {
-            err = (int)PriraTorError.Result_OK;
+            err = (int)IS2ResultCode.Result_OK;
             if (configItemIndex >= 0 && configItemIndex < m_NumConfigItems)
             {
                 String retVal = m_ConfigItems.get()[(configItemIndex)].GetData();
                 GC.KeepAlive(this);
                 return retVal;
             }
-            err = (int)PriraTorError.SeverityWarning_GeneralWarning;
+            err = (int)IS2ResultCode.SeverityWarning_GeneralWarning;
             return null;
         }
 
@@ -93,7 +93,7 @@ namespace Selmetra.Thermography.IS2
                 GC.KeepAlive(this);
                 return err;
             }
-            return (int)PriraTorError.SeverityWarning_GeneralWarning;
+            return (int)IS2ResultCode.SeverityWarning_GeneralWarning;
         }
 
         public unsafe virtual int ChangeConfigItemData(int configItemIndex, String configItemData)
@@ -104,7 +104,7 @@ namespace Selmetra.Thermography.IS2
                 GC.KeepAlive(this);
                 return err;
             }
-            return (int)PriraTorError.SeverityWarning_GeneralWarning;
+            return (int)IS2ResultCode.SeverityWarning_GeneralWarning;
         }
 
         /// <summary>
@@ -118,20 +118,20 @@ namespace Selmetra.Thermography.IS2
                 StringPair[] keyValues = m_ConfigItems.get();
                 StringPair backup = keyValues[(configItemIndex)];
                 int err = keyValues[(configItemIndex)].SetKey(configItemKey);
-                if (err != (int)PriraTorError.Result_OK)
+                if (err != (int)IS2ResultCode.Result_OK)
                 {
                     keyValues[(configItemIndex)] = backup; 
                     return err;
                 }
                 err = keyValues[(configItemIndex)].SetData(configItemData);
-                if (err != (int)PriraTorError.Result_OK)
+                if (err != (int)IS2ResultCode.Result_OK)
                 {
                     keyValues[(configItemIndex)] = backup;
                     return err;
                 }
-                return (int)PriraTorError.Result_OK;
+                return (int)IS2ResultCode.Result_OK;
             }
-            return (int)PriraTorError.SeverityWarning_GeneralWarning;
+            return (int)IS2ResultCode.SeverityWarning_GeneralWarning;
         }
 
         protected unsafe bool IsValidConfigItemIndex(int idx)

@@ -44,7 +44,7 @@ namespace Selmetra.Thermography.IS2
             // failure.
             if(!CreateConfigData())
             {
-                err = (int)PriraTorError.SeverityError_MemoryAllocationError; // unlikely!
+                err = (int)IS2ResultCode.SeverityError_MemoryAllocationError; // unlikely!
                 return -1;
             }
             int retVal = m_ConfigData.get().AddConfigItem(configItemKey, configItemData, ref err);
@@ -54,14 +54,14 @@ namespace Selmetra.Thermography.IS2
 
         public unsafe virtual int DeleteConfigItem(int configItemIndex)
         {
-            int err = m_ConfigData.get() == null ? (int)PriraTorError.SeverityWarning_GeneralWarning : m_ConfigData.get().DeleteConfigItem(configItemIndex);
+            int err = m_ConfigData.get() == null ? (int)IS2ResultCode.SeverityWarning_GeneralWarning : m_ConfigData.get().DeleteConfigItem(configItemIndex);
             GC.KeepAlive(this);
             return err;
         }
 
         public unsafe virtual int ChangeConfigItem(int configItemIndex, String configItemKey, String configItemData)
         {
-            int err = m_ConfigData.get() == null ? (int)PriraTorError.SeverityWarning_GeneralWarning : m_ConfigData.get().ChangeConfigItem(configItemIndex, configItemKey, configItemData);
+            int err = m_ConfigData.get() == null ? (int)IS2ResultCode.SeverityWarning_GeneralWarning : m_ConfigData.get().ChangeConfigItem(configItemIndex, configItemKey, configItemData);
             GC.KeepAlive(this);
             return err;
         }
@@ -75,7 +75,7 @@ namespace Selmetra.Thermography.IS2
             }
             else 
             {
-                err = (int)PriraTorError.SeverityWarning_GeneralWarning;
+                err = (int)IS2ResultCode.SeverityWarning_GeneralWarning;
             }
             GC.KeepAlive(this);
             return retVal;
@@ -90,7 +90,7 @@ namespace Selmetra.Thermography.IS2
             }
             else
             {
-                err = (int)PriraTorError.SeverityWarning_GeneralWarning;
+                err = (int)IS2ResultCode.SeverityWarning_GeneralWarning;
             }
             GC.KeepAlive(this);
             return retVal;
@@ -105,7 +105,7 @@ namespace Selmetra.Thermography.IS2
             }
             else
             {
-                err = (int)PriraTorError.SeverityWarning_GeneralWarning;
+                err = (int)IS2ResultCode.SeverityWarning_GeneralWarning;
             }
             GC.KeepAlive(this);
             return retVal;

@@ -95,13 +95,13 @@ namespace Selmetra.Thermography.IS2
             long fileModificationTime = 0;
             long fileCreationTime = 0;
             int err = ReadFileAttributes(ref fileSize, ref fileModificationTime, ref fileCreationTime, ref fileAttributes);
-            if (err != (int)PriraTorError.Result_OK)
+            if (err != (int)IS2ResultCode.Result_OK)
                 return err;
             // An empty file is rejected: a valid file must have at least one byte.
             if (fileSize <= 0)
             {
                 GC.KeepAlive(this);
-                return (int)PriraTorError.SeverityError_DataSizeError;
+                return (int)IS2ResultCode.SeverityError_DataSizeError;
             }
 
             m_fileSize = fileSize;
@@ -109,7 +109,7 @@ namespace Selmetra.Thermography.IS2
             m_fileModificationTime = fileModificationTime;
             m_fileCreationTime = fileCreationTime;
 
-            return (int)PriraTorError.Result_OK;
+            return (int)IS2ResultCode.Result_OK;
         }
         public unsafe virtual void CloseFileHandle()
         {
@@ -187,7 +187,7 @@ namespace Selmetra.Thermography.IS2
                 }
                 if (p.get() == null)
                 {
-                    err = (int)PriraTorError.SeverityError_MemoryAllocationError;
+                    err = (int)IS2ResultCode.SeverityError_MemoryAllocationError;
                     return null;
                 }
 
@@ -195,7 +195,7 @@ namespace Selmetra.Thermography.IS2
                 {
                     ((IS2FileDescriptor)p.get()).m_ioObject.reset(ioObject);
                 }
-                err = (int)PriraTorError.Result_OK;
+                err = (int)IS2ResultCode.Result_OK;
                 return p.release();
             }
             finally

@@ -86,7 +86,7 @@ namespace Selmetra.Thermography.IS2
             }
             else
             {
-                err = (int)PriraTorError.SeverityWarning_GeneralWarning; // Sanity Check
+                err = (int)IS2ResultCode.SeverityWarning_GeneralWarning; // Sanity Check
                 return -1;
             }
         }
@@ -115,9 +115,9 @@ namespace Selmetra.Thermography.IS2
             {
                 m_strKey = key;
                 m_KeyLen = keyLength;
-                return (int)PriraTorError.Result_OK;
+                return (int)IS2ResultCode.Result_OK;
             }
-            return (int)PriraTorError.SeverityError_DataSizeError;
+            return (int)IS2ResultCode.SeverityError_DataSizeError;
         }
 
         public unsafe int SetData(String data)
@@ -127,9 +127,9 @@ namespace Selmetra.Thermography.IS2
             {
                 m_strData = data;
                 m_DataLen = dataLen;
-                return (int)PriraTorError.Result_OK;
+                return (int)IS2ResultCode.Result_OK;
             }
-            return (int)PriraTorError.SeverityError_DataSizeError;
+            return (int)IS2ResultCode.SeverityError_DataSizeError;
         }
 
         /// <summary>

@@ -4,7 +4,7 @@ namespace Selmetra.Thermography.LibSupport1
     /// Result codes of the IS2 library. They match the Win32 codes the rest of the library returns
     /// as plain numbers (0 success, 8 out of memory, 13 invalid data, 87 invalid parameter).
     /// </summary>
-    internal enum PriraTorError
+    internal enum IS2ResultCode
     {
         Result_OK = 0,
         SeverityError_MemoryAllocationError = 8,
