@@ -132,7 +132,7 @@ namespace Selmetra.Thermography.IS2
             int         err = 0;
             // If the conversion fails, its error code is returned and the current label is kept
             // unchanged.
-            var tempLabel = Module1.lw(label, ref labelLen, ref err);
+            var tempLabel = Module1.CheckMarkerLabelLength(label, ref labelLen, ref err);
             if(tempLabel == null)
             {
                GC.KeepAlive(this);
@@ -326,7 +326,7 @@ namespace Selmetra.Thermography.IS2
                 // Writes the label as 2-byte characters in the serializer's byte order, limited to
                 // the space left. The return value is the number of bytes used, or negative on
                 // failure.
-                var markerLabelStrLengthBytes = Module1.mw( (void*)((Byte*)rawBuffer + offset), (Int32)bufferSize - offset, strLabel.get(), 2, GetImageTypeSpecificSerializer().IsLittleEndianSerializer(), true/*isCapacityLimited*/,  ref err);
+                var markerLabelStrLengthBytes = Module1.SerializeStringIntoBuffer( (void*)((Byte*)rawBuffer + offset), (Int32)bufferSize - offset, strLabel.get(), 2, GetImageTypeSpecificSerializer().IsLittleEndianSerializer(), true/*isCapacityLimited*/,  ref err);
 		        if (markerLabelStrLengthBytes < 0)
                 {
                     GC.KeepAlive(this);
@@ -556,7 +556,7 @@ namespace Selmetra.Thermography.IS2
                 var strLabel            = m_MarkerLabel;   //Access existing property.
                 // Same label encoding as the point marker. A negative result aborts the
                 // serialization and frees the buffer.
-                var markerLabelStrLengthBytes = Module1.mw( (void*)((Byte*)rawBuffer + offset), (Int32)bufferSize - offset, strLabel.get(), 2, GetImageTypeSpecificSerializer().IsLittleEndianSerializer(), true/*isCapacityLimited*/,  ref err);
+                var markerLabelStrLengthBytes = Module1.SerializeStringIntoBuffer( (void*)((Byte*)rawBuffer + offset), (Int32)bufferSize - offset, strLabel.get(), 2, GetImageTypeSpecificSerializer().IsLittleEndianSerializer(), true/*isCapacityLimited*/,  ref err);
                 if (markerLabelStrLengthBytes < 0)
                   {
                     GC.KeepAlive(this);  

@@ -457,7 +457,7 @@ namespace Selmetra.Thermography.IS2
 				// A negative stored timestamp is treated as unset, and -1 is returned.
 				if(imageTimestamp >= 0L)
 				{
-					long num = Module1.my(imageTimestamp);
+					long num = Module1.ToWindowsFileTime(imageTimestamp);
 					GC.KeepAlive(this);
 					return num;
 				}

@@ -82,7 +82,7 @@ internal partial class NemesisImageInfo_V1 : NemesisImageInfoRoot
 				// The 8-byte value is read only if offset 24 is inside the section; otherwise -1
 				// is passed on.
 				long embeddedValue = (IsValidIS2DataOffset(24u) ? (*(long*)(GetIS2DataPtr() + 16)) : (-1L));
-				if (Module1.mz(embeddedValue))
+				if (Module1.IsValidTimestamp(embeddedValue))
 				{
 					// An unknown display unit is replaced with Celsius; the three known units are
 					// kept.

@@ -32,10 +32,10 @@ namespace Selmetra.Thermography.LibSupport1
         public unsafe HuffmanDecompressor()
         {
             InputBuffer = null;
-            Histogram = (ushort*)Module1.pc(131072u);
-            CodeTable = (codeTableEntry_t*)Module1.pc(12288u);
-            HuffTree = (huffNode_t*)Module1.pc(65536u);
-            HuffSort = (ushort*)Module1.pc(8192u);
+            Histogram = (ushort*)Module1.AllocateZeroed(131072u);
+            CodeTable = (codeTableEntry_t*)Module1.AllocateZeroed(12288u);
+            HuffTree = (huffNode_t*)Module1.AllocateZeroed(65536u);
+            HuffSort = (ushort*)Module1.AllocateZeroed(8192u);
             GC.KeepAlive(this);
         }
 
@@ -44,16 +44,16 @@ namespace Selmetra.Thermography.LibSupport1
             InputBuffer = null;
             ushort* histogram = Histogram;
             if (histogram != null)
-                Module1.pd((void*)histogram);
+                Module1.FreeAllocated((void*)histogram);
             codeTableEntry_t* codeTable = CodeTable;
             if (codeTable != null)
-                Module1.pd((void*)codeTable);
+                Module1.FreeAllocated((void*)codeTable);
             huffNode_t* huffTree = HuffTree;
             if (huffTree != null)
-                Module1.pd((void*)huffTree);
+                Module1.FreeAllocated((void*)huffTree);
             ushort* huffSort = HuffSort;
             if (huffSort != null)
-                Module1.pd((void*)huffSort);
+                Module1.FreeAllocated((void*)huffSort);
             Histogram = null;
             CodeTable = null;
             HuffTree = null;

@@ -10,7 +10,7 @@ using Selmetra.Thermography.LibSupport1;
 internal static unsafe class Module1
 {
     /// <summary>Allocates size bytes, zeroed; null when out of memory.</summary>
-    public static void* pc(uint size)
+    public static void* AllocateZeroed(uint size)
     {
         try
         {
@@ -25,21 +25,21 @@ internal static unsafe class Module1
         }
     }
 
-    /// <summary>Frees what pc allocated.</summary>
-    public static void pd(void* p)
+    /// <summary>Frees what AllocateZeroed allocated.</summary>
+    public static void FreeAllocated(void* p)
     {
         if (p != null)
             Marshal.FreeHGlobal((IntPtr)p);
     }
 
     /// <summary>Whether an image timestamp is valid (IS2TimeUtils.IsValidTimestamp).</summary>
-    public static bool mz(long timestamp)
+    public static bool IsValidTimestamp(long timestamp)
     {
         return IS2TimeUtils.IsValidTimestamp(timestamp);
     }
 
     /// <summary>An image timestamp in Windows format (IS2TimeUtils.ToWindowsFileTime).</summary>
-    public static long my(long timestamp)
+    public static long ToWindowsFileTime(long timestamp)
     {
         return IS2TimeUtils.ToWindowsFileTime(timestamp);
     }
@@ -51,7 +51,7 @@ internal static unsafe class Module1
     }
 
     /// <summary>Writes a string with its length (MarshalHelper.SerializeStringIntoBuffer).</summary>
-    public static int mw(void* buffer, int bufferSize, string s, byte lenSize, bool littleEndian, bool isCapacityLimited, ref int err)
+    public static int SerializeStringIntoBuffer(void* buffer, int bufferSize, string s, byte lenSize, bool littleEndian, bool isCapacityLimited, ref int err)
     {
         return MarshalHelper.SerializeStringIntoBuffer(buffer, bufferSize, s, lenSize, littleEndian, isCapacityLimited, ref err);
     }
@@ -60,7 +60,7 @@ internal static unsafe class Module1
     /// A marker label as it can be stored: its length fits a 16-bit count. Returns the label
     /// with its length, or null with err 87 for a label too long.
     /// </summary>
-    public static string lw(string label, ref int labelLength, ref int err)
+    public static string CheckMarkerLabelLength(string label, ref int labelLength, ref int err)
     {
         if (label == null || label.Length > ushort.MaxValue)
         {
