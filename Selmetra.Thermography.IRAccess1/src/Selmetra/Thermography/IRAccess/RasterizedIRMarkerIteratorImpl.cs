@@ -68,50 +68,50 @@ namespace Selmetra.Thermography.IRAccess
 			if (coord == null)
 			{
 				ptr = (short*)(void*)_raster.op_MemberSelection().GetMemoryPtrDirect();
-				short num = *ptr;
+				short firstRow = *ptr;
 				ptr++;
 				// A leading -1 means an empty raster with no points.
-				if (num == -1)
+				if (firstRow == -1)
 				{
 					GC.KeepAlive(this);
 					return false;
 				}
-				short num2 = *ptr;
+				short firstColumn = *ptr;
 				short x;
-				if (num2 == -1)
+				if (firstColumn == -1)
 				{
 					return false;
 				}
-				x = num2;
+				x = firstColumn;
 				_x = x;
-				_y = num;
+				_y = firstRow;
 				_coord = ptr + 1;
 				return true;
 			}
-			short num3 = *coord;
+			short nextValue = *coord;
 			coord++;
 			// A -1 ends the current line; the following value is either another -1 for the raster
 			// end, or the next row number followed by its first column.
-			if (num3 == -1)
+			if (nextValue == -1)
 			{
-				short num4 = *coord;
+				short nextRow = *coord;
 				coord++;
-				if (num4 == -1)
+				if (nextRow == -1)
 				{
 					return false;
 				}
-				short num5 = *coord;
+				short nextColumn = *coord;
 				coord++;
-				if (num5 == -1)
+				if (nextColumn == -1)
 				{
 					return false;
 				}
-				_y = num4;
-				_x = num5;
+				_y = nextRow;
+				_x = nextColumn;
 			}
 			else
 			{
-				_x = num3;
+				_x = nextValue;
 			}
 			_coord = coord;
 			return true;
@@ -131,19 +131,19 @@ namespace Selmetra.Thermography.IRAccess
 			ThrowIfDisposed();
 			irSensorRow = -1;
 			short* ptr = (short*)(void*)_raster.op_MemberSelection().GetMemoryPtrDirect();
-			short num = *ptr;
-			if (num != -1)
+			short firstRow = *ptr;
+			if (firstRow != -1)
 			{
-				short* ptr2 = ptr + 1;
-				if (*ptr2 != -1)
+				short* lineStart = ptr + 1;
+				if (*lineStart != -1)
 				{
-					int num2 = num;
-					ptr = ptr2;
+					int row = firstRow;
+					ptr = lineStart;
 					int[] rasterLine = GetRasterLine(ptr);
 					// The end pointer is advanced by the line length in shorts (2 bytes each), so
 					// it lands on the -1 that closes this line.
 					_endOfRasterLine = (short*)((long)rasterLine.Length * 2L + (long)ptr);
-					irSensorRow = num2;
+					irSensorRow = row;
 					return rasterLine;
 				}
 			}
@@ -162,22 +162,22 @@ namespace Selmetra.Thermography.IRAccess
 			{
 				throw new InvalidOperationException();
 			}
-			short num = *endOfRasterLine;
+			short lineEnd = *endOfRasterLine;
 			// Anything other than -1 here means the pointer is not on a line end, so no further
 			// line is returned.
-			if (num == -1)
+			if (lineEnd == -1)
 			{
-				short num2 = endOfRasterLine[1];
-				if (num2 == -1)
+				short nextRow = endOfRasterLine[1];
+				if (nextRow == -1)
 				{
 					return null;
 				}
-				int num3 = num2;
+				int row = nextRow;
 				endOfRasterLine += 2;
 				_endOfRasterLine = endOfRasterLine;
 				int[] rasterLine = GetRasterLine(endOfRasterLine);
 				_endOfRasterLine = (short*)((long)rasterLine.Length * 2L + (long)_endOfRasterLine);
-				irSensorRow = num3;
+				irSensorRow = row;
 				return rasterLine;
 			}
 			return null;
