@@ -71,9 +71,9 @@ namespace Selmetra.Thermography.IRAccess1
             }
             else
             {
-                double num = unchecked((uint)_width);
+                double width = unchecked((uint)_width);
                 // For example, a width of 640 and a field of view of 320 give a ratio of 2.
-                result = (float)(num / unchecked((uint)_fusionParallaxParameters.GetFieldOfView_X()));
+                result = (float)(width / unchecked((uint)_fusionParallaxParameters.GetFieldOfView_X()));
             }
             GC.KeepAlive(this);
             return result;
@@ -106,30 +106,30 @@ namespace Selmetra.Thermography.IRAccess1
         public override Rectangle GetSensorFOVRectForDesktop([MarshalAs(UnmanagedType.U1)] bool pipMode, short xParallaxOffset, short yParallaxOffset)
         {
             Rectangle rectangle = new Rectangle(0, 0, _width, _height);
-            short num = xParallaxOffset;
-            short num2 = yParallaxOffset;
+            short xOffset = xParallaxOffset;
+            short yOffset = yParallaxOffset;
             // Offsets are clamped to the axis limit, so the rectangle never moves further than the
             // allowed parallax. For example, x = -200 with a limit of 160 becomes -160.
             if (xParallaxOffset != 0)
             {
                 if (xParallaxOffset < 0)
                 {
-                    num = Math.Max((short)(0 - GetXAxisMaxParallaxOffset()), xParallaxOffset);
+                    xOffset = Math.Max((short)(0 - GetXAxisMaxParallaxOffset()), xParallaxOffset);
                 }
                 else
                 {
-                    num = Math.Min(GetXAxisMaxParallaxOffset(), xParallaxOffset);
+                    xOffset = Math.Min(GetXAxisMaxParallaxOffset(), xParallaxOffset);
                 }
             }
             if (yParallaxOffset != 0)
             {
                 if (yParallaxOffset < 0)
                 {
-                    num2 = Math.Max((short)(0 - GetYAxisMaxParallaxOffset()), yParallaxOffset);
+                    yOffset = Math.Max((short)(0 - GetYAxisMaxParallaxOffset()), yParallaxOffset);
                 }
                 else
                 {
-                    num2 = Math.Min(GetYAxisMaxParallaxOffset(), yParallaxOffset);
+                    yOffset = Math.Min(GetYAxisMaxParallaxOffset(), yParallaxOffset);
                 }
             }
             // In PIP mode the whole image rectangle is shifted. Otherwise the centred PIP area is
@@ -137,16 +137,16 @@ namespace Selmetra.Thermography.IRAccess1
             if (pipMode)
             {
                 Rectangle result2 = rectangle;
-                result2.Offset(-num, -num2);
+                result2.Offset(-xOffset, -yOffset);
                 GC.KeepAlive(this);
                 return result2;
             }
-            int num3;
-            int num4;
+            int areaWidth;
+            int areaHeight;
             if (UsesStandardPIPAreaSizing())
             {
-                num3 = _width >> 1;
-                num4 = _height >> 1;
+                areaWidth = _width >> 1;
+                areaHeight = _height >> 1;
             }
             else
             {
@@ -155,14 +155,14 @@ namespace Selmetra.Thermography.IRAccess1
                 irSensorSize.Width = 0;
                 irSensorSize.Height = 0;
                 Size pIPAreaSize = GetPIPAreaSize(irSensorSize);
-                num3 = pIPAreaSize.Width;
-                num4 = pIPAreaSize.Height;
+                areaWidth = pIPAreaSize.Width;
+                areaHeight = pIPAreaSize.Height;
             }
             // The area is centred. For 640x480 with a 320x240 area the origin is (160,120), and
             // then it is moved by the negated offsets.
-            Rectangle rectangle2 = new Rectangle(_width - num3 >> 1, _height - num4 >> 1, num3, num4);
+            Rectangle rectangle2 = new Rectangle(_width - areaWidth >> 1, _height - areaHeight >> 1, areaWidth, areaHeight);
             Rectangle result = rectangle2;
-            result.Offset(-num, -num2);
+            result.Offset(-xOffset, -yOffset);
             GC.KeepAlive(this);
             return result;
         }
@@ -174,21 +174,21 @@ namespace Selmetra.Thermography.IRAccess1
             {
                 return -1;
             }
-            int num;
+            int room;
             if (xDir)
             {
                 int xParallaxOffset = _iiGladiator.GetXParallaxOffset(pipMode);
                 // The room left in that direction. For example, with a limit of 160 and a current
                 // offset of 40, there are 120 pixels of room in the positive direction and 200 in
                 // the negative.
-                num = ((dir >= 0) ? (GetXAxisMaxParallaxOffset() - xParallaxOffset) : (GetXAxisMaxParallaxOffset() + xParallaxOffset));
+                room = ((dir >= 0) ? (GetXAxisMaxParallaxOffset() - xParallaxOffset) : (GetXAxisMaxParallaxOffset() + xParallaxOffset));
             }
             else
             {
                 int yParallaxOffset = _iiGladiator.GetYParallaxOffset(pipMode);
-                num = ((dir >= 0) ? (GetYAxisMaxParallaxOffset() - yParallaxOffset) : (GetYAxisMaxParallaxOffset() + yParallaxOffset));
+                room = ((dir >= 0) ? (GetYAxisMaxParallaxOffset() - yParallaxOffset) : (GetYAxisMaxParallaxOffset() + yParallaxOffset));
             }
-            return num;
+            return room;
         }
 
         public override int AdjustParallaxForDesktop([MarshalAs(UnmanagedType.U1)] bool xDir, int dir, [MarshalAs(UnmanagedType.U1)] bool pipMode, int numPixels)
@@ -196,31 +196,31 @@ namespace Selmetra.Thermography.IRAccess1
             // A zero direction or a negative pixel count changes nothing and returns -1.
             if (dir != 0 && numPixels >= 0)
             {
-                int num = GetParallaxMovementLimitForDesktop(xDir, dir, pipMode);
+                int room = GetParallaxMovementLimitForDesktop(xDir, dir, pipMode);
                 // A pixel count of 0 only asks for the remaining room. Nothing is moved.
                 if (numPixels == 0)
                 {
-                    return num;
+                    return room;
                 }
                 // The step is capped at the remaining room. For example, with 120 pixels of room
                 // and 50 requested, the offset moves 50 and 70 is returned.
-                int num2 = Math.Min(num, numPixels);
-                int result = num - num2;
+                int step = Math.Min(room, numPixels);
+                int result = room - step;
                 if (dir < 0)
                 {
-                    num2 = 0 - num2;
+                    step = 0 - step;
                 }
                 if (xDir)
                 {
-                    int num3 = _iiGladiator.GetXParallaxOffset(pipMode) + num2;
+                    int newXOffset = _iiGladiator.GetXParallaxOffset(pipMode) + step;
                     // The sum is narrowed to short. Stored offsets stay within the limits only
                     // while the steps are capped as above.
-                    _iiGladiator.SetXParallaxOffset(pipMode, (short)num3);
+                    _iiGladiator.SetXParallaxOffset(pipMode, (short)newXOffset);
                 }
                 else
                 {
-                    int num4 = _iiGladiator.GetYParallaxOffset(pipMode) + num2;
-                    _iiGladiator.SetYParallaxOffset(pipMode, (short)num4);
+                    int newYOffset = _iiGladiator.GetYParallaxOffset(pipMode) + step;
+                    _iiGladiator.SetYParallaxOffset(pipMode, (short)newYOffset);
                 }
                 GC.KeepAlive(this);
                 return result;
@@ -253,34 +253,34 @@ namespace Selmetra.Thermography.IRAccess1
         public override void SetCurrentOffset(Point value)
         {
             // The coordinates are narrowed to short without clamping to the axis limits.
-            short num = (short)value.X;
-            _iiGladiator.SetXParallaxOffset(pipMode: false, num);
-            short num2 = (short)value.Y;
-            _iiGladiator.SetYParallaxOffset(pipMode: false, num2);
+            short xOffset = (short)value.X;
+            _iiGladiator.SetXParallaxOffset(pipMode: false, xOffset);
+            short yOffset = (short)value.Y;
+            _iiGladiator.SetYParallaxOffset(pipMode: false, yOffset);
             GC.KeepAlive(this);
         }
 
         public override Point GetImageOffsetDelta(FusionAdjustmentDirection direction)
         {
-            int num = 0;
-            int num2 = 0;
+            int deltaX = 0;
+            int deltaY = 0;
             // Downwards gives y = -1 and Upwards gives y = +1. Any other value gives (0,0).
             switch (direction)
             {
             case FusionAdjustmentDirection.Left:
-                num = -1;
+                deltaX = -1;
                 break;
             case FusionAdjustmentDirection.Right:
-                num = 1;
+                deltaX = 1;
                 break;
             case FusionAdjustmentDirection.Downwards:
-                num2 = -1;
+                deltaY = -1;
                 break;
             case FusionAdjustmentDirection.Upwards:
-                num2 = 1;
+                deltaY = 1;
                 break;
             }
-            Point result = new Point(num, num2);
+            Point result = new Point(deltaX, deltaY);
             Point result2 = result;
             GC.KeepAlive(this);
             return result2;
@@ -313,8 +313,8 @@ namespace Selmetra.Thermography.IRAccess1
                 {
                     short xParallaxOffset = iiGladiator.GetXParallaxOffset(pipMode: false);
                     short yParallaxOffset = iiGladiator.GetYParallaxOffset(pipMode: false);
-                    short num = 160;
-                    short num2 = 120;
+                    short xLimit = 160;
+                    short yLimit = 120;
                     if (fusionParallaxParameters != null)
                     {
                         // The field of view must fit inside the 640x480 image, or the derived
@@ -331,33 +331,33 @@ namespace Selmetra.Thermography.IRAccess1
                         }
                         // The limit is half the free margin. For example, a field of view of 400
                         // wide gives (640-400)/2 = 120.
-                        num = (short)((640 - fusionParallaxParameters.GetFieldOfView_X()) / 2);
-                        num2 = (short)((480 - fusionParallaxParameters.GetFieldOfView_Y()) / 2);
+                        xLimit = (short)((640 - fusionParallaxParameters.GetFieldOfView_X()) / 2);
+                        yLimit = (short)((480 - fusionParallaxParameters.GetFieldOfView_Y()) / 2);
                     }
                     // Stored non-PIP offsets that lie outside the limits are pulled back to the
                     // nearest limit before the object is built.
-                    if (Math.Abs(xParallaxOffset) > num)
+                    if (Math.Abs(xParallaxOffset) > xLimit)
                     {
-                        int num3 = 0 - num;
-                        if (xParallaxOffset < num3)
+                        int minXOffset = 0 - xLimit;
+                        if (xParallaxOffset < minXOffset)
                         {
-                            iiGladiator.SetXParallaxOffset(pipMode: false, (short)num3);
+                            iiGladiator.SetXParallaxOffset(pipMode: false, (short)minXOffset);
                         }
-                        if (xParallaxOffset > num)
+                        if (xParallaxOffset > xLimit)
                         {
-                            iiGladiator.SetXParallaxOffset(pipMode: false, num);
+                            iiGladiator.SetXParallaxOffset(pipMode: false, xLimit);
                         }
                     }
-                    if (Math.Abs(yParallaxOffset) > num2)
+                    if (Math.Abs(yParallaxOffset) > yLimit)
                     {
-                        int num4 = 0 - num2;
-                        if (yParallaxOffset < num4)
+                        int minYOffset = 0 - yLimit;
+                        if (yParallaxOffset < minYOffset)
                         {
-                            iiGladiator.SetYParallaxOffset(pipMode: false, (short)num4);
+                            iiGladiator.SetYParallaxOffset(pipMode: false, (short)minYOffset);
                         }
-                        if (yParallaxOffset > num2)
+                        if (yParallaxOffset > yLimit)
                         {
-                            iiGladiator.SetYParallaxOffset(pipMode: false, num2);
+                            iiGladiator.SetYParallaxOffset(pipMode: false, yLimit);
                         }
                     }
                     ControlImageGladiatorHandle handle = new ControlImageGladiatorHandle();
