@@ -160,8 +160,7 @@ namespace Selmetra.Thermography.IRAccess1
             }
             // The area is centred. For 640x480 with a 320x240 area the origin is (160,120), and
             // then it is moved by the negated offsets.
-            Rectangle rectangle2 = new Rectangle(_width - areaWidth >> 1, _height - areaHeight >> 1, areaWidth, areaHeight);
-            Rectangle result = rectangle2;
+            Rectangle result = new Rectangle(_width - areaWidth >> 1, _height - areaHeight >> 1, areaWidth, areaHeight);
             result.Offset(-xOffset, -yOffset);
             GC.KeepAlive(this);
             return result;
@@ -245,9 +244,8 @@ namespace Selmetra.Thermography.IRAccess1
             Point point = default(Point);
             int yParallaxOffset = _iiGladiator.GetYParallaxOffset(pipMode: false);
             point = new Point(_iiGladiator.GetXParallaxOffset(pipMode: false), yParallaxOffset);
-            Point result = point;
             GC.KeepAlive(this);
-            return result;
+            return point;
         }
 
         public override void SetCurrentOffset(Point value)
@@ -281,9 +279,8 @@ namespace Selmetra.Thermography.IRAccess1
                 break;
             }
             Point result = new Point(deltaX, deltaY);
-            Point result2 = result;
             GC.KeepAlive(this);
-            return result2;
+            return result;
         }
 
         public override Bitmap GetWholeSensorBitmap(int frameIndex, int requiredWidth, int requiredHeight, PixelFormat pixFormat, InterpolationMode interpolationMode, ref int err)
