@@ -788,22 +788,22 @@ namespace Selmetra.Thermography.IRAccess1
 
     public virtual int GetMarkerCount(IR_MARKER_TYPE userDefinedMarkerType)
     {
-      int num1 = 0;
-      int num2 = 0;
+      int count = 0;
+      int i = 0;
       // Scans every user-defined marker, so the cost grows linearly with the number of markers.
       // Standard markers are never counted.
       if (0 < _userDefinedMarkers.Count)
       {
         do
         {
-          if (((IRMarker) _userDefinedMarkers[num2]).Type == userDefinedMarkerType)
-            ++num1;
-          ++num2;
+          if (((IRMarker) _userDefinedMarkers[i]).Type == userDefinedMarkerType)
+            ++count;
+          ++i;
         }
-        while (num2 < _userDefinedMarkers.Count);
+        while (i < _userDefinedMarkers.Count);
       }
       GC.KeepAlive(this);
-      return num1;
+      return count;
     }
 
     public virtual IRMarker GetPointMarkerByIndex(int pointMarkerIndex)
@@ -917,42 +917,42 @@ namespace Selmetra.Thermography.IRAccess1
       }
       // The first pass orphans matching markers and leaves null in their slots. Removal happens in
       // a second pass, so the forward scan's indices stay valid while it runs.
-      int num1 = 0;
+      int i = 0;
       if (0 < _userDefinedMarkers.Count)
       {
         do
         {
-          IRMarker irMarker = (IRMarker) _userDefinedMarkers[num1];
+          IRMarker irMarker = (IRMarker) _userDefinedMarkers[i];
           if (irMarker.Type == typeOfMarkersToDelete)
           {
             ((IRMarkerImpl) irMarker).MakeOrphan();
-            _userDefinedMarkers[num1] = (object) null;
+            _userDefinedMarkers[i] = (object) null;
           }
-          ++num1;
+          ++i;
         }
-        while (num1 < _userDefinedMarkers.Count);
+        while (i < _userDefinedMarkers.Count);
       }
       // The second pass walks backwards so that RemoveAt does not shift entries that have not been
       // visited yet. The number of removed slots is the count this method returns.
-      int num2 = 0;
-      int num3;
-      if ((num3 = _userDefinedMarkers.Count - 1) >= 0)
+      int removedCount = 0;
+      int j;
+      if ((j = _userDefinedMarkers.Count - 1) >= 0)
       {
         do
         {
-          if (null == (IRMarker) _userDefinedMarkers[num3])
+          if (null == (IRMarker) _userDefinedMarkers[j])
           {
-            _userDefinedMarkers.RemoveAt(num3);
-            ++num2;
+            _userDefinedMarkers.RemoveAt(j);
+            ++removedCount;
           }
-          num3 += -1;
+          j += -1;
         }
-        while (num3 >= 0);
+        while (j >= 0);
       }
       // Native markers are deleted only after the managed list no longer holds their wrappers.
       _imageObj.DeleteAllMarkers((int) index);
       GC.KeepAlive(this);
-      return num2;
+      return removedCount;
     }
 
     public virtual bool IsPIPModeSupported
@@ -1453,28 +1453,28 @@ namespace Selmetra.Thermography.IRAccess1
               throw new ArgumentException("markerType");
           }
         default:
-          // num1 counts only markers of the requested type. markerIndex is therefore a position
+          // typeIndex counts only markers of the requested type. markerIndex is therefore a position
           // among markers of that type, not an index into the whole list. An index that is out of
           // range returns null rather than throwing.
-          int num1 = -1;
-          int num2 = 0;
+          int typeIndex = -1;
+          int i = 0;
           if (0 < _userDefinedMarkers.Count)
           {
             do
             {
-              IRMarker irMarker = (IRMarker) _userDefinedMarkers[num2];
+              IRMarker irMarker = (IRMarker) _userDefinedMarkers[i];
               if (irMarker.Type == markerType)
               {
-                ++num1;
-                if (num1 == markerIndex)
+                ++typeIndex;
+                if (typeIndex == markerIndex)
                 {
                   irMarker2 = (IRMarker2) irMarker;
                   break;
                 }
               }
-              ++num2;
+              ++i;
             }
-            while (num2 < _userDefinedMarkers.Count);
+            while (i < _userDefinedMarkers.Count);
           }
           GC.KeepAlive(this);
           return irMarker2;
@@ -2378,15 +2378,15 @@ namespace Selmetra.Thermography.IRAccess1
 
     protected static void ThrowObsoletedMethodCallException(string methodName, string replacementMethodName, string libVersion)
     {
-      string str1 = "Method '" + methodName + "' has been obsoleted starting from the IRAccess Library release version " + libVersion + ".";
+      string message = "Method '" + methodName + "' has been obsoleted starting from the IRAccess Library release version " + libVersion + ".";
       // The replacement hint is appended only when a non-empty replacement name is given. The
       // method always throws NotSupportedException.
       if (replacementMethodName != (string) null && replacementMethodName.Length > 0)
       {
         string str2 = "'.";
-        str1 = str1 + "\r\nPlease switch your code on using replacement method '" + replacementMethodName + str2;
+        message = message + "\r\nPlease switch your code on using replacement method '" + replacementMethodName + str2;
       }
-      throw new NotSupportedException(str1);
+      throw new NotSupportedException(message);
     }
 
     protected void StartAccumulatingChanges()
@@ -2519,30 +2519,30 @@ namespace Selmetra.Thermography.IRAccess1
       // Callers therefore cannot tell this case apart from a successful change.
       if (!imageBase.IsBlendingLevelAdjustmentSupported())
         return true;
-      int blendingLevel1 = imageBase.GetBlendingLevel();
-      int num1;
+      int imageBlendingLevel = imageBase.GetBlendingLevel();
+      int currentLevel;
       // The current effective level is the override if one is set, otherwise the image's own
       // level. This value is compared against the new level so that an unchanged level raises no
       // notification.
       if (_blendingLevelSetting.HasValue)
-        num1 = (int) _blendingLevelSetting;
+        currentLevel = (int) _blendingLevelSetting;
       else
-        num1 = blendingLevel1;
-      int num2;
+        currentLevel = imageBlendingLevel;
+      int newLevel;
       if (newBlendingLevel.HasValue)
       {
         // The requested level is clamped into 0..255 before use. For example, -5 becomes 0, 300
         // becomes 255, and 128 is kept as it is.
-        int num3 = (int) newBlendingLevel;
-        int num4;
-        if (num3 < 0)
-          num4 = 0;
+        int requestedLevel = (int) newBlendingLevel;
+        int clampedLevel;
+        if (requestedLevel < 0)
+          clampedLevel = 0;
         else
-          num4 = num3 > (int) byte.MaxValue ? (int) byte.MaxValue : num3;
-        num2 = num4;
+          clampedLevel = requestedLevel > (int) byte.MaxValue ? (int) byte.MaxValue : requestedLevel;
+        newLevel = clampedLevel;
         if (imageBase.IsBlendingLevelAdjustmentSupported())
         {
-          _blendingLevelSetting = new int?(num4);
+          _blendingLevelSetting = new int?(clampedLevel);
         }
         else
         {
@@ -2555,17 +2555,17 @@ namespace Selmetra.Thermography.IRAccess1
       else
       {
         // A null request clears the override and falls back to the level stored in the image.
-        num2 = blendingLevel1;
+        newLevel = imageBlendingLevel;
         _blendingLevelSetting = new int?();
       }
-      if (num1 == num2)
+      if (currentLevel == newLevel)
         return false;
       // The level is written into the image only for client calls, or when no override remains. A
       // settings-driven override (clientCall false) stays local and does not change the image's
       // stored level.
-      int num5 = !clientCall && _blendingLevelSetting.HasValue ? 0 : 1;
-      if (num5 != 0)
-        imageBase.SetBlendingLevel(num2);
+      int writeToImage = !clientCall && _blendingLevelSetting.HasValue ? 0 : 1;
+      if (writeToImage != 0)
+        imageBase.SetBlendingLevel(newLevel);
       PropertyChangesCollector accumulatedChanges = _accumulatedChanges;
       if (accumulatedChanges == null)
         return true;
@@ -2584,8 +2584,8 @@ namespace Selmetra.Thermography.IRAccess1
       bool maxSupportedZoomFactorChanged = false;
       // The image reports which dependent values actually changed. A notification is queued only
       // for those, and only when the resize succeeded.
-      bool flag2 = _imageObj.ChangeBaseIRImageBitmapSize(newSize, ref bitmapSizeChanged, ref fractionalZoomChanged, ref zoomFactorChanged, ref minSupportedZoomFactorChanged, ref maxSupportedZoomFactorChanged);
-      if (flag2)
+      bool resized = _imageObj.ChangeBaseIRImageBitmapSize(newSize, ref bitmapSizeChanged, ref fractionalZoomChanged, ref zoomFactorChanged, ref minSupportedZoomFactorChanged, ref maxSupportedZoomFactorChanged);
+      if (resized)
       {
         if (bitmapSizeChanged)
           NotifyIRBitmapSizeChange();
@@ -2598,7 +2598,7 @@ namespace Selmetra.Thermography.IRAccess1
         if (maxSupportedZoomFactorChanged)
           NotifyMaxSupportedZoomFactorChange();
       }
-      return flag2;
+      return resized;
     }
 
     protected void NotifyIRBitmapSizeChange()
