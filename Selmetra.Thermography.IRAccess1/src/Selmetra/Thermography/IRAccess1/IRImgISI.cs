@@ -720,12 +720,11 @@ namespace Selmetra.Thermography.IRAccess1
 
     public virtual double GetIRSensorTemp(int frameIndex, int sensorCol, int sensorRow, TemperatureUnit desiredTempUnits)
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase1 = _imageObj;
-      Selmetra.Thermography.IRImage.IRImageBase imageBase2 = imageBase1;
+      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
       // Uses the image's current emissivity, background temperature and transmission. The Ex
       // variants take emissivity and background from the caller and still read transmission from
       // the image.
-      double imageBitmapTemp = imageBase2.GetIRSensorTemp(frameIndex, sensorCol, sensorRow, (float) (double) imageBase1.GetEmissivity(), (float) imageBase1.GetBackgroundTempC(), imageBase1.GetTransmissionCorrectionCoefficient(), desiredTempUnits);
+      double imageBitmapTemp = imageBase.GetIRSensorTemp(frameIndex, sensorCol, sensorRow, (float) (double) imageBase.GetEmissivity(), (float) imageBase.GetBackgroundTempC(), imageBase.GetTransmissionCorrectionCoefficient(), desiredTempUnits);
       GC.KeepAlive(this);
       return imageBitmapTemp;
     }
@@ -737,9 +736,8 @@ namespace Selmetra.Thermography.IRAccess1
 
     public virtual double GetIRSensorTempEx(int frameIndex, int sensorCol, int sensorRow, double emissivity, double bgTempC, TemperatureUnit desiredTempUnits)
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase1 = _imageObj;
-      Selmetra.Thermography.IRImage.IRImageBase imageBase2 = imageBase1;
-      double imageBitmapTemp = imageBase2.GetIRSensorTemp(frameIndex, sensorCol, sensorRow, (float) emissivity, (float) bgTempC, imageBase2.GetTransmissionCorrectionCoefficient(), desiredTempUnits);
+      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
+      double imageBitmapTemp = imageBase.GetIRSensorTemp(frameIndex, sensorCol, sensorRow, (float) emissivity, (float) bgTempC, imageBase.GetTransmissionCorrectionCoefficient(), desiredTempUnits);
       GC.KeepAlive(this);
       return imageBitmapTemp;
     }
@@ -751,18 +749,16 @@ namespace Selmetra.Thermography.IRAccess1
 
     public virtual double GetIRImageBitmapTemp(int bitmapCol, int bitmapRow, TemperatureUnit desiredTempUnits)
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase1 = _imageObj;
-      Selmetra.Thermography.IRImage.IRImageBase imageBase2 = imageBase1;
-      double imageBitmapTemp = imageBase2.GetIRImageBitmapTemp(bitmapCol, bitmapRow, (float) (double) imageBase1.GetEmissivity(), (float) imageBase1.GetBackgroundTempC(), imageBase1.GetTransmissionCorrectionCoefficient(), desiredTempUnits);
+      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
+      double imageBitmapTemp = imageBase.GetIRImageBitmapTemp(bitmapCol, bitmapRow, (float) (double) imageBase.GetEmissivity(), (float) imageBase.GetBackgroundTempC(), imageBase.GetTransmissionCorrectionCoefficient(), desiredTempUnits);
       GC.KeepAlive(this);
       return imageBitmapTemp;
     }
 
     public virtual double GetIRImageBitmapTempEx(int bitmapCol, int bitmapRow, double emissivity, double bgTempC, TemperatureUnit desiredTempUnits)
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase1 = _imageObj;
-      Selmetra.Thermography.IRImage.IRImageBase imageBase2 = imageBase1;
-      double imageBitmapTemp = imageBase2.GetIRImageBitmapTemp(bitmapCol, bitmapRow, (float) emissivity, (float) bgTempC, imageBase2.GetTransmissionCorrectionCoefficient(), desiredTempUnits);
+      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
+      double imageBitmapTemp = imageBase.GetIRImageBitmapTemp(bitmapCol, bitmapRow, (float) emissivity, (float) bgTempC, imageBase.GetTransmissionCorrectionCoefficient(), desiredTempUnits);
       GC.KeepAlive(this);
       return imageBitmapTemp;
     }
@@ -1228,13 +1224,12 @@ namespace Selmetra.Thermography.IRAccess1
 
     public virtual IDisposableDataBlock GetTempMapOfIRSensor2(int frameIndex, [MarshalAs(UnmanagedType.U1)] bool tempsInDoubles, Rectangle rectOnSensor, TemperatureUnit desiredTempUnits, out double average, out double stdDev, out int minTempArrayIndex, out int maxTempArrayIndex)
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase1 = _imageObj;
-      Selmetra.Thermography.IRImage.IRImageBase imageBase2 = imageBase1;
-      double backgroundTempC = imageBase2.GetBackgroundTempC();
-      double num = imageBase2.GetEmissivity();
+      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
+      double backgroundTempC = imageBase.GetBackgroundTempC();
+      double emissivity = imageBase.GetEmissivity();
       // frameIndex is not passed on. The Ex chain reads the first frame's settings, and the 3Ex
       // call always uses frame 0.
-      IDisposableDataBlock tempMapOfIrSensor2 = GetTempMapOfIRSensor2Ex(tempsInDoubles, rectOnSensor, num, backgroundTempC, desiredTempUnits, out average, out stdDev, out minTempArrayIndex, out maxTempArrayIndex);
+      IDisposableDataBlock tempMapOfIrSensor2 = GetTempMapOfIRSensor2Ex(tempsInDoubles, rectOnSensor, emissivity, backgroundTempC, desiredTempUnits, out average, out stdDev, out minTempArrayIndex, out maxTempArrayIndex);
       GC.KeepAlive(this);
       return tempMapOfIrSensor2;
     }
@@ -1512,10 +1507,7 @@ namespace Selmetra.Thermography.IRAccess1
           };
           if (!sensorLocation)
           {
-            Selmetra.Thermography.IRImage.IRImageBase imageBase1 = _imageObj;
-            Selmetra.Thermography.IRImage.IRImageBase imageBase2 = imageBase1;
-            int num1 = rectangleArray.Length;
-            imageBase2.GetCoordinatesMapper().MapIRImageBitmapRectsIntoIRSensorRects(rectangleArray, num1);
+            _imageObj.GetCoordinatesMapper().MapIRImageBitmapRectsIntoIRSensorRects(rectangleArray, rectangleArray.Length);
           }
           // Default names use the count of existing markers of the same type, taken before the new
           // marker is added. With two point markers present, the next unnamed point is "P2".
@@ -1620,10 +1612,7 @@ namespace Selmetra.Thermography.IRAccess1
       };
       if (!sensorLocation)
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase1 = _imageObj;
-        Selmetra.Thermography.IRImage.IRImageBase imageBase2 = imageBase1;
-        int num = pointArray.Length;
-        imageBase2.GetCoordinatesMapper().MapIRImageBitmapPointsIntoIRSensorPoints(pointArray, num);
+        _imageObj.GetCoordinatesMapper().MapIRImageBitmapPointsIntoIRSensorPoints(pointArray, pointArray.Length);
       }
       string markerName1 = IRMarkerImpl.NormalizeMarkerName(markerName);
       if (string.IsNullOrEmpty(markerName1))
@@ -1690,10 +1679,7 @@ namespace Selmetra.Thermography.IRAccess1
         polygonPoints = (Point[]) polygonPoints.Clone();
       if (!sensorLocation)
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase1 = _imageObj;
-        Selmetra.Thermography.IRImage.IRImageBase imageBase2 = imageBase1;
-        int num = polygonPoints.Length;
-        imageBase2.GetCoordinatesMapper().MapIRImageBitmapPointsIntoIRSensorPoints(polygonPoints, num);
+        _imageObj.GetCoordinatesMapper().MapIRImageBitmapPointsIntoIRSensorPoints(polygonPoints, polygonPoints.Length);
       }
       string markerName1 = IRMarkerImpl.NormalizeMarkerName(markerName);
       if (string.IsNullOrEmpty(markerName1))
@@ -2383,8 +2369,7 @@ namespace Selmetra.Thermography.IRAccess1
       // method always throws NotSupportedException.
       if (replacementMethodName != (string) null && replacementMethodName.Length > 0)
       {
-        string str2 = "'.";
-        message = message + "\r\nPlease switch your code on using replacement method '" + replacementMethodName + str2;
+        message = message + "\r\nPlease switch your code on using replacement method '" + replacementMethodName + "'.";
       }
       throw new NotSupportedException(message);
     }
