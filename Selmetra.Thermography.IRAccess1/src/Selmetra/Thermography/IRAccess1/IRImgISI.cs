@@ -724,7 +724,7 @@ namespace Selmetra.Thermography.IRAccess1
       // Uses the image's current emissivity, background temperature and transmission. The Ex
       // variants take emissivity and background from the caller and still read transmission from
       // the image.
-      double imageBitmapTemp = imageBase.GetIRSensorTemp(frameIndex, sensorCol, sensorRow, (float) (double) imageBase.GetEmissivity(), (float) imageBase.GetBackgroundTempC(), imageBase.GetTransmissionCorrectionCoefficient(), desiredTempUnits);
+      double imageBitmapTemp = imageBase.GetIRSensorTemp(frameIndex, sensorCol, sensorRow, imageBase.GetEmissivity(), imageBase.GetBackgroundTempC(), imageBase.GetTransmissionCorrectionCoefficient(), desiredTempUnits);
       GC.KeepAlive(this);
       return imageBitmapTemp;
     }
@@ -750,7 +750,7 @@ namespace Selmetra.Thermography.IRAccess1
     public virtual double GetIRImageBitmapTemp(int bitmapCol, int bitmapRow, TemperatureUnit desiredTempUnits)
     {
       Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      double imageBitmapTemp = imageBase.GetIRImageBitmapTemp(bitmapCol, bitmapRow, (float) (double) imageBase.GetEmissivity(), (float) imageBase.GetBackgroundTempC(), imageBase.GetTransmissionCorrectionCoefficient(), desiredTempUnits);
+      double imageBitmapTemp = imageBase.GetIRImageBitmapTemp(bitmapCol, bitmapRow, imageBase.GetEmissivity(), imageBase.GetBackgroundTempC(), imageBase.GetTransmissionCorrectionCoefficient(), desiredTempUnits);
       GC.KeepAlive(this);
       return imageBitmapTemp;
     }
