@@ -25,81 +25,81 @@ namespace Selmetra.Thermography.IRAccess1
 		/// </summary>
 		public virtual IRMarker GetUserDefinedMarkerByIndex(int pointMarkerIndex)
 		{
-			int num = GetUserDefinedMarkerCount();
-			byte num2;
-			if (pointMarkerIndex >= 0 && pointMarkerIndex < num)
+			int markerCount = GetUserDefinedMarkerCount();
+			byte indexInRange;
+			if (pointMarkerIndex >= 0 && pointMarkerIndex < markerCount)
 			{
-				num2 = 1;
+				indexInRange = 1;
 			}
 			else
 			{
-				num2 = 0;
+				indexInRange = 0;
 			}
-			if ((byte)num2 == 0)
+			if ((byte)indexInRange == 0)
 			{
 				throw new IndexOutOfRangeException("markerIndex");
 			}
-			int num3 = 0;
-			IR_MARKER_TYPE num4 = IR_MARKER_TYPE.POINT_MARKER;
-			// num3 holds how many markers the lists already passed contain, so pointMarkerIndex -
-			// num3 is the position inside the current list.
-			while (num3 <= pointMarkerIndex)
+			int markersBefore = 0;
+			IR_MARKER_TYPE listType = IR_MARKER_TYPE.POINT_MARKER;
+			// markersBefore holds how many markers the lists already passed contain, so pointMarkerIndex -
+			// markersBefore is the position inside the current list.
+			while (markersBefore <= pointMarkerIndex)
 			{
-				switch (num4)
+				switch (listType)
 				{
 				case IR_MARKER_TYPE.POINT_MARKER:
-					if (num3 + _pointMarkers.Count - 1 < pointMarkerIndex)
+					if (markersBefore + _pointMarkers.Count - 1 < pointMarkerIndex)
 					{
-						num3 = _pointMarkers.Count + num3;
-						num4 = IR_MARKER_TYPE.RECTANGLE_MARKER;
+						markersBefore = _pointMarkers.Count + markersBefore;
+						listType = IR_MARKER_TYPE.RECTANGLE_MARKER;
 						continue;
 					}
-					int num5 = pointMarkerIndex - num3;
-					IRMarker2 result = (IRMarker2)_pointMarkers[num5];
+					int pointIndex = pointMarkerIndex - markersBefore;
+					IRMarker2 result = (IRMarker2)_pointMarkers[pointIndex];
 					// Keeps this object reachable until the result has been taken, so it cannot be
 					// collected while the call is still running.
 					GC.KeepAlive(this);
 					return result;
 				case IR_MARKER_TYPE.RECTANGLE_MARKER:
-					if (num3 + _rectMarkers.Count - 1 < pointMarkerIndex)
+					if (markersBefore + _rectMarkers.Count - 1 < pointMarkerIndex)
 					{
-						num3 = _rectMarkers.Count + num3;
-						num4 = IR_MARKER_TYPE.ELLIPSE_MARKER;
+						markersBefore = _rectMarkers.Count + markersBefore;
+						listType = IR_MARKER_TYPE.ELLIPSE_MARKER;
 						continue;
 					}
-					int num6 = pointMarkerIndex - num3;
-					IRMarker2 result2 = (IRMarker2)_rectMarkers[num6];
+					int rectIndex = pointMarkerIndex - markersBefore;
+					IRMarker2 result2 = (IRMarker2)_rectMarkers[rectIndex];
 					GC.KeepAlive(this);
 					return result2;
 				case IR_MARKER_TYPE.LINE_MARKER:
-					if (num3 + _lineMarkers.Count - 1 < pointMarkerIndex)
+					if (markersBefore + _lineMarkers.Count - 1 < pointMarkerIndex)
 					{
-						num3 = _lineMarkers.Count + num3;
-						num4 = IR_MARKER_TYPE.POLYGON_MARKER;
+						markersBefore = _lineMarkers.Count + markersBefore;
+						listType = IR_MARKER_TYPE.POLYGON_MARKER;
 						continue;
 					}
-					int num7 = pointMarkerIndex - num3;
-					IRMarker2 result3 = (IRMarker2)_lineMarkers[num7];
+					int lineIndex = pointMarkerIndex - markersBefore;
+					IRMarker2 result3 = (IRMarker2)_lineMarkers[lineIndex];
 					GC.KeepAlive(this);
 					return result3;
 				case IR_MARKER_TYPE.ELLIPSE_MARKER:
-					if (num3 + _ellipseMarkers.Count - 1 < pointMarkerIndex)
+					if (markersBefore + _ellipseMarkers.Count - 1 < pointMarkerIndex)
 					{
-						num3 = _ellipseMarkers.Count + num3;
+						markersBefore = _ellipseMarkers.Count + markersBefore;
 						// Ellipses are followed by lines, so that case is reached from here and
 						// not straight after rectangles.
-						num4 = IR_MARKER_TYPE.LINE_MARKER;
+						listType = IR_MARKER_TYPE.LINE_MARKER;
 						continue;
 					}
-					int num8 = pointMarkerIndex - num3;
-					IRMarker2 result4 = (IRMarker2)_ellipseMarkers[num8];
+					int ellipseIndex = pointMarkerIndex - markersBefore;
+					IRMarker2 result4 = (IRMarker2)_ellipseMarkers[ellipseIndex];
 					GC.KeepAlive(this);
 					return result4;
 				case IR_MARKER_TYPE.POLYGON_MARKER:
-					if (num3 + _polygonMarkers.Count - 1 >= pointMarkerIndex)
+					if (markersBefore + _polygonMarkers.Count - 1 >= pointMarkerIndex)
 					{
-						int num9 = pointMarkerIndex - num3;
-						IRMarker2 result5 = (IRMarker2)_polygonMarkers[num9];
+						int polygonIndex = pointMarkerIndex - markersBefore;
+						IRMarker2 result5 = (IRMarker2)_polygonMarkers[polygonIndex];
 						GC.KeepAlive(this);
 						return result5;
 					}
@@ -187,28 +187,28 @@ namespace Selmetra.Thermography.IRAccess1
 		public virtual int DeleteSpecifiedMarkers(IR_MARKER_TYPE typeOfMarkersToDelete)
 		{
 			ArrayList arrayList;
-			SegmentType val;
+			SegmentType segmentType;
 			switch (typeOfMarkersToDelete)
 			{
 			case IR_MARKER_TYPE.POINT_MARKER:
 				arrayList = _pointMarkers;
-				val = SegmentType.PointMarkers;
+				segmentType = SegmentType.PointMarkers;
 				break;
 			case IR_MARKER_TYPE.RECTANGLE_MARKER:
 				arrayList = _rectMarkers;
-				val = SegmentType.RectangleMarkers;
+				segmentType = SegmentType.RectangleMarkers;
 				break;
 			case IR_MARKER_TYPE.LINE_MARKER:
 				arrayList = _lineMarkers;
-				val = SegmentType.LineMarkers;
+				segmentType = SegmentType.LineMarkers;
 				break;
 			case IR_MARKER_TYPE.ELLIPSE_MARKER:
 				arrayList = _ellipseMarkers;
-				val = SegmentType.EllipseMarkers;
+				segmentType = SegmentType.EllipseMarkers;
 				break;
 			case IR_MARKER_TYPE.POLYGON_MARKER:
 				arrayList = _polygonMarkers;
-				val = SegmentType.PolygonMarkers;
+				segmentType = SegmentType.PolygonMarkers;
 				break;
 			default:
 				throw new ArgumentException("typeOfMarkersToDelete");
@@ -228,7 +228,7 @@ namespace Selmetra.Thermography.IRAccess1
 			}
 			// The native delete-all runs even when count is 0, keeping the native side cleared for
 			// that segment.
-			_imageObj.DeleteAllMarkers((int)val);
+			_imageObj.DeleteAllMarkers((int)segmentType);
 			GC.KeepAlive(this);
 			return count;
 		}
@@ -483,9 +483,9 @@ namespace Selmetra.Thermography.IRAccess1
 		[return: MarshalAs(UnmanagedType.U1)]
 		public virtual bool MapIRBitmapPoint2IRSensorPoint(ref Point ptOnIRBitmap, ref Point ptOnIRSensor)
 		{
-			Point val = default(Point);
-			bool result = _imageObj.MapIRImageBitmapPointIntoIRSensorPoint(ref ptOnIRBitmap, ref val);
-			ptOnIRSensor = val;
+			Point sensorPoint = default(Point);
+			bool result = _imageObj.MapIRImageBitmapPointIntoIRSensorPoint(ref ptOnIRBitmap, ref sensorPoint);
+			ptOnIRSensor = sensorPoint;
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -493,9 +493,9 @@ namespace Selmetra.Thermography.IRAccess1
 		[return: MarshalAs(UnmanagedType.U1)]
 		public virtual bool MapIRSensorPoint2IRBitmapPoint(ref Point ptOnIRSensor, ref Point ptOnIRBitmap)
 		{
-			Point val = default(Point);
-			bool result = _imageObj.MapIRSensorPointIntoIRImageBitmapPoint(ref ptOnIRSensor, ref val);
-			ptOnIRBitmap = val;
+			Point bitmapPoint = default(Point);
+			bool result = _imageObj.MapIRSensorPointIntoIRImageBitmapPoint(ref ptOnIRSensor, ref bitmapPoint);
+			ptOnIRBitmap = bitmapPoint;
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -512,21 +512,21 @@ namespace Selmetra.Thermography.IRAccess1
 			string text = string.Empty;
 			if (null != privatePropertyInternal)
 			{
-				string[] array = privatePropertyInternal.Substring(1, privatePropertyInternal.Length - 1).Split(new char[1] { ',' });
-				for (int i = 0; i < array.Length; i++)
+				string[] entries = privatePropertyInternal.Substring(1, privatePropertyInternal.Length - 1).Split(new char[1] { ',' });
+				for (int i = 0; i < entries.Length; i++)
 				{
-					string[] array2 = array[i].Split(new char[1] { ':' });
-					if (null != array2 && array2.Length != 0)
+					string[] keyAndValue = entries[i].Split(new char[1] { ':' });
+					if (null != keyAndValue && keyAndValue.Length != 0)
 					{
 						char[] trimChars = new char[1] { '"' };
-						string text2 = array2[0].Trim(trimChars);
+						string key = keyAndValue[0].Trim(trimChars);
 						// Compared with CompareTo, so the match is culture-sensitive and not
 						// ordinal.
-						if (0 == keyName.CompareTo(text2))
+						if (0 == keyName.CompareTo(key))
 						{
 							char[] trimChars2 = new char[1] { '}' };
 							char[] trimChars3 = new char[1] { '"' };
-							text = array2[1].Trim(trimChars3).Trim(trimChars2).Trim(trimChars);
+							text = keyAndValue[1].Trim(trimChars3).Trim(trimChars2).Trim(trimChars);
 							break;
 						}
 					}
@@ -593,17 +593,17 @@ namespace Selmetra.Thermography.IRAccess1
 			if (null != imageObj)
 			{
 				Size size = default(Size);
-				Point val = default(Point);
-				val = new Point(0, 0);
+				Point origin = default(Point);
+				origin = new Point(0, 0);
 				// Both frames use this fixed size and origin (0,0).
 				Size size2 = new Size(480, 640);
 				size = size2;
-				Bitmap val2 = null;
-				uint num = (uint)((int)frameChoice & 1);
-				if (0u != num)
+				Bitmap irBitmap = null;
+				uint irFrameBit = (uint)((int)frameChoice & 1);
+				if (0u != irFrameBit)
 				{
-					val2 = imageObj.GetIRBitmapForFusion(frameIndex, false, size.Width, size.Height, BlendingLevel, PIPMode, PixelFormat.Format32bppArgb, InterpolationMode.Default, InterpolationMode.Default, 0f);
-					if (val2 == null)
+					irBitmap = imageObj.GetIRBitmapForFusion(frameIndex, false, size.Width, size.Height, BlendingLevel, PIPMode, PixelFormat.Format32bppArgb, InterpolationMode.Default, InterpolationMode.Default, 0f);
+					if (irBitmap == null)
 					{
 						// A requested IR frame that cannot be rendered aborts the whole call, so
 						// no slot is filled.
@@ -611,40 +611,40 @@ namespace Selmetra.Thermography.IRAccess1
 					}
 				}
 				Bitmap bitmap = null;
-				uint num2 = (uint)((int)frameChoice & 2);
-				if (0u != num2)
+				uint overlayFrameBit = (uint)((int)frameChoice & 2);
+				if (0u != overlayFrameBit)
 				{
-					string text = frameIndex.ToString();
+					string frameKey = frameIndex.ToString();
 					IRMovieObjectBase imageObj2 = _imageObj;
-					int num3 = 0;
+					int timeOffsetMs = 0;
 					if (null != imageObj2)
 					{
-						num3 = imageObj2.GetMovieTimeOffsetInMilliseconds(frameIndex);
+						timeOffsetMs = imageObj2.GetMovieTimeOffsetInMilliseconds(frameIndex);
 					}
 					// The overlay is keyed as "frame:offset in ms", for example frame 12 at 400 ms
 					// gives "12:400". The offset stays 0 when there is no image object.
-					text = text + ":" + num3.ToString();
+					frameKey = frameKey + ":" + timeOffsetMs.ToString();
 					// In PIP mode the overlay is drawn at the PIP area size, but the frame still
 					// reports the fixed size.
 					if (PIPMode)
 					{
 						Size pIPAreaSize = GetPIPAreaSize();
-						bitmap = GetMarkerOverlay(text, frameIndex, pIPAreaSize, displayRect, units);
+						bitmap = GetMarkerOverlay(frameKey, frameIndex, pIPAreaSize, displayRect, units);
 					}
 					else
 					{
-						bitmap = GetMarkerOverlay(text, frameIndex, size, displayRect, units);
+						bitmap = GetMarkerOverlay(frameKey, frameIndex, size, displayRect, units);
 					}
 				}
-				if (0u != num)
+				if (0u != irFrameBit)
 				{
-					ImageFrame val3 = new ImageFrame(val2, val, size);
-					frameArray[0] = val3;
+					ImageFrame irFrame = new ImageFrame(irBitmap, origin, size);
+					frameArray[0] = irFrame;
 				}
-				if (0u != num2)
+				if (0u != overlayFrameBit)
 				{
-					ImageFrame val4 = new ImageFrame(bitmap, val, size);
-					frameArray[1] = val4;
+					ImageFrame overlayFrame = new ImageFrame(bitmap, origin, size);
+					frameArray[1] = overlayFrame;
 				}
 			}
 			GC.KeepAlive(this);
@@ -777,39 +777,39 @@ namespace Selmetra.Thermography.IRAccess1
 		/// </summary>
 		public virtual IDisposableDataBlock GetTempMapOfIRSensor3Ex(int frameIndex, [MarshalAs(UnmanagedType.U1)] bool tempsInDoubles, [MarshalAs(UnmanagedType.U1)] bool getPIPScaledData, Rectangle rectOnSensor, double emissivity, double bgTempC, TemperatureUnit desiredTempUnits, out double average, out double stdDev, out int minTempArrayIndex, out int maxTempArrayIndex)
 		{
-			MemoryBlockHandle val = null;
-			int num = 0;
+			MemoryBlockHandle ownedMapHandle = null;
+			int err = 0;
 			IRMovieObjectBase imageObj = _imageObj;
 			Rectangle sensorPixelsRect = imageObj.GetSensorPixelsRect(getPIPScaledData);
 			average = 0.0;
 			stdDev = 0.0;
 			minTempArrayIndex = 0;
 			maxTempArrayIndex = 0;
-			MemoryBlockHandle val2 = new MemoryBlockHandle(imageObj.GetTemperatureMapOfIRSensor(frameIndex, tempsInDoubles, getPIPScaledData, ref sensorPixelsRect, (float)emissivity, (float)bgTempC, imageObj.GetTransmissionCorrectionCoefficient(), desiredTempUnits, ref average, ref stdDev, ref minTempArrayIndex, ref maxTempArrayIndex));
+			MemoryBlockHandle mapHandle = new MemoryBlockHandle(imageObj.GetTemperatureMapOfIRSensor(frameIndex, tempsInDoubles, getPIPScaledData, ref sensorPixelsRect, (float)emissivity, (float)bgTempC, imageObj.GetTransmissionCorrectionCoefficient(), desiredTempUnits, ref average, ref stdDev, ref minTempArrayIndex, ref maxTempArrayIndex));
 			IDisposableDataBlock result;
 			try
 			{
-				val = val2;
-				int num2;
+				ownedMapHandle = mapHandle;
+				int elementSizeBytes;
 				// Element size in bytes: 4 for floats, 8 for doubles.
 				if (!tempsInDoubles)
 				{
-					num2 = 4;
+					elementSizeBytes = 4;
 				}
 				else
 				{
-					num2 = 8;
+					elementSizeBytes = 8;
 				}
-				int num3 = num2;
+				int num3 = elementSizeBytes;
 				// A second handle is handed to the data block. The local one is disposed in
 				// finally whether or not creation succeeds.
-				MemoryBlockHandle val3 = new MemoryBlockHandle(val);
+				MemoryBlockHandle blockHandle = new MemoryBlockHandle(ownedMapHandle);
 				ushort pixelFormat = (ushort)num3;
-				result = DisposableDataBlockImpl.New(val3, pixelFormat, sensorPixelsRect, ref num);
+				result = DisposableDataBlockImpl.New(blockHandle, pixelFormat, sensorPixelsRect, ref err);
 			}
 			finally
 			{
-				((IDisposable)val).Dispose();
+				((IDisposable)ownedMapHandle).Dispose();
 			}
 			GC.KeepAlive(this);
 			return result;
@@ -826,21 +826,21 @@ namespace Selmetra.Thermography.IRAccess1
 		/// </summary>
 		public virtual IDisposableDataBlock GetColorMapOfIRSensor3Ex(int frameIndex, [MarshalAs(UnmanagedType.U1)] bool getPIPScaledData, Rectangle rectOnSensor, double emissivity, double bgTempC)
 		{
-			MemoryBlockHandle val = null;
-			int num = 0;
+			MemoryBlockHandle ownedMapHandle = null;
+			int err = 0;
 			IRMovieObjectBase imageObj = _imageObj;
 			Rectangle sensorPixelsRect = imageObj.GetSensorPixelsRect(getPIPScaledData);
-			MemoryBlockHandle val2 = new MemoryBlockHandle(_imageObj.GetColorMapOfIRSensor(frameIndex, getPIPScaledData, ref sensorPixelsRect, (float)emissivity, (float)bgTempC, imageObj.GetTransmissionCorrectionCoefficient()));
+			MemoryBlockHandle mapHandle = new MemoryBlockHandle(_imageObj.GetColorMapOfIRSensor(frameIndex, getPIPScaledData, ref sensorPixelsRect, (float)emissivity, (float)bgTempC, imageObj.GetTransmissionCorrectionCoefficient()));
 			IDisposableDataBlock result;
 			try
 			{
-				val = val2;
-				MemoryBlockHandle val3 = new MemoryBlockHandle(val);
-				result = DisposableDataBlockImpl.New(val3, 4, sensorPixelsRect, ref num);
+				ownedMapHandle = mapHandle;
+				MemoryBlockHandle blockHandle = new MemoryBlockHandle(ownedMapHandle);
+				result = DisposableDataBlockImpl.New(blockHandle, 4, sensorPixelsRect, ref err);
 			}
 			finally
 			{
-				((IDisposable)val).Dispose();
+				((IDisposable)ownedMapHandle).Dispose();
 			}
 			GC.KeepAlive(this);
 			return result;
@@ -851,23 +851,23 @@ namespace Selmetra.Thermography.IRAccess1
 		/// </summary>
 		public virtual IDisposableDataBlock GetTempCorrelationMapOfIRSensor(int frameIndex, double emissivity, double backgroundTempCelsius, double transmissivity, out int elementCount)
 		{
-			MemoryBlockHandle val = null;
+			MemoryBlockHandle ownedMapHandle = null;
 			elementCount = 0;
 			Rectangle rectOnSensor = default(Rectangle);
 			int elemByteCount = 0;
-			MemoryBlockHandle val2 = new MemoryBlockHandle();
+			MemoryBlockHandle mapHandle = new MemoryBlockHandle();
 			IDisposableDataBlock result;
 			try
 			{
-				val = val2;
+				ownedMapHandle = mapHandle;
 				// A zero-length block, so the returned data block has no elements.
-				val.reset(MemoryBlock.New(0u));
-				MemoryBlockHandle val3 = new MemoryBlockHandle(val);
-				result = DisposableDataBlockImpl.New(val3, 0, rectOnSensor, ref elemByteCount);
+				ownedMapHandle.reset(MemoryBlock.New(0u));
+				MemoryBlockHandle blockHandle = new MemoryBlockHandle(ownedMapHandle);
+				result = DisposableDataBlockImpl.New(blockHandle, 0, rectOnSensor, ref elemByteCount);
 			}
 			finally
 			{
-				((IDisposable)val).Dispose();
+				((IDisposable)ownedMapHandle).Dispose();
 			}
 			GC.KeepAlive(this);
 			return result;
