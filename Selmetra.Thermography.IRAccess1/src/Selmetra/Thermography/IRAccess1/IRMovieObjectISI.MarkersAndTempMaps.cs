@@ -596,8 +596,7 @@ namespace Selmetra.Thermography.IRAccess1
 				Point origin = default(Point);
 				origin = new Point(0, 0);
 				// Both frames use this fixed size and origin (0,0).
-				Size size2 = new Size(480, 640);
-				size = size2;
+				size = new Size(480, 640);
 				Bitmap irBitmap = null;
 				uint irFrameBit = (uint)((int)frameChoice & 1);
 				if (0u != irFrameBit)
@@ -638,13 +637,11 @@ namespace Selmetra.Thermography.IRAccess1
 				}
 				if (0u != irFrameBit)
 				{
-					ImageFrame irFrame = new ImageFrame(irBitmap, origin, size);
-					frameArray[0] = irFrame;
+					frameArray[0] = new ImageFrame(irBitmap, origin, size);
 				}
 				if (0u != overlayFrameBit)
 				{
-					ImageFrame overlayFrame = new ImageFrame(bitmap, origin, size);
-					frameArray[1] = overlayFrame;
+					frameArray[1] = new ImageFrame(bitmap, origin, size);
 				}
 			}
 			GC.KeepAlive(this);
@@ -800,11 +797,10 @@ namespace Selmetra.Thermography.IRAccess1
 				{
 					elementSizeBytes = 8;
 				}
-				int num3 = elementSizeBytes;
 				// A second handle is handed to the data block. The local one is disposed in
 				// finally whether or not creation succeeds.
 				MemoryBlockHandle blockHandle = new MemoryBlockHandle(ownedMapHandle);
-				ushort pixelFormat = (ushort)num3;
+				ushort pixelFormat = (ushort)elementSizeBytes;
 				result = DisposableDataBlockImpl.New(blockHandle, pixelFormat, sensorPixelsRect, ref err);
 			}
 			finally
