@@ -35,7 +35,7 @@ namespace Selmetra.Thermography.IRAccess1
 			{
 				indexInRange = 0;
 			}
-			if ((byte)indexInRange == 0)
+			if (indexInRange == 0)
 			{
 				throw new IndexOutOfRangeException("markerIndex");
 			}
