@@ -290,22 +290,22 @@ namespace Selmetra.Thermography.IRAccess1
             // Offsets are applied to the canonical rectangle, so the label is placed from its Left
             // and Top rather than from the raw markerRect.
             Rectangle rectCanonMarker = MakeCanonical(markerRect);
-            float num3;
-            float num4;
-            float num5;
-            float num6;
+            float top;
+            float bottom;
+            float left;
+            float right;
             // Rectangle location is relative to the canvas.
             Rectangle r = GetLocation(g, font, label, rectCanonMarker, rotationAngle, textAlignment, topLevelDrawingSurfaceSize, forPrinting);
             // Update the drawing rectangle location, which should be relative to the g object.
-            num5 = r.Left + rectCanonMarker.Left;
-            num6 = r.Right + rectCanonMarker.Left;
-            num3 = r.Top + rectCanonMarker.Top;
-            num4 = r.Bottom + rectCanonMarker.Top;
+            left = r.Left + rectCanonMarker.Left;
+            right = r.Right + rectCanonMarker.Left;
+            top = r.Top + rectCanonMarker.Top;
+            bottom = r.Bottom + rectCanonMarker.Top;
 
             // Shifting all four edges by the marker's corner moves the box without changing its
             // size. For example, a marker at (100, 50) with offset rectangle (43, 4, 31, 13) gives
             // LTRB (143, 54, 174, 67).
-            Rectangle rt = Rectangle.FromLTRB((int)num5, (int)num3, (int)num6, (int)num4);
+            Rectangle rt = Rectangle.FromLTRB((int)left, (int)top, (int)right, (int)bottom);
             GC.KeepAlive(this);
             return rt;
         }
