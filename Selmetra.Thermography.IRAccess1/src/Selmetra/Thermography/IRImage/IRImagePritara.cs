@@ -243,9 +243,9 @@ namespace Selmetra.Thermography.IRImage
         protected override void CheckRadiometryCoefficients_ImageTypeSpecific()
         {
             IIRSensorData2 data2;
-            float num;
-            float num2;
-            float num3;
+            float transmission;
+            float bgTempC;
+            float emissivity;
             // Throws when the image info is missing, because the checks that follow are only
             // meaningful for an image that carries it.
             if (null == this._imageInfoPritara)
@@ -253,36 +253,36 @@ namespace Selmetra.Thermography.IRImage
                 throw new ApplicationException("");
             }
             data2 = (IIRSensorData2)IIRDataServices.GetIRSensorData(this._loader.Get());
-            num3 = data2.GetEmissivity();
-            num2 = data2.GetBgTempC();
-            num = data2.GetTransmissionCorrectionCoefficient();
+            emissivity = data2.GetEmissivity();
+            bgTempC = data2.GetBgTempC();
+            transmission = data2.GetTransmissionCorrectionCoefficient();
             // Any NaN or infinite emissivity, background temperature or transmission coefficient
             // aborts the check before anything is written back, so a partial repair is never
             // stored.
-            if (float.IsNaN(num3) || float.IsInfinity(num3) || float.IsNaN(num2) || float.IsInfinity(num2) || float.IsNaN(num) || float.IsInfinity(num))
+            if (float.IsNaN(emissivity) || float.IsInfinity(emissivity) || float.IsNaN(bgTempC) || float.IsInfinity(bgTempC) || float.IsNaN(transmission) || float.IsInfinity(transmission))
             {
                 throw new ApplicationException("em/bgTempC/transmission");
             }
             // Emissivity is normalized and always written back, even when normalization leaves it
             // unchanged.
-            TempHelpers.NormalizeEmissivity(ref num3);
-            data2.SetEmissivity(num3);
+            TempHelpers.NormalizeEmissivity(ref emissivity);
+            data2.SetEmissivity(emissivity);
             // An out-of-range background temperature is replaced with absolute zero rather than
             // rejected, so the check never throws for it.
-            if (!TempHelpers.IsValidTempC(num2))
+            if (!TempHelpers.IsValidTempC(bgTempC))
             {
                 data2.SetBgTempC(-273.15f);
             }
             // Values in (0.25, 0.3) are raised to 0.3 and values above 1 are capped at 1. A value
             // exactly 0.25 or below also lands on 0.3. Values in [0.3, 1] pass through unchanged,
             // so 0.27 becomes 0.3 and 1.4 becomes 1.
-            if (num <= 0.25f || num > 1f)
+            if (transmission <= 0.25f || transmission > 1f)
             {
-                if (num < 0.3f)
+                if (transmission < 0.3f)
                 {
                     data2.SetTransmissionCorrectionCoefficient(0.3f);
                 }
-                else if (num > 1f)
+                else if (transmission > 1f)
                 {
                     data2.SetTransmissionCorrectionCoefficient(1f);
                 }
@@ -407,9 +407,9 @@ namespace Selmetra.Thermography.IRImage
 
         protected override float SetEmissivity_ImageTypeSpecific(float emissivity)
         {
-            float num;
+            float storedEmissivity;
             IIRSensorData2 data0;
-            float num1;
+            float appliedEmissivity;
             // The backup must be taken before the new emissivity is applied, so the recalculation
             // in UpdateTDataSegments starts from the raw values saved before any change.
             this.BackupTDataSegment();
@@ -424,13 +424,13 @@ namespace Selmetra.Thermography.IRImage
                 // emissivity. The value read back afterwards may differ from the argument if the
                 // setter adjusts it.
                 this.UpdateTDataSegments();
-                num1 = data0.GetEmissivity();
+                appliedEmissivity = data0.GetEmissivity();
                 GC.KeepAlive(this);
-                return num1;
+                return appliedEmissivity;
             }
-            num = this._imageInfoPritara.GetEmissivity();
+            storedEmissivity = this._imageInfoPritara.GetEmissivity();
             GC.KeepAlive(this);
-            return num;
+            return storedEmissivity;
         }
 
         protected override float GetTransmissionCorrectionCoefficient_ImageTypeSpecific()
@@ -460,9 +460,9 @@ namespace Selmetra.Thermography.IRImage
 
         protected override float SetBackgroundTempC_ImageTypeSpecific(float bgTempC)
         {
-            float num;
+            float storedBgTempC;
             IIRSensorData2 data0;
-            float num1;
+            float appliedBgTempC;
             // Same order as SetEmissivity_ImageTypeSpecific: back up the raw segment, update the
             // image info, then update the sensor data and recalculate.
             this.BackupTDataSegment();
@@ -472,13 +472,13 @@ namespace Selmetra.Thermography.IRImage
             {
                 data0.SetBgTempC(bgTempC);
                 this.UpdateTDataSegments();
-                num1 = data0.GetBgTempC();
+                appliedBgTempC = data0.GetBgTempC();
                 GC.KeepAlive(this);
-                return num1;
+                return appliedBgTempC;
             }
-            num = this._imageInfoPritara.GetBgTempC();
+            storedBgTempC = this._imageInfoPritara.GetBgTempC();
             GC.KeepAlive(this);
-            return num;
+            return storedBgTempC;
         }
 
         protected override IRLENS_TYPE GetIRLensType_ImageTypeSpecific()
