@@ -122,10 +122,10 @@ namespace Selmetra.Thermography.LibSupport1
 
 		public int Add(FrameCacheEntry obj_ptr, ref int err)
 		{
-			int num = m_size;
-			if (m_capacity - num > 0)
+			int size = m_size;
+			if (m_capacity - size > 0)
 			{
-				int result = num;
+				int result = size;
 				m_elements[result] = obj_ptr;
 				m_size++;
 				err = 0;
@@ -133,7 +133,7 @@ namespace Selmetra.Thermography.LibSupport1
 			}
 			int maxCapacity = m_maxCapacity;
 			// Once size equals a positive maximum, Add fails with 8 without trying to grow.
-			if (maxCapacity > 0 && num == maxCapacity)
+			if (maxCapacity > 0 && size == maxCapacity)
 			{
 				err = 8;
 				return -1;
@@ -141,14 +141,14 @@ namespace Selmetra.Thermography.LibSupport1
 			int grow = m_grow;
 			// Growth is linear: with a grow step of 0 or less, 10 slots are added, so a full list
 			// of 20 grows to 30.
-			int num2 = ((grow > 0) ? grow : DEFAULT_GROW_CONSTANT);
-			int num3 = num;
-			int num4 = num2;
-			int num5 = (maxCapacity > 0) ? Math.Min(num3 + num4, maxCapacity) : (num3 + num4);
-			int num6 = SetCapacity(num5);
-			if (num6 != 0)
+			int growStep = ((grow > 0) ? grow : DEFAULT_GROW_CONSTANT);
+			int num3 = size;
+			int num4 = growStep;
+			int newCapacity = (maxCapacity > 0) ? Math.Min(num3 + num4, maxCapacity) : (num3 + num4);
+			int capacityErr = SetCapacity(newCapacity);
+			if (capacityErr != 0)
 			{
-				err = num6;
+				err = capacityErr;
 				return -1;
 			}
 			m_elements[m_size] = obj_ptr;
