@@ -142,9 +142,7 @@ namespace Selmetra.Thermography.LibSupport1
 			// Growth is linear: with a grow step of 0 or less, 10 slots are added, so a full list
 			// of 20 grows to 30.
 			int growStep = ((grow > 0) ? grow : DEFAULT_GROW_CONSTANT);
-			int num3 = size;
-			int num4 = growStep;
-			int newCapacity = (maxCapacity > 0) ? Math.Min(num3 + num4, maxCapacity) : (num3 + num4);
+			int newCapacity = (maxCapacity > 0) ? Math.Min(size + growStep, maxCapacity) : (size + growStep);
 			int capacityErr = SetCapacity(newCapacity);
 			if (capacityErr != 0)
 			{
@@ -152,11 +150,10 @@ namespace Selmetra.Thermography.LibSupport1
 				return -1;
 			}
 			m_elements[m_size] = obj_ptr;
-			int num7 = m_size;
-			int result2 = num7;
-			m_size = num7 + 1;
+			int index = m_size;
+			m_size = index + 1;
 			err = 0;
-			return result2;
+			return index;
 		}
 
 		public FrameCacheEntry GetAt(int idx, ref int err)
