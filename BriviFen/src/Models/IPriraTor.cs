@@ -13,7 +13,7 @@ namespace BriviFen.Models
     /// <summary>
     /// Minimal identity shared by all devices, and disposable.
     /// </summary>
-    public interface IPriraTorBase : IDisposable
+    public interface ISelmetraDeviceBase : IDisposable
     {
         /// <summary>
         /// Name (User readable name) of the priraTor found at the address specified. 
@@ -33,10 +33,10 @@ namespace BriviFen.Models
 
     }
     /// <summary>
-    /// Repeats IDisposable, which is already inherited through IPriraTorBase. Every device
+    /// Repeats IDisposable, which is already inherited through ISelmetraDeviceBase. Every device
     /// operation that takes a protocol or token treats them as optional and defaults them to null.
     /// </summary>
-    public interface IPriraTor : IPriraTorBase , IDisposable
+    public interface IPriraTor : ISelmetraDeviceBase , IDisposable
     {
         /// <summary>
         /// Read-only capability flag; callers check it before calling StartStreaming on a
