@@ -8,7 +8,7 @@ namespace BriviFen.Configuration
     /// </summary>
     interface ISelmetraConfigurationManager : IDisposable, IBaseLocator
     {
-        IPriraTorConfiguration GetConfigByIp(string ipAddress);
-        IPriraTorConfiguration GetConfigByIpOrDhcp(string ipAddress, string dhcpAddress);
+        ISelmetraDeviceConfiguration GetConfigByIp(string ipAddress);
+        ISelmetraDeviceConfiguration GetConfigByIpOrDhcp(string ipAddress, string dhcpAddress);
     }
 }

@@ -15,6 +15,6 @@ namespace BriviFen.Models
 
         string ConnectionAddress { get; }
 
-        IPriraTorConfiguration Configuration { get; }
+        ISelmetraDeviceConfiguration Configuration { get; }
     }
 }

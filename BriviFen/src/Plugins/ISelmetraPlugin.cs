@@ -32,7 +32,7 @@ namespace BriviFen.Plugins
         /// <param name="address"></param>
         /// <param name="type"></param>
         /// <returns></returns>
-        T GetObject(string response, string address,ConnectionType type, IPriraTorConfiguration config);
+        T GetObject(string response, string address,ConnectionType type, ISelmetraDeviceConfiguration config);
        
     }
 }

@@ -35,7 +35,7 @@ namespace BriviFen.Configuration.Default
             }
             return _configMgr;
         }
-        public IPriraTorConfiguration GetConfigByIp(string ipAddress)
+        public ISelmetraDeviceConfiguration GetConfigByIp(string ipAddress)
         {
             if (!string.IsNullOrEmpty(ipAddress))
             {
@@ -52,7 +52,7 @@ namespace BriviFen.Configuration.Default
             }
             return null;
         }
-        public IPriraTorConfiguration GetConfigByIpOrDhcp(string ipAddress, string dhcpAddress)
+        public ISelmetraDeviceConfiguration GetConfigByIpOrDhcp(string ipAddress, string dhcpAddress)
         {
             if (!string.IsNullOrEmpty(ipAddress))
             {

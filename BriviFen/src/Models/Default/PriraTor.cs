@@ -45,7 +45,7 @@ namespace BriviFen.Models.Default
 
         public bool CanRemoteControl { get; set; }
 
-        internal IPriraTorConfiguration Config { get; set; }
+        internal ISelmetraDeviceConfiguration Config { get; set; }
 
         public string EngineSerialNumber { get; set; }
 

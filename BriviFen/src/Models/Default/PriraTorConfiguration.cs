@@ -8,7 +8,7 @@ namespace BriviFen.Models.Default
     /// <summary>
     /// Per-family device settings read from a JSON array.
     /// </summary>
-    public class PriraTorConfiguration : IPriraTorConfiguration, ICloneable, IBaseLocator
+    public class PriraTorConfiguration : ISelmetraDeviceConfiguration, ICloneable, IBaseLocator
     {
         [JsonProperty("ipAddress")]
         public string IpAddress { get; set; }

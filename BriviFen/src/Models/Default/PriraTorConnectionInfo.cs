@@ -7,7 +7,7 @@ namespace BriviFen.Models.Default
     /// </summary>
     public class PriraTorConnectionInfo : IPriraTorConnectionInfo, IBaseLocator
     {
-        public IPriraTorConfiguration Configuration
+        public ISelmetraDeviceConfiguration Configuration
         {
             get;
             set;

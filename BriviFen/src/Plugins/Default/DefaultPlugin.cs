@@ -12,7 +12,7 @@ namespace BriviFen.Plugins.Default
 
         public override bool IsValidResponse(string response) => false;
 
-        public override IPriraTor GetObject(string response, string address, ConnectionType type, IPriraTorConfiguration config) => null;
+        public override IPriraTor GetObject(string response, string address, ConnectionType type, ISelmetraDeviceConfiguration config) => null;
         #endregion
     }
 }

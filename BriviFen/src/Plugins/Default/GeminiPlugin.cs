@@ -24,7 +24,7 @@ namespace BriviFen.Plugins.Default
         /// </summary>
         public override bool IsValidResponse(string response) => (!string.IsNullOrEmpty(response) && response.Contains("camera_serial_number"));
 
-        public override IPriraTor GetObject(string response, string address, ConnectionType type, IPriraTorConfiguration config)
+        public override IPriraTor GetObject(string response, string address, ConnectionType type, ISelmetraDeviceConfiguration config)
         {
             GeminiPriraTor result = null;
             try

@@ -31,7 +31,7 @@ namespace BriviFen.Plugins.Default
         /// </summary>
         public override bool IsValidResponse(string response) => !string.IsNullOrEmpty(response) && response.Contains("\"code\":\"200\"");
 
-        public override IPriraTor GetObject(string response, string address, ConnectionType type, IPriraTorConfiguration config)
+        public override IPriraTor GetObject(string response, string address, ConnectionType type, ISelmetraDeviceConfiguration config)
         {
             RexPriraTor result = null;
             try
@@ -67,7 +67,7 @@ namespace BriviFen.Plugins.Default
             return result;
         }
 
-        private string GetWifiSsid(ConnectionType type, IPriraTorConfiguration config)
+        private string GetWifiSsid(ConnectionType type, ISelmetraDeviceConfiguration config)
         {
             try
             {

@@ -24,7 +24,7 @@ namespace BriviFen.Plugins.Default
 			return false;
 		}
 
-		public override IPriraTor GetObject(string response, string address, ConnectionType type, IPriraTorConfiguration config)
+		public override IPriraTor GetObject(string response, string address, ConnectionType type, ISelmetraDeviceConfiguration config)
 		{
 			RomulusPriraTor result = null;
 			try

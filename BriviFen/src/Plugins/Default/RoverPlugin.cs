@@ -18,7 +18,7 @@ namespace BriviFen.Plugins.Default
 		/// </summary>
 		public override bool IsValidResponse(string response) => (!string.IsNullOrEmpty(response) && response.Contains("\"code\":200"));
 
-		public override IPriraTor GetObject(string response, string address, ConnectionType type, IPriraTorConfiguration config)
+		public override IPriraTor GetObject(string response, string address, ConnectionType type, ISelmetraDeviceConfiguration config)
 		{
 			RoverPriraTor result = null;
 			try

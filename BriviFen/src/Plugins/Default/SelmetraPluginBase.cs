@@ -10,7 +10,7 @@ namespace BriviFen.Plugins.Default
     {
         public abstract bool IsValidResponse(string response);
 
-        public abstract T GetObject(string response, string address, ConnectionType type, IPriraTorConfiguration config);
+        public abstract T GetObject(string response, string address, ConnectionType type, ISelmetraDeviceConfiguration config);
 
         public SelmetraPluginBase()
         {

@@ -12,7 +12,7 @@ namespace BriviFen.Models
     /// <summary>
     /// Cloneable so a device can hold its own copy. Port is a string, not a number.
     /// </summary>
-    public interface IPriraTorConfiguration : ICloneable, IBaseLocator
+    public interface ISelmetraDeviceConfiguration : ICloneable, IBaseLocator
     {
         string IpAddress { get; }
 
