@@ -17,12 +17,12 @@ namespace BriviFen.Tests
         [Fact]
         public void DeviceTable_ReadsModelsGivenAsObjectsOrNames()
         {
-            var configs = PriraTorConfiguration.FromJson(
+            var configs = SelmetraDeviceConfiguration.FromJson(
                 "[{\"family\":\"Rover\",\"models\":[{\"name\":\"DS703FC\",\"liveViewAvailable\":1},\"DS701FC\"],\"resourcePaths\":{\"power\":\"/p\"}}]");
             Assert.Equal("DS703FC", configs[0].Models[0].CameraModel.Name);
             Assert.Equal("DS701FC", configs[0].Models[1].String);
             Assert.Equal("/p", configs[0].ResourcePaths["power"]);
-            Assert.Throws<InvalidOperationException>(() => PriraTorConfiguration.FromJson("[{\"models\":[1]}]"));
+            Assert.Throws<InvalidOperationException>(() => SelmetraDeviceConfiguration.FromJson("[{\"models\":[1]}]"));
         }
 
         [Fact]

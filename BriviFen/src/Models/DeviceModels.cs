@@ -54,7 +54,7 @@ namespace BriviFen.Models
 
     public static class Serialize
     {
-        public static string ToJson(this PriraTorConfiguration[] self) => JsonConvert.SerializeObject(self, BriviFen.Models.Converter.Settings);
+        public static string ToJson(this SelmetraDeviceConfiguration[] self) => JsonConvert.SerializeObject(self, BriviFen.Models.Converter.Settings);
     }
 
 

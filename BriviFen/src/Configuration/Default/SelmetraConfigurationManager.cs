@@ -12,7 +12,7 @@ namespace BriviFen.Configuration.Default
     /// </summary>
     class SelmetraConfigurationManager : Disposable, ISelmetraConfigurationManager
     {
-        private PriraTorConfiguration[] _configRoot;
+        private SelmetraDeviceConfiguration[] _configRoot;
         /// <summary>
         /// Resource name is prefixed with the assembly name when loaded, so it must match how the
         /// file is embedded.
@@ -71,7 +71,7 @@ namespace BriviFen.Configuration.Default
         private void Parse(string path)
         {
             string json = GetFromResources(path);
-            _configRoot = PriraTorConfiguration.FromJson(json);
+            _configRoot = SelmetraDeviceConfiguration.FromJson(json);
             // A family's fixed address can be replaced by the "CameraIpAddress.<family>" setting.
             foreach (var item in _configRoot) item.IpAddress = System.Configuration.ConfigurationManager.AppSettings["CameraIpAddress." + item.Family] ?? item.IpAddress;
         }

@@ -8,7 +8,7 @@ namespace BriviFen.Models.Default
     /// <summary>
     /// Per-family device settings read from a JSON array.
     /// </summary>
-    public class PriraTorConfiguration : ISelmetraDeviceConfiguration, ICloneable, IBaseLocator
+    public class SelmetraDeviceConfiguration : ISelmetraDeviceConfiguration, ICloneable, IBaseLocator
     {
         [JsonProperty("ipAddress")]
         public string IpAddress { get; set; }
@@ -38,6 +38,6 @@ namespace BriviFen.Models.Default
             return this.MemberwiseClone();
         }
 
-        public static PriraTorConfiguration[] FromJson(string json) => JsonConvert.DeserializeObject<PriraTorConfiguration[]>(json, Converter.Settings);
+        public static SelmetraDeviceConfiguration[] FromJson(string json) => JsonConvert.DeserializeObject<SelmetraDeviceConfiguration[]>(json, Converter.Settings);
     }
 }
