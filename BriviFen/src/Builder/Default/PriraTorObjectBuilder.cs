@@ -10,9 +10,9 @@ namespace BriviFen.Builder.Default
     /// </summary>
     class PriraTorObjectBuilder : Disposable, IPriraTorObjectBuilder<IPriraTor>
     {
-        private IPriraTorConnectionInfo _deviceConnectionInfo;
+        private ISelmetraDeviceConnectionInfo _deviceConnectionInfo;
         private readonly ConnectionType _connectionType;
-        public PriraTorObjectBuilder(IPriraTorConnectionInfo devicConnectionInfo, ConnectionType connectionType)
+        public PriraTorObjectBuilder(ISelmetraDeviceConnectionInfo devicConnectionInfo, ConnectionType connectionType)
         {
             // Configuration is required up front because Build reads its Family.
             if (devicConnectionInfo == null || devicConnectionInfo.Configuration == null)

@@ -74,7 +74,7 @@ namespace BriviFen.Scanner.Default
         /// Builds one device model per matched configuration through the container. A builder that
         /// returns null is skipped.
         /// </summary>
-        private IEnumerable<IPriraTor> CreateDeviceModels(IDictionary<IPriraTorConnectionInfo, string> configurations)
+        private IEnumerable<IPriraTor> CreateDeviceModels(IDictionary<ISelmetraDeviceConnectionInfo, string> configurations)
         {
             var deviceList = new List<IPriraTor>();
             foreach (var item in configurations)
@@ -115,7 +115,7 @@ namespace BriviFen.Scanner.Default
         /// <summary>
         /// Hits the connected devices and gets device info, stopping at the first that answers
         /// </summary>
-        private void RunAndSetDeviceInfoForAllDevices(IDictionary<IPriraTorConnectionInfo, string> configurations)
+        private void RunAndSetDeviceInfoForAllDevices(IDictionary<ISelmetraDeviceConnectionInfo, string> configurations)
         {
             if (configurations != null && configurations.Any())
             {
@@ -137,13 +137,13 @@ namespace BriviFen.Scanner.Default
         /// Returns null when the input is null. Addresses with no matching configuration are left
         /// out.
         /// </summary>
-        private IDictionary<IPriraTorConnectionInfo, string> ReadAllConfigurations(Dictionary<string, ConnectionInfo> connectedDevices)
+        private IDictionary<ISelmetraDeviceConnectionInfo, string> ReadAllConfigurations(Dictionary<string, ConnectionInfo> connectedDevices)
         {
-            Dictionary<IPriraTorConnectionInfo, string> config = null;
+            Dictionary<ISelmetraDeviceConnectionInfo, string> config = null;
 
             if (connectedDevices != null)
             {
-                config = new Dictionary<IPriraTorConnectionInfo, string>();
+                config = new Dictionary<ISelmetraDeviceConnectionInfo, string>();
                 foreach (var connectedDevice in connectedDevices)
                 {
                     var configurationXml = _configMgr.GetConfigByIpOrDhcp(connectedDevice.Key, connectedDevice.Value.ConnectionIndentity);
@@ -151,7 +151,7 @@ namespace BriviFen.Scanner.Default
                     {
                         // The cast assumes the container returns the concrete
                         // PriraTorConnectionInfo type, and it throws otherwise.
-                        var instance = (PriraTorConnectionInfo)AppServiceLocator.ServiceLocator.Get<IPriraTorConnectionInfo>();
+                        var instance = (PriraTorConnectionInfo)AppServiceLocator.ServiceLocator.Get<ISelmetraDeviceConnectionInfo>();
                         if (instance != null)
                         {
                             instance.ConnectionAddress = connectedDevice.Key;

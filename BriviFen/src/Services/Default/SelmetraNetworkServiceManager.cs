@@ -21,12 +21,12 @@ namespace BriviFen.Services.Default
         /// </summary>
         private const string JSON = "{\"camera_serial_number\":\"Selmetra Device - DS703FC-18050003\",\"error\":{\"code\":200,\"msg\":\"OK\"},\"firmware_version\":\"v14.05.18\",\"id\":\"c6489806-f94f-4956-8bda-59dd0247c2aa\",\"model\":\"DS703FC\",\"protocol\":\"v1.0.2\",\"remaining_memory\":\"0x16574b000\",\"serial\":\"18050003\"}";
         private readonly INetworkManager _networkMgr;
-        private readonly IPriraTorConnectionInfo _connectionInfo;
+        private readonly ISelmetraDeviceConnectionInfo _connectionInfo;
 
         /// <summary>
         /// Constructor for hadling network specific services with a Selmetra device
         /// </summary>
-        public SelmetraNetworkServiceManager(IPriraTorConnectionInfo connectionInfo)
+        public SelmetraNetworkServiceManager(ISelmetraDeviceConnectionInfo connectionInfo)
         {
             // A null connectionInfo is rejected here, so the other members never need to check for
             // it.

@@ -6,7 +6,7 @@ namespace BriviFen.Models
     /// Pairs a device's raw response text (Result) with the address it came from and its
     /// configuration.
     /// </summary>
-    internal interface IPriraTorConnectionInfo : IBaseLocator
+    internal interface ISelmetraDeviceConnectionInfo : IBaseLocator
     {
         /// <summary>
         /// Settable, so a response can be stored after the object is created.
