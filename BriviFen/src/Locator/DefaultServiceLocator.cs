@@ -35,7 +35,7 @@ namespace BriviFen.Locator
             _container.RegisterType<IFlashAirResponseCreator, FlashAirResponseCreator>(new ContainerControlledLifetimeManager());
             _container.RegisterType<INetworkManager, SelvevoNetworkManager>();
             _container.RegisterType<INetworkServiceManager, SelmetraNetworkServiceManager>();
-            _container.RegisterType<ISelmetraDeviceConnectionInfo, PriraTorConnectionInfo>();
+            _container.RegisterType<ISelmetraDeviceConnectionInfo, SelmetraDeviceConnectionInfo>();
             _container.RegisterType<IStreamableFileCrud, GeminiFileCrud>();
             _container.RegisterType<IFileCrud, RomulusFileCrud>("Romulus");
             _container.RegisterType<IFileCrud, RoverFileCrud>("Rover");

@@ -150,8 +150,8 @@ namespace BriviFen.Scanner.Default
                     if (configurationXml != null)
                     {
                         // The cast assumes the container returns the concrete
-                        // PriraTorConnectionInfo type, and it throws otherwise.
-                        var instance = (PriraTorConnectionInfo)AppServiceLocator.ServiceLocator.Get<ISelmetraDeviceConnectionInfo>();
+                        // SelmetraDeviceConnectionInfo type, and it throws otherwise.
+                        var instance = (SelmetraDeviceConnectionInfo)AppServiceLocator.ServiceLocator.Get<ISelmetraDeviceConnectionInfo>();
                         if (instance != null)
                         {
                             instance.ConnectionAddress = connectedDevice.Key;

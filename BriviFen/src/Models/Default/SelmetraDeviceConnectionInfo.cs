@@ -5,7 +5,7 @@ namespace BriviFen.Models.Default
     /// <summary>
     /// Holds the configuration, the address used and the result text for one device connection.
     /// </summary>
-    public class PriraTorConnectionInfo : ISelmetraDeviceConnectionInfo, IBaseLocator
+    public class SelmetraDeviceConnectionInfo : ISelmetraDeviceConnectionInfo, IBaseLocator
     {
         public ISelmetraDeviceConfiguration Configuration
         {
