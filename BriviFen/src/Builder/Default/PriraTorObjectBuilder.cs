@@ -8,7 +8,7 @@ namespace BriviFen.Builder.Default
     /// <summary>
     /// Turns a probe result into a device object through the plugin for the configured family.
     /// </summary>
-    class PriraTorObjectBuilder : Disposable, IPriraTorObjectBuilder<IPriraTor>
+    class PriraTorObjectBuilder : Disposable, ISelmetraDeviceObjectBuilder<IPriraTor>
     {
         private ISelmetraDeviceConnectionInfo _deviceConnectionInfo;
         private readonly ConnectionType _connectionType;

@@ -81,7 +81,7 @@ namespace BriviFen.Scanner.Default
             {
                 ConnectionType conntype = GetConnectionType(item.Value);
 
-                var devInstance = AppServiceLocator.ServiceLocator.Get<IPriraTorObjectBuilder<IPriraTor>>(new ResolverOverride[] {
+                var devInstance = AppServiceLocator.ServiceLocator.Get<ISelmetraDeviceObjectBuilder<IPriraTor>>(new ResolverOverride[] {
                                                     new ParameterOverride("devicConnectionInfo", item.Key),
                                                     new ParameterOverride("connectionType", conntype) })
                                                     .Build();

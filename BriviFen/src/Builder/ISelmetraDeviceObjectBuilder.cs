@@ -6,7 +6,7 @@ namespace BriviFen.Builder
     /// <summary>
     /// Builds one device of type T; implementations may return null.
     /// </summary>
-    interface IPriraTorObjectBuilder<T> : IBaseLocator
+    interface ISelmetraDeviceObjectBuilder<T> : IBaseLocator
     where T : IPriraTor
     {
         T Build();
