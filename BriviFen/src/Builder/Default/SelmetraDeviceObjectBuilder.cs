@@ -8,11 +8,11 @@ namespace BriviFen.Builder.Default
     /// <summary>
     /// Turns a probe result into a device object through the plugin for the configured family.
     /// </summary>
-    class PriraTorObjectBuilder : Disposable, ISelmetraDeviceObjectBuilder<IPriraTor>
+    class SelmetraDeviceObjectBuilder : Disposable, ISelmetraDeviceObjectBuilder<IPriraTor>
     {
         private ISelmetraDeviceConnectionInfo _deviceConnectionInfo;
         private readonly ConnectionType _connectionType;
-        public PriraTorObjectBuilder(ISelmetraDeviceConnectionInfo devicConnectionInfo, ConnectionType connectionType)
+        public SelmetraDeviceObjectBuilder(ISelmetraDeviceConnectionInfo devicConnectionInfo, ConnectionType connectionType)
         {
             // Configuration is required up front because Build reads its Family.
             if (devicConnectionInfo == null || devicConnectionInfo.Configuration == null)
