@@ -233,7 +233,7 @@ namespace BriviFen.Model.DeviceSpecific
                             var fileInfo = downloadFileQueue.Dequeue();
                             if(!_fileCrud.WriteToLocaloDevice(fileInfo.Item1, LocalDrivePath + "\\" + fileInfo.Item2))
                             {
-                                throw new PriraTorDisConnectedException();
+                                throw new SelmetraDeviceDisConnectedException();
                             }
                         }
                     }
@@ -241,7 +241,7 @@ namespace BriviFen.Model.DeviceSpecific
             }
             catch (IOException)
             {
-                throw new PriraTorDisConnectedException();
+                throw new SelmetraDeviceDisConnectedException();
             }
         }
 

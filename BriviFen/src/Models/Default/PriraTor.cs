@@ -199,7 +199,7 @@ namespace BriviFen.Models.Default
                             // first ten are only recorded.
                             if (failedCount >= 10)
                             {
-                                throw new PriraTorDisConnectedException();
+                                throw new SelmetraDeviceDisConnectedException();
                             }
                             failedCount++;
                         }
@@ -268,7 +268,7 @@ namespace BriviFen.Models.Default
                             // 30 files the fourth error at count 3 exceeds 3 and aborts.
                             if (failedCount > updatedFailedCount / 10)
                             {
-                                throw new PriraTorDisConnectedException();
+                                throw new SelmetraDeviceDisConnectedException();
                             }
                             failedCount++;
                         }

@@ -4,8 +4,8 @@ namespace BriviFen.CustomException
     /// <summary>
     /// A WebException, so handlers catching WebException also catch device disconnects.
     /// </summary>
-    public class PriraTorDisConnectedException : WebException
+    public class SelmetraDeviceDisConnectedException : WebException
     {
-        public PriraTorDisConnectedException() : base("Device dis connected, Please reconnect and try again") { }
+        public SelmetraDeviceDisConnectedException() : base("Device dis connected, Please reconnect and try again") { }
     }
 }
