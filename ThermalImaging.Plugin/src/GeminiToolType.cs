@@ -1155,7 +1155,7 @@ namespace ThermalImaging.Plugin
             : this(new GeminiEngineManagerWrapper(FileUtilInstance.Instance), AsyncUtilsSingleton.Instance)
         {
             // not called by test, not sure if still used.
-            BriviFen.Scanner.Default.PriraTorScanner priraTorScanner = PriraTorScanner.Instance;
+            BriviFen.Scanner.Default.SelmetraDeviceScanner priraTorScanner = SelmetraDeviceScanner.Instance;
 
             _geminiToolHelper = new GeminiToolHelper(this, priraTorScanner, new GeminiEngineManagerWrapper(FileUtilInstance.Instance), FileUtilInstance.Instance, new ZenmeRex.Utils.TimerWrapper(2000));
             _featureToggleService = ServiceLocator.ResolveType<IFeatureToggleService>();

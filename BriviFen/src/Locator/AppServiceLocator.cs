@@ -3,7 +3,7 @@ using BriviFen.Base;
 namespace BriviFen.Locator
 {
     /// <summary>
-    /// Process-wide locator the kit's classes resolve from; PriraTorScanner sets it when it is
+    /// Process-wide locator the kit's classes resolve from; SelmetraDeviceScanner sets it when it is
     /// created.
     /// </summary>
     public static class AppServiceLocator

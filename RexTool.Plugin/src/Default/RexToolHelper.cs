@@ -612,7 +612,7 @@ namespace RexTool.Plugin.Default
         }
 
         /// <summary>
-        /// PriraTorScanner device connected method.
+        /// SelmetraDeviceScanner device connected method.
         /// </summary>
         /// <param name="sender">Sender Object.</param>
         /// <param name="e">PriraTor list.</param>
@@ -645,7 +645,7 @@ namespace RexTool.Plugin.Default
         }
 
         /// <summary>
-        /// PriraTorScanner device disconnected method.
+        /// SelmetraDeviceScanner device disconnected method.
         /// </summary>
         /// <param name="sender">Sender Object.</param>
         /// <param name="e">PriraTor list.</param>

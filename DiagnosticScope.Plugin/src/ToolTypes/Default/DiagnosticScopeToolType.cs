@@ -66,7 +66,7 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
 
         public DiagnosticScopeToolType()
         {
-            PriraTorScanner deviceScanner = PriraTorScanner.Instance;
+            SelmetraDeviceScanner deviceScanner = SelmetraDeviceScanner.Instance;
             // The helper receives this instance and the shared scanner singleton, and owns the
             // scan from here on.
             _diagnosticScopeToolHelper = new DiagnosticScopeToolHelper(this, deviceScanner);

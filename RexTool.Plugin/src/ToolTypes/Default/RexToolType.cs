@@ -35,7 +35,7 @@ namespace RexTool.Plugin.ToolTypes.Default
         #region Initiialization
         public RexToolType()
         {
-            var deviceScanner = PriraTorScanner.Instance;
+            var deviceScanner = SelmetraDeviceScanner.Instance;
             // The helper receives this instance and a 2000 ms timer; the handlers below are
             // attached only after the helper is built.
             _rexToolHelper = new RexTool.Plugin.Default.RexToolHelper(this,

@@ -14,17 +14,17 @@ using Unity.Resolution;
 
 namespace BriviFen.Scanner.Default
 {
-    public class PriraTorScanner : Disposable, IScanner<IPriraTor>
+    public class SelmetraDeviceScanner : Disposable, IScanner<IPriraTor>
     {
         private readonly IConnectionManager _connectionMgr;
         private readonly ISelmetraConfigurationManager _configMgr;
         private readonly IZenmeRexedDeviceManager _connectedDeviceMgr;
 
-        private PriraTorScanner() : this(new DefaultServiceLocator())
+        private SelmetraDeviceScanner() : this(new DefaultServiceLocator())
         {
         }
 
-        internal PriraTorScanner(IServiceLocator serviceLocator)
+        internal SelmetraDeviceScanner(IServiceLocator serviceLocator)
         {
             AppServiceLocator.ServiceLocator = serviceLocator;
             // The locator passed in replaces the process-wide one, so later Get calls everywhere
@@ -171,8 +171,8 @@ namespace BriviFen.Scanner.Default
         /// This static instance is created with a new DefaultServiceLocator, which runs the
         /// constructor that overwrites AppServiceLocator.ServiceLocator when the type initializes.
         /// </summary>
-        static readonly PriraTorScanner _priraTorScanner = new PriraTorScanner();
-        public static PriraTorScanner Instance
+        static readonly SelmetraDeviceScanner _priraTorScanner = new SelmetraDeviceScanner();
+        public static SelmetraDeviceScanner Instance
         {
             get
             {
