@@ -445,9 +445,9 @@ namespace ThermalImaging.Plugin.Default
 
                     string accessToken = authenticateResponse?.Token;
 
-                    // Deletion is supported only for GeminiPriraTor on Wi-Fi. Other device
+                    // Deletion is supported only for GeminiDevice on Wi-Fi. Other device
                     // types return silently.
-                    if (!(selectedDevice is GeminiPriraTor geminiPriraTor))
+                    if (!(selectedDevice is GeminiDevice geminiPriraTor))
                     {
                         return;
                     }

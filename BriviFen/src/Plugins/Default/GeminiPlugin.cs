@@ -26,7 +26,7 @@ namespace BriviFen.Plugins.Default
 
         public override IPriraTor GetObject(string response, string address, ConnectionType type, ISelmetraDeviceConfiguration config)
         {
-            GeminiPriraTor result = null;
+            GeminiDevice result = null;
             try
             {
                 GeminiResponse geminiResponse = GeminiResponse.FromJson(response);
@@ -40,7 +40,7 @@ namespace BriviFen.Plugins.Default
                     // Matched case-insensitively against configured models; if nothing matches,
                     // deviceModel is null.
                     var deviceModel = config.Models.FirstOrDefault(item => item.CameraModel.Name.ToLowerInvariant().Equals(model.ToLowerInvariant()));							
-                    result = new GeminiPriraTor
+                    result = new GeminiDevice
                     {
                         DeviceId = CommonConstants.DeviceIds.TI_GEMINI_DEVICE + serialNumber,
                         SerialNumber = serialNumber,

@@ -29,7 +29,7 @@ namespace BriviFen.Model.DeviceSpecific
     /// It is the contract that define the model object for Gemini camera .
     /// Any model object that work with Gemini camera should implement this contract
     /// </summary>
-    public class GeminiPriraTor : PriraTor, ISelmetraStreamableDevice
+    public class GeminiDevice : PriraTor, ISelmetraStreamableDevice
     {
         /// <summary>
         /// It stores the mode value
@@ -418,7 +418,7 @@ namespace BriviFen.Model.DeviceSpecific
         }
 
 
-        public GeminiPriraTor()
+        public GeminiDevice()
         {
             Type = BriviFen.Models.DeviceType.GEMINI;
         }
