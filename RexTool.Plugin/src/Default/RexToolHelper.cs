@@ -472,7 +472,7 @@ namespace RexTool.Plugin.Default
                     if (!_featureToggleService.IsFeatureToBeToggled("REDForGuideCameras") && protocol == "v2.0.0")
                         authenticateResponse = ValidatePinOrToken(tool, availableDevice);
                     string token = authenticateResponse?.Token;
-                    ((RexPriraTor)availableDevice).Delete(selectFiles, parallelOptions ?? options
+                    ((RexDevice)availableDevice).Delete(selectFiles, parallelOptions ?? options
                         , progressUpdate, protocol, token);
                 }
                 else if (_engineManager.Engine != null)
@@ -1077,7 +1077,7 @@ namespace RexTool.Plugin.Default
                         if(_engineManager.Engine.PTIToolEngine!=null)
                         {
                         _cameraModel = GetModel(_engineManager.Engine.DeviceSerialNumber.TrimEnd(new char[] { '\n', '\r', '\x001' }));
-                        _availableDevices.Add(new RexPriraTor { DeviceId = availableCamera.Key, Model = _cameraModel, ConnectionType = ConnectionType.USB, WifiSsid = string.Empty, SerialNumber = _engineManager.Engine.DeviceSerialNumber.TrimEnd(new char[] { '\n', '\r', '\x001' }), FirmwareVersion = _engineManager.Engine.DeviceFWVersion });
+                        _availableDevices.Add(new RexDevice { DeviceId = availableCamera.Key, Model = _cameraModel, ConnectionType = ConnectionType.USB, WifiSsid = string.Empty, SerialNumber = _engineManager.Engine.DeviceSerialNumber.TrimEnd(new char[] { '\n', '\r', '\x001' }), FirmwareVersion = _engineManager.Engine.DeviceFWVersion });
                         _cameraFirmwareVersion = _engineManager.Engine.DeviceFWVersion;
                         }
                     }

@@ -33,7 +33,7 @@ namespace BriviFen.Plugins.Default
 
         public override IPriraTor GetObject(string response, string address, ConnectionType type, ISelmetraDeviceConfiguration config)
         {
-            RexPriraTor result = null;
+            RexDevice result = null;
             try
             {
                 RexResponse rexReponse = RexResponse.FromJson(response);
@@ -44,7 +44,7 @@ namespace BriviFen.Plugins.Default
                     // A null model throws here, and the catch then returns null.
                     var deviceModel = config.Models.FirstOrDefault(item => item.CameraModel.Name.ToLowerInvariant().Equals(model.ToLowerInvariant()));
 
-                    result = new RexPriraTor
+                    result = new RexDevice
                     {
                         DeviceId = rexReponse.Id,
                         SerialNumber = rexReponse.CameraSerialNumber,

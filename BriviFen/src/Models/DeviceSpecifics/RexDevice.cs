@@ -17,11 +17,11 @@ namespace BriviFen.Models.DeviceSpecifics
     /// Device variant for the REX type; lists, downloads and deletes images over the network and
     /// unlocks the camera with a PIN.
     /// </summary>
-    public class RexPriraTor : PriraTor
+    public class RexDevice : PriraTor
     {
         private IFileCrud _fileCrud;
         const int OPTIMAL_BATTER_LEVEL = 10;
-        public RexPriraTor()
+        public RexDevice()
         {
             Type = DeviceType.REX;
         }
