@@ -20,7 +20,7 @@ namespace BriviFen.Plugins.Default
 
 		public override IPriraTor GetObject(string response, string address, ConnectionType type, ISelmetraDeviceConfiguration config)
 		{
-			RoverPriraTor result = null;
+			RoverDevice result = null;
 			try
 			{
 				RoverResponse roverResponse = RoverResponse.FromJson(response);
@@ -29,7 +29,7 @@ namespace BriviFen.Plugins.Default
 				{
 					// The firmware version is cut at its first newline; for example "1.2\nbuild"
 					// gives "1.2". A null version throws, and the catch returns null.
-					result = new RoverPriraTor
+					result = new RoverDevice
 					{
 						DeviceId = roverResponse.Id,
 						SerialNumber = roverResponse.Serial,

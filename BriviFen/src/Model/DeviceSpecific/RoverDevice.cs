@@ -18,14 +18,14 @@ using Unity.Resolution;
 
 namespace BriviFen.Model.DeviceSpecific
 {
-    public class RoverPriraTor : PriraTor
+    public class RoverDevice : PriraTor
     {
         internal string LocalDrivePath { get; set; }
 
         private IFileCrud _fileCrud;
         private const int OPTIMAL_BATTER_LEVEL = 10;
 
-        public RoverPriraTor() : base()
+        public RoverDevice() : base()
         {
             Type = DeviceType.ROVER;
         }
