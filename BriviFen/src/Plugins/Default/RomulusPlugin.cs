@@ -26,14 +26,14 @@ namespace BriviFen.Plugins.Default
 
 		public override IPriraTor GetObject(string response, string address, ConnectionType type, ISelmetraDeviceConfiguration config)
 		{
-			RomulusPriraTor result = null;
+			RomulusDevice result = null;
 			try
 			{
 				if (!string.IsNullOrEmpty(response))
 				{
 					// The raw response is used as both id and serial; names starting with
 					// "selmetra_" are reported as model "Flash Air".
-					result = new RomulusPriraTor
+					result = new RomulusDevice
 					{
 						DeviceId = response,
 						SerialNumber = response,

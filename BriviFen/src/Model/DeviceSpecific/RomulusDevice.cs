@@ -13,11 +13,11 @@ using Unity.Resolution;
 
 namespace BriviFen.Model.DeviceSpecific
 {
-    internal class RomulusPriraTor : PriraTor 
+    internal class RomulusDevice : PriraTor 
     {
         private IFileCrud fileCrud;
 
-        public RomulusPriraTor() : base()
+        public RomulusDevice() : base()
         {
             Type = DeviceType.ROMULUS;
         }
