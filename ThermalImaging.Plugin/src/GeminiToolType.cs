@@ -91,7 +91,7 @@ namespace ThermalImaging.Plugin
         #region Event Handlers
 
 
-        private void GeminiToolHelper_OnToolsConnect(IList<ITool> tools, IList<IPriraTor> priraTors = null)
+        private void GeminiToolHelper_OnToolsConnect(IList<ITool> tools, IList<ISelmetraDevice> priraTors = null)
         {
             if (_connectedTools.Any())
             {

@@ -280,7 +280,7 @@ namespace ZenmeRex.UsbScanner.Plugin.Default
         #endregion Public methods
 
         #region Event Methods
-        private void UsbToolScanner_OnIi900ToolConnect(IList<IMediaDeviceWrapper> tools, IList<IPriraTor> priraTors = null)
+        private void UsbToolScanner_OnIi900ToolConnect(IList<IMediaDeviceWrapper> tools, IList<ISelmetraDevice> priraTors = null)
         {
             if (_featureToggleService.IsFeatureToBeToggled("SqueakyLemurToolConnect")) return;
 

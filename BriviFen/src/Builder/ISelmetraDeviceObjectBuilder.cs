@@ -7,7 +7,7 @@ namespace BriviFen.Builder
     /// Builds one device of type T; implementations may return null.
     /// </summary>
     interface ISelmetraDeviceObjectBuilder<T> : IBaseLocator
-    where T : IPriraTor
+    where T : ISelmetraDevice
     {
         T Build();
     }

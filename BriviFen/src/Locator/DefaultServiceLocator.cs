@@ -39,7 +39,7 @@ namespace BriviFen.Locator
             _container.RegisterType<IStreamableFileCrud, GeminiFileCrud>();
             _container.RegisterType<IFileCrud, RomulusFileCrud>("Romulus");
             _container.RegisterType<IFileCrud, RoverFileCrud>("Rover");
-            _container.RegisterType<ISelmetraDeviceObjectBuilder<IPriraTor>, SelmetraDeviceObjectBuilder>();
+            _container.RegisterType<ISelmetraDeviceObjectBuilder<ISelmetraDevice>, SelmetraDeviceObjectBuilder>();
             _container.RegisterType<IFileOperations, FileOperations>();
             _container.RegisterType<IBitMapProvider, GeminiBitmapProvider>();
             _container.RegisterType<ISelmetraUSBDeviceManager, SelmetraUSBDeviceManager>();

@@ -7,10 +7,10 @@ using System.Threading.Tasks;
 namespace BriviFen.Models
 {
     /// <summary>
-    /// Adds live view, GUI input and low-level device commands to IPriraTor. These overloads
+    /// Adds live view, GUI input and low-level device commands to ISelmetraDevice. These overloads
     /// have no protocol or token parameters.
     /// </summary>
-    public interface ISelmetraStreamableDevice : IPriraTor
+    public interface ISelmetraStreamableDevice : ISelmetraDevice
     {
         /// <summary>
         /// Each decoded frame is delivered through invokeAction until the token is cancelled.

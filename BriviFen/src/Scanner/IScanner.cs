@@ -11,7 +11,7 @@ namespace BriviFen.Scanner
     /// </summary>
     /// <typeparam name="T"></typeparam>
 
-    public interface IScanner<T> : IConnect, IBaseLocator where T : class, IPriraTor
+    public interface IScanner<T> : IConnect, IBaseLocator where T : class, ISelmetraDevice
     {
         /// <summary>
         /// Subscribe for the event to identify when a new device is connected.

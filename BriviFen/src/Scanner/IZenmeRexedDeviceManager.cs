@@ -12,8 +12,8 @@ namespace BriviFen.Scanner
         /// devices and the other disconnected ones.
         /// </summary>
         void GetConnectedAndDisConnectedDevices(
-       IEnumerable<IPriraTor> currentConnectedDevices,
-       Action<IEnumerable<IPriraTor>> connectedDevices,
-       Action<IEnumerable<IPriraTor>> disConnecteDevices);
+       IEnumerable<ISelmetraDevice> currentConnectedDevices,
+       Action<IEnumerable<ISelmetraDevice>> connectedDevices,
+       Action<IEnumerable<ISelmetraDevice>> disConnecteDevices);
     }
 }

@@ -24,13 +24,13 @@ namespace DiagnosticScope.Plugin.Default
     public class DiagnosticScopeToolHelper : IDiagnosticScopeToolHelper
     {
         private readonly List<ITool> _connectedTools = new List<ITool>();
-        private readonly List<IPriraTor> _availableDevices = new List<IPriraTor>();
+        private readonly List<ISelmetraDevice> _availableDevices = new List<ISelmetraDevice>();
         /// <summary>
         /// Prefix of the wireless id; the serial number is appended to it.
         /// </summary>
         private const string WIRELESS_ID = "SELMETRA-DS703FC";
         private readonly IToolType _toolType;
-        private readonly IScanner<IPriraTor> _priraTorScanner;
+        private readonly IScanner<ISelmetraDevice> _priraTorScanner;
 
         public event ToolsConnect OnToolsConnect;
         public event ToolsDisconnect OnToolsDisconnect;
@@ -40,10 +40,10 @@ namespace DiagnosticScope.Plugin.Default
         /// StartToolScanAndNotify clears it and replays every connected tool.
         /// </summary>
         protected bool _isPauseScan = false;
-        public List<IPriraTor> AvailableDevices => _availableDevices;
+        public List<ISelmetraDevice> AvailableDevices => _availableDevices;
         public bool IsConnected => _connectedTools.Any();
 
-        public DiagnosticScopeToolHelper(IToolType toolType, IScanner<IPriraTor> priraTorScanner)
+        public DiagnosticScopeToolHelper(IToolType toolType, IScanner<ISelmetraDevice> priraTorScanner)
         {
             _toolType = toolType;
             _priraTorScanner = priraTorScanner;
@@ -55,7 +55,7 @@ namespace DiagnosticScope.Plugin.Default
         /// The given list replaces the one created by the field initializer, so the caller's list
         /// is shared and changed by connect, disconnect and Dispose.
         /// </summary>
-        public DiagnosticScopeToolHelper(IToolType toolType, IScanner<IPriraTor> priraTorScanner, List<IPriraTor> availableDevices) : this(toolType, priraTorScanner)
+        public DiagnosticScopeToolHelper(IToolType toolType, IScanner<ISelmetraDevice> priraTorScanner, List<ISelmetraDevice> availableDevices) : this(toolType, priraTorScanner)
         {
             _availableDevices = availableDevices;
         }
@@ -163,7 +163,7 @@ namespace DiagnosticScope.Plugin.Default
         /// </summary>
         /// <param name="availableCamera">Hardware Device</param>
         /// <returns><see cref="Tool"/></returns>
-        private Tool CreateTool(IPriraTor availableCamera)
+        private Tool CreateTool(ISelmetraDevice availableCamera)
         {
             // Falls back to the model when the device reports no name.
             return new Tool(_toolType, availableCamera.Name == null ? availableCamera.Model : availableCamera.Name,
@@ -186,7 +186,7 @@ namespace DiagnosticScope.Plugin.Default
             }
         }
 
-        private void PriraTorScanner_OnDeviceConnected(object sender, IEnumerable<IPriraTor> e)
+        private void PriraTorScanner_OnDeviceConnected(object sender, IEnumerable<ISelmetraDevice> e)
         {
             if (e == null)
                 return;
@@ -214,7 +214,7 @@ namespace DiagnosticScope.Plugin.Default
             OnToolsConnect?.Invoke(newDevices, null);
         }
 
-        private void PriraTorScanner_OnDeviceDisConnected(object sender, IEnumerable<IPriraTor> e)
+        private void PriraTorScanner_OnDeviceDisConnected(object sender, IEnumerable<ISelmetraDevice> e)
         {
             if (e == null)
                 return;
@@ -230,9 +230,9 @@ namespace DiagnosticScope.Plugin.Default
                     var dis_DevTool = _availableDevices.FirstOrDefault(x => x.DeviceId.Equals(device.DeviceId));
                     if (dis_DevTool != null)
                     {
-                        // The cast assumes every connected tool wraps an IPriraTor, which
+                        // The cast assumes every connected tool wraps an ISelmetraDevice, which
                         // CreateTool always does.
-                        var downedTool = _connectedTools.FindIndex(x => (x.Device as IPriraTor).DeviceId.Equals(dis_DevTool.DeviceId));
+                        var downedTool = _connectedTools.FindIndex(x => (x.Device as ISelmetraDevice).DeviceId.Equals(dis_DevTool.DeviceId));
                         if (downedTool >= 0)
                             _connectedTools.RemoveAt(downedTool);
                         _availableDevices.Remove(dis_DevTool);
@@ -274,7 +274,7 @@ namespace DiagnosticScope.Plugin.Default
             }
         }
 
-        private string GetWirelessId(IPriraTor device)
+        private string GetWirelessId(ISelmetraDevice device)
         {
             return WIRELESS_ID + device.SerialNumber;
         }

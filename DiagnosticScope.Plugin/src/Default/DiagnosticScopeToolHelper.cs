@@ -24,12 +24,12 @@ namespace DiagnosticScope.Plugin.Default
     public class DiagnosticScopeToolHelper : IDiagnosticScopeToolHelper
     {
         private readonly List<ITool> _connectedTools = new List<ITool>();
-        private readonly List<IPriraTor> _availableDevices = new List<IPriraTor>();
+        private readonly List<ISelmetraDevice> _availableDevices = new List<ISelmetraDevice>();
         private readonly IToolType _toolType;
-        private readonly IScanner<IPriraTor> _priraTorScanner;
+        private readonly IScanner<ISelmetraDevice> _priraTorScanner;
         private const string WIRELESS_ID = "SELMETRA-DS703FC";
 
-        public DiagnosticScopeToolHelper(IToolType toolType, IScanner<IPriraTor> priraTorScanner)
+        public DiagnosticScopeToolHelper(IToolType toolType, IScanner<ISelmetraDevice> priraTorScanner)
         {
             _toolType = toolType;
             _priraTorScanner = priraTorScanner;
@@ -41,7 +41,7 @@ namespace DiagnosticScope.Plugin.Default
         /// The caller's list is kept by reference rather than copied, so connects, disconnects and
         /// Dispose change that same list.
         /// </summary>
-        public DiagnosticScopeToolHelper(IToolType toolType, IScanner<IPriraTor> priraTorScanner, List<IPriraTor> availableDevices) : this(toolType, priraTorScanner)
+        public DiagnosticScopeToolHelper(IToolType toolType, IScanner<ISelmetraDevice> priraTorScanner, List<ISelmetraDevice> availableDevices) : this(toolType, priraTorScanner)
         {
             _availableDevices = availableDevices;
         }
@@ -49,7 +49,7 @@ namespace DiagnosticScope.Plugin.Default
         public event ToolsDisconnect OnToolsDisconnect;
 
         protected bool _isPauseScan = false;
-        public List<IPriraTor> AvailableDevices => _availableDevices;
+        public List<ISelmetraDevice> AvailableDevices => _availableDevices;
         /// <summary>
         /// True while at least one tool is tracked.
         /// </summary>
@@ -162,7 +162,7 @@ namespace DiagnosticScope.Plugin.Default
         /// because the check reads the list being filled. Listeners receive only the newly added
         /// tools.
         /// </summary>
-        private void PriraTorScanner_OnDeviceConnected(object sender, IEnumerable<IPriraTor> e)
+        private void PriraTorScanner_OnDeviceConnected(object sender, IEnumerable<ISelmetraDevice> e)
         {
             if (e == null)
                 return;
@@ -194,7 +194,7 @@ namespace DiagnosticScope.Plugin.Default
         /// <summary>
         /// Each device is handled in its own try, so one failure does not stop the rest.
         /// </summary>
-        private void PriraTorScanner_OnDeviceDisConnected(object sender, IEnumerable<IPriraTor> e)
+        private void PriraTorScanner_OnDeviceDisConnected(object sender, IEnumerable<ISelmetraDevice> e)
         {
             if (e == null)
                 return;
@@ -210,8 +210,8 @@ namespace DiagnosticScope.Plugin.Default
                     if (existDevice != null)
                     {
                         // Only the first tool with this DeviceId is removed. A tool whose Device
-                        // is not an IPriraTor throws here and is logged.
-                        int index = _connectedTools.FindIndex(x => (x.Device as IPriraTor).DeviceId.Equals(existDevice.DeviceId));
+                        // is not an ISelmetraDevice throws here and is logged.
+                        int index = _connectedTools.FindIndex(x => (x.Device as ISelmetraDevice).DeviceId.Equals(existDevice.DeviceId));
                         if (index >= 0)
                             _connectedTools.RemoveAt(index);
 
@@ -239,7 +239,7 @@ namespace DiagnosticScope.Plugin.Default
 
         #region Helper methods
 
-        private Tool CreateTool(IPriraTor availableCamera)
+        private Tool CreateTool(ISelmetraDevice availableCamera)
         {
             // The tool name is the model when the device has no Name, and the Name otherwise.
             return new Tool(_toolType, availableCamera.Name == null ? availableCamera.Model : availableCamera.Name,
@@ -262,7 +262,7 @@ namespace DiagnosticScope.Plugin.Default
             }
         }
 
-        private string GetWirelessId(IPriraTor device)
+        private string GetWirelessId(ISelmetraDevice device)
         {
             // No separator is added, e.g. serial "123" gives "SELMETRA-DS703FC123".
             return WIRELESS_ID + device.SerialNumber;

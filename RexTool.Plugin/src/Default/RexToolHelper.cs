@@ -51,14 +51,14 @@ namespace RexTool.Plugin.Default
         #region Fields
 
         private readonly IToolType _toolType;
-        private readonly IScanner<IPriraTor> _priraTorScanner;
+        private readonly IScanner<ISelmetraDevice> _priraTorScanner;
         private readonly IApplicationMessageService _messageService;
         private readonly IPocketThermalImageContainer _pocketThermalImagerContainer;
         private readonly ITimerWrapper _timerWrapper;
         private IMembershipService _membershipService;
         private IApplicationAuthenticationProvider _authProvider;
         private readonly List<ITool> _connectedTools = new List<ITool>();
-        private readonly List<IPriraTor> _availableDevices = new List<IPriraTor>();
+        private readonly List<ISelmetraDevice> _availableDevices = new List<ISelmetraDevice>();
         private readonly IFeatureToggleService _featureToggleService;
 
         private string _firmwareVersionFilename = "PTi120FW.xml";
@@ -109,7 +109,7 @@ namespace RexTool.Plugin.Default
         /// </summary>
         /// <param name="toolType">Tool type.</param>
         /// <param name="priraTorScanner">Thermal Imager scanner.</param>
-        public RexToolHelper(IToolType toolType, IScanner<IPriraTor> priraTorScanner, IPocketThermalImageContainer pocketThermalImagerContainer, IFileUtilInstance fileUtilInstance, ITimerWrapper timerWrapper)
+        public RexToolHelper(IToolType toolType, IScanner<ISelmetraDevice> priraTorScanner, IPocketThermalImageContainer pocketThermalImagerContainer, IFileUtilInstance fileUtilInstance, ITimerWrapper timerWrapper)
         {
             _messageService = this.GetServiceLocator().ResolveType<IApplicationMessageService>();
             _membershipService = this.GetServiceLocator().ResolveType<IMembershipService>();
@@ -129,7 +129,7 @@ namespace RexTool.Plugin.Default
             _featureToggleService = this.GetServiceLocator().ResolveType<IFeatureToggleService>();
         }
 
-        public RexToolHelper(IToolType toolType, IScanner<IPriraTor> priraTorScanner, List<IPriraTor> availableDevices, IPocketThermalImageContainer pocketThermalImagerWrapper,
+        public RexToolHelper(IToolType toolType, IScanner<ISelmetraDevice> priraTorScanner, List<ISelmetraDevice> availableDevices, IPocketThermalImageContainer pocketThermalImagerWrapper,
            IPocketThermalImagerToolPluginWrapper pocketThermalImagerToolPluginWrapper, IPocketThermalImagerEngineManagerWrapper pocketThermalImagerEngineManagerWrapper, IFileUtilInstance fileUtilInstance, ITimerWrapper timerWrapper) : this(toolType, priraTorScanner, pocketThermalImagerWrapper, fileUtilInstance, timerWrapper)
         {
             _availableDevices = availableDevices;
@@ -155,7 +155,7 @@ namespace RexTool.Plugin.Default
         /// </summary>
         public event EventHandler RaiseOnFirmwareStatusChanges;
 
-        public List<IPriraTor> AvailableDevices { get { return _availableDevices; } }
+        public List<ISelmetraDevice> AvailableDevices { get { return _availableDevices; } }
 
         /// <summary>
         /// Returns true if firmware update is available
@@ -199,7 +199,7 @@ namespace RexTool.Plugin.Default
 
                 if (_connectedTools.Any())
                 {
-                    var connectedDevices = _availableDevices.Where(availDev => _connectedTools.Any(ct => (ct.Device as IPriraTor)?.SerialNumber == availDev.SerialNumber)).ToList();
+                    var connectedDevices = _availableDevices.Where(availDev => _connectedTools.Any(ct => (ct.Device as ISelmetraDevice)?.SerialNumber == availDev.SerialNumber)).ToList();
                     OnToolsConnect?.Invoke(_connectedTools, connectedDevices);
                 }
             }
@@ -535,11 +535,11 @@ namespace RexTool.Plugin.Default
             if (_availableDevices.Count > 0)
             {
                 var connectedTools = new List<ITool>();
-                var availableDevices = new List<IPriraTor>();
+                var availableDevices = new List<ISelmetraDevice>();
 
                 foreach (var availableCamera in _availableDevices)
                 {
-                    if (!_connectedTools.Exists(x => (x.Device as IPriraTor).SerialNumber.Equals(availableCamera.SerialNumber)))
+                    if (!_connectedTools.Exists(x => (x.Device as ISelmetraDevice).SerialNumber.Equals(availableCamera.SerialNumber)))
                     {
                         var connectedCamera = CreateTool(availableCamera);
                         connectedTools.Add(connectedCamera);
@@ -578,7 +578,7 @@ namespace RexTool.Plugin.Default
             }
         }
 
-        private Tool CreateTool(IPriraTor availableCamera)
+        private Tool CreateTool(ISelmetraDevice availableCamera)
         {
             return new Tool(_toolType, availableCamera.Name == null ? availableCamera.Model : availableCamera.Name,
                         availableCamera.SerialNumber, availableCamera, GetCommunicationChannel(availableCamera.ConnectionType), availableCamera.WifiSsid,
@@ -616,13 +616,13 @@ namespace RexTool.Plugin.Default
         /// </summary>
         /// <param name="sender">Sender Object.</param>
         /// <param name="e">PriraTor list.</param>
-        private void PriraTorScanner_OnDeviceConnected(object sender, IEnumerable<IPriraTor> e)
+        private void PriraTorScanner_OnDeviceConnected(object sender, IEnumerable<ISelmetraDevice> e)
         {
             if (e == null)
                 return;
 
             var connectedTools = new List<ITool>();
-            var availableDevices = new List<IPriraTor>();
+            var availableDevices = new List<ISelmetraDevice>();
 
             foreach (var device in e)
             {
@@ -649,7 +649,7 @@ namespace RexTool.Plugin.Default
         /// </summary>
         /// <param name="sender">Sender Object.</param>
         /// <param name="e">PriraTor list.</param>
-        private void PriraTorScanner_OnDeviceDisConnected(object sender, IEnumerable<IPriraTor> e)
+        private void PriraTorScanner_OnDeviceDisConnected(object sender, IEnumerable<ISelmetraDevice> e)
         {
             if (e == null)
                 return;
@@ -664,7 +664,7 @@ namespace RexTool.Plugin.Default
                     if (currentDevice == null)
                         continue;
 
-                    var index = _connectedTools.FindIndex(x => (x.Device as IPriraTor).DeviceId.Equals(currentDevice.DeviceId) && x.Channel == CommunicationChannel.Bluetooth);
+                    var index = _connectedTools.FindIndex(x => (x.Device as ISelmetraDevice).DeviceId.Equals(currentDevice.DeviceId) && x.Channel == CommunicationChannel.Bluetooth);
                     if (index >= 0)
                     {
                         _connectedTools.RemoveAt(index);
@@ -1091,7 +1091,7 @@ namespace RexTool.Plugin.Default
                     var usbTools = _availableDevices.Where(x => x.ConnectionType == ConnectionType.USB);
                     if (usbTools != null && usbTools.Any())
                     {
-                        List<IPriraTor> usbToolsResultBuffer = new List<IPriraTor>(usbTools);
+                        List<ISelmetraDevice> usbToolsResultBuffer = new List<ISelmetraDevice>(usbTools);
                         var serialNumbers = new List<string>();
                         usbToolsResultBuffer.ForEach((item) =>
                         {
@@ -1153,7 +1153,7 @@ namespace RexTool.Plugin.Default
         /// <summary>
         /// Validates the PIN or token.
         /// </summary>
-        private AuthenticateResponse ValidatePinOrToken(ITool tool, IPriraTor currentDevice)
+        private AuthenticateResponse ValidatePinOrToken(ITool tool, ISelmetraDevice currentDevice)
         {
             var toolAuthResults = _membershipService.GetToolAuthenticationData(tool.SerialNumber, _authProvider.CurrentUser.UserId);
             AuthenticateResponse response = null;
@@ -1211,7 +1211,7 @@ namespace RexTool.Plugin.Default
             return response;
         }
 
-        private AuthenticateResponse Authenticate(IToolAuthentication toolAuthResult, IPriraTor currentDevice)
+        private AuthenticateResponse Authenticate(IToolAuthentication toolAuthResult, ISelmetraDevice currentDevice)
         {
             var results = new TaskCompletionSource<AuthenticateResponse>();
             currentDevice.Authenticate(toolAuthResult.PIN, toolAuthResult.UserAccountId, (result) =>

@@ -37,7 +37,7 @@ namespace ThermalImaging.Plugin.Default
     {
         #region Fields
         private readonly IToolType _toolType;
-        private readonly IScanner<IPriraTor> _priraTorScanner;
+        private readonly IScanner<ISelmetraDevice> _priraTorScanner;
         private readonly IApplicationMessageService _messageService;
         private readonly IGeminiEngineManagerWrapper _engineManagerWrapper;
         private readonly ITimerWrapper _timerWrapper;
@@ -55,8 +55,8 @@ namespace ThermalImaging.Plugin.Default
         private readonly object _deviceScanLock = new object();
         private bool _isFirmwareUpdateInProgress;
         private readonly List<ITool> _connectedTools = new List<ITool>();
-        private readonly List<IPriraTor> _availableDevices = new List<IPriraTor>();
-        private readonly List<IPriraTor> _usbConnectedDevices = new List<IPriraTor>();
+        private readonly List<ISelmetraDevice> _availableDevices = new List<ISelmetraDevice>();
+        private readonly List<ISelmetraDevice> _usbConnectedDevices = new List<ISelmetraDevice>();
         private string _firmwareVersionFilename = "Ti200FW.xml";
         private string _firmwareBinaryFilename = "Ti200Firmware.zip";
         private string _firmwareLocation = "Ti200FW.net";
@@ -71,7 +71,7 @@ namespace ThermalImaging.Plugin.Default
 
         #region Constructor
 
-        public GeminiToolHelper(IToolType toolType, IScanner<IPriraTor> priraTorScanner
+        public GeminiToolHelper(IToolType toolType, IScanner<ISelmetraDevice> priraTorScanner
             , IGeminiEngineManagerWrapper engineManagerWrapper, IFileUtilInstance fileUtilInstance, ITimerWrapper timerWrapper
             )
         {
@@ -92,14 +92,14 @@ namespace ThermalImaging.Plugin.Default
         public event ToolsConnect OnToolsConnect;
         public event ToolsDisconnect OnToolsDisconnect;
 
-        public List<IPriraTor> AvailableDevices => _availableDevices;
-        public List<IPriraTor> UsbConnectedDevices => _usbConnectedDevices;
+        public List<ISelmetraDevice> AvailableDevices => _availableDevices;
+        public List<ISelmetraDevice> UsbConnectedDevices => _usbConnectedDevices;
         public bool IsFirmwareUpdateAvailable
         {
             get;
             private set;
         }
-        public GeminiToolHelper(IToolType toolType, IScanner<IPriraTor> priraTorScanner, List<IPriraTor> availableDevices,
+        public GeminiToolHelper(IToolType toolType, IScanner<ISelmetraDevice> priraTorScanner, List<ISelmetraDevice> availableDevices,
             IGeminiEngineManagerWrapper engineManagerWrapper, IFileUtilInstance fileUtilInstance, ITimerWrapper timerWrapper)
             : this(toolType, priraTorScanner, engineManagerWrapper, fileUtilInstance, timerWrapper)
         {
@@ -141,9 +141,9 @@ namespace ThermalImaging.Plugin.Default
                 if (_connectedTools.Any())
                 {
                     // Only devices whose serial number matches an already connected tool are
-                    // re-announced after a pause. A tool whose Device is not an IPriraTor never
+                    // re-announced after a pause. A tool whose Device is not an ISelmetraDevice never
                     // matches.
-                    var priraTors = _availableDevices.Where(availDev => _connectedTools.Any(ct => (ct.Device as IPriraTor)?.SerialNumber == availDev.SerialNumber)).ToList();
+                    var priraTors = _availableDevices.Where(availDev => _connectedTools.Any(ct => (ct.Device as ISelmetraDevice)?.SerialNumber == availDev.SerialNumber)).ToList();
                     // notify when scan start again
                     OnToolsConnect?.Invoke(_connectedTools, priraTors);
                 }
@@ -242,7 +242,7 @@ namespace ThermalImaging.Plugin.Default
             return downloadedFiles;
         }
 
-        private AuthenticateResponse ValidatePinOrToken(ITool tool, IPriraTor currentDevice)
+        private AuthenticateResponse ValidatePinOrToken(ITool tool, ISelmetraDevice currentDevice)
         {
             var toolAuthenticationResults = _membershipService.GetToolAuthenticationData(tool.SerialNumber, _authProvider.CurrentUser.UserId);
             AuthenticateResponse authenticateResponse = null;
@@ -298,7 +298,7 @@ namespace ThermalImaging.Plugin.Default
             return authenticateResponse;
         }
 
-        private AuthenticateResponse Authenticate(IToolAuthentication toolAuthResult, IPriraTor currentDevice)
+        private AuthenticateResponse Authenticate(IToolAuthentication toolAuthResult, ISelmetraDevice currentDevice)
         {
             var tcs = new TaskCompletionSource<AuthenticateResponse>();
 
@@ -521,13 +521,13 @@ namespace ThermalImaging.Plugin.Default
             if (_availableDevices.Count > 0)
             {
                 var toolsNewlyConnectedToPc = new List<ITool>();
-                var connectedDevicesToPc = new List<IPriraTor>();
+                var connectedDevicesToPc = new List<ISelmetraDevice>();
 
                 foreach (var availableCamera in _availableDevices)
                 {
-                    // A tool whose Device is not an IPriraTor would throw here, because the
+                    // A tool whose Device is not an ISelmetraDevice would throw here, because the
                     // cast result is dereferenced without a null check.
-                    if (_connectedTools.Exists(x => (x.Device as IPriraTor).SerialNumber.Equals(availableCamera.SerialNumber)))
+                    if (_connectedTools.Exists(x => (x.Device as ISelmetraDevice).SerialNumber.Equals(availableCamera.SerialNumber)))
                         continue;
 
                     var connectedCamera = CreateTool(availableCamera);
@@ -559,7 +559,7 @@ namespace ThermalImaging.Plugin.Default
             }
         }
 
-        private ZenmeRex.Services.Tools.Default.Tool CreateTool(IPriraTor availableCamera)
+        private ZenmeRex.Services.Tools.Default.Tool CreateTool(ISelmetraDevice availableCamera)
         {
             // The display name falls back to the model when the device has no name.
             return new ZenmeRex.Services.Tools.Default.Tool(_toolType, availableCamera.Name ?? availableCamera.Model, availableCamera.SerialNumber,
@@ -567,7 +567,7 @@ namespace ThermalImaging.Plugin.Default
                 availableCamera.Model, availableCamera.FirmwareVersion, "");
         }
 
-        private void RetriveCameraFirmwareVersion(List<ITool> newTools, List<IPriraTor> priraTors)
+        private void RetriveCameraFirmwareVersion(List<ITool> newTools, List<ISelmetraDevice> priraTors)
         {
             try
             {
@@ -596,7 +596,7 @@ namespace ThermalImaging.Plugin.Default
             }
         }
 
-        private string GetDeviceFirmwareVersion(IPriraTor device)
+        private string GetDeviceFirmwareVersion(ISelmetraDevice device)
         {
             try
             {
@@ -614,7 +614,7 @@ namespace ThermalImaging.Plugin.Default
             return string.Empty;
         }
 
-        private async Task<string> GetDeviceFirmwareVersionAsync(IPriraTor device)
+        private async Task<string> GetDeviceFirmwareVersionAsync(ISelmetraDevice device)
         {
             try
             {
@@ -678,13 +678,13 @@ namespace ThermalImaging.Plugin.Default
         }
 
 
-        private void PriraTorScanner_OnDeviceConnected(object sender, IEnumerable<IPriraTor> e)
+        private void PriraTorScanner_OnDeviceConnected(object sender, IEnumerable<ISelmetraDevice> e)
         {
             if (e == null)
                 return;
 
             var toolsNewlyConnectedToPc = new List<ITool>();
-            var connectedDevicesToPc = new List<IPriraTor>();
+            var connectedDevicesToPc = new List<ISelmetraDevice>();
 
             foreach (var device in e)
             {
@@ -718,7 +718,7 @@ namespace ThermalImaging.Plugin.Default
             }
         }
 
-        private void PriraTorScanner_OnDeviceDisConnected(object sender, IEnumerable<IPriraTor> e)
+        private void PriraTorScanner_OnDeviceDisConnected(object sender, IEnumerable<ISelmetraDevice> e)
         {
             if (e == null)
                 return;
@@ -746,7 +746,7 @@ namespace ThermalImaging.Plugin.Default
 
                     // The tool is removed by DeviceId, so a tool with the same serial number but a
                     // different DeviceId stays connected.
-                    var matchedToolIndex = _connectedTools.FindIndex(x => (x.Device as IPriraTor).DeviceId.Equals(matchedDevice.DeviceId));
+                    var matchedToolIndex = _connectedTools.FindIndex(x => (x.Device as ISelmetraDevice).DeviceId.Equals(matchedDevice.DeviceId));
                     if (matchedToolIndex >= 0)
                         _connectedTools.RemoveAt(matchedToolIndex);
                     _availableDevices.Remove(matchedDevice);
@@ -973,7 +973,7 @@ namespace ThermalImaging.Plugin.Default
                         SyneNix.Logger.LogDebug("WiFi device no longer accessible: " + device.SerialNumber);
                         
                         // Remove from connected tools
-                        var toolIndex = _connectedTools.FindIndex(x => (x.Device as IPriraTor)?.DeviceId.Equals(device.DeviceId) == true);
+                        var toolIndex = _connectedTools.FindIndex(x => (x.Device as ISelmetraDevice)?.DeviceId.Equals(device.DeviceId) == true);
                         // A device that fails validation is dropped from both lists and reported
                         // once in the batch notification below.
                         if (toolIndex >= 0)
@@ -992,7 +992,7 @@ namespace ThermalImaging.Plugin.Default
                     SyneNix.Logger.LogException("Error validating WiFi device: " + device.SerialNumber, ex);
                     
                     // If there's an error checking the device, assume it's no longer valid
-                    var toolIndex = _connectedTools.FindIndex(x => (x.Device as IPriraTor)?.DeviceId.Equals(device.DeviceId) == true);
+                    var toolIndex = _connectedTools.FindIndex(x => (x.Device as ISelmetraDevice)?.DeviceId.Equals(device.DeviceId) == true);
                     if (toolIndex >= 0)
                         _connectedTools.RemoveAt(toolIndex);
                     
@@ -1010,7 +1010,7 @@ namespace ThermalImaging.Plugin.Default
             }
         }
 
-        private bool ValidateWiFiDevice(IPriraTor device)
+        private bool ValidateWiFiDevice(ISelmetraDevice device)
         {
             try
             {

@@ -20,7 +20,7 @@ namespace ThermalImaging.Plugin.Interfaces
         event ToolsDisconnect OnToolsDisconnect;
         event EventHandler RaiseOnFirmwareStatusChanges;
     
-        List<IPriraTor> AvailableDevices { get; }
+        List<ISelmetraDevice> AvailableDevices { get; }
         bool IsFirmwareUpdateAvailable { get; }
         bool IsConnected { get; }
 
@@ -41,7 +41,7 @@ namespace ThermalImaging.Plugin.Interfaces
         bool ActivateRadio();
         bool GetWifiActiveRadioStatus();
 
-        List<IPriraTor> UsbConnectedDevices { get; }
+        List<ISelmetraDevice> UsbConnectedDevices { get; }
         Task<string> GetToolFirmwareVersionAsync(ITool tool);
     }
 

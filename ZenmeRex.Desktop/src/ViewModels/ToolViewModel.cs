@@ -839,9 +839,9 @@ namespace ZenmeRex.Desktop.ViewModels
             // can always update.
             if (IsCameraDiagnosticScope)
             {
-                if (Tool.Device is IPriraTor)
+                if (Tool.Device is ISelmetraDevice)
                 {
-                    if ((Tool.Device as IPriraTor).ConnectionType == ConnectionType.WIFI)
+                    if ((Tool.Device as ISelmetraDevice).ConnectionType == ConnectionType.WIFI)
                     {
                         return true;
                     }
@@ -854,7 +854,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             else if (IsPocketThermalImager)
             {
-                if ((Tool.Device as IPriraTor).ConnectionType == ConnectionType.WIFI)
+                if ((Tool.Device as ISelmetraDevice).ConnectionType == ConnectionType.WIFI)
                 {
                     return true;
                 }

@@ -76,7 +76,7 @@ namespace ZenmeRex.Desktop.ViewModels
         private TimeSpan _timeSpan;
         public bool SuppressToolAdd { get; set; }
         private IMembershipService _membershipService;
-        private IList<IPriraTor> _devices;
+        private IList<ISelmetraDevice> _devices;
         private bool _pinDialogShown;
         public static int DownloadFromToolCoachmarkDisplayCount;
         public ToolsTabViewModel() : base(null)
@@ -167,7 +167,7 @@ namespace ZenmeRex.Desktop.ViewModels
             });
         }
 
-        private void ToolManager_OnToolsConnect(IList<ITool> e, IList<IPriraTor> devices = default)
+        private void ToolManager_OnToolsConnect(IList<ITool> e, IList<ISelmetraDevice> devices = default)
         {
             SuppressToolAdd = false;
             _asyncUtilsSingleton.ExecuteAsyncOnUIThread(() =>
@@ -339,7 +339,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// </summary>
         /// <param name="connectedTools"></param>
         /// <param name="devices"></param>
-        private void DisplayWifiConnectedCamera(IEnumerable<ITool> connectedTools, IList<IPriraTor> devices = default)
+        private void DisplayWifiConnectedCamera(IEnumerable<ITool> connectedTools, IList<ISelmetraDevice> devices = default)
         {
             try
             {
@@ -506,7 +506,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 {
                     if (!string.IsNullOrEmpty(toolVM.Tool.FirmwareVersion) && GetMajorVersion(toolVM.Tool.FirmwareVersion) < 7)
                         return;
-                    if (toolVM.Tool.Device is IPriraTor)
+                    if (toolVM.Tool.Device is ISelmetraDevice)
                     {
                         if (!toolVM.Tool.ToolType.IsPINCodeRequired)
                             return;
@@ -523,7 +523,7 @@ namespace ZenmeRex.Desktop.ViewModels
             else
             {
                 // Old camera
-                var device = _devices.OfType<IPriraTor>().FirstOrDefault(x => x.SerialNumber == toolVM.Tool?.SerialNumber && toolVM.Tool.Channel == CommunicationChannel.WiFi_Infrastructure);
+                var device = _devices.OfType<ISelmetraDevice>().FirstOrDefault(x => x.SerialNumber == toolVM.Tool?.SerialNumber && toolVM.Tool.Channel == CommunicationChannel.WiFi_Infrastructure);
                 // Only older guide cameras that use protocol "v2.0.0", have no
                 // calibration-certificate delegates, and have the "REDForGuideCameras" toggle off
                 // get the PIN dialog.
@@ -624,7 +624,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 }
                 else if (tool.Channel == CommunicationChannel.WiFi_Infrastructure)
                 {
-                    if (tool.Device is IPriraTor device)
+                    if (tool.Device is ISelmetraDevice device)
                     {
                         response = Authenticate(device, response, cameraPin);
                     }
@@ -634,7 +634,7 @@ namespace ZenmeRex.Desktop.ViewModels
             // Explicitly Handling only for REDi
             else if (CommonConstants.GUIDE_CAMERAS.Contains(tool.Model))
             {
-                var device = _devices.OfType<IPriraTor>().FirstOrDefault(x => x.SerialNumber == tool?.SerialNumber);
+                var device = _devices.OfType<ISelmetraDevice>().FirstOrDefault(x => x.SerialNumber == tool?.SerialNumber);
                 response = Authenticate(device, response, cameraPin);
             }
 
@@ -648,7 +648,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// <param name="response"></param>
         /// <param name="cameraPin"></param>
         /// <returns></returns>
-        private AuthenticateResponse Authenticate(IPriraTor currentDevice, AuthenticateResponse response, string cameraPin)
+        private AuthenticateResponse Authenticate(ISelmetraDevice currentDevice, AuthenticateResponse response, string cameraPin)
         {
             if (currentDevice is not null)
             {
@@ -693,7 +693,7 @@ namespace ZenmeRex.Desktop.ViewModels
             LockStatusResponse response = null;
             // Returns null when no known device has the tool's serial number, including when the
             // tool itself is null.
-            var device = _devices.OfType<IPriraTor>().FirstOrDefault(x => x.SerialNumber == tool?.SerialNumber);
+            var device = _devices.OfType<ISelmetraDevice>().FirstOrDefault(x => x.SerialNumber == tool?.SerialNumber);
             if (device is not null)
             {
                 // Unlike Authenticate, this awaits the callback with no timeout, so the returned
@@ -771,7 +771,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// </summary>
         /// <param name="connectedTools"></param>
         /// <param name="devices"></param>
-        private void UpdateUSBConnectedCamerasOnUI(IEnumerable<ITool> connectedTools, IList<IPriraTor> devices = default)
+        private void UpdateUSBConnectedCamerasOnUI(IEnumerable<ITool> connectedTools, IList<ISelmetraDevice> devices = default)
         {
             try
             {

@@ -8,7 +8,7 @@ namespace BriviFen.Builder.Default
     /// <summary>
     /// Turns a probe result into a device object through the plugin for the configured family.
     /// </summary>
-    class SelmetraDeviceObjectBuilder : Disposable, ISelmetraDeviceObjectBuilder<IPriraTor>
+    class SelmetraDeviceObjectBuilder : Disposable, ISelmetraDeviceObjectBuilder<ISelmetraDevice>
     {
         private ISelmetraDeviceConnectionInfo _deviceConnectionInfo;
         private readonly ConnectionType _connectionType;
@@ -23,7 +23,7 @@ namespace BriviFen.Builder.Default
             _deviceConnectionInfo = devicConnectionInfo;
             this._connectionType = connectionType;
         }
-        public IPriraTor Build()
+        public ISelmetraDevice Build()
         {
             if (_deviceConnectionInfo == null)
             {

@@ -70,7 +70,7 @@ namespace BriviFen.Model.DeviceSpecific
         string _firmwareVersion;
         string _firmwareBinaryFilename = string.Empty;
 
-        IPriraTor _priraTor;
+        ISelmetraDevice _priraTor;
         bool _deviceTypeIsKnown;
         CoreLibrary_DeviceType _deviceType;
         bool _enableUpdateFromMenu = false;
@@ -844,7 +844,7 @@ namespace BriviFen.Model.DeviceSpecific
             _priraTor = this;
             CheckingForFirmware = true;
             var firmwareFilename = string.Empty;
-            var engineSerialNumber = ((IPriraTor)this).EngineSerialNumber;
+            var engineSerialNumber = ((ISelmetraDevice)this).EngineSerialNumber;
             engineSerialNumber.Substring(0, 1);
             switch (engineSerialNumber.ToUpper()[0])
             {

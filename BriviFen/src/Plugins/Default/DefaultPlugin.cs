@@ -6,13 +6,13 @@ namespace BriviFen.Plugins.Default
     /// <summary>
     /// Fallback plugin: rejects every response and never builds a device.
     /// </summary>
-    class DefaultPlugin : SelmetraPluginBase<IPriraTor>
+    class DefaultPlugin : SelmetraPluginBase<ISelmetraDevice>
     {
         #region ISelmetraPlugin implementation
 
         public override bool IsValidResponse(string response) => false;
 
-        public override IPriraTor GetObject(string response, string address, ConnectionType type, ISelmetraDeviceConfiguration config) => null;
+        public override ISelmetraDevice GetObject(string response, string address, ConnectionType type, ISelmetraDeviceConfiguration config) => null;
         #endregion
     }
 }

@@ -8,7 +8,7 @@ using BriviFen.Utils;
 
 namespace BriviFen.Plugins.Default
 {
-    class GeminiPlugin : SelmetraPluginBase<IPriraTor>
+    class GeminiPlugin : SelmetraPluginBase<ISelmetraDevice>
     {
         static readonly string SerialSeparator = "-";
 
@@ -24,7 +24,7 @@ namespace BriviFen.Plugins.Default
         /// </summary>
         public override bool IsValidResponse(string response) => (!string.IsNullOrEmpty(response) && response.Contains("camera_serial_number"));
 
-        public override IPriraTor GetObject(string response, string address, ConnectionType type, ISelmetraDeviceConfiguration config)
+        public override ISelmetraDevice GetObject(string response, string address, ConnectionType type, ISelmetraDeviceConfiguration config)
         {
             GeminiDevice result = null;
             try

@@ -9,7 +9,7 @@ using Newtonsoft.Json;
 
 namespace BriviFen.Plugins.Default
 {
-    class RexPlugin : SelmetraPluginBase<IPriraTor>
+    class RexPlugin : SelmetraPluginBase<ISelmetraDevice>
     {
         private const string DELIMITER = "/";
         private const string WIFI_SSID_INFO = "wifi_ssid";
@@ -31,7 +31,7 @@ namespace BriviFen.Plugins.Default
         /// </summary>
         public override bool IsValidResponse(string response) => !string.IsNullOrEmpty(response) && response.Contains("\"code\":\"200\"");
 
-        public override IPriraTor GetObject(string response, string address, ConnectionType type, ISelmetraDeviceConfiguration config)
+        public override ISelmetraDevice GetObject(string response, string address, ConnectionType type, ISelmetraDeviceConfiguration config)
         {
             RexDevice result = null;
             try

@@ -4,7 +4,7 @@ using BriviFen.Models;
 
 namespace BriviFen.Plugins.Default
 {
-    class RomulusPlugin : SelmetraPluginBase<IPriraTor>
+    class RomulusPlugin : SelmetraPluginBase<ISelmetraDevice>
     {
 		public void LoadSupportedPlugnsIfAny()
 		{
@@ -24,7 +24,7 @@ namespace BriviFen.Plugins.Default
 			return false;
 		}
 
-		public override IPriraTor GetObject(string response, string address, ConnectionType type, ISelmetraDeviceConfiguration config)
+		public override ISelmetraDevice GetObject(string response, string address, ConnectionType type, ISelmetraDeviceConfiguration config)
 		{
 			RomulusDevice result = null;
 			try

@@ -5,7 +5,7 @@ using BriviFen.Models.Response;
 
 namespace BriviFen.Plugins.Default
 {
-	class RoverPlugin : SelmetraPluginBase<IPriraTor>
+	class RoverPlugin : SelmetraPluginBase<ISelmetraDevice>
 	{
 		public void LoadSupportedPlugnsIfAny()
 		{
@@ -18,7 +18,7 @@ namespace BriviFen.Plugins.Default
 		/// </summary>
 		public override bool IsValidResponse(string response) => (!string.IsNullOrEmpty(response) && response.Contains("\"code\":200"));
 
-		public override IPriraTor GetObject(string response, string address, ConnectionType type, ISelmetraDeviceConfiguration config)
+		public override ISelmetraDevice GetObject(string response, string address, ConnectionType type, ISelmetraDeviceConfiguration config)
 		{
 			RoverDevice result = null;
 			try

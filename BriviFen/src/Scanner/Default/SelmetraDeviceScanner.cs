@@ -14,7 +14,7 @@ using Unity.Resolution;
 
 namespace BriviFen.Scanner.Default
 {
-    public class SelmetraDeviceScanner : Disposable, IScanner<IPriraTor>
+    public class SelmetraDeviceScanner : Disposable, IScanner<ISelmetraDevice>
     {
         private readonly IConnectionManager _connectionMgr;
         private readonly ISelmetraConfigurationManager _configMgr;
@@ -42,8 +42,8 @@ namespace BriviFen.Scanner.Default
             var configurations = ReadAllConfigurations(connectedDevices);            
             RunAndSetDeviceInfoForAllDevices(configurations);
             var eventData = CreateDeviceModels(configurations);
-            IEnumerable<IPriraTor> newlyConnectedDevs = null;
-            IEnumerable<IPriraTor> newlyDisConnectedDevs = null;
+            IEnumerable<ISelmetraDevice> newlyConnectedDevs = null;
+            IEnumerable<ISelmetraDevice> newlyDisConnectedDevs = null;
             // The connected-device manager reports its results through callbacks. A callback that
             // is not invoked leaves its list null, which the fire step treats as nothing to
             // report.
@@ -54,10 +54,10 @@ namespace BriviFen.Scanner.Default
             ManageAndFireConnectedAndDisConnectedEvents(newlyConnectedDevs, newlyDisConnectedDevs);
         }
 
-        public event EventHandler<IEnumerable<IPriraTor>> OnDeviceConnected;
-        public event EventHandler<IEnumerable<IPriraTor>> OnDeviceDisConnected;
+        public event EventHandler<IEnumerable<ISelmetraDevice>> OnDeviceConnected;
+        public event EventHandler<IEnumerable<ISelmetraDevice>> OnDeviceDisConnected;
 
-        private void ManageAndFireConnectedAndDisConnectedEvents(IEnumerable<IPriraTor> connectdeSelvevoDevices, IEnumerable<IPriraTor> disConnectdeSelvevoDevices)
+        private void ManageAndFireConnectedAndDisConnectedEvents(IEnumerable<ISelmetraDevice> connectdeSelvevoDevices, IEnumerable<ISelmetraDevice> disConnectdeSelvevoDevices)
         {
             if (connectdeSelvevoDevices != null && connectdeSelvevoDevices.Any())
             {
@@ -74,14 +74,14 @@ namespace BriviFen.Scanner.Default
         /// Builds one device model per matched configuration through the container. A builder that
         /// returns null is skipped.
         /// </summary>
-        private IEnumerable<IPriraTor> CreateDeviceModels(IDictionary<ISelmetraDeviceConnectionInfo, string> configurations)
+        private IEnumerable<ISelmetraDevice> CreateDeviceModels(IDictionary<ISelmetraDeviceConnectionInfo, string> configurations)
         {
-            var deviceList = new List<IPriraTor>();
+            var deviceList = new List<ISelmetraDevice>();
             foreach (var item in configurations)
             {
                 ConnectionType conntype = GetConnectionType(item.Value);
 
-                var devInstance = AppServiceLocator.ServiceLocator.Get<ISelmetraDeviceObjectBuilder<IPriraTor>>(new ResolverOverride[] {
+                var devInstance = AppServiceLocator.ServiceLocator.Get<ISelmetraDeviceObjectBuilder<ISelmetraDevice>>(new ResolverOverride[] {
                                                     new ParameterOverride("devicConnectionInfo", item.Key),
                                                     new ParameterOverride("connectionType", conntype) })
                                                     .Build();

@@ -11,18 +11,18 @@ namespace BriviFen.Scanner.Default
     /// </summary>
     internal class ZenmeRexedDeviceManager : IZenmeRexedDeviceManager
     {
-        private Dictionary<string, IPriraTor> _knownDevices = new Dictionary<string, IPriraTor>();
+        private Dictionary<string, ISelmetraDevice> _knownDevices = new Dictionary<string, ISelmetraDevice>();
         private readonly object _lock = new object();
 
-        public void GetConnectedAndDisConnectedDevices(IEnumerable<IPriraTor> currentConnectedDevices,
-            Action<IEnumerable<IPriraTor>> connectedDevices, Action<IEnumerable<IPriraTor>> disConnecteDevices)
+        public void GetConnectedAndDisConnectedDevices(IEnumerable<ISelmetraDevice> currentConnectedDevices,
+            Action<IEnumerable<ISelmetraDevice>> connectedDevices, Action<IEnumerable<ISelmetraDevice>> disConnecteDevices)
         {
-            List<IPriraTor> connected;
-            List<IPriraTor> disconnected;
+            List<ISelmetraDevice> connected;
+            List<ISelmetraDevice> disconnected;
             lock (_lock)
             {
-                var current = new Dictionary<string, IPriraTor>();
-                foreach (var device in currentConnectedDevices ?? Enumerable.Empty<IPriraTor>())
+                var current = new Dictionary<string, ISelmetraDevice>();
+                foreach (var device in currentConnectedDevices ?? Enumerable.Empty<ISelmetraDevice>())
                 {
                     if (device?.DeviceId != null && !current.ContainsKey(device.DeviceId))
                     {
@@ -44,7 +44,7 @@ namespace BriviFen.Scanner.Default
         {
             lock (_lock)
             {
-                _knownDevices = new Dictionary<string, IPriraTor>();
+                _knownDevices = new Dictionary<string, ISelmetraDevice>();
             }
         }
     }

@@ -48,7 +48,7 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
             }
         }
 
-        private void DiagnosticScopeToolHelper_OnToolsConnect(IList<ITool> tools, IList<IPriraTor> priraTors = null)
+        private void DiagnosticScopeToolHelper_OnToolsConnect(IList<ITool> tools, IList<ISelmetraDevice> priraTors = null)
         {
             // Connect events from the helper are swallowed while the "Rover Release One Enabled"
             // feature is on, so listeners only hear about tools when that feature is off.

@@ -191,7 +191,7 @@ namespace RexTool.Plugin.ToolTypes.Default
         /// Connects are forwarded only while the "RexToolConnection" feature is not toggled; when
         /// it is, found tools are dropped silently.
         /// </summary>
-        private void RexToolHelper_OnToolsConnect(IList<ITool> tools, IList<IPriraTor> priraTors = null)
+        private void RexToolHelper_OnToolsConnect(IList<ITool> tools, IList<ISelmetraDevice> priraTors = null)
         {
             if (!_featureToggleService.IsFeatureToBeToggled(REX_FEATURE_TOGGLE))
             {

@@ -297,7 +297,7 @@ namespace ZenmeRex.Services.Tools.Default
         {
         }
 
-        protected void RaiseOnToolsConnect(IList<ITool> tools, IList<BriviFen.Models.IPriraTor> priraTors = null)
+        protected void RaiseOnToolsConnect(IList<ITool> tools, IList<BriviFen.Models.ISelmetraDevice> priraTors = null)
         {
             // Invoked synchronously; priraTors may be null when a caller passes only tools.
             this.OnToolsConnect?.Invoke(tools, priraTors);

@@ -32,7 +32,7 @@ namespace ZenmeRex.Services.Tools.Default
             OnToolsDisconnect?.Invoke(e);
         }
 
-        private void SupportedToolType_OnToolsConnect(IList<ITool> e, IList<IPriraTor> priraTors = null)
+        private void SupportedToolType_OnToolsConnect(IList<ITool> e, IList<ISelmetraDevice> priraTors = null)
         {
             OnToolsConnect?.Invoke(e, priraTors);
         }

@@ -36,7 +36,7 @@ namespace BriviFen.Models
     /// Repeats IDisposable, which is already inherited through ISelmetraDeviceBase. Every device
     /// operation that takes a protocol or token treats them as optional and defaults them to null.
     /// </summary>
-    public interface IPriraTor : ISelmetraDeviceBase , IDisposable
+    public interface ISelmetraDevice : ISelmetraDeviceBase , IDisposable
     {
         /// <summary>
         /// Read-only capability flag; callers check it before calling StartStreaming on a
