@@ -615,7 +615,7 @@ namespace RexTool.Plugin.Default
         /// SelmetraDeviceScanner device connected method.
         /// </summary>
         /// <param name="sender">Sender Object.</param>
-        /// <param name="e">PriraTor list.</param>
+        /// <param name="e">SelmetraDevice list.</param>
         private void PriraTorScanner_OnDeviceConnected(object sender, IEnumerable<ISelmetraDevice> e)
         {
             if (e == null)
@@ -648,7 +648,7 @@ namespace RexTool.Plugin.Default
         /// SelmetraDeviceScanner device disconnected method.
         /// </summary>
         /// <param name="sender">Sender Object.</param>
-        /// <param name="e">PriraTor list.</param>
+        /// <param name="e">SelmetraDevice list.</param>
         private void PriraTorScanner_OnDeviceDisConnected(object sender, IEnumerable<ISelmetraDevice> e)
         {
             if (e == null)

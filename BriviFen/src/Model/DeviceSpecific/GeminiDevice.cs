@@ -29,7 +29,7 @@ namespace BriviFen.Model.DeviceSpecific
     /// It is the contract that define the model object for Gemini camera .
     /// Any model object that work with Gemini camera should implement this contract
     /// </summary>
-    public class GeminiDevice : PriraTor, ISelmetraStreamableDevice
+    public class GeminiDevice : SelmetraDevice, ISelmetraStreamableDevice
     {
         /// <summary>
         /// It stores the mode value
@@ -254,11 +254,11 @@ namespace BriviFen.Model.DeviceSpecific
             CoreLibrary_DeviceType eng = CoreLibrary_DeviceType.Unknown;
 
             if (string.IsNullOrEmpty(cameraIpAddress))
-                cameraIpAddress = ((PriraTor)_priraTor).Address;
+                cameraIpAddress = ((SelmetraDevice)_priraTor).Address;
 
             if (cameraIpAddress != null)
             {
-                System.Net.HttpWebRequest req = (System.Net.HttpWebRequest)System.Net.HttpWebRequest.Create(((PriraTor)_priraTor).Address + @"/engine/:get platform");
+                System.Net.HttpWebRequest req = (System.Net.HttpWebRequest)System.Net.HttpWebRequest.Create(((SelmetraDevice)_priraTor).Address + @"/engine/:get platform");
                 req.Method = "GET";
                 req.ProtocolVersion = HttpVersion.Version10;
                 string engineName = SendHttpRequestAndReceiveTextResponse(req).ToLower();
@@ -304,7 +304,7 @@ namespace BriviFen.Model.DeviceSpecific
             string sensorType = string.Empty;
             try
             {
-                var req = (HttpWebRequest)HttpWebRequest.Create(((PriraTor)_priraTor).Config.IpAddress + @"/engine/:get sensor");
+                var req = (HttpWebRequest)HttpWebRequest.Create(((SelmetraDevice)_priraTor).Config.IpAddress + @"/engine/:get sensor");
                 req.Method = "GET";
                 req.ProtocolVersion = HttpVersion.Version10;
                 sensorType = SendHttpRequestAndReceiveTextResponse(req);
@@ -400,7 +400,7 @@ namespace BriviFen.Model.DeviceSpecific
         {
             ushort value = 0;
 
-            System.Net.HttpWebRequest req = (System.Net.HttpWebRequest)System.Net.HttpWebRequest.Create(((PriraTor)_priraTor).Address + @"/camera/battery?command=" + number.ToString("x"));
+            System.Net.HttpWebRequest req = (System.Net.HttpWebRequest)System.Net.HttpWebRequest.Create(((SelmetraDevice)_priraTor).Address + @"/camera/battery?command=" + number.ToString("x"));
             req.ProtocolVersion = HttpVersion.Version10;
             req.Method = "GET";
 
@@ -918,7 +918,7 @@ namespace BriviFen.Model.DeviceSpecific
          */
         public virtual CameraVersionInfo GetCameraVersionsAll()
         {
-            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(((PriraTor)_priraTor).Address + @"/camera/version");
+            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(((SelmetraDevice)_priraTor).Address + @"/camera/version");
             req.ProtocolVersion = HttpVersion.Version10;
             req.Method = "GET";
             req.Timeout = 20000;

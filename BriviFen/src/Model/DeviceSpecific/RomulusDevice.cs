@@ -13,7 +13,7 @@ using Unity.Resolution;
 
 namespace BriviFen.Model.DeviceSpecific
 {
-    internal class RomulusDevice : PriraTor 
+    internal class RomulusDevice : SelmetraDevice 
     {
         private IFileCrud fileCrud;
 

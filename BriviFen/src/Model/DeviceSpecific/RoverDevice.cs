@@ -18,7 +18,7 @@ using Unity.Resolution;
 
 namespace BriviFen.Model.DeviceSpecific
 {
-    public class RoverDevice : PriraTor
+    public class RoverDevice : SelmetraDevice
     {
         internal string LocalDrivePath { get; set; }
 

@@ -17,7 +17,7 @@ namespace BriviFen.Models.DeviceSpecifics
     /// Device variant for the REX type; lists, downloads and deletes images over the network and
     /// unlocks the camera with a PIN.
     /// </summary>
-    public class RexDevice : PriraTor
+    public class RexDevice : SelmetraDevice
     {
         private IFileCrud _fileCrud;
         const int OPTIMAL_BATTER_LEVEL = 10;

@@ -22,7 +22,7 @@ namespace BriviFen.Models.Default
     /// Base device; the public async methods check for disposal and then run the abstract
     /// per-device operations on a worker task.
     /// </summary>
-    public abstract class PriraTor : ISelmetraDevice, ISelmetraDeviceBase, IDisposable
+    public abstract class SelmetraDevice : ISelmetraDevice, ISelmetraDeviceBase, IDisposable
     {
         protected const string FILE_DELIMITER = "/";
         protected const string UPDATE_LOCATION_FILE = "Ti200FW.net";
