@@ -16,7 +16,7 @@ namespace BriviFen.Models
     public interface ISelmetraDeviceBase : IDisposable
     {
         /// <summary>
-        /// Name (User readable name) of the priraTor found at the address specified. 
+        /// Name (User readable name) of the device found at the address specified. 
         /// </summary>
         string Name { get; }
 

@@ -70,7 +70,7 @@ namespace BriviFen.Model.DeviceSpecific
         string _firmwareVersion;
         string _firmwareBinaryFilename = string.Empty;
 
-        ISelmetraDevice _priraTor;
+        ISelmetraDevice _device;
         bool _deviceTypeIsKnown;
         CoreLibrary_DeviceType _deviceType;
         bool _enableUpdateFromMenu = false;
@@ -254,11 +254,11 @@ namespace BriviFen.Model.DeviceSpecific
             CoreLibrary_DeviceType eng = CoreLibrary_DeviceType.Unknown;
 
             if (string.IsNullOrEmpty(cameraIpAddress))
-                cameraIpAddress = ((SelmetraDevice)_priraTor).Address;
+                cameraIpAddress = ((SelmetraDevice)_device).Address;
 
             if (cameraIpAddress != null)
             {
-                System.Net.HttpWebRequest req = (System.Net.HttpWebRequest)System.Net.HttpWebRequest.Create(((SelmetraDevice)_priraTor).Address + @"/engine/:get platform");
+                System.Net.HttpWebRequest req = (System.Net.HttpWebRequest)System.Net.HttpWebRequest.Create(((SelmetraDevice)_device).Address + @"/engine/:get platform");
                 req.Method = "GET";
                 req.ProtocolVersion = HttpVersion.Version10;
                 string engineName = SendHttpRequestAndReceiveTextResponse(req).ToLower();
@@ -304,7 +304,7 @@ namespace BriviFen.Model.DeviceSpecific
             string sensorType = string.Empty;
             try
             {
-                var req = (HttpWebRequest)HttpWebRequest.Create(((SelmetraDevice)_priraTor).Config.IpAddress + @"/engine/:get sensor");
+                var req = (HttpWebRequest)HttpWebRequest.Create(((SelmetraDevice)_device).Config.IpAddress + @"/engine/:get sensor");
                 req.Method = "GET";
                 req.ProtocolVersion = HttpVersion.Version10;
                 sensorType = SendHttpRequestAndReceiveTextResponse(req);
@@ -400,7 +400,7 @@ namespace BriviFen.Model.DeviceSpecific
         {
             ushort value = 0;
 
-            System.Net.HttpWebRequest req = (System.Net.HttpWebRequest)System.Net.HttpWebRequest.Create(((SelmetraDevice)_priraTor).Address + @"/camera/battery?command=" + number.ToString("x"));
+            System.Net.HttpWebRequest req = (System.Net.HttpWebRequest)System.Net.HttpWebRequest.Create(((SelmetraDevice)_device).Address + @"/camera/battery?command=" + number.ToString("x"));
             req.ProtocolVersion = HttpVersion.Version10;
             req.Method = "GET";
 
@@ -841,7 +841,7 @@ namespace BriviFen.Model.DeviceSpecific
 
         protected override bool CheckFirmwareUpdates()
         {
-            _priraTor = this;
+            _device = this;
             CheckingForFirmware = true;
             var firmwareFilename = string.Empty;
             var engineSerialNumber = ((ISelmetraDevice)this).EngineSerialNumber;
@@ -918,7 +918,7 @@ namespace BriviFen.Model.DeviceSpecific
          */
         public virtual CameraVersionInfo GetCameraVersionsAll()
         {
-            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(((SelmetraDevice)_priraTor).Address + @"/camera/version");
+            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(((SelmetraDevice)_device).Address + @"/camera/version");
             req.ProtocolVersion = HttpVersion.Version10;
             req.Method = "GET";
             req.Timeout = 20000;

@@ -171,12 +171,12 @@ namespace BriviFen.Scanner.Default
         /// This static instance is created with a new DefaultServiceLocator, which runs the
         /// constructor that overwrites AppServiceLocator.ServiceLocator when the type initializes.
         /// </summary>
-        static readonly SelmetraDeviceScanner _priraTorScanner = new SelmetraDeviceScanner();
+        static readonly SelmetraDeviceScanner _selmetraDeviceScanner = new SelmetraDeviceScanner();
         public static SelmetraDeviceScanner Instance
         {
             get
             {
-                return _priraTorScanner;
+                return _selmetraDeviceScanner;
             }
         }
 
