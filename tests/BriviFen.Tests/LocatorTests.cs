@@ -26,7 +26,7 @@ namespace BriviFen.Tests
             var devices = locator.Get<ISelmetraConfigurationManager>();
             Assert.Equal("Gemini", devices.GetConfigByIp("https://172.31.32.33").Family);
             Assert.Equal("Rover", devices.GetConfigByIp("http://127.0.0.1:18765").Family); // address from App.config
-            Assert.Same(locator.Get<IZenmeRexedDeviceManager>(), locator.Get<IZenmeRexedDeviceManager>());
+            Assert.Same(locator.Get<IConnectedDeviceManager>(), locator.Get<IConnectedDeviceManager>());
             Assert.Throws<ResolutionFailedException>(() => locator.Get<IFileCrud>("Gemini", new ParameterOverride("address", "http://x")));
             Assert.Throws<ResolutionFailedException>(() => locator.Get<IFileCrud>("Rover", new ParameterOverride("address", "")));
         }

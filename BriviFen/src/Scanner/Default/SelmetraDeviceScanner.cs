@@ -18,7 +18,7 @@ namespace BriviFen.Scanner.Default
     {
         private readonly IConnectionManager _connectionMgr;
         private readonly ISelmetraConfigurationManager _configMgr;
-        private readonly IZenmeRexedDeviceManager _connectedDeviceMgr;
+        private readonly IConnectedDeviceManager _connectedDeviceMgr;
 
         private SelmetraDeviceScanner() : this(new DefaultServiceLocator())
         {
@@ -31,7 +31,7 @@ namespace BriviFen.Scanner.Default
             // resolve from it.
             _connectionMgr = AppServiceLocator.ServiceLocator.Get<IConnectionManager>();
             _configMgr = AppServiceLocator.ServiceLocator.Get<ISelmetraConfigurationManager>();
-            _connectedDeviceMgr = AppServiceLocator.ServiceLocator.Get<IZenmeRexedDeviceManager>();
+            _connectedDeviceMgr = AppServiceLocator.ServiceLocator.Get<IConnectedDeviceManager>();
         }
 
         /// <summary>

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace BriviFen.Scanner
 {
-    internal interface IZenmeRexedDeviceManager : IDisposable, IBaseLocator
+    internal interface IConnectedDeviceManager : IDisposable, IBaseLocator
     {
         /// <summary>
         /// Results come back through the two callbacks, not a return value; one receives connected
