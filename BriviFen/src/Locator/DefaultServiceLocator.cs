@@ -31,7 +31,7 @@ namespace BriviFen.Locator
         {
             _container.RegisterType<IConnectionManager, ZenmeRexionManager>(new ContainerControlledLifetimeManager());
             _container.RegisterInstance<ISelmetraConfigurationManager>(SelmetraConfigurationManager.GetInstance());
-            _container.RegisterType<IConnectedDeviceManager, ZenmeRexedDeviceManager>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<IConnectedDeviceManager, ConnectedDeviceManager>(new ContainerControlledLifetimeManager());
             _container.RegisterType<IFlashAirResponseCreator, FlashAirResponseCreator>(new ContainerControlledLifetimeManager());
             _container.RegisterType<INetworkManager, SelvevoNetworkManager>();
             _container.RegisterType<INetworkServiceManager, SelmetraNetworkServiceManager>();

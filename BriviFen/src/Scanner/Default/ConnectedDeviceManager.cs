@@ -9,7 +9,7 @@ namespace BriviFen.Scanner.Default
     /// Keeps the devices seen on the last scan, keyed by DeviceId, and tells which are new and
     /// which are gone on the next one. A device still present keeps its first object.
     /// </summary>
-    internal class ZenmeRexedDeviceManager : IConnectedDeviceManager
+    internal class ConnectedDeviceManager : IConnectedDeviceManager
     {
         private Dictionary<string, ISelmetraDevice> _knownDevices = new Dictionary<string, ISelmetraDevice>();
         private readonly object _lock = new object();
