@@ -29,7 +29,7 @@ namespace BriviFen.Locator
         }
         private void RegisterDefaultTypes()
         {
-            _container.RegisterType<IConnectionManager, ZenmeRexionManager>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<IConnectionManager, ConnectionManager>(new ContainerControlledLifetimeManager());
             _container.RegisterInstance<ISelmetraConfigurationManager>(SelmetraConfigurationManager.GetInstance());
             _container.RegisterType<IConnectedDeviceManager, ConnectedDeviceManager>(new ContainerControlledLifetimeManager());
             _container.RegisterType<IFlashAirResponseCreator, FlashAirResponseCreator>(new ContainerControlledLifetimeManager());

@@ -13,7 +13,7 @@ using System.Threading;
 
 namespace BriviFen.Scanner.Default
 {
-    public class ZenmeRexionManager : Disposable, IConnectionManager
+    public class ConnectionManager : Disposable, IConnectionManager
     {
         private const int WAIT_TIME_OUT = 1000;
         private const string HTTTP = "http://";
@@ -25,7 +25,7 @@ namespace BriviFen.Scanner.Default
         private Dictionary<string, ConnectionInfo> _wifiAndDhcpDevices;
         private readonly SemaphoreSlim _semaphoreSlim = new SemaphoreSlim(1);
 
-        public ZenmeRexionManager()
+        public ConnectionManager()
         {
             _selmetraUsbDevMgr = AppServiceLocator.ServiceLocator.Get<ISelmetraUSBDeviceManager>();
             _selmetraUsbDevMgr.OnDeviceConnectionStatusChanged += SelmetraUsbDevMgr_OnDeviceConnectionStatusChanged;
