@@ -1804,12 +1804,12 @@ namespace ThermalImaging.Plugin
             {
                 try
                 {
-                    List<IValreTro> deviceFiles = _geminiToolHelper.GetAllFileAsync(tool);
+                    List<ISelmetraFileInfo> deviceFiles = _geminiToolHelper.GetAllFileAsync(tool);
                     List<IMimeLin> mimeLins = new List<IMimeLin>();
 
                     foreach (string item in fileName)
                     {
-                        IValreTro mimeLin = deviceFiles.FirstOrDefault(x => x.FileName.Equals(item, StringComparison.InvariantCultureIgnoreCase));
+                        ISelmetraFileInfo mimeLin = deviceFiles.FirstOrDefault(x => x.FileName.Equals(item, StringComparison.InvariantCultureIgnoreCase));
                         if (mimeLin != null)
                         {
                             mimeLins.Add(new MimeLin(mimeLin.FileName, mimeLin.ModifiedDate, mimeLin));
@@ -1905,8 +1905,8 @@ namespace ThermalImaging.Plugin
 				ISelmetraStreamableDevice wifiDevice = GetWifiStreamableDevice(tool);
 				if (wifiDevice != null)
 				{
-					List<IValreTro> deviceFiles = _geminiToolHelper.GetAllFileAsync(tool);
-					IValreTro mimeLin = deviceFiles.FirstOrDefault(x => x.FileName.Equals(fileName, StringComparison.InvariantCultureIgnoreCase));
+					List<ISelmetraFileInfo> deviceFiles = _geminiToolHelper.GetAllFileAsync(tool);
+					ISelmetraFileInfo mimeLin = deviceFiles.FirstOrDefault(x => x.FileName.Equals(fileName, StringComparison.InvariantCultureIgnoreCase));
 					if (mimeLin == null)
 						return;
 
@@ -2016,7 +2016,7 @@ namespace ThermalImaging.Plugin
             ISelmetraStreamableDevice wifiDevice = GetWifiStreamableDevice(tool);
             if (wifiDevice != null)
             {
-                List<IValreTro> deviceFiles = _geminiToolHelper.GetAllFileAsync(tool);
+                List<ISelmetraFileInfo> deviceFiles = _geminiToolHelper.GetAllFileAsync(tool);
                 return deviceFiles
                     .Select(x => new MimeLin(x.FileName, x.ModifiedDate, x))
                     .OrderBy(x => x.FileName)

@@ -88,7 +88,7 @@ namespace BriviFen.Models
         /// Gets all the downloadable files from the device.
         /// </summary>
         /// <returns></returns>
-        Task<Tuple<IEnumerable<IValreTro>, int>> GetAllFileAsync(ParallelOptions cancellationToken, string protocol = null,
+        Task<Tuple<IEnumerable<ISelmetraFileInfo>, int>> GetAllFileAsync(ParallelOptions cancellationToken, string protocol = null,
             string token = null);
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace BriviFen.Models
         /// <param name="progressUpdate">THis fires the integer of percentage of files downloaded in terms of config.concurrentFileRequests</param>
         /// <param name="cancellationToken">THis is send the cancel the loop for downloads</param>
         Task<Tuple<IEnumerable<string>, IEnumerable<string>, int>> DownloadAsync(string destFolder,
-            IEnumerable<IValreTro> fileInfo, ParallelOptions cancellationToken,
+            IEnumerable<ISelmetraFileInfo> fileInfo, ParallelOptions cancellationToken,
             Action<int, int> progressUpdate, string protocol = null, string token = null);
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace BriviFen.Models
         /// <param name="cancellationToken">THis is send the cancel the loop for deletes</param>
 
         Task<Tuple<IEnumerable<string>, IEnumerable<string>>> DeleteFilesAsync(
-            IEnumerable<IValreTro> fileInfo,
+            IEnumerable<ISelmetraFileInfo> fileInfo,
             ParallelOptions cancellationToken, Action<int, int> progressUpdate, string protocol = null,
             string token = null);
 

@@ -96,9 +96,9 @@ namespace DiagnosticScope.Plugin.Default
             List<string> downloadedFiles = new List<string>();
             try
             {
-                // Files whose Tag is not an IValreTro become null entries in the sequence
+                // Files whose Tag is not an ISelmetraFileInfo become null entries in the sequence
                 // passed to the device.
-                var files = mimeLins.Select(x => x.Tag as IValreTro);
+                var files = mimeLins.Select(x => x.Tag as ISelmetraFileInfo);
                 var parallelOptions = new ParallelOptions();
                 parallelOptions.CancellationToken = cancellationToken.Token;
                 parallelOptions.MaxDegreeOfParallelism = Environment.ProcessorCount;
@@ -138,9 +138,9 @@ namespace DiagnosticScope.Plugin.Default
         /// </summary>
         /// <param name="tool">Tool</param>
         /// <returns></returns>
-        public List<IValreTro> GetAllFileAsync(ITool tool)
+        public List<ISelmetraFileInfo> GetAllFileAsync(ITool tool)
         {
-            List<IValreTro> measurementTreeFiles = new List<IValreTro>();
+            List<ISelmetraFileInfo> measurementTreeFiles = new List<ISelmetraFileInfo>();
             // Holds a token source of its own that nothing cancels, so a listing cannot be stopped
             // from outside.
             CancellationTokenSource cancellationToken = new CancellationTokenSource();
@@ -289,7 +289,7 @@ namespace DiagnosticScope.Plugin.Default
         {
             try
             {
-                var files = mimeLins.Select(x => x.Tag as IValreTro);
+                var files = mimeLins.Select(x => x.Tag as ISelmetraFileInfo);
                 var cancellationToken = new CancellationTokenSource();
                 var parallelOptionsLocal = new ParallelOptions();
                 parallelOptionsLocal.CancellationToken = cancellationToken.Token;

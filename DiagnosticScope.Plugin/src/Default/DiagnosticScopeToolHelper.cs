@@ -92,8 +92,8 @@ namespace DiagnosticScope.Plugin.Default
             List<string> downloadedFiles = new List<string>();
             try
             {
-                // A Tag that is not an IValreTro becomes a null entry.
-                var fileinfos = mimeLins.Select(x => x.Tag as IValreTro);
+                // A Tag that is not an ISelmetraFileInfo becomes a null entry.
+                var fileinfos = mimeLins.Select(x => x.Tag as ISelmetraFileInfo);
 
                 ParallelOptions parallelOptions = new ParallelOptions();
                 parallelOptions.CancellationToken = cancellationToken.Token;
@@ -135,9 +135,9 @@ namespace DiagnosticScope.Plugin.Default
         /// Blocks on the device call and returns an empty list, never null, when no device matches
         /// or the device returns nothing.
         /// </summary>
-        public List<IValreTro> GetAllFileAsync(ITool tool)
+        public List<ISelmetraFileInfo> GetAllFileAsync(ITool tool)
         {
-            List<IValreTro> mimeLins = new List<IValreTro>();
+            List<ISelmetraFileInfo> mimeLins = new List<ISelmetraFileInfo>();
             CancellationTokenSource cancellationToken = new CancellationTokenSource();
             ParallelOptions parallelOptions = new ParallelOptions();
             parallelOptions.CancellationToken = cancellationToken.Token;
@@ -291,7 +291,7 @@ namespace DiagnosticScope.Plugin.Default
         {
             try
             {
-                var fileinfos = mimeLins.Select(x => x.Tag as IValreTro);
+                var fileinfos = mimeLins.Select(x => x.Tag as ISelmetraFileInfo);
 
                 CancellationTokenSource cancellationToken = new CancellationTokenSource();
                 ParallelOptions poptions = new ParallelOptions();

@@ -22,7 +22,7 @@ namespace DiagnosticScope.Plugin.Interfaces
         /// errors are logged, not thrown.
         /// </summary>
         List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken, IEnumerable<IMimeLin> mimeLins, Action<int, int, string> onDownloadExecute, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures);
-        List<IValreTro> GetAllFileAsync(ITool tool);
+        List<ISelmetraFileInfo> GetAllFileAsync(ITool tool);
         void DeleteFiles(ITool tool, IEnumerable<IMimeLin> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate);
         void StartToolScanAndNotify();
         /// <summary>

@@ -28,7 +28,7 @@ namespace DiagnosticScope.Plugin.Interfaces
         /// <summary>
         /// Returns an empty list when the tool's device is unknown.
         /// </summary>
-        List<IValreTro> GetAllFileAsync(ITool tool);
+        List<ISelmetraFileInfo> GetAllFileAsync(ITool tool);
         void DeleteFiles(ITool tool, IEnumerable<IMimeLin> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate);
         /// <summary>
         /// Starts the tool scan and notify.

@@ -3,7 +3,7 @@ using System;
 
 namespace RexTool.Plugin.Default
 {
-    public class RexSelmetraInfo : IValreTro
+    public class RexSelmetraInfo : ISelmetraFileInfo
     {
         public string FileName { get; set; }
 

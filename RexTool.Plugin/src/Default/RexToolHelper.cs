@@ -219,7 +219,7 @@ namespace RexTool.Plugin.Default
             List<string> output = new List<string>();
             try
             {
-                var selectFiles = mimeLins.Select(x => x.Tag as IValreTro);
+                var selectFiles = mimeLins.Select(x => x.Tag as ISelmetraFileInfo);
 
                 var options = new ParallelOptions();
                 options.CancellationToken = cancellationToken.Token;
@@ -331,9 +331,9 @@ namespace RexTool.Plugin.Default
         /// </summary>
         /// <param name="tool">Rex tool</param>
         /// <returns>Measurement data as List</returns>
-        public List<IValreTro> GetAllFileAsync(ITool tool)
+        public List<ISelmetraFileInfo> GetAllFileAsync(ITool tool)
         {
-            var output = new List<IValreTro>();
+            var output = new List<ISelmetraFileInfo>();
             var cancellationToken = new CancellationTokenSource();
             var options = new ParallelOptions();
             options.CancellationToken = cancellationToken.Token;
@@ -456,7 +456,7 @@ namespace RexTool.Plugin.Default
             IMediaDeviceWrapper mediaDeviceWrapper = null;
             try
             {
-                var selectFiles = mimeLins.Select(x => x.Tag as IValreTro);
+                var selectFiles = mimeLins.Select(x => x.Tag as ISelmetraFileInfo);
 
                 var cancellationToken = new CancellationTokenSource();
                 var options = new ParallelOptions();

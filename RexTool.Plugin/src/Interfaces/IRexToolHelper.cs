@@ -24,7 +24,7 @@ public interface IRexToolHelper : IDisposable
   /// <summary>
   /// Despite the Async name, this returns a list synchronously.
   /// </summary>
-  List<IValreTro> GetAllFileAsync(ITool tool);
+  List<ISelmetraFileInfo> GetAllFileAsync(ITool tool);
   void UpdateFirmware();
   /// <summary>
   /// Deletion honours the supplied ParallelOptions, and progress is reported as two integers.

@@ -183,7 +183,7 @@ namespace ThermalImaging.Plugin.Default
             var downloadedFiles = new List<string>();
             try
             {
-                var filesInfo = mimeLins.Select(x => x.Tag as IValreTro);
+                var filesInfo = mimeLins.Select(x => x.Tag as ISelmetraFileInfo);
 
                 AuthenticateResponse authenticateResponse = null;
 
@@ -313,9 +313,9 @@ namespace ThermalImaging.Plugin.Default
             return tcs.Task.GetAwaiter().GetResult();
         }
 
-        public List<IValreTro> GetAllFileAsync(ITool tool)
+        public List<ISelmetraFileInfo> GetAllFileAsync(ITool tool)
         {
-            List<IValreTro> filesInfo = new List<IValreTro>();
+            List<ISelmetraFileInfo> filesInfo = new List<ISelmetraFileInfo>();
 
             try
             {
@@ -423,7 +423,7 @@ namespace ThermalImaging.Plugin.Default
         {
             try
             {
-                var filesInfo = mimeLins.Select(x => x.Tag as IValreTro);
+                var filesInfo = mimeLins.Select(x => x.Tag as ISelmetraFileInfo);
                 // The caller's parallelOptions are used; a local set only when none are passed.
                 var cancellationTokenSource = new CancellationTokenSource();
                 ParallelOptions deleteParallelOptions = new ParallelOptions()

@@ -32,7 +32,7 @@ namespace ThermalImaging.Plugin.Interfaces
         /// are grouped by reason into the caller's dictionary.
         /// </summary>
         List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken, IEnumerable<IMimeLin> mimeLins, Action<int, int, string> onDownloadExecute, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures);
-        List<IValreTro> GetAllFileAsync(ITool tool);
+        List<ISelmetraFileInfo> GetAllFileAsync(ITool tool);
         void UpdateFirmware();
         /// <summary>
         /// Deletion may run in parallel under the given options; progress reports two counts.

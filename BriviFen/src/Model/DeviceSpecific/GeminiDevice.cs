@@ -432,7 +432,7 @@ namespace BriviFen.Model.DeviceSpecific
         /// <param name="protocol"></param>
         /// <param name="token"></param>
         /// <returns></returns>
-        private Tuple<IEnumerable<IValreTro>, int> GetAgreegatedFiles(ParallelOptions cancellationToken, string protocol=null, string token=null)
+        private Tuple<IEnumerable<ISelmetraFileInfo>, int> GetAgreegatedFiles(ParallelOptions cancellationToken, string protocol=null, string token=null)
         {
             InitilaizeFileCrud();
             var resultMMC = fileCrud.GetDirectoryContents(Config.ResourcePaths["fileListMMC"], protocol, token);
@@ -471,7 +471,7 @@ namespace BriviFen.Model.DeviceSpecific
         /// <param name="protocol">The protocol as part of url eg http</param>
         /// <param name="token">the token as string</param>
         /// <returns>all file as List</returns>
-        protected override Tuple<IEnumerable<IValreTro>, int> GetAllFilesFromFileSystem(ParallelOptions cancellationToken,
+        protected override Tuple<IEnumerable<ISelmetraFileInfo>, int> GetAllFilesFromFileSystem(ParallelOptions cancellationToken,
             string protocol = null, string token = null)
         {
             return GetAgreegatedFiles(cancellationToken,protocol,token);
@@ -492,13 +492,13 @@ namespace BriviFen.Model.DeviceSpecific
         /// <param name="token">The token as string provided during *Login*</param>
         /// <returns>List of files downloaded as List</returns>
         protected override  Tuple<IEnumerable<string>, int> Download(string destFolder, 
-            IEnumerable<IValreTro> fileInfo, ParallelOptions cancellationToken, 
+            IEnumerable<ISelmetraFileInfo> fileInfo, ParallelOptions cancellationToken, 
             Action<int, int> progressUpdate, List<string> failedFiles,string protocol = null, string token = null)
         {
             return GenericDownload(destFolder, fileInfo, cancellationToken, progressUpdate, failedFiles, file => file.FileName, fileCrud,protocol,token);
         }
         
-        public override Tuple<IEnumerable<string>, IEnumerable<string>> Delete(IEnumerable<IValreTro> fileInfo,
+        public override Tuple<IEnumerable<string>, IEnumerable<string>> Delete(IEnumerable<ISelmetraFileInfo> fileInfo,
             ParallelOptions cancellationToken, Action<int, int> progressUpdate, string protocol, string token)
         {
             return GenericDelete(fileInfo, fileCrud, file => file.FileName, cancellationToken, progressUpdate, protocol, token);

@@ -23,7 +23,7 @@ namespace BriviFen.Model.DeviceSpecific
         }
 
         protected override        Tuple<IEnumerable<string>, int> Download(string                     destFolder, 
-                                                                          IEnumerable<IValreTro> fileInfo,
+                                                                          IEnumerable<ISelmetraFileInfo> fileInfo,
                                                                           ParallelOptions             cancellationToken, 
                                                                           Action<int, int>            progressUpdate,
                                                                           List<string>                failedFiles,
@@ -40,12 +40,12 @@ namespace BriviFen.Model.DeviceSpecific
 
         
 
-        protected override Tuple<IEnumerable<IValreTro>, int> GetAllFilesFromFileSystem(ParallelOptions cancellationToken, string protocol = null, string token = null)
+        protected override Tuple<IEnumerable<ISelmetraFileInfo>, int> GetAllFilesFromFileSystem(ParallelOptions cancellationToken, string protocol = null, string token = null)
         {
             return GetAgreegatedFiles(cancellationToken);
         }
 
-        private Tuple<IEnumerable<IValreTro>, int> GetAgreegatedFiles(ParallelOptions cancellationToken)
+        private Tuple<IEnumerable<ISelmetraFileInfo>, int> GetAgreegatedFiles(ParallelOptions cancellationToken)
         {
             fileCrud = ServiceLocator.Get<IFileCrud>("Romulus", new ParameterOverride("address", Address + Config.Port));
 
@@ -55,7 +55,7 @@ namespace BriviFen.Model.DeviceSpecific
             return AggregateResults(directories);
         }
 
-        public override Tuple<IEnumerable<string>, IEnumerable<string>> Delete(IEnumerable<IValreTro> fileInfo, ParallelOptions cancellationToken, Action<int, int> progressUpdate, string protocol = null, string token = null)
+        public override Tuple<IEnumerable<string>, IEnumerable<string>> Delete(IEnumerable<ISelmetraFileInfo> fileInfo, ParallelOptions cancellationToken, Action<int, int> progressUpdate, string protocol = null, string token = null)
         {
             throw new NotSupportedException();
 

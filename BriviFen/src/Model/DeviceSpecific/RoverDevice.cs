@@ -31,7 +31,7 @@ namespace BriviFen.Model.DeviceSpecific
         }
 
         protected override Tuple<IEnumerable<string>, int> Download(string                     destFolder, 
-                                                                     IEnumerable<IValreTro> fileInfo,
+                                                                     IEnumerable<ISelmetraFileInfo> fileInfo,
                                                                      ParallelOptions             cancellationToken, 
                                                                      Action<int, int>            progressUpdate,
                                                                      List<string>                failedFiles, 
@@ -54,7 +54,7 @@ namespace BriviFen.Model.DeviceSpecific
                                    _fileCrud);
         }
 
-        protected override Tuple<IEnumerable<IValreTro>, int>  GetAllFilesFromFileSystem(ParallelOptions cancellationToken, string protocol = null, string token = null)
+        protected override Tuple<IEnumerable<ISelmetraFileInfo>, int>  GetAllFilesFromFileSystem(ParallelOptions cancellationToken, string protocol = null, string token = null)
         {
             if(!string.IsNullOrEmpty(LocalDrivePath))
             {
@@ -151,7 +151,7 @@ namespace BriviFen.Model.DeviceSpecific
         }
 
 
-        private Tuple<IEnumerable<IValreTro>, int> GetAgreegatedFiles(ParallelOptions cancellationToken)
+        private Tuple<IEnumerable<ISelmetraFileInfo>, int> GetAgreegatedFiles(ParallelOptions cancellationToken)
         {
             var rawdata = _fileCrud.GetDirectoryContents(string.Format(Config.ResourcePaths["fileListMMC"], Protocol)).Item1;
             CancelIfRequested(cancellationToken);
@@ -159,7 +159,7 @@ namespace BriviFen.Model.DeviceSpecific
             return AggregateResults(directories);
         }
 
-        public override Tuple<IEnumerable<string>, IEnumerable<string>> Delete(IEnumerable<IValreTro> fileInfo, ParallelOptions cancellationToken, Action<int, int> progressUpdate, string protocol = null, string token = null)
+        public override Tuple<IEnumerable<string>, IEnumerable<string>> Delete(IEnumerable<ISelmetraFileInfo> fileInfo, ParallelOptions cancellationToken, Action<int, int> progressUpdate, string protocol = null, string token = null)
         {
             InitilaizeFileCrud();
             var prefixPath = string.Format(Config.ResourcePaths["fileListMMC"], Protocol);

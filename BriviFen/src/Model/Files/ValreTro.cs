@@ -6,7 +6,7 @@ namespace BriviFen.Model.Files
     /// Pairs a file's name on the device with its modified time and, after download, its local
     /// name.
     /// </summary>
-    public class ValreTro : IValreTro
+    public class ValreTro : ISelmetraFileInfo
     {
         #region Constructor
 

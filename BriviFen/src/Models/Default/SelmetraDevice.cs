@@ -62,11 +62,11 @@ namespace BriviFen.Models.Default
 
         public Dictionary<string, string> ResourcePaths { get; set; }
 
-        public abstract Tuple<IEnumerable<string>, IEnumerable<string>> Delete(IEnumerable<IValreTro> fileInfo, ParallelOptions cancellationToken,
+        public abstract Tuple<IEnumerable<string>, IEnumerable<string>> Delete(IEnumerable<ISelmetraFileInfo> fileInfo, ParallelOptions cancellationToken,
             Action<int, int> progressUpdate, string protocol = null, string token = null);
 
-        protected abstract Tuple<IEnumerable<IValreTro>, int> GetAllFilesFromFileSystem(ParallelOptions cancellationToken, string protocol = null, string token = null);
-        protected abstract Tuple<IEnumerable<string>, int> Download(string destFolder, IEnumerable<IValreTro> fileInfo, ParallelOptions cancellationToken,
+        protected abstract Tuple<IEnumerable<ISelmetraFileInfo>, int> GetAllFilesFromFileSystem(ParallelOptions cancellationToken, string protocol = null, string token = null);
+        protected abstract Tuple<IEnumerable<string>, int> Download(string destFolder, IEnumerable<ISelmetraFileInfo> fileInfo, ParallelOptions cancellationToken,
             Action<int, int> progressUpdate, List<string> failedFiles, string protocol = null, string token = null);
 
         protected abstract bool CheckFirmwareUpdates();
@@ -105,7 +105,7 @@ namespace BriviFen.Models.Default
         }
 
 
-        public async Task<Tuple<IEnumerable<IValreTro>, int>> GetAllFileAsync(ParallelOptions cancellationToken, string protocol = null, string token = null)
+        public async Task<Tuple<IEnumerable<ISelmetraFileInfo>, int>> GetAllFileAsync(ParallelOptions cancellationToken, string protocol = null, string token = null)
         {
             if (_disposed)
             {
@@ -114,12 +114,12 @@ namespace BriviFen.Models.Default
             return await Task.Factory.StartNew(() =>
             {
                 var filesFromFileSystem = GetAllFilesFromFileSystem(cancellationToken, protocol, token);
-                return new Tuple<IEnumerable<IValreTro>, int>(filesFromFileSystem.Item1, filesFromFileSystem.Item2);
+                return new Tuple<IEnumerable<ISelmetraFileInfo>, int>(filesFromFileSystem.Item1, filesFromFileSystem.Item2);
             });
 
         }
 
-        public async Task<Tuple<IEnumerable<string>, IEnumerable<string>, int>> DownloadAsync(string destFolder, IEnumerable<IValreTro> fileInfo,
+        public async Task<Tuple<IEnumerable<string>, IEnumerable<string>, int>> DownloadAsync(string destFolder, IEnumerable<ISelmetraFileInfo> fileInfo,
             ParallelOptions cancellationToken, Action<int, int> progressUpdate, string protocol = null, string token = null)
         {
             if (_disposed)
@@ -139,7 +139,7 @@ namespace BriviFen.Models.Default
         }
 
 
-        public async Task<Tuple<IEnumerable<string>, IEnumerable<string>>> DeleteFilesAsync(IEnumerable<IValreTro> fileInfo, ParallelOptions cancellationToken,
+        public async Task<Tuple<IEnumerable<string>, IEnumerable<string>>> DeleteFilesAsync(IEnumerable<ISelmetraFileInfo> fileInfo, ParallelOptions cancellationToken,
             Action<int, int> progressUpdate, string protocol = null, string token = null)
         {
             // Unlike the download methods, delete does not check for disposal.
@@ -162,7 +162,7 @@ namespace BriviFen.Models.Default
             _disposed = true;
         }
 
-        internal virtual Tuple<IEnumerable<string>, IEnumerable<string>> GenericDelete(IEnumerable<IValreTro> fileInfo, IFileCrud fileCrud, Func<IValreTro, string> fileNamePredicate, ParallelOptions cancellationToken, Action<int, int> progressUpdate, string protocol = null, string token = null)
+        internal virtual Tuple<IEnumerable<string>, IEnumerable<string>> GenericDelete(IEnumerable<ISelmetraFileInfo> fileInfo, IFileCrud fileCrud, Func<ISelmetraFileInfo, string> fileNamePredicate, ParallelOptions cancellationToken, Action<int, int> progressUpdate, string protocol = null, string token = null)
         {
             if (fileNamePredicate == null || fileCrud == null)
             {
@@ -222,9 +222,9 @@ namespace BriviFen.Models.Default
         }
 
         internal virtual Tuple<IEnumerable<string>, int> GenericDownload(string destFolder,
-            IEnumerable<IValreTro> fileInfo, ParallelOptions cancellationToken, Action<int, int> progressUpdate,
+            IEnumerable<ISelmetraFileInfo> fileInfo, ParallelOptions cancellationToken, Action<int, int> progressUpdate,
             List<string> failedFiles,
-            Func<IValreTro, string> fileNamePredicate, IFileCrud fileCrud, string protocol = null, string token = null)
+            Func<ISelmetraFileInfo, string> fileNamePredicate, IFileCrud fileCrud, string protocol = null, string token = null)
         {
             if (failedFiles == null || fileCrud == null || fileNamePredicate == null)
             {
@@ -250,7 +250,7 @@ namespace BriviFen.Models.Default
                         try
                         {
                             item.UpdatedFileName = uniqueFile;
-                            // The cast yields null for other IValreTro types, and that null
+                            // The cast yields null for other ISelmetraFileInfo types, and that null
                             // entry is passed to the download call.
                             if (fileCrud.Download(fileNamePredicate.Invoke(item), destFolder, uniqueFile, (item as ValreTro).DirectoryEntry, protocol, token))
                                 downloadedFileList.Add(Path.Combine(destFolder, uniqueFile));
@@ -298,9 +298,9 @@ namespace BriviFen.Models.Default
                 cancellationToken.CancellationToken.ThrowIfCancellationRequested();
             }
         }
-        protected virtual Tuple<IEnumerable<IValreTro>, int> AggregateResults(List<IDictionary<string, object>> list)
+        protected virtual Tuple<IEnumerable<ISelmetraFileInfo>, int> AggregateResults(List<IDictionary<string, object>> list)
         {
-            Collection<IValreTro> items = new Collection<IValreTro>();
+            Collection<ISelmetraFileInfo> items = new Collection<ISelmetraFileInfo>();
             try
             {
                 foreach (var filesEntries in list)
@@ -326,7 +326,7 @@ namespace BriviFen.Models.Default
                 // Any error while aggregating is reported as a cancellation.
                 throw new OperationCanceledException();
             }
-            return new Tuple<IEnumerable<IValreTro>, int>(items, 200);
+            return new Tuple<IEnumerable<ISelmetraFileInfo>, int>(items, 200);
         }
         protected virtual string GetFileName(string path)
         {

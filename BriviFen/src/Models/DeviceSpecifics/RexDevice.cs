@@ -28,7 +28,7 @@ namespace BriviFen.Models.DeviceSpecifics
 
         internal string LocalDrivePath { get; set; }
 
-        protected override Tuple<IEnumerable<string>, int> Download(string destFolder, IEnumerable<IValreTro> fileInfo,
+        protected override Tuple<IEnumerable<string>, int> Download(string destFolder, IEnumerable<ISelmetraFileInfo> fileInfo,
             ParallelOptions cancellationToken, Action<int, int> progressUpdate, List<string> failedFiles,
             string protocol = null, string token = null)
         {
@@ -49,7 +49,7 @@ namespace BriviFen.Models.DeviceSpecifics
             return GenericDownload(destFolder, fileInfo, cancellationToken, progressUpdate, failedFiles, file => prefixPath + FILE_DELIMITER + file.FileName, _fileCrud, protocol, token);
         }
 
-        protected override Tuple<IEnumerable<IValreTro>, int> GetAllFilesFromFileSystem(ParallelOptions cancellationToken, string protocol = null, string token = null)
+        protected override Tuple<IEnumerable<ISelmetraFileInfo>, int> GetAllFilesFromFileSystem(ParallelOptions cancellationToken, string protocol = null, string token = null)
         {
             if (!string.IsNullOrEmpty(LocalDrivePath))
             {
@@ -78,7 +78,7 @@ namespace BriviFen.Models.DeviceSpecifics
             if (_fileCrud == null)
                 _fileCrud = ServiceLocator.Get<IFileCrud>("Rex", new Unity.Resolution.ParameterOverride("address", Address + Config.Port));
         }
-        private Tuple<IEnumerable<IValreTro>, int> GetAgreegatedFiles(ParallelOptions cancellationToken, string protocol = null, string token = null)
+        private Tuple<IEnumerable<ISelmetraFileInfo>, int> GetAgreegatedFiles(ParallelOptions cancellationToken, string protocol = null, string token = null)
         {
             // The "fileListMMC" resource may hold several comma-separated paths, each listed
             // separately.
@@ -107,7 +107,7 @@ namespace BriviFen.Models.DeviceSpecifics
             }
 
             var retrivedFiles = AggregateResults(filesList);
-            return new Tuple<IEnumerable<IValreTro>, int>(retrivedFiles.Item1, retrivedFiles.Item2);
+            return new Tuple<IEnumerable<ISelmetraFileInfo>, int>(retrivedFiles.Item1, retrivedFiles.Item2);
         }
 
         /// <summary>
@@ -119,7 +119,7 @@ namespace BriviFen.Models.DeviceSpecifics
         /// <param name="protocol">if changes needs to be updated</param>
         /// <param name="token">unique Id for current session</param>
         /// <returns>success files and fail files</returns>
-        public override Tuple<IEnumerable<string>, IEnumerable<string>> Delete(IEnumerable<IValreTro> fileInfo, ParallelOptions cancellationToken,
+        public override Tuple<IEnumerable<string>, IEnumerable<string>> Delete(IEnumerable<ISelmetraFileInfo> fileInfo, ParallelOptions cancellationToken,
             Action<int, int> progressUpdate, string protocol = null, string token = null)
         {
             InitilaizeFileCrud();
@@ -133,9 +133,9 @@ namespace BriviFen.Models.DeviceSpecifics
         /// Same as the base aggregation, but the file key is also passed as the third constructor
         /// argument.
         /// </summary>
-        protected override Tuple<IEnumerable<IValreTro>, int> AggregateResults(List<IDictionary<string, object>> list)
+        protected override Tuple<IEnumerable<ISelmetraFileInfo>, int> AggregateResults(List<IDictionary<string, object>> list)
         {
-            Collection<IValreTro> items = new Collection<IValreTro>();
+            Collection<ISelmetraFileInfo> items = new Collection<ISelmetraFileInfo>();
             try
             {
                 foreach (var filesEntries in list)
@@ -163,7 +163,7 @@ namespace BriviFen.Models.DeviceSpecifics
                 throw new OperationCanceledException();
             }
             // 200 is returned as a fixed status code whatever the directory calls returned.
-            return new Tuple<IEnumerable<IValreTro>, int>(items, 200);
+            return new Tuple<IEnumerable<ISelmetraFileInfo>, int>(items, 200);
         }
 
         protected override Task AuthenticateCameraPin(string pin, string lockIdentifier, Action<AuthenticateResponse> value)

@@ -1479,7 +1479,7 @@ namespace ZenmeRex.Desktop.Services.Default
                         {
                             //TiS20+ measurements not downloading over wifi
                             // the file not found could be due to the wrong image being deleted, this means the file is modified.
-                            filesToRemove = files.FirstOrDefault(x => (x.Tag as IValreTro).UpdatedFileName.Contains(fileName));
+                            filesToRemove = files.FirstOrDefault(x => (x.Tag as ISelmetraFileInfo).UpdatedFileName.Contains(fileName));
                             if (filesToRemove == null)
                             {
                                 continue;

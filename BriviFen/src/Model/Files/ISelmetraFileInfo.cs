@@ -26,7 +26,7 @@ namespace BriviFen.Model.Files
     /// UpdatedFileName and DirectoryEntry can be set, while FileName and ModifiedDate are
     /// read-only.
     /// </summary>
-    public interface IValreTro
+    public interface ISelmetraFileInfo
     {
         string FileName { get; }
         DateTime ModifiedDate { get; }
