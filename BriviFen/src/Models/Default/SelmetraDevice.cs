@@ -252,7 +252,7 @@ namespace BriviFen.Models.Default
                             item.UpdatedFileName = uniqueFile;
                             // The cast yields null for other ISelmetraFileInfo types, and that null
                             // entry is passed to the download call.
-                            if (fileCrud.Download(fileNamePredicate.Invoke(item), destFolder, uniqueFile, (item as ValreTro).DirectoryEntry, protocol, token))
+                            if (fileCrud.Download(fileNamePredicate.Invoke(item), destFolder, uniqueFile, (item as SelmetraFileInfo).DirectoryEntry, protocol, token))
                                 downloadedFileList.Add(Path.Combine(destFolder, uniqueFile));
                             else
                                 failedFiles.Add(Path.Combine(destFolder, uniqueFile));
@@ -311,12 +311,12 @@ namespace BriviFen.Models.Default
                             try
                             {
                                 var time = ((CameraDirEntry)filesEntries[file]).ModifiedTimestamp;
-                                items.Add(new ValreTro(file, time) { DirectoryEntry = (CameraDirEntry)filesEntries[file] });
+                                items.Add(new SelmetraFileInfo(file, time) { DirectoryEntry = (CameraDirEntry)filesEntries[file] });
                             }
                             catch
                             {
                                 var time = DateTime.Now;
-                                items.Add(new ValreTro(file, time) { DirectoryEntry = (CameraDirEntry)filesEntries[file] });
+                                items.Add(new SelmetraFileInfo(file, time) { DirectoryEntry = (CameraDirEntry)filesEntries[file] });
                             }
                         }
                 }

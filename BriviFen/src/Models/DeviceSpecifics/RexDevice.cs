@@ -147,11 +147,11 @@ namespace BriviFen.Models.DeviceSpecifics
                             {
                                 // Entries that are not CameraDirEntry, or that throw while reading
                                 // the timestamp, fall back to the current time.
-                                items.Add(new ValreTro(file, ((CameraDirEntry)filesEntries[file]).ModifiedTimestamp, file) { DirectoryEntry = (CameraDirEntry)filesEntries[file] });
+                                items.Add(new SelmetraFileInfo(file, ((CameraDirEntry)filesEntries[file]).ModifiedTimestamp, file) { DirectoryEntry = (CameraDirEntry)filesEntries[file] });
                             }
                             catch
                             {
-                                items.Add(new ValreTro(file, DateTime.Now, file) { DirectoryEntry = (CameraDirEntry)filesEntries[file] });
+                                items.Add(new SelmetraFileInfo(file, DateTime.Now, file) { DirectoryEntry = (CameraDirEntry)filesEntries[file] });
                             }
                         }
                 }

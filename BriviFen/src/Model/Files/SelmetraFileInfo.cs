@@ -6,11 +6,11 @@ namespace BriviFen.Model.Files
     /// Pairs a file's name on the device with its modified time and, after download, its local
     /// name.
     /// </summary>
-    public class ValreTro : ISelmetraFileInfo
+    public class SelmetraFileInfo : ISelmetraFileInfo
     {
         #region Constructor
 
-        internal ValreTro(string fileName, DateTime dateTime)
+        internal SelmetraFileInfo(string fileName, DateTime dateTime)
         {
             FileName = fileName;
             ModifiedDate = dateTime;
@@ -19,7 +19,7 @@ namespace BriviFen.Model.Files
         /// <summary>
         /// Used when the downloaded copy was stored under a different name.
         /// </summary>
-        internal ValreTro(string fileName, DateTime dateTime, string updatedFileName)
+        internal SelmetraFileInfo(string fileName, DateTime dateTime, string updatedFileName)
         {
             FileName = fileName;
             ModifiedDate = dateTime;
