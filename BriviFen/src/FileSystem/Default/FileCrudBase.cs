@@ -109,8 +109,7 @@ namespace BriviFen.FileSystem.Default
                 throw new InvalidDataException();
             }
             string fullPath = _address + prefixPath;
-            var result = _neworkMgr.Post(fullPath, json);
-            return result;
+            return _neworkMgr.Post(fullPath, json);
         }
 
         public string Update(string prefixPath, string json, Dictionary<string, string> headers)
@@ -120,8 +119,7 @@ namespace BriviFen.FileSystem.Default
                 throw new InvalidDataException();
             }
             string fullPath = _address + prefixPath;
-            var result = _neworkMgr.Post(fullPath, json, headers);
-            return result;
+            return _neworkMgr.Post(fullPath, json, headers);
         }
 
         private byte[] GetFileContents(string dirpath, int offset, int byteCount, string protocol = null, string token = null)
@@ -151,8 +149,7 @@ namespace BriviFen.FileSystem.Default
                 throw new InvalidDataException();
             }
             string fullPath = _address + urlPath;
-            var result = _neworkMgr.DeleteFile(fullPath, protocol, token);
-            return result;
+            return _neworkMgr.DeleteFile(fullPath, protocol, token);
         }
 
         protected virtual bool DownloadFileFromSDCard(string currentEntry, string hostFolder, string uniqueFileName,
@@ -249,8 +246,7 @@ namespace BriviFen.FileSystem.Default
             var result = _neworkMgr.Get(fullPath, null);
             if (!string.IsNullOrEmpty(result))
             {
-                T response = JsonConverter.Convert<T>(result);
-                return response;
+                return JsonConverter.Convert<T>(result);
             }
             else
             {
@@ -260,8 +256,7 @@ namespace BriviFen.FileSystem.Default
 
         public string GetResponse(string url)
         {
-            var result = _neworkMgr.Get(url, null);
-            return result;
+            return _neworkMgr.Get(url, null);
         }
 
         public bool WriteToDevice(string prefixPath, string filePath)
