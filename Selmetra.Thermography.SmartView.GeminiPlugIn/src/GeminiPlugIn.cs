@@ -773,8 +773,7 @@ sa85gEEy
         // Returns camera information.
         public List<ConnectedDeviceInfo> GetConnectedDeviceInfo()
         {
-            List<ConnectedDeviceInfo> fccdi = new List<ConnectedDeviceInfo>();
-            return fccdi;
+            return new List<ConnectedDeviceInfo>();
         }
 
         // Reads or switches the radios of the connected camera.
