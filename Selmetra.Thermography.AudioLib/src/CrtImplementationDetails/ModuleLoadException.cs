@@ -4,7 +4,7 @@ using System.Security.Permissions;
 using System.Security;
 using System.Runtime.Serialization.Formatters;
 
-namespace b
+namespace CrtImplementationDetails
 {
     /// <summary>
     /// Exceptions marked serializable need the protected serialization constructor below to be
