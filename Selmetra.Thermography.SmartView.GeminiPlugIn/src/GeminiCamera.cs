@@ -1430,7 +1430,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                     }
 
                     req.Method = "GET";
-                    req.Timeout = 1000;
+                    req.Timeout = SHORT_TIMEOUT;
 
                     theResult = JsonConvert.DeserializeObject<Dictionary<String, String>>(SendHttpRequestAndReceiveTextResponse(req));
 
@@ -3518,7 +3518,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                 }
 
                 req.AllowWriteStreamBuffering = false;
-                req.Timeout = 10000;             //Statndard timeout, this actually just sends the data to the camera, so it should be quick...
+                req.Timeout = RequestTimeoutMS;             //Statndard timeout, this actually just sends the data to the camera, so it should be quick...
                 req.Method = "PUT";
                 this.SendHttpRequestWithJsonAndReceiveStringResponse(req, "");
 
@@ -3686,7 +3686,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                         req.ProtocolVersion = HttpVersion.Version10;
                     }
 
-                    req.Timeout = 10000; //10 second timeout.
+                    req.Timeout = RequestTimeoutMS; //10 second timeout.
                     req.Method = "GET";
                     req.Accept = "application/octet-stream";
 
@@ -3942,7 +3942,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                     req.ProtocolVersion = HttpVersion.Version10;
                 }
 
-                req.Timeout = 10000; //10 second timeout.
+                req.Timeout = RequestTimeoutMS; //10 second timeout.
                 req.Method = "GET";
                 req.Accept = "application/octet-stream";
                 using (HttpWebResponse streamingResp = (HttpWebResponse)req.GetResponse())
