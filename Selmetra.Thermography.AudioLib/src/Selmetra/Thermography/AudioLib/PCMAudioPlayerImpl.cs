@@ -456,7 +456,7 @@ namespace Selmetra.Thermography.AudioLib
                         // CALLBACK_EVENT | WAVE_FORMAT_DIRECT
                         int mmResult = AudioAPI.waveOutOpen(ref _waveDeviceHandle, new IntPtr(_waveDeviceId), ref waveFormat, eventHandle, IntPtr.Zero, 0x00050008u);
 
-                        if (mmResult != 0)
+                        if (mmResult != AudioAPI.MMSYSERR_NOERROR)
                         {
                             AudioAPI.ThrowMMException(mmResult);
                         }
