@@ -2315,7 +2315,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             {
                 HttpWebRequest req;
                 req = (HttpWebRequest)WebRequest.Create(cameraIpAddress + "/camera/ping");
-                req.Method = "GET"; // SSA-1929 Change from POST to GET
+                req.Method = "GET"; // GET, not POST
 
                 if (!String.IsNullOrEmpty(token))
                 {
