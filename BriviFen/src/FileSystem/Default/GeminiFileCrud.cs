@@ -84,24 +84,24 @@ namespace BriviFen.FileSystem.Default
                     var dirEntry = root[key];
                     if (dirEntry != null)
                     {
-                        var s = string.Empty;
-                        s = dirpath.ToString();
+                        var entryPath = string.Empty;
+                        entryPath = dirpath.ToString();
                         // Adds a separator only when the path neither starts nor ends with "/",
                         // e.g. "DCIM" becomes "DCIM/img.jpg".
                         if (!dirpath.EndsWith("/") && !dirpath.StartsWith("/"))
                         {
-                            s = s + "/";
+                            entryPath = entryPath + "/";
                         }
                         // Catches a path like "/DCIM" that starts with "/" but lacks a trailing
                         // one, giving "/DCIM/img.jpg".
-                        if (!s.EndsWith("/"))
+                        if (!entryPath.EndsWith("/"))
                         {
-                            s = s + "/";
+                            entryPath = entryPath + "/";
                         }
-                        s = s + dirEntry.Filename;
+                        entryPath = entryPath + dirEntry.Filename;
                         if (dirEntry.Type == DirectoryEntryType.FileEntry)
                         {
-                            dictionary[s] = dirEntry;
+                            dictionary[entryPath] = dirEntry;
                         }
                         else if (dirEntry.Type == DirectoryEntryType.DirectoryEntry)
                         {

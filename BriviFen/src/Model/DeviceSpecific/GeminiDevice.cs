@@ -952,7 +952,7 @@ namespace BriviFen.Model.DeviceSpecific
         /// </summary>
         private static string SendHttpRequestAndReceiveTextResponse(HttpWebRequest req)
         {
-            string s = string.Empty;
+            string responseText = string.Empty;
             try
             {
                 req.Accept = "application/json";
@@ -971,12 +971,12 @@ namespace BriviFen.Model.DeviceSpecific
                         stream.Close();
                     }
                 }
-                s = content;
+                responseText = content;
             }
             catch (Exception)
             {
             }
-            return s;
+            return responseText;
         }
 
 
