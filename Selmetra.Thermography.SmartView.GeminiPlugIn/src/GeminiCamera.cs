@@ -2331,9 +2331,9 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                     req.ProtocolVersion = HttpVersion.Version10;
                 }
 
-                string r = GeminiCamera.SendHttpRequestAndReceiveTextResponse(req);
+                string responseText = GeminiCamera.SendHttpRequestAndReceiveTextResponse(req);
 
-                if (String.IsNullOrEmpty(r))
+                if (String.IsNullOrEmpty(responseText))
                 {
                     // Get camera info.
                     req = (HttpWebRequest)WebRequest.Create(cameraIpAddress + "/camera/caminfo");
@@ -2356,10 +2356,10 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                     req.Method = "GET";
 
 
-                    r = GeminiCamera.SendHttpRequestAndReceiveTextResponse(req);
+                    responseText = GeminiCamera.SendHttpRequestAndReceiveTextResponse(req);
                 }
 
-                Dictionary<String, String> result = GeminiCamera.deserializeVersionsToDictionary(r);
+                Dictionary<String, String> result = GeminiCamera.deserializeVersionsToDictionary(responseText);
                 if (null != result)
                 {
                     jci = new JsonCameraInfo_Rev3();
