@@ -205,8 +205,7 @@ namespace ZenmeRex.DAL.Data.Default
                 query.Parameters.Add(new SQLiteParameter("@measurementHeaderId", measurementHeaderId));
                 query.CommandText = @"SELECT Count(*) from CnxLiveDataMeasurementDetail CLD
                     INNER JOIN InsulationMeasurementDetail IMD  ON IMD.Id = CLD.CnxMeasurementDetailId where IMD.MeasurementHeaderId = @measurementHeaderId";
-                var count = Convert.ToInt32(ExecuteScalar(query));
-                seriesReadingCount = count;
+                seriesReadingCount = Convert.ToInt32(ExecuteScalar(query));
                 return true;
             });
 
@@ -346,8 +345,7 @@ namespace ZenmeRex.DAL.Data.Default
             {
                 query.Parameters.Add(new SQLiteParameter("@cnxMeasurementDetailId", cnxMeasurementDetailId));
                 query.CommandText = "select Count(*) from CnxLiveDataMeasurementDetail where CnxMeasurementDetailId = @cnxMeasurementDetailId";
-                var count = Convert.ToInt32(ExecuteScalar(query));
-                downloadedSeriesReadingCount = count;
+                downloadedSeriesReadingCount = Convert.ToInt32(ExecuteScalar(query));
                 return false;
             });
             return downloadedSeriesReadingCount;

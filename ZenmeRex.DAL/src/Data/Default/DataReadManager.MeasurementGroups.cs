@@ -170,8 +170,7 @@ namespace ZenmeRex.DAL.Data.Default
                     {
                         var key = reader["Key"] as string;
                         var updatedData = (DateTime)reader["LastUpdate"];
-                        var kvp = new KeyValuePair<string, DateTime>(key, updatedData);
-                        result.Add(kvp);
+                        result.Add(new KeyValuePair<string, DateTime>(key, updatedData));
                     }
                     return true;
                 }

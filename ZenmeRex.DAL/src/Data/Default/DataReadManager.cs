@@ -351,8 +351,7 @@ namespace ZenmeRex.DAL.Data.Default
             // handed off whole and never reach the group-id check below.
             if (string.IsNullOrEmpty(measurementDetailId))
             {
-                var cnxMeasurement = PrepareCnxMeasurementDataForMeasurementTab(reader);
-                return cnxMeasurement;
+                return PrepareCnxMeasurementDataForMeasurementTab(reader);
             }
             var measurementGroupId = reader.GetString(reader.GetOrdinal("MeasurementGroupId"));
             // An empty MeasurementGroupId marks an acoustic record here, so a thermal row that
