@@ -1201,7 +1201,7 @@ namespace ZenmeRex.DAL.Data.Default
         {
             Func<DbCommand, bool> query = (query1) =>
             {
-                query1.Parameters.Add(new SQLiteParameter("@DataStatusId", 1));
+                query1.Parameters.Add(new SQLiteParameter("@DataStatusId", (int)LocalDataStatus.Modified));
                 query1.Parameters.Add(new SQLiteParameter("@AssetId", assetId));
                 query1.Parameters.Add(new SQLiteParameter("@Note", severity.Note));
                 query1.Parameters.Add(new SQLiteParameter("@ModifiedDate", severity.ModifiedDate));
@@ -1347,7 +1347,7 @@ namespace ZenmeRex.DAL.Data.Default
         {
             Func<DbCommand, bool> query = (query1) =>
             {
-                query1.Parameters.Add(new SQLiteParameter("@DataStatusId", 1));
+                query1.Parameters.Add(new SQLiteParameter("@DataStatusId", (int)LocalDataStatus.Modified));
                 query1.Parameters.Add(new SQLiteParameter("@AssetId", currentTestpointId));
                 query1.Parameters.Add(new SQLiteParameter("@ParentAssetId", newParentId));
                 query1.Parameters.Add(new SQLiteParameter("@ModifiedDate", DateTime.UtcNow));

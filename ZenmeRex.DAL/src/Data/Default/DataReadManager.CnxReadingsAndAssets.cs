@@ -16,6 +16,7 @@ using ZenmeRex.ModelEntities.CnxModelEntities.Interface;
 using ZenmeRex.ModelEntities.CnxModelEntities.Default;
 using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.ModelEntities.Membership.Default;
+using ZenmeRex.ModelEntities.ReportGeneration;
 using ZenmeRex.ModelEntities.ReportGeneration.Default;
 using ZenmeRex.ModelEntities.ReportGeneration.MeasurementSelectionForReportGeneration.Default;
 
@@ -167,7 +168,7 @@ namespace ZenmeRex.DAL.Data.Default
         {
             return QueryDatabaseWithNewConnection(query =>
             {
-                query.Parameters.Add(new SQLiteParameter("@Type", 5));
+                query.Parameters.Add(new SQLiteParameter("@Type", (int)TemplateType.BASIC_INSULATION));
                 query.CommandText = "SELECT count(1) FROM Templates WHERE Type=@Type";
                 object result = ExecuteScalar(query);
                 return result != null && ((long)result) != 0;
@@ -178,7 +179,7 @@ namespace ZenmeRex.DAL.Data.Default
         {
             return QueryDatabaseWithNewConnection(query =>
             {
-                query.Parameters.Add(new SQLiteParameter("@Type", 7));
+                query.Parameters.Add(new SQLiteParameter("@Type", (int)TemplateType.BASIC_ACOUSTIC));
                 query.CommandText = "SELECT count(1) FROM Templates WHERE Type=@Type";
                 object result = ExecuteScalar(query);
                 return result != null && ((long)result) != 0;

@@ -10,6 +10,7 @@ using ZenmeRex.ModelEntities.AcousticMeasurements.Interface;
 using ZenmeRex.ModelEntities.CnxModelEntities.Interface;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.ModelEntities.Membership;
+using ZenmeRex.ModelEntities.ReportGeneration;
 
 namespace ZenmeRex.DAL.Data.Default
 {
@@ -216,7 +217,7 @@ namespace ZenmeRex.DAL.Data.Default
             return QueryDatabaseWithNewConnection(delegate (DbCommand query)
             {
                 // Templates of type 6 count as the default non-thermal template here.
-                query.Parameters.Add(new SQLiteParameter("@Type", 6));
+                query.Parameters.Add(new SQLiteParameter("@Type", (int)TemplateType.BASIC_NON_THERMAL));
                 query.CommandText = "SELECT count(1) FROM Templates WHERE Type=@Type";
                 object obj = ExecuteScalar(query);
                 // count(1) comes back from SQLite as a long, so the unboxing cast must be to long,
