@@ -114,9 +114,9 @@ namespace ZenmeRex.DAL.Default
                        {"SubTitle", data.SubTitle},
                        {"Type", data.Type},
                        {"CreationTime", data.LastModified.Ticks},
-                       {"CreatedBy", "56E1E198-7E1D-4545-9A45-7BA7E024984A"},
+                       {"CreatedBy", CommonConstants.ZENMEREX_USER_ID},
                        {"LastModifiedTime", data.LastModified.Ticks},
-                       {"LastModifiedBy", "56E1E198-7E1D-4545-9A45-7BA7E024984A" },
+                       {"LastModifiedBy", CommonConstants.ZENMEREX_USER_ID },
                        {"SyncStatus", data.SyncStatus},
                        {"FileContent", data.Content},
                        {"ObjectStatusId", data.ObjectStatusId },
@@ -232,7 +232,7 @@ namespace ZenmeRex.DAL.Default
            {
                return;
            }
-           _sqliteDataManager.CreateUserIfNotExist(cmd, "56E1E198-7E1D-4545-9A45-7BA7E024984A", "ZenmeRex", String.Empty, String.Empty,null, DefaultPass, "ZenmeRex", null, null, GetCurrentDeployment(), null,0,DateTime.MinValue);
+           _sqliteDataManager.CreateUserIfNotExist(cmd, CommonConstants.ZENMEREX_USER_ID, "ZenmeRex", String.Empty, String.Empty,null, DefaultPass, "ZenmeRex", null, null, GetCurrentDeployment(), null,0,DateTime.MinValue);
        }
 
         /// <summary>
