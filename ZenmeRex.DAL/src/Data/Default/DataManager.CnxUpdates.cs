@@ -90,23 +90,23 @@ namespace ZenmeRex.DAL.Data.Default
         }
 
         //Delete Header and Group Table
-        private bool UpdateGroupAndHeaderTableWithDeletedStatus(bool flag, DbCommand query, string measurementDetailTable, string measurementDetailId)
+        private bool UpdateGroupAndHeaderTableWithDeletedStatus(bool updated, DbCommand query, string measurementDetailTable, string measurementDetailId)
         {
             // This step reuses the four parameters already on the command (@MeasurementDetailId,
             // @ModifiedDate, @ObjectStatusId, @DataStatusId), so it has to follow the detail
             // update that adds them and must run before anything clears the collection. A false
-            // flag passed in skips both statements and is returned unchanged.
-            if (flag)
+            // value passed in skips both statements and is returned unchanged.
+            if (updated)
             {
                 query.CommandText = "UPDATE MeasurementHeaders SET ModifiedDate=@ModifiedDate, ObjectStatusId=@ObjectStatusId, DataStatusId=@DataStatusId " +
                 " WHERE MeasurementHeaderId in(select MeasurementHeaderId from " + measurementDetailTable +
                 " where " + measurementDetailId + " = @MeasurementDetailId)";
-                // The flag takes whatever ExecuteNonQuery returns, and a false result stops the
+                // updated takes whatever ExecuteNonQuery returns, and a false result stops the
                 // group update from running.
-                flag = ExecuteNonQuery(query);
+                updated = ExecuteNonQuery(query);
             }
 
-            if (flag)
+            if (updated)
             {
 
                 // Groups are found through the headers that own the detail, so all three levels
@@ -119,16 +119,16 @@ namespace ZenmeRex.DAL.Data.Default
                         WHERE MeasurementGroupId in (select MeasurementGroupId from MeasurementHeaders 
                         where MeasurementHeaderId in(select MeasurementHeaderId from " + measurementDetailTable +
                         " where " + measurementDetailId + " = @MeasurementDetailId))";
-                flag = ExecuteNonQuery(query);
+                updated = ExecuteNonQuery(query);
             }
-            return flag;
+            return updated;
         }
 
 
         //Delete Header and Group Table
-        private bool ConditionalUpdateGroupAndHeaderTableWithDeletedStatus(bool flag, DbCommand query, string measurementDetailTable, string measurementDetailId)
+        private bool ConditionalUpdateGroupAndHeaderTableWithDeletedStatus(bool updated, DbCommand query, string measurementDetailTable, string measurementDetailId)
         {
-            if (flag)
+            if (updated)
             {
                 // The header's DataStatusId is derived from its current value rather than a
                 // parameter: a header still at 2 goes to 0 and any other value becomes 1. The
@@ -137,10 +137,10 @@ namespace ZenmeRex.DAL.Data.Default
                 query.CommandText = "UPDATE MeasurementHeaders SET ModifiedDate=@ModifiedDate, ObjectStatusId=@ObjectStatusId, DataStatusId = CASE WHEN DataStatusId = 2 THEN (0) ELSE 1 END " +
                 " WHERE MeasurementHeaderId in(select MeasurementHeaderId from " + measurementDetailTable +
                 " where " + measurementDetailId + " = @MeasurementDetailId)";
-                flag = ExecuteNonQuery(query);
+                updated = ExecuteNonQuery(query);
             }
 
-            if (flag)
+            if (updated)
             {
 
                 // The same CASE as the header step is applied to each group that owns one of those
@@ -154,9 +154,9 @@ namespace ZenmeRex.DAL.Data.Default
                         WHERE MeasurementGroupId in (select MeasurementGroupId from MeasurementHeaders 
                         where MeasurementHeaderId in(select MeasurementHeaderId from " + measurementDetailTable +
                         " where " + measurementDetailId + " = @MeasurementDetailId))";
-                flag = ExecuteNonQuery(query);
+                updated = ExecuteNonQuery(query);
             }
-            return flag;
+            return updated;
         }
         //Delete Detail
         private bool UpdateDetailTableWithDeletedStatus(string measurementId, LocalDataStatus dataStatus, DbCommand query, string statusId, string measurementDetailTable, string measurementDetailId)
@@ -262,7 +262,7 @@ namespace ZenmeRex.DAL.Data.Default
                 string assetId, string assetDescription, string assetContainerDescription)
         {
             var detailId = eeVeeMeasurementDetail.MeasurementDetailId;
-            bool flag = true;
+            bool updated = true;
 
             // The result of the detail update is discarded, so only a failed reading update makes
             // this method return false.
@@ -275,38 +275,38 @@ namespace ZenmeRex.DAL.Data.Default
                 // MeasurementDetailId are bound but never used, and the row is matched on
                 // CnxMeasurementDetailId, which is the detail's Id.
                 query.CommandText = "UPDATE CnxPrimaryMeasurement SET\r\n                Magnitude=@Magnitude, \r\n                Unit=@Unit, Value=@Value where CnxMeasurementDetailId=@CnxMeasurementDetailId";
-                flag = ExecuteNonQuery(query);
+                updated = ExecuteNonQuery(query);
 
                 // Parameters are cleared before the next reading adds ones with the same names,
                 // otherwise there would be duplicate names on the command.
                 query.Parameters.Clear();
-                if (flag == false)
+                if (updated == false)
                 {
-                    return flag;
+                    return updated;
                 }
             }
             if (eeVeeMeasurementDetail.Measured_Voltage != null)
             {
                 PrepareEeVeeComplexReadingParams(query, eeVeeMeasurementDetail.Measured_Voltage, detailId);
                 query.CommandText = "UPDATE CnxSecondaryMeasurement SET\r\n                Magnitude=@Magnitude, \r\n                Unit=@Unit, Value=@Value where CnxMeasurementDetailId=@CnxMeasurementDetailId";
-                flag = ExecuteNonQuery(query);
+                updated = ExecuteNonQuery(query);
 
                 query.Parameters.Clear();
-                if (flag == false)
+                if (updated == false)
                 {
-                    return flag;
+                    return updated;
                 }
             }
             if (eeVeeMeasurementDetail.Measured_Current != null)
             {
                 PrepareEeVeeComplexReadingParams(query, eeVeeMeasurementDetail.Measured_Current, detailId);
                 query.CommandText = "UPDATE CnxTertiaryMeasurement SET\r\n                Magnitude=@Magnitude, \r\n                Unit=@Unit, Value=@Value where CnxMeasurementDetailId=@CnxMeasurementDetailId";
-                flag = ExecuteNonQuery(query);
+                updated = ExecuteNonQuery(query);
 
                 query.Parameters.Clear();
-                if (flag == false)
+                if (updated == false)
                 {
-                    return flag;
+                    return updated;
                 }
             }
             if (eeVeeMeasurementDetail.Measured_Capacitance != null)

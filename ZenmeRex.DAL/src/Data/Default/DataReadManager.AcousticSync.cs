@@ -61,13 +61,13 @@ namespace ZenmeRex.DAL.Data.Default
                                         )
                                         where Id = @Id";
 
-                    object obj = this.ExecuteScalar(query);
+                    object count = this.ExecuteScalar(query);
 
-                    if (obj != null)
+                    if (count != null)
                     {
                         // The result is true only when the combined count is exactly one. A count
                         // of zero, or an id found in more than one table, gives false.
-                        isMeasurementExist = ((long)obj == 1) ? true : false;
+                        isMeasurementExist = ((long)count == 1) ? true : false;
                         return isMeasurementExist;
                     }
                     return false;
@@ -90,10 +90,10 @@ namespace ZenmeRex.DAL.Data.Default
                     query.Parameters.Add(new SQLiteParameter("@MeasurementDetailId", measId));
                     query.CommandText = @"SELECT AssetId FROM MeasurementDetails WHERE MeasurementDetailId=@MeasurementDetailId";
 
-                    var obj = this.ExecuteScalar(query);
-                    if (obj != null)
+                    var storedAssetId = this.ExecuteScalar(query);
+                    if (storedAssetId != null)
                     {
-                        assetId = obj.ToString();
+                        assetId = storedAssetId.ToString();
                     }
 
                     // The returned flag is ignored, because the result comes back through assetId.
@@ -420,10 +420,10 @@ namespace ZenmeRex.DAL.Data.Default
                         // The userId argument is not used, so the check matches a group of any
                         // user.
                         query.CommandText = @"select count(1) from AcousticMeasurementGroup MG where MG.AcousticMeasurementGroupId = @MeasurementGroupId ";
-                        object obj = ExecuteScalar(query);
-                        if (obj != null)
+                        object count = ExecuteScalar(query);
+                        if (count != null)
                         {
-                            return (long)obj != 0;
+                            return (long)count != 0;
                         }
                         return false;
                     });
@@ -443,10 +443,10 @@ namespace ZenmeRex.DAL.Data.Default
                         // The userId argument is not used, so the check matches a detail of any
                         // user.
                         query.CommandText = @"select count(1) from AcousticMeasurementDetail MD where MD.AcousticMeasurementDetailId = @MeasurementDetailId ";
-                        object obj = ExecuteScalar(query);
-                        if (obj != null)
+                        object count = ExecuteScalar(query);
+                        if (count != null)
                         {
-                            return (long)obj != 0;
+                            return (long)count != 0;
                         }
                         return false;
                     });
@@ -677,10 +677,10 @@ namespace ZenmeRex.DAL.Data.Default
                         "SELECT count(1) FROM AcousticMeasurementDetail AMD JOIN AcousticMeasurementGroup AMG " +
                             "ON AMG.AcousticMeasurementGroupId = AMD.AcousticMeasurementGroupId WHERE LocalFilePath = @MeasurementFilePath " +
                             " AND AMG.ObjectStatusId = @ObjectStatusId";
-                        object obj = ExecuteScalar(query);
-                        if (obj != null)
+                        object count = ExecuteScalar(query);
+                        if (count != null)
                         {
-                            return (long)obj != 0;
+                            return (long)count != 0;
                         }
                         return false;
                     }
@@ -768,10 +768,10 @@ namespace ZenmeRex.DAL.Data.Default
                         strBuilder.AppendFormat(" AND AcousticMeasurementDetailId IN ({0}) ", value);
 
                         query.CommandText = strBuilder.ToString();
-                        var obj = ExecuteScalar(query);
-                        if (obj != null)
+                        var count = ExecuteScalar(query);
+                        if (count != null)
                         {
-                            isAvailable = (long)obj != 0;
+                            isAvailable = (long)count != 0;
                         }
 
                         return true;
@@ -793,10 +793,10 @@ namespace ZenmeRex.DAL.Data.Default
                         query.Parameters.Add(new SQLiteParameter("@measurementDetailId", measurementDetailId));
 
                         query.CommandText = "select count(1) from AcousticMeasurementTags where AcousticMeasurementDetailId=@measurementDetailId ";
-                        var obj = ExecuteScalar(query);
-                        if (obj != null)
+                        var count = ExecuteScalar(query);
+                        if (count != null)
                         {
-                            isAvailable = (long)obj != 0;
+                            isAvailable = (long)count != 0;
                         }
 
                         return true;

@@ -359,8 +359,8 @@ namespace ZenmeRex.DAL.Data.Default
                         // for a temperature range such as "20-35" plus the unit matches what the
                         // screen shows. The extra AppendFormat arguments are not referenced by the
                         // interpolated string.
-                        var temp = temparatureUnit.GetValueLocalized();
-                        sb.AppendFormat($" AND (MD.OriginalName LIKE @searchText OR CONCAT(MH.MeasurementTypeId,MD.DeviceType) LIKE @searchText OR U1.UserName LIKE @searchText OR U.Email LIKE @searchText OR DT.DisplayDeviceType LIKE @searchText OR MH.MeasurementTypeId = @searchText OR MH.CreatedDate LIKE @searchText OR CASE WHEN MH.MeasurementTypeId='MeasurementThermal' THEN MD.MinTemp||'-'||MD.MaxTemp||'{temp}' ELSE CAST(MD.MinTemp as TEXT) || '-' || CAST(MD.MaxTemp as TEXT) || '{temp}' END LIKE @searchText OR MH.ModifiedDate LIKE @searchText OR Ms.Name LIKE @searchText OR MD.Location LIKE @searchText OR MD.Comment LIKE (@searchText)) ", (int)TemparatureUnit.Celsius, (int)TemparatureUnit.Fahrenheit, (int)TemparatureUnit.Kelvin);
+                        var unitText = temparatureUnit.GetValueLocalized();
+                        sb.AppendFormat($" AND (MD.OriginalName LIKE @searchText OR CONCAT(MH.MeasurementTypeId,MD.DeviceType) LIKE @searchText OR U1.UserName LIKE @searchText OR U.Email LIKE @searchText OR DT.DisplayDeviceType LIKE @searchText OR MH.MeasurementTypeId = @searchText OR MH.CreatedDate LIKE @searchText OR CASE WHEN MH.MeasurementTypeId='MeasurementThermal' THEN MD.MinTemp||'-'||MD.MaxTemp||'{unitText}' ELSE CAST(MD.MinTemp as TEXT) || '-' || CAST(MD.MaxTemp as TEXT) || '{unitText}' END LIKE @searchText OR MH.ModifiedDate LIKE @searchText OR Ms.Name LIKE @searchText OR MD.Location LIKE @searchText OR MD.Comment LIKE (@searchText)) ", (int)TemparatureUnit.Celsius, (int)TemparatureUnit.Fahrenheit, (int)TemparatureUnit.Kelvin);
                     }
                     // Builds an OR list of measurement types. Each type except the last is
                     // followed by " or ". EntirePlantAsset adds a "<> 'EntirePlantAsset' and" term

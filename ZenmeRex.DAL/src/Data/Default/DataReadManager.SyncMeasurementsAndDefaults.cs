@@ -95,12 +95,12 @@ namespace ZenmeRex.DAL.Data.Default
                     {
                         // Each row becomes its own group with one header and one detail, so a
                         // group with several details appears once per detail, not merged.
-                        IMeasurementDetail item = ReadMeasurementDetailForSync(dbDataReader);
-                        IMeasurementHeader item2 = ReadMeasurementHeaderForSync(dbDataReader);
-                        IMeasurement item3 = ReadMeasurementForSync(dbDataReader);
-                        item2.MeasurementDetails.Add(item);
-                        item3.MeasurementHeaders.Add(item2);
-                        measurementItems.Add(item3);
+                        IMeasurementDetail detail = ReadMeasurementDetailForSync(dbDataReader);
+                        IMeasurementHeader header = ReadMeasurementHeaderForSync(dbDataReader);
+                        IMeasurement measurement = ReadMeasurementForSync(dbDataReader);
+                        header.MeasurementDetails.Add(detail);
+                        measurement.MeasurementHeaders.Add(header);
+                        measurementItems.Add(measurement);
                     }
                 }
                 return true;
@@ -149,12 +149,12 @@ namespace ZenmeRex.DAL.Data.Default
                 {
                     while (dbDataReader.Read())
                     {
-                        IMeasurementDetail item = ReadMeasurementDetailForSync(dbDataReader);
-                        IMeasurementHeader item2 = ReadMeasurementHeaderForSync(dbDataReader);
-                        IMeasurement item3 = ReadMeasurementForSync(dbDataReader);
-                        item2.MeasurementDetails.Add(item);
-                        item3.MeasurementHeaders.Add(item2);
-                        measurementItems.Add(item3);
+                        IMeasurementDetail detail = ReadMeasurementDetailForSync(dbDataReader);
+                        IMeasurementHeader header = ReadMeasurementHeaderForSync(dbDataReader);
+                        IMeasurement measurement = ReadMeasurementForSync(dbDataReader);
+                        header.MeasurementDetails.Add(detail);
+                        measurement.MeasurementHeaders.Add(header);
+                        measurementItems.Add(measurement);
                     }
                 }
                 return true;
@@ -219,10 +219,10 @@ namespace ZenmeRex.DAL.Data.Default
                 // Templates of type 6 count as the default non-thermal template here.
                 query.Parameters.Add(new SQLiteParameter("@Type", (int)TemplateType.BASIC_NON_THERMAL));
                 query.CommandText = "SELECT count(1) FROM Templates WHERE Type=@Type";
-                object obj = ExecuteScalar(query);
+                object count = ExecuteScalar(query);
                 // count(1) comes back from SQLite as a long, so the unboxing cast must be to long,
                 // not int.
-                return obj != null && (long)obj != 0L;
+                return count != null && (long)count != 0L;
             });
         }
 
@@ -284,8 +284,8 @@ namespace ZenmeRex.DAL.Data.Default
             {
                 query.Parameters.Add(new SQLiteParameter("@Key", "defaultFeatureToggles"));
                 query.CommandText = "SELECT count(1) FROM Cache WHERE Key=@Key";
-                object obj = ExecuteScalar(query);
-                return obj != null && (long)obj != 0L;
+                object count = ExecuteScalar(query);
+                return count != null && (long)count != 0L;
             });
         }
 
@@ -336,8 +336,8 @@ namespace ZenmeRex.DAL.Data.Default
             {
                 query.Parameters.Add(new SQLiteParameter("@Key", "measurementtype"));
                 query.CommandText = "SELECT count(1) FROM Cache WHERE Key=@Key";
-                object obj = ExecuteScalar(query);
-                return obj != null && (long)obj != 0L;
+                object count = ExecuteScalar(query);
+                return count != null && (long)count != 0L;
             });
         }
 

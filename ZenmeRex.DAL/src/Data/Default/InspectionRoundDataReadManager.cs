@@ -225,9 +225,9 @@ namespace ZenmeRex.DAL.Data.Default
             {
                 foreach (var testpoint in testpoints)
                 {
-                    var temp = VerifyInCreatedDataCollection(testpointHierarchy, testpoint.Id);
-                    if (temp != null)
-                        temp.IsSelected = true;
+                    var existingTestpoint = VerifyInCreatedDataCollection(testpointHierarchy, testpoint.Id);
+                    if (existingTestpoint != null)
+                        existingTestpoint.IsSelected = true;
                     else
                     {
                         string parentId = string.Empty;
