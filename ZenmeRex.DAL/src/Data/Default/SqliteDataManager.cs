@@ -197,7 +197,7 @@ namespace ZenmeRex.DAL.Data.Default
             QueryDatabaseWithNewConnection(((query) =>
             {
                 query.CommandText = CommonQueries.SelectAllFrom(tableName);
-                dataReader = (DbDataReader)ExecuteReader(query);
+                dataReader = ExecuteReader(query);
 
                 if (reportBackDelegete != null)
                     reportBackDelegete(dataReader);
@@ -218,7 +218,7 @@ namespace ZenmeRex.DAL.Data.Default
                 // Binds whereClause as "@Id", so the SQL built by SelectPerticular must use that
                 // placeholder.
                 query.Parameters.Add(new SQLiteParameter() { ParameterName = "@Id", Value = whereClause });
-                dataReader = (DbDataReader)ExecuteReader(query);
+                dataReader = ExecuteReader(query);
 
                 if (reportBackDelegete != null)
                     reportBackDelegete(dataReader);
@@ -250,7 +250,7 @@ namespace ZenmeRex.DAL.Data.Default
                     sbQuery.Append(orderby);
 
                     query.CommandText = sbQuery.ToString();
-                    dataReader = (DbDataReader)ExecuteReader(query);
+                    dataReader = ExecuteReader(query);
 
                     items = reportBackDelegete?.Invoke(dataReader);
 
@@ -311,7 +311,7 @@ namespace ZenmeRex.DAL.Data.Default
                 sbQuery.Append(orderby);
 
                 query.CommandText = sbQuery.ToString();
-                dataReader = (DbDataReader)ExecuteReader(query);
+                dataReader = ExecuteReader(query);
 
                 items = reportBackDelegete?.Invoke(dataReader);
 
@@ -354,7 +354,7 @@ namespace ZenmeRex.DAL.Data.Default
                 sbQuery.Append(") ");
 
                 query.CommandText = sbQuery.ToString();
-                dataReader = (DbDataReader)ExecuteReader(query);
+                dataReader = ExecuteReader(query);
 
                 items = OnDataAvialable?.Invoke(dataReader);
 
@@ -387,7 +387,7 @@ namespace ZenmeRex.DAL.Data.Default
                         }
                     }
                     query.CommandText = CommonQueries.SelectTableBy(tableName, whereClause, " = ");
-                    dataReader = (DbDataReader)ExecuteReader(query);
+                    dataReader = ExecuteReader(query);
 
                     if (reportBackDelegete != null)
                         reportBackDelegete(dataReader);
@@ -470,7 +470,7 @@ namespace ZenmeRex.DAL.Data.Default
                 }
                 // The limit is an int, so appending it as text leaves only a number in the SQL.
                 query.CommandText = CommonQueries.SelectTableBy(tableName, whereClause, oper) + " limit " + limit.ToString();
-                dataReader = (DbDataReader)ExecuteReader(query);
+                dataReader = ExecuteReader(query);
 
                 if (reportBackDelegete != null)
                     reportBackDelegete(dataReader);
