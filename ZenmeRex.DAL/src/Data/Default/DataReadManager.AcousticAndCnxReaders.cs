@@ -233,9 +233,9 @@ public partial class DataReadManager : BaseDataReadManager, IDataReadManager
         acousticMeasureData.OperatingFrequencyPDQ = SafelyGetString(reader, "OperatingFrequencyPDQ");
         acousticMeasureData.BaseRotationalFrequency = SafelyGetIntNullable(reader, "BaseRotationalFrequency");
 
-        // 23 is the value used when the mechanical component column is missing, so a missing
+        // Other is the value used when the mechanical component column is missing, so a missing
         // component does not fall back to enum value 0.
-        acousticMeasureData.MechanicalComponent = (MechanicalComponent)SafelyGetInt(reader, "MechanicalComponent", 23);
+        acousticMeasureData.MechanicalComponent = (MechanicalComponent)SafelyGetInt(reader, "MechanicalComponent", (int)MechanicalComponent.Other);
         acousticMeasureData.Severity = (Severity)SafelyGetInt(reader, "Severity", 0);
 
         return acousticMeasureData;

@@ -422,7 +422,7 @@ namespace ZenmeRex.DAL.Data.Default
                 DeviceType = SafelyGetString(reader, "DeviceType"),
                 UploadRetryCount = SafelyGetInt(reader, "UploadRetryCount"),
                 Preview = GetImageFromPreviewBytes(DataManagerUtils.SafelyGetByteArray(reader, "Preview")),
-                FcCloudMeasurement = (FcCloudMeasurement)SafelyGetInt(reader, "FcCloudMeasurement", 1)
+                FcCloudMeasurement = (FcCloudMeasurement)SafelyGetInt(reader, "FcCloudMeasurement", (int)FcCloudMeasurement.Yes)
             };
             //Read descriptions of ancestor assets
             var assetId = SafelyGetString(reader, "AssetId", "");

@@ -95,7 +95,7 @@ namespace ZenmeRex.DAL.Data.Default
                 ModifiedDate = SafelyGetDateTime(reader, "MD_ModifiedDate", DateTime.MinValue),
                 ObjectStatusId = SafelyGetString(reader, "MD_ObjectStatusId"),
                 ObjectStatus = _enumMappingService.GuessObjectStatusFromId(SafelyGetString(reader, "MD_ObjectStatusId")),
-                DataStatus = (LocalDataStatus)SafelyGetInt(reader, "MD_DataStatusId", 2),
+                DataStatus = (LocalDataStatus)SafelyGetInt(reader, "MD_DataStatusId", (int)LocalDataStatus.New),
                 OriginalFileName = SafelyGetString(reader, "OriginalName"),
                 Comments = SafelyGetString(reader, "Comments"),
                 AssetId = SafelyGetString(reader, "AssetId"),
@@ -122,7 +122,7 @@ namespace ZenmeRex.DAL.Data.Default
             measurement.UploadRetryCount = SafelyGetInt(reader, "UploadRetryCount");
             // A missing FcCloudMeasurement defaults to 1 for sync, while the tile readers below
             // default it to 0.
-            measurement.FcCloudMeasurement = (FcCloudMeasurement)SafelyGetInt(reader, "FcCloudMeasurement", 1);
+            measurement.FcCloudMeasurement = (FcCloudMeasurement)SafelyGetInt(reader, "FcCloudMeasurement", (int)FcCloudMeasurement.Yes);
             return measurement;
         }
 
