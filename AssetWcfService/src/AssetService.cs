@@ -160,7 +160,7 @@ namespace AssetWcfService
             {
                 // Exceptions are logged and swallowed, so the caller is never faulted by a user
                 // change.
-                SyneNix.Logger.LogException("Exception in NotifyLoggedInUserChange", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in NotifyLoggedInUserChange", ex);
             }
         }
 

@@ -56,7 +56,7 @@ namespace DataMigrationWCFService
 				// TotalCount counts every file under every user folder, so each skipped folder
 				// must still add its files to CurrentCount for progress to reach the total.
 				var entity = new DataMigrationCallBackEntity { TotalCount = allFiles.Count(), OperationStatus = OperationStatus.InProgress };
-				SyneNix.Logger.LogDebug($"DMv1 started - {entity.TotalCount} files");
+				ZenmeRexLogger.Logger.LogDebug($"DMv1 started - {entity.TotalCount} files");
 
 				BroadCastCallBack(entity);
 
@@ -71,12 +71,12 @@ namespace DataMigrationWCFService
 				if (entity.OperationStatus == OperationStatus.Failed)
 				{
 					_fileUtilInstance.SetDMConfig(true, 1, true);
-					SyneNix.Logger.LogDebug("DMv1 Failed.");
+					ZenmeRexLogger.Logger.LogDebug("DMv1 Failed.");
 				}
 				else
 				{
 					_fileUtilInstance.SetDMConfig(true, 1, false);
-					SyneNix.Logger.LogDebug("DMv1 Completed.");
+					ZenmeRexLogger.Logger.LogDebug("DMv1 Completed.");
 				}
 
 				// CurrentCount is forced to TotalCount because files deleted or counted in bulk
@@ -87,7 +87,7 @@ namespace DataMigrationWCFService
 			}
 			catch (Exception e)
 			{
-				SyneNix.Logger.LogException("Exception in PerformDMVersion1 ", e);
+				ZenmeRexLogger.Logger.LogException("Exception in PerformDMVersion1 ", e);
 				_fileUtilInstance.SetDMConfig(true, 1, true);
 				// A default entity (Idle, 0 of 0) tells clients the run ended without a usable
 				// count.
@@ -151,7 +151,7 @@ namespace DataMigrationWCFService
 			}
 			catch (Exception e)
 			{
-				SyneNix.Logger.LogException("Ex in MigrateAssets", e);
+				ZenmeRexLogger.Logger.LogException("Ex in MigrateAssets", e);
 				entity.OperationStatus = OperationStatus.Failed;
 			}
 		}
@@ -174,7 +174,7 @@ namespace DataMigrationWCFService
 			}
 			catch (Exception e)
 			{
-				SyneNix.Logger.LogException("Ex in MigrateMeasurements", e);
+				ZenmeRexLogger.Logger.LogException("Ex in MigrateMeasurements", e);
 				entity.OperationStatus = OperationStatus.Failed;
 			}
 		}
@@ -223,7 +223,7 @@ namespace DataMigrationWCFService
 			}
 			catch (Exception e)
 			{
-				SyneNix.Logger.LogException("Ex in MoveToFCCloud, file path: " + sourceFilePath, e);
+				ZenmeRexLogger.Logger.LogException("Ex in MoveToFCCloud, file path: " + sourceFilePath, e);
 				entity.OperationStatus = OperationStatus.Failed;
 			}
 		}
@@ -248,7 +248,7 @@ namespace DataMigrationWCFService
 				}
 				catch (Exception ex)
 				{
-					SyneNix.Logger.LogException("Exception in sending callback", ex);
+					ZenmeRexLogger.Logger.LogException("Exception in sending callback", ex);
 				}
 			}
 		}
@@ -257,7 +257,7 @@ namespace DataMigrationWCFService
 		{
 			if (_fileUtilInstance.IsDMCompleted(_fileUtilInstance.GetSelmetraDirectoryPath(), dmVersion))
 			{
-				SyneNix.Logger.LogDebug($"DM version {dmVersion} already completed.");
+				ZenmeRexLogger.Logger.LogDebug($"DM version {dmVersion} already completed.");
 				return true;
 			}
 
@@ -277,7 +277,7 @@ namespace DataMigrationWCFService
 				// A retry run counts only the files that failed last time; a first run counts
 				// every file.
 				var entity = new DataMigrationCallBackEntity { TotalCount = GetRequiredFilesCount(userFolders, userInfo), OperationStatus = OperationStatus.InProgress };
-				SyneNix.Logger.LogDebug($"DMv3 started - {entity.TotalCount} files");
+				ZenmeRexLogger.Logger.LogDebug($"DMv3 started - {entity.TotalCount} files");
 
 				BroadCastCallBack(entity);
 
@@ -294,12 +294,12 @@ namespace DataMigrationWCFService
 				if (entity.OperationStatus == OperationStatus.Failed)
 				{
 					_fileUtilInstance.SetDMConfig(true, 3, true, failedMeas);
-					SyneNix.Logger.LogDebug("DMv3 Failed.");
+					ZenmeRexLogger.Logger.LogDebug("DMv3 Failed.");
 				}
 				else
 				{
 					_fileUtilInstance.SetDMConfig(true, 3, false);
-					SyneNix.Logger.LogDebug("DMv3 Completed.");
+					ZenmeRexLogger.Logger.LogDebug("DMv3 Completed.");
 				}
 
 				// Have to do this after setting config
@@ -311,7 +311,7 @@ namespace DataMigrationWCFService
 			}
 			catch (Exception e)
 			{
-				SyneNix.Logger.LogException("Exception in PerformDMVersion3 ", e);
+				ZenmeRexLogger.Logger.LogException("Exception in PerformDMVersion3 ", e);
 				// Here the failure is recorded under DMVersion.NONE, not version 3.
 				_fileUtilInstance.SetDMConfig(true, (int)DMVersion.NONE, true);
 				BroadCastCallBack(new DataMigrationCallBackEntity());
@@ -379,7 +379,7 @@ namespace DataMigrationWCFService
 				}
 				catch (Exception e)
 				{
-					SyneNix.Logger.LogException("Ex in UpdateThermalImageDetails, file name: " + sourceFilePath, e);
+					ZenmeRexLogger.Logger.LogException("Ex in UpdateThermalImageDetails, file name: " + sourceFilePath, e);
 					failedMeasDuringCurrentDM.Add(sourceFilePath);
 					entity.OperationStatus = OperationStatus.Failed;
 				}
@@ -419,7 +419,7 @@ namespace DataMigrationWCFService
 
 				// Set DM complete
 				_fileUtilInstance.SetDMConfig(true, 3, false);
-				SyneNix.Logger.LogDebug("DMv3 Completed, after max retrieval.");
+				ZenmeRexLogger.Logger.LogDebug("DMv3 Completed, after max retrieval.");
 			}
 		}
 

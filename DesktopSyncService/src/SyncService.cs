@@ -91,17 +91,17 @@ namespace DesktopSyncService
             try
             {
                 ApplySlimUpdate();
-                SyneNix.Logger.SetLogPath(FCLogType.FCSyncService);
+                ZenmeRexLogger.Logger.SetLogPath(FCLogType.FCSyncService);
                 RegisterType();
                 var newThread = new Thread(DoWork);
                 newThread.IsBackground = true;
                 newThread.Start();
                 base.OnStart(args);
-                SyneNix.Logger.LogDebug("Service OnStart");
+                ZenmeRexLogger.Logger.LogDebug("Service OnStart");
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in Onstart:", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in Onstart:", ex);
             }
         }
 
@@ -122,7 +122,7 @@ namespace DesktopSyncService
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in ApplySlimUpdate:", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in ApplySlimUpdate:", ex);
             }
             finally
             {
@@ -135,18 +135,18 @@ namespace DesktopSyncService
             SetUserProperties();
             _assetSyncWrapper = new AssetSynchronizeWrapper();
             _assetSyncWrapper.StartAssetTasks();
-            SyneNix.Logger.LogDebug("DoWork: _assetSyncWrapper.StartAssetTasks");
+            ZenmeRexLogger.Logger.LogDebug("DoWork: _assetSyncWrapper.StartAssetTasks");
 
             if (CheckIfClientApplicationIsRunning())
             {
                 CloudSyncWrapperSyncData();
-                SyneNix.Logger.LogDebug("DoWork: CloudSyncWrapperSyncData");
+                ZenmeRexLogger.Logger.LogDebug("DoWork: CloudSyncWrapperSyncData");
 
                 SeriesReadingWrapperSyncData();
-                SyneNix.Logger.LogDebug("DoWork: SeriesReadingWrapperSyncData");
+                ZenmeRexLogger.Logger.LogDebug("DoWork: SeriesReadingWrapperSyncData");
 
                 ReportWrapperSyncData();
-                SyneNix.Logger.LogDebug("DoWork: ReportWrapperSyncData");
+                ZenmeRexLogger.Logger.LogDebug("DoWork: ReportWrapperSyncData");
             }
         }
 
@@ -189,7 +189,7 @@ namespace DesktopSyncService
         {
             try
             {
-                SyneNix.Logger.LogDebug("Service OnStop");
+                ZenmeRexLogger.Logger.LogDebug("Service OnStop");
                 DisposeAssets();
                 UnSetPropertiesOnSessionChnage();
                 UnRegisterType();
@@ -197,7 +197,7 @@ namespace DesktopSyncService
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in OnStop", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in OnStop", ex);
             }
         }
 
@@ -228,16 +228,16 @@ namespace DesktopSyncService
         {
             try
             {
-                SyneNix.Logger.LogDebug(string.Format("SyncTimer was raised at {0:HH:mm:ss.fff}",e.SignalTime));
+                ZenmeRexLogger.Logger.LogDebug(string.Format("SyncTimer was raised at {0:HH:mm:ss.fff}",e.SignalTime));
                 if (FileUtilInstance.Instance.IsDMInProgress())
                 {
                     return;
                 }
                 string dbPath = FileUtils.ReadPathConfig();
-                SyneNix.Logger.LogDebug("dbPath:"+dbPath);
+                ZenmeRexLogger.Logger.LogDebug("dbPath:"+dbPath);
                 if (string.Compare(dbPath, FileUtils.DataBasePath, StringComparison.InvariantCulture) != 0)
                 {
-                    SyneNix.Logger.SetLogPath(FCLogType.FCSyncService);
+                    ZenmeRexLogger.Logger.SetLogPath(FCLogType.FCSyncService);
                     UnSetPropertiesOnSessionChnage();
                     UnRegisterType();
                     RegisterType();
@@ -254,7 +254,7 @@ namespace DesktopSyncService
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in _syncTimer_Elapsed:",ex);
+                ZenmeRexLogger.Logger.LogException("Exception in _syncTimer_Elapsed:",ex);
             }
 
         }
@@ -275,7 +275,7 @@ namespace DesktopSyncService
                     _cloudSynchronizeWrapper.SyncronizeData();
                 }
 
-                SyneNix.Logger.LogDebug("CloudSyncWrapperSyncData");
+                ZenmeRexLogger.Logger.LogDebug("CloudSyncWrapperSyncData");
                 return;
             }
 
@@ -297,7 +297,7 @@ namespace DesktopSyncService
                     _seriesReadingWrapper.RequestCancelOperation = false;
                     _seriesReadingWrapper.SyncronizeData();
                 }
-                SyneNix.Logger.LogDebug("SeriesReadingWrapperSyncData");
+                ZenmeRexLogger.Logger.LogDebug("SeriesReadingWrapperSyncData");
 
                 return;
             }
@@ -320,7 +320,7 @@ namespace DesktopSyncService
                     _reportSyncWrapper.RequestCancelOperation = false;
                     _reportSyncWrapper.SyncronizeData();
                 }
-                SyneNix.Logger.LogDebug("_reportSyncWrapperSync Data");
+                ZenmeRexLogger.Logger.LogDebug("_reportSyncWrapperSync Data");
 
                 return;
             }
@@ -364,7 +364,7 @@ namespace DesktopSyncService
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in RegisterType", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in RegisterType", ex);
             }
         }
 
@@ -398,7 +398,7 @@ namespace DesktopSyncService
                 {
                     Thread.Sleep(10000);
                 }
-                SyneNix.Logger.LogDebug("DB file is available. Continuing execution");
+                ZenmeRexLogger.Logger.LogDebug("DB file is available. Continuing execution");
                 var cloudSynchronizeWrapperDataService = new CloudSynchronizeWrapperDataService();
                 var cloudSyncWrapperClient = new ZenmeRexServiceClient(new WebApiClient());
                 _cloudSynchronizeWrapper = new CloudSynchronizeWrapper(cloudSynchronizeWrapperDataService,
@@ -417,7 +417,7 @@ namespace DesktopSyncService
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in SetUserProperties", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in SetUserProperties", ex);
             }
         }
 

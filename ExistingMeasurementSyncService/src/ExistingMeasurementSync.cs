@@ -62,7 +62,7 @@ namespace ExistingMeasurementSyncService
                 Thread.Sleep(30000);
             }
 
-            SyneNix.Logger.SetLogPath(FCLogType.FCSyncService);
+            ZenmeRexLogger.Logger.SetLogPath(FCLogType.FCSyncService);
 
             // Runs the database wait and setup off the service thread so OnStart can return.
             _existingMeasurementSyncTask = System.Threading.Tasks.Task.Factory.StartNew(() => { StartMeasurementSync(); });
@@ -100,7 +100,7 @@ namespace ExistingMeasurementSyncService
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in StartMeasurementSync", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in StartMeasurementSync", ex);
             }
         }
 
@@ -131,17 +131,17 @@ namespace ExistingMeasurementSyncService
             try
             {
                 string oldPath = FileUtils.ReadPathConfig();
-                SyneNix.Logger.LogDebug($"dbPath:{oldPath}");
+                ZenmeRexLogger.Logger.LogDebug($"dbPath:{oldPath}");
                 // Uses an ordinal, culture-invariant comparison, so paths that differ only in
                 // letter case count as a change.
                 if (string.Compare(oldPath, FileUtils.DataBasePath, StringComparison.InvariantCulture) != 0)
                 {
-                    SyneNix.Logger.SetLogPath(FCLogType.FCSyncService);
-                    SyneNix.Logger.LogDebug($"String compare failed:oldpath:{oldPath}");
+                    ZenmeRexLogger.Logger.SetLogPath(FCLogType.FCSyncService);
+                    ZenmeRexLogger.Logger.LogDebug($"String compare failed:oldpath:{oldPath}");
 
                     if (WaitForDbFileToBeAvailable())
                     {
-                        SyneNix.Logger.LogDebug($"DB File is available.Continuing execution");
+                        ZenmeRexLogger.Logger.LogDebug($"DB File is available.Continuing execution");
 
                         // Must run before RegisterType: it cancels the old token, waits for the
                         // running sync to finish, then removes the registrations.
@@ -167,7 +167,7 @@ namespace ExistingMeasurementSyncService
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in _syncTimer_Elapsed", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in _syncTimer_Elapsed", ex);
             }
         }
 
@@ -201,7 +201,7 @@ namespace ExistingMeasurementSyncService
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in RegisterType", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in RegisterType", ex);
             }
         }
 
@@ -238,7 +238,7 @@ namespace ExistingMeasurementSyncService
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in OnStop", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in OnStop", ex);
             }
         }
 

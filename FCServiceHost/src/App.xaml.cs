@@ -43,7 +43,7 @@ namespace FCServiceHost
             }
             catch (Exception exp)
             {
-                SyneNix.Logger.LogException("Exception in OnExit", exp);
+                ZenmeRexLogger.Logger.LogException("Exception in OnExit", exp);
                 base.OnExit(e);
             }
         }
@@ -53,8 +53,8 @@ namespace FCServiceHost
             try
             {
                 IFileUtilInstance fileUtilInstance = FileUtilInstance.Instance;
-                SyneNix.Logger.SetLogPath(FCLogType.FcService);
-                SyneNix.Logger.LogDebug($"Current Directory Path:{Environment.CurrentDirectory}");
+                ZenmeRexLogger.Logger.SetLogPath(FCLogType.FcService);
+                ZenmeRexLogger.Logger.LogDebug($"Current Directory Path:{Environment.CurrentDirectory}");
 
                 if (!fileUtilInstance.CheckIfSqliteFileCreatedForTheCurrentWindowsLoggedInuser())
                 {
@@ -71,7 +71,7 @@ namespace FCServiceHost
                     System.Threading.Thread.Sleep(10000);
                 }
 
-                SyneNix.Logger.LogDebug("DB file is available. Continuing execution");
+                ZenmeRexLogger.Logger.LogDebug("DB file is available. Continuing execution");
                 ServiceLocatorUtil.RegisterTypes();
 
                 // is there a value in measurement type?
@@ -94,25 +94,25 @@ namespace FCServiceHost
                 AssetServiceHost = new ServiceHost(typeof(AssetService));
                 AssetServiceHost.Open();
 
-                SyneNix.Logger.LogDebug("AssetServiceHost opened for communication.");
+                ZenmeRexLogger.Logger.LogDebug("AssetServiceHost opened for communication.");
 
                 WcfServiceHost = new ServiceHost(typeof(MeasurementImportService));
                 WcfServiceHost.Open();
 
-                SyneNix.Logger.LogDebug("MeasurementImportServiceHost opened for communication.");
+                ZenmeRexLogger.Logger.LogDebug("MeasurementImportServiceHost opened for communication.");
 
                 // Close the existing one so that the handle can be released
                 DataMigrationServiceHost?.Close();
                 DataMigrationServiceHost = new ServiceHost(typeof(DataMigrationService));
                 DataMigrationServiceHost.Open();
 
-                SyneNix.Logger.LogDebug("DataMigrationServiceHost opened for communication.");
+                ZenmeRexLogger.Logger.LogDebug("DataMigrationServiceHost opened for communication.");
             }
             catch (Exception exp)
             {
                 // Any failure stops the remaining hosts from opening and is only logged; the
                 // application keeps running without them.
-                SyneNix.Logger.LogException("Exception in OnStartup:", exp);
+                ZenmeRexLogger.Logger.LogException("Exception in OnStartup:", exp);
             }
         }
 

@@ -474,13 +474,13 @@ namespace FlashAir.Plugin
                             continue;
                         }
                         addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(file);
-                        SyneNix.Logger.LogDebug("FlashAir Download Failed: " + file);
+                        ZenmeRexLogger.Logger.LogDebug("FlashAir Download Failed: " + file);
                     }
                 }
                 catch (Exception ex)
                 {
                     addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(file);
-                    SyneNix.Logger.LogException("FlashAir Download Failed: " + file, ex);
+                    ZenmeRexLogger.Logger.LogException("FlashAir Download Failed: " + file, ex);
                 }
             }
 

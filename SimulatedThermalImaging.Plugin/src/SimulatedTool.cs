@@ -93,7 +93,7 @@ namespace SimulatedThermalImaging.Plugin
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("SimulatedToolType: DownloadFile", e);
+                ZenmeRexLogger.Logger.LogException("SimulatedToolType: DownloadFile", e);
                 return null;
             }
 
@@ -289,7 +289,7 @@ namespace SimulatedThermalImaging.Plugin
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("SimulatedToolType: DownloadFile", e);
+                ZenmeRexLogger.Logger.LogException("SimulatedToolType: DownloadFile", e);
                 return null;
             }
 

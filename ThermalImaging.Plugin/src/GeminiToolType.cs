@@ -126,13 +126,13 @@ namespace ThermalImaging.Plugin
                 ISelmetraStreamableDevice wifiDevice = GetWifiStreamableDevice(tool);
                 if (wifiDevice != null)
                 {
-                    SyneNix.Logger.LogDebug("CurrentWiFiRadioActivationStatus: WiFi SDK path");
+                    ZenmeRexLogger.Logger.LogDebug("CurrentWiFiRadioActivationStatus: WiFi SDK path");
                     return true; // for WiFi SDK, we can't query the status directly, so assume active
                 }
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("CurrentWiFiRadioActivationStatus - WiFi SDK path failed", e);
+                ZenmeRexLogger.Logger.LogException("CurrentWiFiRadioActivationStatus - WiFi SDK path failed", e);
             }
 
             //  Fallback to SmartView SDK
@@ -150,7 +150,7 @@ namespace ThermalImaging.Plugin
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("CurrentRadioStatus", e);
+                ZenmeRexLogger.Logger.LogException("CurrentRadioStatus", e);
             }
             finally
             {
@@ -189,7 +189,7 @@ namespace ThermalImaging.Plugin
                     if (newTool.Channel == CommunicationChannel.USB) // Version info does not work over wifi.
                     {
                         newTools.Add(newTool);
-                        SyneNix.Logger.LogDebug("GeminiToolType > GetAvailableTools > Tool available: " + availableCamera.CameraSerial);
+                        ZenmeRexLogger.Logger.LogDebug("GeminiToolType > GetAvailableTools > Tool available: " + availableCamera.CameraSerial);
                     }
                 }
 
@@ -320,7 +320,7 @@ namespace ThermalImaging.Plugin
         {
             try
             {
-                SyneNix.Logger.LogDebug("RetriveCameraFirmwareVersion Started");
+                ZenmeRexLogger.Logger.LogDebug("RetriveCameraFirmwareVersion Started");
                 foreach (ISsdpDeviceWrapper availableCamera in availableCameras)
                 {
                     // Check if Device is available
@@ -333,7 +333,7 @@ namespace ThermalImaging.Plugin
                         {
                             _tool = tool;
                             tool.FirmwareVersion = GetCameraFirmware(availableCamera);
-                            SyneNix.Logger.LogDebug("RetriveCameraFirmwareVersion Firmware Version : " + tool.FirmwareVersion);
+                            ZenmeRexLogger.Logger.LogDebug("RetriveCameraFirmwareVersion Firmware Version : " + tool.FirmwareVersion);
                         }
 
                         CheckForFirmwareUpdates(availableCamera);
@@ -343,9 +343,9 @@ namespace ThermalImaging.Plugin
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Tool Connection Lost in the middle", ex);
+                ZenmeRexLogger.Logger.LogException("Tool Connection Lost in the middle", ex);
             }
-            SyneNix.Logger.LogDebug("RetriveCameraFirmwareVersion Completed");
+            ZenmeRexLogger.Logger.LogDebug("RetriveCameraFirmwareVersion Completed");
         }
 
         /// <summary>
@@ -490,7 +490,7 @@ namespace ThermalImaging.Plugin
             // Only handle updates for RED firmware. For older cameras (Non-RED Firmwares) we still using the old firmware
             if (fwVersion == null || fwVersion.Major < 7)
             {
-                SyneNix.Logger.LogWarning("AuthenticateFirmwarePackage called for non-RED or unknown firmware version.");
+                ZenmeRexLogger.Logger.LogWarning("AuthenticateFirmwarePackage called for non-RED or unknown firmware version.");
                 return null;
             }
 
@@ -504,7 +504,7 @@ namespace ThermalImaging.Plugin
                 {
                     if (normalizedKeyStream.Length == 0)
                     {
-                        SyneNix.Logger.LogWarning("No public key available for this firmware major version.");
+                        ZenmeRexLogger.Logger.LogWarning("No public key available for this firmware major version.");
                         return null;
                     }
 
@@ -517,7 +517,7 @@ namespace ThermalImaging.Plugin
                     if (!verifyResult)
                     {
                         outStream.Dispose();
-                        SyneNix.Logger.LogWarning("Firmware package signature verification failed.");
+                        ZenmeRexLogger.Logger.LogWarning("Firmware package signature verification failed.");
                         return null;
                     }
 
@@ -527,7 +527,7 @@ namespace ThermalImaging.Plugin
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("AuthenticateFirmwarePackage", ex);
+                ZenmeRexLogger.Logger.LogException("AuthenticateFirmwarePackage", ex);
                 return null;
             }
         }
@@ -698,28 +698,28 @@ namespace ThermalImaging.Plugin
 
             if (wifiEnable)
             {
-                SyneNix.Logger.LogDebug("Enable radio via WiFi SDK: WiFi");
+                ZenmeRexLogger.Logger.LogDebug("Enable radio via WiFi SDK: WiFi");
                 device.EnableRadio(CameraRadioType.wifi, true);
                 radioWasTargeted = true;
             }
 
             if (cnxEnable)
             {
-                SyneNix.Logger.LogDebug("Enable radio via WiFi SDK: CNX");
+                ZenmeRexLogger.Logger.LogDebug("Enable radio via WiFi SDK: CNX");
                 device.EnableRadio(CameraRadioType.cnx, true);
                 radioWasTargeted = true;
             }
 
             if (btcEnable)
             {
-                SyneNix.Logger.LogDebug("Enable radio via WiFi SDK: BluetoothClassic");
+                ZenmeRexLogger.Logger.LogDebug("Enable radio via WiFi SDK: BluetoothClassic");
                 device.EnableRadio(CameraRadioType.bluetooth, true);
                 radioWasTargeted = true;
             }
 
             if (bleEnable)
             {
-                SyneNix.Logger.LogDebug("Enable radio via WiFi SDK: BluetoothLowEnergy");
+                ZenmeRexLogger.Logger.LogDebug("Enable radio via WiFi SDK: BluetoothLowEnergy");
                 device.EnableRadio(CameraRadioType.cnxbt, true);
                 radioWasTargeted = true;
             }
@@ -808,7 +808,7 @@ namespace ThermalImaging.Plugin
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("TrySetCameraModeViaWifiSdk", ex);
+                ZenmeRexLogger.Logger.LogException("TrySetCameraModeViaWifiSdk", ex);
                 return false;
             }
         }
@@ -826,7 +826,7 @@ namespace ThermalImaging.Plugin
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("TryRebootViaWifiSdk", ex);
+                ZenmeRexLogger.Logger.LogException("TryRebootViaWifiSdk", ex);
                 return false;
             }
         }
@@ -967,7 +967,7 @@ namespace ThermalImaging.Plugin
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("FirmwareUpdateFormClosed", ex);
+                ZenmeRexLogger.Logger.LogException("FirmwareUpdateFormClosed", ex);
             }
         }
 
@@ -1009,7 +1009,7 @@ namespace ThermalImaging.Plugin
                                 EnableUpdateFromMenu = true;
                                 endThread = true;
                                 zipFilestream = authenticatedFirmware; // re assign decrypted stream to update FW
-                                SyneNix.Logger.LogDebug("Firmware Package authentication successful.");
+                                ZenmeRexLogger.Logger.LogDebug("Firmware Package authentication successful.");
                             }
                             else
                             {
@@ -1028,7 +1028,7 @@ namespace ThermalImaging.Plugin
                 catch (Exception ex)
                 {
                     EnableUpdateFromMenu = true;
-                    SyneNix.Logger.LogException("ShowAndConfirmFirmwareDownload", ex);
+                    ZenmeRexLogger.Logger.LogException("ShowAndConfirmFirmwareDownload", ex);
                 }
                 finally
                 {
@@ -1056,13 +1056,13 @@ namespace ThermalImaging.Plugin
                 cameraFirmwareVersion = _engineWrapper.GetCameraVersion(camera);
 
                 _firmwareVersion = GetVersionString(cameraFirmwareVersion?.SOCVersion);
-                SyneNix.Logger.LogDebug("GetCameraFirmware Firmware Version : " + _firmwareVersion);
+                ZenmeRexLogger.Logger.LogDebug("GetCameraFirmware Firmware Version : " + _firmwareVersion);
 
                 return _firmwareVersion;
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("ShowAndConfirmFirmwareDownload", ex);
+                ZenmeRexLogger.Logger.LogException("ShowAndConfirmFirmwareDownload", ex);
                 return null;
             }
             finally
@@ -1080,7 +1080,7 @@ namespace ThermalImaging.Plugin
 
             if (_engineManagerWrapper.Engine == null)
             {
-                SyneNix.Logger.LogWarning("Gemini Engine is null. Reopening Camera Connection");
+                ZenmeRexLogger.Logger.LogWarning("Gemini Engine is null. Reopening Camera Connection");
                 Thread.Sleep(500);
                 GetPinForConnectedDevice(ssdpDevice?.Device);// setting pin based on devicetype
                 _engineManagerWrapper.OpenCameraConnection(ssdpDevice, _pin);
@@ -1337,7 +1337,7 @@ namespace ThermalImaging.Plugin
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("ListenForFrames", e);
+                ZenmeRexLogger.Logger.LogException("ListenForFrames", e);
             }
         }
 
@@ -1525,7 +1525,7 @@ namespace ThermalImaging.Plugin
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetRegistrationLink", ex);
+                ZenmeRexLogger.Logger.LogException("GetRegistrationLink", ex);
                 return null;
             }
             finally
@@ -1622,7 +1622,7 @@ namespace ThermalImaging.Plugin
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetRadioTypeMethod", ex);
+                ZenmeRexLogger.Logger.LogException("GetRadioTypeMethod", ex);
             }
             finally
             {
@@ -1741,7 +1741,7 @@ namespace ThermalImaging.Plugin
                 }
                 catch (Exception wifiEx)
                 {
-                    SyneNix.Logger.LogException("ActivateTool - WiFi SDK path failed, using SmartView fallback", wifiEx);
+                    ZenmeRexLogger.Logger.LogException("ActivateTool - WiFi SDK path failed, using SmartView fallback", wifiEx);
                 }
 
                 if (!wifiActivationPerformed)
@@ -1767,14 +1767,14 @@ namespace ThermalImaging.Plugin
         {
             _engineManagerWrapper.StopRefreshingAvailableCamerasList();
             _engineManagerWrapper.ProcessAvailableCameraTimerEvents = false;
-            SyneNix.Logger.LogWarning("Stop refreshing Gemini Camera");
+            ZenmeRexLogger.Logger.LogWarning("Stop refreshing Gemini Camera");
         }
 
         protected override void StartRefreshingAvailableCameraList()
         {
             _engineManagerWrapper.ProcessAvailableCameraTimerEvents = true;
             _engineManagerWrapper.StartRefreshingAvailableCamerasList();
-            SyneNix.Logger.LogWarning("Start refreshing Gemini Camera");
+            ZenmeRexLogger.Logger.LogWarning("Start refreshing Gemini Camera");
         }
 
         public override List<string> DownloadFiles(
@@ -1817,7 +1817,7 @@ namespace ThermalImaging.Plugin
                         else
                         {
                             addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(item);
-                            SyneNix.Logger.LogDebug("Gemini SDK Download Failed (file not found): " + item);
+                            ZenmeRexLogger.Logger.LogDebug("Gemini SDK Download Failed (file not found): " + item);
                         }
                     }
 
@@ -1829,7 +1829,7 @@ namespace ThermalImaging.Plugin
                 }
                 catch (Exception wifiEx)
                 {
-                    SyneNix.Logger.LogException("DownloadFile_Ex SDK path failed, using SmartView fallback", wifiEx);
+                    ZenmeRexLogger.Logger.LogException("DownloadFile_Ex SDK path failed, using SmartView fallback", wifiEx);
                 }
             }
 
@@ -1878,13 +1878,13 @@ namespace ThermalImaging.Plugin
                                 else
                                 {
                                     addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(file);
-                                    SyneNix.Logger.LogDebug("Gemini Download Failed: " + file);
+                                    ZenmeRexLogger.Logger.LogDebug("Gemini Download Failed: " + file);
                                 }
                             }
                             catch (Exception ex)
                             {
                                 addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(file);
-                                SyneNix.Logger.LogException("Gemini Download Failed: " + file, ex);
+                                ZenmeRexLogger.Logger.LogException("Gemini Download Failed: " + file, ex);
                             }
                         }
                     }
@@ -2062,7 +2062,7 @@ namespace ThermalImaging.Plugin
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetDirectoryContent", ex);
+                ZenmeRexLogger.Logger.LogException("GetDirectoryContent", ex);
             }
             finally
             {
@@ -2125,7 +2125,7 @@ namespace ThermalImaging.Plugin
 
         public override void CheckForFirmwareUpdates(object device)
         {
-            SyneNix.Logger.LogDebug($"CheckForFirmwareUpdates Started CheckingForFirmware : {CheckingForFirmware}");
+            ZenmeRexLogger.Logger.LogDebug($"CheckForFirmwareUpdates Started CheckingForFirmware : {CheckingForFirmware}");
             if (CheckingForFirmware)
                 return;
 
@@ -2156,7 +2156,7 @@ namespace ThermalImaging.Plugin
                 JsonCameraInfo_Rev3 camInfo = _engineWrapper.GetCameraInfo_Rev3();
                 if (camInfo == null)
                 {
-                    SyneNix.Logger.LogDebug("CheckForFirmwareUpdates camInfo is null");
+                    ZenmeRexLogger.Logger.LogDebug("CheckForFirmwareUpdates camInfo is null");
                     return;
                 }
 
@@ -2164,7 +2164,7 @@ namespace ThermalImaging.Plugin
 
                 // Red Firmware or not
                 _isRedFirmware = cameraFirmwareVersion?.SOCVersion != null && cameraFirmwareVersion.SOCVersion.Major >= 7;
-                SyneNix.Logger.LogDebug($"CheckForFirmwareUpdates > isRedFirmware : {_isRedFirmware}");
+                ZenmeRexLogger.Logger.LogDebug($"CheckForFirmwareUpdates > isRedFirmware : {_isRedFirmware}");
 
                 string serNoStr = camInfo.engine_serial_number;
                 string typeStr = serNoStr.Substring(0, 1);
@@ -2223,7 +2223,7 @@ namespace ThermalImaging.Plugin
                     _tool.FirmwareVersion = _firmwareVersion;
 
                 }
-                SyneNix.Logger.LogDebug("CheckForFirmwareUpdates _firmwareVersion : " + _firmwareVersion);
+                ZenmeRexLogger.Logger.LogDebug("CheckForFirmwareUpdates _firmwareVersion : " + _firmwareVersion);
 
                 UpdateVersionInfo(UpdateAvailable, ref _firmwareVersion);
 
@@ -2244,14 +2244,14 @@ namespace ThermalImaging.Plugin
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Check For Firmware Update", ex);
+                ZenmeRexLogger.Logger.LogException("Check For Firmware Update", ex);
             }
             finally
             {
                 _engineManagerWrapper.CloseCameraConnection();
             }
 
-            SyneNix.Logger.LogDebug($"CheckForFirmwareUpdates Completed. EnableUpdateFromMenu : {EnableUpdateFromMenu}");
+            ZenmeRexLogger.Logger.LogDebug($"CheckForFirmwareUpdates Completed. EnableUpdateFromMenu : {EnableUpdateFromMenu}");
         }
 
         public bool CameraScanningActive
@@ -2611,7 +2611,7 @@ namespace ThermalImaging.Plugin
                 ISelmetraStreamableDevice wifiDevice = GetWifiStreamableDevice(tool);
                 if (wifiDevice != null)
                 {
-                    SyneNix.Logger.LogDebug("Gemini tool type: WiFi SDK radio activation");
+                    ZenmeRexLogger.Logger.LogDebug("Gemini tool type: WiFi SDK radio activation");
 
                     // Check whether the camera allows enabling radios.
                     var wifiCamInfo = new JsonCameraInfo_Rev3
@@ -2621,7 +2621,7 @@ namespace ThermalImaging.Plugin
 
                     if (!CheckIfRadioEnablingAllowed(wifiCamInfo))
                     {
-                        SyneNix.Logger.LogWarning("ActivateRadio - Radio certification unavailable for WiFi camera: " + wifiCamInfo.camera_serial_number);
+                        ZenmeRexLogger.Logger.LogWarning("ActivateRadio - Radio certification unavailable for WiFi camera: " + wifiCamInfo.camera_serial_number);
                         return false;
                     }
 
@@ -2630,7 +2630,7 @@ namespace ThermalImaging.Plugin
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("ActivateRadio - WiFi SDK path failed", ex);
+                ZenmeRexLogger.Logger.LogException("ActivateRadio - WiFi SDK path failed", ex);
             }
 
             //  Fallback to SmartView SDK 
@@ -2647,7 +2647,7 @@ namespace ThermalImaging.Plugin
                 _engineManagerWrapper.OpenCameraConnection(ssdpDevice, _pin);
 
             camInfo = _engineWrapper.Engine?.GetCameraInfo_Rev3();
-            SyneNix.Logger.LogDebug("Gemini tool type: Simplified radio activation");
+            ZenmeRexLogger.Logger.LogDebug("Gemini tool type: Simplified radio activation");
             try
             {
                 if (CheckIfRadioEnablingAllowed(camInfo))
@@ -2656,29 +2656,29 @@ namespace ThermalImaging.Plugin
 
                     if (_engineWrapper.Engine == null)
                         _engineManagerWrapper.OpenCameraConnection(ssdpDevice, _pin);
-                    SyneNix.Logger.LogDebug("Enable radio: WiFi");
+                    ZenmeRexLogger.Logger.LogDebug("Enable radio: WiFi");
                     _engineWrapper.EnableRadio(EnableRadioForm.EnableType.WiFi);
 
                     if (_engineWrapper.Engine == null)
                         _engineManagerWrapper.OpenCameraConnection(ssdpDevice, _pin);
-                    SyneNix.Logger.LogDebug("Enable radio: CNX");
+                    ZenmeRexLogger.Logger.LogDebug("Enable radio: CNX");
                     _engineWrapper.EnableRadio(EnableRadioForm.EnableType.CNX);
 
                     if (_engineWrapper.Engine == null)
                         _engineManagerWrapper.OpenCameraConnection(ssdpDevice, _pin);
-                    SyneNix.Logger.LogDebug("Enable radio: BluetoothClassic");
+                    ZenmeRexLogger.Logger.LogDebug("Enable radio: BluetoothClassic");
                     _engineWrapper.EnableRadio(EnableRadioForm.EnableType.BluetoothClassic);
 
                     if (_engineWrapper.Engine == null)
                         _engineManagerWrapper.OpenCameraConnection(ssdpDevice, _pin);
-                    SyneNix.Logger.LogDebug("Enable radio: BluetoothLowEnergy");
+                    ZenmeRexLogger.Logger.LogDebug("Enable radio: BluetoothLowEnergy");
                     _engineWrapper.EnableRadio(EnableRadioForm.EnableType.BluetoothLowEnergy);
                 }
             }
             catch (Exception e)
             {
                 {
-                    SyneNix.Logger.LogException("ActivateRadio", e);
+                    ZenmeRexLogger.Logger.LogException("ActivateRadio", e);
                 }
             }
             finally
@@ -2691,7 +2691,7 @@ namespace ThermalImaging.Plugin
 
         public bool CheckIfRadioEnablingAllowed(JsonCameraInfo_Rev3 camInfo)
         {
-            SyneNix.Logger.LogDebug("CheckIfRadioEnablingAllowed begin");
+            ZenmeRexLogger.Logger.LogDebug("CheckIfRadioEnablingAllowed begin");
             bool retn = false;
 
             if (camInfo == null)
@@ -2702,7 +2702,7 @@ namespace ThermalImaging.Plugin
             string csn = camInfo.camera_serial_number.ToUpperInvariant();
             string[] cameraArrayWithoutDash = csn.Split('-');
             string camModel = cameraArrayWithoutDash[0];
-            SyneNix.Logger.LogDebug("Camera model: " + camModel);
+            ZenmeRexLogger.Logger.LogDebug("Camera model: " + camModel);
 
             string region = RegionInfo.CurrentRegion.ThreeLetterISORegionName;
             foreach (string iso3166Region in _iso3166List_Europe_raw)
@@ -2713,7 +2713,7 @@ namespace ThermalImaging.Plugin
                     break;
                 }
             }
-            SyneNix.Logger.LogDebug("Region: " + region);
+            ZenmeRexLogger.Logger.LogDebug("Region: " + region);
 
             if ((radioCertsRawData != null) && (radioCertsRawData.Length > 0))
             {
@@ -2733,7 +2733,7 @@ namespace ThermalImaging.Plugin
 
                 string country = iso3166Regions[region];
 
-                SyneNix.Logger.LogDebug("Country: " + country);
+                ZenmeRexLogger.Logger.LogDebug("Country: " + country);
 
 
                 for (int i = 1; i < radioCertsRawData.Length; i++)
@@ -2754,7 +2754,7 @@ namespace ThermalImaging.Plugin
                                 if (rowArray[j].CompareTo("C") == 0)
                                 {
                                     retn = true;
-                                    SyneNix.Logger.LogDebug("Certificate found for Camera model and Country combination");
+                                    ZenmeRexLogger.Logger.LogDebug("Certificate found for Camera model and Country combination");
                                     break;
                                 }
                             }
@@ -2768,11 +2768,11 @@ namespace ThermalImaging.Plugin
                 }
 
                 if (!retn)
-                    SyneNix.Logger.LogDebug("Certificate not found for Camera model and Country combination");
+                    ZenmeRexLogger.Logger.LogDebug("Certificate not found for Camera model and Country combination");
 
             }
 
-            SyneNix.Logger.LogDebug("CheckIfRadioEnablingAllowed end");
+            ZenmeRexLogger.Logger.LogDebug("CheckIfRadioEnablingAllowed end");
             return retn;
         }
 

@@ -198,7 +198,7 @@ namespace ThermalImaging.Plugin {
                 }
             }
             catch (Exception ex) {
-                SyneNix.Logger.LogException("AddFileEntryRecursive", ex);
+                ZenmeRexLogger.Logger.LogException("AddFileEntryRecursive", ex);
             }
         }
 
@@ -248,7 +248,7 @@ namespace ThermalImaging.Plugin {
                 return false;
             }
             catch (Exception ex) {
-                SyneNix.Logger.LogException("HasAnyFile", ex);
+                ZenmeRexLogger.Logger.LogException("HasAnyFile", ex);
                 return false;
             }
         }
@@ -349,12 +349,12 @@ namespace ThermalImaging.Plugin {
                             }
                             else {
                                 addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(filename);
-                                SyneNix.Logger.LogDebug("Romulus Download Failed: " + filename);
+                                ZenmeRexLogger.Logger.LogDebug("Romulus Download Failed: " + filename);
                             }
                         }
                         catch (Exception ex) {
                             addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(filename);
-                            SyneNix.Logger.LogException("Romulus Download Failed: " + filename, ex);
+                            ZenmeRexLogger.Logger.LogException("Romulus Download Failed: " + filename, ex);
                         }
                     }
                 }
@@ -478,7 +478,7 @@ namespace ThermalImaging.Plugin {
                 });
             }
             catch (Exception ex) {
-                SyneNix.Logger.LogException("CheckForFirmwareUpdates", ex);
+                ZenmeRexLogger.Logger.LogException("CheckForFirmwareUpdates", ex);
             }
 
         }
@@ -528,7 +528,7 @@ namespace ThermalImaging.Plugin {
 
                 if (romulusUpdateLocations == null || romulusUpdateLocations.Length == 0 ||
                     string.IsNullOrEmpty(romulusUpdateLocations[0])) {
-                    SyneNix.Logger.LogWarning("The firmware URL file is not formated correctly.");
+                    ZenmeRexLogger.Logger.LogWarning("The firmware URL file is not formated correctly.");
                     return false;
                 }
             }
@@ -680,7 +680,7 @@ namespace ThermalImaging.Plugin {
                 dataFile = client.DownloadData(new Uri(address));
             }
             catch (Exception ex) {
-                SyneNix.Logger.LogException("GetDataFileFromServer", ex);
+                ZenmeRexLogger.Logger.LogException("GetDataFileFromServer", ex);
 
             }
             return dataFile;
@@ -735,7 +735,7 @@ namespace ThermalImaging.Plugin {
                 return "v" + versionInfo.Major + "." + versionInfo.Mid + "." + versionInfo.Minor;
             }
             catch (Exception ex) {
-                SyneNix.Logger.LogException("GetVersionString", ex);
+                ZenmeRexLogger.Logger.LogException("GetVersionString", ex);
 
             }
             return "";

@@ -238,7 +238,7 @@ namespace ThermalImaging.Plugin
             float angle = 0;
             if (measurementDetail != null && File.Exists(measurementDetail.MeasFilePath))
             {
-                SyneNix.Logger.LogDebug("EditSingleMeasurement, SelectedFilePath:" + measurementDetail.MeasFilePath);
+                ZenmeRexLogger.Logger.LogDebug("EditSingleMeasurement, SelectedFilePath:" + measurementDetail.MeasFilePath);
                 try
                 {
                     if (measurementType.MeasurementCategory == MeasurementCategory.NonThermalVideo)
@@ -265,8 +265,8 @@ namespace ThermalImaging.Plugin
                         if (operImage != null)
                         {
                             var globalTempUnit = GetTemperatureUnit();
-                            SyneNix.Logger.LogDebug("Global Temperature Unit: " + globalTempUnit.ToString());
-                            SyneNix.Logger.LogDebug("Application Language: " + _authProvider?.CurrentUser?.LanguageId);
+                            ZenmeRexLogger.Logger.LogDebug("Global Temperature Unit: " + globalTempUnit.ToString());
+                            ZenmeRexLogger.Logger.LogDebug("Application Language: " + _authProvider?.CurrentUser?.LanguageId);
 
                             // The angle is captured before the window opens, so the window can
                             // tell how the image was turned.
@@ -417,7 +417,7 @@ namespace ThermalImaging.Plugin
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetMeasurementPropertiesFromFile", ex);
+                ZenmeRexLogger.Logger.LogException("GetMeasurementPropertiesFromFile", ex);
                 // Logged here and rethrown, so callers still see the failure.
                 throw;
             }
@@ -466,8 +466,8 @@ namespace ThermalImaging.Plugin
             IApplicationMessageService messageService = this.GetServiceLocator().ResolveType<IApplicationMessageService>();
             _authProvider = this.GetServiceLocator().ResolveType<IApplicationAuthenticationProvider>();
             var globalTempUnit = GetTemperatureUnit();
-            SyneNix.Logger.LogDebug("Global Temperature Unit: " + globalTempUnit.ToString());
-            SyneNix.Logger.LogDebug("Application Language: " + _authProvider?.CurrentUser?.LanguageId);
+            ZenmeRexLogger.Logger.LogDebug("Global Temperature Unit: " + globalTempUnit.ToString());
+            ZenmeRexLogger.Logger.LogDebug("Application Language: " + _authProvider?.CurrentUser?.LanguageId);
             bool isEdited = false;
 
             try

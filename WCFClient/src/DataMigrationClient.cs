@@ -37,7 +37,7 @@ namespace WCFClient
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception In CloseAndDisposeClient", ex);
+                ZenmeRexLogger.Logger.LogException("Exception In CloseAndDisposeClient", ex);
                 channel?.Abort();
             }
         }

@@ -48,17 +48,17 @@ namespace WCFClient
             }
             catch (CommunicationException ex)
             {
-                SyneNix.Logger.LogException("Exception In CloseAndDisposeClient: CommunicationException", ex);
+                ZenmeRexLogger.Logger.LogException("Exception In CloseAndDisposeClient: CommunicationException", ex);
                 channel?.Abort();
             }
             catch (TimeoutException ex)
             {
-                SyneNix.Logger.LogException("Exception In CloseAndDisposeClient: TimeoutException", ex);
+                ZenmeRexLogger.Logger.LogException("Exception In CloseAndDisposeClient: TimeoutException", ex);
                 channel?.Abort();
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception In CloseAndDisposeClient: Exception", ex);
+                ZenmeRexLogger.Logger.LogException("Exception In CloseAndDisposeClient: Exception", ex);
                 channel?.Abort();
             }
         }

@@ -61,10 +61,10 @@ namespace WCFClient
 
         private void CreateAssetServiceClient()
         {
-            SyneNix.Logger.LogDebug("Start " + nameof(CreateAssetServiceClient));
+            ZenmeRexLogger.Logger.LogDebug("Start " + nameof(CreateAssetServiceClient));
             InstanceContext instanceContext = new InstanceContext(new AssetWcfService.CallBack.Default.AssetServiceCallBack());
             _assetClient = new AssetClient(instanceContext);
-            SyneNix.Logger.LogDebug(nameof(CreateAssetServiceClient) + " Complete");
+            ZenmeRexLogger.Logger.LogDebug(nameof(CreateAssetServiceClient) + " Complete");
         }
 
         /// <summary>
@@ -73,7 +73,7 @@ namespace WCFClient
         /// </summary>
         private void DataMigrationServiceClient()
         {
-            SyneNix.Logger.LogDebug("Start " + nameof(DataMigrationServiceClient));
+            ZenmeRexLogger.Logger.LogDebug("Start " + nameof(DataMigrationServiceClient));
             DataMigrationWCFService.CallBack.DataMigrationServiceCallBack dataMigrationServiceCallBack = new DataMigrationWCFService.CallBack.DataMigrationServiceCallBack();
             ((IDataMigrationServiceCallBack)dataMigrationServiceCallBack).DataMigrationProgressEvent += CallBack_DataMigrationProgressEvent;
             InstanceContext instanceContext = new InstanceContext(dataMigrationServiceCallBack);
@@ -83,28 +83,28 @@ namespace WCFClient
             }
             catch (EndpointNotFoundException ex)
             {
-                SyneNix.Logger.LogException(nameof(DataMigrationServiceClient) + ": EndpointNotFoundException", ex);
+                ZenmeRexLogger.Logger.LogException(nameof(DataMigrationServiceClient) + ": EndpointNotFoundException", ex);
                 // Runs at most once, because the count is shared and decremented before the
                 // recursive rebuild; a second EndpointNotFoundException inside the rebuild finds
                 // it at zero and just logs.
                 while (_retryCount > 0)
                 {
                     _retryCount--;
-                    SyneNix.Logger.LogDebug(nameof(DataMigrationServiceClient) + ": Retry count: " + _retryCount.ToString());
+                    ZenmeRexLogger.Logger.LogDebug(nameof(DataMigrationServiceClient) + ": Retry count: " + _retryCount.ToString());
                     StartFcServiceHost();
                     CreateNewClientChannel(DATAMIGRATION_SERVICE_CLIENT);
                 }
             }
             catch (CommunicationObjectFaultedException ex)
             {
-                SyneNix.Logger.LogException(nameof(DataMigrationServiceClient) + ": CommunicationObjectFaultedException", ex);
+                ZenmeRexLogger.Logger.LogException(nameof(DataMigrationServiceClient) + ": CommunicationObjectFaultedException", ex);
                 CreateNewClientChannel(DATAMIGRATION_SERVICE_CLIENT);
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(DATAMIGRATION_SERVICE_CLIENT, ex);
+                ZenmeRexLogger.Logger.LogException(DATAMIGRATION_SERVICE_CLIENT, ex);
             }
-            SyneNix.Logger.LogDebug(nameof(DataMigrationServiceClient) + " Complete");
+            ZenmeRexLogger.Logger.LogDebug(nameof(DataMigrationServiceClient) + " Complete");
         }
 
         /// <summary>
@@ -151,7 +151,7 @@ namespace WCFClient
 
         private void CreateMeasurementImportServiceClient()
         {
-            SyneNix.Logger.LogDebug("Start " + nameof(CreateMeasurementImportServiceClient));
+            ZenmeRexLogger.Logger.LogDebug("Start " + nameof(CreateMeasurementImportServiceClient));
             // Despite its name this is the callback object; the InstanceContext wrapping it is
             // built on the next line.
             MeasurementImportServiceCallBack instanceContext = new MeasurementImportServiceCallBack();
@@ -163,27 +163,27 @@ namespace WCFClient
             }
             catch (EndpointNotFoundException ex)
             {
-                SyneNix.Logger.LogException(nameof(CreateMeasurementImportServiceClient) + ": EndpointNotFoundException", ex);
+                ZenmeRexLogger.Logger.LogException(nameof(CreateMeasurementImportServiceClient) + ": EndpointNotFoundException", ex);
                 // Same single shared retry as for data migration; if it is already spent, the
                 // import client stays null and Add will throw.
                 while (_retryCount > 0)
                 {
                     _retryCount--;
-                    SyneNix.Logger.LogDebug(nameof(CreateMeasurementImportServiceClient) + ": Retry count: " + _retryCount.ToString());
+                    ZenmeRexLogger.Logger.LogDebug(nameof(CreateMeasurementImportServiceClient) + ": Retry count: " + _retryCount.ToString());
                     StartFcServiceHost();
                     CreateNewClientChannel(IMPORT_SERVICE_CLIENT);
                 }
             }
             catch (CommunicationObjectFaultedException ex)
             {
-                SyneNix.Logger.LogException(nameof(CreateMeasurementImportServiceClient) + ": CommunicationObjectFaultedException", ex);
+                ZenmeRexLogger.Logger.LogException(nameof(CreateMeasurementImportServiceClient) + ": CommunicationObjectFaultedException", ex);
                 CreateNewClientChannel(IMPORT_SERVICE_CLIENT);
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(nameof(CreateMeasurementImportServiceClient), ex);
+                ZenmeRexLogger.Logger.LogException(nameof(CreateMeasurementImportServiceClient), ex);
             }
-            SyneNix.Logger.LogDebug(nameof(CreateMeasurementImportServiceClient) + " Complete");
+            ZenmeRexLogger.Logger.LogDebug(nameof(CreateMeasurementImportServiceClient) + " Complete");
         }
 
         public int Add(int x, int y)
@@ -203,18 +203,18 @@ namespace WCFClient
             }
             catch (EndpointNotFoundException ex)
             {
-                SyneNix.Logger.LogException(nameof(NotifyUserChange) + ": EndpointNotFoundException", ex);
+                ZenmeRexLogger.Logger.LogException(nameof(NotifyUserChange) + ": EndpointNotFoundException", ex);
                 StartFcServiceHost();
                 CreateNewClientChannel(ASSET_SERVICE_CLIENT);
             }
             catch (CommunicationObjectFaultedException ex)
             {
-                SyneNix.Logger.LogException(nameof(NotifyUserChange) +": CommunicationObjectFaultedException", ex);
+                ZenmeRexLogger.Logger.LogException(nameof(NotifyUserChange) +": CommunicationObjectFaultedException", ex);
                 CreateNewClientChannel(ASSET_SERVICE_CLIENT);
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(nameof(NotifyUserChange), ex);
+                ZenmeRexLogger.Logger.LogException(nameof(NotifyUserChange), ex);
             }
         }
 

@@ -71,7 +71,7 @@ namespace ZenmeRex.Desktop
 
         protected override bool OnStartup(StartupEventArgs eventArgs)
         {
-            SyneNix.Logger.LogDebug("[AppLaunch] Application Started");            
+            ZenmeRexLogger.Logger.LogDebug("[AppLaunch] Application Started");            
 
             SplashScreenViewModel splashScreenDM = SplashScreenViewModel.Instance;
             splashScreenDM.Status = LanguageLookup.GetString("INITIALIZING");
@@ -80,14 +80,14 @@ namespace ZenmeRex.Desktop
             SplashScreenManager splashScreenManager = SplashScreenManager.Create(() => new SplashScreenControl(), splashScreenDM);
             splashScreenManager.ShowOnStartup(false);
 
-            SyneNix.Logger.LogDebug("[AppLaunch] SplashScreen Started");
+            ZenmeRexLogger.Logger.LogDebug("[AppLaunch] SplashScreen Started");
 
-            SyneNix.Logger.LogDebug("[AppLaunch] Before InitializeComponent");
+            ZenmeRexLogger.Logger.LogDebug("[AppLaunch] Before InitializeComponent");
 
             // Load our Application object and run it
             _application = new App();            
             _application.InitializeComponent();
-            SyneNix.Logger.LogDebug("[AppLaunch] After InitializeComponent");
+            ZenmeRexLogger.Logger.LogDebug("[AppLaunch] After InitializeComponent");
             _application.Run();
             // Returning false stops the base class from running its own Windows Forms message
             // loop; the WPF loop in Run has already ended by this point.

@@ -101,12 +101,12 @@ namespace ZenmeRex.Desktop
                 // registering and 50 while authenticating.
                 SplashScreenViewModel.Instance.Progress = 24;
                 SetupLogging();
-                SyneNix.Logger.LogDebug("Begin OnStartup");
+                ZenmeRexLogger.Logger.LogDebug("Begin OnStartup");
                  _os = ApplicationUtils.GetOperatingSystemName();
-                 SyneNix.Logger.LogDebug($"OS version : {_os} Regional setting : {CultureInfo.CurrentCulture} OS Language : {CultureInfo.CurrentUICulture}");
+                 ZenmeRexLogger.Logger.LogDebug($"OS version : {_os} Regional setting : {CultureInfo.CurrentCulture} OS Language : {CultureInfo.CurrentUICulture}");
 
                  var totalRAM = ApplicationUtils.GetTotalRAM();
-                 SyneNix.Logger.LogDebug($"Total RAM of the system: {totalRAM}");
+                 ZenmeRexLogger.Logger.LogDebug($"Total RAM of the system: {totalRAM}");
                 
                 // Creates the F1-bound "About" command before any view that might bind to it is
                 // shown.
@@ -132,7 +132,7 @@ namespace ZenmeRex.Desktop
 
             private void StartFCServiceHost()
             {
-                SyneNix.Logger.LogDebug("Start StartFCServiceHost");
+                ZenmeRexLogger.Logger.LogDebug("Start StartFCServiceHost");
                 var currentSessionId = Process.GetCurrentProcess().SessionId;
 
                 // Only a host in the same Windows session counts. Another signed-in user's
@@ -141,7 +141,7 @@ namespace ZenmeRex.Desktop
                 var service = Process.GetProcesses().FirstOrDefault(pp => pp.ProcessName == "FCServiceHost" && pp.SessionId == currentSessionId);
                 if (service == null)
                 {
-                    SyneNix.Logger.LogDebug("FCServiceHost not running for the current user session");
+                    ZenmeRexLogger.Logger.LogDebug("FCServiceHost not running for the current user session");
 
                     var fcHostExePath = FileUtils.GetFcServiceHostFilePath();
 
@@ -149,16 +149,16 @@ namespace ZenmeRex.Desktop
                     // debug line records it.
                     if (FileUtils.FileExists(fcHostExePath))
                     {
-                        SyneNix.Logger.LogDebug("Inside StartFCServiceHost, FCServiceHost.exe available and starting the process");
+                        ZenmeRexLogger.Logger.LogDebug("Inside StartFCServiceHost, FCServiceHost.exe available and starting the process");
                         Process.Start(fcHostExePath);
-                        SyneNix.Logger.LogDebug("Service host started");
+                        ZenmeRexLogger.Logger.LogDebug("Service host started");
                     }
                     else
                     {
-                        SyneNix.Logger.LogDebug("FCServiceHost.exe is not available");
+                        ZenmeRexLogger.Logger.LogDebug("FCServiceHost.exe is not available");
                     }
                 }
-                SyneNix.Logger.LogDebug("StartFCServiceHost Complete");
+                ZenmeRexLogger.Logger.LogDebug("StartFCServiceHost Complete");
             }
 
             private void TaskScheduler_UnobservedTaskException(object sender, UnobservedTaskExceptionEventArgs e)
@@ -171,7 +171,7 @@ namespace ZenmeRex.Desktop
                     e.SetObserved();
                 }
 
-                SyneNix.Logger.LogException("TaskScheduler_UnobservedTaskException",e.Exception);
+                ZenmeRexLogger.Logger.LogException("TaskScheduler_UnobservedTaskException",e.Exception);
             }
             /// <summary>
             /// Catch unhandled exceptions from dispatcher
@@ -185,7 +185,7 @@ namespace ZenmeRex.Desktop
                 // on it being present.
                 if (e.Exception != null)
                 {
-                    SyneNix.Logger.LogException("Dispatcher_UnhandledException", e.Exception);
+                    ZenmeRexLogger.Logger.LogException("Dispatcher_UnhandledException", e.Exception);
                 }
                 var amazonS3Plugin = ServiceLocator.Default.ResolveType<IAmazonS3Plugin>();
                 var uiVisualizerService = ServiceLocator.Default.ResolveType<IUIVisualizerService>();
@@ -196,7 +196,7 @@ namespace ZenmeRex.Desktop
 
             private async void LoginLoop()
             {
-                SyneNix.Logger.LogDebug("Start LoginLoop");
+                ZenmeRexLogger.Logger.LogDebug("Start LoginLoop");
                 SplashScreenViewModel.Instance.Status = LanguageLookup.GetString("REGISTERING_TYPES");
                 SplashScreenViewModel.Instance.Progress = 30;
                 // Every service is registered here, before anything below resolves one. Moving a
@@ -212,7 +212,7 @@ namespace ZenmeRex.Desktop
                     OverideFeature();
                 });
 
-                SyneNix.Logger.LogDebug("Before serviceLocator.ResolveType<IMembershipService>();");
+                ZenmeRexLogger.Logger.LogDebug("Before serviceLocator.ResolveType<IMembershipService>();");
                 SplashScreenViewModel.Instance.Status = LanguageLookup.GetString("AUTHENTICATING");
                 SplashScreenViewModel.Instance.Progress = 50;
                 var isLoggedIn = await serviceLocator.ResolveType<IMembershipService>().IsUserLoggedIn();
@@ -227,26 +227,26 @@ namespace ZenmeRex.Desktop
 
             private void SetupLogging()
             {
-                // Suppresses Catel's own logging, so only SyneNix output is produced.
+                // Suppresses Catel's own logging, so only ZenmeRexLogger output is produced.
                 LogManager.IgnoreCatelLogging = true;
             }
 
             private void OverideFeature()
             {
-                SyneNix.Logger.LogDebug("Start Feature toggle fetch");
+                ZenmeRexLogger.Logger.LogDebug("Start Feature toggle fetch");
 
                 var toggleService = ServiceLocator.Default.ResolveType<IFeatureToggleService>();
                 if (toggleService != null)
                 {
                     toggleService.UpdateFeatureToggles();
-                    SyneNix.Logger.LogDebug("[AppLaunch] Feature toggle fetch - Applied");
+                    ZenmeRexLogger.Logger.LogDebug("[AppLaunch] Feature toggle fetch - Applied");
                 }
-                SyneNix.Logger.LogDebug("Feature toggle fetch complete");
+                ZenmeRexLogger.Logger.LogDebug("Feature toggle fetch complete");
             }
 
             private void RegisterTypes()
             {
-                SyneNix.Logger.LogDebug("Start RegisterTypes");
+                ZenmeRexLogger.Logger.LogDebug("Start RegisterTypes");
                 IServiceLocator serviceLocator = ServiceLocator.Default;
 
                 serviceLocator.RegisterDefaultFor<IEnumMappingService>();
@@ -300,7 +300,7 @@ namespace ZenmeRex.Desktop
                 serviceLocator.RegisterInstance<ToolPluginsFactory.Interface.IToolPluginServiceProvider>(new ToolPluginsFactory.Default.ToolPluginServiceProvider());
                 serviceLocator.RegisterInstance<WcfServiceHelpers.MeasurementImport.DataService.Interface.IMeasurementImportDataService>(new WcfServiceHelpers.MeasurementImport.DataService.Default.MeasurementImportDataService());
 
-                SyneNix.Logger.LogDebug("RegisterTypes Complete");
+                ZenmeRexLogger.Logger.LogDebug("RegisterTypes Complete");
             }
 
             private void UnregisterTypes()
@@ -392,7 +392,7 @@ namespace ZenmeRex.Desktop
             _appIdleTimer.Interval = 30000;
             _appIdleTimer.Enabled = true;
             _appIdleTimer.Start();
-            SyneNix.Logger.LogDebug($"App idle timer started");
+            ZenmeRexLogger.Logger.LogDebug($"App idle timer started");
         }
 
         /// <summary>
@@ -407,7 +407,7 @@ namespace ZenmeRex.Desktop
             // 90 and so on, until activation resets the count.
             if (AppIdleTime % _idleTime == 0)
             {
-                SyneNix.Logger.LogDebug($"Application Idle Status: true");
+                ZenmeRexLogger.Logger.LogDebug($"Application Idle Status: true");
                 SetApplicationIdleStatus(true);
             }
         }
@@ -433,7 +433,7 @@ namespace ZenmeRex.Desktop
             _appIdleTimer.Stop();
             AppIdleTime = 0;
             SetApplicationIdleStatus(false);
-            SyneNix.Logger.LogDebug($"Application Idle Status: false");
+            ZenmeRexLogger.Logger.LogDebug($"Application Idle Status: false");
         }
 
         private void App_OnDeactivated(object sender, EventArgs e)
@@ -460,31 +460,31 @@ namespace ZenmeRex.Desktop
                 // caller from another instance never sees an exception.
                 try
                 {
-                    SyneNix.Logger.LogDebug("In ActivateApplication");
+                    ZenmeRexLogger.Logger.LogDebug("In ActivateApplication");
                 // The window is shown only after it has loaded. Calling Show on a window that has
                 // not loaded yet would start loading it from here instead.
                 bool isLoaded = MainWindow.IsLoaded;
-                SyneNix.Logger.LogDebug($"Main WindowLoaded: {isLoaded}" );
+                ZenmeRexLogger.Logger.LogDebug($"Main WindowLoaded: {isLoaded}" );
                 if (!MainWindow.IsVisible && isLoaded)
                     {
                         MainWindow.Show();
                     }
-                    SyneNix.Logger.LogDebug("Main WindowState: " + MainWindow.WindowState.ToString());
+                    ZenmeRexLogger.Logger.LogDebug("Main WindowState: " + MainWindow.WindowState.ToString());
                     // A minimized window is restored first, because Activate alone does not bring
                     // a minimized window back on screen.
                     if (MainWindow.WindowState == WindowState.Minimized)
                     {
                         MainWindow.WindowState = WindowState.Normal;
                     }
-                    SyneNix.Logger.LogDebug("Main Activate() ");
+                    ZenmeRexLogger.Logger.LogDebug("Main Activate() ");
                     MainWindow.Activate();
                     MainWindow.Focus();
                 
-                SyneNix.Logger.LogDebug("DONE");
+                ZenmeRexLogger.Logger.LogDebug("DONE");
             }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("ActivateApplication", ex);
+                    ZenmeRexLogger.Logger.LogException("ActivateApplication", ex);
                 }
             }
 
@@ -495,15 +495,15 @@ namespace ZenmeRex.Desktop
             /// </summary>
             public static void ActivateSingleInstance()
             {
-                SyneNix.Logger.LogDebug("In ActivateSingleInstance");
+                ZenmeRexLogger.Logger.LogDebug("In ActivateSingleInstance");
                 if (Current != null)
                 {
                     ((App)Current).ActivateApplication();
-                    SyneNix.Logger.LogDebug("Current\u00A0 is Not NULL");
+                    ZenmeRexLogger.Logger.LogDebug("Current\u00A0 is Not NULL");
                 }
                 else
                 {
-                    SyneNix.Logger.LogDebug("Current\u00A0 Not Assigned");
+                    ZenmeRexLogger.Logger.LogDebug("Current\u00A0 Not Assigned");
                 }
             }
 

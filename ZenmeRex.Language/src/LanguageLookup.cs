@@ -3549,7 +3549,7 @@ namespace ZenmeRex.Language
                 string englishPhrase = GetTranslationStatic(resourceID, LanguageLookup.EN);
                 // If the English phrase cannot be formatted either, this throws out of the method.
                 translatedString = String.Format(CultureInfo.GetCultureInfo(en_US), englishPhrase, args);
-                SyneNix.Logger.LogException("Resource Error for : "+resourceID, ex);
+                ZenmeRexLogger.Logger.LogException("Resource Error for : "+resourceID, ex);
             }
             return translatedString;
         }

@@ -135,13 +135,13 @@ namespace ZenmeRex.MeasurementImport
                             _isiImageWrapper.LoadImage(filePath);
                             if (_isiImageWrapper.IsiImage == null)
                             {
-                                SyneNix.Logger.LogDebug($"IsiImage is Null from Open Access for this file: {filePath}");
+                                ZenmeRexLogger.Logger.LogDebug($"IsiImage is Null from Open Access for this file: {filePath}");
                                 // The early return skips the failure switch, so an invalid file is
                                 // never added to addMeasurementFailures; the finally block still
                                 // unloads the wrapper.
                                 return ImportFileResult.BadImage;
                             }
-                            SyneNix.Logger.LogDebug($"Measurement loaded successfully for this file : {filePath}");
+                            ZenmeRexLogger.Logger.LogDebug($"Measurement loaded successfully for this file : {filePath}");
                         }
                         var measurementModelName = _isiImageWrapper.ImageInfoWrapper?.Model;
                         _measurementService.ModelName = measurementModelName;
@@ -168,7 +168,7 @@ namespace ZenmeRex.MeasurementImport
                     }
                     catch (Exception ex)
                     {
-                        SyneNix.Logger.LogException($"Exception in Non Acoustic measurement import in ImportMeasurement_Ex", ex);
+                        ZenmeRexLogger.Logger.LogException($"Exception in Non Acoustic measurement import in ImportMeasurement_Ex", ex);
                     }
                     finally
                     {
@@ -207,7 +207,7 @@ namespace ZenmeRex.MeasurementImport
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException($"Exception in ImportMeasurement_Ex", e);
+                ZenmeRexLogger.Logger.LogException($"Exception in ImportMeasurement_Ex", e);
                 return addMeasurementResult;
             }
         }

@@ -201,20 +201,20 @@ namespace ZenmeRex.UsbScanner.Plugin.Default
                             else
                             {
                                 addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(file);
-                                SyneNix.Logger.LogDebug(("AcousticImager Download Failed : " + file));
+                                ZenmeRexLogger.Logger.LogDebug(("AcousticImager Download Failed : " + file));
                             }
                         }
                     }
                     catch (Exception ex)
                     {
                         addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(file);
-                        SyneNix.Logger.LogException("AcousticImager Download Failed : " + file, ex);
+                        ZenmeRexLogger.Logger.LogException("AcousticImager Download Failed : " + file, ex);
                     }
                 }
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in DownloadFile_Ex : ", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in DownloadFile_Ex : ", ex);
             }
 
             return downloadedFileNames;
@@ -366,7 +366,7 @@ namespace ZenmeRex.UsbScanner.Plugin.Default
                 _firmwareFileCopiedLocation = _fileUtilInstance.Combine(_fileUtilInstance.GetSelmetraCommonProgramDataFolder(), System.IO.Path.GetFileName(_firmwareFile));
                 _basicWebClient.DownloadFileAsync(_firmwareUpdateURL + _firmwareFile, _firmwareFileCopiedLocation, WebClient_DownloadFileCompleted, WebClient_DownloadProgressChanged);
                 _applicationMessageService.UpdateDownloadInformation(LanguageLookup.GetString("DOWNLOADING_LATEST_FIRMWARE"));
-                SyneNix.Logger.LogWarning("finished downloading");
+                ZenmeRexLogger.Logger.LogWarning("finished downloading");
             });
         }
         private void ApplicationMessageService_DownloadCancelled(object sender, EventArgs e)
@@ -416,7 +416,7 @@ namespace ZenmeRex.UsbScanner.Plugin.Default
                 {
                     message.Append(LanguageLookup.GetString("FIRMWARE_UPDATE_FAILED"));
                     messageText = message.ToString();
-                    SyneNix.Logger.LogWarning("Firmware update failed");
+                    ZenmeRexLogger.Logger.LogWarning("Firmware update failed");
                 }
 
                 var title = LanguageLookup.GetString("SELMETRA_FC_FIRMWARE_INFORMATION", _mediaDeviceWrapperForFirmwareUpdate.Model);
@@ -453,7 +453,7 @@ namespace ZenmeRex.UsbScanner.Plugin.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("DownloadFirmwareVersionData", ex);
+                ZenmeRexLogger.Logger.LogException("DownloadFirmwareVersionData", ex);
             }
         }
         /// <summary>

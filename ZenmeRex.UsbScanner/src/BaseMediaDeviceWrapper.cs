@@ -118,7 +118,7 @@ namespace ZenmeRex.UsbScanner.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("UploadFile : ", ex);
+                    ZenmeRexLogger.Logger.LogException("UploadFile : ", ex);
                     _threadSleeper.Sleep(SLEEP_TIME);
                     continue;
                 }
@@ -181,7 +181,7 @@ namespace ZenmeRex.UsbScanner.Default
                     }
                     catch (Exception exception)
                     {
-                        SyneNix.Logger.LogException("Exception in DeleteFiles", exception);
+                        ZenmeRexLogger.Logger.LogException("Exception in DeleteFiles", exception);
                         continue;
                     }
                 }
@@ -198,7 +198,7 @@ namespace ZenmeRex.UsbScanner.Default
         {
             if (_mediaDevice == null)
             {
-                SyneNix.Logger.LogDebug("Media Device is null" + path);
+                ZenmeRexLogger.Logger.LogDebug("Media Device is null" + path);
                 return false;
             }
 
@@ -212,7 +212,7 @@ namespace ZenmeRex.UsbScanner.Default
                 }
                 catch (Exception exception)
                 {
-                    SyneNix.Logger.LogException("Exception in DownloadFile: ", exception);
+                    ZenmeRexLogger.Logger.LogException("Exception in DownloadFile: ", exception);
                     _threadSleeper.Sleep(SLEEP_TIME);
                     continue;
                 }
@@ -246,7 +246,7 @@ namespace ZenmeRex.UsbScanner.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("Exception in GetDirectoryContents: ", ex);
+                    ZenmeRexLogger.Logger.LogException("Exception in GetDirectoryContents: ", ex);
                     _threadSleeper.Sleep(SLEEP_TIME);
                     continue;
                 }
@@ -281,7 +281,7 @@ namespace ZenmeRex.UsbScanner.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("Exception in GetDirectories: ", ex);
+                    ZenmeRexLogger.Logger.LogException("Exception in GetDirectories: ", ex);
                     _threadSleeper.Sleep(SLEEP_TIME);
                     continue;
                 }

@@ -120,7 +120,7 @@ namespace ZenmeRex.UsbScanner.Default
                 }
                 catch (Exception exception)
                 {
-                    SyneNix.Logger.LogException("LoadFirmwareSerialInfo", exception);
+                    ZenmeRexLogger.Logger.LogException("LoadFirmwareSerialInfo", exception);
                     continue;
                 }
                 // Reached only after a complete successful read; failures and a missing file
@@ -171,7 +171,7 @@ namespace ZenmeRex.UsbScanner.Default
                 }
                 catch (Exception exception)
                 {
-                    SyneNix.Logger.LogException("RetrieveRoverInfo", exception);
+                    ZenmeRexLogger.Logger.LogException("RetrieveRoverInfo", exception);
                     continue;
                 }
                 break;

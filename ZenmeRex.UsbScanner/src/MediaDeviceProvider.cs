@@ -105,7 +105,7 @@ namespace ZenmeRex.UsbScanner.Default
             }
             catch (Exception exception)
             {
-                SyneNix.Logger.LogException("CheckForDevice : ", exception);
+                ZenmeRexLogger.Logger.LogException("CheckForDevice : ", exception);
             }
         }
 

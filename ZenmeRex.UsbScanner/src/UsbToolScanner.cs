@@ -72,7 +72,7 @@ namespace ZenmeRex.UsbScanner.Default
                 }
                 else
                 {
-                    SyneNix.Logger.LogDebug("UsbToolScanner: no tool found on media device " + mediaDeviceInfo.DeviceId);
+                    ZenmeRexLogger.Logger.LogDebug("UsbToolScanner: no tool found on media device " + mediaDeviceInfo.DeviceId);
                 }
             }
 

@@ -56,7 +56,7 @@ public static class ApplicationUtils
 		}
 		catch (Exception e)
 		{
-			SyneNix.Logger.LogException("QueryWmi", e);
+			ZenmeRexLogger.Logger.LogException("QueryWmi", e);
 		}
 		return value;
 	}

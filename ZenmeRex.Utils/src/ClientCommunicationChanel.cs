@@ -123,7 +123,7 @@ namespace ZenmeRex.Utils
                     {
                         break;
                     }
-                    SyneNix.Logger.LogDebug("[CleintSemaphore]Signal recieved from sever");
+                    ZenmeRexLogger.Logger.LogDebug("[CleintSemaphore]Signal recieved from sever");
                     // The event is raised on the background task's thread, so handlers that touch
                     // the UI must marshal to it themselves.
                     ServerResponseEvent?.Invoke(this, new EventArgs());
@@ -132,7 +132,7 @@ namespace ZenmeRex.Utils
             catch (Exception ex)
             {
                 // Any exception ends the loop, and no further events are raised for this instance.
-                SyneNix.Logger.LogException("Exception in StartSemaPhoreChanelForCommunication", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in StartSemaPhoreChanelForCommunication", ex);
             }
         }
 
@@ -168,7 +168,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("OpenServerConnection:", ex);
+                ZenmeRexLogger.Logger.LogException("OpenServerConnection:", ex);
                 return false;
             }
         }
@@ -196,7 +196,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in CancelTask", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in CancelTask", ex);
                 return false;
             }
         }

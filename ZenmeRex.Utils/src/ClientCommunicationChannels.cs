@@ -51,7 +51,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("OpenServerConnection:", ex);
+                ZenmeRexLogger.Logger.LogException("OpenServerConnection:", ex);
                 return false;
             }
         }
@@ -70,7 +70,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("CancelTask:", ex);
+                ZenmeRexLogger.Logger.LogException("CancelTask:", ex);
                 return false;
             }
         }
@@ -87,7 +87,7 @@ namespace ZenmeRex.Utils
             {
                 // Where named semaphores with access rules are not available, a local one keeps the
                 // channel usable inside this process.
-                SyneNix.Logger.LogException("CreateSemaphore:", ex);
+                ZenmeRexLogger.Logger.LogException("CreateSemaphore:", ex);
                 return new Semaphore(0, 1);
             }
         }
@@ -103,7 +103,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in SemaphoreClientChannel.Listen", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in SemaphoreClientChannel.Listen", ex);
             }
         }
     }

@@ -70,7 +70,7 @@ namespace ZenmeRex.Utils
             catch (Exception ex)
             {
                 // An invalid path is logged and an empty string returned instead of throwing.
-                SyneNix.Logger.LogException("Failed to Get Directoryname", ex);
+                ZenmeRexLogger.Logger.LogException("Failed to Get Directoryname", ex);
             }
             return targetFolder;
         }
@@ -114,7 +114,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("DeleteFile", e);
+                ZenmeRexLogger.Logger.LogException("DeleteFile", e);
                 return false;
             }
 
@@ -151,7 +151,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("CreateFile", e);
+                ZenmeRexLogger.Logger.LogException("CreateFile", e);
                 return false;
             }
 
@@ -230,7 +230,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("CreateDirectory", e);
+                ZenmeRexLogger.Logger.LogException("CreateDirectory", e);
             }
             return false;
         }
@@ -280,7 +280,7 @@ namespace ZenmeRex.Utils
                 }
                 catch (Exception e)
                 {
-                    SyneNix.Logger.LogException("DeleteFilesInDirectory", e);
+                    ZenmeRexLogger.Logger.LogException("DeleteFilesInDirectory", e);
                 }
             }
             else
@@ -319,7 +319,7 @@ namespace ZenmeRex.Utils
                 }
                 catch (Exception e)
                 {
-                    SyneNix.Logger.LogException("DeleteFolder", e);
+                    ZenmeRexLogger.Logger.LogException("DeleteFolder", e);
                     return false;
                 }
             }
@@ -349,7 +349,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("IsDirectory", ex);
+                ZenmeRexLogger.Logger.LogException("IsDirectory", ex);
                 return false;
             }
             return false;
@@ -413,7 +413,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in MoveDirectoryToFcCloud", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in MoveDirectoryToFcCloud", ex);
             }
         }
 
@@ -439,7 +439,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in MoveFilesToFcCloud", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in MoveFilesToFcCloud", ex);
             }
         }
 
@@ -556,7 +556,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("SetDMConfig", e);
+                ZenmeRexLogger.Logger.LogException("SetDMConfig", e);
             }
         }
 
@@ -592,7 +592,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("IsDMCompleted", ex);
+                ZenmeRexLogger.Logger.LogException("IsDMCompleted", ex);
                 // An unreadable or corrupt config is deleted, so the next call starts from an
                 // empty one.
                 DeleteFile(dmConfigPath);
@@ -626,7 +626,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("IsDMInProgress", ex);
+                ZenmeRexLogger.Logger.LogException("IsDMInProgress", ex);
                 // A corrupt config is removed here as well, which resets the state for every user.
                 DeleteFile(dmConfigPath);
             }
@@ -759,7 +759,7 @@ namespace ZenmeRex.Utils
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("GetFiles", ex);
+                    ZenmeRexLogger.Logger.LogException("GetFiles", ex);
                 }
             }
 
@@ -782,7 +782,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Copy Failed", ex);
+                ZenmeRexLogger.Logger.LogException("Copy Failed", ex);
                 status = false;
             }
 
@@ -806,7 +806,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("GetDirectories", e);
+                ZenmeRexLogger.Logger.LogException("GetDirectories", e);
 
             }
             return null;
@@ -824,7 +824,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("CreateZipFile", ex);
+                ZenmeRexLogger.Logger.LogException("CreateZipFile", ex);
                 bResult = false;
             }
             return bResult;
@@ -854,7 +854,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("GetWindowsUserAccountName", e);
+                ZenmeRexLogger.Logger.LogException("GetWindowsUserAccountName", e);
             }
             return userName;
         }
@@ -912,7 +912,7 @@ namespace ZenmeRex.Utils
         public string GetFenlaZaFilePath()
         {
             var dllPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ZenmeRex.exe");
-            SyneNix.Logger.LogDebug("FenlaZa Path: " + dllPath);
+            ZenmeRexLogger.Logger.LogDebug("FenlaZa Path: " + dllPath);
             return dllPath;
         }
 
@@ -932,7 +932,7 @@ namespace ZenmeRex.Utils
             catch (Exception e)
             {
                 // Fails when the destination already exists, since File.Move does not overwrite.
-                SyneNix.Logger.LogException("Move file failed: " + sourceFilePath, e);
+                ZenmeRexLogger.Logger.LogException("Move file failed: " + sourceFilePath, e);
                 return false;
             }
         }
@@ -981,7 +981,7 @@ namespace ZenmeRex.Utils
                 }
                 catch (Exception e)
                 {
-                    SyneNix.Logger.LogException("Failed to Load File from " + path, e);
+                    ZenmeRexLogger.Logger.LogException("Failed to Load File from " + path, e);
                     return null;
                 }
             }
@@ -1007,7 +1007,7 @@ namespace ZenmeRex.Utils
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("OpenReadFileForImport", ex);
+                    ZenmeRexLogger.Logger.LogException("OpenReadFileForImport", ex);
                     Thread.Sleep(delay);
                     delay += 2000;
                     continue;
@@ -1070,7 +1070,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("Ex in GetDMConfig: ", e);
+                ZenmeRexLogger.Logger.LogException("Ex in GetDMConfig: ", e);
                 // A config that cannot be parsed is discarded and replaced by an empty one in
                 // memory.
                 DeleteFile(dmConfigPath);
@@ -1088,7 +1088,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("CopyAndOverwrite", e);
+                ZenmeRexLogger.Logger.LogException("CopyAndOverwrite", e);
                 status = false;
             }
 
@@ -1122,7 +1122,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetCurrentDMVersion", ex);
+                ZenmeRexLogger.Logger.LogException("GetCurrentDMVersion", ex);
             }
             // Zero is returned when there is no file, no entry for this folder, or a read error.
             return 0;

@@ -342,7 +342,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                Logger.SyneNix.Logger.LogException("GetDocumentSavePath", ex);
+                Logger.ZenmeRexLogger.Logger.LogException("GetDocumentSavePath", ex);
 
                 return string.Empty;
             }
@@ -428,7 +428,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                Logger.SyneNix.Logger.LogException("SafeCopy", ex);
+                Logger.ZenmeRexLogger.Logger.LogException("SafeCopy", ex);
             }
             finally
             {
@@ -473,7 +473,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                Logger.SyneNix.Logger.LogException("GetReportsSavePath", ex);
+                Logger.ZenmeRexLogger.Logger.LogException("GetReportsSavePath", ex);
 
                 return string.Empty;
             }
@@ -491,7 +491,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                Logger.SyneNix.Logger.LogException("GetAppTempPath", ex);
+                Logger.ZenmeRexLogger.Logger.LogException("GetAppTempPath", ex);
 
                 return string.Empty;
             }
@@ -514,7 +514,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                Logger.SyneNix.Logger.LogException("CreateDirectory", ex);
+                Logger.ZenmeRexLogger.Logger.LogException("CreateDirectory", ex);
 
                 return false;
             }
@@ -540,7 +540,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                Logger.SyneNix.Logger.LogException("DeleteFile", ex);
+                Logger.ZenmeRexLogger.Logger.LogException("DeleteFile", ex);
 
                 return false;
             }
@@ -573,7 +573,7 @@ namespace ZenmeRex.Utils
                 }
                 catch (Exception ex)
                 {
-                    Logger.SyneNix.Logger.LogException("DeleteFolder", ex);
+                    Logger.ZenmeRexLogger.Logger.LogException("DeleteFolder", ex);
 
                     return false;
                 }
@@ -663,7 +663,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                Logger.SyneNix.Logger.LogException("GeneratePathConfig", ex);
+                Logger.ZenmeRexLogger.Logger.LogException("GeneratePathConfig", ex);
             }
 
         }
@@ -702,7 +702,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                Logger.SyneNix.Logger.LogException("ReadPathConfig", ex);
+                Logger.ZenmeRexLogger.Logger.LogException("ReadPathConfig", ex);
             }
 
             return string.Empty;
@@ -745,7 +745,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                Logger.SyneNix.Logger.LogException("ReadDocumentPathFromConfig", ex);
+                Logger.ZenmeRexLogger.Logger.LogException("ReadDocumentPathFromConfig", ex);
             }
 
             return string.Empty;
@@ -764,7 +764,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                Logger.SyneNix.Logger.LogException("GetPhantomMoviesSavePath", ex);
+                Logger.ZenmeRexLogger.Logger.LogException("GetPhantomMoviesSavePath", ex);
 
                 return string.Empty;
             }
@@ -782,7 +782,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                Logger.SyneNix.Logger.LogException("GetPhantomCapturedImagesSavePath", ex);
+                Logger.ZenmeRexLogger.Logger.LogException("GetPhantomCapturedImagesSavePath", ex);
 
                 return string.Empty;
             }
@@ -859,7 +859,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                Logger.SyneNix.Logger.LogException("CopyAndOverwrite", ex);
+                Logger.ZenmeRexLogger.Logger.LogException("CopyAndOverwrite", ex);
 
                 ret = false;
             }
@@ -993,7 +993,7 @@ namespace ZenmeRex.Utils
         {
             var FCServiceHostPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FCServiceHost.exe");
 
-            Logger.SyneNix.Logger.LogDebug("FCServiceHost Path: " + FCServiceHostPath);
+            Logger.ZenmeRexLogger.Logger.LogDebug("FCServiceHost Path: " + FCServiceHostPath);
             return FCServiceHostPath;
         }
 
@@ -1005,7 +1005,7 @@ namespace ZenmeRex.Utils
             }
             catch (Exception ex)
             {
-                Logger.SyneNix.Logger.LogException("RemoveDMDatFile", ex);
+                Logger.ZenmeRexLogger.Logger.LogException("RemoveDMDatFile", ex);
 
             }
         }

@@ -115,8 +115,8 @@ public static partial class Is2Utils
 	public static BitmapSource GetBitmapSourceFromIs2Bitmap(IsiImage image, bool includeTemperatureScale, ProtocolBuffers.TEMP_UNIT tempUnit, bool isCameraModelTi100 = false, bool isTempValuesToBeShown = false)
 	{
 		_isCameraModelTi100 = isCameraModelTi100;
-		SyneNix.Logger.LogDebug("START GetBitmapSourceFromISIImage");
-		SyneNix.Logger.LogDebug($"GetTotalMemory = {GC.GetTotalMemory(forceFullCollection: false)}");
+		ZenmeRexLogger.Logger.LogDebug("START GetBitmapSourceFromISIImage");
+		ZenmeRexLogger.Logger.LogDebug($"GetTotalMemory = {GC.GetTotalMemory(forceFullCollection: false)}");
 		BitmapSource bitmapSource;
 		// The GDI+ bitmap is disposed once converted; the frozen BitmapSource holds its own pixel
 		// copy and can cross threads.
@@ -125,8 +125,8 @@ public static partial class Is2Utils
 			bitmapSource = ConvertIsiImageToBitmapImage(bitmap);
 			bitmapSource.Freeze();
 		}
-		SyneNix.Logger.LogDebug($"GetTotalMemory = {GC.GetTotalMemory(forceFullCollection: false)}");
-		SyneNix.Logger.LogDebug("END GetBitmapSourceFromISIImage");
+		ZenmeRexLogger.Logger.LogDebug($"GetTotalMemory = {GC.GetTotalMemory(forceFullCollection: false)}");
+		ZenmeRexLogger.Logger.LogDebug("END GetBitmapSourceFromISIImage");
 		return bitmapSource;
 	}
 
@@ -265,15 +265,15 @@ public static partial class Is2Utils
 
 	public static BitmapSource GetBitmapSourceFromCompositeBitmap(IsiImage image)
 	{
-		SyneNix.Logger.LogDebug("START GetBitmapSourceFromISIImage");
-		SyneNix.Logger.LogDebug($"GetTotalMemory = {GC.GetTotalMemory(forceFullCollection: false)}");
+		ZenmeRexLogger.Logger.LogDebug("START GetBitmapSourceFromISIImage");
+		ZenmeRexLogger.Logger.LogDebug($"GetTotalMemory = {GC.GetTotalMemory(forceFullCollection: false)}");
 		BitmapSource result;
 		using (Bitmap imageValue = image.GetCompositeBitmap())
 		{
 			result = ConvertIsiImageToBitmapImage(imageValue);
 		}
-		SyneNix.Logger.LogDebug($"GetTotalMemory = {GC.GetTotalMemory(forceFullCollection: false)}");
-		SyneNix.Logger.LogDebug("END GetBitmapSourceFromISIImage");
+		ZenmeRexLogger.Logger.LogDebug($"GetTotalMemory = {GC.GetTotalMemory(forceFullCollection: false)}");
+		ZenmeRexLogger.Logger.LogDebug("END GetBitmapSourceFromISIImage");
 		return result;
 	}
 

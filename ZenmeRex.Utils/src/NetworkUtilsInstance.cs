@@ -54,7 +54,7 @@ public class NetworkUtilsInstance : Interface.INetworkUtilsInstance
 		}
 		catch (Exception e)
 		{
-			SyneNix.Logger.LogException("IsAvailableNetworkActive", e);
+			ZenmeRexLogger.Logger.LogException("IsAvailableNetworkActive", e);
 		}
 		return false;
 	}

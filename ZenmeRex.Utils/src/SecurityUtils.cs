@@ -67,7 +67,7 @@ public class SecurityUtils : ZenmeRex.Utils.Interface.ISecurityUtils
 		}
 		catch (Exception e)
 		{
-			SyneNix.Logger.LogException("Unprotect", e);
+			ZenmeRexLogger.Logger.LogException("Unprotect", e);
 			return string.Empty;
 		}
 	}

@@ -32,7 +32,7 @@ public static class SerializationUtils
 		}
 		catch (Exception e)
 		{
-			SyneNix.Logger.LogException("Serialize", e);
+			ZenmeRexLogger.Logger.LogException("Serialize", e);
 		}
 		return result;
 	}
@@ -52,7 +52,7 @@ public static class SerializationUtils
 		}
 		catch (Exception e)
 		{
-			SyneNix.Logger.LogException("Deserialize", e);
+			ZenmeRexLogger.Logger.LogException("Deserialize", e);
 		}
 		return result;
 	}
@@ -70,7 +70,7 @@ public static class SerializationUtils
 		}
 		catch (Exception e)
 		{
-			SyneNix.Logger.LogException("SaveModel", e);
+			ZenmeRexLogger.Logger.LogException("SaveModel", e);
 		}
 		return result;
 	}
@@ -85,7 +85,7 @@ public static class SerializationUtils
 		}
 		catch (Exception e)
 		{
-			SyneNix.Logger.LogException("LoadModel", e);
+			ZenmeRexLogger.Logger.LogException("LoadModel", e);
 		}
 		return result;
 	}

@@ -11,12 +11,12 @@ namespace Foundation.Tests
         [Fact]
         public void Entries_are_written_as_json_to_the_configured_appender()
         {
-            // SyneNix reads log4net.config from the working directory; the build copies it beside the tests.
+            // ZenmeRexLogger reads log4net.config from the working directory; the build copies it beside the tests.
             Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
             var marker = Guid.NewGuid().ToString("N");
 
-            SyneNix.Logger.LogWarning("plain " + marker);
-            SyneNix.Logger.LogException("failed " + marker, new InvalidOperationException("inner " + marker));
+            ZenmeRexLogger.Logger.LogWarning("plain " + marker);
+            ZenmeRexLogger.Logger.LogException("failed " + marker, new InvalidOperationException("inner " + marker));
 
             var text = ReadShared(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "logs", "Log.json"));
             var plain = JObject.Parse(Array.Find(text.Split('\n'), l => l.Contains("plain " + marker)));

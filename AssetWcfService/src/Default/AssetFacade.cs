@@ -58,7 +58,7 @@ namespace AssetWcfService.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in StartAssetTagRelatedToMeasurementsDownload", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in StartAssetTagRelatedToMeasurementsDownload", ex);
             }
         }
 
@@ -103,9 +103,9 @@ namespace AssetWcfService.Default
         {
             // Wait returns only after the loop has observed cancellation, so the token must be
             // cancelled before Dispose or this blocks.
-            SyneNix.Logger.LogDebug("_assetTagDownloadTaskCancellation cancel waiting.");
+            ZenmeRexLogger.Logger.LogDebug("_assetTagDownloadTaskCancellation cancel waiting.");
             _assetsTagDownloadTask?.Wait();
-            SyneNix.Logger.LogDebug("All tasks finished execution gracefully..");
+            ZenmeRexLogger.Logger.LogDebug("All tasks finished execution gracefully..");
             _assetsTagDownloadTask = null;
             DisposeInstance();
         }

@@ -97,7 +97,7 @@ namespace AssetWcfService.Default
             catch (Exception ex)
             {
                 // Failures are logged and end in the empty-string return below.
-                SyneNix.Logger.LogException("Exception in DownloadOnDemandAssetsBasedOnSerialNumberAndModelName", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in DownloadOnDemandAssetsBasedOnSerialNumberAndModelName", ex);
             }
 
             return string.Empty;

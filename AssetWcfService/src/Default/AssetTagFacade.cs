@@ -109,7 +109,7 @@ namespace AssetWcfService.Default
             }
             catch (Exception ex) 
             {
-                SyneNix.Logger.LogException("Exception in AssetTagFacade:AssignAssetsToMeasurements", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in AssetTagFacade:AssignAssetsToMeasurements", ex);
             }
         }
 
@@ -141,7 +141,7 @@ namespace AssetWcfService.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in AssetTagFacade: DownloadAllAssetsBasedOnSerialNumberAndModelName", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in AssetTagFacade: DownloadAllAssetsBasedOnSerialNumberAndModelName", ex);
             }
         }
 
@@ -186,7 +186,7 @@ namespace AssetWcfService.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("AssetTagFacade: SyncronizeData", ex);
+                ZenmeRexLogger.Logger.LogException("AssetTagFacade: SyncronizeData", ex);
             }
         }
 

@@ -243,7 +243,7 @@ namespace CnxTool.Plugin.Default
 
             _asyncUtilsSingleton.ExecuteAsync(() =>
            {
-               SyneNix.Logger.LogWarning("CheckAndUpdateFirmware1");
+               ZenmeRexLogger.Logger.LogWarning("CheckAndUpdateFirmware1");
                while (_isSerialCommandInProgress)
                {
                    ThreadSleeper.Sleep(1000);
@@ -255,7 +255,7 @@ namespace CnxTool.Plugin.Default
                _firmwareUpdateResult = string.Empty;
                _serialCommandType = SerialCommandType.FirmwareUpdate;
 
-               SyneNix.Logger.LogWarning("CheckAndUpdateFirmware2");
+               ZenmeRexLogger.Logger.LogWarning("CheckAndUpdateFirmware2");
 
                // Download version info
                if (!IsNewFirmwareVersionAvailable())
@@ -297,7 +297,7 @@ namespace CnxTool.Plugin.Default
             catch (Exception ex)
             {
                 _isSerialCommandInProgress = false;
-                SyneNix.Logger.LogException("In CheckDeviceStatus : ", ex);
+                ZenmeRexLogger.Logger.LogException("In CheckDeviceStatus : ", ex);
             }
         }
 
@@ -320,7 +320,7 @@ namespace CnxTool.Plugin.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("In DownloadMeasurementData : ", ex);
+                ZenmeRexLogger.Logger.LogException("In DownloadMeasurementData : ", ex);
             }
         }
 
@@ -360,7 +360,7 @@ namespace CnxTool.Plugin.Default
             }
             catch(Exception ex)
             {
-                SyneNix.Logger.LogException("In RetrieveDownloadedData ", ex);
+                ZenmeRexLogger.Logger.LogException("In RetrieveDownloadedData ", ex);
             }
             return new List<string>() { toolModel, data };
         }
@@ -384,7 +384,7 @@ namespace CnxTool.Plugin.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("In DownloadMeasurementData : ", ex);
+                ZenmeRexLogger.Logger.LogException("In DownloadMeasurementData : ", ex);
             }
         }
 
@@ -512,7 +512,7 @@ namespace CnxTool.Plugin.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("ProcessFirmwareUpdate " + _firmwareUpdateProcessStep, ex);
+                ZenmeRexLogger.Logger.LogException("ProcessFirmwareUpdate " + _firmwareUpdateProcessStep, ex);
                 OnFirmwareUpdateComplete?.Invoke("Failed", false);
             }
 
@@ -523,7 +523,7 @@ namespace CnxTool.Plugin.Default
         {
             _firmwareUpdateTimer.Start();
 
-            SyneNix.Logger.LogDebug("Send U Command");
+            ZenmeRexLogger.Logger.LogDebug("Send U Command");
             // Send U Command
             if (_firmwareUpdateResult[_firmwareUpdateResult.Length - 1].Equals('?'))
             {
@@ -534,7 +534,7 @@ namespace CnxTool.Plugin.Default
         private void SendChecksumCommand()
         {
             _firmwareUpdateTimer.Start();
-            SyneNix.Logger.LogDebug("Send C Command");
+            ZenmeRexLogger.Logger.LogDebug("Send C Command");
 
             if (_firmwareUpdateResult[_firmwareUpdateResult.Length - 1].Equals('?'))
             {
@@ -544,13 +544,13 @@ namespace CnxTool.Plugin.Default
 
         private void SendApplicationStartCommand()
         {
-            SyneNix.Logger.LogDebug("SendApplicationStartCommand1");
+            ZenmeRexLogger.Logger.LogDebug("SendApplicationStartCommand1");
             var data = _firmwareUpdateResult.Split(' ');
             var responseChecksum = data[data.Length-1].Substring(0, 4);
             responseChecksum = responseChecksum.Trim();
             if (responseChecksum.Length == 4 && !responseChecksum.Contains('\\') && !responseChecksum.Contains('r') && responseChecksum.Equals(_checkSum))
             {
-                SyneNix.Logger.LogDebug("SendApplicationStartCommand2");
+                ZenmeRexLogger.Logger.LogDebug("SendApplicationStartCommand2");
                 _serialPortWrapper.Write("G\r\n");
                 _serialCommandType = SerialCommandType.DeviceStatus;
                 _isSerialCommandInProgress = false;
@@ -571,7 +571,7 @@ namespace CnxTool.Plugin.Default
 
             if (!_firmwareUpdateResult[_firmwareUpdateResult.Length - 1].Equals('?'))
             {
-                SyneNix.Logger.LogDebug("SendPasswordRequestCommand1");
+                ZenmeRexLogger.Logger.LogDebug("SendPasswordRequestCommand1");
                 _firmwareUpdateProcessStep--;
                 SendResetCommand();
                 return;
@@ -582,7 +582,7 @@ namespace CnxTool.Plugin.Default
             _serialPortWrapper.Write(_location);
             ThreadSleeper.Sleep(_waitTime);
             _serialPortWrapper.Write("2\r\n");
-            SyneNix.Logger.LogDebug("SendPasswordRequestCommand2");
+            ZenmeRexLogger.Logger.LogDebug("SendPasswordRequestCommand2");
         }
 
         private void SendResetCommand()
@@ -601,14 +601,14 @@ namespace CnxTool.Plugin.Default
             _serialPortWrapper.Write("RI\r");
             ThreadSleeper.Sleep(_waitTime);
             _serialPortWrapper.Write("SECOND_PASSWORD_PLACEHOLDER\r\n");
-            SyneNix.Logger.LogDebug("SendResetCommand2");
+            ZenmeRexLogger.Logger.LogDebug("SendResetCommand2");
         }
 
         private void SendEraseFirmwareCommand()
         {
             _firmwareUpdateTimer.Start();
 
-            SyneNix.Logger.LogDebug("SendEraseFirmwareCommand1");
+            ZenmeRexLogger.Logger.LogDebug("SendEraseFirmwareCommand1");
             var location = _firmwareUpdateResult.IndexOf(_location);
 
             if (location <= 0)
@@ -628,7 +628,7 @@ namespace CnxTool.Plugin.Default
             {
                 return;
             }
-            SyneNix.Logger.LogDebug("SendEraseFirmwareCommand2");
+            ZenmeRexLogger.Logger.LogDebug("SendEraseFirmwareCommand2");
             _serialPortWrapper.Write("E");
             ThreadSleeper.Sleep(_waitTime);
             _serialPortWrapper.Write(startAddress);
@@ -640,7 +640,7 @@ namespace CnxTool.Plugin.Default
 
         private void SendFirmwareData()
         {
-            SyneNix.Logger.LogDebug("SendFirmwareData1");
+            ZenmeRexLogger.Logger.LogDebug("SendFirmwareData1");
             var length = _firmwareUpdateResult.Length;
 
             if (!_firmwareUpdateResult[length - 2].Equals('@'))
@@ -658,7 +658,7 @@ namespace CnxTool.Plugin.Default
             _firmwareUpdateProgress += 5;
             OnFirmwareUpdateInProgress?.Invoke(null, new Tuple<string, int>(_comPortName, _firmwareUpdateProgress));
             _firmwareUpdateTimer.Start();
-            SyneNix.Logger.LogDebug("SendFirmwareData2");
+            ZenmeRexLogger.Logger.LogDebug("SendFirmwareData2");
 
             var fileData = File.ReadAllLines(FileUtils.GetCommonProgramDataFolder() + "\\" + _eeVeeFirmwareFileName);
             if (fileData.Count() > 0 && !fileData[0].Equals("@" + _location))
@@ -690,7 +690,7 @@ namespace CnxTool.Plugin.Default
                     OnFirmwareUpdateInProgress?.Invoke(null, new Tuple<string, int>(_comPortName, _firmwareUpdateProgress));
                 }
             }
-            SyneNix.Logger.LogDebug("SendFirmwareData3");
+            ZenmeRexLogger.Logger.LogDebug("SendFirmwareData3");
             if(fileData.Count()>1)
             {
                 var checksum = fileData[1].Trim().Split(' ');
@@ -736,7 +736,7 @@ namespace CnxTool.Plugin.Default
             catch(Exception ex)
             {
                 _isSerialCommandInProgress = false;
-                SyneNix.Logger.LogException("PrepareDeviceSerialNumber", ex);
+                ZenmeRexLogger.Logger.LogException("PrepareDeviceSerialNumber", ex);
             }
         }
 
@@ -822,7 +822,7 @@ namespace CnxTool.Plugin.Default
                 _model = modelValue;
                 _name = nameValue;
                 _currentFirmwareVersion = firmwareValue;
-                SyneNix.Logger.LogException("PrepareDeviceNameAndFirmwareVersion", e);
+                ZenmeRexLogger.Logger.LogException("PrepareDeviceNameAndFirmwareVersion", e);
             }
         }
 
@@ -914,7 +914,7 @@ namespace CnxTool.Plugin.Default
                         }
 
                         isDownloadFinished = true;
-                        SyneNix.Logger.LogWarning("finished downloading");
+                        ZenmeRexLogger.Logger.LogWarning("finished downloading");
                     });
                 }
                 else
@@ -928,7 +928,7 @@ namespace CnxTool.Plugin.Default
             while (!isDownloadFinished)
             {
                 ThreadSleeper.Sleep(1000);
-                SyneNix.Logger.LogWarning("in loop");
+                ZenmeRexLogger.Logger.LogWarning("in loop");
             }
 
             return messageResult;
@@ -938,23 +938,23 @@ namespace CnxTool.Plugin.Default
         {
             try
             {
-                SyneNix.Logger.LogWarning("DownloadFirmwareFileFromServer1");
+                ZenmeRexLogger.Logger.LogWarning("DownloadFirmwareFileFromServer1");
                 OnFirmwareUpdateInProgress?.Invoke(null, new Tuple<string, int>(_comPortName, _firmwareUpdateProgress));
 
                 var fileBytes = _basicWebClient.DownloadData(_firmwareUpdateURL + _eeVeeFirmwareFileName);
                 var path = FileUtils.GetCommonProgramDataFolder() + "\\" + _eeVeeFirmwareFileName;
 
-                SyneNix.Logger.LogWarning("DownloadFirmwareFileFromServer2");
+                ZenmeRexLogger.Logger.LogWarning("DownloadFirmwareFileFromServer2");
                 File.WriteAllBytes(path, fileBytes);
 
                 _firmwareUpdateProgress += 5;
                 OnFirmwareUpdateInProgress?.Invoke(null, new Tuple<string, int>(_comPortName, _firmwareUpdateProgress));
-                SyneNix.Logger.LogWarning("DownloadFirmwareFileFromServer3");
+                ZenmeRexLogger.Logger.LogWarning("DownloadFirmwareFileFromServer3");
                 return true;
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("DownloadFirmwareFileFromServer", ex);
+                ZenmeRexLogger.Logger.LogException("DownloadFirmwareFileFromServer", ex);
                 return false;
             }
         }
@@ -963,20 +963,20 @@ namespace CnxTool.Plugin.Default
         {
             if (messageResult == MessageResult.Yes)
             {
-                SyneNix.Logger.LogWarning("Yes in ProceedOrCancelFirmwareUpdate");
+                ZenmeRexLogger.Logger.LogWarning("Yes in ProceedOrCancelFirmwareUpdate");
                 OnFirmwareUpdateInProgress?.Invoke(null, new Tuple<string, int>(_comPortName, _firmwareUpdateProgress));
                 UpdateDeviceFirmware();
             }
             else if (messageResult == MessageResult.No)
             {
-                SyneNix.Logger.LogWarning("No in ProceedOrCancelFirmwareUpdate");
+                ZenmeRexLogger.Logger.LogWarning("No in ProceedOrCancelFirmwareUpdate");
                 _isSerialCommandInProgress = false;
                 _serialCommandType = SerialCommandType.DeviceStatus;
                 OnFirmwareUpdateComplete?.Invoke("No", false);
             }
             else if (messageResult == MessageResult.Cancel)
             {
-                SyneNix.Logger.LogWarning("Cancel in ProceedOrCancelFirmwareUpdate");
+                ZenmeRexLogger.Logger.LogWarning("Cancel in ProceedOrCancelFirmwareUpdate");
                 _isSerialCommandInProgress = false;
                 _serialCommandType = SerialCommandType.DeviceStatus;
                 OnFirmwareUpdateComplete?.Invoke("Failed", false);
@@ -989,19 +989,19 @@ namespace CnxTool.Plugin.Default
             {
                 if (_serialPortWrapper.IsOpen)
                 {
-                    SyneNix.Logger.LogWarning("UpdateDeviceFirmware1");
+                    ZenmeRexLogger.Logger.LogWarning("UpdateDeviceFirmware1");
                     _serialPortWrapper.Write("ID\r\n");
                     _firmwareUpdateTimer.Start();
                 }
                 else
                 {
-                    SyneNix.Logger.LogWarning("UpdateDeviceFirmware2");
+                    ZenmeRexLogger.Logger.LogWarning("UpdateDeviceFirmware2");
                     _serialPortWrapper.Open();
                 }
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("In UpdateDeviceFirmware : ", ex);
+                ZenmeRexLogger.Logger.LogException("In UpdateDeviceFirmware : ", ex);
             }
         }
 
@@ -1014,16 +1014,16 @@ namespace CnxTool.Plugin.Default
 
             try
             {
-                SyneNix.Logger.LogWarning("DownloadFirmwareVersionData1");
+                ZenmeRexLogger.Logger.LogWarning("DownloadFirmwareVersionData1");
                 using (var stream = new MemoryStream(_basicWebClient.DownloadData(_firmwareUpdateURL + _eeVeeFirmwareVersion)))
                 {
                     SerializationUtils.Load(xmlDocument, stream);
                 }
-                SyneNix.Logger.LogWarning("DownloadFirmwareVersionData2");
+                ZenmeRexLogger.Logger.LogWarning("DownloadFirmwareVersionData2");
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("DownloadFirmwareVersionData", ex);
+                ZenmeRexLogger.Logger.LogException("DownloadFirmwareVersionData", ex);
                 return null;
             }
 
@@ -1069,7 +1069,7 @@ namespace CnxTool.Plugin.Default
             stringBuilder.Append(".");
             stringBuilder.Append(serverPatchVersion);
             _newVersion = stringBuilder.ToString();
-            SyneNix.Logger.LogWarning("IsNewFirmwareVersionAvailable");
+            ZenmeRexLogger.Logger.LogWarning("IsNewFirmwareVersionAvailable");
             bool isServerVersionNewer = serverMajorVersion != currentMajorVersion
                     ? serverMajorVersion > currentMajorVersion
                     : serverMinorVersion != currentMinorVersion
@@ -1080,7 +1080,7 @@ namespace CnxTool.Plugin.Default
 
         private bool ReturnUptoDateInfo()
         {
-            SyneNix.Logger.LogWarning("ReturnUptoDateInfo");
+            ZenmeRexLogger.Logger.LogWarning("ReturnUptoDateInfo");
             _isSerialCommandInProgress = false;
             _serialCommandType = SerialCommandType.DeviceStatus;
             OnFirmwareUpdateComplete?.Invoke("Upto date", true);

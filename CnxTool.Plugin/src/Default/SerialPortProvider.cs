@@ -63,7 +63,7 @@ namespace CnxTool.Plugin.Default
 				_serialPort.Close();
 				_serialPort.Dispose();
 				_serialPort.DataReceived -= SerialPort_DataReceived;
-				SyneNix.Logger.LogException("In PrepareSerialPort : ", ex);
+				ZenmeRexLogger.Logger.LogException("In PrepareSerialPort : ", ex);
 			}
 		}
 
@@ -116,7 +116,7 @@ namespace CnxTool.Plugin.Default
 			}
 			catch (Exception e)
 			{
-				SyneNix.Logger.LogException("Exception in ReadExisting : ", e);
+				ZenmeRexLogger.Logger.LogException("Exception in ReadExisting : ", e);
 				// A read failure is logged and returns an empty string, so callers cannot tell it
 				// from an empty buffer.
 				return string.Empty;

@@ -12,7 +12,7 @@ namespace DataMigrationWCFService.ErrorHandler
 	{
 		public bool HandleError(Exception error)
 		{
-			SyneNix.Logger.LogException("[DataMigrationServiceError] Unmanaged Exception handled. Details\n", error);
+			ZenmeRexLogger.Logger.LogException("[DataMigrationServiceError] Unmanaged Exception handled. Details\n", error);
 			// Returning true tells WCF the error is handled, so the session is not aborted.
 			return true;
 		}
@@ -20,7 +20,7 @@ namespace DataMigrationWCFService.ErrorHandler
 		public void ProvideFault(Exception error, MessageVersion version, ref Message fault)
 		{
 			// The fault is left unchanged, so WCF sends its default fault.
-			SyneNix.Logger.LogException("[DataMigrationServiceError] Unmanaged Exception handled. Details\n", error);
+			ZenmeRexLogger.Logger.LogException("[DataMigrationServiceError] Unmanaged Exception handled. Details\n", error);
 		}
 	}
 

@@ -121,14 +121,14 @@ namespace DiagnosticScope.Plugin.Default
                         results.Item2.ToList().ForEach(fileName =>
                         {
                             addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(fileName);
-                            SyneNix.Logger.LogDebug("DiagnosticScopeTool Download Failed: " + fileName);
+                            ZenmeRexLogger.Logger.LogDebug("DiagnosticScopeTool Download Failed: " + fileName);
                         });
                     }
                 }
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("DiagnosticScopeToolHelper: DownloadMeasurementData", ex);
+                ZenmeRexLogger.Logger.LogException("DiagnosticScopeToolHelper: DownloadMeasurementData", ex);
             }
             return downloadedFiles;
         }
@@ -241,7 +241,7 @@ namespace DiagnosticScope.Plugin.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException($"PriraTorScanner_OnDeviceDisConnected", ex);
+                    ZenmeRexLogger.Logger.LogException($"PriraTorScanner_OnDeviceDisConnected", ex);
                 }
                 finally
                 {
@@ -306,7 +306,7 @@ namespace DiagnosticScope.Plugin.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("DiagnosticScopeToolHelper: DeleteFiles", ex);
+                ZenmeRexLogger.Logger.LogException("DiagnosticScopeToolHelper: DeleteFiles", ex);
             }
         }
     }

@@ -3,7 +3,7 @@ using ZenmeRex.Services.Delegates;
 using ZenmeRex.Services.Tools;
 using ZenmeRex.Services.Tools.Default;
 using ZenmeRex.Language;
-using ZenmeRex.Logger.SyneNix;
+using ZenmeRex.Logger.ZenmeRexLogger;
 using ZenmeRex.ModelEntities;
 using BriviFen.Model.Files;
 using BriviFen.Models;
@@ -120,13 +120,13 @@ namespace DiagnosticScope.Plugin.Default
                         // The dictionary must already hold a list under DeviceFailure; otherwise
                         // the indexer throws and the exception is logged by the catch below.
                         addMeasurementFailures[AddMeasurementFailureReason.DeviceFailure].Add(item.FileName);
-                        SyneNix.Logger.LogDebug("DiagnosticScopeTool Download Failed: " + item.FileName);
+                        ZenmeRexLogger.Logger.LogDebug("DiagnosticScopeTool Download Failed: " + item.FileName);
                     });
                 }
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("DiagnosticScopeToolHelper: DownloadMeasurementData", ex);
+                ZenmeRexLogger.Logger.LogException("DiagnosticScopeToolHelper: DownloadMeasurementData", ex);
             }
             return downloadedFiles;
         }
@@ -221,7 +221,7 @@ namespace DiagnosticScope.Plugin.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("PriraTorScanner_OnDeviceDisConnected", ex);
+                    ZenmeRexLogger.Logger.LogException("PriraTorScanner_OnDeviceDisConnected", ex);
                 }
                 finally
                 {
@@ -308,7 +308,7 @@ namespace DiagnosticScope.Plugin.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("DiagnosticScopeToolHelper: DeleteFiles", ex);
+                ZenmeRexLogger.Logger.LogException("DiagnosticScopeToolHelper: DeleteFiles", ex);
             }
         }
         #endregion

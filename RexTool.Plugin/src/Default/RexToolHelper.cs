@@ -249,7 +249,7 @@ namespace RexTool.Plugin.Default
                         result.Item2.ToList().ForEach(fileName =>
                         {
                                 addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(fileName);
-                                SyneNix.Logger.LogDebug("Rex Download Failed: " + fileName);
+                                ZenmeRexLogger.Logger.LogDebug("Rex Download Failed: " + fileName);
                         }); 
                     }
                 }
@@ -290,13 +290,13 @@ namespace RexTool.Plugin.Default
                                     else
                                     {
                                         addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(file.FileName);
-                                        SyneNix.Logger.LogDebug("Rex Download Failed: " + file.FileName);
+                                        ZenmeRexLogger.Logger.LogDebug("Rex Download Failed: " + file.FileName);
                                     }
                                 }
                                 catch (Exception exp)
                                 {
                                     addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(file.FileName);
-                                    SyneNix.Logger.LogException("RexToolHelper: DownloadMeasurementData: " + file.FileName, exp);
+                                    ZenmeRexLogger.Logger.LogException("RexToolHelper: DownloadMeasurementData: " + file.FileName, exp);
                                 }
                             }
                         }
@@ -305,7 +305,7 @@ namespace RexTool.Plugin.Default
             }
             catch (Exception exp)
             {
-                SyneNix.Logger.LogException("RexToolHelper: DownloadMeasurementData", exp);
+                ZenmeRexLogger.Logger.LogException("RexToolHelper: DownloadMeasurementData", exp);
             }
             finally
             {
@@ -320,7 +320,7 @@ namespace RexTool.Plugin.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("RexToolHelper: Disconnecting Media device", ex);
+                    ZenmeRexLogger.Logger.LogException("RexToolHelper: Disconnecting Media device", ex);
                 }
             }
             return output;
@@ -393,7 +393,7 @@ namespace RexTool.Plugin.Default
         /// </summary>
         public void UpdateFirmware()
         {
-            SyneNix.Logger.LogDebug("RexToolHelper: Begin UpdateFirmware");
+            ZenmeRexLogger.Logger.LogDebug("RexToolHelper: Begin UpdateFirmware");
             if (_isFirmwareUpdateInProgress)
                 return;
 
@@ -401,7 +401,7 @@ namespace RexTool.Plugin.Default
             var serialNumber = string.Empty;
             if (IsFirmwareUpdateAvailable)
             {
-                SyneNix.Logger.LogDebug("IsFirmwareUpdateAvailable: " + IsFirmwareUpdateAvailable.ToString());
+                ZenmeRexLogger.Logger.LogDebug("IsFirmwareUpdateAvailable: " + IsFirmwareUpdateAvailable.ToString());
                 var firmwareBinaryFilename = string.Empty;
                 //HT handling
                 if (_engineManager.Engine.DeviceSerialNumber.ToUpper().Contains("HT"))
@@ -413,7 +413,7 @@ namespace RexTool.Plugin.Default
                     {
                         firmwareBinaryFilename = _firmwareBinaryFilename_HT;
                     }
-                    SyneNix.Logger.LogDebug("firmwareBinaryFilename: " + firmwareBinaryFilename);
+                    ZenmeRexLogger.Logger.LogDebug("firmwareBinaryFilename: " + firmwareBinaryFilename);
                 }
                 //PTi120
                 else if (_cameraModel.Equals("PTi120", StringComparison.InvariantCultureIgnoreCase))
@@ -441,7 +441,7 @@ namespace RexTool.Plugin.Default
                 }
 
                 ShowAndConfirmFirmwareDownload(firmwareBinaryFilename, _rexUpdateLocations);
-                SyneNix.Logger.LogDebug("RexToolHelper: End UpdateFirmware");
+                ZenmeRexLogger.Logger.LogDebug("RexToolHelper: End UpdateFirmware");
             }
 
         }
@@ -488,7 +488,7 @@ namespace RexTool.Plugin.Default
             }
             catch (Exception exp)
             {
-                SyneNix.Logger.LogException("RexToolHelper: DeleteFiles", exp);
+                ZenmeRexLogger.Logger.LogException("RexToolHelper: DeleteFiles", exp);
             }
             finally
             {
@@ -505,10 +505,10 @@ namespace RexTool.Plugin.Default
         /// <returns>True if the streaming is active and false otherwise</returns>
         public bool ActivateRadio()
         {
-            SyneNix.Logger.LogDebug("RexToolHelper: Before updating activate radio flag");
+            ZenmeRexLogger.Logger.LogDebug("RexToolHelper: Before updating activate radio flag");
             _pocketThermalImagerToolPluginWrapper.WiFiRadioIsActive = true;
             bool wifiRadioStatusFromCamera = _pocketThermalImagerToolPluginWrapper.WiFiRadioIsActive;
-            SyneNix.Logger.LogDebug("RexToolHelper: Activate Radio status after updating: " + wifiRadioStatusFromCamera.ToString());
+            ZenmeRexLogger.Logger.LogDebug("RexToolHelper: Activate Radio status after updating: " + wifiRadioStatusFromCamera.ToString());
             return wifiRadioStatusFromCamera;
         }
 
@@ -519,7 +519,7 @@ namespace RexTool.Plugin.Default
         public bool GetWifiActiveRadioStatus()
         {
             bool activeRadioStatus = _pocketThermalImagerToolPluginWrapper.WiFiRadioIsActive;
-            SyneNix.Logger.LogDebug("Current Radio status from camera in Rextoolhelper: " + activeRadioStatus.ToString());
+            ZenmeRexLogger.Logger.LogDebug("Current Radio status from camera in Rextoolhelper: " + activeRadioStatus.ToString());
             return activeRadioStatus;
         }
 
@@ -675,7 +675,7 @@ namespace RexTool.Plugin.Default
                 }
                 catch (Exception exp)
                 {
-                    SyneNix.Logger.LogException("PriraTorScanner_OnDeviceDisConnected", exp);
+                    ZenmeRexLogger.Logger.LogException("PriraTorScanner_OnDeviceDisConnected", exp);
                 }
                 finally
                 {
@@ -716,7 +716,7 @@ namespace RexTool.Plugin.Default
         /// <returns>Byte array of the downloaded file</returns>
         private static byte[] GetDataFileFromServer(string address)
         {
-            SyneNix.Logger.LogDebug("RexToolHelper: Begin GetDataFileFromServer");
+            ZenmeRexLogger.Logger.LogDebug("RexToolHelper: Begin GetDataFileFromServer");
             byte[] downloadedBytes = null;
             var client = new WebClient();
             try
@@ -725,14 +725,14 @@ namespace RexTool.Plugin.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("GetDataFileFromServer", e);
+                ZenmeRexLogger.Logger.LogException("GetDataFileFromServer", e);
             }
             finally
             {
                 client.Dispose();
                 client = null;
             }
-            SyneNix.Logger.LogDebug("RexToolHelper: End GetDataFileFromServer");
+            ZenmeRexLogger.Logger.LogDebug("RexToolHelper: End GetDataFileFromServer");
             return downloadedBytes;
         }
 
@@ -743,7 +743,7 @@ namespace RexTool.Plugin.Default
         /// <returns>File Location</returns>
         private string GetFirmwareFilesFromServer(string address)
         {
-            SyneNix.Logger.LogDebug("RexToolHelper: Begin GetFirmwareFilesFromServer");
+            ZenmeRexLogger.Logger.LogDebug("RexToolHelper: Begin GetFirmwareFilesFromServer");
             _webClient = new WebClient();
             var destinationFile = Path.GetTempFileName();
             try
@@ -762,9 +762,9 @@ namespace RexTool.Plugin.Default
             {
                 _webClient.CancelAsync();
                 _downloadProgressViewModel?.CloseViewModel(true);
-                SyneNix.Logger.LogException("GetFirmwareFilesFromServer", e);
+                ZenmeRexLogger.Logger.LogException("GetFirmwareFilesFromServer", e);
             }
-            SyneNix.Logger.LogDebug("RexToolHelper: End GetFirmwareFilesFromServer");
+            ZenmeRexLogger.Logger.LogDebug("RexToolHelper: End GetFirmwareFilesFromServer");
             return destinationFile;
         }
 
@@ -779,7 +779,7 @@ namespace RexTool.Plugin.Default
         /// <param name="e">ViewModelClosedEventArgs</param>
         private void DownloadProgressViewModelClosed(object sender, ViewModelClosedEventArgs e)
         {
-            SyneNix.Logger.LogDebug("RexToolHelper: DownloadProgressViewModelClosed");
+            ZenmeRexLogger.Logger.LogDebug("RexToolHelper: DownloadProgressViewModelClosed");
             if(_webClient != null && _webClient.IsBusy)
             {
                 _isFirmwareDownloadCancelled = true;
@@ -794,7 +794,7 @@ namespace RexTool.Plugin.Default
         /// </summary>
         private void Client_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
-            SyneNix.Logger.LogDebug("RexToolHelper: Client_DownloadFileCompleted");
+            ZenmeRexLogger.Logger.LogDebug("RexToolHelper: Client_DownloadFileCompleted");
             _webClient.DownloadFileCompleted -= Client_DownloadFileCompleted;
             _webClient.DownloadProgressChanged -= WebClientDownloadProgressChanged;
             _webClient.Dispose();
@@ -811,7 +811,7 @@ namespace RexTool.Plugin.Default
         /// <param name="rexUpdateLocations">Firmware update locations</param>
         private void ShowAndConfirmFirmwareDownload(string firmwareBinaryFilename, string[] rexUpdateLocations)
         {
-            SyneNix.Logger.LogDebug("RexToolHelper: Begin ShowAndConfirmFirmwareDownload");
+            ZenmeRexLogger.Logger.LogDebug("RexToolHelper: Begin ShowAndConfirmFirmwareDownload");
             bool firmwareDownloadSuccessfull = false;
             var message = string.Empty;
             message = LanguageLookup.GetString("FIRMWARE_AVAILABLE") + " v " + _availableMajorVersion + "." + _availableMidVersion + "." + _availableMinorVersion;
@@ -844,7 +844,7 @@ namespace RexTool.Plugin.Default
                 {
                     IsFirmwareUpdateAvailable = true;// Firmware download or update failed by some reason, so mark update available to show update buttone to end user to perform manual firmware update.
                     RaiseOnFirmwareStatusChanges?.Invoke(null, null);
-                    SyneNix.Logger.LogException("ShowAndConfirmFirmwareDownload", e);
+                    ZenmeRexLogger.Logger.LogException("ShowAndConfirmFirmwareDownload", e);
                 }
                 finally
                 {
@@ -853,7 +853,7 @@ namespace RexTool.Plugin.Default
                     _isFirmwareUpdateInProgress = false;
                 }
             });
-            SyneNix.Logger.LogDebug("RexToolHelper: End ShowAndConfirmFirmwareDownload");
+            ZenmeRexLogger.Logger.LogDebug("RexToolHelper: End ShowAndConfirmFirmwareDownload");
             do
             { } while (!firmwareDownloadSuccessfull);
         }
@@ -863,12 +863,12 @@ namespace RexTool.Plugin.Default
         /// </summary>
         private void DownLoadAndUpdateFirmware()
         {
-            SyneNix.Logger.LogDebug("RexToolHelper: Begin DownLoadAndUpdateFirmware");
+            ZenmeRexLogger.Logger.LogDebug("RexToolHelper: Begin DownLoadAndUpdateFirmware");
             _engineManager.ProcessAvailableCameraTimerEvents = false;
             _engineManager.StopRefreshingAvailableCamerasList();
             _pocketThermalImagerContainer.FirmwareUpdateFormClosed += FirmwareUpdateFormClosed;
             _pocketThermalImagerContainer.ShowUpdateFirmwareDialog(_zipFilestream);
-            SyneNix.Logger.LogDebug("RexToolHelper: End DownLoadAndUpdateFirmware");
+            ZenmeRexLogger.Logger.LogDebug("RexToolHelper: End DownLoadAndUpdateFirmware");
         }
 
         /// <summary>
@@ -876,7 +876,7 @@ namespace RexTool.Plugin.Default
         /// </summary>
         private void FirmwareUpdateFormClosed()
         {
-            SyneNix.Logger.LogDebug("RexToolHelper: FirmwareUpdateFormClosed");
+            ZenmeRexLogger.Logger.LogDebug("RexToolHelper: FirmwareUpdateFormClosed");
             try
             {
                 _engineManager.StartRefreshingAvailableCamerasList();
@@ -905,7 +905,7 @@ namespace RexTool.Plugin.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("FirmwareUpdateFormClosed", ex);
+                ZenmeRexLogger.Logger.LogException("FirmwareUpdateFormClosed", ex);
             }
         }
 
@@ -933,7 +933,7 @@ namespace RexTool.Plugin.Default
         /// <returns>True if the server version is greater than the camera version</returns>
         private bool CheckIfUpdateAvailable()
         {
-            SyneNix.Logger.LogDebug("RexToolHelper: Begin CheckIfUpdateAvailable");
+            ZenmeRexLogger.Logger.LogDebug("RexToolHelper: Begin CheckIfUpdateAvailable");
             _availableMajorVersion = string.Empty;
             _availableMidVersion = string.Empty;
             _availableMinorVersion = string.Empty;
@@ -977,7 +977,7 @@ namespace RexTool.Plugin.Default
                 //HT handling
                 if (_engineManager.Engine.DeviceSerialNumber.ToUpper().Contains("HT"))
                 {
-                    SyneNix.Logger.LogDebug("DeviceSerialNumber: " + _engineManager.Engine.DeviceSerialNumber);
+                    ZenmeRexLogger.Logger.LogDebug("DeviceSerialNumber: " + _engineManager.Engine.DeviceSerialNumber);
                     pocketThermalImagerSerialNumber = _engineManager.Engine.DeviceSerialNumber.ToUpper();
                     Regex rx = new Regex(".*PT.120HT.*");
                     if (rx.Match(pocketThermalImagerSerialNumber).Success)
@@ -1010,7 +1010,7 @@ namespace RexTool.Plugin.Default
                     return false;
                 }
 
-                SyneNix.Logger.LogDebug("srcURL: " + versionFilename);
+                ZenmeRexLogger.Logger.LogDebug("srcURL: " + versionFilename);
                 //Get latest version information from server
                 byte[] downloadedByteData = GetDataFileFromServer(versionFilename);
                 var serverFirmwareVersion = String.Empty;
@@ -1056,7 +1056,7 @@ namespace RexTool.Plugin.Default
                     return updateAvailable;
                 }
             }
-            SyneNix.Logger.LogDebug("RexToolHelper: End CheckIfUpdateAvailable");
+            ZenmeRexLogger.Logger.LogDebug("RexToolHelper: End CheckIfUpdateAvailable");
             return updateAvailable;
         }
 
@@ -1069,7 +1069,7 @@ namespace RexTool.Plugin.Default
         {
             if (_engineManager.Engine != null && _engineManager.RefreshAvailableCamerasCollection().Count > 0)
             {
-                SyneNix.Logger.LogDebug("Camera available from Open Access Engine Manager");
+                ZenmeRexLogger.Logger.LogDebug("Camera available from Open Access Engine Manager");
                 foreach (var availableCamera in _engineManager.RefreshAvailableCamerasCollection())
                 {
                     if (!_availableDevices.Exists(x=>x.DeviceId.Equals(availableCamera.Key)))
@@ -1113,8 +1113,8 @@ namespace RexTool.Plugin.Default
 
         private string GetModel(string serialNumber)
         {
-            SyneNix.Logger.LogDebug("Serial number for connected PocketThermal camera: " + serialNumber);
-            SyneNix.Logger.LogDebug(serialNumber);
+            ZenmeRexLogger.Logger.LogDebug("Serial number for connected PocketThermal camera: " + serialNumber);
+            ZenmeRexLogger.Logger.LogDebug(serialNumber);
             if (!string.IsNullOrEmpty(serialNumber))
             {
                 if (serialNumber.StartsWith("PTi120", StringComparison.InvariantCultureIgnoreCase))
@@ -1171,14 +1171,14 @@ namespace RexTool.Plugin.Default
                 // Retry authentication for unauthorized response
                 if (response.StatusCode == 401 || response.StatusCode == 403)
                 {
-                    SyneNix.Logger.LogDebug(string.Format("Initial authentication failed with Status Code: {0}. Retrying...", response.StatusCode));
+                    ZenmeRexLogger.Logger.LogDebug(string.Format("Initial authentication failed with Status Code: {0}. Retrying...", response.StatusCode));
                     response = Authenticate(toolAuthResult, currentDevice);
                 }
             }
 
             if (response == null)
             {
-                SyneNix.Logger.LogDebug("Authentication response is null for Tool Serial Number: " + tool.SerialNumber);
+                ZenmeRexLogger.Logger.LogDebug("Authentication response is null for Tool Serial Number: " + tool.SerialNumber);
                 MessageBox.Show("Authentication failed: No response received for Tool Serial Number: " + tool.SerialNumber);
                 return new AuthenticateResponse();
             }
@@ -1189,21 +1189,21 @@ namespace RexTool.Plugin.Default
                     return response;
 
                 case 401:
-                    SyneNix.Logger.LogDebug(string.Format("Authentication failed due to Invalid PIN. Tool Serial Number: {0}, Status Code: {1}", tool.SerialNumber, response.StatusCode));
+                    ZenmeRexLogger.Logger.LogDebug(string.Format("Authentication failed due to Invalid PIN. Tool Serial Number: {0}, Status Code: {1}", tool.SerialNumber, response.StatusCode));
                     MessageBox.Show(string.Format("Authentication failed due to Invalid PIN. Tool Serial Number: {0}, Status Code: {1}", tool.SerialNumber, response.StatusCode));
                     break;
 
                 case 403:
-                    SyneNix.Logger.LogDebug(string.Format("Authentication failed due to Invalid Token. Tool Serial Number: {0}, Status Code: {1}", tool.SerialNumber, response.StatusCode));
+                    ZenmeRexLogger.Logger.LogDebug(string.Format("Authentication failed due to Invalid Token. Tool Serial Number: {0}, Status Code: {1}", tool.SerialNumber, response.StatusCode));
                     break;
 
                 case 429:
-                    SyneNix.Logger.LogDebug(string.Format("Too Many Requests. Tool Serial Number: {0}, Status Code: {1}", tool.SerialNumber, response.StatusCode));
+                    ZenmeRexLogger.Logger.LogDebug(string.Format("Too Many Requests. Tool Serial Number: {0}, Status Code: {1}", tool.SerialNumber, response.StatusCode));
                     MessageBox.Show(string.Format("Too Many Requests: Tool Serial Number: {0}, Status Code: {1}", tool.SerialNumber, response.StatusCode));
                     break;
 
                 default:
-                    SyneNix.Logger.LogDebug(string.Format("Unknown Error. Tool Serial Number: {0}, Status Code: {1}", tool.SerialNumber, response.StatusCode));
+                    ZenmeRexLogger.Logger.LogDebug(string.Format("Unknown Error. Tool Serial Number: {0}, Status Code: {1}", tool.SerialNumber, response.StatusCode));
                     MessageBox.Show(string.Format("Unknown Error: Tool Serial Number: {0}, Status Code: {1}", tool.SerialNumber, response.StatusCode));
                     break;
             }

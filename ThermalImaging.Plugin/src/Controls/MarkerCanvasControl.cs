@@ -237,7 +237,7 @@ namespace ThermalImaging.Plugin.Controls
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("_partCanvas_MouseMove", ex);
+                ZenmeRexLogger.Logger.LogException("_partCanvas_MouseMove", ex);
                 throw;
             }
         }

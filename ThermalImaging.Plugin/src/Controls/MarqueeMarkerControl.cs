@@ -489,7 +489,7 @@ namespace ThermalImaging.Plugin.Controls
 			}
 			catch (Exception ex)
 			{
-				SyneNix.Logger.LogException("MarkerCanvas_MouseLeftButtonDown", ex);
+				ZenmeRexLogger.Logger.LogException("MarkerCanvas_MouseLeftButtonDown", ex);
 				throw;
 			}
 		}
@@ -568,7 +568,7 @@ namespace ThermalImaging.Plugin.Controls
 			}
 			catch (Exception ex)
 			{
-				SyneNix.Logger.LogException("MarkerCanvas_MouseMove", ex);
+				ZenmeRexLogger.Logger.LogException("MarkerCanvas_MouseMove", ex);
 				throw;
 			}
 		}
@@ -620,7 +620,7 @@ namespace ThermalImaging.Plugin.Controls
 			}
 			catch (Exception ex)
 			{
-				SyneNix.Logger.LogException("MarkerCanvas_MouseLeftButtonUp", ex);
+				ZenmeRexLogger.Logger.LogException("MarkerCanvas_MouseLeftButtonUp", ex);
 				throw;
 			}
 		}

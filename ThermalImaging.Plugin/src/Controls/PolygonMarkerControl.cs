@@ -150,7 +150,7 @@ namespace ThermalImaging.Plugin.Controls
             catch (Exception ex)
             {
                 // Handle exceptions
-                SyneNix.Logger.LogException("MarkerCanvas_MouseDoubleClick", ex);
+                ZenmeRexLogger.Logger.LogException("MarkerCanvas_MouseDoubleClick", ex);
                 // The exception is logged and then rethrown, so callers still see the failure.
                 throw;
             }
@@ -607,7 +607,7 @@ namespace ThermalImaging.Plugin.Controls
             catch (Exception ex)
             {
                 // Handle exceptions
-                SyneNix.Logger.LogException("MarkerCanvas_MouseLeftButtonDown", ex);
+                ZenmeRexLogger.Logger.LogException("MarkerCanvas_MouseLeftButtonDown", ex);
                 throw;
             }
         }

@@ -28,7 +28,7 @@ using BriviFen.Models.Response;
 using BriviFen.Scanner;
 using ThermalImaging.Plugin.Interfaces;
 
-using SyneNix = ZenmeRex.Logger.SyneNix;
+using ZenmeRexLogger = ZenmeRex.Logger.ZenmeRexLogger;
 using DeviceType = BriviFen.Models.DeviceType;
 
 namespace ThermalImaging.Plugin.Default
@@ -170,7 +170,7 @@ namespace ThermalImaging.Plugin.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetToolFirmwareVersionAsync failed for " + tool.SerialNumber, ex);
+                ZenmeRexLogger.Logger.LogException("GetToolFirmwareVersionAsync failed for " + tool.SerialNumber, ex);
             }
 
             return string.Empty;
@@ -224,19 +224,19 @@ namespace ThermalImaging.Plugin.Default
                             // Without it the indexer throws, and the outer catch stops further
                             // failures from being recorded.
                             addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(fileName);
-                            SyneNix.Logger.LogDebug("Gemini Download Failed: " + fileName);
+                            ZenmeRexLogger.Logger.LogDebug("Gemini Download Failed: " + fileName);
                         });
                     }
                 }
                 else if (selectedDevice != null && selectedDevice.ConnectionType == ConnectionType.USB)
                 {
                     // USB downloads are handled by GeminiToolType.DownloadFile_Ex
-                    SyneNix.Logger.LogDebug("USB download should be handled by GeminiToolType.DownloadFile_Ex");
+                    ZenmeRexLogger.Logger.LogDebug("USB download should be handled by GeminiToolType.DownloadFile_Ex");
                 }
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GeminiToolHelper: DownloadMeasurementData", ex);
+                ZenmeRexLogger.Logger.LogException("GeminiToolHelper: DownloadMeasurementData", ex);
             }
 
             return downloadedFiles;
@@ -262,14 +262,14 @@ namespace ThermalImaging.Plugin.Default
             // a second failure, falls through to the status handling below.
             if (authenticateResponse != null && (authenticateResponse.StatusCode == 401 || authenticateResponse.StatusCode == 403))
             {
-                SyneNix.Logger.LogDebug(string.Format("Initial authentication failed with Status Code: {0}. Retrying...", authenticateResponse.StatusCode));
+                ZenmeRexLogger.Logger.LogDebug(string.Format("Initial authentication failed with Status Code: {0}. Retrying...", authenticateResponse.StatusCode));
                 authenticateResponse = Authenticate(toolAuthResult, currentDevice);
             }
 
             // Handle null response explicitly
             if (authenticateResponse == null)
             {
-                SyneNix.Logger.LogDebug("Authentication response is null for Tool Serial Number: " + tool.SerialNumber);
+                ZenmeRexLogger.Logger.LogDebug("Authentication response is null for Tool Serial Number: " + tool.SerialNumber);
                 MessageBox.Show("Authentication failed: No response received for Tool Serial Number: " + tool.SerialNumber);
                 return new AuthenticateResponse();
             }
@@ -280,18 +280,18 @@ namespace ThermalImaging.Plugin.Default
                 case 200:
                     return authenticateResponse;
                 case 401:
-                    SyneNix.Logger.LogDebug(string.Format("Authentication failed due to Invalid PIN. Tool Serial Number: {0}, Status Code: {1}", tool.SerialNumber, authenticateResponse.StatusCode));
+                    ZenmeRexLogger.Logger.LogDebug(string.Format("Authentication failed due to Invalid PIN. Tool Serial Number: {0}, Status Code: {1}", tool.SerialNumber, authenticateResponse.StatusCode));
                     MessageBox.Show(string.Format("Authentication failed due to Invalid PIN. Tool Serial Number: {0}, Status Code: {1}", tool.SerialNumber, authenticateResponse.StatusCode));
                     break;
                 case 403:
-                    SyneNix.Logger.LogDebug(string.Format("Authentication failed due to Invalid Token. Tool Serial Number: {0}, Status Code: {1}", tool.SerialNumber, authenticateResponse.StatusCode));
+                    ZenmeRexLogger.Logger.LogDebug(string.Format("Authentication failed due to Invalid Token. Tool Serial Number: {0}, Status Code: {1}", tool.SerialNumber, authenticateResponse.StatusCode));
                     break;
                 case 429:
-                    SyneNix.Logger.LogDebug(string.Format("Too Many Requests. Tool Serial Number: {0}, Status Code: {1}", tool.SerialNumber, authenticateResponse.StatusCode));
+                    ZenmeRexLogger.Logger.LogDebug(string.Format("Too Many Requests. Tool Serial Number: {0}, Status Code: {1}", tool.SerialNumber, authenticateResponse.StatusCode));
                     MessageBox.Show(string.Format("Too Many Requests: Tool Serial Number: {0}, Status Code: {1}", tool.SerialNumber, authenticateResponse.StatusCode));
                     break;
                 default:
-                    SyneNix.Logger.LogDebug(string.Format("Unknown Error. Tool Serial Number: {0}, Status Code: {1}", tool.SerialNumber, authenticateResponse.StatusCode));
+                    ZenmeRexLogger.Logger.LogDebug(string.Format("Unknown Error. Tool Serial Number: {0}, Status Code: {1}", tool.SerialNumber, authenticateResponse.StatusCode));
                     MessageBox.Show(string.Format("Unknown Error: Tool Serial Number: {0}, Status Code: {1}", tool.SerialNumber, authenticateResponse.StatusCode));
                     break;
             }
@@ -346,12 +346,12 @@ namespace ThermalImaging.Plugin.Default
                 else if (selectedDevice != null && selectedDevice.ConnectionType == ConnectionType.USB)
                 {
                     // USB file listing is handled by GeminiToolType.GetDirectoryContents
-                    SyneNix.Logger.LogDebug("USB file listing should be handled by GeminiToolType.GetDirectoryContents");
+                    ZenmeRexLogger.Logger.LogDebug("USB file listing should be handled by GeminiToolType.GetDirectoryContents");
                 }
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetAllFileAsync", ex);
+                ZenmeRexLogger.Logger.LogException("GetAllFileAsync", ex);
             }
 
 
@@ -366,7 +366,7 @@ namespace ThermalImaging.Plugin.Default
 
         public void UpdateFirmware()
         {
-            SyneNix.Logger.LogDebug("GeminiToolHelper: Begin UpdateFirmware");
+            ZenmeRexLogger.Logger.LogDebug("GeminiToolHelper: Begin UpdateFirmware");
 
             // The in-progress flag is set here and only cleared when a newly connected tool is
             // found in GetConnectedTools. A second call before that returns immediately.
@@ -382,11 +382,11 @@ namespace ThermalImaging.Plugin.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("UpdateFirmware", ex);
+                    ZenmeRexLogger.Logger.LogException("UpdateFirmware", ex);
                 }
             }
 
-            SyneNix.Logger.LogDebug("GeminiToolHelper: End UpdateFirmware");
+            ZenmeRexLogger.Logger.LogDebug("GeminiToolHelper: End UpdateFirmware");
 
         }
 
@@ -457,18 +457,18 @@ namespace ThermalImaging.Plugin.Default
                 else if (selectedDevice != null && selectedDevice.ConnectionType == ConnectionType.USB)
                 {
                     // USB file deletion is handled by GeminiToolType
-                    SyneNix.Logger.LogDebug("USB file deletion should be handled by GeminiToolType");
+                    ZenmeRexLogger.Logger.LogDebug("USB file deletion should be handled by GeminiToolType");
                 }
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GeminiToolHelper: DeleteFiles", ex);
+                ZenmeRexLogger.Logger.LogException("GeminiToolHelper: DeleteFiles", ex);
             }
         }
 
         public bool ActivateRadio()
         {
-            SyneNix.Logger.LogDebug("GeminiToolHelper: Before updating activate radio flag");
+            ZenmeRexLogger.Logger.LogDebug("GeminiToolHelper: Before updating activate radio flag");
 
             if (_engineManagerWrapper != null)
             {
@@ -480,12 +480,12 @@ namespace ThermalImaging.Plugin.Default
                     // camera actually accepted.
                     bool currentWiFiRadioStatus = _engineManagerWrapper.WiFiRadioIsActive;
 
-                    SyneNix.Logger.LogDebug("GeminiToolHelper: Activate Radio status after updating: " + currentWiFiRadioStatus.ToString());
+                    ZenmeRexLogger.Logger.LogDebug("GeminiToolHelper: Activate Radio status after updating: " + currentWiFiRadioStatus.ToString());
                     return currentWiFiRadioStatus;
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("ActivateRadio", ex);
+                    ZenmeRexLogger.Logger.LogException("ActivateRadio", ex);
                     return false;
                 }
             }
@@ -500,13 +500,13 @@ namespace ThermalImaging.Plugin.Default
                 if (_engineManagerWrapper != null)
                 {
                     bool currentWiFiRadioStatus = _engineManagerWrapper.WiFiRadioIsActive;
-                    SyneNix.Logger.LogDebug("Current WiFi Radio status from Gemini camera in GeminiToolHelper: " + currentWiFiRadioStatus.ToString());
+                    ZenmeRexLogger.Logger.LogDebug("Current WiFi Radio status from Gemini camera in GeminiToolHelper: " + currentWiFiRadioStatus.ToString());
                     return currentWiFiRadioStatus;
                 }
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetWifiActiveRadioStatus", ex);
+                ZenmeRexLogger.Logger.LogException("GetWifiActiveRadioStatus", ex);
             }
 
             return false;
@@ -586,13 +586,13 @@ namespace ThermalImaging.Plugin.Default
                     if (!string.IsNullOrEmpty(firmwareVersion))
                     {
                         tool.FirmwareVersion = firmwareVersion;
-                        SyneNix.Logger.LogDebug("Gemini device " + device.SerialNumber + " firmware version: " + firmwareVersion);
+                        ZenmeRexLogger.Logger.LogDebug("Gemini device " + device.SerialNumber + " firmware version: " + firmwareVersion);
                     }
                 }
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Tool Connection Lost in the middle of retrieving firmware version", ex);
+                ZenmeRexLogger.Logger.LogException("Tool Connection Lost in the middle of retrieving firmware version", ex);
             }
         }
 
@@ -602,13 +602,13 @@ namespace ThermalImaging.Plugin.Default
             {
                 if (device != null && !string.IsNullOrEmpty(device.FirmwareVersion))
                 {
-                    SyneNix.Logger.LogDebug("Retrieved firmware version for device " + device.SerialNumber + ": " + device.FirmwareVersion);
+                    ZenmeRexLogger.Logger.LogDebug("Retrieved firmware version for device " + device.SerialNumber + ": " + device.FirmwareVersion);
                     return device.FirmwareVersion;
                 }
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetDeviceFirmwareVersion for " + device?.SerialNumber, ex);
+                ZenmeRexLogger.Logger.LogException("GetDeviceFirmwareVersion for " + device?.SerialNumber, ex);
             }
 
             return string.Empty;
@@ -636,14 +636,14 @@ namespace ThermalImaging.Plugin.Default
                     }
                     catch (Exception ex)
                     {
-                        SyneNix.Logger.LogException("Failed to get CameraVersion for " + device.SerialNumber, ex);
+                        ZenmeRexLogger.Logger.LogException("Failed to get CameraVersion for " + device.SerialNumber, ex);
                     }
                     return string.Empty;
                 });
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetDeviceFirmwareVersionAsync for " + device?.SerialNumber, ex);
+                ZenmeRexLogger.Logger.LogException("GetDeviceFirmwareVersionAsync for " + device?.SerialNumber, ex);
                 return string.Empty;
             }
         }
@@ -698,14 +698,14 @@ namespace ThermalImaging.Plugin.Default
                     connectedDevicesToPc.Add(device);
 
                     ((GeminiToolType)_toolType).GetPinForConnectedDevice(new SsdpDevice() { Location = ClassGetIPCS.GeminiCameraAddress, CameraSerial = device.SerialNumber });
-                    SyneNix.Logger.LogDebug("Gemini WiFi device connected: " + device.SerialNumber);
+                    ZenmeRexLogger.Logger.LogDebug("Gemini WiFi device connected: " + device.SerialNumber);
                 }
                 // Handle USB connected devices tracked by WiFi scanner for file access
                 else if (device.Type.Equals(DeviceType.GEMINI) && !UsbConnectedDevices.Exists(x => x.DeviceId.Equals(device.DeviceId)) && device.ConnectionType == ConnectionType.USB)
                 {
                     // Track USB device connections via Wifi scanner for file access operations
                     _usbConnectedDevices.Add(device);
-                    SyneNix.Logger.LogDebug("Gemini USB device connected via Wifi SDK: " + device.SerialNumber);
+                    ZenmeRexLogger.Logger.LogDebug("Gemini USB device connected via Wifi SDK: " + device.SerialNumber);
                 }
             }
 
@@ -733,7 +733,7 @@ namespace ThermalImaging.Plugin.Default
                     if (usbDevice != null)
                     {
                         _usbConnectedDevices.Remove(usbDevice);
-                        SyneNix.Logger.LogDebug("Gemini USB device disconnected: " + device.SerialNumber);
+                        ZenmeRexLogger.Logger.LogDebug("Gemini USB device disconnected: " + device.SerialNumber);
                     }
                     
                     // A device that is not in the available list still reaches the finally block
@@ -752,12 +752,12 @@ namespace ThermalImaging.Plugin.Default
                     _availableDevices.Remove(matchedDevice);
                     toolsDisConnectedFromPc.Add(device.SerialNumber);
 
-                    SyneNix.Logger.LogDebug("Gemini WiFi device disconnected: " + device.SerialNumber);
+                    ZenmeRexLogger.Logger.LogDebug("Gemini WiFi device disconnected: " + device.SerialNumber);
 
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("PriraTorScanner_OnDeviceDisConnected", ex);
+                    ZenmeRexLogger.Logger.LogException("PriraTorScanner_OnDeviceDisConnected", ex);
                 }
                 finally
                 {
@@ -790,7 +790,7 @@ namespace ThermalImaging.Plugin.Default
 
         private static byte[] GetDataFileFromServer(string address)
         {
-            SyneNix.Logger.LogDebug("GeminiToolHelper: Begin GetDataFileFromServer");
+            ZenmeRexLogger.Logger.LogDebug("GeminiToolHelper: Begin GetDataFileFromServer");
 
             byte[] binaryData = null;
             var clientWebService = new WebClient();
@@ -800,7 +800,7 @@ namespace ThermalImaging.Plugin.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetDataFileFromServer", ex);
+                ZenmeRexLogger.Logger.LogException("GetDataFileFromServer", ex);
             }
             finally
             {
@@ -810,14 +810,14 @@ namespace ThermalImaging.Plugin.Default
                 clientWebService = null;
             }
 
-            SyneNix.Logger.LogDebug("GeminiToolHelper: End GetDataFileFromServer");
+            ZenmeRexLogger.Logger.LogDebug("GeminiToolHelper: End GetDataFileFromServer");
 
             return binaryData;
         }
 
         private bool CheckIfUpdateAvailable()
         {
-            SyneNix.Logger.LogDebug("GeminiToolHelper: Begin CheckIfUpdateAvailable");
+            ZenmeRexLogger.Logger.LogDebug("GeminiToolHelper: Begin CheckIfUpdateAvailable");
 
             _availableFirmwareVersion = null;
             bool updateAvailable = false;
@@ -851,7 +851,7 @@ namespace ThermalImaging.Plugin.Default
                 if (string.IsNullOrEmpty(srcURL))
                     return false;
 
-                SyneNix.Logger.LogDebug("srcURL: " + srcURL);
+                ZenmeRexLogger.Logger.LogDebug("srcURL: " + srcURL);
 
                 // Fetch the version information from metadata
                 _availableFirmwareVersion = GetVersionFromServer(srcURL);
@@ -866,10 +866,10 @@ namespace ThermalImaging.Plugin.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("CheckIfUpdateAvailable", e);
+                ZenmeRexLogger.Logger.LogException("CheckIfUpdateAvailable", e);
             }
 
-            SyneNix.Logger.LogDebug("GeminiToolHelper: End CheckIfUpdateAvailable");
+            ZenmeRexLogger.Logger.LogDebug("GeminiToolHelper: End CheckIfUpdateAvailable");
             return updateAvailable;
         }
 
@@ -932,7 +932,7 @@ namespace ThermalImaging.Plugin.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetVersionFromServer", ex);
+                ZenmeRexLogger.Logger.LogException("GetVersionFromServer", ex);
                 return VersionInfo.New((short)0, (short)0, (short)0);
             }
         }
@@ -944,7 +944,7 @@ namespace ThermalImaging.Plugin.Default
             // Check if scanner is valid for WiFi scanning operations
             if (_priraTorScanner == null || !_priraTorScanner.IsStarted)
             {
-                SyneNix.Logger.LogDebug("WiFi scanner not available or not started");
+                ZenmeRexLogger.Logger.LogDebug("WiFi scanner not available or not started");
                 return;
             }
 
@@ -953,11 +953,11 @@ namespace ThermalImaging.Plugin.Default
             
             if (!wifiDevices.Any())
             {
-                SyneNix.Logger.LogDebug("No WiFi devices currently tracked");
+                ZenmeRexLogger.Logger.LogDebug("No WiFi devices currently tracked");
                 return;
             }
 
-            SyneNix.Logger.LogDebug(string.Format("Validating {0} WiFi device(s)", wifiDevices.Count));
+            ZenmeRexLogger.Logger.LogDebug(string.Format("Validating {0} WiFi device(s)", wifiDevices.Count));
 
             var devicesToRemove = new List<string>();
 
@@ -970,7 +970,7 @@ namespace ThermalImaging.Plugin.Default
                     
                     if (!isDeviceValid)
                     {
-                        SyneNix.Logger.LogDebug("WiFi device no longer accessible: " + device.SerialNumber);
+                        ZenmeRexLogger.Logger.LogDebug("WiFi device no longer accessible: " + device.SerialNumber);
                         
                         // Remove from connected tools
                         var toolIndex = _connectedTools.FindIndex(x => (x.Device as ISelmetraDevice)?.DeviceId.Equals(device.DeviceId) == true);
@@ -984,12 +984,12 @@ namespace ThermalImaging.Plugin.Default
                     }
                     else
                     {
-                        SyneNix.Logger.LogDebug("WiFi device validated: " + device.SerialNumber);
+                        ZenmeRexLogger.Logger.LogDebug("WiFi device validated: " + device.SerialNumber);
                     }
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("Error validating WiFi device: " + device.SerialNumber, ex);
+                    ZenmeRexLogger.Logger.LogException("Error validating WiFi device: " + device.SerialNumber, ex);
                     
                     // If there's an error checking the device, assume it's no longer valid
                     var toolIndex = _connectedTools.FindIndex(x => (x.Device as ISelmetraDevice)?.DeviceId.Equals(device.DeviceId) == true);
@@ -1004,7 +1004,7 @@ namespace ThermalImaging.Plugin.Default
             // Notify about device disconnections if any were found
             if (devicesToRemove.Any())
             {
-                SyneNix.Logger.LogDebug(string.Format("Cleaned up {0} stale WiFi device(s)", devicesToRemove.Count));
+                ZenmeRexLogger.Logger.LogDebug(string.Format("Cleaned up {0} stale WiFi device(s)", devicesToRemove.Count));
 
                 OnToolsDisconnect?.Invoke(devicesToRemove);
             }
@@ -1023,7 +1023,7 @@ namespace ThermalImaging.Plugin.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("ValidateWiFiDevice failed for " + device?.SerialNumber, ex);
+                ZenmeRexLogger.Logger.LogException("ValidateWiFiDevice failed for " + device?.SerialNumber, ex);
                 return false;
             }
         }
@@ -1040,13 +1040,13 @@ namespace ThermalImaging.Plugin.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetCameraFirmwareVersion", ex);
+                ZenmeRexLogger.Logger.LogException("GetCameraFirmwareVersion", ex);
                 return string.Empty;
             }
         }
         private string GetModel(string serialNumber)
         {
-            SyneNix.Logger.LogDebug("Serial number for connected Gemini camera: " + serialNumber);
+            ZenmeRexLogger.Logger.LogDebug("Serial number for connected Gemini camera: " + serialNumber);
 
             if (string.IsNullOrEmpty(serialNumber))
                 return string.Empty;

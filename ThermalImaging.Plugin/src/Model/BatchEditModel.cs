@@ -90,11 +90,11 @@ namespace ThermalImaging.Plugin.Model
                         }
                         catch (OutOfMemoryException ex)
                         {
-                            SyneNix.Logger.LogException($"Exception in PrepareImagesInAdvance:", ex);
+                            ZenmeRexLogger.Logger.LogException($"Exception in PrepareImagesInAdvance:", ex);
                         }
                         catch (Exception ex)
                         {
-                            SyneNix.Logger.LogException($"Exception in PrepareImagesInAdvance\nImageName:{data?.MeasFilePath}", ex);
+                            ZenmeRexLogger.Logger.LogException($"Exception in PrepareImagesInAdvance\nImageName:{data?.MeasFilePath}", ex);
                         }
                         finally
                         {
@@ -129,7 +129,7 @@ namespace ThermalImaging.Plugin.Model
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException($"Exception in PrepareImagesInAdvance", ex);
+                ZenmeRexLogger.Logger.LogException($"Exception in PrepareImagesInAdvance", ex);
                 return items;
             }
         }
@@ -235,7 +235,7 @@ namespace ThermalImaging.Plugin.Model
                         }
                         catch (Exception ex)
                         {
-                            SyneNix.Logger.LogException($"BatchEditException:\nMethodName: ProcessSave\nImagePath:{mdetail.MeasFilePath}\nExceptionDetail:", ex);
+                            ZenmeRexLogger.Logger.LogException($"BatchEditException:\nMethodName: ProcessSave\nImagePath:{mdetail.MeasFilePath}\nExceptionDetail:", ex);
                             // Dropping the file from the loader and its cache lets a later attempt
                             // read it again from disk instead of hitting a half-loaded entry.
                             ImageLoaderEx.UnloadImage(mdetail.MeasFilePath);
@@ -307,9 +307,9 @@ namespace ThermalImaging.Plugin.Model
                             List<Process> WhoIsLockingFile = FileLockUtil.WhoIsLocking(mDetail.MeasFilePath);
                             foreach (Process p in WhoIsLockingFile)
                             {
-                                SyneNix.Logger.LogDebug(p.ProcessName);
+                                ZenmeRexLogger.Logger.LogDebug(p.ProcessName);
                             }
-                            SyneNix.Logger.LogException($"BatchEditException:\nMethodName: ProcessSave\nImagePath:{mDetail.MeasFilePath}\nExceptionDetail:", ex);
+                            ZenmeRexLogger.Logger.LogException($"BatchEditException:\nMethodName: ProcessSave\nImagePath:{mDetail.MeasFilePath}\nExceptionDetail:", ex);
                         }
 
                     }
@@ -581,7 +581,7 @@ namespace ThermalImaging.Plugin.Model
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException($"BatchEditException:\nMethodName: LaodImageModels\nImagePath:{measuerment.MeasFilePath}\nExceptionDetail:", ex);
+                    ZenmeRexLogger.Logger.LogException($"BatchEditException:\nMethodName: LaodImageModels\nImagePath:{measuerment.MeasFilePath}\nExceptionDetail:", ex);
 
                     ImageLoaderEx.UnloadImage(measuerment.MeasFilePath);
                     ImageLoaderEx.Cache.Remove(measuerment.MeasFilePath);
@@ -738,7 +738,7 @@ namespace ThermalImaging.Plugin.Model
             try
             {
                 
-                SyneNix.Logger.LogWarning("BatchEdit:Save_StartTime:" + DateTime.Now.ToLongTimeString());
+                ZenmeRexLogger.Logger.LogWarning("BatchEdit:Save_StartTime:" + DateTime.Now.ToLongTimeString());
 
                 // Saving runs in batches of 50 to limit how many images are loaded at once. For
                 // example, 120 details give ceil(2.4) = 3 batches: 50, 50 and 20.
@@ -757,7 +757,7 @@ namespace ThermalImaging.Plugin.Model
                     index = index + 50;
                 }
                 
-                SyneNix.Logger.LogWarning("BatchEdit:Save_EndTime:" + DateTime.Now.ToLongTimeString());
+                ZenmeRexLogger.Logger.LogWarning("BatchEdit:Save_EndTime:" + DateTime.Now.ToLongTimeString());
             }
             catch (OutOfMemoryException)
             {

@@ -75,7 +75,7 @@ namespace ZenmeRex.Desktop.Services
             catch (Exception ex)
             {
                 // Callers get null instead of an exception, so they must handle a missing brush.
-                SyneNix.Logger.LogException(nameof(GetDefaultImageBrush), ex);
+                ZenmeRexLogger.Logger.LogException(nameof(GetDefaultImageBrush), ex);
                 resultBrush = null;
             }
             return resultBrush;

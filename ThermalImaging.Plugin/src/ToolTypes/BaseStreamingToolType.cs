@@ -181,17 +181,17 @@ namespace ThermalImaging.Plugin.ToolTypes
         {
             try
             {
-                SyneNix.Logger.LogDebug("Pausing scan for cameras");
+                ZenmeRexLogger.Logger.LogDebug("Pausing scan for cameras");
                 IsRemoteDisplayAndAnalysisOpen = true;
 
                 if (_streamingEngineManagerWrapper.IsEngineAvailable)
                 {
-                    SyneNix.Logger.LogDebug("LaunchRemoteStreaming start");
-                    SyneNix.Logger.LogDebug("Before engineMananger OpenCameraConnection");
+                    ZenmeRexLogger.Logger.LogDebug("LaunchRemoteStreaming start");
+                    ZenmeRexLogger.Logger.LogDebug("Before engineMananger OpenCameraConnection");
 
                     _streamingEngineManagerWrapper.OpenCameraConnection(tool.Device as IGEVCameraWrapper);
 
-                    SyneNix.Logger.LogDebug("After engineMananger OpenCameraConnection");
+                    ZenmeRexLogger.Logger.LogDebug("After engineMananger OpenCameraConnection");
 
                     // emplyed tools tend to stall when first starting streaming.  This addresses the issue.
                     Thread.Sleep(3000);
@@ -203,16 +203,16 @@ namespace ThermalImaging.Plugin.ToolTypes
                     var result = _uiVisualizerService.ShowDialog(viewModel);
 
                     viewModel.Dispose();
-                    SyneNix.Logger.LogDebug("LaunchRemoteStreaming exit");
+                    ZenmeRexLogger.Logger.LogDebug("LaunchRemoteStreaming exit");
                 }
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("LaunchRemoteStreaming", ex);
+                ZenmeRexLogger.Logger.LogException("LaunchRemoteStreaming", ex);
             }
             finally
             {
-                SyneNix.Logger.LogDebug("Resuming scan for cameras");
+                ZenmeRexLogger.Logger.LogDebug("Resuming scan for cameras");
                 _streamingEngineManagerWrapper.CloseCameraConnection();
                 IsRemoteDisplayAndAnalysisOpen = false;
             }

@@ -39,7 +39,7 @@ namespace ThermalImaging.Plugin.ToolTypes
 
             _createToolInProgress = true;
 
-            SyneNix.Logger.LogDebug("RseToolType: CreateTool enter");
+            ZenmeRexLogger.Logger.LogDebug("RseToolType: CreateTool enter");
             try
             {
                 // Waits for the engine to become available by checking up to 3 times, about 200 ms
@@ -59,12 +59,12 @@ namespace ThermalImaging.Plugin.ToolTypes
                 }
                 else
                 {
-                    SyneNix.Logger.LogDebug("RseToolType: Engine is null");
+                    ZenmeRexLogger.Logger.LogDebug("RseToolType: Engine is null");
                 }
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Issue in CreateTool", ex);
+                ZenmeRexLogger.Logger.LogException("Issue in CreateTool", ex);
             }
             finally
             {
@@ -79,7 +79,7 @@ namespace ThermalImaging.Plugin.ToolTypes
         /// </summary>
         private void PrepareToolFromDevice(IGEVCameraWrapper device)
         {
-            SyneNix.Logger.LogDebug("RseToolType: PrepareToolFromDevice enter");
+            ZenmeRexLogger.Logger.LogDebug("RseToolType: PrepareToolFromDevice enter");
             string name = device.UserDefinedName;
             
             Tool tool = null;
@@ -198,7 +198,7 @@ namespace ThermalImaging.Plugin.ToolTypes
                         MessageBox.Show(msg);
                     }
 
-                    SyneNix.Logger.LogException("LaunchRemoteDisplay", ex);
+                    ZenmeRexLogger.Logger.LogException("LaunchRemoteDisplay", ex);
                 }
                 finally
                 {
@@ -223,7 +223,7 @@ namespace ThermalImaging.Plugin.ToolTypes
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RseToolType Unload", ex);
+                ZenmeRexLogger.Logger.LogException("RseToolType Unload", ex);
             }
         }
 

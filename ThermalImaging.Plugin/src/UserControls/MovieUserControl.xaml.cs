@@ -790,7 +790,7 @@ namespace ThermalImaging.Plugin.UserControls
 			}
 			catch (Exception ex)
 			{
-				SyneNix.Logger.LogException("dispatcherTimer_Tick:", ex);
+				ZenmeRexLogger.Logger.LogException("dispatcherTimer_Tick:", ex);
 			}
 		}
 		private void SelmetraMediaPlayer_MediaEnded(object sender, RoutedEventArgs e)
@@ -1130,7 +1130,7 @@ namespace ThermalImaging.Plugin.UserControls
 				}
 				catch (Exception ex)
 				{
-						SyneNix.Logger.LogException("SetInfraredFileSource", ex);
+						ZenmeRexLogger.Logger.LogException("SetInfraredFileSource", ex);
 				}
 			}
 			System.Threading.Thread.CurrentThread.Priority = previousPriority;

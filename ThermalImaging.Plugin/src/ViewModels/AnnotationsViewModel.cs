@@ -259,7 +259,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception exception)
             {
-                SyneNix.Logger.LogException("ParseXml", exception);
+                ZenmeRexLogger.Logger.LogException("ParseXml", exception);
                 return null;
             }
         }
@@ -369,7 +369,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception exception)
             {
-                SyneNix.Logger.LogException("SaveMethod() in AnnotationsViewModel", exception);
+                ZenmeRexLogger.Logger.LogException("SaveMethod() in AnnotationsViewModel", exception);
             }
         }
 
@@ -544,7 +544,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception exception)
             {
-                SyneNix.Logger.LogException("Exception in GenerateXMLDataForAnnotation", exception);
+                ZenmeRexLogger.Logger.LogException("Exception in GenerateXMLDataForAnnotation", exception);
             }
             return xml;
         }

@@ -115,7 +115,7 @@ namespace ThermalImaging.Plugin.ViewModels
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException(ex.Message, ex);
+                    ZenmeRexLogger.Logger.LogException(ex.Message, ex);
                     throw;
                 }
             }
@@ -141,7 +141,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(ex.Message, ex);
+                ZenmeRexLogger.Logger.LogException(ex.Message, ex);
                 throw;
             }
         }
@@ -166,7 +166,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(ex.Message, ex);
+                ZenmeRexLogger.Logger.LogException(ex.Message, ex);
                 throw ex;
             }
         }
@@ -208,7 +208,7 @@ namespace ThermalImaging.Plugin.ViewModels
                     }
                     catch (Exception ex)
                     {
-                        SyneNix.Logger.LogException("ImportCommandMethod ", ex);
+                        ZenmeRexLogger.Logger.LogException("ImportCommandMethod ", ex);
                         Task<MessageResult> messageResult = _messageService.Show(LanguageLookup.GetString("VOICE_ANNOTATION_CAN_NOT_BE_IMPORTED_FROM_THE_SELECTED_AUDIO_FILE"), string.Empty, MessageButton.OK, MessageImage.None);
                         // An unreadable file shows a message and leaves the current note and the
                         // pending-changes flag as they were.
@@ -225,7 +225,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(ex.Message, ex);
+                ZenmeRexLogger.Logger.LogException(ex.Message, ex);
                 throw ex;
             }
         }
@@ -250,7 +250,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(ex.Message, ex);
+                ZenmeRexLogger.Logger.LogException(ex.Message, ex);
                 throw ex;
             }
         }

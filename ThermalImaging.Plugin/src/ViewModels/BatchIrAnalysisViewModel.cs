@@ -174,7 +174,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("BatchEditException:" +
+                ZenmeRexLogger.Logger.LogException("BatchEditException:" +
                                                         "\nMethodName: BatchMeasurementSelectionChanged" +
                                                         "\nImagePath:" + BatchSelectedImageSource.MeasurementDetail.MeasFilePath +
                                                         "\nExceptionDetail:", ex);
@@ -263,7 +263,7 @@ namespace ThermalImaging.Plugin.ViewModels
             catch (Exception ex)
             {
 
-                SyneNix.Logger.LogException("BatchEditException:" +
+                ZenmeRexLogger.Logger.LogException("BatchEditException:" +
                                            "\nMethodName: SaveCommandMethod" +
                                            "\n" +
                                            "\nExceptionDetail:", ex);
@@ -516,7 +516,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in RepeatRightAction", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in RepeatRightAction", ex);
             }
             finally
             {
@@ -651,7 +651,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in RepeatLeftAction", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in RepeatLeftAction", ex);
             }
             finally
             {
@@ -893,7 +893,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("LogBatchEditActions", ex);
+                ZenmeRexLogger.Logger.LogException("LogBatchEditActions", ex);
             }
         }
         /// <summary>
@@ -1453,7 +1453,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("ClearImageInstanceWhileClose:", ex);
+                ZenmeRexLogger.Logger.LogException("ClearImageInstanceWhileClose:", ex);
             }
 
         }

@@ -828,7 +828,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("LoadXYScatter in HistogramViewModel", ex);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("LoadXYScatter in HistogramViewModel", ex);
             }
         }
 

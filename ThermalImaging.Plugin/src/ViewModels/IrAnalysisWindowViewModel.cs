@@ -2114,7 +2114,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Marker is not updated properly", ex);
+                ZenmeRexLogger.Logger.LogException("Marker is not updated properly", ex);
                 throw;
             }
         }
@@ -2143,7 +2143,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Marker is not updated properly", ex);
+                ZenmeRexLogger.Logger.LogException("Marker is not updated properly", ex);
                 throw;
             }
         }
@@ -2455,7 +2455,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("SaveCommandMethod", ex);
+                ZenmeRexLogger.Logger.LogException("SaveCommandMethod", ex);
                 throw;
             }
         }
@@ -2520,7 +2520,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("IntermediateSaveCommandMethod", ex);
+                ZenmeRexLogger.Logger.LogException("IntermediateSaveCommandMethod", ex);
                 throw;
             }
         }
@@ -2556,7 +2556,7 @@ namespace ThermalImaging.Plugin.ViewModels
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("Failed to update modified date for the measurement", ex);
+                    ZenmeRexLogger.Logger.LogException("Failed to update modified date for the measurement", ex);
                 }
             }
         }
@@ -2876,7 +2876,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("SaveMarkerDetailsCommandMethod", ex);
+                ZenmeRexLogger.Logger.LogException("SaveMarkerDetailsCommandMethod", ex);
             }
         }
 
@@ -3080,7 +3080,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("ExecuteRotateRight ", ex);
+                ZenmeRexLogger.Logger.LogException("ExecuteRotateRight ", ex);
                 throw;
             }
         }
@@ -3101,7 +3101,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("ExecuteRotateLeft ", ex);
+                ZenmeRexLogger.Logger.LogException("ExecuteRotateLeft ", ex);
                 throw;
             }
         }
@@ -3245,7 +3245,7 @@ namespace ThermalImaging.Plugin.ViewModels
                     catch (Exception ex)
                     {
                         _asyncUtilsSingleton.ExecuteOnUIThread(() => { Mouse.OverrideCursor = null; });
-                        SyneNix.Logger.LogException("Unable to edit file " + _measurementDetail.MeasFilePath
+                        ZenmeRexLogger.Logger.LogException("Unable to edit file " + _measurementDetail.MeasFilePath
                             + " of model " + _measurementDetail.ModelName, ex);
                         _messageService.ShowWarning(LanguageLookup.GetString("UNABLE_TO_EDIT_FILE"),
                             LanguageLookup.GetString("STR_ERROR"));
@@ -3473,7 +3473,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("IrAnalysisWindowViewModel CreateThermalImageInfoDetails", ex);
+                ZenmeRexLogger.Logger.LogException("IrAnalysisWindowViewModel CreateThermalImageInfoDetails", ex);
                 // A failure yields an empty string, and the preview update still goes ahead
                 // without that detail.
                 return string.Empty;
@@ -3505,7 +3505,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("IrAnalysisWindowViewModel GetMarkerDetails", ex);
+                ZenmeRexLogger.Logger.LogException("IrAnalysisWindowViewModel GetMarkerDetails", ex);
                 return string.Empty;
             }
         }
@@ -3617,7 +3617,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("LogEditMeasurements", ex);
+                ZenmeRexLogger.Logger.LogException("LogEditMeasurements", ex);
             }
         }
 

@@ -802,7 +802,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("LogEditMeasurements", ex);
+                ZenmeRexLogger.Logger.LogException("LogEditMeasurements", ex);
             }
         }
 

@@ -227,7 +227,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("IRImageConversionMethod", e);
+                ZenmeRexLogger.Logger.LogException("IRImageConversionMethod", e);
             }
 
             return IrImages;
@@ -267,14 +267,14 @@ namespace ThermalImaging.Plugin.ViewModels
                                 visibleImages.Add(bitMapImageProcess);
                             }
                             else
-                                SyneNix.Logger.LogWarning("DisplayVisibleReferenceImages Main Image Not Bitmap");
+                                ZenmeRexLogger.Logger.LogWarning("DisplayVisibleReferenceImages Main Image Not Bitmap");
                         }
                     }
                 }
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("VLImageConversionMethod", e);
+                ZenmeRexLogger.Logger.LogException("VLImageConversionMethod", e);
             }
 
             return visibleImages;
@@ -423,7 +423,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("ConversionMethod", e);
+                ZenmeRexLogger.Logger.LogException("ConversionMethod", e);
             }
             return pendingIssImages;
         }

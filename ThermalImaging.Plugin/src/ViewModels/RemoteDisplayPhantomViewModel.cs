@@ -1710,7 +1710,7 @@ namespace ThermalImaging.Plugin.ViewModels
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException(nameof(SavePhantomIs2) + @": File Delete", ex);
+                    ZenmeRexLogger.Logger.LogException(nameof(SavePhantomIs2) + @": File Delete", ex);
                 }
 
                 // The frame is written to a temporary IRB file and then converted into the
@@ -1723,7 +1723,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("SavePhantomIs2", ex);
+                ZenmeRexLogger.Logger.LogException("SavePhantomIs2", ex);
                 throw;
             }
             finally
@@ -2260,7 +2260,7 @@ namespace ThermalImaging.Plugin.ViewModels
 			}
 			catch (Exception ex)
 			{
-				SyneNix.Logger.LogException(nameof(SaveMarkerDetailsCommandMethod), ex);
+				ZenmeRexLogger.Logger.LogException(nameof(SaveMarkerDetailsCommandMethod), ex);
 			}
 		}
 

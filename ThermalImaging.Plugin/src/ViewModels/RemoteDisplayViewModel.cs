@@ -200,10 +200,10 @@ namespace ThermalImaging.Plugin.ViewModels
                 switch (task.Status)
                 {
                     case TaskStatus.Canceled:
-                        SyneNix.Logger.LogDebug("Streaming has been stopped");
+                        ZenmeRexLogger.Logger.LogDebug("Streaming has been stopped");
                         break;
                     case TaskStatus.RanToCompletion:
-                        SyneNix.Logger.LogDebug("Streaming completed successfully");
+                        ZenmeRexLogger.Logger.LogDebug("Streaming completed successfully");
                         break;
                     case TaskStatus.Faulted:
                         if (task.Exception != null)
@@ -215,7 +215,7 @@ namespace ThermalImaging.Plugin.ViewModels
                             {
                                 foreach (var ex in exception.InnerExceptions)
                                 {
-                                    SyneNix.Logger.LogException("Streaming exception", ex);
+                                    ZenmeRexLogger.Logger.LogException("Streaming exception", ex);
                                 }
                             }
                         }
@@ -736,7 +736,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("LogRemoteActions", ex);
+                ZenmeRexLogger.Logger.LogException("LogRemoteActions", ex);
             }
         }
         private LogTrack GetLogTrack(bool isRemote)

@@ -85,7 +85,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(nameof(ExecuteRotateLeft), ex);
+                ZenmeRexLogger.Logger.LogException(nameof(ExecuteRotateLeft), ex);
             }
         }
 
@@ -104,7 +104,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(nameof(ExecuteRotateRight), ex);
+                ZenmeRexLogger.Logger.LogException(nameof(ExecuteRotateRight), ex);
                 throw;
             }
         }
@@ -136,7 +136,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(nameof(GetRotationAngleFromXml), ex);
+                ZenmeRexLogger.Logger.LogException(nameof(GetRotationAngleFromXml), ex);
                 return 0;
             }
 
@@ -157,7 +157,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(nameof(UpdateXmlWithNewAngle), ex);
+                ZenmeRexLogger.Logger.LogException(nameof(UpdateXmlWithNewAngle), ex);
                 return xmlData;
             }
 
@@ -180,7 +180,7 @@ namespace ThermalImaging.Plugin.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(nameof(SaveCommandMethod), ex);
+                ZenmeRexLogger.Logger.LogException(nameof(SaveCommandMethod), ex);
             }
         }
         public void Dispose()

@@ -55,7 +55,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers
         public abstract ISyncronizeHandlerResponse<TData> ProcessSaveData(SaveCommandType cmdType, TParentObject parentObject, TDtoObject dto);
         protected void LogFailureWarning(string message, string objectID) {
             string logMessage = string.Format("FAILED: {0} ID : {1} ", message, objectID);
-            SyneNix.Logger.LogWarning(logMessage);
+            ZenmeRexLogger.Logger.LogWarning(logMessage);
         }
         /// <summary>
         /// The format arguments are reordered so the message reads status message, id, HTTP code,
@@ -63,7 +63,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers
         /// </summary>
         protected void LogResponseFailureWarning(ResponseDto data, string statusMessage, string objectID) {
             string logMessage = string.Format("FAILED: {2} For ID: {3} With  HTTP Status Code: {0}  Status : {1} ", data.httpStatusCode, data.status, statusMessage, objectID);
-            SyneNix.Logger.LogWarning(logMessage);
+            ZenmeRexLogger.Logger.LogWarning(logMessage);
         }
 
         /// <summary>

@@ -48,7 +48,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers
         public abstract ISyncronizeHandlerResponse<TData> SaveDataAsync(TParentObject parentObject, TData data);
         protected void LogFailure(string message, string objectID) {
             string logMessage = string.Format("FAILED: {0} ID : {1} ", message, objectID);
-            SyneNix.Logger.LogWarning(logMessage);
+            ZenmeRexLogger.Logger.LogWarning(logMessage);
         }
         /// <summary>
         /// A null response counts as not OK, so callers need no separate null check.
@@ -78,7 +78,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers
             catch (Exception ex) {
                 // The exception is logged and then rethrown unchanged, so read errors still reach
                 // the caller.
-                SyneNix.Logger.LogException(ex.Message, ex);
+                ZenmeRexLogger.Logger.LogException(ex.Message, ex);
                 throw;
             }
             return fileHash;

@@ -351,7 +351,7 @@ namespace ZenmeRex.CloudSyncronizer.DBController
             {
                 // The error is logged and swallowed. The measurement goes on to the caller with
                 // empty or partial notes and no sign of failure.
-                SyneNix.Logger.LogException("Exception in LoadMeasurementGroupMiscInfosAsync", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in LoadMeasurementGroupMiscInfosAsync", ex);
             }
         }
 
@@ -375,7 +375,7 @@ namespace ZenmeRex.CloudSyncronizer.DBController
             {
                 // The logged label names a different method than this one. Searching the logs by
                 // this method's name will not find these entries.
-                SyneNix.Logger.LogException("Exception in LoadCnxMeasurementGroupMiscInfosAsync", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in LoadCnxMeasurementGroupMiscInfosAsync", ex);
             }
         }
         /// <summary>
@@ -406,7 +406,7 @@ namespace ZenmeRex.CloudSyncronizer.DBController
             {
                 // The error is swallowed; the group is still returned to the caller without its
                 // notes.
-                SyneNix.Logger.LogException("Exception in LoadAcousticMeasurementGroupMiscInfoAsync", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in LoadAcousticMeasurementGroupMiscInfoAsync", ex);
             }
         }
         /// <summary>
@@ -836,7 +836,7 @@ namespace ZenmeRex.CloudSyncronizer.DBController
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in IsNewMeasurementsAvailableToUpload", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in IsNewMeasurementsAvailableToUpload", ex);
                 return false;
             }
         }
@@ -857,7 +857,7 @@ namespace ZenmeRex.CloudSyncronizer.DBController
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in IsModifiedMeasurementsAvailableToUpload", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in IsModifiedMeasurementsAvailableToUpload", ex);
                 return false;
             }
         }

@@ -77,7 +77,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("FAILED: GetAssetSyncStatausInformation", ex);
+                ZenmeRexLogger.Logger.LogException("FAILED: GetAssetSyncStatausInformation", ex);
                 throw;
             }
         }
@@ -99,7 +99,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("FAILED: GetAssetRootContainerOrganizationInformatio", ex);
+                ZenmeRexLogger.Logger.LogException("FAILED: GetAssetRootContainerOrganizationInformatio", ex);
                 throw;
             }
         }
@@ -123,7 +123,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("FAILED: GetIfModifiedSinceFromAssetSyncInformation", ex);
+                ZenmeRexLogger.Logger.LogException("FAILED: GetIfModifiedSinceFromAssetSyncInformation", ex);
                 throw;
             }
         }
@@ -153,7 +153,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateSyncStatusInformation", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateSyncStatusInformation", ex);
                     // A rollback here and a rethrow afterwards are both needed. The rollback
                     // undoes any partial write, and the rethrow keeps the failure visible to the
                     // caller. If the exception comes after CompleteTransaction has already run,
@@ -184,7 +184,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("FAILED: GetAssetSyncStatusInformationID", ex);
+                ZenmeRexLogger.Logger.LogException("FAILED: GetAssetSyncStatusInformationID", ex);
                 throw;
             }
         }
@@ -214,7 +214,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:AddAssetSyncStatusInformation", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:AddAssetSyncStatusInformation", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -243,7 +243,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:CreateAssetContainer", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:CreateAssetContainer", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -270,7 +270,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:CreateAssetRootContainerOrganizationInformation", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:CreateAssetRootContainerOrganizationInformation", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -297,7 +297,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateAssetContainer", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateAssetContainer", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -327,7 +327,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateAssetRootContainerOrganizationInformation", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateAssetRootContainerOrganizationInformation", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -349,7 +349,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("IsAssetContainerAvailable failed", ex);
+                ZenmeRexLogger.Logger.LogException("IsAssetContainerAvailable failed", ex);
                 throw;
             }
         }
@@ -367,7 +367,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("IsGivenAssetAvailable failed", ex);
+                ZenmeRexLogger.Logger.LogException("IsGivenAssetAvailable failed", ex);
                 throw;
             }
         }
@@ -393,7 +393,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateUpdatedAssetConatinerOffset", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateUpdatedAssetConatinerOffset", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -416,7 +416,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetUpdatedAssetConatinerOffset failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetUpdatedAssetConatinerOffset failed", ex);
                 throw;
             }
         }
@@ -442,7 +442,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetAssetContainerOnOrgIdBasedOnObjectStatusId failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetAssetContainerOnOrgIdBasedOnObjectStatusId failed", ex);
                 throw;
             }
         }
@@ -468,7 +468,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("SetIfModifiedSinceInAssetSyncInformation failed", ex);
+                    ZenmeRexLogger.Logger.LogException("SetIfModifiedSinceInAssetSyncInformation failed", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -496,7 +496,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("DeleteAssetContainerById", ex);
+                    ZenmeRexLogger.Logger.LogException("DeleteAssetContainerById", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -525,7 +525,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("UpdateCurrentAssetContainer", ex);
+                    ZenmeRexLogger.Logger.LogException("UpdateCurrentAssetContainer", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -577,7 +577,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("MoveCurrentAssetContainer", ex);
+                    ZenmeRexLogger.Logger.LogException("MoveCurrentAssetContainer", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -626,7 +626,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:CreateAsset", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:CreateAsset", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -653,7 +653,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateAssetTable", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateAssetTable", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -740,7 +740,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateAssetDownloadedCount", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateAssetDownloadedCount", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -768,7 +768,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateTotalAssetCount", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateTotalAssetCount", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -796,7 +796,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateAssetIfModifiedSince", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateAssetIfModifiedSince", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -820,7 +820,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetAssetsByContainerId failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetAssetsByContainerId failed", ex);
                 throw;
             }
         }
@@ -853,7 +853,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetUpdatedAssetListOffset failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetUpdatedAssetListOffset failed", ex);
                 throw;
             }
         }
@@ -883,7 +883,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateUpdatedAssetConatinerOffset", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateUpdatedAssetConatinerOffset", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -923,7 +923,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetAssetList failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetAssetList failed", ex);
                 throw;
             }
         }
@@ -991,7 +991,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateTotalAssetListCount", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateTotalAssetListCount", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -1019,7 +1019,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateDownloadedAssetListCount", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateDownloadedAssetListCount", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -1044,7 +1044,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetAssetByMeasurementDetailId failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetAssetByMeasurementDetailId failed", ex);
                 throw;
             }
         }
@@ -1072,7 +1072,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateClientServiceChanel", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateClientServiceChanel", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -1110,7 +1110,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetAssetSeverityByAssetId failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetAssetSeverityByAssetId failed", ex);
                 throw;
             }
         }
@@ -1135,7 +1135,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:CreateAssetFeed", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:CreateAssetFeed", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -1176,7 +1176,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:CreateAssetFeedChange", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:CreateAssetFeedChange", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -1202,7 +1202,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetAssetTestPointsOnAssetIdOrgIdBasedOnObjectStatusId failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetAssetTestPointsOnAssetIdOrgIdBasedOnObjectStatusId failed", ex);
                 throw;
             }
         }
@@ -1226,7 +1226,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetAssetTestPointsIds failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetAssetTestPointsIds failed", ex);
                 throw;
             }
         }
@@ -1372,7 +1372,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:MarkDeletedForAssetIds", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:MarkDeletedForAssetIds", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -1399,7 +1399,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:MarkDeletedForAContainerIds", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:MarkDeletedForAContainerIds", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -1426,7 +1426,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:AddAssetGroup", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:AddAssetGroup", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -1454,7 +1454,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:RenameAssetGroup", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:RenameAssetGroup", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -1482,7 +1482,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateCurrentContainerParentId", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateCurrentContainerParentId", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -1536,7 +1536,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateAssetContainerDataStatus", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateAssetContainerDataStatus", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -1596,7 +1596,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateAssetSeverityTable", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateAssetSeverityTable", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -1645,7 +1645,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateCurrentTestPointParentId", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateCurrentTestPointParentId", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -1673,7 +1673,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:RenameAsset", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:RenameAsset", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -1701,7 +1701,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:MarkAssetImageAsDefault", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:MarkAssetImageAsDefault", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -1770,7 +1770,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateDbChangesOnAssetImageUpload", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateDbChangesOnAssetImageUpload", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -1798,7 +1798,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:AddDbChangesOnAssetImageUpload", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:AddDbChangesOnAssetImageUpload", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -1827,7 +1827,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateDbChangesOnAssetImageRename", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateDbChangesOnAssetImageRename", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -1874,7 +1874,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateDbChangesonAssetStatusUpdate", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateDbChangesonAssetStatusUpdate", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -1902,7 +1902,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateDbChangesonAssetStatusUpdate", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateDbChangesonAssetStatusUpdate", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -1930,7 +1930,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateDbChangesOnAssetImageDelete", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateDbChangesOnAssetImageDelete", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -1991,7 +1991,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateAssetDataStatus", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateAssetDataStatus", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -2019,7 +2019,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateAssetCompositeViewDataStatus", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateAssetCompositeViewDataStatus", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -2047,7 +2047,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateAssetSeveriyDataStatus", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateAssetSeveriyDataStatus", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -2106,7 +2106,7 @@ namespace ZenmeRex.DAL.Default
                 {
                     // The log text names MarkDeletedForAssetIds even though the failure came from
                     // this method.
-                    SyneNix.Logger.LogException("FAILED:MarkDeletedForAssetIds", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:MarkDeletedForAssetIds", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -2154,7 +2154,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:RemoveAssociatedMeasurements", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:RemoveAssociatedMeasurements", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -2182,7 +2182,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateSelectedAssetsContainerId", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateSelectedAssetsContainerId", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -2209,7 +2209,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:DeleteSelectedAssetsContainerId", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:DeleteSelectedAssetsContainerId", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -2274,7 +2274,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:DeleteFromeasurementRelatedToAssetsTable", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:DeleteFromeasurementRelatedToAssetsTable", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -2323,7 +2323,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:DeleteAssetAssignedMeasurements", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:DeleteAssetAssignedMeasurements", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -2365,7 +2365,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:CreateAssetTag", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:CreateAssetTag", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -2397,7 +2397,7 @@ namespace ZenmeRex.DAL.Default
                 {
                     // The log text names CreateAssetTag even though the failure came from
                     // UpdateAssetTag.
-                    SyneNix.Logger.LogException("FAILED:CreateAssetTag", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:CreateAssetTag", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }
@@ -2452,7 +2452,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetActiveAssetsByContainerId failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetActiveAssetsByContainerId failed", ex);
                 throw;
             }
         }
@@ -2497,7 +2497,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateContainerNewAssetAvailablityStatus", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateContainerNewAssetAvailablityStatus", ex);
                     txManager.RollbackTransaction();
                     // Unlike most writes in this class, a failure here is logged, rolled back and
                     // reported as false instead of being rethrown, so callers only ever get a
@@ -2525,7 +2525,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetAssetContainerOnOrgIdBasedOnSyncStatus failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetAssetContainerOnOrgIdBasedOnSyncStatus failed", ex);
                 // A failed read gives an empty list instead of an exception, so callers cannot
                 // tell an error apart from having no containers. The log text uses the older
                 // OnSyncStatus name.
@@ -2555,7 +2555,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateAssetNameAndType", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateAssetNameAndType", ex);
                     txManager.RollbackTransaction();
                     // As with the availability update, an exception is logged and rolled back and
                     // the method returns false, so the exception is not passed on to the caller.

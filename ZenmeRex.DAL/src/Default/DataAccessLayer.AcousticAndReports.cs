@@ -34,7 +34,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exc)
             {
-                SyneNix.Logger.LogException("GetInsulationMeasurementData for report", exc);
+                ZenmeRexLogger.Logger.LogException("GetInsulationMeasurementData for report", exc);
                 throw;
             }
         }
@@ -59,7 +59,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exc)
                 {
-                    SyneNix.Logger.LogException("UpdateMeasurementDeleteDetail failed", exc);
+                    ZenmeRexLogger.Logger.LogException("UpdateMeasurementDeleteDetail failed", exc);
                     transManager.RollbackTransaction();
                     throw;
                 }
@@ -98,7 +98,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exc)
                 {
-                    SyneNix.Logger.LogException("CreateAcousticMeasurement failed", exc);
+                    ZenmeRexLogger.Logger.LogException("CreateAcousticMeasurement failed", exc);
                     transManager.RollbackTransaction();
                 }
             }
@@ -143,7 +143,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exc)
                 {
-                    SyneNix.Logger.LogException("UpdateAcousticMeasurementMovedPath failed", exc);
+                    ZenmeRexLogger.Logger.LogException("UpdateAcousticMeasurementMovedPath failed", exc);
                 }
             }
 
@@ -197,7 +197,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exc)
                 {
-                    SyneNix.Logger.LogException("RenameAcousticMeasurement failed", exc);
+                    ZenmeRexLogger.Logger.LogException("RenameAcousticMeasurement failed", exc);
                 }
             }
 
@@ -236,7 +236,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exc)
                 {
-                    SyneNix.Logger.LogException("DeleteAcousticMeasurementByGroupId failed", exc);
+                    ZenmeRexLogger.Logger.LogException("DeleteAcousticMeasurementByGroupId failed", exc);
                 }
             }
 
@@ -270,7 +270,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exc)
                 {
-                    SyneNix.Logger.LogException("DeleteAcousticTextNote failed", exc);
+                    ZenmeRexLogger.Logger.LogException("DeleteAcousticTextNote failed", exc);
                 }
             }
 
@@ -303,7 +303,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exc)
                 {
-                    SyneNix.Logger.LogException("DeleteAcousticPhotoNote failed", exc);
+                    ZenmeRexLogger.Logger.LogException("DeleteAcousticPhotoNote failed", exc);
                 }
             }
 
@@ -359,7 +359,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exc)
                 {
-                    SyneNix.Logger.LogException("CreateAcousticTextNoteAndUpdateMeasurementGroup failed", exc);
+                    ZenmeRexLogger.Logger.LogException("CreateAcousticTextNoteAndUpdateMeasurementGroup failed", exc);
                     transManager.RollbackTransaction();
                     // Rethrows after rolling back, so callers see exceptions here rather than a
                     // false return.
@@ -392,7 +392,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exc)
             {
-                SyneNix.Logger.LogException("IsAnyMeasurementInNonCloud", exc);
+                ZenmeRexLogger.Logger.LogException("IsAnyMeasurementInNonCloud", exc);
             }
 
             // A failed query is reported as false, the same as finding no non-cloud measurement.
@@ -444,7 +444,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exc)
             {
-                SyneNix.Logger.LogException("RetrieveReportMeasurementIdsByFilePaths failed", exc);
+                ZenmeRexLogger.Logger.LogException("RetrieveReportMeasurementIdsByFilePaths failed", exc);
             }
             // A failed query gives an empty list, the same result as no matching reports.
             return new List<string>();
@@ -499,7 +499,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exc)
             {
-                SyneNix.Logger.LogException("RetrieveActiveReportsForUser failed", exc);
+                ZenmeRexLogger.Logger.LogException("RetrieveActiveReportsForUser failed", exc);
                 throw;
             }
         }
@@ -526,7 +526,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exc)
             {
-                SyneNix.Logger.LogException("RetrieveActiveReportsForUser failed", exc);
+                ZenmeRexLogger.Logger.LogException("RetrieveActiveReportsForUser failed", exc);
                 throw;
             }
         }
@@ -548,7 +548,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exc)
             {
-                SyneNix.Logger.LogException("Read Report from the Db failed", exc);
+                ZenmeRexLogger.Logger.LogException("Read Report from the Db failed", exc);
                 throw;
             }
         }
@@ -561,7 +561,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exc)
             {
-                SyneNix.Logger.LogException("Read Report UnitSystem from the Db failed", exc);
+                ZenmeRexLogger.Logger.LogException("Read Report UnitSystem from the Db failed", exc);
                 // A failed read gives an empty string, not an exception.
                 return string.Empty;
             }
@@ -575,7 +575,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exc)
             {
-                SyneNix.Logger.LogException("GetReportCoverPageVisibility failed", exc);
+                ZenmeRexLogger.Logger.LogException("GetReportCoverPageVisibility failed", exc);
                 // A failed read is reported as false, the same value as a cover page that is
                 // hidden.
                 return false;
@@ -599,7 +599,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exc)
             {
-                SyneNix.Logger.LogException("Read template data from the Db failed", exc);
+                ZenmeRexLogger.Logger.LogException("Read template data from the Db failed", exc);
                 throw;
             }
         }
@@ -621,7 +621,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exc)
             {
-                SyneNix.Logger.LogException("Read Report Content from the Db failed", exc);
+                ZenmeRexLogger.Logger.LogException("Read Report Content from the Db failed", exc);
                 throw;
             }
         }
@@ -647,7 +647,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exc)
                 {
-                    SyneNix.Logger.LogException("CreateNonThermalImageDownLoadDetails failed", exc);
+                    ZenmeRexLogger.Logger.LogException("CreateNonThermalImageDownLoadDetails failed", exc);
                 }
             }
 
@@ -689,7 +689,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exc)
                 {
-                    SyneNix.Logger.LogException("CreateSlimUpdateStatus failed", exc);
+                    ZenmeRexLogger.Logger.LogException("CreateSlimUpdateStatus failed", exc);
                     transManager.RollbackTransaction();
                 }
             }
@@ -714,7 +714,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exc)
                 {
-                    SyneNix.Logger.LogException("UpdateSlimUpdateStatus failed", exc);
+                    ZenmeRexLogger.Logger.LogException("UpdateSlimUpdateStatus failed", exc);
                     transManager.RollbackTransaction();
                 }
             }
@@ -740,7 +740,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exc)
                 {
-                    SyneNix.Logger.LogException("DeleteAllFromSlimUpdateStatus failed", exc);
+                    ZenmeRexLogger.Logger.LogException("DeleteAllFromSlimUpdateStatus failed", exc);
                     transManager.RollbackTransaction();
                 }
             }
@@ -761,7 +761,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exc)
             {
-                SyneNix.Logger.LogException("GetUserLengthUnit failed", exc);
+                ZenmeRexLogger.Logger.LogException("GetUserLengthUnit failed", exc);
                 // The out parameter must be assigned on every path, so a failure reports 0 along
                 // with false.
                 lengthUnit = 0;
@@ -777,7 +777,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exc)
             {
-                SyneNix.Logger.LogException("PrepareAssetPathContiner failed", exc);
+                ZenmeRexLogger.Logger.LogException("PrepareAssetPathContiner failed", exc);
                 // On failure, returns an empty container instead of null, so callers can use the
                 // result without a null check.
                 return new AssetPathContainer();
@@ -794,7 +794,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exc)
             {
-                SyneNix.Logger.LogException("GetSelectedMeasurementsForAsset failed", exc);
+                ZenmeRexLogger.Logger.LogException("GetSelectedMeasurementsForAsset failed", exc);
                 // On failure, returns an empty list instead of throwing.
                 return new List<ISelectedMeasurement>();
             }
@@ -846,7 +846,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exc)
             {
-                SyneNix.Logger.LogException("FAILED: GetAcousticSyncStatusInformation", exc);
+                ZenmeRexLogger.Logger.LogException("FAILED: GetAcousticSyncStatusInformation", exc);
                 throw;
             }
         }
@@ -877,7 +877,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exc)
                 {
-                    SyneNix.Logger.LogException("AddAcousticSyncStatusInformation", exc);
+                    ZenmeRexLogger.Logger.LogException("AddAcousticSyncStatusInformation", exc);
                     transManager.RollbackTransaction();
                     throw;
                 }
@@ -910,7 +910,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exc)
                 {
-                    SyneNix.Logger.LogException("UpdateAcousticSyncStatusInformation", exc);
+                    ZenmeRexLogger.Logger.LogException("UpdateAcousticSyncStatusInformation", exc);
                     transManager.RollbackTransaction();
                     throw;
                 }
@@ -960,7 +960,7 @@ namespace ZenmeRex.DAL.Default
             {
                 // A failure gives an empty list, so callers cannot tell an error from there being
                 // no data.
-                SyneNix.Logger.LogException("GetNewAcousticMeasurementsByUserIdAndStatus failed", exc);
+                ZenmeRexLogger.Logger.LogException("GetNewAcousticMeasurementsByUserIdAndStatus failed", exc);
                 return new List<IAcousticMeasurementGroup>();
             }
         }
@@ -1007,7 +1007,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exc)
             {
-                SyneNix.Logger.LogException("GetModifiedAcousticMeasurementsByUserIdAndStatus failed", exc);
+                ZenmeRexLogger.Logger.LogException("GetModifiedAcousticMeasurementsByUserIdAndStatus failed", exc);
                 return new List<IAcousticMeasurementGroup>();
             }
         }
@@ -1045,7 +1045,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exc)
                 {
-                    SyneNix.Logger.LogException("UpdateAcousticMeasurementUploadRetryCount ", exc);
+                    ZenmeRexLogger.Logger.LogException("UpdateAcousticMeasurementUploadRetryCount ", exc);
                     transManager.RollbackTransaction();
                     return false;
                 }
@@ -1073,7 +1073,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exc)
                 {
-                    SyneNix.Logger.LogException("UpdateIsAcousticMeasurementS3UploadRequired", exc);
+                    ZenmeRexLogger.Logger.LogException("UpdateIsAcousticMeasurementS3UploadRequired", exc);
                     transManager.RollbackTransaction();
                     return false;
                 }
@@ -1112,7 +1112,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exc)
                 {
-                    SyneNix.Logger.LogException("UpdateLocalDataStatusForAcoustic", exc);
+                    ZenmeRexLogger.Logger.LogException("UpdateLocalDataStatusForAcoustic", exc);
                     transManager.RollbackTransaction();
                     return false;
                 }
@@ -1141,7 +1141,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exc)
             {
-                SyneNix.Logger.LogException("GetAcousticMeasurementDetailPreviewByDetailId failed", exc);
+                ZenmeRexLogger.Logger.LogException("GetAcousticMeasurementDetailPreviewByDetailId failed", exc);
                 throw;
             }
         }
@@ -1157,7 +1157,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exc)
             {
-                SyneNix.Logger.LogException("IsAcousticMeasurementGroupAvailable failed", exc);
+                ZenmeRexLogger.Logger.LogException("IsAcousticMeasurementGroupAvailable failed", exc);
                 throw;
             }
         }
@@ -1173,7 +1173,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exc)
             {
-                SyneNix.Logger.LogException("IsAcousticMeasurementDetailAvailable failed", exc);
+                ZenmeRexLogger.Logger.LogException("IsAcousticMeasurementDetailAvailable failed", exc);
                 throw;
             }
         }
@@ -1330,7 +1330,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exc)
                 {
-                    SyneNix.Logger.LogException("UpdateMeasurementGroupForAcoustic", exc);
+                    ZenmeRexLogger.Logger.LogException("UpdateMeasurementGroupForAcoustic", exc);
                     transManager.RollbackTransaction();
                     throw;
                 }
@@ -1372,7 +1372,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exc)
                 {
-                    SyneNix.Logger.LogException("UpdateMeasurementDetailPreviewByIdForAcoustic failed", exc);
+                    ZenmeRexLogger.Logger.LogException("UpdateMeasurementDetailPreviewByIdForAcoustic failed", exc);
                     transManager.RollbackTransaction();
                     throw;
                 }

@@ -39,7 +39,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException(nameof(DeleteAcousticMeasurementFromDb), ex);
+                    ZenmeRexLogger.Logger.LogException(nameof(DeleteAcousticMeasurementFromDb), ex);
                     // On any exception the transaction is rolled back and false is returned, so
                     // callers cannot tell a failure from a delete that did not apply.
                     transactionManager.RollbackTransaction();
@@ -65,7 +65,7 @@ namespace ZenmeRex.DAL.Default
                 {
                     // The exception is swallowed here, as in the measurement delete above, and the
                     // caller only sees false.
-                    SyneNix.Logger.LogException(nameof(UpdateDeleteStatusInDbForAcoustic), ex);
+                    ZenmeRexLogger.Logger.LogException(nameof(UpdateDeleteStatusInDbForAcoustic), ex);
                     transactionManager.RollbackTransaction();
                     return false;
                 }
@@ -80,7 +80,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException($"GetAcousticTextNotes failed", ex);
+                ZenmeRexLogger.Logger.LogException($"GetAcousticTextNotes failed", ex);
                 throw;
             }
         }
@@ -104,7 +104,7 @@ namespace ZenmeRex.DAL.Default
                 {
                     // Unlike the measurement deletes, this method rethrows after the rollback, so
                     // callers must handle the exception themselves.
-                    SyneNix.Logger.LogException(nameof(DeleteAcousticTextNoteFromDb), ex);
+                    ZenmeRexLogger.Logger.LogException(nameof(DeleteAcousticTextNoteFromDb), ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -132,7 +132,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException(nameof(UpdateAcousticTextNoteLocalDataStatus), ex);
+                    ZenmeRexLogger.Logger.LogException(nameof(UpdateAcousticTextNoteLocalDataStatus), ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -147,7 +147,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException($"GetAcousticTextNoteById failed", ex);
+                ZenmeRexLogger.Logger.LogException($"GetAcousticTextNoteById failed", ex);
                 throw;
             }
         }
@@ -171,7 +171,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException($"UpdateAcousticMeasurementGroupWithDeletedStatus failed", ex);
+                    ZenmeRexLogger.Logger.LogException($"UpdateAcousticMeasurementGroupWithDeletedStatus failed", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -241,7 +241,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exception)
                 {
-                    SyneNix.Logger.LogException("FAILED:DeleteMeasurementsBasedOnPathForAcoustic", exception);
+                    ZenmeRexLogger.Logger.LogException("FAILED:DeleteMeasurementsBasedOnPathForAcoustic", exception);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -273,7 +273,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException($"UpdateAcousticPhotoNoteAndUpdateMeasurementGroup failed", ex);
+                    ZenmeRexLogger.Logger.LogException($"UpdateAcousticPhotoNoteAndUpdateMeasurementGroup failed", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -290,7 +290,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException($"GetAcousticPhotoNoteById failed", ex);
+                ZenmeRexLogger.Logger.LogException($"GetAcousticPhotoNoteById failed", ex);
                 throw;
             }
         }
@@ -317,7 +317,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException(nameof(UpdateAcousticPhotoNoteLocalDataStatus), ex);
+                    ZenmeRexLogger.Logger.LogException(nameof(UpdateAcousticPhotoNoteLocalDataStatus), ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -332,7 +332,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException($"GetAcousticMeasurementOriginalName failed", ex);
+                ZenmeRexLogger.Logger.LogException($"GetAcousticMeasurementOriginalName failed", ex);
                 throw;
             }
         }
@@ -368,7 +368,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException($"AssignAssetToMeasurement for Acoustic measurements", ex);
+                    ZenmeRexLogger.Logger.LogException($"AssignAssetToMeasurement for Acoustic measurements", ex);
                     transactionManager.RollbackTransaction();
                     // Failures are logged and reported as false rather than rethrown.
                     return false;
@@ -403,7 +403,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException($"UnAssignAssetToMeasurement for Acoustic measurements", ex);
+                    ZenmeRexLogger.Logger.LogException($"UnAssignAssetToMeasurement for Acoustic measurements", ex);
                     transactionManager.RollbackTransaction();
                     return false;
                 }
@@ -419,7 +419,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException($"RetrieveAcousticMeasurementIdsByFilePaths failed", ex);
+                ZenmeRexLogger.Logger.LogException($"RetrieveAcousticMeasurementIdsByFilePaths failed", ex);
                 // On failure an empty list is returned, which looks the same as finding no
                 // matches.
                 return new List<string>();
@@ -434,7 +434,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException($"IsAnyAcousticMeasurementInNonCloud", ex);
+                ZenmeRexLogger.Logger.LogException($"IsAnyAcousticMeasurementInNonCloud", ex);
                 // A failed check is reported as false, meaning no non-cloud measurement, so
                 // callers may go on as if all were in the cloud.
                 return false;
@@ -461,7 +461,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException($"UpdateApplicationIdleStatus failed", ex);
+                    ZenmeRexLogger.Logger.LogException($"UpdateApplicationIdleStatus failed", ex);
                     transactionManager.RollbackTransaction();
                 }
             }
@@ -475,7 +475,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException($"GetApplicationIdleStatus failed", ex);
+                ZenmeRexLogger.Logger.LogException($"GetApplicationIdleStatus failed", ex);
                 // The out parameter must be assigned before leaving the method, even by a throw,
                 // so it is set to 0 before rethrowing.
                 status = 0;
@@ -503,7 +503,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException($"CreateToolAuthenticationData failed", ex);
+                    ZenmeRexLogger.Logger.LogException($"CreateToolAuthenticationData failed", ex);
                     transactionManager.RollbackTransaction();
                     // Any exception is logged, rolled back and reported as false. The result is
                     // assigned on every path, so it is always set at the return.
@@ -524,7 +524,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException($"GetToolAuthenticationData failed", ex);
+                ZenmeRexLogger.Logger.LogException($"GetToolAuthenticationData failed", ex);
                 throw;
             }
         }

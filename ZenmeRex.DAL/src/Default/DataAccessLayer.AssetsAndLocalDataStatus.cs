@@ -129,7 +129,7 @@ namespace ZenmeRex.DAL.Default
                 {
                     // Any exception is logged, the whole transaction is rolled back, and the
                     // exception is rethrown to the caller.
-                    SyneNix.Logger.LogException(nameof(AssignAssetToMeasurement), ex);
+                    ZenmeRexLogger.Logger.LogException(nameof(AssignAssetToMeasurement), ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -167,7 +167,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException(nameof(AssignAssetToMeasurement), ex);
+                    ZenmeRexLogger.Logger.LogException(nameof(AssignAssetToMeasurement), ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -200,7 +200,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException(nameof(UnAssignAssetToMeasurement), ex);
+                    ZenmeRexLogger.Logger.LogException(nameof(UnAssignAssetToMeasurement), ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -281,7 +281,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException(nameof(UpdateLocalDataStatus), ex);
+                    ZenmeRexLogger.Logger.LogException(nameof(UpdateLocalDataStatus), ex);
                     transactionManager.RollbackTransaction();
                     return false;
                 }
@@ -307,7 +307,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException(nameof(UpdateIsS3UploadRequired), ex);
+                    ZenmeRexLogger.Logger.LogException(nameof(UpdateIsS3UploadRequired), ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -329,7 +329,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException(nameof(UpdateTextNoteLocalDataStatus), ex);
+                    ZenmeRexLogger.Logger.LogException(nameof(UpdateTextNoteLocalDataStatus), ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -354,7 +354,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException(nameof(DeleteTextNoteFromDb), ex);
+                    ZenmeRexLogger.Logger.LogException(nameof(DeleteTextNoteFromDb), ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -383,7 +383,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("FAILED: GetSyncStatusInformation", ex);
+                ZenmeRexLogger.Logger.LogException("FAILED: GetSyncStatusInformation", ex);
                 throw;
             }
         }
@@ -408,7 +408,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException(nameof(ISyncStatusInfoDAL.AddCnxSyncStatusInformation), ex);
+                    ZenmeRexLogger.Logger.LogException(nameof(ISyncStatusInfoDAL.AddCnxSyncStatusInformation), ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -431,7 +431,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException(nameof(ISyncStatusInfoDAL.UpdateCnxSyncStatusInformation), ex);
+                    ZenmeRexLogger.Logger.LogException(nameof(ISyncStatusInfoDAL.UpdateCnxSyncStatusInformation), ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -453,7 +453,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetActiveMeasurementDetailIds failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetActiveMeasurementDetailIds failed", ex);
                 throw;
             }
         }
@@ -481,7 +481,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException(nameof(ISyncStatusInfoDAL.UpdateModifiedMeasurementOffsetAndModifiedTime), ex);
+                    ZenmeRexLogger.Logger.LogException(nameof(ISyncStatusInfoDAL.UpdateModifiedMeasurementOffsetAndModifiedTime), ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -516,7 +516,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("UpdateCnxGroupHeaderDetailLocalDatastatus", ex);
+                    ZenmeRexLogger.Logger.LogException("UpdateCnxGroupHeaderDetailLocalDatastatus", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -550,7 +550,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("UpdateUserToken", ex);
+                    ZenmeRexLogger.Logger.LogException("UpdateUserToken", ex);
                     transactionManager.RollbackTransaction();
                     return false;
                 }
@@ -565,7 +565,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetrieveMeasurementHeaderIdsWhoseAssetIdIsNull failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetrieveMeasurementHeaderIdsWhoseAssetIdIsNull failed", ex);
                 throw;
             }
         }
@@ -594,7 +594,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("UpdateCnxMeasurement", ex);
+                    ZenmeRexLogger.Logger.LogException("UpdateCnxMeasurement", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -627,7 +627,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException(nameof(DataAccessLayer.CreateFenlaZaPatchTableEntry), ex);
+                    ZenmeRexLogger.Logger.LogException(nameof(DataAccessLayer.CreateFenlaZaPatchTableEntry), ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -649,7 +649,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("ReadFenlaZaPatchTableEntries failed", ex);
+                ZenmeRexLogger.Logger.LogException("ReadFenlaZaPatchTableEntries failed", ex);
                 return new List<IFenlaZaAssetMappingPatchModel>();
             }
         }
@@ -673,7 +673,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("DelteFenlaZaPatchTableEntry", ex);
+                    ZenmeRexLogger.Logger.LogException("DelteFenlaZaPatchTableEntry", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -713,7 +713,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("UpdateUserTable failed", ex);
+                    ZenmeRexLogger.Logger.LogException("UpdateUserTable failed", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -737,7 +737,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("UpdateRefreshTokenTable failed", ex);
+                    ZenmeRexLogger.Logger.LogException("UpdateRefreshTokenTable failed", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -750,7 +750,7 @@ namespace ZenmeRex.DAL.Default
         /// </summary>
         public bool UpdateServicePassword(string userID, string password)
         {
-            SyneNix.Logger.LogDebug("inside updatepassword");
+            ZenmeRexLogger.Logger.LogDebug("inside updatepassword");
             using (ITransactionManager transactionManager = new TransactionManager())
             {
                 try
@@ -764,7 +764,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("UpdateServicePassword failed", ex);
+                    ZenmeRexLogger.Logger.LogException("UpdateServicePassword failed", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -781,7 +781,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("IsNewMeasurementsAvailableToUpload failed", ex);
+                ZenmeRexLogger.Logger.LogException("IsNewMeasurementsAvailableToUpload failed", ex);
                 throw;
             }
         }
@@ -794,7 +794,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("IsModifiedMeasurementsAvailableToUpload failed", ex);
+                ZenmeRexLogger.Logger.LogException("IsModifiedMeasurementsAvailableToUpload failed", ex);
                 throw;
             }
         }
@@ -841,7 +841,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetrieveCnxMeasurementDetailsByHeaderIdAndStatus failed",
+                ZenmeRexLogger.Logger.LogException("RetrieveCnxMeasurementDetailsByHeaderIdAndStatus failed",
                     ex);
                 throw;
             }
@@ -860,7 +860,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("IsGivenCnxSeriesReadingAvailable failed",
+                ZenmeRexLogger.Logger.LogException("IsGivenCnxSeriesReadingAvailable failed",
                     ex);
                 throw;
             }
@@ -895,7 +895,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("UpdateTemperatureCompensation failed",
+                    ZenmeRexLogger.Logger.LogException("UpdateTemperatureCompensation failed",
                         ex);
                     transactionManager.RollbackTransaction();
                     throw;
@@ -928,7 +928,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("UpdateHumidityInfo failed",
+                    ZenmeRexLogger.Logger.LogException("UpdateHumidityInfo failed",
                         ex);
                     transactionManager.RollbackTransaction();
                     throw;
@@ -955,7 +955,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("DeleteEeVeeMeasurement failed", ex);
+                    ZenmeRexLogger.Logger.LogException("DeleteEeVeeMeasurement failed", ex);
                     transactionManager.RollbackTransaction();
                 }
             }
@@ -990,7 +990,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:CreateCnxLiveDataMeasurementDetail", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:CreateCnxLiveDataMeasurementDetail", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -1028,7 +1028,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetCnxMeasurementDetailId failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetCnxMeasurementDetailId failed", ex);
                 throw;
             }
         }

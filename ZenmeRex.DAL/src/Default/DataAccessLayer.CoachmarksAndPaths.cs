@@ -47,7 +47,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exce)
                 {
-                    Logger.SyneNix.Logger.LogException("FAILED:UpdateTotalMeasurementDetailCount", exce);
+                    Logger.ZenmeRexLogger.Logger.LogException("FAILED:UpdateTotalMeasurementDetailCount", exce);
                     // The rollback runs before the rethrow, so a failed update leaves no partial
                     // change behind.
                     transaction.RollbackTransaction();
@@ -69,7 +69,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exce)
             {
-                Logger.SyneNix.Logger.LogException("GetCnxMeasurementDetailId failed", exce);
+                Logger.ZenmeRexLogger.Logger.LogException("GetCnxMeasurementDetailId failed", exce);
                 throw;
             }
         }
@@ -87,7 +87,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exce)
             {
-                Logger.SyneNix.Logger.LogException("GetCnxInfoMeasurementData failed", exce);
+                Logger.ZenmeRexLogger.Logger.LogException("GetCnxInfoMeasurementData failed", exce);
                 throw;
             }
         }
@@ -105,7 +105,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exce)
             {
-                Logger.SyneNix.Logger.LogException("GetCnxInfoMeasurementData failed", exce);
+                Logger.ZenmeRexLogger.Logger.LogException("GetCnxInfoMeasurementData failed", exce);
                 throw;
             }
         }
@@ -142,7 +142,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exce)
                 {
-                    Logger.SyneNix.Logger.LogException("UpdateUserLogged", exce);
+                    Logger.ZenmeRexLogger.Logger.LogException("UpdateUserLogged", exce);
                     transaction.RollbackTransaction();
                     throw;
                 }
@@ -199,7 +199,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exce)
                 {
-                    Logger.SyneNix.Logger.LogException("InsertIntoMeasurementsRelatedAssetTable", exce);
+                    Logger.ZenmeRexLogger.Logger.LogException("InsertIntoMeasurementsRelatedAssetTable", exce);
                     transaction.RollbackTransaction();
                     throw;
                 }
@@ -218,7 +218,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                Logger.SyneNix.Logger.LogException("GetLanguages failed", ex);
+                Logger.ZenmeRexLogger.Logger.LogException("GetLanguages failed", ex);
                 throw;
             }
         }
@@ -238,7 +238,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                Logger.SyneNix.Logger.LogException("GetLanguages failed", ex);
+                Logger.ZenmeRexLogger.Logger.LogException("GetLanguages failed", ex);
                 throw;
             }
         }
@@ -280,7 +280,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exce)
                 {
-                    Logger.SyneNix.Logger.LogException("UpdateCoachmarksForActionPerformed failed", exce);
+                    Logger.ZenmeRexLogger.Logger.LogException("UpdateCoachmarksForActionPerformed failed", exce);
                     transaction.RollbackTransaction();
                     throw;
                 }
@@ -312,7 +312,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exce)
                 {
-                    Logger.SyneNix.Logger.LogException("InsertCoachmarkDetailsForActionPerformed failed", exce);
+                    Logger.ZenmeRexLogger.Logger.LogException("InsertCoachmarkDetailsForActionPerformed failed", exce);
                     transaction.RollbackTransaction();
                     throw;
                 }
@@ -347,7 +347,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exce)
             {
-                Logger.SyneNix.Logger.LogException("GetCoachMarkCount failed", exce);
+                Logger.ZenmeRexLogger.Logger.LogException("GetCoachMarkCount failed", exce);
                 throw;
             }
         }
@@ -374,7 +374,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exce)
                 {
-                    Logger.SyneNix.Logger.LogException("UpdateUserCoachMarkCount failed", exce);
+                    Logger.ZenmeRexLogger.Logger.LogException("UpdateUserCoachMarkCount failed", exce);
                     transaction.RollbackTransaction();
                     throw;
                 }
@@ -404,7 +404,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exce)
                 {
-                    Logger.SyneNix.Logger.LogException("UpdateUserAssetCoachMarkCount failed", exce);
+                    Logger.ZenmeRexLogger.Logger.LogException("UpdateUserAssetCoachMarkCount failed", exce);
                     transaction.RollbackTransaction();
                     throw;
                 }
@@ -433,7 +433,7 @@ namespace ZenmeRex.DAL.Default
             {
                 // A read failure is logged and turned into an empty list. Callers see no
                 // measurements rather than an error.
-                Logger.SyneNix.Logger.LogException("RetrieveModifiedMeasurementsByUserIdAndStatus failed", exce);
+                Logger.ZenmeRexLogger.Logger.LogException("RetrieveModifiedMeasurementsByUserIdAndStatus failed", exce);
                 return new List<IMeasurement>();
             }
         }
@@ -458,7 +458,7 @@ namespace ZenmeRex.DAL.Default
             {
                 // Failures are logged and swallowed. An empty list means either no matches or a
                 // failed read.
-                Logger.SyneNix.Logger.LogException("RetrieveNewMeasurementsByUserIdAndStatus failed", exce);
+                Logger.ZenmeRexLogger.Logger.LogException("RetrieveNewMeasurementsByUserIdAndStatus failed", exce);
                 return new List<IMeasurement>();
             }
         }
@@ -485,7 +485,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exce)
                 {
-                    Logger.SyneNix.Logger.LogException("UpdateUploadRetryCount ", exce);
+                    Logger.ZenmeRexLogger.Logger.LogException("UpdateUploadRetryCount ", exce);
                     transaction.RollbackTransaction();
                     throw;
                 }
@@ -510,7 +510,7 @@ namespace ZenmeRex.DAL.Default
             catch (Exception exce)
             {
                 // A failed read yields an empty group list, not an exception.
-                Logger.SyneNix.Logger.LogException("RetrieveNewCnxMeasurementsByUserIdAndStatus failed", exce);
+                Logger.ZenmeRexLogger.Logger.LogException("RetrieveNewCnxMeasurementsByUserIdAndStatus failed", exce);
                 return new List<IMeasurementGroup<IMeasurementHeader<IEeVeeMeasurementDetail>>>();
             }
         }
@@ -537,7 +537,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exce)
                 {
-                    Logger.SyneNix.Logger.LogException("UpdateCnxMeasurementUploadRetryCount ", exce);
+                    Logger.ZenmeRexLogger.Logger.LogException("UpdateCnxMeasurementUploadRetryCount ", exce);
                     transaction.RollbackTransaction();
                     throw;
                 }
@@ -588,7 +588,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exce)
                 {
-                    Logger.SyneNix.Logger.LogException("UpdateAssetsLicenseNotificationCount failed", exce);
+                    Logger.ZenmeRexLogger.Logger.LogException("UpdateAssetsLicenseNotificationCount failed", exce);
                     transaction.RollbackTransaction();
                     throw;
                 }
@@ -620,7 +620,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exce)
                 {
-                    Logger.SyneNix.Logger.LogException("CacheSet failed", exce);
+                    Logger.ZenmeRexLogger.Logger.LogException("CacheSet failed", exce);
                     transaction.RollbackTransaction();
                     throw;
                 }
@@ -643,7 +643,7 @@ namespace ZenmeRex.DAL.Default
             {
                 // A failed read returns string.Empty. That is the same value callers get for a
                 // missing key, so the two cases look alike.
-                Logger.SyneNix.Logger.LogException("CacheGet failed", exce);
+                Logger.ZenmeRexLogger.Logger.LogException("CacheGet failed", exce);
                 return string.Empty;
             }
         }
@@ -678,7 +678,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exce)
             {
-                Logger.SyneNix.Logger.LogException("RetriveMeasurementDetailByFilePath failed", exce);
+                Logger.ZenmeRexLogger.Logger.LogException("RetriveMeasurementDetailByFilePath failed", exce);
                 throw;
             }
         }
@@ -747,7 +747,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exce)
                 {
-                    Logger.SyneNix.Logger.LogException("CreateThermalImageDetails failed", exce);
+                    Logger.ZenmeRexLogger.Logger.LogException("CreateThermalImageDetails failed", exce);
                     transaction.RollbackTransaction();
                     throw;
                 }
@@ -769,7 +769,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exce)
             {
-                Logger.SyneNix.Logger.LogException("CheckThermalImageDetailsExits", exce);
+                Logger.ZenmeRexLogger.Logger.LogException("CheckThermalImageDetailsExits", exce);
                 throw;
             }
         }
@@ -787,7 +787,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exce)
             {
-                Logger.SyneNix.Logger.LogException("GetUserDetailsByUserId failed", exce);
+                Logger.ZenmeRexLogger.Logger.LogException("GetUserDetailsByUserId failed", exce);
                 throw;
             }
         }
@@ -819,7 +819,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exce)
                 {
-                    Logger.SyneNix.Logger.LogException("RenameMeasurement failed", exce);
+                    Logger.ZenmeRexLogger.Logger.LogException("RenameMeasurement failed", exce);
                     transaction.RollbackTransaction();
                     throw;
                 }
@@ -840,7 +840,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exce)
             {
-                Logger.SyneNix.Logger.LogException("GetUserDetailsByEmail failed", exce);
+                Logger.ZenmeRexLogger.Logger.LogException("GetUserDetailsByEmail failed", exce);
                 throw;
             }
         }
@@ -858,7 +858,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exce)
             {
-                Logger.SyneNix.Logger.LogException("GetAcousticMeasurementData failed", exce);
+                Logger.ZenmeRexLogger.Logger.LogException("GetAcousticMeasurementData failed", exce);
                 throw;
             }
         }
@@ -876,7 +876,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exce)
             {
-                Logger.SyneNix.Logger.LogException("GetAcousticImageInfo failed", exce);
+                Logger.ZenmeRexLogger.Logger.LogException("GetAcousticImageInfo failed", exce);
                 throw;
             }
         }
@@ -950,7 +950,7 @@ namespace ZenmeRex.DAL.Default
                 {
                     // Every failure is logged and the transaction is rolled back. The exception is
                     // then rethrown, so callers see the error rather than false.
-                    Logger.SyneNix.Logger.LogException("FAILED:UpdateDeleteStatusInBulk", exce);
+                    Logger.ZenmeRexLogger.Logger.LogException("FAILED:UpdateDeleteStatusInBulk", exce);
                     transaction.RollbackTransaction();
                     throw;
                 }
@@ -997,7 +997,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exce)
                 {
-                    Logger.SyneNix.Logger.LogException("FAILED:UpdateDeleteStatusInBulk", exce);
+                    Logger.ZenmeRexLogger.Logger.LogException("FAILED:UpdateDeleteStatusInBulk", exce);
                     transaction.RollbackTransaction();
                     throw;
                 }
@@ -1017,7 +1017,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exce)
             {
-                Logger.SyneNix.Logger.LogException("RetrieveMeasurementIdsByFilePaths failed", exce);
+                Logger.ZenmeRexLogger.Logger.LogException("RetrieveMeasurementIdsByFilePaths failed", exce);
                 throw;
             }
         }
@@ -1046,7 +1046,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exce)
                 {
-                    Logger.SyneNix.Logger.LogException("FAILED:InsertIntoFswSkipTable", exce);
+                    Logger.ZenmeRexLogger.Logger.LogException("FAILED:InsertIntoFswSkipTable", exce);
                     transaction.RollbackTransaction();
                     throw;
                 }
@@ -1077,7 +1077,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exce)
                 {
-                    Logger.SyneNix.Logger.LogException("FAILED:DeleteFromFswSkipTable", exce);
+                    Logger.ZenmeRexLogger.Logger.LogException("FAILED:DeleteFromFswSkipTable", exce);
                     transaction.RollbackTransaction();
                     throw;
                 }
@@ -1096,7 +1096,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exce)
             {
-                Logger.SyneNix.Logger.LogException("FetchFswSkipTable failed", exce);
+                Logger.ZenmeRexLogger.Logger.LogException("FetchFswSkipTable failed", exce);
                 throw;
             }
         }
@@ -1127,7 +1127,7 @@ namespace ZenmeRex.DAL.Default
                 {
                     // Unlike the other writes here, a failure is logged, rolled back and reported
                     // as false instead of being rethrown.
-                    Logger.SyneNix.Logger.LogException("UpdateMeasurementDetails failed", exce);
+                    Logger.ZenmeRexLogger.Logger.LogException("UpdateMeasurementDetails failed", exce);
                     transaction.RollbackTransaction();
                     // Callers cannot tell an exception from an update that simply returned false.
                     return false;
@@ -1148,7 +1148,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exce)
             {
-                Logger.SyneNix.Logger.LogException("FetchFswSkipTable failed", exce);
+                Logger.ZenmeRexLogger.Logger.LogException("FetchFswSkipTable failed", exce);
                 throw;
             }
         }
@@ -1193,7 +1193,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exce)
             {
-                Logger.SyneNix.Logger.LogException("GetThermalMeasurementData for report", exce);
+                Logger.ZenmeRexLogger.Logger.LogException("GetThermalMeasurementData for report", exce);
                 throw;
             }
         }
@@ -1211,7 +1211,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exce)
             {
-                Logger.SyneNix.Logger.LogException("GetNonThermalMeasurementData for report", exce);
+                Logger.ZenmeRexLogger.Logger.LogException("GetNonThermalMeasurementData for report", exce);
                 throw;
             }
         }
@@ -1231,7 +1231,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exce)
             {
-                Logger.SyneNix.Logger.LogException("GetAcousticMeasurementData for report", exce);
+                Logger.ZenmeRexLogger.Logger.LogException("GetAcousticMeasurementData for report", exce);
                 throw;
             }
         }

@@ -54,7 +54,7 @@ namespace ZenmeRex.DAL.Default
                 {
                     // On an exception the transaction is rolled back before the error is rethrown,
                     // so the caller sees the original exception and no partial writes remain.
-                    SyneNix.Logger.LogException("UpdateMeasurementDetailPreviewById failed", ex);
+                    ZenmeRexLogger.Logger.LogException("UpdateMeasurementDetailPreviewById failed", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -151,7 +151,7 @@ namespace ZenmeRex.DAL.Default
                 {
                     // The rollback comes before the rethrow so that nothing written earlier in
                     // this call is kept.
-                    SyneNix.Logger.LogException("UpdateMeasurementDetailPreviewById failed", ex);
+                    ZenmeRexLogger.Logger.LogException("UpdateMeasurementDetailPreviewById failed", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -171,7 +171,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveMeasurementHeadersByGroupIdAndStaus", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveMeasurementHeadersByGroupIdAndStaus", ex);
                 throw;
             }
         }
@@ -190,7 +190,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveMeasurementDetailsByHeaderAndStatus failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveMeasurementDetailsByHeaderAndStatus failed", ex);
                 throw;
             }
         }
@@ -208,7 +208,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveMeasurementDetailByDetailId failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveMeasurementDetailByDetailId failed", ex);
                 throw;
             }
         }
@@ -226,7 +226,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveMeasurementDetailsByHeaderId failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveMeasurementDetailsByHeaderId failed", ex);
                 throw;
             }
         }
@@ -239,7 +239,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveMeasurementDetailsByUserIdAndHashes failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveMeasurementDetailsByUserIdAndHashes failed", ex);
                 throw;
             }
         }
@@ -257,7 +257,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch(Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveMeasurementHeadersByUserId failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveMeasurementHeadersByUserId failed", ex);
                 throw;
             }
         }
@@ -270,7 +270,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetCacheUpdatedDate failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetCacheUpdatedDate failed", ex);
                 throw;
             }
         }
@@ -288,7 +288,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetMeasurementGroupByGroupId failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetMeasurementGroupByGroupId failed", ex);
                 throw;
             }
         }
@@ -310,7 +310,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveMeasurementGroupByDetailId failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveMeasurementGroupByDetailId failed", ex);
                 throw;
             }
         }
@@ -333,7 +333,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveMeasurementGroupByDetailId failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveMeasurementGroupByDetailId failed", ex);
                 throw;
             }
         }
@@ -351,7 +351,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveMeasurementGroupIdByDetailId failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveMeasurementGroupIdByDetailId failed", ex);
                 throw;
             }
         }
@@ -369,7 +369,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveMeasurementHeaderByHeaderId failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveMeasurementHeaderByHeaderId failed", ex);
                 throw;
             }
         }
@@ -387,7 +387,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveMeasurementHeaderByDetailId failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveMeasurementHeaderByDetailId failed", ex);
                 throw;
             }
         }
@@ -400,7 +400,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveMeasurementHeaderByDetailId failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveMeasurementHeaderByDetailId failed", ex);
                 throw;
             }
         }
@@ -414,7 +414,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetrieveMeasurementHeadersByDetailIds failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetrieveMeasurementHeadersByDetailIds failed", ex);
                 throw;
             }
         }
@@ -427,7 +427,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetMeasurementDetailModelNameDeviceType failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetMeasurementDetailModelNameDeviceType failed", ex);
                 throw;
             }
         }
@@ -440,7 +440,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveMeasurementDetailById failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveMeasurementDetailById failed", ex);
                 throw;
             }
         }
@@ -453,7 +453,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveMeasurementDetailById failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveMeasurementDetailById failed", ex);
                 throw;
             }
         }
@@ -466,7 +466,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetrieveMeasurementDetailsByDetailIds failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetrieveMeasurementDetailsByDetailIds failed", ex);
                 throw;
             }
         }
@@ -479,7 +479,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetrieveMeasurementDetailsByDetailIds failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetrieveMeasurementDetailsByDetailIds failed", ex);
                 throw;
             }
         }
@@ -492,7 +492,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetrieveMeasurementDetailsByDetailIds failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetrieveMeasurementDetailsByDetailIds failed", ex);
                 throw;
             }
         }
@@ -505,7 +505,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetrieveMeasurementDetailsByDetailIds failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetrieveMeasurementDetailsByDetailIds failed", ex);
                 // This is the only read here that swallows the error: it logs and returns null
                 // instead of rethrowing, so callers must handle a null result.
                 return null;
@@ -519,7 +519,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetrieveMeasurementDetailById failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetrieveMeasurementDetailById failed", ex);
                 throw;
             }
         }
@@ -532,7 +532,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetrieveThermalMeasurementDetailsByDetailIds failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetrieveThermalMeasurementDetailsByDetailIds failed", ex);
                 throw;
             }
         }
@@ -545,7 +545,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetrieveNonThermalMeasurementDetailsByDetailIds failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetrieveNonThermalMeasurementDetailsByDetailIds failed", ex);
                 throw;
             }
         }
@@ -558,7 +558,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("ThermalMeasurementDetailIdsFromDetailIds failed", ex);
+                ZenmeRexLogger.Logger.LogException("ThermalMeasurementDetailIdsFromDetailIds failed", ex);
                 throw;
             }
         }
@@ -571,7 +571,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("NonThermalMeasurementDetailIdsFromDetailIds failed", ex);
+                ZenmeRexLogger.Logger.LogException("NonThermalMeasurementDetailIdsFromDetailIds failed", ex);
                 throw;
             }
         } 
@@ -584,7 +584,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetrieveMeasurementNamesByMeasdurementDetailIds failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetrieveMeasurementNamesByMeasdurementDetailIds failed", ex);
                 throw;
             }
         }
@@ -603,7 +603,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveMeasurementHeadersByGroupId failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveMeasurementHeadersByGroupId failed", ex);
                 throw;
             }
         }
@@ -628,7 +628,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveMeasurementDetailPreviewByDetailId failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveMeasurementDetailPreviewByDetailId failed", ex);
                 throw;
             }
         }
@@ -647,7 +647,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveMeasurementDetailPreviewByDetailIds failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveMeasurementDetailPreviewByDetailIds failed", ex);
                 throw;
             }
         }
@@ -672,7 +672,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("CreateTextNote failed", ex);
+                    ZenmeRexLogger.Logger.LogException("CreateTextNote failed", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -708,7 +708,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("CreateTextNote failed", ex);
+                    ZenmeRexLogger.Logger.LogException("CreateTextNote failed", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -723,7 +723,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("IsMeasurementTextNoteAvailable failed", ex);
+                ZenmeRexLogger.Logger.LogException("IsMeasurementTextNoteAvailable failed", ex);
                 throw;
             }
         }
@@ -736,7 +736,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveAllTextNotesByGroupId failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveAllTextNotesByGroupId failed", ex);
                 throw;
             }
         }
@@ -749,7 +749,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetTextNoteById failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetTextNoteById failed", ex);
                 throw;
             }
         }
@@ -762,7 +762,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveDisplayTextNotesByGroupId failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveDisplayTextNotesByGroupId failed", ex);
                 throw;
             }
         }
@@ -775,7 +775,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveAcousticTextNotesByDetailId failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveAcousticTextNotesByDetailId failed", ex);
                 throw;
             }
         }
@@ -788,7 +788,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetAcousticPhotoNotesByDetailId failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetAcousticPhotoNotesByDetailId failed", ex);
                 throw;
             }
         }
@@ -808,7 +808,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("UpdateTextNote failed", ex);
+                    ZenmeRexLogger.Logger.LogException("UpdateTextNote failed", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -838,7 +838,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("CreateAcousticTextNoteAndUpdateMeasurementGroup failed", ex);
+                    ZenmeRexLogger.Logger.LogException("CreateAcousticTextNoteAndUpdateMeasurementGroup failed", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -864,7 +864,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("UpdateAcousticTextNoteAndUpdateMeasurementGroup failed", ex);
+                    ZenmeRexLogger.Logger.LogException("UpdateAcousticTextNoteAndUpdateMeasurementGroup failed", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -898,7 +898,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("UpdateTextNote failed", ex);
+                    ZenmeRexLogger.Logger.LogException("UpdateTextNote failed", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -954,7 +954,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("AddOrUpdateTextNotesForMeasurementGroup failed", ex);
+                    ZenmeRexLogger.Logger.LogException("AddOrUpdateTextNotesForMeasurementGroup failed", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -983,7 +983,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("CreateVoiceNote failed", ex);
+                    ZenmeRexLogger.Logger.LogException("CreateVoiceNote failed", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -1005,7 +1005,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("UpdateVoiceNote failed", ex);
+                    ZenmeRexLogger.Logger.LogException("UpdateVoiceNote failed", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }

@@ -40,7 +40,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch(Exception exc)
                 {
-                    ZenmeRex.Logger.SyneNix.Logger.LogException("UpdateUserTemperature failed", exc);
+                    ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("UpdateUserTemperature failed", exc);
                     // By the time this runs, the command from BeginTransaction has already been
                     // disposed by its using block. The rollback then goes through the manager, and
                     // the outer using disposes that manager after the rethrow.
@@ -71,7 +71,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exc)
                 {
-                    ZenmeRex.Logger.SyneNix.Logger.LogException("UpdateUserLengthUnit failed", exc);
+                    ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("UpdateUserLengthUnit failed", exc);
                     transactionManager.RollbackTransaction();
                     return false;
                 }
@@ -94,7 +94,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exc)
                 {
-                    ZenmeRex.Logger.SyneNix.Logger.LogException("UpdateUserTemperature failed", exc);
+                    ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("UpdateUserTemperature failed", exc);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -113,7 +113,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exc)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("GetUserTemperatureUnit failed", exc);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("GetUserTemperatureUnit failed", exc);
                 temperatureUnit = 1;
                 throw;
             }
@@ -135,7 +135,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exc)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("RetrieveTemplateNames failed", exc);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("RetrieveTemplateNames failed", exc);
                 throw;
             }
         }
@@ -148,7 +148,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exc)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("RetrieveTemplateContent failed", exc);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("RetrieveTemplateContent failed", exc);
                 throw;
             }
         }
@@ -161,7 +161,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exc)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("GetDefaultReportTemplateIdByName failed", exc);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("GetDefaultReportTemplateIdByName failed", exc);
                 throw;
             }
         }
@@ -219,7 +219,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exception)
                 {
-                    ZenmeRex.Logger.SyneNix.Logger.LogException("UpdateMeasurementDetailWithDeletedStatus", exception);
+                    ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("UpdateMeasurementDetailWithDeletedStatus", exception);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -241,7 +241,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exception)
                 {
-                    ZenmeRex.Logger.SyneNix.Logger.LogException("DeleteMeasurementByDetail", exception);
+                    ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("DeleteMeasurementByDetail", exception);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -278,7 +278,7 @@ namespace ZenmeRex.DAL.Default
                 {
                     // Both DeleteMeasurementFromDb overloads turn exceptions into false instead of
                     // rethrowing, unlike most other writes in this class.
-                    ZenmeRex.Logger.SyneNix.Logger.LogException("DeleteMeasurementFromDB", exception);
+                    ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("DeleteMeasurementFromDB", exception);
                     transactionManager.RollbackTransaction();
                     return false;
                 }
@@ -304,7 +304,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exception)
                 {
-                    ZenmeRex.Logger.SyneNix.Logger.LogException("DeleteMeasurementFromDB", exception);
+                    ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("DeleteMeasurementFromDB", exception);
                     transactionManager.RollbackTransaction();
                     return false;
                 }
@@ -331,7 +331,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exception)
                 {
-                    ZenmeRex.Logger.SyneNix.Logger.LogException("UpdateDeleteStatusInDbByGroupId", exception);
+                    ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("UpdateDeleteStatusInDbByGroupId", exception);
                     transactionManager.RollbackTransaction();
                     return false;
                 }
@@ -356,7 +356,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exception)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("IReadDataAccessLayer.RetrieveData failed", exception);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("IReadDataAccessLayer.RetrieveData failed", exception);
                 throw;
             }
         }
@@ -380,7 +380,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exception)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("IReadDataAccessLayer.GetMeasurementDetailIdsByModifiedDate failed", exception);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("IReadDataAccessLayer.GetMeasurementDetailIdsByModifiedDate failed", exception);
                 throw;
             }
         }
@@ -406,7 +406,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exception)
                 {
-                    ZenmeRex.Logger.SyneNix.Logger.LogException("UpdateUserTemperature failed", exception);
+                    ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("UpdateUserTemperature failed", exception);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -427,7 +427,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exception)
                 {
-                    ZenmeRex.Logger.SyneNix.Logger.LogException("UpdateUserTemperature failed", exception);
+                    ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("UpdateUserTemperature failed", exception);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -452,7 +452,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exception)
                 {
-                    ZenmeRex.Logger.SyneNix.Logger.LogException("FAILED:UpdateUserTemperature", exception);
+                    ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("FAILED:UpdateUserTemperature", exception);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -478,7 +478,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exception)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("FAILED: GetSyncStatusInformationID", exception);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("FAILED: GetSyncStatusInformationID", exception);
                 throw;
             }
         }
@@ -495,7 +495,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exception)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("FAILED: GetSyncStatusInformation", exception);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("FAILED: GetSyncStatusInformation", exception);
                 throw;
             }
         }
@@ -512,7 +512,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exception)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("FAILED: GetSyncStatusInformation", exception);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("FAILED: GetSyncStatusInformation", exception);
                 throw;
             }
         }
@@ -537,7 +537,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exception)
                 {
-                    ZenmeRex.Logger.SyneNix.Logger.LogException("FAILED:UpdateSyncStatusInformation", exception);
+                    ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("FAILED:UpdateSyncStatusInformation", exception);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -563,7 +563,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exception)
                 {
-                    ZenmeRex.Logger.SyneNix.Logger.LogException("FAILED:UpdateSyncStatusInformationTotalDataCount", exception);
+                    ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("FAILED:UpdateSyncStatusInformationTotalDataCount", exception);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -585,7 +585,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exception)
                 {
-                    ZenmeRex.Logger.SyneNix.Logger.LogException("FAILED:AddSyncStatusInformation", exception);
+                    ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("FAILED:AddSyncStatusInformation", exception);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -608,7 +608,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exception)
                 {
-                    ZenmeRex.Logger.SyneNix.Logger.LogException("UpdateMeasurementModifiedDateByDetailId", exception);
+                    ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("UpdateMeasurementModifiedDateByDetailId", exception);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -630,7 +630,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exception)
                 {
-                    ZenmeRex.Logger.SyneNix.Logger.LogException("UpdateMeasurementDetail", exception);
+                    ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("UpdateMeasurementDetail", exception);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -652,7 +652,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exception)
                 {
-                    ZenmeRex.Logger.SyneNix.Logger.LogException("UpdateMeasurementDetailMetaDataById", exception);
+                    ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("UpdateMeasurementDetailMetaDataById", exception);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -672,7 +672,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exception)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("RetriveMeasurementDetailsByUserIdAndHashes failed", exception);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("RetriveMeasurementDetailsByUserIdAndHashes failed", exception);
                 throw;
             }
         }
@@ -685,7 +685,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exception)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("RetrieveMeasurementTypesByDetailIds failed", exception);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("RetrieveMeasurementTypesByDetailIds failed", exception);
                 throw;
             }
         }
@@ -699,7 +699,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exception)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("GetActiveMeasurementDetailIds failed", exception);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("GetActiveMeasurementDetailIds failed", exception);
                 throw;
             }
         }
@@ -723,7 +723,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exception)
                 {
-                    ZenmeRex.Logger.SyneNix.Logger.LogException("FAILED:AddSyncStatusInformation", exception);
+                    ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("FAILED:AddSyncStatusInformation", exception);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -743,7 +743,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exception)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("GetActiveMeasurementDetailIds failed", exception);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("GetActiveMeasurementDetailIds failed", exception);
                 throw;
             }
         }
@@ -767,7 +767,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exception)
                 {
-                    ZenmeRex.Logger.SyneNix.Logger.LogException("FAILED:UpdateLoadDataForSync", exception);
+                    ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("FAILED:UpdateLoadDataForSync", exception);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -789,7 +789,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exception)
                 {
-                    ZenmeRex.Logger.SyneNix.Logger.LogException("FAILED:UpdateSyncInProgress", exception);
+                    ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("FAILED:UpdateSyncInProgress", exception);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -805,7 +805,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exception)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("GetSyncLoadDataStatus failed", exception);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("GetSyncLoadDataStatus failed", exception);
                 throw;
             }
         }
@@ -819,7 +819,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exception)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("GetSyncProgressStatus failed", exception);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("GetSyncProgressStatus failed", exception);
                 throw;
             }
         }
@@ -856,7 +856,7 @@ namespace ZenmeRex.DAL.Default
 
                     catch (Exception exception)
                     {
-                        ZenmeRex.Logger.SyneNix.Logger.LogException("CreateEeVeeMeasurements failed", exception);
+                        ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("CreateEeVeeMeasurements failed", exception);
                         transactionManager.RollbackTransaction();
                         throw;
                     }
@@ -888,7 +888,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exception)
                 {
-                    ZenmeRex.Logger.SyneNix.Logger.LogException("CreateEeVeeMeasurement failed", exception);
+                    ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("CreateEeVeeMeasurement failed", exception);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -910,7 +910,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exception)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("RetrieveModifiedCnxMeasurementGroupsByUserIdAndStatus failed", exception);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("RetrieveModifiedCnxMeasurementGroupsByUserIdAndStatus failed", exception);
                 throw;
             }
         }
@@ -924,7 +924,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exception)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("RetrieveCnxMeasurementHeadersByGroupIdAndStatus failed", exception);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("RetrieveCnxMeasurementHeadersByGroupIdAndStatus failed", exception);
                 throw;
             }
         }
@@ -939,7 +939,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exception)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("RetrieveCnxMeasurementDetailsByHeaderIdAndStatus failed", exception);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("RetrieveCnxMeasurementDetailsByHeaderIdAndStatus failed", exception);
                 throw;
             }
         }
@@ -968,7 +968,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception exception)
                 {
-                    ZenmeRex.Logger.SyneNix.Logger.LogException("UpdateCnxMeasurement", exception);
+                    ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("UpdateCnxMeasurement", exception);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -987,7 +987,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception exception)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("IsCnxMeasurementDetailAvailable failed", exception);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("IsCnxMeasurementDetailAvailable failed", exception);
                 throw;
             }
         }

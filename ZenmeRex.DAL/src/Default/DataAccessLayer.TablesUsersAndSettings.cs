@@ -25,7 +25,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveVoiceNoteByVoiceNoteId failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveVoiceNoteByVoiceNoteId failed", ex);
                 // Out parameters must be assigned before the exception propagates, so they get
                 // empty values here. The caller still receives the rethrown exception, never these
                 // values.
@@ -43,7 +43,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveAllVoiceNotesByGroupId failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveAllVoiceNotesByGroupId failed", ex);
                 // Assigned only to meet the out-parameter rule before the rethrow; callers never
                 // observe null through a normal return.
                 serializedVoiceNotes = null;
@@ -75,7 +75,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("CreateMeasurementTest failed", ex);
+                    ZenmeRexLogger.Logger.LogException("CreateMeasurementTest failed", ex);
                     // Rollback happens before the rethrow so no partial write stays in place when
                     // the caller handles the exception.
                     txMgr.RollbackTransaction();
@@ -100,7 +100,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("UpdateMeasurementTest failed", ex);
+                    ZenmeRexLogger.Logger.LogException("UpdateMeasurementTest failed", ex);
                     txMgr.RollbackTransaction();
                     throw;
                 }
@@ -116,7 +116,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveAllMeasurementTestsByGroupId failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveAllMeasurementTestsByGroupId failed", ex);
                 serializedObjects = null;
                 throw;
             }
@@ -135,7 +135,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveAllMeasurementGroupsByUserId failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveAllMeasurementGroupsByUserId failed", ex);
                 throw;
             }
         }
@@ -154,7 +154,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetAllMeasurementGroupsByUserIdAndStatus failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetAllMeasurementGroupsByUserIdAndStatus failed", ex);
                 throw;
             }
         }
@@ -170,7 +170,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveNewMeasurementsToSyncronize failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveNewMeasurementsToSyncronize failed", ex);
                 throw;
             }
         }
@@ -189,7 +189,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("SetSyncLastRunTime failed", ex);
+                    ZenmeRexLogger.Logger.LogException("SetSyncLastRunTime failed", ex);
                     txMgr.RollbackTransaction();
                     throw;
                 }
@@ -212,7 +212,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("SetServiceLastModifiedTime failed", ex);
+                    ZenmeRexLogger.Logger.LogException("SetServiceLastModifiedTime failed", ex);
                     txMgr.RollbackTransaction();
                     throw;
                 }
@@ -228,7 +228,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveDirtyMeasurementsCountByUserId failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveDirtyMeasurementsCountByUserId failed", ex);
                 throw;
             }
         }
@@ -245,7 +245,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveSyncLastRunTime failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveSyncLastRunTime failed", ex);
                 lastRunTime = null;
                 throw;
             }
@@ -259,7 +259,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveServiceLastModifiedTime failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveServiceLastModifiedTime failed", ex);
                 // 0 is only a placeholder for the out value on the throwing path; the exception
                 // still reaches the caller.
                 time = 0;
@@ -277,7 +277,7 @@ namespace ZenmeRex.DAL.Default
             {
                 // The message names RetriveServiceLastModifiedTime, so log entries from this
                 // method carry that text.
-                SyneNix.Logger.LogException("RetriveServiceLastModifiedTime failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveServiceLastModifiedTime failed", ex);
                 status = 0;
                 throw;
             }
@@ -291,7 +291,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("IsMeasurementDetailAvailable failed", ex);
+                ZenmeRexLogger.Logger.LogException("IsMeasurementDetailAvailable failed", ex);
                 throw;
             }
         }
@@ -304,7 +304,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("IsMeasurementGroupAvailable failed", ex);
+                ZenmeRexLogger.Logger.LogException("IsMeasurementGroupAvailable failed", ex);
                 throw;
             }
         }
@@ -317,7 +317,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("IsMeasurementHeaderAvailable failed", ex);
+                ZenmeRexLogger.Logger.LogException("IsMeasurementHeaderAvailable failed", ex);
                 throw;
             }
         }
@@ -337,7 +337,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("UpdateMeasurementGroupSyncStatus failed", ex);
+                    ZenmeRexLogger.Logger.LogException("UpdateMeasurementGroupSyncStatus failed", ex);
                     txMgr.RollbackTransaction();
                     throw;
                 }
@@ -355,7 +355,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetrieveMeasurementDetailIdsByCreatedDate failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetrieveMeasurementDetailIdsByCreatedDate failed", ex);
                 throw;
             }
         }
@@ -370,7 +370,7 @@ namespace ZenmeRex.DAL.Default
             catch (Exception ex)
             {
                 // The logged name differs from the method name: it says IdsByCapturedDate.
-                SyneNix.Logger.LogException("RetrieveMeasurementDetailIdsByCapturedDate failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetrieveMeasurementDetailIdsByCapturedDate failed", ex);
                 throw;
             }
         }
@@ -384,7 +384,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetrieveMeasurementDetailIdandTypesByAssetId failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetrieveMeasurementDetailIdandTypesByAssetId failed", ex);
                 throw;
             }
         }
@@ -398,7 +398,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetrieveMeasurementDetailIdandTypesByAssetContainerId failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetrieveMeasurementDetailIdandTypesByAssetContainerId failed", ex);
                 throw;
             }
         }
@@ -413,7 +413,7 @@ namespace ZenmeRex.DAL.Default
             {
                 // The logged text says ByCreatedDate even though this query is by modified date;
                 // search logs with that in mind.
-                SyneNix.Logger.LogException("RetrieveMeasurementDetailIdsByCreatedDate failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetrieveMeasurementDetailIdsByCreatedDate failed", ex);
                 throw;
             }
         }
@@ -436,7 +436,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("CreateReport", ex);
+                    ZenmeRexLogger.Logger.LogException("CreateReport", ex);
                     txMgr.RollbackTransaction();
                     throw;
                 }
@@ -462,7 +462,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("InsertData failed", ex);
+                    ZenmeRexLogger.Logger.LogException("InsertData failed", ex);
                     txMgr.RollbackTransaction();
                     throw;
                 }
@@ -488,7 +488,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("InsertData failed", ex);
+                    ZenmeRexLogger.Logger.LogException("InsertData failed", ex);
                     txMgr.RollbackTransaction();
                     throw;
                 }
@@ -515,7 +515,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("UpdateData failed", ex);
+                    ZenmeRexLogger.Logger.LogException("UpdateData failed", ex);
                     txMgr.RollbackTransaction();
                     throw;
                 }
@@ -541,7 +541,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("DeleteData failed", ex);
+                    ZenmeRexLogger.Logger.LogException("DeleteData failed", ex);
                     txMgr.RollbackTransaction();
                     throw;
                 }
@@ -567,7 +567,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("DeleteData failed", ex);
+                    ZenmeRexLogger.Logger.LogException("DeleteData failed", ex);
                     txMgr.RollbackTransaction();
                     throw;
                 }
@@ -588,7 +588,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetriveDataFromMultipleTables failed", ex);
+                ZenmeRexLogger.Logger.LogException("RetriveDataFromMultipleTables failed", ex);
                 throw;
             }
         }
@@ -621,7 +621,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("RetriveSpecificDataById failed", ex);
+                    ZenmeRexLogger.Logger.LogException("RetriveSpecificDataById failed", ex);
                     throw;
                 }
             });
@@ -639,7 +639,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("FetchTableBy failed", ex);
+                ZenmeRexLogger.Logger.LogException("FetchTableBy failed", ex);
                 throw;
             }
         }
@@ -652,7 +652,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("FetchAll failed", ex);
+                ZenmeRexLogger.Logger.LogException("FetchAll failed", ex);
                 throw;
             }
         }
@@ -666,7 +666,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("FetchLimit failed", ex);
+                ZenmeRexLogger.Logger.LogException("FetchLimit failed", ex);
                 throw;
             }
         }
@@ -679,7 +679,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetCount failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetCount failed", ex);
                 throw;
             }
         }
@@ -693,7 +693,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetAllFeatureToggle failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetAllFeatureToggle failed", ex);
                 throw;
             }
         }
@@ -707,7 +707,7 @@ namespace ZenmeRex.DAL.Default
             catch (Exception ex)
             {
                 // The log text reads GetAllFeatureToggle even though this method fetches users.
-                SyneNix.Logger.LogException("GetAllFeatureToggle failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetAllFeatureToggle failed", ex);
                 throw;
             }
         }
@@ -727,7 +727,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("UpdateFeature failed", ex);
+                    ZenmeRexLogger.Logger.LogException("UpdateFeature failed", ex);
                     txMgr.RollbackTransaction();
                     // Unlike the other writes, a failure here is logged, rolled back and reported
                     // as false instead of being rethrown, so callers never see the exception.
@@ -752,7 +752,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("ClearFeatureToggle failed", ex);
+                    ZenmeRexLogger.Logger.LogException("ClearFeatureToggle failed", ex);
                     txMgr.RollbackTransaction();
                     throw;
                 }
@@ -768,7 +768,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetUserMoveRequested failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetUserMoveRequested failed", ex);
                 moveRequested = false;
                 throw;
             }
@@ -789,7 +789,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("UpdateUserMoveRequested failed", ex);
+                    ZenmeRexLogger.Logger.LogException("UpdateUserMoveRequested failed", ex);
                     txMgr.RollbackTransaction();
                     throw;
                 }
@@ -805,7 +805,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("CacheGet failed", ex);
+                ZenmeRexLogger.Logger.LogException("CacheGet failed", ex);
                 // On failure both outs get placeholder values (empty string and DateTime.MinValue)
                 // only so the method can rethrow.
                 value = string.Empty;
@@ -822,7 +822,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("CacheGet failed", ex);
+                ZenmeRexLogger.Logger.LogException("CacheGet failed", ex);
                 value = string.Empty;
                 throw;
             }
@@ -847,7 +847,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("CacheSet failed", ex);
+                    ZenmeRexLogger.Logger.LogException("CacheSet failed", ex);
                     txMgr.RollbackTransaction();
                     throw;
                 }
@@ -862,7 +862,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("ReadSetting failed", ex);
+                ZenmeRexLogger.Logger.LogException("ReadSetting failed", ex);
                 value = string.Empty;
                 throw;
             }
@@ -883,7 +883,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("WriteSetting failed", ex);
+                    ZenmeRexLogger.Logger.LogException("WriteSetting failed", ex);
                     txMgr.RollbackTransaction();
                     throw;
                 }
@@ -899,7 +899,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetUserSettings failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetUserSettings failed", ex);
                 // null is set only to satisfy the out rule before the rethrow.
                 userSettings = null;
                 throw;
@@ -921,7 +921,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("UpdateUserSettings failed", ex);
+                    ZenmeRexLogger.Logger.LogException("UpdateUserSettings failed", ex);
                     txMgr.RollbackTransaction();
                     throw;
                 }
@@ -937,7 +937,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetKnownTools failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetKnownTools failed", ex);
                 serializedObjects = null;
                 throw;
             }
@@ -960,7 +960,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("CreateKnownTool failed",ex);
+                    ZenmeRexLogger.Logger.LogException("CreateKnownTool failed",ex);
                     txMgr.RollbackTransaction();
                     throw;
                 }
@@ -982,7 +982,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("CreateUserIfNotExist failed", ex);
+                    ZenmeRexLogger.Logger.LogException("CreateUserIfNotExist failed", ex);
                     txMgr.RollbackTransaction();
                     throw;
                 }
@@ -1005,7 +1005,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("CreateRefreshTokenIfNotExist failed", ex);
+                    ZenmeRexLogger.Logger.LogException("CreateRefreshTokenIfNotExist failed", ex);
                     txMgr.RollbackTransaction();
                     throw;
                 }
@@ -1031,7 +1031,7 @@ namespace ZenmeRex.DAL.Default
                 {
                     // The log text names CreateUserIfNotExist, so failures here show under that
                     // name.
-                    SyneNix.Logger.LogException("CreateUserIfNotExist failed", ex);
+                    ZenmeRexLogger.Logger.LogException("CreateUserIfNotExist failed", ex);
                     txMgr.RollbackTransaction();
                     throw;
                 }
@@ -1054,7 +1054,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetUserDetailsByEmail failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetUserDetailsByEmail failed", ex);
                 throw;
             }
         }
@@ -1066,7 +1066,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetUserMeasurementsFolder failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetUserMeasurementsFolder failed", ex);
                 measurementsFolder = string.Empty;
                 throw;
             }
@@ -1087,7 +1087,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("UpdateUserMeasurementsFolder failed", ex);
+                    ZenmeRexLogger.Logger.LogException("UpdateUserMeasurementsFolder failed", ex);
                     txMgr.RollbackTransaction();
                     throw;
                 }

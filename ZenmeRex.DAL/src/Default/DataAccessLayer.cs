@@ -72,7 +72,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    Logger.SyneNix.Logger.LogException("InsertDefaultFeatureToggles failed", ex);
+                    Logger.ZenmeRexLogger.Logger.LogException("InsertDefaultFeatureToggles failed", ex);
                     tm.RollbackTransaction();
                 }
             }
@@ -95,7 +95,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    Logger.SyneNix.Logger.LogException("InsertDefaultMeasurementTypes failed", ex);
+                    Logger.ZenmeRexLogger.Logger.LogException("InsertDefaultMeasurementTypes failed", ex);
                     tm.RollbackTransaction();
                 }
             }
@@ -130,7 +130,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    Logger.SyneNix.Logger.LogException("InsertDefaultNonThermalTemplate failed", ex);
+                    Logger.ZenmeRexLogger.Logger.LogException("InsertDefaultNonThermalTemplate failed", ex);
                     tm.RollbackTransaction();
                 }
             }
@@ -201,7 +201,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    Logger.SyneNix.Logger.LogException("UpgradeDbSchema failed", ex);
+                    Logger.ZenmeRexLogger.Logger.LogException("UpgradeDbSchema failed", ex);
                     tm.RollbackTransaction();
                     throw;
                 }
@@ -254,8 +254,8 @@ namespace ZenmeRex.DAL.Default
                 UpgradeDbSchema(dbVer, dataSeedManagerInstance);
             }
 
-            Logger.SyneNix.Logger.LogDebug("AfterUpgradeSchema");
-            Logger.SyneNix.Logger.LogDebug("OlderVersion:" + olderDBVersion);
+            Logger.ZenmeRexLogger.Logger.LogDebug("AfterUpgradeSchema");
+            Logger.ZenmeRexLogger.Logger.LogDebug("OlderVersion:" + olderDBVersion);
             CheckAndInsertDefaultData(olderDBVersion, dataSeedManagerInstance);
         }
 
@@ -419,7 +419,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    Logger.SyneNix.Logger.LogException("Devexpress Default Tempalte upgradation failed", ex);
+                    Logger.ZenmeRexLogger.Logger.LogException("Devexpress Default Tempalte upgradation failed", ex);
                     tm.RollbackTransaction();
                     throw;
                 }
@@ -439,7 +439,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    Logger.SyneNix.Logger.LogException("UpgradeDbSchema failed", ex);
+                    Logger.ZenmeRexLogger.Logger.LogException("UpgradeDbSchema failed", ex);
                     tm.RollbackTransaction();
                     throw;
                 }
@@ -460,7 +460,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    Logger.SyneNix.Logger.LogException("InsertDefaultAcousticTemplate failed", ex);
+                    Logger.ZenmeRexLogger.Logger.LogException("InsertDefaultAcousticTemplate failed", ex);
                     tm.RollbackTransaction();
                     throw;
                 }
@@ -496,7 +496,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                Logger.SyneNix.Logger.LogException("Exception in UpdateExistingMeasurementLocalDataStatus", ex);
+                Logger.ZenmeRexLogger.Logger.LogException("Exception in UpdateExistingMeasurementLocalDataStatus", ex);
             }
         }
 
@@ -518,7 +518,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    Logger.SyneNix.Logger.LogException("UpdateServicePassword failed", ex);
+                    Logger.ZenmeRexLogger.Logger.LogException("UpdateServicePassword failed", ex);
                     tm.RollbackTransaction();
                 }
             }
@@ -682,7 +682,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    Logger.SyneNix.Logger.LogException("CreateMeasurement", ex);
+                    Logger.ZenmeRexLogger.Logger.LogException("CreateMeasurement", ex);
                     tm.RollbackTransaction();
                     throw;
                 }
@@ -839,7 +839,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    Logger.SyneNix.Logger.LogException("UpdateMeasurement", ex);
+                    Logger.ZenmeRexLogger.Logger.LogException("UpdateMeasurement", ex);
                     tm.RollbackTransaction();
                     throw;
                 }
@@ -863,7 +863,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    Logger.SyneNix.Logger.LogException("UpdateMeasurementDetailPreviewById failed", ex);
+                    Logger.ZenmeRexLogger.Logger.LogException("UpdateMeasurementDetailPreviewById failed", ex);
                     tm.RollbackTransaction();
                     throw;
                 }
@@ -891,7 +891,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    Logger.SyneNix.Logger.LogException("UpdateLeakQScale failed", ex);
+                    Logger.ZenmeRexLogger.Logger.LogException("UpdateLeakQScale failed", ex);
                     tm.RollbackTransaction();
                     transactionCompletionStatus = false;
                 }
@@ -915,7 +915,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    Logger.SyneNix.Logger.LogException("UpdateMeasurementDetailPreviewByName failed", ex);
+                    Logger.ZenmeRexLogger.Logger.LogException("UpdateMeasurementDetailPreviewByName failed", ex);
                     tm.RollbackTransaction();
                     throw;
                 }

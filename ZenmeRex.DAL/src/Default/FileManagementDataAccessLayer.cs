@@ -68,7 +68,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:AddUsersFolder", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:AddUsersFolder", ex);
                     // If the exception came after CompleteTransaction, the transaction is already
                     // null and this rollback does nothing.
                     tm.RollbackTransaction();
@@ -111,7 +111,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateUserFolderProperties", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateUserFolderProperties", ex);
                     tm.RollbackTransaction();
                     throw;
                 }
@@ -144,7 +144,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetrieveMeasurementImportEntries", ex);
+                ZenmeRexLogger.Logger.LogException("RetrieveMeasurementImportEntries", ex);
             }
             return new List<string>();
         }
@@ -167,7 +167,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("DeleteMeasurementDownLoadDetails failed", ex);
+                    ZenmeRexLogger.Logger.LogException("DeleteMeasurementDownLoadDetails failed", ex);
                 }
             }
             return false;

@@ -76,7 +76,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:DeleteInspectionRound", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:DeleteInspectionRound", ex);
                     // Does nothing when CompleteTransaction has already cleared the transaction.
                     tm.RollbackTransaction();
                 }
@@ -104,7 +104,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:CreateInspection", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:CreateInspection", ex);
                     tm.RollbackTransaction();
                 }
                 return false;
@@ -155,7 +155,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:EditInspection", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:EditInspection", ex);
                     tm.RollbackTransaction();
                 }
                 return false;
@@ -190,7 +190,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:EditClientDetailsForInspection", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:EditClientDetailsForInspection", ex);
                     tm.RollbackTransaction();
                 }
                 return false;

@@ -69,7 +69,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("CreateNonDevExpressReport", ex);
+                    ZenmeRexLogger.Logger.LogException("CreateNonDevExpressReport", ex);
                     // Rolls back before rethrowing so a failed write leaves no partial changes;
                     // the exception still reaches the caller.
                     transactionManager.RollbackTransaction();
@@ -102,7 +102,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("UpdateNonDevExpressReport", ex);
+                    ZenmeRexLogger.Logger.LogException("UpdateNonDevExpressReport", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -139,7 +139,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateReportSyncStatusInformation", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateReportSyncStatusInformation", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -164,7 +164,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("FAILED: GetReportSyncStatusInformationId", ex);
+                ZenmeRexLogger.Logger.LogException("FAILED: GetReportSyncStatusInformationId", ex);
                 throw;
             }
         }
@@ -184,7 +184,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:AddReportSyncStatusInformation", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:AddReportSyncStatusInformation", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -213,7 +213,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateModifiedReportOffset", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateModifiedReportOffset", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -235,7 +235,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("SetIfModifiedSinceInReportSyncStatusInformation failed", ex);
+                    ZenmeRexLogger.Logger.LogException("SetIfModifiedSinceInReportSyncStatusInformation failed", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -256,7 +256,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("FAILED: GetIfModifiedSinceFromReportSyncInfo", ex);
+                ZenmeRexLogger.Logger.LogException("FAILED: GetIfModifiedSinceFromReportSyncInfo", ex);
                 throw;
             }
         }
@@ -273,7 +273,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetUpdateModifiedReportOffset failed", ex);
+                ZenmeRexLogger.Logger.LogException("GetUpdateModifiedReportOffset failed", ex);
                 throw;
             }
         }
@@ -297,7 +297,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("UpdateNonDevExpressReportToDeleteState", ex);
+                    ZenmeRexLogger.Logger.LogException("UpdateNonDevExpressReportToDeleteState", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }
@@ -320,7 +320,7 @@ namespace ZenmeRex.DAL.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FAILED:UpdateNonDevExpressReportDataStatus", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateNonDevExpressReportDataStatus", ex);
                     transactionManager.RollbackTransaction();
                     throw;
                 }

@@ -54,7 +54,7 @@ namespace ZenmeRex.DAL.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("BeginTransaction", ex);
+                ZenmeRexLogger.Logger.LogException("BeginTransaction", ex);
                 throw;
             }
         }

@@ -189,7 +189,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             else
             {
-                SyneNix.Logger.LogDebug($"OnOpenSupportWebsiteCommandExecute - Invalid email file path: {emlFile}");
+                ZenmeRexLogger.Logger.LogDebug($"OnOpenSupportWebsiteCommandExecute - Invalid email file path: {emlFile}");
             }
         }
         #endregion

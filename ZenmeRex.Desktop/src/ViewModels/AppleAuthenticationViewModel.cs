@@ -128,7 +128,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 // and still blocked.
                 if (!IsUrlSchemeAllowed(url))
                 {
-                    SyneNix.Logger.LogDebug($"OnBeforeBrowse - Invalid URL for Apple authentication: {url}");
+                    ZenmeRexLogger.Logger.LogDebug($"OnBeforeBrowse - Invalid URL for Apple authentication: {url}");
                     return true;
                 }
 
@@ -195,7 +195,7 @@ namespace ZenmeRex.Desktop.ViewModels
             // window is ever created.
             if (!IsUrlSchemeAllowed(targetUrl))
             {
-                SyneNix.Logger.LogDebug($"OnBeforePopup - Invalid URL for Apple authentication popup: {targetUrl}");
+                ZenmeRexLogger.Logger.LogDebug($"OnBeforePopup - Invalid URL for Apple authentication popup: {targetUrl}");
                 return true;
             }
 

@@ -207,7 +207,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("OnToolConnected", ex);
+                ZenmeRexLogger.Logger.LogException("OnToolConnected", ex);
                 // Rethrown after logging so the failure still reaches the event raiser.
                 throw;
             }

@@ -72,7 +72,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 if (_countries == null && _countriesTask == null)
                 {
                     //Try to fetch countries list from service
-                    SyneNix.Logger.LogDebug("CountryListViewModel: Get Countries");
+                    ZenmeRexLogger.Logger.LogDebug("CountryListViewModel: Get Countries");
                     _countriesTask = Task.Factory.StartNew(() =>
                     {
                         // .Result blocks only this background task. PropertyChanged is raised from

@@ -253,7 +253,7 @@ namespace ZenmeRex.Desktop.ViewModels
         private void OnSaveAsReport(object obj)
         {
             _devExpressReport.Id = null;
-            SyneNix.Logger.LogDebug($"DevExpressReport: OnSaveAsReport :: Report Type is {_devExpressReport.ReportType}");
+            ZenmeRexLogger.Logger.LogDebug($"DevExpressReport: OnSaveAsReport :: Report Type is {_devExpressReport.ReportType}");
             _devExpressReport.Name = string.Empty;
             InitiateReportSaveOrSaveAs(false);
         }
@@ -292,7 +292,7 @@ namespace ZenmeRex.Desktop.ViewModels
 
         private void OnSaveReport(object obj)
         {
-            SyneNix.Logger.LogDebug($"DevExpressReport: OnSaveReport :: Report Type is {_devExpressReport.ReportType}");
+            ZenmeRexLogger.Logger.LogDebug($"DevExpressReport: OnSaveReport :: Report Type is {_devExpressReport.ReportType}");
             InitiateReportSaveOrSaveAs(true);
         }
 

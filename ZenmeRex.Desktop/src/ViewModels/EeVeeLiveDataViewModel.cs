@@ -415,7 +415,7 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 // The in-progress flag is reset after the catch, so an exception does not leave it
                 // set.
-                SyneNix.Logger.LogException("SaveCommandMethod", error);
+                ZenmeRexLogger.Logger.LogException("SaveCommandMethod", error);
             }
             _isSaveInProgress = false;
         }
@@ -428,7 +428,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(nameof(fetchLiveDataTimer_Tick), ex);
+                ZenmeRexLogger.Logger.LogException(nameof(fetchLiveDataTimer_Tick), ex);
                 throw;
             }
         }
@@ -468,7 +468,7 @@ namespace ZenmeRex.Desktop.ViewModels
                         }
                         catch (Exception importError)
                         {
-                            SyneNix.Logger.LogException(nameof(ShowCnxLiveData), importError);
+                            ZenmeRexLogger.Logger.LogException(nameof(ShowCnxLiveData), importError);
                             _cnxLiveData = null;
                         }
                         finally
@@ -494,7 +494,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException(nameof(ShowCnxLiveData), ex);
+                    ZenmeRexLogger.Logger.LogException(nameof(ShowCnxLiveData), ex);
                     throw;
                 }
                 finally
@@ -712,7 +712,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 }
                 catch (Exception e)
                 {
-                    SyneNix.Logger.LogWarning(e.Message);
+                    ZenmeRexLogger.Logger.LogWarning(e.Message);
                 }
             }
         }
@@ -772,7 +772,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(nameof(ResetTheGraph), ex);
+                ZenmeRexLogger.Logger.LogException(nameof(ResetTheGraph), ex);
                 throw;
             }
         }
@@ -795,7 +795,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(nameof(SetVisibleRangeValues), ex);
+                ZenmeRexLogger.Logger.LogException(nameof(SetVisibleRangeValues), ex);
                 throw;
             }
         }
@@ -835,7 +835,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(nameof(CnxLiveDataSetProperties), ex);
+                ZenmeRexLogger.Logger.LogException(nameof(CnxLiveDataSetProperties), ex);
                 throw;
             }
         }
@@ -878,7 +878,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(nameof(SetDataMode), ex);
+                ZenmeRexLogger.Logger.LogException(nameof(SetDataMode), ex);
                 throw;
             }
         }

@@ -183,11 +183,11 @@ namespace ZenmeRex.Desktop.ViewModels
                 RequestClose?.Invoke(this, EventArgs.Empty);
                 // ExpiresAt.Value throws if a 200 response comes without an expiry time.
                 _membershipService.CreateToolAuthenticationData(_tool.SerialNumber, response.Token, response.ExpiresAt.Value, CameraPin, _authenticationProvider.CurrentUser.UserId);
-                SyneNix.Logger.LogDebug($" Tool authentication successful for Tool SerialNumber: {_tool.SerialNumber}, User: {_authenticationProvider.CurrentUser.UserId}");
+                ZenmeRexLogger.Logger.LogDebug($" Tool authentication successful for Tool SerialNumber: {_tool.SerialNumber}, User: {_authenticationProvider.CurrentUser.UserId}");
             }
             else
             {
-                SyneNix.Logger.LogDebug($" Tool authentication failed for Tool SerialNumber: {_tool.SerialNumber}, User: {_authenticationProvider.CurrentUser.UserId}, FailedAttempts: {response?.FailedAttempts}");
+                ZenmeRexLogger.Logger.LogDebug($" Tool authentication failed for Tool SerialNumber: {_tool.SerialNumber}, User: {_authenticationProvider.CurrentUser.UserId}, FailedAttempts: {response?.FailedAttempts}");
                 // The lockout threshold of three matches the local count used for unanswered
                 // attempts.
                 if (response?.FailedAttempts >= 3)

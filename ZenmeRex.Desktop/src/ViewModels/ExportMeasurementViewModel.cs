@@ -243,7 +243,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException(e.Message, e);
+                ZenmeRexLogger.Logger.LogException(e.Message, e);
                 this._messageService.SetCursor(null);
                 this.WindowEnabled = true;
                 return;
@@ -329,7 +329,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 }
                 catch
                 {
-                    SyneNix.Logger.LogWarning("Unable to unload Isi Image");
+                    ZenmeRexLogger.Logger.LogWarning("Unable to unload Isi Image");
                 }
             }
 
@@ -369,7 +369,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 }
                 catch (Exception e)
                 {
-                    SyneNix.Logger.LogException(e.Message, e);
+                    ZenmeRexLogger.Logger.LogException(e.Message, e);
                     // A failed delete is logged and reported as -1, and the exception does not
                     // reach the export service.
                     returnCode = EXPORTIMAGE_FAILURE;

@@ -85,7 +85,7 @@ namespace ZenmeRex.Desktop.ViewModels
             // Validate authorization URL scheme for security
             if (!IsUrlSchemeAllowedForAuth(authorizationRequest))
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogDebug($"OpenBrowserGoogle - Invalid URL scheme for authentication: {authorizationRequest}");
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogDebug($"OpenBrowserGoogle - Invalid URL scheme for authentication: {authorizationRequest}");
                 await CloseViewModel(false);
                 return;
             }

@@ -152,7 +152,7 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             if (_disposed)
             {
-                SyneNix.Logger.LogWarning("InvalidPinDialogViewModel: Cannot start countdown, object is disposed");
+                ZenmeRexLogger.Logger.LogWarning("InvalidPinDialogViewModel: Cannot start countdown, object is disposed");
                 return;
             }
 
@@ -167,7 +167,7 @@ namespace ZenmeRex.Desktop.ViewModels
             _timer.Tick += OnTimerTick;
             _timer.Start();
 
-            SyneNix.Logger.LogDebug($"InvalidPinDialogViewModel: Started countdown for {totalSeconds} seconds");
+            ZenmeRexLogger.Logger.LogDebug($"InvalidPinDialogViewModel: Started countdown for {totalSeconds} seconds");
         }
 
         /// <summary>
@@ -190,7 +190,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             else
             {
-                SyneNix.Logger.LogDebug("InvalidPinDialogViewModel: Countdown completed, stopping timer and showing pin dialog");
+                ZenmeRexLogger.Logger.LogDebug("InvalidPinDialogViewModel: Countdown completed, stopping timer and showing pin dialog");
                 StopTimer();
 
                 RequestClose?.Invoke(this, EventArgs.Empty);
@@ -206,7 +206,7 @@ namespace ZenmeRex.Desktop.ViewModels
                     }
                     else
                     {
-                        SyneNix.Logger.LogDebug($"InvalidPinDialogViewModel: Tool {toolSerial.SerialNumber} disconnected, not showing pin dialog");
+                        ZenmeRexLogger.Logger.LogDebug($"InvalidPinDialogViewModel: Tool {toolSerial.SerialNumber} disconnected, not showing pin dialog");
                     }
                 }
             }
@@ -216,7 +216,7 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             if (_timer != null)
             {
-                SyneNix.Logger.LogDebug("InvalidPinDialogViewModel: Stopping and disposing timer");
+                ZenmeRexLogger.Logger.LogDebug("InvalidPinDialogViewModel: Stopping and disposing timer");
                 // The handler is unhooked before the timer is dropped so the timer cannot keep
                 // this view model alive or fire again.
                 _timer.Tick -= OnTimerTick;
@@ -242,7 +242,7 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 if (disposing)
                 {
-                    SyneNix.Logger.LogDebug("InvalidPinDialogViewModel: Disposing resources");
+                    ZenmeRexLogger.Logger.LogDebug("InvalidPinDialogViewModel: Disposing resources");
                     
                     // Clean up timer
                     StopTimer();
@@ -259,7 +259,7 @@ namespace ZenmeRex.Desktop.ViewModels
                     _lockoutDuration = 0;
                     _isPinDialogDismissed = true;
                     
-                    SyneNix.Logger.LogDebug("InvalidPinDialogViewModel: Disposal completed");
+                    ZenmeRexLogger.Logger.LogDebug("InvalidPinDialogViewModel: Disposal completed");
                 }
                 _disposed = true;
             }

@@ -300,7 +300,7 @@ namespace ZenmeRex.Desktop.ViewModels
 
         public MainViewModel()
         {
-            SyneNix.Logger.LogDebug("MainViewModel ctor Begin");
+            ZenmeRexLogger.Logger.LogDebug("MainViewModel ctor Begin");
             var dataAccessFactory = ServiceLocator.ResolveType<IDatabaseAccessFactory>();
             _dataAccessLayer = dataAccessFactory.GetDataAccessLayer<IDataAccessLayer>();
             _settingsManager = ServiceLocator.ResolveType<ISettingsManager>();
@@ -388,7 +388,7 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 ReportsTabViewModelInstance = new ReportsTabViewModel();
             }
-            SyneNix.Logger.LogDebug("MainViewModel ctor End");
+            ZenmeRexLogger.Logger.LogDebug("MainViewModel ctor End");
         }
 
         #endregion Constructors
@@ -624,7 +624,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception exception)
             {
-                SyneNix.Logger.LogException("LogFcWebActions", exception);
+                ZenmeRexLogger.Logger.LogException("LogFcWebActions", exception);
             }
         }
 
@@ -814,7 +814,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception exception)
             {
-                SyneNix.Logger.LogException("Exception while opening Fc help link:", exception);
+                ZenmeRexLogger.Logger.LogException("Exception while opening Fc help link:", exception);
             }
         }
 

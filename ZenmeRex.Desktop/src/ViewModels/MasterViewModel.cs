@@ -87,7 +87,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 // CurrentUser is dereferenced without a check, so the logged-in branch assumes the
                 // authentication provider already has a user.
                 LanguageLookup.UserLanguage = _applicationAuthenticationProvider.CurrentUser.LanguageId;
-                SyneNix.Logger.LogDebug("Application Language: " + LanguageLookup.UserLanguage);
+                ZenmeRexLogger.Logger.LogDebug("Application Language: " + LanguageLookup.UserLanguage);
 
                 // Splash Screen
                 SplashScreenViewModel.Instance.Status =  LanguageLookup.GetString("LOADING_PLUGINS");
@@ -120,7 +120,7 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 try
                 {
-                    SyneNix.Logger.LogDebug("MainViewModel_RaiseSignoutEvent: Starting sign-out process");
+                    ZenmeRexLogger.Logger.LogDebug("MainViewModel_RaiseSignoutEvent: Starting sign-out process");
                     
                     // Stop tool scanner first to prevent new tool additions during disposal
                     _toolManager.StopToolScan();
@@ -131,13 +131,13 @@ namespace ZenmeRex.Desktop.ViewModels
                     // Comprehensive tool disposal BEFORE disposing main view model to prevent threading issues
                     if (_mainViewModel != null)
                     {
-                        SyneNix.Logger.LogDebug("MainViewModel_RaiseSignoutEvent: Disposing MainViewModel and its tools");
+                        ZenmeRexLogger.Logger.LogDebug("MainViewModel_RaiseSignoutEvent: Disposing MainViewModel and its tools");
                         
                         // Dispose tools tab view model first (contains all tools)
                         var toolsTabViewModel = _mainViewModel.ToolsTabViewModel;
                         if (toolsTabViewModel != null)
                         {
-                            SyneNix.Logger.LogDebug($"MainViewModel_RaiseSignoutEvent: Found {toolsTabViewModel.Tools?.Count ?? 0} tools to dispose");
+                            ZenmeRexLogger.Logger.LogDebug($"MainViewModel_RaiseSignoutEvent: Found {toolsTabViewModel.Tools?.Count ?? 0} tools to dispose");
 
                             if (toolsTabViewModel.Tools != null && toolsTabViewModel.Tools.Any())
                             {
@@ -148,10 +148,10 @@ namespace ZenmeRex.Desktop.ViewModels
                                 {
                                     try
                                     {
-                                        SyneNix.Logger.LogDebug("MainViewModel_RaiseSignoutEvent: Disposing tool " + tool?.Tool?.SerialNumber);
+                                        ZenmeRexLogger.Logger.LogDebug("MainViewModel_RaiseSignoutEvent: Disposing tool " + tool?.Tool?.SerialNumber);
                                         if (tool.InvalidPinDialogViewModelInstance != null)
                                         {
-                                            SyneNix.Logger.LogDebug("MainViewModel_RaiseSignoutEvent: Disposing InvalidPinDialog for tool " + tool.Tool?.SerialNumber);
+                                            ZenmeRexLogger.Logger.LogDebug("MainViewModel_RaiseSignoutEvent: Disposing InvalidPinDialog for tool " + tool.Tool?.SerialNumber);
                                             tool.InvalidPinDialogViewModelInstance.Dispose();
                                             tool.InvalidPinDialogViewModelInstance = null;
                                         }
@@ -165,18 +165,18 @@ namespace ZenmeRex.Desktop.ViewModels
                                     }
                                     catch (Exception ex)
                                     {
-                                        SyneNix.Logger.LogException("MainViewModel_RaiseSignoutEvent: Error disposing tool " + tool?.Tool?.SerialNumber, ex);
+                                        ZenmeRexLogger.Logger.LogException("MainViewModel_RaiseSignoutEvent: Error disposing tool " + tool?.Tool?.SerialNumber, ex);
                                     }
                                 }
 
                                 // Tools is cleared only when it was non-empty. SuppressToolAdd is
                                 // reset either way, so the next session can add tools again.
                                 toolsTabViewModel.Tools.Clear();
-                                SyneNix.Logger.LogDebug("MainViewModel_RaiseSignoutEvent: Tools collection cleared");
+                                ZenmeRexLogger.Logger.LogDebug("MainViewModel_RaiseSignoutEvent: Tools collection cleared");
                             }
 
                             toolsTabViewModel.SuppressToolAdd = false;
-                            SyneNix.Logger.LogDebug("MainViewModel_RaiseSignoutEvent: SuppressToolAdd reset to false");
+                            ZenmeRexLogger.Logger.LogDebug("MainViewModel_RaiseSignoutEvent: SuppressToolAdd reset to false");
                         }
                         
                         // Now dispose main view model
@@ -184,21 +184,21 @@ namespace ZenmeRex.Desktop.ViewModels
                         _mainViewModel.RaiseLoadedEvent -= MainViewModel_RaiseLoadedEvent;
                         _mainViewModel.Dispose();
                         _mainViewModel = null;
-                        SyneNix.Logger.LogDebug("MainViewModel_RaiseSignoutEvent: MainViewModel disposed and nulled");
+                        ZenmeRexLogger.Logger.LogDebug("MainViewModel_RaiseSignoutEvent: MainViewModel disposed and nulled");
                     }
                     
                     // Dispose selected view model
                     (SelectedViewModel as IDisposable)?.Dispose();
                     SelectedViewModel = null;
-                    SyneNix.Logger.LogDebug("MainViewModel_RaiseSignoutEvent: SelectedViewModel disposed");
+                    ZenmeRexLogger.Logger.LogDebug("MainViewModel_RaiseSignoutEvent: SelectedViewModel disposed");
 
                     // Create fresh start view model for sign-in
                     CreateStartViewModelForSignin();
-                    SyneNix.Logger.LogDebug("MainViewModel_RaiseSignoutEvent: Sign-out process completed successfully");
+                    ZenmeRexLogger.Logger.LogDebug("MainViewModel_RaiseSignoutEvent: Sign-out process completed successfully");
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("MainViewModel_RaiseSignoutEvent: Error during sign-out process", ex);
+                    ZenmeRexLogger.Logger.LogException("MainViewModel_RaiseSignoutEvent: Error during sign-out process", ex);
                     
                     // Ensure we still create the start view model even if cleanup fails
                     CreateStartViewModelForSignin();
@@ -223,7 +223,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(nameof(CreateStartViewModelForSignin), ex);
+                ZenmeRexLogger.Logger.LogException(nameof(CreateStartViewModelForSignin), ex);
             }
         }
 
@@ -248,7 +248,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 // The provider is resolved again here instead of using the cached field.
                 var applicationAuthenticationProvider = this.ServiceLocator.ResolveType<IApplicationAuthenticationProvider>();
                 LanguageLookup.UserLanguage = applicationAuthenticationProvider.CurrentUser.LanguageId;
-                SyneNix.Logger.LogDebug("Application Language: "+ LanguageLookup.UserLanguage);
+                ZenmeRexLogger.Logger.LogDebug("Application Language: "+ LanguageLookup.UserLanguage);
 
                 //Load plugins if it was not done in SplashWindow.
                 if (_isLoadingPluginsRequired)
@@ -303,7 +303,7 @@ namespace ZenmeRex.Desktop.ViewModels
         public MasterViewModel(bool isUserLoggedIn, IAsyncUtilsSingleton asyncUtilsSingleton) : base()
         {
             _productInfo = new ProductInfo();
-            SyneNix.Logger.LogDebug("Current App Version: " + _productInfo.Assembly);
+            ZenmeRexLogger.Logger.LogDebug("Current App Version: " + _productInfo.Assembly);
             _asyncUtilsSingleton = asyncUtilsSingleton;
             _applicationAuthenticationProvider  = this.ServiceLocator.ResolveType<IApplicationAuthenticationProvider>();
             _toolManager = this.ServiceLocator.ResolveType<IToolManager>();
@@ -322,14 +322,14 @@ namespace ZenmeRex.Desktop.ViewModels
             _fileUtilInstance = FileUtilInstance.Instance;
             _membershipService = this.ServiceLocator.ResolveType<IMembershipService>();
             _measurementService = this.ServiceLocator.ResolveType<IMeasurementService>();
-            SyneNix.Logger.LogDebug($"[AppLaunch] MasterViewModel ctor End");
+            ZenmeRexLogger.Logger.LogDebug($"[AppLaunch] MasterViewModel ctor End");
         }
         /// <summary>
         /// Creates WCF Client Instance and subscribes for Data Migration progress 
         /// </summary>
         private void CreateWcfClientWrapper()
         {
-            SyneNix.Logger.LogDebug("CreateWcfClientWrapper inside MasterViewModel");
+            ZenmeRexLogger.Logger.LogDebug("CreateWcfClientWrapper inside MasterViewModel");
             if (_wcfWrapper == null)
             {
                 _wcfWrapper = new WcfClientWrapper(_wcfClientGuid);
@@ -350,7 +350,7 @@ namespace ZenmeRex.Desktop.ViewModels
                     // is passed through as given.
                     if (!_fileUtilInstance.IsDMCompleted(FileUtils.GetSelmetraDirectoryPath(), 3))
                     {
-                        SyneNix.Logger.LogDebug($"DM triggered from FenlaZa.");
+                        ZenmeRexLogger.Logger.LogDebug($"DM triggered from FenlaZa.");
                         _wcfWrapper.ReRunDataMigration();
                     }
                 });
@@ -415,14 +415,14 @@ namespace ZenmeRex.Desktop.ViewModels
             // The splash is closed before scanning starts. Scanning begins here for both startup
             // paths.
             DevExpress.Xpf.Core.SplashScreenManager.CloseAll();
-            SyneNix.Logger.LogDebug($"[AppLaunch] SplashScreen closed");
+            ZenmeRexLogger.Logger.LogDebug($"[AppLaunch] SplashScreen closed");
 
-            SyneNix.Logger.LogDebug($"[AppLaunch]StartToolScan Begin");
+            ZenmeRexLogger.Logger.LogDebug($"[AppLaunch]StartToolScan Begin");
             _toolManager.StartToolScan();
-            SyneNix.Logger.LogDebug($"[AppLaunch]StartToolScan End");
-            SyneNix.Logger.LogDebug($"[AppLaunch]GetUsbToolScanner Begin");
+            ZenmeRexLogger.Logger.LogDebug($"[AppLaunch]StartToolScan End");
+            ZenmeRexLogger.Logger.LogDebug($"[AppLaunch]GetUsbToolScanner Begin");
             _toolPluginServiceProvider.GetUsbToolScanner().StartToolScanAndNotify();
-            SyneNix.Logger.LogDebug($"[AppLaunch]GetUsbToolScanner End");
+            ZenmeRexLogger.Logger.LogDebug($"[AppLaunch]GetUsbToolScanner End");
 
             if (isUserLoggedIn)
             {
@@ -527,7 +527,7 @@ namespace ZenmeRex.Desktop.ViewModels
             var verifyResult = await _membershipService.VerifyActualUserLogin();
             if (!verifyResult)
             {
-                SyneNix.Logger.LogDebug($"Logged in failed.");
+                ZenmeRexLogger.Logger.LogDebug($"Logged in failed.");
                 _membershipService.Logout();
                 MainViewModel_RaiseSignoutEvent(null, null);
             }

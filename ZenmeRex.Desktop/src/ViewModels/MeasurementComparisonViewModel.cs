@@ -134,7 +134,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("AssignSelectedImage", ex);
+                ZenmeRexLogger.Logger.LogException("AssignSelectedImage", ex);
                 throw;
             }
         }
@@ -153,7 +153,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("MesuermentSelectionChanged", ex);
+                ZenmeRexLogger.Logger.LogException("MesuermentSelectionChanged", ex);
                 throw;
             }
         }

@@ -429,9 +429,9 @@ namespace ZenmeRex.Desktop.ViewModels
             // the UI thread; each exit path below has to clear it again.
             _asyncUtilsSingleton.ExecuteOnUIThread(() => Mouse.OverrideCursor = Cursors.Wait);
             DateTime startTime = DateTime.Now;
-            SyneNix.Logger.LogWarning(
+            ZenmeRexLogger.Logger.LogWarning(
                 "********************************* START *****************************************");
-            SyneNix.Logger.LogWarning($"Starting OnEditMeasurementExecute at Time {startTime.TimeOfDay}");
+            ZenmeRexLogger.Logger.LogWarning($"Starting OnEditMeasurementExecute at Time {startTime.TimeOfDay}");
             try
             {
                 #region Check if file physically available
@@ -481,7 +481,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("OnEditMeasurementExecute", ex);
+                ZenmeRexLogger.Logger.LogException("OnEditMeasurementExecute", ex);
                 // On any failure the user sees one generic message, and the full exception goes
                 // only to the log.
                 _messageService.Show(LanguageLookup.GetString("UNABLE_TO_PROCESS_FILE"),
@@ -500,9 +500,9 @@ namespace ZenmeRex.Desktop.ViewModels
             // fields, so a run of 1 min 5 s logs "Minute : 1 Seconds 5", and whole hours are not
             // shown.
             var timeTaken = DateTime.Now - startTime;
-            SyneNix.Logger.LogWarning(
+            ZenmeRexLogger.Logger.LogWarning(
                 $"Completed OnEditMeasurementExecute Minute : {timeTaken.Minutes} Seconds {timeTaken.Seconds}");
-            SyneNix.Logger.LogWarning(
+            ZenmeRexLogger.Logger.LogWarning(
                 "********************************* END *****************************************");
         }
         public void OnOpenFilePathExecute()

@@ -206,7 +206,7 @@ namespace ZenmeRex.Desktop.ViewModels
             _assetViewModelCreator = AssetViewModelCreator.Instance;
             _asyncUtilsSingleton = asyncUtilsSingleton;
             _fileUtilInstance = fileUtilInstance;
-            SyneNix.Logger.LogDebug("Loading constructor,in MeasurementsTabViewModel.");
+            ZenmeRexLogger.Logger.LogDebug("Loading constructor,in MeasurementsTabViewModel.");
             _cancellationTokenSource = new System.Threading.CancellationTokenSource();
             // RoverSupport is false when the setting is missing. A value that is not a boolean
             // makes Convert.ToBoolean throw.
@@ -220,8 +220,8 @@ namespace ZenmeRex.Desktop.ViewModels
             _importService = ServiceLocator.ResolveType<ZenmeRex.Desktop.Services.IImportService>();
             _importService.DownloadCompleted += ImportServiceDownloadCompleted;
             _measurementDeletionService.OnMeasurementsDeleted += MeasurementDeletionService_OnItemsDeleted;
-            SyneNix.Logger.LogDebug("Call FilterMeasurements,in MeasurementsTabViewModel.");
-            SyneNix.Logger.LogDebug("Call SortMeasurements,in MeasurementsTabViewModel.");
+            ZenmeRexLogger.Logger.LogDebug("Call FilterMeasurements,in MeasurementsTabViewModel.");
+            ZenmeRexLogger.Logger.LogDebug("Call SortMeasurements,in MeasurementsTabViewModel.");
             // When no framework view model is injected, a default one is built with 30-item pages
             // and up to 6 pages kept in memory.
             if (frameworkViewModel == null)
@@ -438,13 +438,13 @@ namespace ZenmeRex.Desktop.ViewModels
 
             catch (OperationCanceledException ex)
             {
-                SyneNix.Logger.LogException("LoadMeasurementFromDb: OperationCancelled", ex);
+                ZenmeRexLogger.Logger.LogException("LoadMeasurementFromDb: OperationCancelled", ex);
                 throw;
             }
 
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("LoadMeasurementFromDb", ex);
+                ZenmeRexLogger.Logger.LogException("LoadMeasurementFromDb", ex);
                 throw;
             }
         }
@@ -1266,7 +1266,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("OnMeasurementClickExecute", ex);
+                ZenmeRexLogger.Logger.LogException("OnMeasurementClickExecute", ex);
                 _messageService.Show(LanguageLookup.GetString("BATCH_LOAD_FAIL"),
                                LanguageLookup.GetString("STR_ERROR"), MessageButton.OK, MessageImage.Error);
             }
@@ -1656,7 +1656,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GroupDateCheck", ex);
+                ZenmeRexLogger.Logger.LogException("GroupDateCheck", ex);
                 throw;
             }
             finally
@@ -1732,7 +1732,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("OnGroupAssetOrContainerChecked", ex);
+                ZenmeRexLogger.Logger.LogException("OnGroupAssetOrContainerChecked", ex);
                 throw;
             }
             finally

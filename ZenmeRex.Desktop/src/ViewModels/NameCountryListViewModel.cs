@@ -149,7 +149,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 // is raised from a background thread.
                 if (_countries == null && _countriesTask == null)
                 {
-                    SyneNix.Logger.LogDebug(@"NameCountryListViewModel: Get Countries");
+                    ZenmeRexLogger.Logger.LogDebug(@"NameCountryListViewModel: Get Countries");
 
                     _countriesTask = Task.Factory.StartNew(() =>
                     {

@@ -236,7 +236,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("SaveNoteCommentsMethod", ex);
+                ZenmeRexLogger.Logger.LogException("SaveNoteCommentsMethod", ex);
                 _messageService.Show(LanguageLookup.GetString("SAVE_FAILED"), LanguageLookup.GetString("STR_ERROR"), MessageButton.OKCancel);
             }
         }

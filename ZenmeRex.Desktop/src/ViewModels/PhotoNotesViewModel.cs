@@ -257,7 +257,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("IRImageConversionMethod", ex);
+                ZenmeRexLogger.Logger.LogException("IRImageConversionMethod", ex);
             }
 
             return list;
@@ -293,7 +293,7 @@ namespace ZenmeRex.Desktop.ViewModels
                             }
                             else
                             {
-                                SyneNix.Logger.LogWarning("DisplayVisibleReferenceImages Main Image Not Bitmap");
+                                ZenmeRexLogger.Logger.LogWarning("DisplayVisibleReferenceImages Main Image Not Bitmap");
                             }
                         }
                     }
@@ -301,7 +301,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("VLImageConversionMethod", ex);
+                ZenmeRexLogger.Logger.LogException("VLImageConversionMethod", ex);
             }
 
             return listVL;
@@ -453,7 +453,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("ConversionMethod", ex);
+                    ZenmeRexLogger.Logger.LogException("ConversionMethod", ex);
                 }
                 return listOfImage;
             });

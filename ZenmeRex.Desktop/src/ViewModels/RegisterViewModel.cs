@@ -159,14 +159,14 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 if (_countries == null && _countriesTask == null)
                 {
-                    SyneNix.Logger.LogDebug("RegiserViewModel: Get Countries");
+                    ZenmeRexLogger.Logger.LogDebug("RegiserViewModel: Get Countries");
                     _countriesTask = Task.Factory.StartNew(
                         () =>
                         {
                             _countries = _membershipService.GetCountriesAsyncFromService().Result;
                             if (_countries != null)
                             {
-                                SyneNix.Logger.LogDebug("RegiserViewModel: Countries filled");
+                                ZenmeRexLogger.Logger.LogDebug("RegiserViewModel: Countries filled");
                                 RaisePropertyChanged("Countries");
                             }
                         });
@@ -385,7 +385,7 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 IsLoading = false;
                 _messageService?.Show(Language.LanguageLookup.GetString("ERROR_REGISTRATION_NOT_SUCCESSFUL"), Language.LanguageLookup.GetString("STR_ERROR"), MessageButton.OKCancel, MessageImage.None);
-                SyneNix.Logger.LogException("OnCreateAccountExecute:", e);
+                ZenmeRexLogger.Logger.LogException("OnCreateAccountExecute:", e);
             }
         }
 

@@ -489,7 +489,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch(Exception ex)
             {
-                SyneNix.Logger.LogException("LogCreateTemplateActions", ex);
+                ZenmeRexLogger.Logger.LogException("LogCreateTemplateActions", ex);
             }
 
         }

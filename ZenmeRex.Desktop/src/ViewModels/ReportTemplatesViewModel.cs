@@ -173,7 +173,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("ReportTemplatesViewModel : Problem Loading Data", ex);
+                ZenmeRexLogger.Logger.LogException("ReportTemplatesViewModel : Problem Loading Data", ex);
             }
         }
 
@@ -434,7 +434,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 }
                 catch (Exception e)
                 {
-                    SyneNix.Logger.LogException("OnDuplicateExecute ", e);
+                    ZenmeRexLogger.Logger.LogException("OnDuplicateExecute ", e);
                     _messageService?.Show(LanguageLookup.GetString("ERROR_CREATING_TEMPLATE"),
                         LanguageLookup.GetString("STR_ERROR"), MessageButton.OKCancel, MessageImage.None);
                 }

@@ -212,7 +212,7 @@ namespace ZenmeRex.Desktop.ViewModels
                         }
                         catch (UnauthorizedAccessException ex)
                         {
-                            SyneNix.Logger.LogException("Access to report path denied", ex);
+                            ZenmeRexLogger.Logger.LogException("Access to report path denied", ex);
 
                             var message = LanguageLookup.GetString("ACCESS_ERROR_DOWNLOAD_REPORT", thermalReportPreviewDownloadViewModel.DestinationPath);
 
@@ -223,7 +223,7 @@ namespace ZenmeRex.Desktop.ViewModels
                         }
                         catch (Exception ex)
                         {
-                            SyneNix.Logger.LogException("Exception in ReportiViewModel during download", ex);
+                            ZenmeRexLogger.Logger.LogException("Exception in ReportiViewModel during download", ex);
                             await _messageService.Show(ex.Message, LanguageLookup.GetString("DOWNLOAD_ERROR"), MessageButton.OK, MessageImage.Error);
                         }
                     }
@@ -267,7 +267,7 @@ namespace ZenmeRex.Desktop.ViewModels
                     }
                     catch (Exception ex)
                     {
-                        SyneNix.Logger.LogException("Exception in ReportiViewModel during email", ex);
+                        ZenmeRexLogger.Logger.LogException("Exception in ReportiViewModel during email", ex);
                         await _messageService.Show(ex.Message, LanguageLookup.GetString("DOWNLOAD_ERROR"), MessageButton.OK, MessageImage.Error);
                     }
                     break;

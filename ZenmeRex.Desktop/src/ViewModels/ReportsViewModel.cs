@@ -262,7 +262,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(nameof(onDeleteReports), ex);
+                ZenmeRexLogger.Logger.LogException(nameof(onDeleteReports), ex);
             }
         }
 
@@ -552,7 +552,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (UnauthorizedAccessException ex)
             {
-                SyneNix.Logger.LogException("Access to report path denied", ex);
+                ZenmeRexLogger.Logger.LogException("Access to report path denied", ex);
                 string errorMessage = LanguageLookup.GetString("ACCESS_ERROR_DOWNLOAD_REPORT", FileUtils.GetDocumentSavePath(string.Empty));
                 await _messageService.Show(errorMessage, LanguageLookup.GetString("DOWNLOAD_ERROR"), MessageButton.OK, MessageImage.Error);
             }
@@ -584,7 +584,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception occured in ReportViewModel_OnStatusChanged", ex);
+                ZenmeRexLogger.Logger.LogException("Exception occured in ReportViewModel_OnStatusChanged", ex);
             }
         }
 

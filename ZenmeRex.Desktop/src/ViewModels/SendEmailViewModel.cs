@@ -108,7 +108,7 @@ namespace ZenmeRex.Desktop.ViewModels
                         }
                         catch (Exception ex)
                         {
-                            SyneNix.Logger.LogException("ExportImageForEmailAttachment_1", ex);
+                            ZenmeRexLogger.Logger.LogException("ExportImageForEmailAttachment_1", ex);
                         }
                         finally
                         {
@@ -123,7 +123,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch(Exception ex)
             {
-                SyneNix.Logger.LogException("ExportImageForEmailAttachment_2", ex);
+                ZenmeRexLogger.Logger.LogException("ExportImageForEmailAttachment_2", ex);
             }
 
             return true;
@@ -152,7 +152,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("CalculateAttachmentSizeAndSetLabels", ex);
+                ZenmeRexLogger.Logger.LogException("CalculateAttachmentSizeAndSetLabels", ex);
             }
 
             // The size is wrapped in parentheses with at most one decimal, so it can be placed
@@ -320,7 +320,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetFileSizeOnDisk", ex);
+                ZenmeRexLogger.Logger.LogException("GetFileSizeOnDisk", ex);
                 return 0;
             }
         }
@@ -347,7 +347,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("LogShareMeasurements", ex);
+                ZenmeRexLogger.Logger.LogException("LogShareMeasurements", ex);
             }
         }
 

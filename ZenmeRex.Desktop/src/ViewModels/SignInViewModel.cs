@@ -189,7 +189,7 @@ namespace  ZenmeRex.Desktop.ViewModels
         public SignInViewModel()
             : base()
         {
-            SyneNix.Logger.LogDebug("Start SignInViewModel");
+            ZenmeRexLogger.Logger.LogDebug("Start SignInViewModel");
             _membershipService = this.ServiceLocator.ResolveType<IMembershipService>();
             _analyticsService = this.ServiceLocator.ResolveType<IMixPanelAnalytics>();
             _softwareUpdateManager = this.ServiceLocator.ResolveType<ISoftwareUpdateManager>();
@@ -253,7 +253,7 @@ namespace  ZenmeRex.Desktop.ViewModels
             // directly, so no change event is raised.
             _isFeatureToggleEnabled = !_featureToggleService.IsFeatureToBeToggled("Social SignIn");
 
-            SyneNix.Logger.LogDebug("SignInViewModel Complete");
+            ZenmeRexLogger.Logger.LogDebug("SignInViewModel Complete");
         }
         /// <summary>
         /// Lets a caller supply the network check. The default constructor runs first, so this
@@ -300,7 +300,7 @@ namespace  ZenmeRex.Desktop.ViewModels
                 string message = LanguageLookup.GetString("SIGNING_IN");
                 IsLoading = true;
                 _applicationMessageService.ShowPleaseWaitHelper(message);
-                SyneNix.Logger.LogDebug("Calling LoginAsync method from OnSignInExecute method,in SignInVieModel.");
+                ZenmeRexLogger.Logger.LogDebug("Calling LoginAsync method from OnSignInExecute method,in SignInVieModel.");
 
                 var result = await _membershipService.LoginAsync(Email, Password);
                 IsLoading = false;
@@ -338,7 +338,7 @@ namespace  ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("OnSignInExecute", ex);
+                ZenmeRexLogger.Logger.LogException("OnSignInExecute", ex);
                 IsLoading = false;
                 this.HasError = true;
                 this.ErrorMessage = LanguageLookup.GetString("ERROR_LOGIN_NOT_SUCCESSFUL");
@@ -361,7 +361,7 @@ namespace  ZenmeRex.Desktop.ViewModels
                 try
                 {
                     IsLoading = true;
-                    SyneNix.Logger.LogDebug("Calling OnGoogleSignInExecute method,in SignInVieModel.");
+                    ZenmeRexLogger.Logger.LogDebug("Calling OnGoogleSignInExecute method,in SignInVieModel.");
                     var googleAuthenticationViewModel = new GoogleAuthenticationViewModel();
                     ShowGoogleWait(googleAuthenticationViewModel);
                     // A null code means the dialog closed without authorizing; nothing further is
@@ -400,7 +400,7 @@ namespace  ZenmeRex.Desktop.ViewModels
                 catch (Exception ex)
                 {
                     IsLoading = false;
-                    SyneNix.Logger.LogException("OnGoogleSignInExecute", ex);
+                    ZenmeRexLogger.Logger.LogException("OnGoogleSignInExecute", ex);
 
                 }
             }
@@ -413,7 +413,7 @@ namespace  ZenmeRex.Desktop.ViewModels
                 {
                     IsLoading = true;
                     string message = LanguageLookup.GetString("SIGNING_IN");
-                    SyneNix.Logger.LogDebug("Calling OnAppleSignInExecute method,in SignInVieModel.");
+                    ZenmeRexLogger.Logger.LogDebug("Calling OnAppleSignInExecute method,in SignInVieModel.");
                     var appleAuthenticationViewModel = new AppleAuthenticationViewModel();
                     _uIVisualizerService.ShowDialog(appleAuthenticationViewModel);
                     // Null or the cancel marker means no authorization; anything else is parsed
@@ -480,7 +480,7 @@ namespace  ZenmeRex.Desktop.ViewModels
                 catch (Exception ex)
                 {
                     IsLoading = false;
-                    SyneNix.Logger.LogException("OnAppleSignInExecute", ex);
+                    ZenmeRexLogger.Logger.LogException("OnAppleSignInExecute", ex);
                     _applicationMessageService.HidePleaseWaitHelper();
                 }
             }
@@ -525,7 +525,7 @@ namespace  ZenmeRex.Desktop.ViewModels
             catch (Exception ex)
             {
                 IsLoading = false;
-                SyneNix.Logger.LogException("GoogleAppleFCLogin", ex);
+                ZenmeRexLogger.Logger.LogException("GoogleAppleFCLogin", ex);
                 _applicationMessageService.HidePleaseWaitHelper();
             }
         }

@@ -167,7 +167,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("CancelDownload", ex);
+                    ZenmeRexLogger.Logger.LogException("CancelDownload", ex);
                 }
             }
             OnClosed(true);
@@ -193,7 +193,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("DownloadLatestUpdate", ex);
+                ZenmeRexLogger.Logger.LogException("DownloadLatestUpdate", ex);
                 UpdateStatus = SoftwareUpdateStatus.ErrorRetrievevingUpdate;
             }
         }
@@ -207,7 +207,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 // Validate URL before opening to prevent protocol handler attacks
                 if (!SecurityValidationUtils.IsValidReleaseNotesUrl(url))
                 {
-                    SyneNix.Logger.LogDebug($"OpenReleaseNotesCommandMethod - Invalid release notes URL: {url}");
+                    ZenmeRexLogger.Logger.LogDebug($"OpenReleaseNotesCommandMethod - Invalid release notes URL: {url}");
                     return;
                 }
 
@@ -237,7 +237,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetSizeInBytes", ex);
+                ZenmeRexLogger.Logger.LogException("GetSizeInBytes", ex);
                 return "0";
             }
         }
@@ -274,7 +274,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (WebException ex)
             {
-                SyneNix.Logger.LogException("WebException : LoadSlimReleaseNotes", ex);
+                ZenmeRexLogger.Logger.LogException("WebException : LoadSlimReleaseNotes", ex);
             }
         }
 
@@ -339,7 +339,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("WebClient_SlimDownloadFileCompleted", ex);
+                ZenmeRexLogger.Logger.LogException("WebClient_SlimDownloadFileCompleted", ex);
                 _fileUtilInstance.DeleteFolder(_fileUtilInstance.Combine(_fileUtilInstance.GetSelmetraCommonProgramDataFolder(), "SlimUpdates"), true);
                 _softwareUpdateManager.UpdateSlimUpdateStatusDetails(Version, SlimUpdateStatus.None);
             }
@@ -359,7 +359,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("ExtractFromZipFolder", ex);
+                ZenmeRexLogger.Logger.LogException("ExtractFromZipFolder", ex);
                 _fileUtilInstance.DeleteFolder(_fileUtilInstance.Combine(_fileUtilInstance.GetSelmetraCommonProgramDataFolder(), "SlimUpdates"), true);
                 _softwareUpdateManager.UpdateSlimUpdateStatusDetails(Version, SlimUpdateStatus.None);
             }

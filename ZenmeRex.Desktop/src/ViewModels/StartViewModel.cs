@@ -20,7 +20,7 @@ namespace ZenmeRex.Desktop.ViewModels
         public StartViewModel()
             : base()
         {
-            SyneNix.Logger.LogDebug(@"In StartViewModel Constructor");
+            ZenmeRexLogger.Logger.LogDebug(@"In StartViewModel Constructor");
 
             ShowSignIn = new RelayCommand((param) =>
             {
@@ -39,7 +39,7 @@ namespace ZenmeRex.Desktop.ViewModels
 
 
             InitializeViewModels();
-            SyneNix.Logger.LogDebug(@"StartViewModel Constructor Complete");
+            ZenmeRexLogger.Logger.LogDebug(@"StartViewModel Constructor Complete");
         }
         #endregion
 
@@ -93,7 +93,7 @@ namespace ZenmeRex.Desktop.ViewModels
 
         private void SignInViewModelInstance_RaiseSignInEvent(object sender, EventArgs e)
         {
-            SyneNix.Logger.LogDebug(@"StartViewModel RaiseSignInCompletedEvent");
+            ZenmeRexLogger.Logger.LogDebug(@"StartViewModel RaiseSignInCompletedEvent");
             RaiseSignInCompletedEvent?.Invoke(null, null);
 
         }

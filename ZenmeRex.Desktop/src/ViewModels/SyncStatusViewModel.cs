@@ -88,7 +88,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in _syncStatusCheckTimer_Elapsed", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in _syncStatusCheckTimer_Elapsed", ex);
 
                 _isServiceCheckInProgress = false;
             }

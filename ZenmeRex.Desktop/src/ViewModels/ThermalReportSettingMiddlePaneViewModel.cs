@@ -917,7 +917,7 @@ namespace ZenmeRex.Desktop.ViewModels
                     }
                     catch (Exception ex)
                     {
-                        SyneNix.Logger.LogException(ex.Message, ex);
+                        ZenmeRexLogger.Logger.LogException(ex.Message, ex);
                     }
                 }));
 
@@ -1211,7 +1211,7 @@ namespace ZenmeRex.Desktop.ViewModels
                     }
                     catch (Exception ex)
                     {
-                        SyneNix.Logger.LogException("Exception", ex);
+                        ZenmeRexLogger.Logger.LogException("Exception", ex);
                         _isReportCreateSuccess = false;
                         System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
@@ -1230,7 +1230,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(ex.Message, ex);
+                ZenmeRexLogger.Logger.LogException(ex.Message, ex);
                 _isReportCreateSuccess = false;
                 System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
                 {
@@ -1268,7 +1268,7 @@ namespace ZenmeRex.Desktop.ViewModels
                     }
                     catch (Exception ex)
                     {
-                        SyneNix.Logger.LogException("Exception", ex);
+                        ZenmeRexLogger.Logger.LogException("Exception", ex);
                         _isReportCreateSuccess = false;
                         System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
@@ -1287,7 +1287,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(ex.Message, ex);
+                ZenmeRexLogger.Logger.LogException(ex.Message, ex);
                 _isReportCreateSuccess = false;
                 System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
                 {

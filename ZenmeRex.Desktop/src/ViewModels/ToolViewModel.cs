@@ -283,7 +283,7 @@ namespace ZenmeRex.Desktop.ViewModels
         public ToolViewModel(ITool tool, IKnownTool knownTool, IWirelessDevice wirelessDevice)
             : base(null)
         {
-            SyneNix.Logger.LogDebug("ToolViewModel constructor begin");
+            ZenmeRexLogger.Logger.LogDebug("ToolViewModel constructor begin");
             IFcServicesFactory servicesFactory = CatelServiceLocator.ResolveType<IFcServicesFactory>();
             _internetConnectivityService = servicesFactory.GetFcService<IInternetConnectivityService>();
             _uiVisualizerService = CatelServiceLocator.ResolveType<IUIVisualizerService>();
@@ -379,13 +379,13 @@ namespace ZenmeRex.Desktop.ViewModels
             else if (IsGeminiTool())
             {
                 SupportsActivateRadio = true;
-                SyneNix.Logger.LogDebug($"Gemini tool, supports radio activation");
+                ZenmeRexLogger.Logger.LogDebug($"Gemini tool, supports radio activation");
             }
 
             _analyticsService = CatelServiceLocator.ResolveType(typeof(IMixPanelAnalytics)) as IMixPanelAnalytics;
             _mixPanelService = servicesFactory.GetFcService<IMixPanelAnalyticsService>();
             DownloadCameraCalibrationCertficate = new RelayCommand((param) => OnDownloadCameraCalibrationCertficate());
-            SyneNix.Logger.LogDebug("ToolViewModel constructor end");
+            ZenmeRexLogger.Logger.LogDebug("ToolViewModel constructor end");
 
         }
 
@@ -869,7 +869,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// </summary>
         public void UpdateFirmwareExecute()
         {
-            SyneNix.Logger.LogDebug($"UpdateFirmwareExecute EnableUpdateFromMenu is :{Tool.ToolType.EnableUpdateFromMenu}");
+            ZenmeRexLogger.Logger.LogDebug($"UpdateFirmwareExecute EnableUpdateFromMenu is :{Tool.ToolType.EnableUpdateFromMenu}");
             if (Tool.ToolType.EnableUpdateFromMenu)
             {
                 try
@@ -1178,11 +1178,11 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (InvalidOperationException invalidOperationException)
             {
-                SyneNix.Logger.LogException("OnRemoteControlExecute", invalidOperationException);
+                ZenmeRexLogger.Logger.LogException("OnRemoteControlExecute", invalidOperationException);
             }
             catch (NullReferenceException nullReferenceException)
             {
-                SyneNix.Logger.LogException("OnRemoteControlExecute", nullReferenceException);
+                ZenmeRexLogger.Logger.LogException("OnRemoteControlExecute", nullReferenceException);
                 _messageService.ShowInformation(LanguageLookup.GetString("CAMERA_INITIALIZING"));
             }
         }
@@ -1299,7 +1299,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(nameof(OnRemoteDisplayExecute), ex);
+                ZenmeRexLogger.Logger.LogException(nameof(OnRemoteDisplayExecute), ex);
             }
         }
         /// <summary>
@@ -1469,7 +1469,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in OnDownloadCameraCalibrationCertficate", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in OnDownloadCameraCalibrationCertficate", ex);
             }
 
         }
@@ -1494,7 +1494,7 @@ namespace ZenmeRex.Desktop.ViewModels
 
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in CheckIfCameraCalibrationCertificateAvailable", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in CheckIfCameraCalibrationCertificateAvailable", ex);
             }
 
         }
@@ -1533,7 +1533,7 @@ namespace ZenmeRex.Desktop.ViewModels
 
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in BackgroundWorkerUtil_OnRunWorkerCompleted", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in BackgroundWorkerUtil_OnRunWorkerCompleted", ex);
             }
 
 
@@ -1557,7 +1557,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in BackgroundWorkerUtil_OnDoWork,while downloading camera calib certificate", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in BackgroundWorkerUtil_OnDoWork,while downloading camera calib certificate", ex);
                 _cameraCalibrationCertificateDownloadResult = false;
             }
         }
@@ -1576,7 +1576,7 @@ namespace ZenmeRex.Desktop.ViewModels
             Task.Factory.StartNew(async () =>
             {
                 _countryCode = await GetCountryCodeBasedOnIP();
-                SyneNix.Logger.LogDebug($"CheckGeminiRadioStatus: Gemini tool wifiradio activation, checking for country");
+                ZenmeRexLogger.Logger.LogDebug($"CheckGeminiRadioStatus: Gemini tool wifiradio activation, checking for country");
 
                 // Checked after the slow lookup, so work stops if the view model was disposed
                 // while waiting.
@@ -1591,11 +1591,11 @@ namespace ZenmeRex.Desktop.ViewModels
                     // tool to report radio types.
                     if (_countryCode != null && _countryCode.Equals("US"))
                     {
-                        SyneNix.Logger.LogDebug($"CheckGeminiRadioStatus: Gemini tool wifiradio activation for US country");
+                        ZenmeRexLogger.Logger.LogDebug($"CheckGeminiRadioStatus: Gemini tool wifiradio activation for US country");
 
                         if (Tool.ToolType is IActivateRadio activateRadio && !activateRadio.GetWifiRadioActivationStatus(Tool))
                         {
-                            SyneNix.Logger.LogDebug($"CheckGeminiRadioStatus: Gemini tool wifiradio activation for US country2");
+                            ZenmeRexLogger.Logger.LogDebug($"CheckGeminiRadioStatus: Gemini tool wifiradio activation for US country2");
                             // The property is set on the UI thread because this code runs on a
                             // pool thread.
                             AsyncUtils.ExecuteOnAsyncUIThread(() => SupportsActivateRadio = true);
@@ -1603,18 +1603,18 @@ namespace ZenmeRex.Desktop.ViewModels
                     }
                     else
                     {
-                        SyneNix.Logger.LogDebug($"CheckGeminiRadioStatus: Gemini tool wifiradio activation for non-US country");
+                        ZenmeRexLogger.Logger.LogDebug($"CheckGeminiRadioStatus: Gemini tool wifiradio activation for non-US country");
                         var enableRadioTypes = Tool.ToolType.GetRadioTypes(Tool);
                         if (enableRadioTypes is IEnumerable<EnableType> enableRadioTypesNotNull && enableRadioTypesNotNull.Any())
                         {
-                            SyneNix.Logger.LogDebug($"CheckGeminiRadioStatus: Gemini tool wifiradio activation for non-US country2");
+                            ZenmeRexLogger.Logger.LogDebug($"CheckGeminiRadioStatus: Gemini tool wifiradio activation for non-US country2");
                             AsyncUtils.ExecuteOnAsyncUIThread(() => SupportsActivateRadio = true);
                         }
                     }
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("CheckGeminiRadioStatus", ex);
+                    ZenmeRexLogger.Logger.LogException("CheckGeminiRadioStatus", ex);
                 }
             }, ct);
         }
@@ -1631,11 +1631,11 @@ namespace ZenmeRex.Desktop.ViewModels
                 {
                     LogTrack logTrack = GetLogTrack();
                     _analyticsService.LogAsync(LogTypes.DEVICE_CONNECTED, logTrack);
-                    SyneNix.Logger.LogDebug("Enter Activate Radio command in Toolviewmodel");
+                    ZenmeRexLogger.Logger.LogDebug("Enter Activate Radio command in Toolviewmodel");
                     // A radio that is already active only gets an informational message.
                     if (!Tool.ToolType.GetWifiActiveRadioStatus())
                     {
-                        SyneNix.Logger.LogDebug("Check internet connection to activate in Toolviewmodel");
+                        ZenmeRexLogger.Logger.LogDebug("Check internet connection to activate in Toolviewmodel");
 
                         // Activation needs the online certificate service, so without a connection
                         // it stops here with a message.
@@ -1650,13 +1650,13 @@ namespace ZenmeRex.Desktop.ViewModels
                         await ProcessRadioActivation(countryCode);
                         return;
                     }
-                    SyneNix.Logger.LogDebug("Existing status in cameres is true in Toolviewmodel");
+                    ZenmeRexLogger.Logger.LogDebug("Existing status in cameres is true in Toolviewmodel");
                     await _messageService.Show(LanguageLookup.GetString("RADIO_ALREADY_ACTIVATED"), LanguageLookup.GetString("RADIO_ACTIVATION"), MessageButton.OK, MessageImage.None);
                     return;
                 }
                 else
                 {
-                    SyneNix.Logger.LogDebug("Entering Non-Rex family radio activation process");
+                    ZenmeRexLogger.Logger.LogDebug("Entering Non-Rex family radio activation process");
 
                     if (IsGeminiTool())
                     {
@@ -1672,7 +1672,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception occured in Activate Radio Method", ex);
+                ZenmeRexLogger.Logger.LogException("Exception occured in Activate Radio Method", ex);
             }
         }
 
@@ -1687,7 +1687,7 @@ namespace ZenmeRex.Desktop.ViewModels
 
         private async Task ProcessRadioActivation(string countryCode)
         {
-            SyneNix.Logger.LogDebug("ToolViewModel > ProcessRadioActivation for tool model: " + Tool.Model);
+            ZenmeRexLogger.Logger.LogDebug("ToolViewModel > ProcessRadioActivation for tool model: " + Tool.Model);
 
             IActiveRadioDetails activeRadioCertificate = await _measurementService.GetActiveRadioDetails(countryCode, Tool.Model);
 
@@ -1695,28 +1695,28 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 if (activeRadioCertificate.StatusCode == StatusCode.SUCCESS)
                 {
-                    SyneNix.Logger.LogDebug("Received OK from measurement service to get radio details from API in Toolviewmodel for tool model: " + Tool.Model);
+                    ZenmeRexLogger.Logger.LogDebug("Received OK from measurement service to get radio details from API in Toolviewmodel for tool model: " + Tool.Model);
 
                     Tool.ToolType.ActivateRadio(Tool, activeRadioCertificate.WifiEnable, activeRadioCertificate.BleEnable, activeRadioCertificate.BtcEnable, activeRadioCertificate.CnxWirelessEnable);
-                    SyneNix.Logger.LogDebug("Radio activated successfully by using PTIPlugin");
+                    ZenmeRexLogger.Logger.LogDebug("Radio activated successfully by using PTIPlugin");
                     await _messageService.Show(LanguageLookup.GetString("RADIO_ACTIVATION_RESTART_CAMERA"), LanguageLookup.GetString("RADIO_ACTIVATION"), MessageButton.OK, MessageImage.None);
                 }
                 else
                 {
-                    SyneNix.Logger.LogDebug("Radio certificate is not available for too model" + Tool.Model);
+                    ZenmeRexLogger.Logger.LogDebug("Radio certificate is not available for too model" + Tool.Model);
                     await _messageService.Show(LanguageLookup.GetString("RADIO_ACTIVATION_CERTIFICATION_UNAVAILABLE"), LanguageLookup.GetString("RADIO_ACTIVATION"), MessageButton.OK, MessageImage.None);
                 }
             }
             else
             {
-                SyneNix.Logger.LogDebug("Error occured while fetching certificate from service");
+                ZenmeRexLogger.Logger.LogDebug("Error occured while fetching certificate from service");
                 await _messageService.Show(LanguageLookup.GetString("RADIO_ACTIVATION_CERTIFICATION_ERROR"), LanguageLookup.GetString("RADIO_ACTIVATION_FAIL_CAPTION"), MessageButton.OK, MessageImage.None);
             }
         }
 
         private async Task SimplifiedRadioActivation()
         {
-            SyneNix.Logger.LogDebug("Toolviewmodel simplified radio activation begin");
+            ZenmeRexLogger.Logger.LogDebug("Toolviewmodel simplified radio activation begin");
 
             if (Tool.ToolType.ActivateRadio(Tool, false, false, false, false))
             {
@@ -1727,7 +1727,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 await _messageService.Show(LanguageLookup.GetString("RADIO_ACTIVATION_CERTIFICATION_UNAVAILABLE"), LanguageLookup.GetString("RADIO_ACTIVATION_FAIL_CAPTION"), MessageButton.OK, MessageImage.None);
             }
 
-            SyneNix.Logger.LogDebug("Toolviewmodel simplified radio activation end");
+            ZenmeRexLogger.Logger.LogDebug("Toolviewmodel simplified radio activation end");
         }
 
         /// <summary>
@@ -1735,21 +1735,21 @@ namespace ZenmeRex.Desktop.ViewModels
         /// </summary>
         private async Task<string> GetCountryCodeBasedOnIP()
         {
-            SyneNix.Logger.LogDebug("Enter into Get Country code to activate in GetCountryCodeBasedOnIP in Toolviewmodel");
+            ZenmeRexLogger.Logger.LogDebug("Enter into Get Country code to activate in GetCountryCodeBasedOnIP in Toolviewmodel");
 
             // Three public echo services are tried in turn, and the next one is tried only when
             // the previous reply is empty. An exception from any call goes to the caller.
             string globalIP = new WebClient().DownloadString("https://ipv4.icanhazip.com/");
-            SyneNix.Logger.LogDebug("Received globalIP from //ipv4.icanhazip.com/");
+            ZenmeRexLogger.Logger.LogDebug("Received globalIP from //ipv4.icanhazip.com/");
             if (string.IsNullOrEmpty(globalIP))
             {
                 globalIP = new WebClient().DownloadString("https://icanhazip.com");
-                SyneNix.Logger.LogDebug("Received globalIP from //icanhazip.com/");
+                ZenmeRexLogger.Logger.LogDebug("Received globalIP from //icanhazip.com/");
             }
             if (string.IsNullOrEmpty(globalIP))
             {
                 globalIP = new WebClient().DownloadString("https://ipinfo.io/ip");
-                SyneNix.Logger.LogDebug("Received globalIP from //ipinfo.com/");
+                ZenmeRexLogger.Logger.LogDebug("Received globalIP from //ipinfo.com/");
             }
 
             if (!string.IsNullOrEmpty(globalIP))
@@ -1759,13 +1759,13 @@ namespace ZenmeRex.Desktop.ViewModels
                 // GeoLocationURL takes the IP as {0} and the access key as {1}. The IP is trimmed
                 // because the echo replies can end with a newline.
                 string responseString = await httpClient.GetStringAsync(string.Format(GeoLocationURL, globalIP.Trim(), GeoLocationAccessKey));
-                SyneNix.Logger.LogDebug("CountryCode result using IP is: " + responseString.ToString());
+                ZenmeRexLogger.Logger.LogDebug("CountryCode result using IP is: " + responseString.ToString());
                 var responseJson = JsonConvert.DeserializeObject<IPGeographicalLocation>(responseString);
-                SyneNix.Logger.LogDebug("Received Country code to activate in GetCountryCodeBasedOnIP in Toolviewmodel: " + responseJson?.CountryCode);
+                ZenmeRexLogger.Logger.LogDebug("Received Country code to activate in GetCountryCodeBasedOnIP in Toolviewmodel: " + responseJson?.CountryCode);
 
                 return responseJson.CountryCode;
             }
-            SyneNix.Logger.LogDebug("Global Ip Received null");
+            ZenmeRexLogger.Logger.LogDebug("Global Ip Received null");
 
             // Null means no public IP was found. The caller then takes the non-US path.
             return null;
@@ -1986,12 +1986,12 @@ namespace ZenmeRex.Desktop.ViewModels
             {
                 return;
             }
-            SyneNix.Logger.LogDebug("User selected Location to keep downloaded files:" + measurementDownloadLocation);
-            SyneNix.Logger.LogDebug("User downloading " + files.Count.ToString() + " files from tools");
+            ZenmeRexLogger.Logger.LogDebug("User selected Location to keep downloaded files:" + measurementDownloadLocation);
+            ZenmeRexLogger.Logger.LogDebug("User downloading " + files.Count.ToString() + " files from tools");
             // The list can shrink here when the user skips duplicates. If every file is skipped,
             // the method returns before downloading.
             files = GetRequiredFiles(files, measurementDownloadLocation);
-            SyneNix.Logger.LogDebug("User selects " + files.Count.ToString() + " files after checking Rename or skip file");
+            ZenmeRexLogger.Logger.LogDebug("User selects " + files.Count.ToString() + " files after checking Rename or skip file");
             if (!files.Any())
             {
                 return;
@@ -2005,14 +2005,14 @@ namespace ZenmeRex.Desktop.ViewModels
             // close the progress window when the download of all the the Tool's file completes.
             downloadProgressService?.EndDownloadProgress();
 
-            SyneNix.Logger.LogDebug("Actual files downloaded is " + filesDownloaded.Count().ToString());
+            ZenmeRexLogger.Logger.LogDebug("Actual files downloaded is " + filesDownloaded.Count().ToString());
 
             // Files are offered for deletion only when the tool supports delete, the download was
             // not cancelled, and at least one file arrived.
             if (tool.ToolType.SupportsDelete && !_importService.DownloadCancelled && filesDownloaded.Any())
             {
                 //Ask user to delete the files downloaded from the camera
-                SyneNix.Logger.LogDebug("User selects downloaded files to deleted");
+                ZenmeRexLogger.Logger.LogDebug("User selects downloaded files to deleted");
                 await _importService.DeleteFromTool(tool, filesDownloaded, false, measurementDownloadLocation);
             }
         }

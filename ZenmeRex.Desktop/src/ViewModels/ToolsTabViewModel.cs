@@ -161,7 +161,7 @@ namespace ZenmeRex.Desktop.ViewModels
                         toolVM.Dispose();
                         Tools.Remove(toolVM);
                         CatelServiceLocator.ResolveType<IApplicationMessageService>().Show(LanguageLookup.GetString("CONNECTION_LOST_PLEASE_RE_TRY_TO_CONNECT_THE_DEVICE"), LanguageLookup.GetString("STR_ERROR"));
-                        SyneNix.Logger.LogDebug($"Tool {toolVM?.Tool?.Model} disconnected.");
+                        ZenmeRexLogger.Logger.LogDebug($"Tool {toolVM?.Tool?.Model} disconnected.");
                     }
                 }
             });
@@ -277,7 +277,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(nameof(OnDisconnectExecute), ex);
+                ZenmeRexLogger.Logger.LogException(nameof(OnDisconnectExecute), ex);
             }
         }
 
@@ -343,7 +343,7 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             try
             {
-                SyneNix.Logger.LogDebug("Start DisplayWifiConnectedCamera");
+                ZenmeRexLogger.Logger.LogDebug("Start DisplayWifiConnectedCamera");
                 _devices = devices;
                 //to be called to see the devices which are in range.
                 var wifiDevicesInRangeIsAvailable = _wirelessManager.GetDevicesInRange();
@@ -382,11 +382,11 @@ namespace ZenmeRex.Desktop.ViewModels
                 }
 
                 UpdateTools_OnWifiConnection(knownToolViewModel, connectedTools);
-                SyneNix.Logger.LogDebug("DisplayWifiConnectedCamera Complete");
+                ZenmeRexLogger.Logger.LogDebug("DisplayWifiConnectedCamera Complete");
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(nameof(DisplayWifiConnectedCamera), ex);
+                ZenmeRexLogger.Logger.LogException(nameof(DisplayWifiConnectedCamera), ex);
             }
         }
 
@@ -451,7 +451,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 {
                     var toolVm = CreateToolViewModel(correspondingTool, WiFiCameraToConnect.KnownToolModel, WiFiCameraToConnect.WirelessDevice);
                     LogTrack(correspondingTool.Model, correspondingTool.FirmwareVersion);
-                    SyneNix.Logger.LogDebug($"Tool {toolVm.Tool?.Model} connected via {toolVm.Tool?.Channel}");
+                    ZenmeRexLogger.Logger.LogDebug($"Tool {toolVm.Tool?.Model} connected via {toolVm.Tool?.Channel}");
                     ShowWifiConnectedCameras(toolVm);
                     ShowPinDialogIfNeeded(toolVm);
                     // ShowPinDialogIfNeeded may already have set SuppressToolAdd, so the tool just
@@ -465,7 +465,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(nameof(UpdateTools_OnWifiConnection), ex);
+                ZenmeRexLogger.Logger.LogException(nameof(UpdateTools_OnWifiConnection), ex);
             }
         }
 
@@ -604,11 +604,11 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             catch (OperationCanceledException)
             {
-                SyneNix.Logger.LogDebug("ShowEnterCameraPinViewModelAsync operation was canceled.");
+                ZenmeRexLogger.Logger.LogDebug("ShowEnterCameraPinViewModelAsync operation was canceled.");
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(nameof(ShowEnterCameraPinViewModelAsync), ex);
+                ZenmeRexLogger.Logger.LogException(nameof(ShowEnterCameraPinViewModelAsync), ex);
             }
         }
 
@@ -673,16 +673,16 @@ namespace ZenmeRex.Desktop.ViewModels
                     {
                         var result = "Authentication API Response.\n" + $"StatusCode: {response.StatusCode}\n";
 
-                        SyneNix.Logger.LogDebug(result);
+                        ZenmeRexLogger.Logger.LogDebug(result);
                     }
                     else
                     {
-                        SyneNix.Logger.LogDebug("Authentication failed (null response).");
+                        ZenmeRexLogger.Logger.LogDebug("Authentication failed (null response).");
                     }
                 }
                 else
                 {
-                    SyneNix.Logger.LogDebug("Authentication timed out.");
+                    ZenmeRexLogger.Logger.LogDebug("Authentication timed out.");
                 }
             }
 
@@ -710,11 +710,11 @@ namespace ZenmeRex.Desktop.ViewModels
                     var result = "Lock Status Response:\n" + $"StatusCode: {response.StatusCode}\n" + $"Locked: {response.Locked}\n" +
                         $"RetryAfter: {response.RetryAfter}\n" + $"FailedAttempts: {response.FailedAttempts}";
 
-                    SyneNix.Logger.LogDebug(result);
+                    ZenmeRexLogger.Logger.LogDebug(result);
                 }
                 else
                 {
-                    SyneNix.Logger.LogDebug("LockStatus failed.");
+                    ZenmeRexLogger.Logger.LogDebug("LockStatus failed.");
                 }
             }
 
@@ -775,7 +775,7 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             try
             {
-                SyneNix.Logger.LogDebug("Start UpdateUSBConnectedCamerasOnUI");
+                ZenmeRexLogger.Logger.LogDebug("Start UpdateUSBConnectedCamerasOnUI");
                 _devices = devices;
                 // Collects the newly connected USB/Ethernet tools that
                 // will be inserted.
@@ -796,12 +796,12 @@ namespace ZenmeRex.Desktop.ViewModels
                     newToolViewModels.Add(toolVm);
 
                     LogTrack(newDevice.Model, newDevice.FirmwareVersion);
-                    SyneNix.Logger.LogDebug($"Tool {toolVm.Tool?.Model} connected via {toolVm.Tool?.Channel}");
+                    ZenmeRexLogger.Logger.LogDebug($"Tool {toolVm.Tool?.Model} connected via {toolVm.Tool?.Channel}");
                 }
 
                 if (newToolViewModels.Any())
                 {
-                    SyneNix.Logger.LogDebug("UpdateUSBConnectedCamerasOnUI: Adding tool to list");
+                    ZenmeRexLogger.Logger.LogDebug("UpdateUSBConnectedCamerasOnUI: Adding tool to list");
                     // Inserted as one batch at index 0, so new wired tools keep their relative
                     // order ahead of existing ones.
                     Tools.InsertItems(newToolViewModels, 0);
@@ -839,11 +839,11 @@ namespace ZenmeRex.Desktop.ViewModels
 
                 MoveUp.RaiseCanExecuteChanged();
                 MoveDown.RaiseCanExecuteChanged();
-                SyneNix.Logger.LogDebug("UpdateUSBConnectedCamerasOnUI Complete");
+                ZenmeRexLogger.Logger.LogDebug("UpdateUSBConnectedCamerasOnUI Complete");
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(nameof(UpdateUSBConnectedCamerasOnUI), ex);
+                ZenmeRexLogger.Logger.LogException(nameof(UpdateUSBConnectedCamerasOnUI), ex);
             }
         }
 
@@ -864,7 +864,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 var toolVm = Tools.FirstOrDefault(a => (a.KnownTool.SerialNumber == toolToDisconnect.KnownTool.SerialNumber && a.Tool.Channel == CommunicationChannel.WiFi_Infrastructure));
                 toolVm.Dispose();
                 Tools.Remove(toolVm);
-                SyneNix.Logger.LogDebug($"Tool {toolToDisconnect?.Tool?.Model} disconnected.");
+                ZenmeRexLogger.Logger.LogDebug($"Tool {toolToDisconnect?.Tool?.Model} disconnected.");
             }
 
             if (Tools.Count > 0)

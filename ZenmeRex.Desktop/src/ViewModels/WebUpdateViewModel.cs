@@ -315,7 +315,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 // Validate URL before opening
                 if (!SecurityValidationUtils.IsValidReleaseNotesUrl(param1))
                 {
-                    SyneNix.Logger.LogDebug("OpenReleaseNotesCommandMethod - Invalid release notes URL: " + param1);
+                    ZenmeRexLogger.Logger.LogDebug("OpenReleaseNotesCommandMethod - Invalid release notes URL: " + param1);
                     return;
                 }
                 

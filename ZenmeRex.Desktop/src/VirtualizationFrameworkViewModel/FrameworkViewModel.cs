@@ -509,7 +509,7 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
                 default:
                     // Any other DataSelection value skips the fetched data and leaves the
                     // collection unchanged.
-                    SyneNix.Logger.LogDebug("RetrieveData  End");
+                    ZenmeRexLogger.Logger.LogDebug("RetrieveData  End");
                     return Page.Initial;
             }
         }

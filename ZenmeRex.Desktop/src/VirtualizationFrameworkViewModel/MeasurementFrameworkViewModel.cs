@@ -711,7 +711,7 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
                         break;
                     }
             }
-            SyneNix.Logger.LogDebug("RetrieveData  End");
+            ZenmeRexLogger.Logger.LogDebug("RetrieveData  End");
         }
 
        

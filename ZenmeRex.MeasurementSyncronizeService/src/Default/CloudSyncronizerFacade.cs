@@ -156,7 +156,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Default
             do
             {
                 DateTime.UtcNow.ConvertToUnixUniversalTime();
-                SyneNix.Logger.LogDebug("Thermal: _dataService.GetModifiedMeasurementFromService");
+                ZenmeRexLogger.Logger.LogDebug("Thermal: _dataService.GetModifiedMeasurementFromService");
                 var meas = _dataService.GetModifiedMeasurementFromService(PER_CALL_COUNT);
                 if (meas != null)
                 {
@@ -190,7 +190,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Default
                 }
                 else
                 {
-                    SyneNix.Logger.LogDebug("[MeasurementSYnc]responsedto is null for modified measurement call");
+                    ZenmeRexLogger.Logger.LogDebug("[MeasurementSYnc]responsedto is null for modified measurement call");
                     isMoreToDownload = false;
                   
                 }
@@ -212,7 +212,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Default
 
             do
             {
-                SyneNix.Logger.LogDebug("Thermal: _dataService.GetNewMeasurementsFromWebService");
+                ZenmeRexLogger.Logger.LogDebug("Thermal: _dataService.GetNewMeasurementsFromWebService");
                 var meas = _dataService.GetNewMeasurementsFromWebService(syncStatusInformation.DownloadedDataCount, PER_CALL_COUNT);
                 if (meas != null)
                 {
@@ -250,7 +250,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Default
                 }
                 else
                 {
-                    SyneNix.Logger.LogDebug("[MeasurementSYnc]responsedto is null for new measurement call");
+                    ZenmeRexLogger.Logger.LogDebug("[MeasurementSYnc]responsedto is null for new measurement call");
                     isMoreToDownload = false;
                 }
             } while (isMoreToDownload && !token.IsCancellationRequested);
@@ -295,7 +295,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("CloudSyncronizerFacade Upload", ex);
+                    ZenmeRexLogger.Logger.LogException("CloudSyncronizerFacade Upload", ex);
                     return false;
                 }
             });
@@ -337,7 +337,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("CloudSyncronizerFacade Modified measurements Upload", ex);
+                    ZenmeRexLogger.Logger.LogException("CloudSyncronizerFacade Modified measurements Upload", ex);
                     return false;
                 }
             });
@@ -358,7 +358,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("CloudSyncronizerFacade Download()", ex);
+                    ZenmeRexLogger.Logger.LogException("CloudSyncronizerFacade Download()", ex);
                     return false;
                 }
             });
@@ -374,7 +374,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("CloudSyncronizerFacade Download()", ex);
+                    ZenmeRexLogger.Logger.LogException("CloudSyncronizerFacade Download()", ex);
                     return false;
                 }
             });

@@ -33,7 +33,7 @@ namespace ZenmeRex.ModelEntities.ReportGeneration
             }
             catch (Exception ex)
             {
-                Logger.SyneNix.Logger.LogException("Exception occured in SaveAsString ", ex);
+                Logger.ZenmeRexLogger.Logger.LogException("Exception occured in SaveAsString ", ex);
                 return string.Empty;
             }
         }

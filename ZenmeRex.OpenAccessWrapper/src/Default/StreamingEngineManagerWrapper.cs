@@ -122,7 +122,7 @@ namespace ZenmeRex.OpenAccessWrapper.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("StreamingEngineManagerWrapper Unload", ex);
+                ZenmeRexLogger.Logger.LogException("StreamingEngineManagerWrapper Unload", ex);
             }
         }
 

@@ -197,7 +197,7 @@ namespace ZenmeRex.OpenAccessWrapper.Gemini
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Engine Connection Lost", ex);
+                ZenmeRexLogger.Logger.LogException("Engine Connection Lost", ex);
                 return 0;
             }
         }

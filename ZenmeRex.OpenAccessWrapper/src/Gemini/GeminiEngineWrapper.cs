@@ -80,7 +80,7 @@ namespace ZenmeRex.OpenAccessWrapper.Gemini
         {
             if (Engine == null)
             {
-                SyneNix.Logger.LogDebug("Gemini Engine is null: " + dirpath);
+                ZenmeRexLogger.Logger.LogDebug("Gemini Engine is null: " + dirpath);
                 return false;
             }
 
@@ -157,7 +157,7 @@ namespace ZenmeRex.OpenAccessWrapper.Gemini
 
             if (string.IsNullOrEmpty(Engine?.CameraCommsToken))
             {
-                SyneNix.Logger.LogDebug("GeminiEngineWrapper > ToolAuthenticate: Token Is Null Or Empty");
+                ZenmeRexLogger.Logger.LogDebug("GeminiEngineWrapper > ToolAuthenticate: Token Is Null Or Empty");
             }
         }
     }

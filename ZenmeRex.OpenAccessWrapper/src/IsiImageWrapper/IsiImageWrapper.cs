@@ -254,7 +254,7 @@ namespace ZenmeRex.OpenAccessWrapper.IsiImageWrapper
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetIsiImage: ", ex);
+                ZenmeRexLogger.Logger.LogException("GetIsiImage: ", ex);
                 return null;
             }
         }
@@ -307,7 +307,7 @@ namespace ZenmeRex.OpenAccessWrapper.IsiImageWrapper
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("GetMeasurementProperties", e);
+                ZenmeRexLogger.Logger.LogException("GetMeasurementProperties", e);
                 // Failures are logged and rethrown, unlike GetIsiImage, which swallows them.
                 throw;
             }

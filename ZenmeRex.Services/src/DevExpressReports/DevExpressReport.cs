@@ -141,7 +141,7 @@ namespace ZenmeRex.Services.DevExpressReports
         public XtraReport GenerateReport(IList<string> measurementIds, IDevExpressTemplateData templateData)
         {
             _reportType = templateData.ReportType;
-            SyneNix.Logger.LogDebug("DevExpressReport: GenerateReport :: Report Type is " + Convert.ToString(this._reportType));
+            ZenmeRexLogger.Logger.LogDebug("DevExpressReport: GenerateReport :: Report Type is " + Convert.ToString(this._reportType));
 
             _report = ReportSerializationHelper.DeSerializeTemplateContent(templateData.TemplateContent);
             _measurements = this.GetService<IDevExpressReportDataManger>().GetMeasurementsDataForReport(_reportType, measurementIds);

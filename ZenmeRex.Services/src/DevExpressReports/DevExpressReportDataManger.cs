@@ -131,7 +131,7 @@ namespace ZenmeRex.Services.DevExpressReports
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Failed to update LeakQScaleAtSource for measurements ", ex);
+                ZenmeRexLogger.Logger.LogException("Failed to update LeakQScaleAtSource for measurements ", ex);
             }
             return new ObservableTypedList<IMeasurementData>(measurements);
         }
@@ -160,7 +160,7 @@ namespace ZenmeRex.Services.DevExpressReports
                         _dataAccessLayer.UpdateLeakQScale(leaq.LeakqScaleAtSource,measurement.MeasurementId);
                     }
                 } catch (Exception ex) {
-                    SyneNix.Logger.LogException("Failed to update LeakQScaleAtSource for measurement ", ex);
+                    ZenmeRexLogger.Logger.LogException("Failed to update LeakQScaleAtSource for measurement ", ex);
                 }
             }
         }

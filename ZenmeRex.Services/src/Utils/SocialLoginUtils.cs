@@ -40,14 +40,14 @@ namespace ZenmeRex.Services.Utils
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("AppleInfoDecoder", ex);
+                ZenmeRexLogger.Logger.LogException("AppleInfoDecoder", ex);
                 return null;
             }
         }
 
         public string GenerateAppleClientSecret()
         {
-            SyneNix.Logger.LogWarning("GenerateAppleClientSecret: no Apple signing key is available, no client secret is made.");
+            ZenmeRexLogger.Logger.LogWarning("GenerateAppleClientSecret: no Apple signing key is available, no client secret is made.");
             return null;
         }
 

@@ -44,12 +44,12 @@ namespace ZenmeRex.Services.WebApiClients
                 }
                 catch (JsonReaderException ex)
                 {
-                    SyneNix.Logger.LogException("ValidateJsonData1", ex);
+                    ZenmeRexLogger.Logger.LogException("ValidateJsonData1", ex);
                     return false;
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("ValidateJsonData2", ex); //some other exception
+                    ZenmeRexLogger.Logger.LogException("ValidateJsonData2", ex); //some other exception
                     return false;
                 }
             }
@@ -215,18 +215,18 @@ namespace ZenmeRex.Services.WebApiClients
                 }
                 catch (WebException webex)
                 {
-                    SyneNix.Logger.LogException($"WebException in SendRequestAsync: {resource}", webex);
+                    ZenmeRexLogger.Logger.LogException($"WebException in SendRequestAsync: {resource}", webex);
                     return default(TResponseData);
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException($"WebException_1: {resource}", ex);
+                    ZenmeRexLogger.Logger.LogException($"WebException_1: {resource}", ex);
                     return default(TResponseData);
                 }
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException($"WebException: {resource}", ex);
+                ZenmeRexLogger.Logger.LogException($"WebException: {resource}", ex);
                 return default(TResponseData);
             }
         }
@@ -288,12 +288,12 @@ namespace ZenmeRex.Services.WebApiClients
                 }
                 catch (WebException webex)
                 {
-                    SyneNix.Logger.LogException($"WebException in SendRequest: {resource}", webex);
+                    ZenmeRexLogger.Logger.LogException($"WebException in SendRequest: {resource}", webex);
                     return default(TResponseData);
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException($"SendRequest_1: {resource}", ex);
+                    ZenmeRexLogger.Logger.LogException($"SendRequest_1: {resource}", ex);
                     return default(TResponseData);
                 }
             }
@@ -305,7 +305,7 @@ namespace ZenmeRex.Services.WebApiClients
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException($"SendRequest: {resource}", ex);
+                ZenmeRexLogger.Logger.LogException($"SendRequest: {resource}", ex);
                 return default(TResponseData);
             }
         }

@@ -88,7 +88,7 @@ namespace AssetWcfService.AssetTag.Default
 			}
 			catch (Exception ex)
 			{
-				ZenmeRex.Logger.SyneNix.Logger.LogException($"Exception in DownloadAssetTagDetails", ex);
+				ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException($"Exception in DownloadAssetTagDetails", ex);
 			}
 		}
 
@@ -122,7 +122,7 @@ namespace AssetWcfService.AssetTag.Default
 			}
 			catch(Exception ex)
 			{
-				ZenmeRex.Logger.SyneNix.Logger.LogException($"EnsureValidToken Failed : ", ex);
+				ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException($"EnsureValidToken Failed : ", ex);
 				return false;
 			}
 		}

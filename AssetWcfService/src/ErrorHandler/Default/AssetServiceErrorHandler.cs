@@ -16,7 +16,7 @@ namespace AssetWcfService.ErrorHandler.Default
         public bool HandleError(Exception error)
         {
             // Returning true tells WCF the error was handled, so the session is not aborted.
-            SyneNix.Logger.LogException(message: $"[AssetWcfServiceError]Un managed Exception handled. Details\n", exception: error);
+            ZenmeRexLogger.Logger.LogException(message: $"[AssetWcfServiceError]Un managed Exception handled. Details\n", exception: error);
             return true;
         }
 
@@ -24,7 +24,7 @@ namespace AssetWcfService.ErrorHandler.Default
         {
             // The fault message is not altered. The exception is only logged here as well, so one
             // error can be logged twice.
-            SyneNix.Logger.LogException(message: $"[AssetWcfServiceError]Un managed Exception handled. Details\n", exception: error);
+            ZenmeRexLogger.Logger.LogException(message: $"[AssetWcfServiceError]Un managed Exception handled. Details\n", exception: error);
         }
     }
 

@@ -136,7 +136,7 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("DiagnosticScopeToolType: GetDirectoryContents", ex);
+                ZenmeRexLogger.Logger.LogException("DiagnosticScopeToolType: GetDirectoryContents", ex);
             }
 
             // The files are sorted by name with the default comparer. Ordering is deferred until

@@ -147,14 +147,14 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
                         else
                         {
                             addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(fileName);
-                            SyneNix.Logger.LogDebug("DiagnosticScopeUsbToolType Download Failed : " + fileName);
+                            ZenmeRexLogger.Logger.LogDebug("DiagnosticScopeUsbToolType Download Failed : " + fileName);
                         }
                     }
                 }
                 catch (Exception ex)
                 {
                     addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(fileName);
-                    SyneNix.Logger.LogException("DiagnosticScopeUsbToolType Download Failed : " + fileName, ex);
+                    ZenmeRexLogger.Logger.LogException("DiagnosticScopeUsbToolType Download Failed : " + fileName, ex);
                 }
             }
             return downloadLocations;
@@ -223,7 +223,7 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FetchAvailableFirmwareUpdates :", ex);
+                    ZenmeRexLogger.Logger.LogException("FetchAvailableFirmwareUpdates :", ex);
                 }
             }
         }
@@ -367,7 +367,7 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
                             }
                             catch (Exception ex)
                             {
-                                SyneNix.Logger.LogException(nameof(UpdateFirmware), ex);
+                                ZenmeRexLogger.Logger.LogException(nameof(UpdateFirmware), ex);
                             }
                         }
 
@@ -379,7 +379,7 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
                     }
                     while (counter < totalCount || _isFirmwareUpdateInProgress);
 
-                    SyneNix.Logger.LogWarning("finished downloading" );
+                    ZenmeRexLogger.Logger.LogWarning("finished downloading" );
 
                     if (_isFirmwareUpdateCancelled || _cancellationToken.IsCancellationRequested)
                     {
@@ -485,7 +485,7 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
                 else
                 {
                     message = LanguageLookup.GetString("FIRMWARE_UPDATE_FAILED");
-                    SyneNix.Logger.LogWarning("Firmware update failed");
+                    ZenmeRexLogger.Logger.LogWarning("Firmware update failed");
                 }
 
                 var model = string.Empty;
@@ -517,7 +517,7 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(nameof(IsNewFirmwareVersionAvailable), ex);
+                ZenmeRexLogger.Logger.LogException(nameof(IsNewFirmwareVersionAvailable), ex);
             }
 
             if (_firmwareUpdateVersionsRequired.Any() && !_cancellationToken.IsCancellationRequested)

@@ -12,7 +12,7 @@ namespace MeasurementImportWcfService.ErrorHandler.Default
         /// </summary>
         public bool HandleError(Exception error)
         {
-            SyneNix.Logger.LogException("[ImportWcfServiceError]Un managed Exception handled. Details\n",error);
+            ZenmeRexLogger.Logger.LogException("[ImportWcfServiceError]Un managed Exception handled. Details\n",error);
             return true;
         }
 
@@ -21,7 +21,7 @@ namespace MeasurementImportWcfService.ErrorHandler.Default
         /// </summary>
         public void ProvideFault(Exception error, MessageVersion version, ref Message fault)
         {
-            SyneNix.Logger.LogException("[ImportWcfServiceError]Un managed Exception handled. Details\n", error);
+            ZenmeRexLogger.Logger.LogException("[ImportWcfServiceError]Un managed Exception handled. Details\n", error);
         }
     }
 }

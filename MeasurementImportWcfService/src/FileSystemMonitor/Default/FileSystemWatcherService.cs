@@ -68,7 +68,7 @@ namespace MeasurementImportWcfService.FileSystemMonitor.Default
         }
         private void OnError(object sender, ErrorEventArgs e)
         {
-            SyneNix.Logger.LogDebug("File System Watcher Error:" + e?.GetException()?.Message);
+            ZenmeRexLogger.Logger.LogDebug("File System Watcher Error:" + e?.GetException()?.Message);
         }
         private void OnDeleted(object sender, FileSystemEventArgs e)
         {
@@ -159,7 +159,7 @@ namespace MeasurementImportWcfService.FileSystemMonitor.Default
             catch (Exception e)
             {
                 // On failure the name is logged and left empty rather than thrown.
-                SyneNix.Logger.LogException("Exception in ExtractFileName", e);
+                ZenmeRexLogger.Logger.LogException("Exception in ExtractFileName", e);
             }
             return itemName;
         }

@@ -44,11 +44,11 @@ namespace MeasurementImportWcfService.FileSystemMonitor.Default
                 bool isCreated = _fileUtilInstance.CreateDirectory(watcherPath);
                 if (isCreated)
                 {
-                    SyneNix.Logger.LogDebug("Created Selmetra Connect folder inside document");
+                    ZenmeRexLogger.Logger.LogDebug("Created Selmetra Connect folder inside document");
                 }
                 else
                 {
-                    SyneNix.Logger.LogDebug("Selmetra connect folder creation failed");
+                    ZenmeRexLogger.Logger.LogDebug("Selmetra connect folder creation failed");
                 }
             }
         }

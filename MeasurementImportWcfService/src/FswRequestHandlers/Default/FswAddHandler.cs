@@ -82,7 +82,7 @@ namespace MeasurementImportWcfService.FswRequestHandlers.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(" Exception in ProcessMove", ex);
+                ZenmeRexLogger.Logger.LogException(" Exception in ProcessMove", ex);
             }
             finally
             {
@@ -145,7 +145,7 @@ namespace MeasurementImportWcfService.FswRequestHandlers.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in ProcessAddRequests", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in ProcessAddRequests", ex);
             }
             finally
             {
@@ -183,7 +183,7 @@ namespace MeasurementImportWcfService.FswRequestHandlers.Default
             var fileNames = Directory.GetFiles(fullPath, "*", SearchOption.AllDirectories).ToList();
             if (fileNames.Any())
             {
-                SyneNix.Logger.LogDebug("File is considered for Undo");
+                ZenmeRexLogger.Logger.LogDebug("File is considered for Undo");
             }
             var failedEntities = new List<IBaseFswEventEntity>();
             foreach (var filePath in fileNames)
@@ -275,20 +275,20 @@ namespace MeasurementImportWcfService.FswRequestHandlers.Default
             }
             catch (EndpointNotFoundException ex)
             {
-                SyneNix.Logger.LogException("PerformAssetTagForImportedMeasurement: EndpointNotFoundException", ex);
+                ZenmeRexLogger.Logger.LogException("PerformAssetTagForImportedMeasurement: EndpointNotFoundException", ex);
                 StartFcServiceHost();
                 CreateNewClientChannel();
 
             }
             catch (CommunicationObjectFaultedException ex)
             {
-                SyneNix.Logger.LogException("PerformAssetTagForImportedMeasurement: CommunicationObjectFaultedException", ex);
+                ZenmeRexLogger.Logger.LogException("PerformAssetTagForImportedMeasurement: CommunicationObjectFaultedException", ex);
                 CreateNewClientChannel();
 
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in PerformAssetTagForImportedMeasurement", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in PerformAssetTagForImportedMeasurement", ex);
             }
         }
         private void CreateAssetServiceClientInstance()

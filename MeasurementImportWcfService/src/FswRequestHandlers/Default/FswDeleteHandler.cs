@@ -85,7 +85,7 @@ namespace MeasurementImportWcfService.FswRequestHandlers.Default
             {
                 // Any exception stops classification, and only the entries sorted before it are
                 // returned, so the rest stay in FswDeleteList for a later pass.
-                SyneNix.Logger.LogException("Exception in MarkMoveEntries", e);
+                ZenmeRexLogger.Logger.LogException("Exception in MarkMoveEntries", e);
             }
 
             result.Item1.AddRange(deleteEntriesExceptMove);
@@ -317,7 +317,7 @@ namespace MeasurementImportWcfService.FswRequestHandlers.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("Exception in FetchFswDeleteList", e);
+                ZenmeRexLogger.Logger.LogException("Exception in FetchFswDeleteList", e);
                 // Delete entries stay in FswDeleteList so the update is tried again on a later pass.
                 deleteEntries.Clear();
             }

@@ -110,7 +110,7 @@ namespace MeasurementImportWcfService.FswRequestHandlers.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("HandleSpecailFolderRename : ", e);
+                ZenmeRexLogger.Logger.LogException("HandleSpecailFolderRename : ", e);
             }
         }
 
@@ -266,7 +266,7 @@ namespace MeasurementImportWcfService.FswRequestHandlers.Default
                 }
                 catch (Exception e)
                 {
-                    SyneNix.Logger.LogException("Exception in ProcessRenameRequests", e);
+                    ZenmeRexLogger.Logger.LogException("Exception in ProcessRenameRequests", e);
                 }
                 finally
                 {

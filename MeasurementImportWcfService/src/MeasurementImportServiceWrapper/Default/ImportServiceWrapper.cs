@@ -82,7 +82,7 @@ namespace MeasurementImportWcfService.MeasurementImportServiceWrapper.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("Exception in FetchFswLists", ex);
+                    ZenmeRexLogger.Logger.LogException("Exception in FetchFswLists", ex);
                 }
             }
             else
@@ -193,7 +193,7 @@ namespace MeasurementImportWcfService.MeasurementImportServiceWrapper.Default
                     }
                     catch (Exception ex)
                     {
-                        SyneNix.Logger.LogException("Exception while processing failedEntries", ex);
+                        ZenmeRexLogger.Logger.LogException("Exception while processing failedEntries", ex);
                     }
                 }
                 else
@@ -203,7 +203,7 @@ namespace MeasurementImportWcfService.MeasurementImportServiceWrapper.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in CheckEventStatusList", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in CheckEventStatusList", ex);
                 entity.ImportStatus = ImportOperationStatus.Error;
             }
             finally
@@ -294,7 +294,7 @@ namespace MeasurementImportWcfService.MeasurementImportServiceWrapper.Default
                     catch (CommunicationObjectAbortedException failedAddEventEntity)
                     {
 
-                        SyneNix.Logger.LogException(
+                        ZenmeRexLogger.Logger.LogException(
                             "CommunicationObjectAbortedException in sending callback", failedAddEventEntity);
                         // Aborted channels are collected and removed after the loop, because
                         // removing a key while enumerating the dictionary would throw.
@@ -302,7 +302,7 @@ namespace MeasurementImportWcfService.MeasurementImportServiceWrapper.Default
                     }
                     catch (Exception ex)
                     {
-                        SyneNix.Logger.LogException("Exception in sending callback", ex);
+                        ZenmeRexLogger.Logger.LogException("Exception in sending callback", ex);
 
                     }
                 }
@@ -322,7 +322,7 @@ namespace MeasurementImportWcfService.MeasurementImportServiceWrapper.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in HandleCallBack", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in HandleCallBack", ex);
             }
         }
 
@@ -351,7 +351,7 @@ namespace MeasurementImportWcfService.MeasurementImportServiceWrapper.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in ExtractFileName", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in ExtractFileName", ex);
             }
 
             return string.Empty;

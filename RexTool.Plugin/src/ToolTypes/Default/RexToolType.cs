@@ -144,7 +144,7 @@ namespace RexTool.Plugin.ToolTypes.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RexToolType: GetDirectoryContents", ex);
+                ZenmeRexLogger.Logger.LogException("RexToolType: GetDirectoryContents", ex);
             }
 
             // Any failure while listing is logged and returns an empty or partial list instead of

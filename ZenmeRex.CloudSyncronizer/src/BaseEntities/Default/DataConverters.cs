@@ -371,7 +371,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             }
             catch (Exception e)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("ConvertToDto", e);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("ConvertToDto", e);
             }
             detailDto.metaData = measurementDetail.MetaData;
             detailDto.measFile = measurementDetail.MeasFile;
@@ -1406,7 +1406,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             }
             catch (Exception e)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("ConvertCnxComplexDataToDto", e);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("ConvertCnxComplexDataToDto", e);
             }
 
             return null;
@@ -1422,7 +1422,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             }
             catch (Exception e)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("ConvertSeriesReadingComplexDataToDto", e);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("ConvertSeriesReadingComplexDataToDto", e);
             }
 
             return null;
@@ -1552,7 +1552,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             }
             catch (Exception e)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("PrepareCnxReadings : ", e);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("PrepareCnxReadings : ", e);
             }
 
             return null;
@@ -1599,7 +1599,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             }
             catch (Exception e)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("PrepareCnxSeriesReadings : ", e);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("PrepareCnxSeriesReadings : ", e);
             }
 
             return null;

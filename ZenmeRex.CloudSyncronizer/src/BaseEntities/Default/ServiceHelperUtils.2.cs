@@ -31,7 +31,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("ServiceHelperUtils GetUserDefinedMarkerDetails", ex);
+                    ZenmeRexLogger.Logger.LogException("ServiceHelperUtils GetUserDefinedMarkerDetails", ex);
                 }
             }
         }

@@ -83,13 +83,13 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
                     // caller receives null and never an empty array.
                     if (previewImageData != null && previewImageData.Length > 0)
                     {
-                        SyneNix.Logger.LogDebug("GenerateThermalImagePreview:Preview generated successfully for the file:" + detail.MeasFile);
+                        ZenmeRexLogger.Logger.LogDebug("GenerateThermalImagePreview:Preview generated successfully for the file:" + detail.MeasFile);
                         return previewImageData;
                     }
                 }
             }
 
-            SyneNix.Logger.LogDebug("GenerateThermalImagePreview:Preview generation failed for the file:" + detail.MeasFile);
+            ZenmeRexLogger.Logger.LogDebug("GenerateThermalImagePreview:Preview generation failed for the file:" + detail.MeasFile);
             return null;
         }
         #endregion
@@ -337,7 +337,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("ServiceHelperUtils CreateThermalImageInfoDetails", ex);
+                ZenmeRexLogger.Logger.LogException("ServiceHelperUtils CreateThermalImageInfoDetails", ex);
                 return string.Empty;
             }
         }
@@ -381,7 +381,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
                 }
                 catch (Exception exc)
                 {
-                    SyneNix.Logger.LogException("GetThermalImageInfoDetails in ServiceHelperUtils for HumidityAdjustment : ", exc);
+                    ZenmeRexLogger.Logger.LogException("GetThermalImageInfoDetails in ServiceHelperUtils for HumidityAdjustment : ", exc);
                     // When the humidity string cannot be read, the text "20" is stored instead, so
                     // this field always gets a value.
                     thermalImageInfoDetails.HumidityAdjustment = (20).ToString();
@@ -397,7 +397,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetThermalImageInfoDetails in ServiceHelperUtils", ex);
+                ZenmeRexLogger.Logger.LogException("GetThermalImageInfoDetails in ServiceHelperUtils", ex);
             }
             return thermalImageInfoDetails;
         }
@@ -545,7 +545,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("ServiceHelperUtils GetMarkerDetails", ex);
+                ZenmeRexLogger.Logger.LogException("ServiceHelperUtils GetMarkerDetails", ex);
                 return string.Empty;
             }
         }
@@ -652,7 +652,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             {
                 // An exception here leaves the marker detail partly filled. It is still added to
                 // the list by the caller.
-                SyneNix.Logger.LogException("ServiceHelperutils GetStandardMarkerDetails", ex);
+                ZenmeRexLogger.Logger.LogException("ServiceHelperutils GetStandardMarkerDetails", ex);
             }
         }
 
@@ -758,7 +758,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("ConvertImagePathToByteArray", ex);
+                ZenmeRexLogger.Logger.LogException("ConvertImagePathToByteArray", ex);
                 return new byte[0];
             }
         }
@@ -812,7 +812,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             {
                 // Errors are logged and swallowed. Callers get whatever entries were added before
                 // the failure.
-                SyneNix.Logger.LogException("GetThermalImageDetails in ServiceHelperUtils", ex);
+                ZenmeRexLogger.Logger.LogException("GetThermalImageDetails in ServiceHelperUtils", ex);
             }
 
 
@@ -891,7 +891,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GenerateFileHash", ex);
+                ZenmeRexLogger.Logger.LogException("GenerateFileHash", ex);
                 throw;
             }
             return fileHash;
@@ -965,7 +965,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("IsInsideFolder", ex);
+                ZenmeRexLogger.Logger.LogException("IsInsideFolder", ex);
                 return false;
             }
         }

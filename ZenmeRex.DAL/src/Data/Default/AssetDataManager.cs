@@ -161,7 +161,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("Exception in UpdateAssetRootContainerOrganizationInformation", e);
+                ZenmeRexLogger.Logger.LogException("Exception in UpdateAssetRootContainerOrganizationInformation", e);
                 return false;
             }
         }
@@ -196,7 +196,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("Exception in UpdateAssetSyncStatusInformation", e);
+                ZenmeRexLogger.Logger.LogException("Exception in UpdateAssetSyncStatusInformation", e);
                 return false;
             }
         }
@@ -231,7 +231,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("Exception in AddAssetSyncStatusInformation", e);
+                ZenmeRexLogger.Logger.LogException("Exception in AddAssetSyncStatusInformation", e);
                 return false;
             }
         }
@@ -275,7 +275,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("Exception in AddAssetRootContainerOrganizationInformation", e);
+                ZenmeRexLogger.Logger.LogException("Exception in AddAssetRootContainerOrganizationInformation", e);
                 return false;
             }
         }

@@ -83,7 +83,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("In PrepareCnxSavedMeasurementData : ", ex);
+                ZenmeRexLogger.Logger.LogException("In PrepareCnxSavedMeasurementData : ", ex);
             }
             return null;
         }
@@ -1397,7 +1397,7 @@ namespace ZenmeRex.DAL.Data.Default
                 }
                 catch (Exception e)
                 {
-                    SyneNix.Logger.LogException("IsAssetAssignedToThermalMeasurements", e);
+                    ZenmeRexLogger.Logger.LogException("IsAssetAssignedToThermalMeasurements", e);
 
                     count = 0;
                 }
@@ -1427,7 +1427,7 @@ namespace ZenmeRex.DAL.Data.Default
                 }
                 catch (Exception e)
                 {
-                    SyneNix.Logger.LogException("IsAssetAssignedToEeVeeMeasurements", e);
+                    ZenmeRexLogger.Logger.LogException("IsAssetAssignedToEeVeeMeasurements", e);
 
                     count = 0;
                 }

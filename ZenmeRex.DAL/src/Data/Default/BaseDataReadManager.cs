@@ -58,7 +58,7 @@ namespace ZenmeRex.DAL.Data.Default
                 }
                 catch (Exception exception)
                 {
-                    SyneNix.Logger.LogException("QueryDatabaseWithNewConnection ", exception);
+                    ZenmeRexLogger.Logger.LogException("QueryDatabaseWithNewConnection ", exception);
                     throw;
                 }
             }

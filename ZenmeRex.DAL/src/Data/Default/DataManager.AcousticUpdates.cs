@@ -109,7 +109,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("AddAcousticSyncStatusInformation", ex);
+                ZenmeRexLogger.Logger.LogException("AddAcousticSyncStatusInformation", ex);
                 return false;
             }
         }
@@ -144,7 +144,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("UpdateAcousticSyncStatusInformation", ex);
+                ZenmeRexLogger.Logger.LogException("UpdateAcousticSyncStatusInformation", ex);
                 return false;
             }
         }

@@ -203,7 +203,7 @@ namespace ZenmeRex.DAL.Data.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("QueryDatabaseWithNewConnection", ex);
+                    ZenmeRexLogger.Logger.LogException("QueryDatabaseWithNewConnection", ex);
                     throw;
                 }
             }

@@ -93,7 +93,7 @@ namespace ZenmeRex.DAL.Data.Default
             catch (Exception ex)
             {
 
-                SyneNix.Logger.LogException("AddCnxSyncStatusInformation", ex);
+                ZenmeRexLogger.Logger.LogException("AddCnxSyncStatusInformation", ex);
                 return false;
             }
         }
@@ -133,7 +133,7 @@ namespace ZenmeRex.DAL.Data.Default
             catch (Exception ex)
             {
 
-                SyneNix.Logger.LogException("UpdateCnxSyncStatusInformation", ex);
+                ZenmeRexLogger.Logger.LogException("UpdateCnxSyncStatusInformation", ex);
                 return false;
             }
         }
@@ -179,7 +179,7 @@ namespace ZenmeRex.DAL.Data.Default
             catch (Exception ex)
             {
 
-                SyneNix.Logger.LogException("UpdateModifiedMeasurementOffsetAndModifiedTime", ex);
+                ZenmeRexLogger.Logger.LogException("UpdateModifiedMeasurementOffsetAndModifiedTime", ex);
                 return false;
             }
         }
@@ -262,7 +262,7 @@ namespace ZenmeRex.DAL.Data.Default
             catch (Exception ex3)
             {
 
-                SyneNix.Logger.LogException("UpdateUserTable", ex3);
+                ZenmeRexLogger.Logger.LogException("UpdateUserTable", ex3);
                 return false;
             }
         }
@@ -292,7 +292,7 @@ namespace ZenmeRex.DAL.Data.Default
             catch (Exception e)
             {
 
-                SyneNix.Logger.LogException("UpdateRefreshTokenTable", e);
+                ZenmeRexLogger.Logger.LogException("UpdateRefreshTokenTable", e);
                 return false;
             }
         }
@@ -327,7 +327,7 @@ namespace ZenmeRex.DAL.Data.Default
             catch (Exception ex3)
             {
 
-                SyneNix.Logger.LogException("UpdateTemperatureCompensation", ex3);
+                ZenmeRexLogger.Logger.LogException("UpdateTemperatureCompensation", ex3);
                 return false;
             }
         }
@@ -459,7 +459,7 @@ namespace ZenmeRex.DAL.Data.Default
             catch (Exception ex3)
             {
 
-                SyneNix.Logger.LogException("UpdateHumidityInfo", ex3);
+                ZenmeRexLogger.Logger.LogException("UpdateHumidityInfo", ex3);
                 return false;
             }
         }

@@ -116,7 +116,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("CreateUserIfNotExist", e);
+                ZenmeRexLogger.Logger.LogException("CreateUserIfNotExist", e);
                 return false;
             }
         }
@@ -163,7 +163,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("CreateUserIfNotExist", e);
+                ZenmeRexLogger.Logger.LogException("CreateUserIfNotExist", e);
                 return false;
             }
         }
@@ -188,7 +188,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("CreateRefreshTokenIfNotExist", e);
+                ZenmeRexLogger.Logger.LogException("CreateRefreshTokenIfNotExist", e);
                 return false;
             }
         }
@@ -230,7 +230,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("UpdateUser", e);
+                ZenmeRexLogger.Logger.LogException("UpdateUser", e);
                 return false;
             }
         }

@@ -194,7 +194,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(ex.Message, ex);
+                ZenmeRexLogger.Logger.LogException(ex.Message, ex);
                 return false;
             }
         }
@@ -233,7 +233,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(ex.Message, ex);
+                ZenmeRexLogger.Logger.LogException(ex.Message, ex);
                 return null;
             }
         }
@@ -276,7 +276,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(ex.Message, ex);
+                ZenmeRexLogger.Logger.LogException(ex.Message, ex);
                 return null;
             }
         }

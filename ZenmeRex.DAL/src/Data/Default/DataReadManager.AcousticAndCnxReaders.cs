@@ -350,7 +350,7 @@ public partial class DataReadManager : BaseDataReadManager, IDataReadManager
         }
         catch (Exception ex)
         {
-            SyneNix.Logger.LogException("In PrepareCnxMeasurementDataForMeasurementTab : ", ex);
+            ZenmeRexLogger.Logger.LogException("In PrepareCnxMeasurementDataForMeasurementTab : ", ex);
             return null;
         }
     }
@@ -381,7 +381,7 @@ public partial class DataReadManager : BaseDataReadManager, IDataReadManager
         }
         catch (Exception ex)
         {
-            SyneNix.Logger.LogException("In ReadCnxMeasurementData : ", ex);
+            ZenmeRexLogger.Logger.LogException("In ReadCnxMeasurementData : ", ex);
             return null;
         }
     }

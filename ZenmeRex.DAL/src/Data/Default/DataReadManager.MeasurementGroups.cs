@@ -71,7 +71,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             catch (Exception exception)
             {
-                SyneNix.Logger.LogException("GetUserDetailsById", exception);
+                ZenmeRexLogger.Logger.LogException("GetUserDetailsById", exception);
                 throw;
             }
         }

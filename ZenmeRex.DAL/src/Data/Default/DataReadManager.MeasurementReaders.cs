@@ -501,7 +501,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("ReadUserDetails", ex);
+                ZenmeRexLogger.Logger.LogException("ReadUserDetails", ex);
                 return null;
             }
         }

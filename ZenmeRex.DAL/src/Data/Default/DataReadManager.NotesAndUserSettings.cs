@@ -316,7 +316,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetUserIdByEmail", ex);
+                ZenmeRexLogger.Logger.LogException("GetUserIdByEmail", ex);
                 return null;
             }
         }
@@ -347,7 +347,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetUserDetailsByUserId", ex);
+                ZenmeRexLogger.Logger.LogException("GetUserDetailsByUserId", ex);
                 return null;
             }
         }
@@ -505,7 +505,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             catch (Exception exception)
             {
-                SyneNix.Logger.LogException("GetUserMeasurementsFolder", exception);
+                ZenmeRexLogger.Logger.LogException("GetUserMeasurementsFolder", exception);
                 throw;
             }
         }
@@ -538,7 +538,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             catch (Exception exception)
             {
-                SyneNix.Logger.LogException("GetUserTemperatureUnit", exception);
+                ZenmeRexLogger.Logger.LogException("GetUserTemperatureUnit", exception);
                 throw;
             }
         }

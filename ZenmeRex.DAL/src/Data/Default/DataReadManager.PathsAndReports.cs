@@ -674,7 +674,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("GetNonThermalImageDownLoadDetails failed", e);
+                ZenmeRexLogger.Logger.LogException("GetNonThermalImageDownLoadDetails failed", e);
             }
 
             return downloadDate;
@@ -709,7 +709,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("GetSlimUpdateStatusDetails", e);
+                ZenmeRexLogger.Logger.LogException("GetSlimUpdateStatusDetails", e);
 
             }
 
@@ -782,7 +782,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("GetUserLengthUnit", e);
+                ZenmeRexLogger.Logger.LogException("GetUserLengthUnit", e);
                 lengthUnit = 0;
                 return false;
             }

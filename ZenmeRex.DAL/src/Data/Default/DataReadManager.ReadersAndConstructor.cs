@@ -156,7 +156,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetImageFromPreviewBytes", ex);
+                ZenmeRexLogger.Logger.LogException("GetImageFromPreviewBytes", ex);
                 return null;
             }
         }

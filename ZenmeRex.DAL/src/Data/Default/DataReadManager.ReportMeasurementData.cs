@@ -241,7 +241,7 @@ namespace ZenmeRex.DAL.Data.Default
                     catch(Exception e)
                     {
 
-                        SyneNix.Logger.LogException("Failed to ReadThermalMeasurement Id from DB ", e);
+                        ZenmeRexLogger.Logger.LogException("Failed to ReadThermalMeasurement Id from DB ", e);
                     }
                 }
 

@@ -365,7 +365,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             catch (Exception exception)
             {
-                SyneNix.Logger.LogException("GetUserDetailsByUserId", exception);
+                ZenmeRexLogger.Logger.LogException("GetUserDetailsByUserId", exception);
                 return null;
             }
         }

@@ -263,7 +263,7 @@ namespace ZenmeRex.DAL.Data.Default
             {
                 // The log text names a different method than this one, so search logs by that
                 // text.
-                SyneNix.Logger.LogException("In PrepareCnxMeasurementDataForMeasurementTab : ", e);
+                ZenmeRexLogger.Logger.LogException("In PrepareCnxMeasurementDataForMeasurementTab : ", e);
             }
 
             return null;

@@ -46,7 +46,7 @@ namespace ZenmeRex.DAL.Data.Default
 			}
 			catch (Exception ex)
 			{
-				SyneNix.Logger.LogException("AddReportSyncStatusInformation", ex);
+				ZenmeRexLogger.Logger.LogException("AddReportSyncStatusInformation", ex);
 				return false;
 			}
 		}
@@ -79,7 +79,7 @@ namespace ZenmeRex.DAL.Data.Default
 			}
 			catch (Exception ex)
 			{
-				SyneNix.Logger.LogException("UpdateReportSyncStatusInformation", ex);
+				ZenmeRexLogger.Logger.LogException("UpdateReportSyncStatusInformation", ex);
 				return false;
 			}
 		}

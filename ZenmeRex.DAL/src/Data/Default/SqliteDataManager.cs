@@ -396,7 +396,7 @@ namespace ZenmeRex.DAL.Data.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("FetchTableBy", ex);
+                    ZenmeRexLogger.Logger.LogException("FetchTableBy", ex);
                     throw;
                 }
             }
@@ -442,7 +442,7 @@ namespace ZenmeRex.DAL.Data.Default
                 {
                     // Logged under the FetchTableBy tag even though it comes from GetCount, and
                     // then rethrown.
-                    SyneNix.Logger.LogException("FetchTableBy", ex);
+                    ZenmeRexLogger.Logger.LogException("FetchTableBy", ex);
                     throw;
                 }
             }

@@ -73,7 +73,7 @@ namespace ZenmeRex.Desktop.Services.Base
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("Issue with loading the measurement " + _measurementDetail?.OriginalFileName, ex);
+                    ZenmeRexLogger.Logger.LogException("Issue with loading the measurement " + _measurementDetail?.OriginalFileName, ex);
                     // On failure only the slots that were left unfilled or empty are removed, so
                     // parts that did load still show.
                     CleanUpData(measurementQuantity);

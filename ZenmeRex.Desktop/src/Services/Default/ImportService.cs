@@ -166,21 +166,21 @@ namespace ZenmeRex.Desktop.Services.Default
                 var tempLocation = "";
                 tempLocation = GetTempLocation();
                 var downloadedMeasurements = await PerformDownload(tool, files, tempLocation);
-                SyneNix.Logger.LogDebug("Files downloaded to temp location is " + downloadedMeasurements.Count());
+                ZenmeRexLogger.Logger.LogDebug("Files downloaded to temp location is " + downloadedMeasurements.Count());
                 //move files to zenmerex directory.
                 downloadMeas = MoveDownloadedFiles(downloadLocation, tempLocation, downloadedMeasurements, tool, files);
-                SyneNix.Logger.LogDebug("Files moved to downloaded location is " + downloadMeas.Count());
+                ZenmeRexLogger.Logger.LogDebug("Files moved to downloaded location is " + downloadMeas.Count());
                 // Log User tracking details
                 LogImportActions(tool.Model);
             }
             catch (OperationCanceledException e)
             {
                 DownloadCancelled = true;
-                SyneNix.Logger.LogException("DownloadFromToolToLocalDrive OperationCanceledException : ", e);
+                ZenmeRexLogger.Logger.LogException("DownloadFromToolToLocalDrive OperationCanceledException : ", e);
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("DownloadFromToolToLocalDrive", ex);
+                ZenmeRexLogger.Logger.LogException("DownloadFromToolToLocalDrive", ex);
                 Mouse.OverrideCursor = null;
                 _applicationMessageService.ShowInformation(LanguageLookup.GetString("DOWNLOAD_FAILED"), "");
             }
@@ -390,7 +390,7 @@ namespace ZenmeRex.Desktop.Services.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("DownloadFromTool", e);
+                ZenmeRexLogger.Logger.LogException("DownloadFromTool", e);
                 throw;
             }
             finally
@@ -505,7 +505,7 @@ namespace ZenmeRex.Desktop.Services.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("UpdateProgress : ", ex);
+                    ZenmeRexLogger.Logger.LogException("UpdateProgress : ", ex);
                 }
             });
 
@@ -603,7 +603,7 @@ namespace ZenmeRex.Desktop.Services.Default
                     catch (Exception ex)
                     {
                         FileUtils.DeleteFile(destinationFile);
-                        SyneNix.Logger.LogException("ImportFiles_1", ex);
+                        ZenmeRexLogger.Logger.LogException("ImportFiles_1", ex);
                     }
                 }
 
@@ -739,7 +739,7 @@ namespace ZenmeRex.Desktop.Services.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("ImportFiles", e);
+                ZenmeRexLogger.Logger.LogException("ImportFiles", e);
             }
             finally
             {
@@ -1171,7 +1171,7 @@ namespace ZenmeRex.Desktop.Services.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("GetImageSourceFromByteArray", e);
+                ZenmeRexLogger.Logger.LogException("GetImageSourceFromByteArray", e);
                 return null;
             }
         }
@@ -1448,7 +1448,7 @@ namespace ZenmeRex.Desktop.Services.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("MoveDownloadedFiles : ", e);
+                ZenmeRexLogger.Logger.LogException("MoveDownloadedFiles : ", e);
             }
             return result;
         }
@@ -1532,7 +1532,7 @@ namespace ZenmeRex.Desktop.Services.Default
                 }
                 catch (Exception e)
                 {
-                    SyneNix.Logger.LogException("MoveDaytonaMeasurements failed for  : " + fileName, e);
+                    ZenmeRexLogger.Logger.LogException("MoveDaytonaMeasurements failed for  : " + fileName, e);
                 }
             }
             return result;

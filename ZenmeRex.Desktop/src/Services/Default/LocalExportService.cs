@@ -76,7 +76,7 @@ namespace ZenmeRex.Desktop.Services.Default
             }
             catch (System.Exception ex)
             {
-                SyneNix.Logger.LogException("ExportToDocx", ex);
+                ZenmeRexLogger.Logger.LogException("ExportToDocx", ex);
                 throw;
             }
             finally
@@ -104,7 +104,7 @@ namespace ZenmeRex.Desktop.Services.Default
             }
             catch (System.Exception ex)
             {
-                SyneNix.Logger.LogException("ExportToPdfAsync", ex);
+                ZenmeRexLogger.Logger.LogException("ExportToPdfAsync", ex);
                 throw;
             }
             finally

@@ -215,7 +215,7 @@ namespace ZenmeRex.Desktop.Services.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetDynamicMarkerListBox", ex);
+                ZenmeRexLogger.Logger.LogException("GetDynamicMarkerListBox", ex);
                 markerTableListBox = null;
             }
 
@@ -831,12 +831,12 @@ namespace ZenmeRex.Desktop.Services.Default
             }
             catch (IOException ex)
             {
-                SyneNix.Logger.LogException("IO Exception", ex);
+                ZenmeRexLogger.Logger.LogException("IO Exception", ex);
                 throw ex;
             }
             catch (Exception exc)
             {
-                SyneNix.Logger.LogException("Exception", exc);
+                ZenmeRexLogger.Logger.LogException("Exception", exc);
                 throw exc;
             }
         }

@@ -239,7 +239,7 @@ namespace ZenmeRex.Desktop.Services.Default
                     // The detail lookup sits outside the try, so measurementDetail can be null
                     // here only if the lookup returned null; the null-conditional keeps the log
                     // call from throwing again.
-                    SyneNix.Logger.LogException("Issue with loading the measurement " + measurementDetail?.OriginalFileName, e);
+                    ZenmeRexLogger.Logger.LogException("Issue with loading the measurement " + measurementDetail?.OriginalFileName, e);
                     // A failing measurement still uses up its slot number, so the next measurement
                     // keeps its own position on the page. The slot's partial data is cleared so it
                     // does not show half-filled.

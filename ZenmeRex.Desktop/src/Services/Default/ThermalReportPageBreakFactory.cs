@@ -205,7 +205,7 @@ namespace ZenmeRex.Desktop.Services.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("Issue with placement of the measurements " + item, ex);
+                    ZenmeRexLogger.Logger.LogException("Issue with placement of the measurements " + item, ex);
                 }
             }
             // The main page is built from whatever is left in _reportData after overflowed widgets

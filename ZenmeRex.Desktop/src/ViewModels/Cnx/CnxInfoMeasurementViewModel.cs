@@ -921,7 +921,7 @@ namespace ZenmeRex.Desktop.ViewModels.Cnx
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("OnUpdateHumidityCommandExecute", e);
+                ZenmeRexLogger.Logger.LogException("OnUpdateHumidityCommandExecute", e);
             }
         }
 
@@ -975,7 +975,7 @@ namespace ZenmeRex.Desktop.ViewModels.Cnx
             }
             catch (Exception EX)
             {
-                SyneNix.Logger.LogException("OnUpdateTemperatureCompensationCommandExecute", EX);
+                ZenmeRexLogger.Logger.LogException("OnUpdateTemperatureCompensationCommandExecute", EX);
             }
         }
 
@@ -1068,7 +1068,7 @@ namespace ZenmeRex.Desktop.ViewModels.Cnx
             }
             catch (Exception EX)
             {
-                SyneNix.Logger.LogException("UpdateTemperatureCompensation", EX);
+                ZenmeRexLogger.Logger.LogException("UpdateTemperatureCompensation", EX);
                 // Any exception, such as a null value, resets the stored text to "0".
                 _temperatureCompensation = "0";
                 RaisePropertyChanged("TemperatureCompensation");

@@ -254,7 +254,7 @@ namespace ZenmeRex.Desktop.ViewModels.Cnx
                 }
                 catch (Exception exception)
                 {
-                    SyneNix.Logger.LogWarning(exception.Message);
+                    ZenmeRexLogger.Logger.LogWarning(exception.Message);
                 }
 
             }
@@ -332,7 +332,7 @@ namespace ZenmeRex.Desktop.ViewModels.Cnx
         }
         private void ClientCommunicationChanelInstance_ServerResponseEvent(object sender, EventArgs e)
         {
-            SyneNix.Logger.LogDebug("Recieved response from server");
+            ZenmeRexLogger.Logger.LogDebug("Recieved response from server");
             var assetClientServiceChanel = _assetContainerService.ReadClientServiceChanelValue(_userId);
             // A null channel value still replots; only a recorded operation of another type is
             // ignored.

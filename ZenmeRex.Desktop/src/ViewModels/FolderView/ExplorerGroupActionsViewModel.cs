@@ -96,9 +96,9 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                 return;
             }
 
-            SyneNix.Logger.LogDebug("Total Files Selected For Export Operation:" + SelectedFilePath.Count);
+            ZenmeRexLogger.Logger.LogDebug("Total Files Selected For Export Operation:" + SelectedFilePath.Count);
             var fileDictS = GetItemsWithCategory();
-            SyneNix.Logger.LogDebug("Total Files Available in Db:" + fileDictS.Count);
+            ZenmeRexLogger.Logger.LogDebug("Total Files Available in Db:" + fileDictS.Count);
             var distinctValues = fileDictS.Select(item => item.Value).Distinct(new EqualityParity());
 
             if (!IsValidForBatchExport(distinctValues))
@@ -142,9 +142,9 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
             {
                 return;
             }
-            SyneNix.Logger.LogDebug("Total Files Selected For Email Operation:" + SelectedFilePath.Count);
+            ZenmeRexLogger.Logger.LogDebug("Total Files Selected For Email Operation:" + SelectedFilePath.Count);
             var mId = _measurementService.RetrieveMeasurementIdsByFilePaths(SelectedFilePath);
-            SyneNix.Logger.LogDebug("Total Files Available in Db:" + mId.Count);
+            ZenmeRexLogger.Logger.LogDebug("Total Files Available in Db:" + mId.Count);
             if (mId.Any())
             {
                 OnGroupActionEmail(mId);
@@ -152,7 +152,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
             }
             else
             {
-                SyneNix.Logger.LogWarning("File info not in DB");
+                ZenmeRexLogger.Logger.LogWarning("File info not in DB");
                 _messageService.Show(LanguageLookup.GetString("UNABLE_TO_PROCESS_FILE"), LanguageLookup.GetString("STR_ERROR"),
                     MessageButton.OK, MessageImage.Error);
             }
@@ -174,7 +174,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
             {
                 return;
             }
-            SyneNix.Logger.LogDebug("Total Files Selected For Report Creation:" + SelectedFilePath.Count);
+            ZenmeRexLogger.Logger.LogDebug("Total Files Selected For Report Creation:" + SelectedFilePath.Count);
             var selectedTemplates = PopulateTemplateTypes();
 
             if (_thermalReportTemplateSelectionViewModel == null)
@@ -426,7 +426,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                         }
                         catch (Exception ex)
                         {
-                            SyneNix.Logger.LogException("Exception in OnCloudSync", ex);
+                            ZenmeRexLogger.Logger.LogException("Exception in OnCloudSync", ex);
                         }
                     }
                 }
@@ -452,7 +452,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                 return;
             }
 
-            SyneNix.Logger.LogDebug("Total Files Selected For Delete Operation:" + SelectedFilePath.Count);
+            ZenmeRexLogger.Logger.LogDebug("Total Files Selected For Delete Operation:" + SelectedFilePath.Count);
             await _measurementDeletionService.DeleteSelectedMeasurements(SelectedFilePath.Count == 1 ? LanguageLookup.GetString("CONFIRM_DELETE_SELECTED_MEASUREMENT")
                 : LanguageLookup.GetString("CONFIRM_DELETE_SELECTED_MEASUREMENTS", SelectedFilePath.Count), SelectedFilePath);
 
@@ -475,7 +475,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
         {
             if (distinctValues != null && !distinctValues.Any())
             {
-                SyneNix.Logger.LogWarning("File info not in DB");
+                ZenmeRexLogger.Logger.LogWarning("File info not in DB");
                 _messageService.Show(LanguageLookup.GetString("UNABLE_TO_PROCESS_FILE"), LanguageLookup.GetString("STR_ERROR"),
                     MessageButton.OK, MessageImage.Error);
                 return false;

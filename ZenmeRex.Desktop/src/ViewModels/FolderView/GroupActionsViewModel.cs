@@ -188,11 +188,11 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
             catch (OutOfMemoryException exception)
             {
                 _messageService.Show(LanguageLookup.GetString(LanguageLookup.BATCH_OUT_OF_MEMEORY), LanguageLookup.GetString(LanguageLookup.BATCH_EDITING_MULTIPLE_IMAGES), MessageButton.OK, MessageImage.Warning);
-                SyneNix.Logger.LogException("OutOfMemoryException in OnBatchEdit:", exception);
+                ZenmeRexLogger.Logger.LogException("OutOfMemoryException in OnBatchEdit:", exception);
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in OnBatchEdit:", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in OnBatchEdit:", ex);
                 throw;
             }
             finally
@@ -235,7 +235,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in OnBatchExport:", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in OnBatchExport:", ex);
                 throw;
             }
         }
@@ -373,7 +373,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                 return true;
             }
             //If none of the above conditions are true then !
-            SyneNix.Logger.LogWarning(string.Format("File does not belong to current user, Path: {0}, MeasurementsFolder {1} ", filePath, _settingsManager.MeasurementsFolder));
+            ZenmeRexLogger.Logger.LogWarning(string.Format("File does not belong to current user, Path: {0}, MeasurementsFolder {1} ", filePath, _settingsManager.MeasurementsFolder));
             string errorMessage = GetErrorMessageForNotCurrentUser(groupAction, _settingsManager.MeasurementsFolder);
             _messageService.Show(errorMessage, LanguageLookup.GetString(Language.LanguageLookup.STR_ERROR), MessageButton.OK, MessageImage.Warning);
             return false;
@@ -422,7 +422,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
             // is imported.
             if (string.IsNullOrEmpty(currentUserId))
             {
-                SyneNix.Logger.LogWarning("File info not in DB and UserId is Null : " + filePath);
+                ZenmeRexLogger.Logger.LogWarning("File info not in DB and UserId is Null : " + filePath);
                 return ImportFileResult.FileOutOfApp;
             }
             IThreadSleeper ts = new ThreadSleeper();
@@ -445,7 +445,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                 var acousticMeasurement = _acousticMeasurementService.GetAcousticMeasurementData(filePath);
                 if (status != ImportFileResult.Success)
                 {
-                    SyneNix.Logger.LogWarning("Measurement parsing failed during Edit measurement : " + filePath);
+                    ZenmeRexLogger.Logger.LogWarning("Measurement parsing failed during Edit measurement : " + filePath);
                     _messageService.Show(LanguageLookup.GetString(LanguageLookup.FILE_CORRUPTED), LanguageLookup.GetString(Language.LanguageLookup.STR_ERROR), MessageButton.OK, MessageImage.Warning);
                     return null;
                 }
@@ -453,7 +453,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in parsing on Edit measurement : " + filePath, ex);
+                ZenmeRexLogger.Logger.LogException("Exception in parsing on Edit measurement : " + filePath, ex);
                 _messageService.Show(LanguageLookup.GetString(LanguageLookup.FILE_CORRUPTED), LanguageLookup.GetString(Language.LanguageLookup.STR_ERROR), MessageButton.OK, MessageImage.Warning);
                 return null;
             }
@@ -479,7 +479,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                 // afterwards.
                 if (importStatus != ImportFileResult.Success || measurement == null)
                 {
-                    SyneNix.Logger.LogWarning("Measurement parsing failed during Edit measurement : " + filePath);
+                    ZenmeRexLogger.Logger.LogWarning("Measurement parsing failed during Edit measurement : " + filePath);
                     _messageService.Show(LanguageLookup.GetString(LanguageLookup.FILE_CORRUPTED), LanguageLookup.GetString(Language.LanguageLookup.STR_ERROR), MessageButton.OK, MessageImage.Warning);
                     return null;
                 }
@@ -487,7 +487,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in parsing on Edit measurement : " + filePath , ex);
+                ZenmeRexLogger.Logger.LogException("Exception in parsing on Edit measurement : " + filePath , ex);
                 _messageService.Show(LanguageLookup.GetString(LanguageLookup.FILE_CORRUPTED), LanguageLookup.GetString(Language.LanguageLookup.STR_ERROR), MessageButton.OK, MessageImage.Warning);
                 return null;
             }
@@ -764,7 +764,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
             {
                 return;
             }
-            SyneNix.Logger.LogDebug("Total Files Selected For Batch Edit:" + SelectedFilePath.Count);
+            ZenmeRexLogger.Logger.LogDebug("Total Files Selected For Batch Edit:" + SelectedFilePath.Count);
 
             if (SelectedFilePath.Count == 1)
             {
@@ -790,11 +790,11 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                 // more paths were picked.
                 if (measurementIds.Count < 2)
                 {
-                    SyneNix.Logger.LogWarning("File info not in DB");
+                    ZenmeRexLogger.Logger.LogWarning("File info not in DB");
                     _messageService.Show(LanguageLookup.GetString(LanguageLookup.UNABLE_TO_PROCESS_FILE), LanguageLookup.GetString(Language.LanguageLookup.STR_ERROR), MessageButton.OK, MessageImage.Warning);
                     return;
                 }
-                SyneNix.Logger.LogDebug("Total Files Available in Db:" + measurementIds.Count);
+                ZenmeRexLogger.Logger.LogDebug("Total Files Available in Db:" + measurementIds.Count);
                 OnBatchEdit(measurementIds);
             }
             // Reached after a single edit or a batch edit, but not after any early return.
@@ -836,12 +836,12 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                 return;
             }
 
-            SyneNix.Logger.LogDebug("Total Files Selected For Assign asset operation:" + SelectedFilePath.Count);
+            ZenmeRexLogger.Logger.LogDebug("Total Files Selected For Assign asset operation:" + SelectedFilePath.Count);
 
             List<KeyValuePair<string, MeasurementCategory>> measCategoryList = new List<KeyValuePair<string, MeasurementCategory>>();
             var measurementHeaderIds = _measurementService.RetrieveMeasurementIdsByFilePaths(SelectedFilePath);
 
-            SyneNix.Logger.LogDebug("Total Files Available in Db:" + measurementHeaderIds.Count);
+            ZenmeRexLogger.Logger.LogDebug("Total Files Available in Db:" + measurementHeaderIds.Count);
             foreach (var measurementId in measurementHeaderIds)
             {
                 // Every id from the general measurement service is tagged as a thermal image.
@@ -857,7 +857,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
             // paths with 2 thermal ids and 1 acoustic id pass, but 2 thermal ids alone fail.
             if (SelectedFilePath.Count != (measurementHeaderIds.Count + acousticMeasurementHeaderIds.Count))
             {
-                SyneNix.Logger.LogWarning("File info not in DB");
+                ZenmeRexLogger.Logger.LogWarning("File info not in DB");
                 _messageService.Show(LanguageLookup.GetString(LanguageLookup.UNABLE_TO_PROCESS_FILE), LanguageLookup.GetString(Language.LanguageLookup.STR_ERROR), MessageButton.OK, MessageImage.Warning);
                 return;
             }
@@ -877,14 +877,14 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
                 return;
             }
 
-            SyneNix.Logger.LogDebug("Total Files Selected For Compare operation:" + SelectedFilePath.Count);
+            ZenmeRexLogger.Logger.LogDebug("Total Files Selected For Compare operation:" + SelectedFilePath.Count);
             var measurementIds = _measurementService.RetrieveMeasurementIdsByFilePaths(SelectedFilePath);
-            SyneNix.Logger.LogDebug("Total Files Available in Db:" + measurementIds.Count);
+            ZenmeRexLogger.Logger.LogDebug("Total Files Available in Db:" + measurementIds.Count);
 
             // Compare needs at least two ids found in the database, not just two selected paths.
             if (measurementIds.Count < 2)
             {
-                SyneNix.Logger.LogWarning("File info not in DB");
+                ZenmeRexLogger.Logger.LogWarning("File info not in DB");
                 _messageService.Show(LanguageLookup.GetString(LanguageLookup.UNABLE_TO_PROCESS_FILE), LanguageLookup.GetString(Language.LanguageLookup.STR_ERROR), MessageButton.OK, MessageImage.Warning);
                 return;
             }

@@ -205,7 +205,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Acoustic.Default
                 }
                 catch (Exception e)
                 {
-                    SyneNix.Logger.LogException("AcousticCloudSyncronizerFacade Upload", e);
+                    ZenmeRexLogger.Logger.LogException("AcousticCloudSyncronizerFacade Upload", e);
                     return false;
                 }
             });
@@ -242,7 +242,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Acoustic.Default
                 }
                 catch (Exception e)
                 {
-                    SyneNix.Logger.LogException("AcousticCloudSyncronizerFacade modified measurements Upload", e);
+                    ZenmeRexLogger.Logger.LogException("AcousticCloudSyncronizerFacade modified measurements Upload", e);
                     return false;
                 }
             });
@@ -260,7 +260,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Acoustic.Default
             var moreDataAvailable = false;
             do
             {
-                SyneNix.Logger.LogDebug($"Acoustic: _acousticDataService.GetNewMeasurementsFromService");
+                ZenmeRexLogger.Logger.LogDebug($"Acoustic: _acousticDataService.GetNewMeasurementsFromService");
                 var measurementGroupResponseDto = _acousticDataService.GetNewMeasurementsFromService(syncStatusInformation.DownloadedDataCount, PER_CALL_COUNT);
 
                 if (measurementGroupResponseDto != null)
@@ -287,7 +287,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Acoustic.Default
                 }
                 else
                 {
-                    SyneNix.Logger.LogDebug("AcousticMeasSync responsedto is null for new measurement call");
+                    ZenmeRexLogger.Logger.LogDebug("AcousticMeasSync responsedto is null for new measurement call");
                     moreDataAvailable = false;
                 }
             } while (moreDataAvailable && !token.IsCancellationRequested);
@@ -308,7 +308,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Acoustic.Default
                 // downloads falls after the saved timestamp and is fetched again next time.
                 var currentTime = ApplicationUtils.ConvertToUnixUniversalTime(DateTime.UtcNow);
 
-                SyneNix.Logger.LogDebug($"Acoustic: _acousticDataService.GetModifiedMeasurementsFromService");
+                ZenmeRexLogger.Logger.LogDebug($"Acoustic: _acousticDataService.GetModifiedMeasurementsFromService");
                 var measurementGroupResponseDto = _acousticDataService.GetModifiedMeasurementsFromService(PER_CALL_COUNT);
 
                 if (measurementGroupResponseDto != null)
@@ -333,7 +333,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Acoustic.Default
                         offset = 0;
                         _cloudSyncDatabaseControllor.UpdateModifiedMeasurementOffset(0, _acousticZenmeRexServiceClient.CurrentUserId);
                         _cloudSyncDatabaseControllor.SetServiceLastModifiedTime(_acousticZenmeRexServiceClient.CurrentUserId, currentTime);
-                        SyneNix.Logger.LogDebug("SetServiceLastModifiedTime: " + currentTime);
+                        ZenmeRexLogger.Logger.LogDebug("SetServiceLastModifiedTime: " + currentTime);
                     }
                     else
                     {
@@ -344,7 +344,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Acoustic.Default
                 }
                 else
                 {
-                    SyneNix.Logger.LogDebug("AcousticMeasSync responsedto is null for modified measurement call");
+                    ZenmeRexLogger.Logger.LogDebug("AcousticMeasSync responsedto is null for modified measurement call");
                     moreDataAvailable = false;
                 }
             } while (moreDataAvailable && !token.IsCancellationRequested);
@@ -362,7 +362,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Acoustic.Default
                 }
                 catch (Exception e)
                 {
-                    SyneNix.Logger.LogException("AcousticCloudSyncronizerFacade Download", e);
+                    ZenmeRexLogger.Logger.LogException("AcousticCloudSyncronizerFacade Download", e);
                     return false;
                 }
             });
@@ -378,7 +378,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Acoustic.Default
                 }
                 catch (Exception e)
                 {
-                    SyneNix.Logger.LogException("AcousticCloudSyncronizerFacade Download", e);
+                    ZenmeRexLogger.Logger.LogException("AcousticCloudSyncronizerFacade Download", e);
                     return false;
                 }
             });

@@ -87,7 +87,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
 
                 if (!CheckIfClientApplicationIsRunning() || IsApplicationIdle(user.Item1.UserId))
                 {
-                    SyneNix.Logger.LogDebug("App is idle: AssetContainerDownload > SyncronizeAssetContainer");
+                    ZenmeRexLogger.Logger.LogDebug("App is idle: AssetContainerDownload > SyncronizeAssetContainer");
                     return false;
                 }
 
@@ -122,7 +122,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("SyncronizeAssetData:", ex);
+                ZenmeRexLogger.Logger.LogException("SyncronizeAssetData:", ex);
                 return false;
             }
             
@@ -147,7 +147,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                 {
                     if (token.IsCancellationRequested)
                     {
-                        SyneNix.Logger.LogDebug("Task Cancellation requested for DownloadContainers");
+                        ZenmeRexLogger.Logger.LogDebug("Task Cancellation requested for DownloadContainers");
                         return false;
                     }
 
@@ -156,7 +156,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                 catch (Exception ex)
                 {
 
-                    SyneNix.Logger.LogException("Exception in  AssetDownload()", ex);
+                    ZenmeRexLogger.Logger.LogException("Exception in  AssetDownload()", ex);
                     return false;
                 }
             });
@@ -176,7 +176,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             // negative. Example: total 120, downloaded 100 fetches offset 100, count 50.
             if (information?.TotalAssetConatinerCount != information?.DownloadedAssetConatinerCount || (information != null && information.Id < 0))
             {
-                SyneNix.Logger.LogDebug("AssetContainerDownload: Download Started");
+                ZenmeRexLogger.Logger.LogDebug("AssetContainerDownload: Download Started");
                 var responseDto = _dataService.GetAssetContainerFromWebService(information.DownloadedAssetConatinerCount,PER_CALL_COUNT);
                 if (responseDto != null && responseDto.status == StatusCode.InvalidToken)
                 {
@@ -205,7 +205,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                                 // Advances by the page actually received, so a short last page
                                 // still ends with downloaded equal to total.
                                 information.DownloadedAssetConatinerCount += responseDto.ContainerList.Count;
-                                SyneNix.Logger.LogDebug("Asset container count recieved from web service:" + responseDto.Count); 
+                                ZenmeRexLogger.Logger.LogDebug("Asset container count recieved from web service:" + responseDto.Count); 
 
                                 UpdateSyncStatusInformation(information);
                             }
@@ -230,11 +230,11 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             // of the condition in DownloadAssetContainers.
             if (information?.TotalAssetConatinerCount == information?.DownloadedAssetConatinerCount || (information != null && information.Id < 0))
             {
-                SyneNix.Logger.LogDebug("AssetContainerDownload: GetContainersOnRequest > DownloadNewAssetContainersIfAny");
+                ZenmeRexLogger.Logger.LogDebug("AssetContainerDownload: GetContainersOnRequest > DownloadNewAssetContainersIfAny");
 
                 if (_user == null || !CheckIfClientApplicationIsRunning() || IsApplicationIdle(_user.UserId))
                 {
-                    SyneNix.Logger.LogDebug("App is idle: AssetContainerDownload: GetContainersOnRequest > AssetOnDemandFacade_GetContainersOnRequest" );
+                    ZenmeRexLogger.Logger.LogDebug("App is idle: AssetContainerDownload: GetContainersOnRequest > AssetOnDemandFacade_GetContainersOnRequest" );
                     return;
                 }
 
@@ -244,11 +244,11 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
 
         private void Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            SyneNix.Logger.LogDebug("AssetContainerDownload: Timer_Elapsed > DownloadNewAssetContainersIfAny");
+            ZenmeRexLogger.Logger.LogDebug("AssetContainerDownload: Timer_Elapsed > DownloadNewAssetContainersIfAny");
 
             if (_user == null || !CheckIfClientApplicationIsRunning() || IsApplicationIdle(_user.UserId))
             {
-                SyneNix.Logger.LogDebug("App is idle: AssetContainerDownload: Timer_Elapsed > DownloadNewAssetContainersIfAny" );
+                ZenmeRexLogger.Logger.LogDebug("App is idle: AssetContainerDownload: Timer_Elapsed > DownloadNewAssetContainersIfAny" );
                 return;
             }
 
@@ -287,14 +287,14 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                             // offset by 50 for the next tick.
                             if (responseDto.ContainerList.Count < PER_CALL_COUNT)
                             {
-                                SyneNix.Logger.LogDebug("DownloadNewAssetContainersIfAny: ContainerList.Count: " + responseDto.ContainerList.Count);
+                                ZenmeRexLogger.Logger.LogDebug("DownloadNewAssetContainersIfAny: ContainerList.Count: " + responseDto.ContainerList.Count);
                                 _assetDBController.UpdateUpdatedAssetConatinerOffset(0, _zenmeRexClient.CurrentUserOrganizationId);
                                 _assetDBController.SetIfModifiedSinceInAssetSyncInformation(_zenmeRexClient?.CurrentUserOrganizationId, ApplicationUtils.ConvertFromUnixTime(responseDto.LastModified.Value));
                             }
                             else
                             {
                                 offset += PER_CALL_COUNT;
-                                SyneNix.Logger.LogDebug("DownloadNewAssetContainersIfAny: offSet: " + offset);
+                                ZenmeRexLogger.Logger.LogDebug("DownloadNewAssetContainersIfAny: offSet: " + offset);
                                 _assetDBController.UpdateUpdatedAssetConatinerOffset(offset, _zenmeRexClient.CurrentUserOrganizationId);
                             }
                         }

@@ -66,7 +66,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                 // Uploads run only while the client process is running and not idle.
                 if (this.CheckIfClientApplicationIsRunning() == false || IsApplicationIdle(loggedUserDetails.Item1.UserId) == true)
                 {
-                    SyneNix.Logger.LogDebug("App is idle: AssetContainerUpload > StartUpload");
+                    ZenmeRexLogger.Logger.LogDebug("App is idle: AssetContainerUpload > StartUpload");
                     return;
                 }
 
@@ -90,7 +90,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in StartUpload:", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in StartUpload:", ex);
                 
             }
             finally
@@ -144,7 +144,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                catch (Exception ex)
                {
 
-                   SyneNix.Logger.LogException("Exception in ProcessNewContainersUpload", ex);
+                   ZenmeRexLogger.Logger.LogException("Exception in ProcessNewContainersUpload", ex);
                    return false;
                }
            });
@@ -169,7 +169,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("Exception in ProcessModifiedContainersUpload", ex);
+                    ZenmeRexLogger.Logger.LogException("Exception in ProcessModifiedContainersUpload", ex);
                     return false;
                 }
             });

@@ -65,7 +65,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             // to finish before its Wait returns.
             CancelTask();
             _backgroundAssetDownloadTaskCancellation?.Cancel();
-            SyneNix.Logger.LogDebug("BackgroundAssetDownloadTask cancel waiting.");
+            ZenmeRexLogger.Logger.LogDebug("BackgroundAssetDownloadTask cancel waiting.");
             _backgroundAssetDownloadTask?.Wait();
             // The download task is normally blocked in WaitOne on the named semaphore. Cancelling
             // first and then releasing one signal wakes it, and the do-while condition then sees
@@ -73,26 +73,26 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             // block again, so the Wait below would not return.
             _assetsDownloadTaskcancellation?.Cancel();
             _semaphore?.Release();
-            SyneNix.Logger.LogDebug("assetsTaskcancellation cancel waiting.");
+            ZenmeRexLogger.Logger.LogDebug("assetsTaskcancellation cancel waiting.");
             // Each polling loop checks its token only after a 60000 ms sleep, so each of these
             // Waits can block for up to one minute.
             _assetsDownloadTask?.Wait();
             _assetsUploadTaskcancellation?.Cancel();
-            SyneNix.Logger.LogDebug("_assetsUploadTaskcancellation cancel waiting.");
+            ZenmeRexLogger.Logger.LogDebug("_assetsUploadTaskcancellation cancel waiting.");
             _assetsUploadTask?.Wait();
             _thermalMeasurementsAssetsDownloadTaskCancellation?.Cancel();
-            SyneNix.Logger.LogDebug("_thermalMeasurementsAssetsDownloadTaskCancellation cancel waiting.");
+            ZenmeRexLogger.Logger.LogDebug("_thermalMeasurementsAssetsDownloadTaskCancellation cancel waiting.");
             _assetsRelatedToThermalDownloadTask?.Wait();
             _acousticMeasurementsAssetsDownloadTaskCancellation?.Cancel();
-            SyneNix.Logger.LogDebug("_acousticMeasurementsAssetsDownloadTaskCancellation cancel waiting.");
+            ZenmeRexLogger.Logger.LogDebug("_acousticMeasurementsAssetsDownloadTaskCancellation cancel waiting.");
             _assetsRelatedToAcousticDownloadTask?.Wait();
             _cnxMeasurementsAssetsDownloadTaskCancellation?.Cancel();
-            SyneNix.Logger.LogDebug("_cnxMeasurementsAssetsDownloadTaskCancellation cancel waiting.");
+            ZenmeRexLogger.Logger.LogDebug("_cnxMeasurementsAssetsDownloadTaskCancellation cancel waiting.");
             _assetsRelatedToCnxDownloadTask?.Wait();
-            SyneNix.Logger.LogDebug("All tasks finished execution gracefully..");
+            ZenmeRexLogger.Logger.LogDebug("All tasks finished execution gracefully..");
             _assetTagDownloadTaskCancellation?.Cancel();
-            SyneNix.Logger.LogDebug("_assetTagDownloadTaskCancellation cancel waiting.");
-            SyneNix.Logger.LogDebug("All tasks finished execution gracefully..");
+            ZenmeRexLogger.Logger.LogDebug("_assetTagDownloadTaskCancellation cancel waiting.");
+            ZenmeRexLogger.Logger.LogDebug("All tasks finished execution gracefully..");
             _backgroundAssetDownloadTaskCancellation?.Dispose();
             _assetsDownloadTaskcancellation?.Dispose();
             _assetsUploadTaskcancellation?.Dispose();
@@ -198,7 +198,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             catch (Exception e)
             {
                 // Any exception ends this task for good. The loop is not restarted.
-                SyneNix.Logger.LogException($"Exception in {nameof(StartAssetsRelatedToCnxDownload)}", e);
+                ZenmeRexLogger.Logger.LogException($"Exception in {nameof(StartAssetsRelatedToCnxDownload)}", e);
             }
         }
 
@@ -229,7 +229,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException($"Exception in {nameof(StartAssetsRelatedToThermalDownload)}", e);
+                ZenmeRexLogger.Logger.LogException($"Exception in {nameof(StartAssetsRelatedToThermalDownload)}", e);
             }
         }
 
@@ -260,7 +260,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException($"Exception in {nameof(StartAssetsRelatedToAcousticDownload)}", e);
+                ZenmeRexLogger.Logger.LogException($"Exception in {nameof(StartAssetsRelatedToAcousticDownload)}", e);
             }
         }
 
@@ -294,7 +294,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException($"Exception in {nameof(StartAssetUploadWork)}", e);
+                ZenmeRexLogger.Logger.LogException($"Exception in {nameof(StartAssetUploadWork)}", e);
             }
         }
 
@@ -355,7 +355,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                 }
                 catch (Exception e)
                 {
-                    SyneNix.Logger.LogException($"Exception in {nameof(StartAssetListDownloadWork)}", e);
+                    ZenmeRexLogger.Logger.LogException($"Exception in {nameof(StartAssetListDownloadWork)}", e);
                 }
             });
         }
@@ -424,19 +424,19 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                         // Each client signal starts one round of the on-demand threads. An
                         // exception in that round is logged, and the loop keeps serving signals.
                         StartOnDemandServiceForAssets();
-                        SyneNix.Logger.LogDebug("[ServerSemaphore]Signal recieved from client");
+                        ZenmeRexLogger.Logger.LogDebug("[ServerSemaphore]Signal recieved from client");
                     }
                     catch (Exception e)
                     {
-                        SyneNix.Logger.LogException("[ServerSemaphore]Exception happened:", e);
+                        ZenmeRexLogger.Logger.LogException("[ServerSemaphore]Exception happened:", e);
                     }
                 } while (!_assetsDownloadTaskcancellation.Token.IsCancellationRequested && _semaphore.WaitOne());
 
-                SyneNix.Logger.LogDebug("[ServerSemaphore]Cancellation requested");
+                ZenmeRexLogger.Logger.LogDebug("[ServerSemaphore]Cancellation requested");
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("Exception in StartSemaPhoreChanelForCommunication", e);
+                ZenmeRexLogger.Logger.LogException("Exception in StartSemaPhoreChanelForCommunication", e);
             }
         }
 

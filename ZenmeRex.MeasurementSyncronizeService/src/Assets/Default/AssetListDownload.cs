@@ -76,7 +76,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                 // Skips the work when the client application is not running or is idle.
                 if (isFeedIdle == false || isApplicationIdle)
                 {
-                    SyneNix.Logger.LogDebug("App is idle: AssetListDownload > BackgroundAssetsDownload");
+                    ZenmeRexLogger.Logger.LogDebug("App is idle: AssetListDownload > BackgroundAssetsDownload");
                     return;
                 }
 
@@ -136,7 +136,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in DownloadInitialAsstes", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in DownloadInitialAsstes", ex);
             }
         }       
 
@@ -148,7 +148,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
         {
             try
             {
-                SyneNix.Logger.LogDebug("AssetListSync");
+                ZenmeRexLogger.Logger.LogDebug("AssetListSync");
 
                 var currentUserDetails = GetCurrentLoggedUser();
 
@@ -165,7 +165,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
 
                 if (isFeedIdle == false || isApplicationIdle)
                 {
-                    SyneNix.Logger.LogDebug("App is idle: AssetListDownload > AssetListSync");
+                    ZenmeRexLogger.Logger.LogDebug("App is idle: AssetListDownload > AssetListSync");
                     return;
                 }
 
@@ -192,7 +192,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("SynchronizeData:", ex);
+                ZenmeRexLogger.Logger.LogException("SynchronizeData:", ex);
             }
         }
 
@@ -216,7 +216,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
 
                 if (isFeedIdle == false || isApplicationIdle)
                 {
-                    SyneNix.Logger.LogDebug("App is idle: AssetListDownload > IsRefreshRequired");
+                    ZenmeRexLogger.Logger.LogDebug("App is idle: AssetListDownload > IsRefreshRequired");
                     return;
                 }
 
@@ -224,7 +224,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                 {
                     webAssetListResponse = _dataService.GetAssetsListFromWebService(containerID, 0, "asc", 0, 1, false);
                     if (webAssetListResponse == null)
-                        SyneNix.Logger.LogDebug("[Asset] IsRefreshRequired:WebResponse is NULL");
+                        ZenmeRexLogger.Logger.LogDebug("[Asset] IsRefreshRequired:WebResponse is NULL");
                     else if (webAssetListResponse != null && webAssetListResponse.status == StatusCode.TokenExpired)
                     {
                         var currentUserDetails = GetCurrentLoggedUser();
@@ -249,9 +249,9 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                     // The running list task must stop before the token source is replaced, or two
                     // downloads would page the same container at once.
                     RaiseCancellationToken(_assetListDownloadCancellationTokenSource);
-                    SyneNix.Logger.LogDebug("Waiting for assetTask to complete");
+                    ZenmeRexLogger.Logger.LogDebug("Waiting for assetTask to complete");
                     WaitForTaskToComplete(AssetListTask);
-                    SyneNix.Logger.LogDebug("asset task is finished");
+                    ZenmeRexLogger.Logger.LogDebug("asset task is finished");
                     _assetListDownloadCancellationTokenSource = CreateNewCancellationtoken(_assetListDownloadCancellationTokenSource);
                     AssetListSync(containerID, "asc");
                 }
@@ -260,7 +260,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in IsRefreshRequired", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in IsRefreshRequired", ex);
             }
             finally 
             {
@@ -339,7 +339,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
 
                     if (isFeedIdle == false || isApplicationIdle)
                     {
-                        SyneNix.Logger.LogDebug("App is idle: AssetListDownload > BatchDownload");
+                        ZenmeRexLogger.Logger.LogDebug("App is idle: AssetListDownload > BatchDownload");
                         return;
                     }
 
@@ -363,7 +363,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                     }
                     if (assetListFromService.Asset?.Count > 0)
                     {
-                        SyneNix.Logger.LogDebug(string.Format("Batch download: Asset count is: {0}", assetListFromService.Asset?.Count));
+                        ZenmeRexLogger.Logger.LogDebug(string.Format("Batch download: Asset count is: {0}", assetListFromService.Asset?.Count));
                         var syncronizeHandlerResponse = assetSyncronizerHandler?.ProcessDownload(null, assetListFromService?.Asset);
                         // On a handler error the offset is not advanced, so the same page is
                         // requested again on the next pass.
@@ -399,7 +399,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Execption in BatchDownload", ex);
+                ZenmeRexLogger.Logger.LogException("Execption in BatchDownload", ex);
             }
         }
 
@@ -442,7 +442,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
 
                     if (isFeedIdle == false || isApplicationIdle)
                     {
-                        SyneNix.Logger.LogDebug("App is idle: AssetListDownload > DownloadAssetLists");
+                        ZenmeRexLogger.Logger.LogDebug("App is idle: AssetListDownload > DownloadAssetLists");
                         return;
                     }
 
@@ -462,7 +462,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                     {
                         totalAssetCount = (int)assetListFromService.Count;
                         _assetDBController.UpdateTotalAssetCount(containerId, totalAssetCount);
-                        SyneNix.Logger.LogDebug("Total asset count for container Id: " + containerId + " is: " + totalAssetCount); 
+                        ZenmeRexLogger.Logger.LogDebug("Total asset count for container Id: " + containerId + " is: " + totalAssetCount); 
                     }
                     listCompleted = assetListFromService.Asset?.Count <= 0;
                     if (assetListFromService == null || assetListFromService.Asset?.Count <= 0)
@@ -470,7 +470,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                         break; 
                     }
 
-                    SyneNix.Logger.LogDebug("Total assets count: " + assetListFromService?.Asset?.Count);
+                    ZenmeRexLogger.Logger.LogDebug("Total assets count: " + assetListFromService?.Asset?.Count);
                     var syncronizeHandlerResponse = assetSyncronizerHandler?.ProcessDownload(null, assetListFromService?.Asset);
                     if (syncronizeHandlerResponse == null || syncronizeHandlerResponse.HasError)
                     {
@@ -506,7 +506,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in AssetListDownload", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in AssetListDownload", ex);
             }
             finally
             {

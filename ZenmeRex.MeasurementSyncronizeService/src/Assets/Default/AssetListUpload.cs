@@ -41,7 +41,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("Exception in ProcessNewAssetsUpload", ex);
+                    ZenmeRexLogger.Logger.LogException("Exception in ProcessNewAssetsUpload", ex);
                     return false;
                 }
             }
@@ -64,7 +64,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                     }
                     catch (Exception ex)
                     {
-                        SyneNix.Logger.LogException("Exception in ProcessModifiedAssetsUpload", ex);
+                        ZenmeRexLogger.Logger.LogException("Exception in ProcessModifiedAssetsUpload", ex);
                         return false;
                     }
                 });
@@ -99,7 +99,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
 
                 if (isFeedIdle == false || isApplicationIdle)
                 {
-                    SyneNix.Logger.LogDebug("App is idle: AssetListUpload > StartUpload");
+                    ZenmeRexLogger.Logger.LogDebug("App is idle: AssetListUpload > StartUpload");
                     return;
                 }
 
@@ -121,7 +121,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in StartUpload", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in StartUpload", ex);
             }
             finally 
             {

@@ -37,7 +37,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             // token has already been disposed and nulled.
             _assetContainerEvent?.Set();
             _assetDownloadContainerFacadeTaskCancellation?.Cancel();
-            SyneNix.Logger.LogDebug("AssetContainerFacadeTask cancel waiting.");
+            ZenmeRexLogger.Logger.LogDebug("AssetContainerFacadeTask cancel waiting.");
             // Waiting here can take up to a minute, because the download loop checks for
             // cancellation only after its sleep ends.
             _assetContainerDownloadTask?.Wait();
@@ -101,7 +101,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                         // the wait skips the sync call.
                         if (_assetDownloadContainerFacadeTaskCancellation.Token.IsCancellationRequested)
                         {
-                            SyneNix.Logger.LogDebug("StartAssetContainerDownloadWork: Task cancellation requested");
+                            ZenmeRexLogger.Logger.LogDebug("StartAssetContainerDownloadWork: Task cancellation requested");
                             break;
                         }
                     }
@@ -110,7 +110,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             }
             catch (Exception exception)
             {
-                SyneNix.Logger.LogException("Exception in StartAssetContainerDownloadWork", exception);
+                ZenmeRexLogger.Logger.LogException("Exception in StartAssetContainerDownloadWork", exception);
             }
         }
 
@@ -158,7 +158,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             }
             catch (Exception exception)
             {
-                SyneNix.Logger.LogException("Exception in StartAssetUploadWork", exception);
+                ZenmeRexLogger.Logger.LogException("Exception in StartAssetUploadWork", exception);
             }
         }
     }

@@ -36,7 +36,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in WaitForInnerAssetTasksToFinish:", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in WaitForInnerAssetTasksToFinish:", ex);
             }
         }
         public void DisposeAssetInstances()
@@ -59,7 +59,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in DisposeAssets", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in DisposeAssets", ex);
             }
         }
     }

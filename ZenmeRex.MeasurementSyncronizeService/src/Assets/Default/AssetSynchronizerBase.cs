@@ -97,7 +97,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in ChangePriorityToCurrentLoggedUser:", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in ChangePriorityToCurrentLoggedUser:", ex);
             }
         }
 
@@ -136,7 +136,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in ChangePriorityToCurrentLoggedUser:", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in ChangePriorityToCurrentLoggedUser:", ex);
                 return null;
             }
         }
@@ -217,7 +217,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
         /// </summary>
         protected bool IsUserCanLogin()
         {
-            SyneNix.Logger.LogDebug("AssetListSync");
+            ZenmeRexLogger.Logger.LogDebug("AssetListSync");
             var loggedUserDetails = GetCurrentLoggedUser();
             if (loggedUserDetails == null)
                 return false;
@@ -289,7 +289,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Facade_notifyClient", ex);
+                ZenmeRexLogger.Logger.LogException("Facade_notifyClient", ex);
             }
 
         }
@@ -346,7 +346,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("IsCurrentUserChanged", ex);
+                ZenmeRexLogger.Logger.LogException("IsCurrentUserChanged", ex);
                 return false;
             }
         }

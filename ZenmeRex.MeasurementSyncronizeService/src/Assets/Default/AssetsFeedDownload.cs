@@ -143,7 +143,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("exception in DownloadAssetFeeds", ex);
+                ZenmeRexLogger.Logger.LogException("exception in DownloadAssetFeeds", ex);
                 
             }
           
@@ -169,7 +169,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
 
                 if (this.CheckIfClientApplicationIsRunning() == false || IsApplicationIdle(loggedUserDetails.Item1.UserId) == true)
                 {
-                    SyneNix.Logger.LogDebug("App is idle: AssetsFeedDownload > StartAssetFeedDownload");
+                    ZenmeRexLogger.Logger.LogDebug("App is idle: AssetsFeedDownload > StartAssetFeedDownload");
                     return;
                 }
 
@@ -193,7 +193,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             }
             catch (Exception ex) 
             {   
-                SyneNix.Logger.LogException("Exception in StartAssetFeedDownload", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in StartAssetFeedDownload", ex);
             }
         }
         #endregion

@@ -49,7 +49,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("Exception in UpdateDbWithAssetHeirarchy", ex);
+                    ZenmeRexLogger.Logger.LogException("Exception in UpdateDbWithAssetHeirarchy", ex);
                     return false;
                 }
             });
@@ -107,7 +107,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                     }
                     catch (Exception ex)
                     {
-                        SyneNix.Logger.LogException("Exception in DownloadAllContainersHeirarchy", ex);
+                        ZenmeRexLogger.Logger.LogException("Exception in DownloadAllContainersHeirarchy", ex);
                         return false;
                     }
 

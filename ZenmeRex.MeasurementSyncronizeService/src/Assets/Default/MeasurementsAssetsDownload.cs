@@ -59,7 +59,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                 // this user.
                 if (!CheckIfClientApplicationIsRunning() || IsApplicationIdle(userDetails.Item1.UserId))
                 {
-                    SyneNix.Logger.LogDebug($"{measurementVarint}: App is idle: MeasurementsAssetsDownload > DownloadEntireAssetHeirarchy");
+                    ZenmeRexLogger.Logger.LogDebug($"{measurementVarint}: App is idle: MeasurementsAssetsDownload > DownloadEntireAssetHeirarchy");
                     return;
                 }
                 var isTokenUpdateRequired = _zenmeRexClient.IsTokenUpdateRequired(GetLoginDto(userDetails), userDetails.Item1);
@@ -100,7 +100,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in DownloadEntireAssetHeirarchy", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in DownloadEntireAssetHeirarchy", ex);
             }
             finally
             {

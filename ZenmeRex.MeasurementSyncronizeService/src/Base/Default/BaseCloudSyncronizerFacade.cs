@@ -42,7 +42,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Base.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in GetDatabaseControllor", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in GetDatabaseControllor", ex);
                 return null;
             }
 
@@ -187,12 +187,12 @@ namespace ZenmeRex.MeasurementSyncronizeService.Base.Default
                 }
                 catch(Exception ex)
                 {
-                    SyneNix.Logger.LogException("SyncronizeData:_analyticSyncService", ex);
+                    ZenmeRexLogger.Logger.LogException("SyncronizeData:_analyticSyncService", ex);
                 }
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("SynchronizeData:", ex);
+                ZenmeRexLogger.Logger.LogException("SynchronizeData:", ex);
             }
             finally
             {
@@ -204,7 +204,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Base.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("SynchronizeData:_upLoadTask", ex);
+                    ZenmeRexLogger.Logger.LogException("SynchronizeData:_upLoadTask", ex);
                 }
                 try
                 {
@@ -212,7 +212,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Base.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("SynchronizeData:_downLoadTask", ex);
+                    ZenmeRexLogger.Logger.LogException("SynchronizeData:_downLoadTask", ex);
                 }
             }
         }

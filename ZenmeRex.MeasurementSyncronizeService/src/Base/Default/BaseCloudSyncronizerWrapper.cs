@@ -113,13 +113,13 @@ namespace ZenmeRex.MeasurementSyncronizeService.Base.Default
                 allUsers[index] = allUsers[0];
                 allUsers[0] = currentUserInfo;
 
-                SyneNix.Logger.LogDebug("ChangePriorityToCurrentLoggedUser:Sync Priority changed to :" + currentLoggedUserID);
+                ZenmeRexLogger.Logger.LogDebug("ChangePriorityToCurrentLoggedUser:Sync Priority changed to :" + currentLoggedUserID);
 
                 return currentLoggedUserID;
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in ChangePriorityToCurrentLoggedUser:", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in ChangePriorityToCurrentLoggedUser:", ex);
                 return null;
             }
         }

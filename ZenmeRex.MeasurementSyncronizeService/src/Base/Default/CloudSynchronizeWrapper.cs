@@ -206,7 +206,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Base.Default
 
                 if (IsApplicationIdle(currentLoggedUserId))
                 {
-                    SyneNix.Logger.LogDebug("App is idle: CloudSynchronizeWrapper");
+                    ZenmeRexLogger.Logger.LogDebug("App is idle: CloudSynchronizeWrapper");
                     return;
                 }
 
@@ -259,7 +259,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Base.Default
                     }
                     catch (Exception ex)
                     {
-                        SyneNix.Logger.LogException($"SyncronizeData issue for userId : {currentLoggedUserId} ", ex);
+                        ZenmeRexLogger.Logger.LogException($"SyncronizeData issue for userId : {currentLoggedUserId} ", ex);
                     }
                     finally
                     {
@@ -271,7 +271,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Base.Default
                         }
                         catch (AggregateException ex)
                         {
-                            SyneNix.Logger.LogException($"SyncronizeData task issue for userId : {currentLoggedUserId} ", ex);
+                            ZenmeRexLogger.Logger.LogException($"SyncronizeData task issue for userId : {currentLoggedUserId} ", ex);
                         }
 
                         _cloudSynchronizeWrapperDataService.UpdateSyncInProgress(currentLoggedUserId, 0);
@@ -309,7 +309,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Base.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("IsCurrentUserChanged", ex);
+                ZenmeRexLogger.Logger.LogException("IsCurrentUserChanged", ex);
                 return false;
             }
         }

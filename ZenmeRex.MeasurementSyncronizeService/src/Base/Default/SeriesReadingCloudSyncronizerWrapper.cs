@@ -178,7 +178,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Base.Default
 
                 if (IsApplicationIdle(currentUserId))
                 {
-                    SyneNix.Logger.LogDebug("App is idle: SeriesReadingWrapper");
+                    ZenmeRexLogger.Logger.LogDebug("App is idle: SeriesReadingWrapper");
                     return;
                 }
 
@@ -194,7 +194,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Base.Default
                     }
                     catch (Exception ex)
                     {
-                        SyneNix.Logger.LogException("SyncronizeData issue for userId : " + currentUserId, ex);
+                        ZenmeRexLogger.Logger.LogException("SyncronizeData issue for userId : " + currentUserId, ex);
                     }
                     finally
                     {
@@ -230,7 +230,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Base.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("IsCurrentUserChanged", ex);
+                ZenmeRexLogger.Logger.LogException("IsCurrentUserChanged", ex);
                 return false;
             }
         }

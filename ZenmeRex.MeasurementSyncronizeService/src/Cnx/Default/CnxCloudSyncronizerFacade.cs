@@ -113,7 +113,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
                 // Captured before the request, so changes made while the page is being fetched
                 // fall after the next watermark and are fetched again, not skipped.
                 var syncTime = DateTime.UtcNow;
-                SyneNix.Logger.LogDebug("CNX: _cnxDataService.RetrieveModifiedCnxMeasurementsFromService");
+                ZenmeRexLogger.Logger.LogDebug("CNX: _cnxDataService.RetrieveModifiedCnxMeasurementsFromService");
                 var measurementGroupResponse = _cnxDataService.RetrieveModifiedCnxMeasurementsFromService(ApplicationUtils.ConvertToUnixUniversalTime(statusInformation.ModifiedTime), statusInformation.DownloadedDataCount, PER_CALL_COUNT);
                 if (measurementGroupResponse == null)
                 {
@@ -207,7 +207,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
 
             do
             {
-                SyneNix.Logger.LogDebug("CNX: _cnxDataService.GetNewMeasurementsFromWebService");
+                ZenmeRexLogger.Logger.LogDebug("CNX: _cnxDataService.GetNewMeasurementsFromWebService");
                 var measurementGroupResponse = _cnxDataService.GetNewMeasurementsFromWebService(statusInformation.DownloadedDataCount, PER_CALL_COUNT);
                 if (measurementGroupResponse == null)
                 {
@@ -286,7 +286,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
             }
             catch(Exception ex)
             {
-                SyneNix.Logger.LogException("CloudSyncronizerFacade Upload", ex);
+                ZenmeRexLogger.Logger.LogException("CloudSyncronizerFacade Upload", ex);
                 return false;
             }
         }
@@ -323,7 +323,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
             }
             catch(Exception ex)
             {
-                SyneNix.Logger.LogException("CloudSyncronizerFacade Upload", ex);
+                ZenmeRexLogger.Logger.LogException("CloudSyncronizerFacade Upload", ex);
                 return false;
             }
         }
@@ -347,7 +347,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("CnxCloudSyncronizerFacade Download()", ex);
+                    ZenmeRexLogger.Logger.LogException("CnxCloudSyncronizerFacade Download()", ex);
                     return false;
                 }
             });
@@ -366,7 +366,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("CnxCloudSyncronizerFacade Download()", ex);
+                    ZenmeRexLogger.Logger.LogException("CnxCloudSyncronizerFacade Download()", ex);
                     return false;
                 }
             });

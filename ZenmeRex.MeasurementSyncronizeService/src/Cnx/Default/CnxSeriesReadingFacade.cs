@@ -116,13 +116,13 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
             // Nothing left to fetch: the out values are equal and the caller's loop ends.
             if (cnxSeriesReadingDownloadedCount == cnxSeriesReadingTotalCount)
                 return;
-            SyneNix.Logger.LogDebug($"CNX: _cnxSeriesReadingDataService.GetSeriesReadingListFromWebService");
+            ZenmeRexLogger.Logger.LogDebug($"CNX: _cnxSeriesReadingDataService.GetSeriesReadingListFromWebService");
             downloadResponseDTO = _cnxSeriesReadingDataService.GetSeriesReadingListFromWebService(measurementHeaderId, cnxSeriesReadingDownloadedCount,
                     SERIES_READING_DOWNLOAD_PER_CALL_COUNT,true);
 
             if (downloadResponseDTO == null)
-                SyneNix.Logger.LogDebug("[Cnx Series Reading Measurement Detail]responseDTO is null");
-            SyneNix.Logger.LogDebug($"CNX: _cnxSeriesReadingDataService.GetSeriesReadingListFromWebService2");
+                ZenmeRexLogger.Logger.LogDebug("[Cnx Series Reading Measurement Detail]responseDTO is null");
+            ZenmeRexLogger.Logger.LogDebug($"CNX: _cnxSeriesReadingDataService.GetSeriesReadingListFromWebService2");
             // With an invalid session the counts stay unchanged; the caller's loop then ends, and
             // the same offset is asked for again on a later pass.
             if (downloadResponseDTO != null && downloadResponseDTO.status == StatusCode.InvalidToken)
@@ -133,12 +133,12 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
             if (downloadResponseDTO?.MeasurementDetail?.Count > 0)
             {
                 var seriesReadingMeasurementDetailId = _cnxSeriesReadingDBController.GetCnxMeasurementDetailId(measurementHeaderId);
-                SyneNix.Logger.LogDebug($"CNX: _cnxSeriesReadingDataService.GetSeriesReadingListFromWebService3");
+                ZenmeRexLogger.Logger.LogDebug($"CNX: _cnxSeriesReadingDataService.GetSeriesReadingListFromWebService3");
                 if (seriesReadingMeasurementDetailId != null)
                 {
-                    SyneNix.Logger.LogDebug("CNX: Before ProcessDownload");
+                    ZenmeRexLogger.Logger.LogDebug("CNX: Before ProcessDownload");
                     measurementdownloadresult = seriesReadingdownloadHandler?.ProcessDownload(seriesReadingMeasurementDetailId, downloadResponseDTO?.MeasurementDetail);
-                    SyneNix.Logger.LogDebug($"CNX: After Process Download");
+                    ZenmeRexLogger.Logger.LogDebug($"CNX: After Process Download");
                      // The local count only advances when the handler reports no error, so a
                      // failed batch is asked for again from the same offset.
                      if (measurementdownloadresult != null && !measurementdownloadresult.HasError)
@@ -147,12 +147,12 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
                         // call's start offset.
                         cnxSeriesReadingDownloadedCount = downloadResponseDTO.MeasurementDetail.Count + cnxSeriesReadingDownloadedCount;
                     }
-                    SyneNix.Logger.LogDebug($"CNX: _cnxSeriesReadingDownloadedCount======> " +
+                    ZenmeRexLogger.Logger.LogDebug($"CNX: _cnxSeriesReadingDownloadedCount======> " +
                         $"{cnxSeriesReadingDownloadedCount}");
                 }
                 else 
                 {
-                    SyneNix.Logger.LogDebug($"CNX: _CnxSeriesReadingMeasurementDetail Id is Null");
+                    ZenmeRexLogger.Logger.LogDebug($"CNX: _CnxSeriesReadingMeasurementDetail Id is Null");
                 }
             }
         }
@@ -175,7 +175,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
                 {
                     if (_cnxSeriesReadingCancellationTokenSource.IsCancellationRequested)
                     {
-                        SyneNix.Logger.LogDebug("[CnxSeriesReadingListDownload]Task cancellation requested. breaking loop...");
+                        ZenmeRexLogger.Logger.LogDebug("[CnxSeriesReadingListDownload]Task cancellation requested. breaking loop...");
                         break;
                     }
                     int previousDownloadedCount = cnxSeriesReadingDownloadedCount;
@@ -189,7 +189,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in CnxSeriesReadingListDownload", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in CnxSeriesReadingListDownload", ex);
             }
         }
         /// <summary>
@@ -245,19 +245,19 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
                             {
                                 ThreadSleeper.Sleep(5000);
                             }
-                            SyneNix.Logger.LogDebug("[CnxServerSemaphore]Signal recieved from client");
+                            ZenmeRexLogger.Logger.LogDebug("[CnxServerSemaphore]Signal recieved from client");
                         }
                         catch (Exception ex)
                         {
                             _isOnDemandRequested = false;
-                            SyneNix.Logger.LogException("[CnxServerSemaphore]Exception happened:", ex);
+                            ZenmeRexLogger.Logger.LogException("[CnxServerSemaphore]Exception happened:", ex);
                         }
                     }
                     while (!_cnxSeriesReadingCancellationTokenSource.IsCancellationRequested && _cnxSeriesReadingSemaphore.WaitOne());
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("Exception in StartCnxSemaPhoreChanelForCommunication", ex);
+                    ZenmeRexLogger.Logger.LogException("Exception in StartCnxSemaPhoreChanelForCommunication", ex);
                 }
             });
         }
@@ -282,7 +282,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in CurrentLoggedUser:", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in CurrentLoggedUser:", ex);
             }
             return null;
         }
@@ -363,7 +363,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
                  }
                  catch (Exception ex)
                  {
-                     SyneNix.Logger.LogException("CnxCloudSyncronizerFacade Download()", ex);
+                     ZenmeRexLogger.Logger.LogException("CnxCloudSyncronizerFacade Download()", ex);
                      return false;
                  }
              });
@@ -426,7 +426,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
                         {
                             if (_cnxSeriesReadingCancellationTokenSource.IsCancellationRequested)
                             {
-                                SyneNix.Logger.LogDebug("[CnxSeriesReadingListDownload]Task cancellation requested. breaking loop...");
+                                ZenmeRexLogger.Logger.LogDebug("[CnxSeriesReadingListDownload]Task cancellation requested. breaking loop...");
                                 break;
                             }
                             int previousDownloadedCount = cnxSeriesReadingDownloadedCount;
@@ -441,7 +441,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
                     }
                     catch (Exception ex)
                     {
-                        SyneNix.Logger.LogException("Exception in CnxSeriesReadingListDownload", ex);
+                        ZenmeRexLogger.Logger.LogException("Exception in CnxSeriesReadingListDownload", ex);
                     }
                     finally
                     {
@@ -454,7 +454,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("SynchronizeData:", ex);
+                ZenmeRexLogger.Logger.LogException("SynchronizeData:", ex);
             }
         }
 
@@ -469,7 +469,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Cnx.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Facade_notifyClient", ex);
+                ZenmeRexLogger.Logger.LogException("Facade_notifyClient", ex);
             }
         }
     }

@@ -48,7 +48,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.DevExpressReport.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("ReportFacade Download", ex);
+                    ZenmeRexLogger.Logger.LogException("ReportFacade Download", ex);
                     return false;
                 }
             });
@@ -64,7 +64,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.DevExpressReport.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("ReportFacade Download", ex);
+                    ZenmeRexLogger.Logger.LogException("ReportFacade Download", ex);
                     return false;
                 }
             });
@@ -82,7 +82,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.DevExpressReport.Default
             bool hasMoreData = false;
             do
             {
-                SyneNix.Logger.LogDebug("Report: " + nameof(_reportDataService) + $".{nameof(_reportDataService.GetNewReportsFromService)}");
+                ZenmeRexLogger.Logger.LogDebug("Report: " + nameof(_reportDataService) + $".{nameof(_reportDataService.GetNewReportsFromService)}");
                 
                 NewReportListAPIResponse responseDto = _reportDataService.GetNewReportsFromService(orgId, reportSyncStatusInformation.DownloadedDataCount, PER_CALL_COUNT);
                 if (responseDto != null)
@@ -111,7 +111,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.DevExpressReport.Default
                 }
                 else
                 {
-                    SyneNix.Logger.LogDebug("Report responsedto is null");
+                    ZenmeRexLogger.Logger.LogDebug("Report responsedto is null");
                     hasMoreData = false;
                 }
 
@@ -132,7 +132,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.DevExpressReport.Default
             int offset = 0;
             do
             {
-                SyneNix.Logger.LogDebug("Report: " + nameof(_reportDataService) + $".{nameof(_reportDataService.GetModifiedReportsFromService)}");
+                ZenmeRexLogger.Logger.LogDebug("Report: " + nameof(_reportDataService) + $".{nameof(_reportDataService.GetModifiedReportsFromService)}");
 
                 NewReportListAPIResponse responseDto = _reportDataService.GetModifiedReportsFromService(orgId, PER_CALL_COUNT);
                 if (responseDto != null)
@@ -168,7 +168,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.DevExpressReport.Default
                 }
                 else
                 {
-                    SyneNix.Logger.LogDebug("Report responsedto is null");
+                    ZenmeRexLogger.Logger.LogDebug("Report responsedto is null");
                     hasMoreData = false;
                 }
 
@@ -266,7 +266,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.DevExpressReport.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Process Modified Reports Upload", ex);
+                ZenmeRexLogger.Logger.LogException("Process Modified Reports Upload", ex);
                 return false;
             }
         }

@@ -123,7 +123,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.DevExpressReport.Default
 
                 if (IsApplicationIdle(currentUserId))
                 {
-                    SyneNix.Logger.LogDebug("App is idle: ReportSyncWrapper");
+                    ZenmeRexLogger.Logger.LogDebug("App is idle: ReportSyncWrapper");
                     return;
                 }
 
@@ -140,7 +140,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.DevExpressReport.Default
                     }
                     catch (Exception ex1)
                     {
-                        SyneNix.Logger.LogException($"SyncronizeData issue for userId : {currentUserId}", ex1);
+                        ZenmeRexLogger.Logger.LogException($"SyncronizeData issue for userId : {currentUserId}", ex1);
                     }
                     finally
                     {
@@ -172,7 +172,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.DevExpressReport.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("IsCurrentUserChanged", ex);
+                ZenmeRexLogger.Logger.LogException("IsCurrentUserChanged", ex);
                 return false;
             }
         }

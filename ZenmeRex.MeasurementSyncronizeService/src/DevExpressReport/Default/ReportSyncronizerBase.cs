@@ -113,7 +113,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.DevExpressReport.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in ChangePriorityToCurrentLoggedUser:", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in ChangePriorityToCurrentLoggedUser:", ex);
                 return null;
             }
         }
@@ -253,13 +253,13 @@ namespace ZenmeRex.MeasurementSyncronizeService.DevExpressReport.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("SyncronizeData:_analyticSyncService", ex);
+                    ZenmeRexLogger.Logger.LogException("SyncronizeData:_analyticSyncService", ex);
                 }
                 
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("SynchronizeData:", ex);
+                ZenmeRexLogger.Logger.LogException("SynchronizeData:", ex);
             }
             finally
             {

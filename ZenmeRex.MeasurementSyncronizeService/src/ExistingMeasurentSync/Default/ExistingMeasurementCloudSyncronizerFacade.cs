@@ -99,7 +99,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.ExistingMeasurentSync.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("CnxCloudSyncronizerFacade Download()", ex);
+                    ZenmeRexLogger.Logger.LogException("CnxCloudSyncronizerFacade Download()", ex);
                     return false;
                 }
             });

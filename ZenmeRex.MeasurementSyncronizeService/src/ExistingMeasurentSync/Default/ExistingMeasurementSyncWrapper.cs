@@ -44,7 +44,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.ExistingMeasurentSync.Default
         /// </summary>
         public override void SyncronizeData(CancellationToken token)
         {
-            SyneNix.Logger.LogDebug("[FCPatch]SyncData");
+            ZenmeRexLogger.Logger.LogDebug("[FCPatch]SyncData");
             IsSyncInProgress = true;
             string userId = string.Empty;
             try
@@ -81,7 +81,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.ExistingMeasurentSync.Default
                             }
                             catch(Exception ex)
                             {
-                                SyneNix.Logger.LogException("Exception in while iterating through users", ex);
+                                ZenmeRexLogger.Logger.LogException("Exception in while iterating through users", ex);
                             }
 
                         }
@@ -90,7 +90,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.ExistingMeasurentSync.Default
             }
             catch(Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in Existing measurement:SyncronizeData", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in Existing measurement:SyncronizeData", ex);
             }
             finally
             {

@@ -254,7 +254,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin
                 // throws.
                 if (_state != InternalState.AudioPlayback)
                 {
-                    SyneNix.Logger.LogException("Invalid Operation", null);
+                    ZenmeRexLogger.Logger.LogException("Invalid Operation", null);
                     throw new InvalidOperationException();
                 }
 

@@ -158,7 +158,7 @@ namespace ZenmeRex.OpenAccessWrapper.IsiImageWrapper.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("GetThermalImageInfoDetails in ImageInfowrapper for HumidityAdjustment : ", ex);
+                    ZenmeRexLogger.Logger.LogException("GetThermalImageInfoDetails in ImageInfowrapper for HumidityAdjustment : ", ex);
                     // If reading humidity fails, the text "20" is used.
                     thermalImageInfoDetails.HumidityAdjustment = 20.ToString();
                 }
@@ -174,7 +174,7 @@ namespace ZenmeRex.OpenAccessWrapper.IsiImageWrapper.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("GetThermalImageInfoDetails in ImageInfowrapper", e);
+                ZenmeRexLogger.Logger.LogException("GetThermalImageInfoDetails in ImageInfowrapper", e);
             }
             return thermalImageInfoDetails;
         }

@@ -27,7 +27,7 @@ namespace ZenmeRex.OpenAccessWrapper.IsiImageWrapper.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("MarkersWrapper GetUserDefinedMarkerDetails", ex);
+                    ZenmeRexLogger.Logger.LogException("MarkersWrapper GetUserDefinedMarkerDetails", ex);
                 }
             }
         }

@@ -160,7 +160,7 @@ namespace ZenmeRex.OpenAccessWrapper.IsiImageWrapper.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("MarkersWrapper GetStandardMarkerDetails", ex);
+                ZenmeRexLogger.Logger.LogException("MarkersWrapper GetStandardMarkerDetails", ex);
             }
         }
 

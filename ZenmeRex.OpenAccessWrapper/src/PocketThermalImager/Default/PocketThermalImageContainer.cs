@@ -49,7 +49,7 @@ namespace ZenmeRex.OpenAccessWrapper.PocketThermalImager.Default
 
         public void ShowUpdateFirmwareDialog(string zipFilestream)
         {
-            SyneNix.Logger.LogDebug("PocketThermalImageContainer: ShowUpdateFirmwareDialog");
+            ZenmeRexLogger.Logger.LogDebug("PocketThermalImageContainer: ShowUpdateFirmwareDialog");
 
             // A new form each call, so Closed is only attached to the latest one.
             _firmwareUpdateForm = new FirmwareUpdateForm

@@ -34,7 +34,7 @@ namespace ZenmeRex.OpenAccessWrapper.PocketThermalImager.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("Exception in DeviceFWVersion", ex);
+                    ZenmeRexLogger.Logger.LogException("Exception in DeviceFWVersion", ex);
                 }
 
                 return string.Empty;
@@ -50,7 +50,7 @@ namespace ZenmeRex.OpenAccessWrapper.PocketThermalImager.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("Exception in DeviceSerialNumber", ex);
+                    ZenmeRexLogger.Logger.LogException("Exception in DeviceSerialNumber", ex);
                 }
 
                 return string.Empty;
@@ -67,7 +67,7 @@ namespace ZenmeRex.OpenAccessWrapper.PocketThermalImager.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in RemoteCommand_GetFileHierarchy", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in RemoteCommand_GetFileHierarchy", ex);
             }
 
             // An empty list means either no files or a failed call.
@@ -82,7 +82,7 @@ namespace ZenmeRex.OpenAccessWrapper.PocketThermalImager.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in RemoteCommand_GetFileHierarchy", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in RemoteCommand_GetFileHierarchy", ex);
             }
 
             // False means either the device refused or the call threw.

@@ -45,7 +45,7 @@ namespace ZenmeRex.OpenAccessWrapper.Romulus.Default
             // throwing.
             if (Engine == null)
             {
-                SyneNix.Logger.LogDebug("RomulusEngineWrapper Engine is null: " + SDcardFileName);
+                ZenmeRexLogger.Logger.LogDebug("RomulusEngineWrapper Engine is null: " + SDcardFileName);
                 return false;
             }
 
@@ -256,7 +256,7 @@ namespace ZenmeRex.OpenAccessWrapper.Romulus.Default
             }
             catch (System.Exception ex)
             {
-                SyneNix.Logger.LogException("UpdateFirmware", ex);
+                ZenmeRexLogger.Logger.LogException("UpdateFirmware", ex);
             }
         }
     }

@@ -83,7 +83,7 @@ namespace ZenmeRex.Services.AcousticMeasurements.Default
             catch (Exception ex)
             {
                 // Any other failure is logged and the epoch date is returned instead of throwing.
-                SyneNix.Logger.LogException("ConvertTicksToDateTime", ex);
+                ZenmeRexLogger.Logger.LogException("ConvertTicksToDateTime", ex);
                 return new DateTime(1970, 1, 1);
             }
         }
@@ -130,7 +130,7 @@ namespace ZenmeRex.Services.AcousticMeasurements.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("ConvertImagePathToByteArray", ex);
+                ZenmeRexLogger.Logger.LogException("ConvertImagePathToByteArray", ex);
                 return new byte[] { };
             }
         }
@@ -250,7 +250,7 @@ namespace ZenmeRex.Services.AcousticMeasurements.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("CreateFrequencyBandsInfo", e);
+                ZenmeRexLogger.Logger.LogException("CreateFrequencyBandsInfo", e);
                 // On failure, for example when FrequencyBands is null, any partial text is
                 // discarded so the stored value is empty rather than truncated.
                 frequencyBands.Clear();
@@ -278,7 +278,7 @@ namespace ZenmeRex.Services.AcousticMeasurements.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("CreatePalettesInfo", e);
+                ZenmeRexLogger.Logger.LogException("CreatePalettesInfo", e);
                 palettes.Clear();
             }
         }
@@ -680,7 +680,7 @@ namespace ZenmeRex.Services.AcousticMeasurements.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Measurement doesnt have picture or video", ex);
+                ZenmeRexLogger.Logger.LogException("Measurement doesnt have picture or video", ex);
                 imageOrVideoPath = string.Empty;
             }
 
@@ -963,7 +963,7 @@ namespace ZenmeRex.Services.AcousticMeasurements.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("CreateMecQFrequencyPeaksInfo", e);
+                ZenmeRexLogger.Logger.LogException("CreateMecQFrequencyPeaksInfo", e);
                 frequencyPeaks.Clear();
             }
         }

@@ -329,7 +329,7 @@ namespace ZenmeRex.Services.AcousticMeasurements.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("DeleteAcousticMeasurementByDetailId : ", ex);
+                ZenmeRexLogger.Logger.LogException("DeleteAcousticMeasurementByDetailId : ", ex);
             }
             return false;
         }
@@ -365,7 +365,7 @@ namespace ZenmeRex.Services.AcousticMeasurements.Default
                     }
                     catch (Exception ex)
                     {
-                        SyneNix.Logger.LogException("DeleteAcousticMeasurements : ", ex);
+                        ZenmeRexLogger.Logger.LogException("DeleteAcousticMeasurements : ", ex);
                     }
                 }
             }
@@ -456,7 +456,7 @@ namespace ZenmeRex.Services.AcousticMeasurements.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(nameof(CreateMeasurement), ex);
+                ZenmeRexLogger.Logger.LogException(nameof(CreateMeasurement), ex);
             }
             finally
             {
@@ -644,7 +644,7 @@ namespace ZenmeRex.Services.AcousticMeasurements.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException($"{nameof(UpdateAcousticMeasurementGroupWithDeletedStatus)} : ", ex);
+                ZenmeRexLogger.Logger.LogException($"{nameof(UpdateAcousticMeasurementGroupWithDeletedStatus)} : ", ex);
             }
             return false;
         }

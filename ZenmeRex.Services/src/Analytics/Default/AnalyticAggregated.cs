@@ -78,7 +78,7 @@ namespace ZenmeRex.Services.Analytics.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(value, ex);
+                ZenmeRexLogger.Logger.LogException(value, ex);
             }
 
         }
@@ -107,7 +107,7 @@ namespace ZenmeRex.Services.Analytics.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(value, ex);
+                ZenmeRexLogger.Logger.LogException(value, ex);
             }
 
         }

@@ -88,7 +88,7 @@ namespace ZenmeRex.Services.Analytics.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(value, ex);
+                ZenmeRexLogger.Logger.LogException(value, ex);
             }
         }
 
@@ -106,7 +106,7 @@ namespace ZenmeRex.Services.Analytics.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(value, ex);
+                ZenmeRexLogger.Logger.LogException(value, ex);
             }
         }
     }

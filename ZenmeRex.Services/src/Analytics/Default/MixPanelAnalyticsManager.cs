@@ -84,7 +84,7 @@ namespace ZenmeRex.Services.Analytics.Default
                     }
                     catch (Exception e)
                     {
-                        SyneNix.Logger.LogException("LogAsync", e);
+                        ZenmeRexLogger.Logger.LogException("LogAsync", e);
                     }
                 }
             });
@@ -208,7 +208,7 @@ namespace ZenmeRex.Services.Analytics.Default
                 }
                 catch (Exception e)
                 {
-                    SyneNix.Logger.LogException(nameof(SyncPending), e);
+                    ZenmeRexLogger.Logger.LogException(nameof(SyncPending), e);
                     return false;
                 }
             });

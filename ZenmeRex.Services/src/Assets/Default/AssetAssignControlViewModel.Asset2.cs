@@ -223,7 +223,7 @@ namespace ZenmeRex.Services.Assets.Default
                }
                catch (Exception ex)
                {
-                    SyneNix.Logger.LogException("DisplayLinkedAssetExecute: ", ex);
+                    ZenmeRexLogger.Logger.LogException("DisplayLinkedAssetExecute: ", ex);
                }
           }
 
@@ -257,7 +257,7 @@ namespace ZenmeRex.Services.Assets.Default
                }
                catch (Exception ex)
                {
-                    SyneNix.Logger.LogException($"UnAssignAssetToMeasurementExecute: ", ex);
+                    ZenmeRexLogger.Logger.LogException($"UnAssignAssetToMeasurementExecute: ", ex);
                     this._messageService.Show($"{LanguageLookup.GetString("UNASSIGN_ASSET_FAIL")}",
                          $"{LanguageLookup.GetString("STR_ERROR")}", MessageButton.OK, MessageImage.Error);
                }
@@ -284,7 +284,7 @@ namespace ZenmeRex.Services.Assets.Default
                }
                catch (Exception ex)
                {
-                    SyneNix.Logger.LogException($"AssignAssetToMeasurementExecute: ", ex);
+                    ZenmeRexLogger.Logger.LogException($"AssignAssetToMeasurementExecute: ", ex);
                     this._messageService.Show($"{LanguageLookup.GetString("ASSIGN_ASSET_FAIL")}",
                          $"{LanguageLookup.GetString("STR_ERROR")}", MessageButton.OK, MessageImage.Error);
                }
@@ -405,7 +405,7 @@ namespace ZenmeRex.Services.Assets.Default
                }
                catch (Exception ex)
                {
-                    SyneNix.Logger.LogException("GetAssignAssetViewModel: ", ex);
+                    ZenmeRexLogger.Logger.LogException("GetAssignAssetViewModel: ", ex);
                }
 
                return assignAssetViewModel;

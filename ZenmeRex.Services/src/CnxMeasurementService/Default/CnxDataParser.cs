@@ -190,7 +190,7 @@ namespace ZenmeRex.Services.CnxMeasurementService.Default
                 {
                     // A bad record is logged and dropped so the remaining readings are still
                     // returned.
-                    SyneNix.Logger.LogException("In PrepareEeVeeData : ", ex);
+                    ZenmeRexLogger.Logger.LogException("In PrepareEeVeeData : ", ex);
                 }
             }
             return list;
@@ -216,7 +216,7 @@ namespace ZenmeRex.Services.CnxMeasurementService.Default
                 }
                 catch(Exception ex)
                 {
-                    SyneNix.Logger.LogException("In PrepareEeVeeData : ", ex);
+                    ZenmeRexLogger.Logger.LogException("In PrepareEeVeeData : ", ex);
                 }
             }
             // Null means the stream held no record that parsed.

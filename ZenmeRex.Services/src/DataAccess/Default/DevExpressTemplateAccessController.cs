@@ -97,7 +97,7 @@ namespace ZenmeRex.Services.DataAccess.Default
             {
                 // A row that fails to read is logged and returns null, and the caller skips it
                 // instead of aborting the whole list.
-                SyneNix.Logger.LogWarning("Templates: Problem in reading DataReader", ex);
+                ZenmeRexLogger.Logger.LogWarning("Templates: Problem in reading DataReader", ex);
             }
 
             return null;

@@ -215,7 +215,7 @@ namespace ZenmeRex.Services.DataAccess.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("ReadReports", ex);
+                ZenmeRexLogger.Logger.LogException("ReadReports", ex);
             }
 
             return report;

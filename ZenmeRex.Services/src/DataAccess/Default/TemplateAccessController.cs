@@ -112,7 +112,7 @@ namespace ZenmeRex.Services.DataAccess.Default
             catch (Exception ex)
             {
                 // A failed row is logged and yields null, which OnDataAvialable drops.
-                SyneNix.Logger.LogWarning("Templates: Problem in reading DataReader", ex);
+                ZenmeRexLogger.Logger.LogWarning("Templates: Problem in reading DataReader", ex);
             }
 
             return null;

@@ -43,7 +43,7 @@ namespace ZenmeRex.Services.DevExpressReports.LeakQ
 			}
 			catch (System.Exception ex)
 			{
-				SyneNix.Logger.LogException("Failed to upate the Report Parameter " + paramName, ex);
+				ZenmeRexLogger.Logger.LogException("Failed to upate the Report Parameter " + paramName, ex);
 			}
 		}
 

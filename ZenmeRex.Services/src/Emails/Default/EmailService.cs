@@ -152,7 +152,7 @@ namespace ZenmeRex.Services.Emails.Default
                         }
                         catch (Exception ex)
                         {
-                            SyneNix.Logger.LogException("SendEmailWithThunderbird_1", ex);
+                            ZenmeRexLogger.Logger.LogException("SendEmailWithThunderbird_1", ex);
                         }
 
                         if (includeIs2 && measurementHeader.MeasurementType.MeasurementCategory == MeasurementCategory.ThermalImage)
@@ -185,7 +185,7 @@ namespace ZenmeRex.Services.Emails.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("SendEmailWithThunderbird_2", ex);
+                ZenmeRexLogger.Logger.LogException("SendEmailWithThunderbird_2", ex);
                 return false;
             }
 
@@ -252,7 +252,7 @@ namespace ZenmeRex.Services.Emails.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("SendEmailWithWindowsLiveMail", ex);
+                ZenmeRexLogger.Logger.LogException("SendEmailWithWindowsLiveMail", ex);
                 return false;
             }
 
@@ -295,7 +295,7 @@ namespace ZenmeRex.Services.Emails.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("SendEmailWithEmlPopup", ex);
+                ZenmeRexLogger.Logger.LogException("SendEmailWithEmlPopup", ex);
                 return false;
             }
 
@@ -324,7 +324,7 @@ namespace ZenmeRex.Services.Emails.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("AttachToMailMessageStandart", ex);
+                ZenmeRexLogger.Logger.LogException("AttachToMailMessageStandart", ex);
             }
 
             if (includeIs2 && measurementHeader.MeasurementType.MeasurementCategory == MeasurementCategory.ThermalImage)

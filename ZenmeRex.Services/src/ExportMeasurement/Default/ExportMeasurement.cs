@@ -243,7 +243,7 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(ex.Message, ex);
+                ZenmeRexLogger.Logger.LogException(ex.Message, ex);
                 exportInformation = EXPORTIMAGE_FAILURE;
             }
             finally
@@ -408,7 +408,7 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("AddDateTimeStamp", ex);
+                    ZenmeRexLogger.Logger.LogException("AddDateTimeStamp", ex);
                 }
             }
 
@@ -554,7 +554,7 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("SaveBitmap", ex);
+                ZenmeRexLogger.Logger.LogException("SaveBitmap", ex);
             }
 
             return saveSuccess;
@@ -669,7 +669,7 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("ExportAsData", ex);
+                ZenmeRexLogger.Logger.LogException("ExportAsData", ex);
                 exportInformation = EXPORTIMAGE_FAILURE;
             }
             finally
@@ -1173,7 +1173,7 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
                     }
                     catch (Exception ex)
                     {
-                        SyneNix.Logger.LogException("ProcessPixelData", ex);
+                        ZenmeRexLogger.Logger.LogException("ProcessPixelData", ex);
                     }
                 }
             }
@@ -1445,10 +1445,10 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
                     return string.Join(",", row.ItemArray);
                 });
                 lines.AddRange(tableRows);
-                SyneNix.Logger.LogDebug("ExportDataTable FilePath: " + filePath);
+                ZenmeRexLogger.Logger.LogDebug("ExportDataTable FilePath: " + filePath);
                 // Overwrites any existing file at the path.
                 IOFile.WriteAllLines(filePath, lines);
-                SyneNix.Logger.LogDebug("WriteAllLines complete");
+                ZenmeRexLogger.Logger.LogDebug("WriteAllLines complete");
                 return ExportDataTableResult.Success;
             }
             catch (UnauthorizedAccessException)

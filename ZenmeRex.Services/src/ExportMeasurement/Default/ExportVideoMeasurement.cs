@@ -110,7 +110,7 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetMS issue in Export Video ", ex);
+                ZenmeRexLogger.Logger.LogException("GetMS issue in Export Video ", ex);
             }
             return ms;
 
@@ -235,7 +235,7 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("AddDateTimeStamp ", ex);
+                ZenmeRexLogger.Logger.LogException("AddDateTimeStamp ", ex);
             }
             return bmap;
         }
@@ -403,7 +403,7 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("Issue in IncludeMarkers ", e);
+                ZenmeRexLogger.Logger.LogException("Issue in IncludeMarkers ", e);
             }
         }
 
@@ -613,7 +613,7 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
             catch (Exception ex)
             {
 
-                SyneNix.Logger.LogException("Issue in SaveBitmap", ex);
+                ZenmeRexLogger.Logger.LogException("Issue in SaveBitmap", ex);
             }
         }
 
@@ -779,7 +779,7 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
             }
             else
             {
-                SyneNix.Logger.LogDebug("InitializeData: _image is null");
+                ZenmeRexLogger.Logger.LogDebug("InitializeData: _image is null");
             }
             return true;
         }
@@ -806,7 +806,7 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
             }
             else
             {
-                SyneNix.Logger.LogDebug("CreateBitmapImage: frames is null");
+                ZenmeRexLogger.Logger.LogDebug("CreateBitmapImage: frames is null");
             }
             return irImageSource;
         }
@@ -866,7 +866,7 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("ExportIs3ToAvi", e);
+                ZenmeRexLogger.Logger.LogException("ExportIs3ToAvi", e);
 
 
             }
@@ -920,7 +920,7 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("ExportAsData", e);
+                ZenmeRexLogger.Logger.LogException("ExportAsData", e);
             }
 
         }
@@ -966,7 +966,7 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("ExportIndividualFramesAsTemperatureData", e);
+                ZenmeRexLogger.Logger.LogException("ExportIndividualFramesAsTemperatureData", e);
             }
 
         }

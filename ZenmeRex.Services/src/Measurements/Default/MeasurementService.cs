@@ -191,7 +191,7 @@ namespace ZenmeRex.Services.Measurements.Default
             }
             catch(Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in CreateMeasurementDetailsBasedOnPath: ", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in CreateMeasurementDetailsBasedOnPath: ", ex);
                 return false;
             }
         }
@@ -343,7 +343,7 @@ namespace ZenmeRex.Services.Measurements.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("CreateMeasurementModelObjects:CreateMeasurement failed", ex);
+                    ZenmeRexLogger.Logger.LogException("CreateMeasurementModelObjects:CreateMeasurement failed", ex);
                     // If the preview or text-note step throws after the insert, the new detail is
                     // soft-deleted so that no half-built measurement is left visible. It is marked
                     // Synced.
@@ -356,7 +356,7 @@ namespace ZenmeRex.Services.Measurements.Default
             }
             catch(Exception ex)
             {
-                SyneNix.Logger.LogException("CreateMeasurementModelObjects", ex);
+                ZenmeRexLogger.Logger.LogException("CreateMeasurementModelObjects", ex);
                 return false;
             }
 
@@ -411,7 +411,7 @@ namespace ZenmeRex.Services.Measurements.Default
                         }
                         catch(Exception ex)
                         {
-                            SyneNix.Logger.LogException("ImportMeasurementFromFile_Ex_1", ex);
+                            ZenmeRexLogger.Logger.LogException("ImportMeasurementFromFile_Ex_1", ex);
                             return ImportFileResult.BadImage;
                         }
                     }
@@ -423,7 +423,7 @@ namespace ZenmeRex.Services.Measurements.Default
                         }
                         catch(Exception ex)
                         {
-                            SyneNix.Logger.LogException("ImportMeasurementFromFile_Ex_2", ex);
+                            ZenmeRexLogger.Logger.LogException("ImportMeasurementFromFile_Ex_2", ex);
                             return ImportFileResult.CannotImportData;
                         }
                     }
@@ -449,7 +449,7 @@ namespace ZenmeRex.Services.Measurements.Default
                     }
                     catch(Exception sex)
                     {
-                        SyneNix.Logger.LogException("ImportMeasurementFromFile_Ex_3", sex);
+                        ZenmeRexLogger.Logger.LogException("ImportMeasurementFromFile_Ex_3", sex);
                         return ImportFileResult.CannotImportData;
                     }
                 }
@@ -906,7 +906,7 @@ namespace ZenmeRex.Services.Measurements.Default
         {
             try
             {
-                SyneNix.Logger.LogDebug("MeasurementService: GetActiveRadioDetails enter");
+                ZenmeRexLogger.Logger.LogDebug("MeasurementService: GetActiveRadioDetails enter");
                 var activeRadioDto = await _zenmeRexClient.GetActiveRadioDetails(countryCode, modelName);
 
                 // A null DTO or any non-OK HTTP status yields null. Exceptions also yield null, so
@@ -955,16 +955,16 @@ namespace ZenmeRex.Services.Measurements.Default
                     StatusCode = (StatusCode)activeRadioDto.status
                 };
 
-                SyneNix.Logger.LogDebug("activeRadioDetails: bleConnection: " + activeRadioDetails.BleEnable);
-                SyneNix.Logger.LogDebug("activeRadioDetails: btcConnection: " + activeRadioDetails.BtcEnable);
-                SyneNix.Logger.LogDebug("activeRadioDetails: cnxConnection: " + activeRadioDetails.CnxWirelessEnable);
-                SyneNix.Logger.LogDebug("activeRadioDetails: wifiConnection: " + activeRadioDetails.WifiEnable);
+                ZenmeRexLogger.Logger.LogDebug("activeRadioDetails: bleConnection: " + activeRadioDetails.BleEnable);
+                ZenmeRexLogger.Logger.LogDebug("activeRadioDetails: btcConnection: " + activeRadioDetails.BtcEnable);
+                ZenmeRexLogger.Logger.LogDebug("activeRadioDetails: cnxConnection: " + activeRadioDetails.CnxWirelessEnable);
+                ZenmeRexLogger.Logger.LogDebug("activeRadioDetails: wifiConnection: " + activeRadioDetails.WifiEnable);
 
                 return activeRadioDetails;
             }
             catch(Exception ex)
             {
-                SyneNix.Logger.LogException("Exception occured in GetActiveRadioDetails", ex);
+                ZenmeRexLogger.Logger.LogException("Exception occured in GetActiveRadioDetails", ex);
                 return null;
             }
         }
@@ -1017,7 +1017,7 @@ namespace ZenmeRex.Services.Measurements.Default
             }
             catch(Exception ex)
             {
-                SyneNix.Logger.LogException("DeleteFile", ex);
+                ZenmeRexLogger.Logger.LogException("DeleteFile", ex);
                 return false;
             }
         }
@@ -1307,7 +1307,7 @@ namespace ZenmeRex.Services.Measurements.Default
             }
             catch(Exception ex)
             {
-                SyneNix.Logger.LogException("MeasurementService CreateThermalImageInfoDetails", ex);
+                ZenmeRexLogger.Logger.LogException("MeasurementService CreateThermalImageInfoDetails", ex);
                 // A failed serialisation stores an empty string rather than aborting the import.
                 // GetMarkerDetails does the same.
                 return string.Empty;
@@ -1400,7 +1400,7 @@ namespace ZenmeRex.Services.Measurements.Default
             }
             catch(Exception ex)
             {
-                SyneNix.Logger.LogException("MeasurementService GetMarkerDetails", ex);
+                ZenmeRexLogger.Logger.LogException("MeasurementService GetMarkerDetails", ex);
                 return string.Empty;
             }
         }
@@ -1579,7 +1579,7 @@ namespace ZenmeRex.Services.Measurements.Default
             }
             catch(Exception ex)
             {
-                SyneNix.Logger.LogException("GenerateThermalImagePreview", ex);
+                ZenmeRexLogger.Logger.LogException("GenerateThermalImagePreview", ex);
                 // The exception is rethrown so that CreateMeasurementModelObjects can soft-delete
                 // the new detail.
                 throw;
@@ -1625,7 +1625,7 @@ namespace ZenmeRex.Services.Measurements.Default
             }
             catch(Exception ex)
             {
-                SyneNix.Logger.LogException("GenerateThermalVideoPreview", ex);
+                ZenmeRexLogger.Logger.LogException("GenerateThermalVideoPreview", ex);
                 throw;
             }
         }
@@ -1645,7 +1645,7 @@ namespace ZenmeRex.Services.Measurements.Default
             {
                 // Unlike the thermal previews, failures here are only logged, so the measurement
                 // is kept without a preview.
-                SyneNix.Logger.LogException("GenerateImagePreview", ex);
+                ZenmeRexLogger.Logger.LogException("GenerateImagePreview", ex);
             }
         }
 
@@ -1658,7 +1658,7 @@ namespace ZenmeRex.Services.Measurements.Default
             }
             catch(Exception ex)
             {
-                SyneNix.Logger.LogException("GenerateImagePreview", ex);
+                ZenmeRexLogger.Logger.LogException("GenerateImagePreview", ex);
             }
         }
 

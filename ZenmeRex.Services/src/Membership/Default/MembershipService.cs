@@ -153,7 +153,7 @@ namespace ZenmeRex.Services.Membership.Default
             {
                 // Failures are only logged, so _countries can stay null and the CountryModel
                 // getter then returns null.
-                SyneNix.Logger.LogDebug("Countires couldn't be Loaded");
+                ZenmeRexLogger.Logger.LogDebug("Countires couldn't be Loaded");
             }
         }
 
@@ -176,9 +176,9 @@ namespace ZenmeRex.Services.Membership.Default
                 return DateTime.MinValue;
             }
 
-            SyneNix.Logger.LogDebug("[AppLaunch]Get Asset Expiration date from web service");
+            ZenmeRexLogger.Logger.LogDebug("[AppLaunch]Get Asset Expiration date from web service");
             var subscriptionDto = await _zenmeRexClient.GetExpirationDateAsync(assetSubscription.subscriptionId);
-            SyneNix.Logger.LogDebug("[AppLaunch]Asset Expiration date from web service is completed");
+            ZenmeRexLogger.Logger.LogDebug("[AppLaunch]Asset Expiration date from web service is completed");
 
             if (subscriptionDto == null || subscriptionDto.Subscription == null)
             {
@@ -208,7 +208,7 @@ namespace ZenmeRex.Services.Membership.Default
                 return assetLicenseData;
             }
 
-            SyneNix.Logger.LogDebug("[AppLaunch]Get Asset Expiration date from web service for all the device subscription");
+            ZenmeRexLogger.Logger.LogDebug("[AppLaunch]Get Asset Expiration date from web service for all the device subscription");
             foreach (var deviceSubscription in deviceSubscriptions)
             {
                 // Each subscription is queried one after another. A null response or a missing
@@ -224,7 +224,7 @@ namespace ZenmeRex.Services.Membership.Default
                     break;
                 }
             }
-            SyneNix.Logger.LogDebug("[AppLaunch]Fecthing Asset Expiration date from web service for all the device subscription is completed");
+            ZenmeRexLogger.Logger.LogDebug("[AppLaunch]Fecthing Asset Expiration date from web service for all the device subscription is completed");
             return assetLicenseData;
         }
 
@@ -282,7 +282,7 @@ namespace ZenmeRex.Services.Membership.Default
         {
             try
             {
-                SyneNix.Logger.LogDebug("Start SetSettingsMeasurementsFolder");
+                ZenmeRexLogger.Logger.LogDebug("Start SetSettingsMeasurementsFolder");
                 var folderPath = string.Empty;
                 // The measurements folder setting is changed only when the database has a folder
                 // for this user. Exceptions are logged and swallowed.
@@ -293,7 +293,7 @@ namespace ZenmeRex.Services.Membership.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("SetSettingsMeasurementsFolder", e);
+                ZenmeRexLogger.Logger.LogException("SetSettingsMeasurementsFolder", e);
             }
         }
 
@@ -318,7 +318,7 @@ namespace ZenmeRex.Services.Membership.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("CheckForInternetConnection", ex);
+                ZenmeRexLogger.Logger.LogException("CheckForInternetConnection", ex);
                 return false;
             }
         }
@@ -478,7 +478,7 @@ namespace ZenmeRex.Services.Membership.Default
         /// <returns><c>true</c> if a user is logged in; otherwise, <c>false</c>.</returns>
         public async Task<bool> IsUserLoggedIn()
         {
-            SyneNix.Logger.LogDebug("Start IsUserLoggedIn");
+            ZenmeRexLogger.Logger.LogDebug("Start IsUserLoggedIn");
             await LoadCountriesOnce();
             try
             {
@@ -513,12 +513,12 @@ namespace ZenmeRex.Services.Membership.Default
                 _authenticationProvider.CurrentUser.AssetLicensed = (AssetLicense)_dataAccessLayer.GetAssetLicenseStatus(_authenticationProvider.CurrentUser.UserId);
                 _authenticationProvider.CurrentUser.LanguageId = _dataAccessLayer.GetUserLanguageId(_authenticationProvider.CurrentUser.UserId);
                 _authenticationProvider.CurrentUser.AssetFreeTrailExp = _dataAccessLayer.GetUserDetailsByUserId(_authenticationProvider.CurrentUser.UserId).AssetFreeTrailExp;
-                SyneNix.Logger.LogDebug("IsUserLoggedIn Complete");
+                ZenmeRexLogger.Logger.LogDebug("IsUserLoggedIn Complete");
                 return true;
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("IsUserLoggedIn", e);
+                ZenmeRexLogger.Logger.LogException("IsUserLoggedIn", e);
                 return false;
             }
         }
@@ -558,7 +558,7 @@ namespace ZenmeRex.Services.Membership.Default
             try
             {
                 ////Fetching the internet connectivity
-                SyneNix.Logger.LogDebug("Checking InternetConnection Availability in LoginAsync method, in MembershipService.cs");
+                ZenmeRexLogger.Logger.LogDebug("Checking InternetConnection Availability in LoginAsync method, in MembershipService.cs");
                 // The server status check starts here and runs while the deployment and the local
                 // network state are read. If the local network is down, the && stops early and
                 // this task is never awaited.
@@ -575,17 +575,17 @@ namespace ZenmeRex.Services.Membership.Default
                     {
                         //// If NetworkAvailable.IsAvailableNetworkActive or checkformobile connectivity
                         ////Call ZenmeRexClient.LoginAsync
-                        SyneNix.Logger.LogDebug("Call ZenmeRex LoginAsync method from LoginAsync, in MembershipService.cs");
-                        SyneNix.Logger.LogDebug("[AppLaunch]Fetching country,job,role...");
+                        ZenmeRexLogger.Logger.LogDebug("Call ZenmeRex LoginAsync method from LoginAsync, in MembershipService.cs");
+                        ZenmeRexLogger.Logger.LogDebug("[AppLaunch]Fetching country,job,role...");
 
-                        SyneNix.Logger.LogDebug("[AppLaunch]Performing login of a client");
+                        ZenmeRexLogger.Logger.LogDebug("[AppLaunch]Performing login of a client");
 
                         var loginResponse = await _zenmeRexClient.LoginAsync(new LoginDto { email = email, password = password });
                         return await OnlineLoginAsync(loginResponse, deployment, SocialProviderOptions.ZENMEREX_SIGN_IN, password);
                     }
                     catch (Exception e)
                     {
-                        SyneNix.Logger.LogException("LoginAsync_1 ", e);
+                        ZenmeRexLogger.Logger.LogException("LoginAsync_1 ", e);
                         return SignInResult.Unsuccessful;
                     }
                 }
@@ -597,7 +597,7 @@ namespace ZenmeRex.Services.Membership.Default
                     ////launch the application
                     try
                     {
-                        SyneNix.Logger.LogDebug("Call GetUserDetailsByEmail method in LoginAsync when FC not connected to network,in MembershipService");
+                        ZenmeRexLogger.Logger.LogDebug("Call GetUserDetailsByEmail method in LoginAsync when FC not connected to network,in MembershipService");
                         var userInfo = _dataAccessLayer.GetUserDetailsByEmail(email, password, deployment);
                         if (userInfo == null || string.IsNullOrEmpty(userInfo.Email))
                         {
@@ -612,7 +612,7 @@ namespace ZenmeRex.Services.Membership.Default
                                 CountryModel = null;
                             }
                             _settingsManager.ClearUserCache();
-                            SyneNix.Logger.LogDebug("Save LogIn user details in LoginAsync method,in MembershipService");
+                            ZenmeRexLogger.Logger.LogDebug("Save LogIn user details in LoginAsync method,in MembershipService");
 
                             // The settings store gets a protected copy. userInfo itself stays
                             // readable, because it becomes CurrentUser below.
@@ -629,7 +629,7 @@ namespace ZenmeRex.Services.Membership.Default
                             var userMeasurementsFolder = Path.Combine(personalFolderPath, ZENMEREX_FOLDER_NAME, userFolderName);
                             Directory.CreateDirectory(userMeasurementsFolder);
 
-                            SyneNix.Logger.LogDebug("Call SetSettingsMeasurementsFolder method in LoginAsync,in MembershipService");
+                            ZenmeRexLogger.Logger.LogDebug("Call SetSettingsMeasurementsFolder method in LoginAsync,in MembershipService");
                             // The folder saved in the database overrides the folder just created,
                             // if one is stored for this user.
                             SetSettingsMeasurementsFolder(userInfo.UserId);
@@ -645,14 +645,14 @@ namespace ZenmeRex.Services.Membership.Default
                     }
                     catch (Exception e)
                     {
-                        SyneNix.Logger.LogException("LoginAsync_2", e);
+                        ZenmeRexLogger.Logger.LogException("LoginAsync_2", e);
                         return SignInResult.Unsuccessful;
                     }
                 }
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("LoginAsync", e);
+                ZenmeRexLogger.Logger.LogException("LoginAsync", e);
                 return SignInResult.Unsuccessful;
             }
         }
@@ -669,15 +669,15 @@ namespace ZenmeRex.Services.Membership.Default
             try
             {
                 ////Fetching the internet connectivity
-                SyneNix.Logger.LogDebug("Checking InternetConnection Availability in GoogleAppleLoginAsync method, in MembershipService.cs");
+                ZenmeRexLogger.Logger.LogDebug("Checking InternetConnection Availability in GoogleAppleLoginAsync method, in MembershipService.cs");
                 Task<bool> internetConnectivityTask = CheckForInternetConnection();
 
                 ////Retreive deployment
                 var deployment = GetCurrentDeployment();
 
-                SyneNix.Logger.LogDebug("Call OnlineLoginAync method from GoogleAppleLoginAsync, in MembershipService.cs");
+                ZenmeRexLogger.Logger.LogDebug("Call OnlineLoginAync method from GoogleAppleLoginAsync, in MembershipService.cs");
 
-                SyneNix.Logger.LogDebug("[AppLaunch]Performing login of a client");
+                ZenmeRexLogger.Logger.LogDebug("[AppLaunch]Performing login of a client");
 
                 // The refresh token is passed through so it can be stored for Google or Apple
                 // users.
@@ -685,7 +685,7 @@ namespace ZenmeRex.Services.Membership.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("GoogleAppleLoginAsync", e);
+                ZenmeRexLogger.Logger.LogException("GoogleAppleLoginAsync", e);
                 return SignInResult.Unsuccessful;
             }
         }
@@ -708,12 +708,12 @@ namespace ZenmeRex.Services.Membership.Default
                     || loginResponse.user == null
                     || !loginResponse.user.Any())
                 {
-                    SyneNix.Logger.LogDebug("[AppLaunch]Login is Unsuccessful");
+                    ZenmeRexLogger.Logger.LogDebug("[AppLaunch]Login is Unsuccessful");
                     return SignInResult.Unsuccessful;
                 }
 
                 //// Login succesful
-                SyneNix.Logger.LogDebug("[AppLaunch]Login procedure is Successfully Completed");
+                ZenmeRexLogger.Logger.LogDebug("[AppLaunch]Login procedure is Successfully Completed");
                 // Only the first user entry in the response is used, even if the server returns
                 // several.
                 var user = loginResponse.user.First();
@@ -742,7 +742,7 @@ namespace ZenmeRex.Services.Membership.Default
                 _user.UserType = socialProvider;
                 _user.FullName = _user.FirstName + " " + _user.LastName;
 
-                SyneNix.Logger.LogDebug("[AppLaunch]Completed Fetching Country,job,role...");
+                ZenmeRexLogger.Logger.LogDebug("[AppLaunch]Completed Fetching Country,job,role...");
                 if (_countrymodel != null)
                 {
                     CountryModel = null;
@@ -752,7 +752,7 @@ namespace ZenmeRex.Services.Membership.Default
                 // previous account is left behind.
                 _settingsManager.ClearUserCache();
 
-                SyneNix.Logger.LogDebug("Save LogIn user details in OnlineLoginAsync method,in MembershipService");
+                ZenmeRexLogger.Logger.LogDebug("Save LogIn user details in OnlineLoginAsync method,in MembershipService");
 
                 if (!_user.IsEmailVerified)
                 {
@@ -778,7 +778,7 @@ namespace ZenmeRex.Services.Membership.Default
                 var userMeasurementsFolder = Path.Combine(personalFolderPath, ZENMEREX_FOLDER_NAME, userFolderName);
                 Directory.CreateDirectory(userMeasurementsFolder);
 
-                SyneNix.Logger.LogDebug("Call DataManager CreateUserIfNotExist method in LoginAsync,in MembershipService");
+                ZenmeRexLogger.Logger.LogDebug("Call DataManager CreateUserIfNotExist method in LoginAsync,in MembershipService");
                 // The plain password is kept on _user so the database row can serve offline login
                 // and later re-verification.
                 if (password != null)
@@ -820,7 +820,7 @@ namespace ZenmeRex.Services.Membership.Default
                 // get the folder just built from their email.
                 if (!_user.IsNew)
                 {
-                    SyneNix.Logger.LogDebug("Call SetSettingsMeasurementsFolder method in LoginAsync,in MembershipService");
+                    ZenmeRexLogger.Logger.LogDebug("Call SetSettingsMeasurementsFolder method in LoginAsync,in MembershipService");
                     SetSettingsMeasurementsFolder(_user.UserId);
                 }
                 else
@@ -841,7 +841,7 @@ namespace ZenmeRex.Services.Membership.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("OnlineLoginAync ", e);
+                ZenmeRexLogger.Logger.LogException("OnlineLoginAync ", e);
                 return SignInResult.Unsuccessful;
             }
         }
@@ -1052,7 +1052,7 @@ namespace ZenmeRex.Services.Membership.Default
         /// <returns>IEnumerable&lt;ICountry&gt;.</returns>
         public async Task<IEnumerable<ICountry>> GetCountriesAsyncFromService()
         {
-            SyneNix.Logger.LogDebug("MembershipService: GetCountriesAsyncFromService");
+            ZenmeRexLogger.Logger.LogDebug("MembershipService: GetCountriesAsyncFromService");
             Country[] countries = null;
             var countriesResponse = await _zenmeRexClient.GetCountriesAsyncFromService();
             if (countriesResponse != null)
@@ -1067,7 +1067,7 @@ namespace ZenmeRex.Services.Membership.Default
 
             if (countries!=null)
             { 
-                SyneNix.Logger.LogDebug($"GetCountriesAsyncFromService: Countries count is {countries.Count().ToString()}");
+                ZenmeRexLogger.Logger.LogDebug($"GetCountriesAsyncFromService: Countries count is {countries.Count().ToString()}");
                 // The cache is replaced only when a list was actually received.
                 _countries = countries;
             }
@@ -1080,7 +1080,7 @@ namespace ZenmeRex.Services.Membership.Default
         /// <returns>IEnumerable&lt;ICountry&gt;.</returns>
         public async Task<IEnumerable<ICountry>> GetCountriesAsync()
         {
-            SyneNix.Logger.LogDebug("MembershipService: GetCountriesAsync");
+            ZenmeRexLogger.Logger.LogDebug("MembershipService: GetCountriesAsync");
             var countriesDto = await _zenmeRexClient.GetCountriesAsync();
             if (countriesDto?.country == null || !countriesDto.country.Any())
             {
@@ -1101,7 +1101,7 @@ namespace ZenmeRex.Services.Membership.Default
             }
 
             var countries = countriesDto == null ? null : countriesDto.country.Select(x => new Country(x.countryId, x.adminDesc, x.countryCode, x.continentCode)).OrderBy(x => x.Name).ToArray();
-            SyneNix.Logger.LogDebug($"GetCountriesAsync: Countries count is {countries?.Count().ToString()}");
+            ZenmeRexLogger.Logger.LogDebug($"GetCountriesAsync: Countries count is {countries?.Count().ToString()}");
             return countries;
         }
         #endregion
@@ -1264,7 +1264,7 @@ namespace ZenmeRex.Services.Membership.Default
                 }
                 catch (Exception e)
                 {
-                    SyneNix.Logger.LogException("ResendVerificationEmailAsync", e);
+                    ZenmeRexLogger.Logger.LogException("ResendVerificationEmailAsync", e);
                     return false;
                 }
             }
@@ -1306,7 +1306,7 @@ namespace ZenmeRex.Services.Membership.Default
         /// <returns>Result as boolean</returns>
         public async Task<bool> VerifyActualUserLogin()
         {
-            SyneNix.Logger.LogDebug("Checking Internet connection");
+            ZenmeRexLogger.Logger.LogDebug("Checking Internet connection");
             Task<bool> internetConnectivityTask = CheckForInternetConnection();
             // The password comes from the local database. CurrentUser must be non-null here.
             var userId = _authenticationProvider.CurrentUser.UserId;
@@ -1315,7 +1315,7 @@ namespace ZenmeRex.Services.Membership.Default
             // When offline, the user is accepted as is and the method returns true.
             if (connectionStatus && await internetConnectivityTask)
             {
-                SyneNix.Logger.LogDebug("Network is available. Going to Login");
+                ZenmeRexLogger.Logger.LogDebug("Network is available. Going to Login");
 
                 if (_authenticationProvider.CurrentUser.UserType == SocialProviderOptions.ZENMEREX_SIGN_IN)
                 {

@@ -56,12 +56,12 @@ namespace ZenmeRex.Services.NetworkMonitor.InternetConnectivityService
                     return result != null && result.httpStatusCode == HttpStatusCode.OK;
                 }
 
-                SyneNix.Logger.LogWarning("CheckForInternetConnection timed out.");
+                ZenmeRexLogger.Logger.LogWarning("CheckForInternetConnection timed out.");
                 return false;
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("CheckForInternetConnection", ex);
+                ZenmeRexLogger.Logger.LogException("CheckForInternetConnection", ex);
                 return false;
             }
         }

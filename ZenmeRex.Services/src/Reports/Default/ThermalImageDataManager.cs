@@ -204,7 +204,7 @@ namespace ZenmeRex.Services.Reports.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("RetrievePhotoNotes", ex);
+                ZenmeRexLogger.Logger.LogException("RetrievePhotoNotes", ex);
             }
 
             return _photoNotes;
@@ -555,7 +555,7 @@ namespace ZenmeRex.Services.Reports.Default
             }
             catch (Exception ee)
             {
-                SyneNix.Logger.LogException("ParseXml", ee);
+                ZenmeRexLogger.Logger.LogException("ParseXml", ee);
                 return new List<AnnotationModel>();
             }
         }
@@ -692,7 +692,7 @@ namespace ZenmeRex.Services.Reports.Default
 
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("CheckIsCameraTi100", ex);
+                ZenmeRexLogger.Logger.LogException("CheckIsCameraTi100", ex);
             }
 
             return isCameraTi100;

@@ -163,15 +163,15 @@ namespace ZenmeRex.Services.S3Plugin.Default
                 var response = await _s3Client.GetObjectAsync(request);
                 FileUtils.DeleteFile(localPath);
                 // The size logged here is the Content-Length reported by the response headers.
-                SyneNix.Logger.LogDebug($"Response Received from _s3Client Stream Size {response.ContentLength}");
+                ZenmeRexLogger.Logger.LogDebug($"Response Received from _s3Client Stream Size {response.ContentLength}");
                 response.WriteResponseStreamToFile(localPath);
-                SyneNix.Logger.LogDebug("Completed WriteResponseStreamToFile");
+                ZenmeRexLogger.Logger.LogDebug("Completed WriteResponseStreamToFile");
 
                 return true;
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Error in DownloadFileAsync", ex);
+                ZenmeRexLogger.Logger.LogException("Error in DownloadFileAsync", ex);
                 //failure
                 return false;
             }
@@ -208,7 +208,7 @@ namespace ZenmeRex.Services.S3Plugin.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("AmazonS3PluginDownloadFile", ex);
+                ZenmeRexLogger.Logger.LogException("AmazonS3PluginDownloadFile", ex);
 
                 //failure
                 return Tuple.Create(deleted, false);
@@ -261,16 +261,16 @@ namespace ZenmeRex.Services.S3Plugin.Default
                 // Only 200 OK counts as success. Any other status is logged and gives false.
                 if (response.HttpStatusCode == HttpStatusCode.OK)
                 {
-                    SyneNix.Logger.LogDebug("Upload Success for :" + fileName);
+                    ZenmeRexLogger.Logger.LogDebug("Upload Success for :" + fileName);
                     return true;
                 }
-                SyneNix.Logger.LogDebug("Upload failed for :" + fileName);
-                SyneNix.Logger.LogWarning(response.HttpStatusCode.ToString());
+                ZenmeRexLogger.Logger.LogDebug("Upload failed for :" + fileName);
+                ZenmeRexLogger.Logger.LogWarning(response.HttpStatusCode.ToString());
                 return false;
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("AmazonS3PluginUploadFile_2", ex);
+                ZenmeRexLogger.Logger.LogException("AmazonS3PluginUploadFile_2", ex);
                 return false;
             }
             finally
@@ -325,17 +325,17 @@ namespace ZenmeRex.Services.S3Plugin.Default
                         var response = this._s3Client.PutObject(request);
                         if (response.HttpStatusCode == HttpStatusCode.OK)
                         {
-                            SyneNix.Logger.LogDebug("Preview upload success for :" + s3Path);
+                            ZenmeRexLogger.Logger.LogDebug("Preview upload success for :" + s3Path);
                             return true;
                         }
-                        SyneNix.Logger.LogDebug("Preview upload failed for :" + s3Path);
+                        ZenmeRexLogger.Logger.LogDebug("Preview upload failed for :" + s3Path);
                         return false;
                     }
                 }
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("AmazonS3PluginUploadFile", ex);
+                ZenmeRexLogger.Logger.LogException("AmazonS3PluginUploadFile", ex);
                 return false;
             }
         }
@@ -393,20 +393,20 @@ namespace ZenmeRex.Services.S3Plugin.Default
                 var response = this._s3Client.PutObject(request);
                 if (response.HttpStatusCode == HttpStatusCode.OK)
                 {
-                    SyneNix.Logger.LogDebug("Upload Success for :" + fileName);
+                    ZenmeRexLogger.Logger.LogDebug("Upload Success for :" + fileName);
                     var url = _s3Client.GetPreSignedURL(pre_request);
                     // The result is a single-element array holding the URL. Null means the upload
                     // failed.
                     var list = new string[1] { url };
                     return list;
                 }
-                SyneNix.Logger.LogDebug("Upload failed for :" + fileName);
-                SyneNix.Logger.LogWarning(response.HttpStatusCode.ToString());
+                ZenmeRexLogger.Logger.LogDebug("Upload failed for :" + fileName);
+                ZenmeRexLogger.Logger.LogWarning(response.HttpStatusCode.ToString());
                 return null;
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("AmazonS3PluginUploadFile_2", ex);
+                ZenmeRexLogger.Logger.LogException("AmazonS3PluginUploadFile_2", ex);
                 return null;
             }
             finally

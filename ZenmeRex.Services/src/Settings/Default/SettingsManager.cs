@@ -220,7 +220,7 @@ namespace ZenmeRex.Services.Settings.Default
                     }
                     catch(Exception ex)
                     {
-                        SyneNix.Logger.LogException("ReadSetting Method: Token null", ex);
+                        ZenmeRexLogger.Logger.LogException("ReadSetting Method: Token null", ex);
                     }
                 }
                 else

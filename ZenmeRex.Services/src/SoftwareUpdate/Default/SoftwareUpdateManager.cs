@@ -214,11 +214,11 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
             }
             catch (WebException webE)
             {
-                SyneNix.Logger.LogException("WebException : CheckForNewUpdates", webE);
+                ZenmeRexLogger.Logger.LogException("WebException : CheckForNewUpdates", webE);
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("CheckForNewUpdates : ", e);
+                ZenmeRexLogger.Logger.LogException("CheckForNewUpdates : ", e);
             }
 
             return UpdateType;
@@ -269,11 +269,11 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
             }
             catch (WebException webE)
             {
-                SyneNix.Logger.LogException("WebException : CheckForSlimUpdates", webE);
+                ZenmeRexLogger.Logger.LogException("WebException : CheckForSlimUpdates", webE);
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("CheckForSlimUpdates : ", e);
+                ZenmeRexLogger.Logger.LogException("CheckForSlimUpdates : ", e);
             }
 
             return UpdateType;
@@ -327,7 +327,7 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
                     }
                     catch (WebException webE)
                     {
-                        SyneNix.Logger.LogException("WebException : CheckIfNewerVersionExistsAsync", webE);
+                        ZenmeRexLogger.Logger.LogException("WebException : CheckIfNewerVersionExistsAsync", webE);
                         _updateStatus = SoftwareUpdateStatus.ErrorRetrievevingUpdate;
                         FireWebUpdateStatusChanged(_updateStatus);
                         return false;
@@ -369,7 +369,7 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
                 }
                 catch (Exception e)
                 {
-                    SyneNix.Logger.LogException("CheckIfNewerVersionExistsAsync", e);
+                    ZenmeRexLogger.Logger.LogException("CheckIfNewerVersionExistsAsync", e);
                     _updateStatus = SoftwareUpdateStatus.ErrorRetrievevingUpdate;
                     FireWebUpdateStatusChanged(_updateStatus);
                 }
@@ -402,7 +402,7 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
             }
             catch (WebException webE)
             {
-                SyneNix.Logger.LogException("WebException occured while loading Release notes", webE);
+                ZenmeRexLogger.Logger.LogException("WebException occured while loading Release notes", webE);
             }
         }
 
@@ -431,7 +431,7 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
                 }
                 catch (Exception e)
                 {
-                    SyneNix.Logger.LogException("DownloadLatestUpdate", e);
+                    ZenmeRexLogger.Logger.LogException("DownloadLatestUpdate", e);
                     _updateStatus = SoftwareUpdateStatus.ErrorRetrievevingUpdate;
                     FireWebUpdateStatusChanged(_updateStatus);
                 }
@@ -454,7 +454,7 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
                     }
                     catch (Exception e)
                     {
-                        SyneNix.Logger.LogException("CancelDownload", e);
+                        ZenmeRexLogger.Logger.LogException("CancelDownload", e);
                     }
                 }
                 return;
@@ -494,7 +494,7 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("StartInstalation : failed", e);
+                ZenmeRexLogger.Logger.LogException("StartInstalation : failed", e);
             }
         }
 
@@ -571,7 +571,7 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("GetSizeInBytes", e);
+                ZenmeRexLogger.Logger.LogException("GetSizeInBytes", e);
                 return 0;
             }
         }
@@ -610,7 +610,7 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("WebClient_DownloadFileCompleted", ex);
+                    ZenmeRexLogger.Logger.LogException("WebClient_DownloadFileCompleted", ex);
                 }
             }
             else if (e.Error != null)

@@ -37,7 +37,7 @@ namespace ZenmeRex.Services.SyncService.Default
                 var service_status = serverStatus.httpStatusCode;
                 if (service_status != HttpStatusCode.OK)
                 {
-                    SyneNix.Logger.LogDebug("service status " + service_status.ToString());
+                    ZenmeRexLogger.Logger.LogDebug("service status " + service_status.ToString());
                 }
                 // Only HTTP 200 counts as reachable; any other code is logged and returns false.
                 return service_status == HttpStatusCode.OK ? true : false;

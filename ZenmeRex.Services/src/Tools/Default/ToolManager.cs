@@ -196,7 +196,7 @@ namespace ZenmeRex.Services.Tools.Default
 
         private void LoadPlugins()
         {
-            SyneNix.Logger.LogDebug("Start LoadPlugins");
+            ZenmeRexLogger.Logger.LogDebug("Start LoadPlugins");
             var aggregateCatalog = new AggregateCatalog();
             // GetDirectoryName strips the trailing separator from BaseDirectory, which gives the
             // application folder itself.
@@ -213,24 +213,24 @@ namespace ZenmeRex.Services.Tools.Default
                 }
                 catch (ReflectionTypeLoadException ex)
                 {
-                    SyneNix.Logger.LogException("ReflectionTypeLoadException", ex);
+                    ZenmeRexLogger.Logger.LogException("ReflectionTypeLoadException", ex);
                     // A type-load failure is only logged and the catalog is still added, so the
                     // parts that did load remain usable.
                     foreach (var loaderException in ex.LoaderExceptions)
                     {
-                        SyneNix.Logger.LogException("LoaderException", loaderException);
+                        ZenmeRexLogger.Logger.LogException("LoaderException", loaderException);
                     }
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("LoadPlugins", ex);
+                    ZenmeRexLogger.Logger.LogException("LoadPlugins", ex);
                     // Any other failure drops this assembly from the catalog.
                     continue;
                 }
 
                 aggregateCatalog.Catalogs.Add(catalog);
             }
-            SyneNix.Logger.LogDebug("Completed For Each Directory.GetDirectories(pluginsDirectory)");
+            ZenmeRexLogger.Logger.LogDebug("Completed For Each Directory.GetDirectories(pluginsDirectory)");
 
             try
             {
@@ -241,9 +241,9 @@ namespace ZenmeRex.Services.Tools.Default
             {
                 // If composition fails, the lists keep their earlier values and the failure is
                 // only logged.
-                SyneNix.Logger.LogException("LoadPlugins_1", ex);
+                ZenmeRexLogger.Logger.LogException("LoadPlugins_1", ex);
             }
-            SyneNix.Logger.LogDebug("Completed LoadPlugins()");
+            ZenmeRexLogger.Logger.LogDebug("Completed LoadPlugins()");
         }
 
         public bool EditMeasurements(List<IMeasurementHeader> measurementHeaders, List<IMeasurementDetail> measurementDetails)

@@ -63,7 +63,7 @@ namespace ZenmeRex.Services.Tools.Default
       }
             catch (Exception ex)
       {
-                SyneNix.Logger.LogException("GetCurrentConnectedDevice", ex);           
+                ZenmeRexLogger.Logger.LogException("GetCurrentConnectedDevice", ex);           
       }
 
       return foundDevice;
@@ -99,7 +99,7 @@ namespace ZenmeRex.Services.Tools.Default
         }
         catch (Exception ex)
         {
-            SyneNix.Logger.LogException("GetDevicesInRange", ex);           
+            ZenmeRexLogger.Logger.LogException("GetDevicesInRange", ex);           
         }
 
         // Duplicates by Id are collapsed keeping the first; all hidden networks share one

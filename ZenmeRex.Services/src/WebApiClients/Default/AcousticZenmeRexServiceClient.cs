@@ -85,7 +85,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
                 var resource = string.Format("user/{0}/sync/measurementgroup?details=all&activeOnly=true&offset={1}&count={2}", _loginData.User.UserId, offset, count);
                 return this.SendAuthRequest<MeasurementGroupResponseDto>(resource, Method.GET, null, true);
             }
-            SyneNix.Logger.LogWarning("AcousticZenmeRexServiceClient GetNewMeasurementsFromService User Not Logged in");
+            ZenmeRexLogger.Logger.LogWarning("AcousticZenmeRexServiceClient GetNewMeasurementsFromService User Not Logged in");
             return null;
 
         }
@@ -108,7 +108,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
                 var resource = string.Format("user/{0}/sync/measurementgroup?activeOnly=false&details=true&offset={1}&count={2}&ifModifiedSince={3}", _loginData.User.UserId, offset, count, isModifiedSinceTime == 0 ? -1 : isModifiedSinceTime);
                 return this.SendAuthRequest<MeasurementGroupResponseDto>(resource, Method.GET, null, true);
             }
-            SyneNix.Logger.LogWarning("AcousticZenmeRexServiceClient GetModifiedMeasurementsFromService User Not Logged in");
+            ZenmeRexLogger.Logger.LogWarning("AcousticZenmeRexServiceClient GetModifiedMeasurementsFromService User Not Logged in");
             return null;
 
         }

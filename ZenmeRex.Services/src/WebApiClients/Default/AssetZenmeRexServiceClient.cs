@@ -78,7 +78,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
 
             // The log text names a different method; search logs for this text, not for
             // GetAssetConatiners.
-            SyneNix.Logger.LogDebug("FCServiceClient GetModifiedMeasurements  User Not Logged in");
+            ZenmeRexLogger.Logger.LogDebug("FCServiceClient GetModifiedMeasurements  User Not Logged in");
             return null;
         }
         /// <summary>
@@ -110,7 +110,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
                 return updatedContainers;
             }
 
-            SyneNix.Logger.LogWarning("FCServiceClient GetUpdatedAssetContainers  User Not Logged in");
+            ZenmeRexLogger.Logger.LogWarning("FCServiceClient GetUpdatedAssetContainers  User Not Logged in");
             return null;
         }
 
@@ -243,7 +243,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
                 return assets;
             }
 
-            SyneNix.Logger.LogWarning("FCServiceClient GetAssetLists  User Not Logged in");
+            ZenmeRexLogger.Logger.LogWarning("FCServiceClient GetAssetLists  User Not Logged in");
             return null;
         }
 
@@ -302,7 +302,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
                 return assets;
             }
 
-            SyneNix.Logger.LogWarning("FCServiceClient GetAssetListsBasedonOrganizationID  User Not Logged in");
+            ZenmeRexLogger.Logger.LogWarning("FCServiceClient GetAssetListsBasedonOrganizationID  User Not Logged in");
             return null;
         }
 
@@ -355,7 +355,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
                 return assetFeed;
             }
 
-            SyneNix.Logger.LogWarning("FCServiceClient GetAssetFeed  User Not Logged in");
+            ZenmeRexLogger.Logger.LogWarning("FCServiceClient GetAssetFeed  User Not Logged in");
             return null;
         }
 
@@ -377,7 +377,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
                 return container;
             }
 
-            SyneNix.Logger.LogWarning("FCServiceClient GetContainerByContainerId  User Not Logged in");
+            ZenmeRexLogger.Logger.LogWarning("FCServiceClient GetContainerByContainerId  User Not Logged in");
             return null;
         }
 
@@ -404,7 +404,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
                 var asset = SendAuthRequest<AssetAPIResponse>(resource, Method.PUT, assetDto);
                 return asset;
             }
-            SyneNix.Logger.LogWarning("FCServiceClient InsertAsset  User Not Logged in");
+            ZenmeRexLogger.Logger.LogWarning("FCServiceClient InsertAsset  User Not Logged in");
             return null;
         }
 
@@ -444,7 +444,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
                 var asset = SendAuthRequest<AssetAPIResponse>(resource, Method.POST, assetDto);
                 return asset;
             }
-            SyneNix.Logger.LogWarning("FCServiceClient EditAsset  User Not Logged in");
+            ZenmeRexLogger.Logger.LogWarning("FCServiceClient EditAsset  User Not Logged in");
             return null;
         }
 
@@ -468,7 +468,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
 
                 return asset;
             }
-            SyneNix.Logger.LogWarning("FCServiceClient DeleteAsset  User Not Logged in");
+            ZenmeRexLogger.Logger.LogWarning("FCServiceClient DeleteAsset  User Not Logged in");
             return null;
         }
 
@@ -488,7 +488,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
 
                 return asset;
             }
-            SyneNix.Logger.LogWarning("FCServiceClient GetAssetByAssetId  User Not Logged in");
+            ZenmeRexLogger.Logger.LogWarning("FCServiceClient GetAssetByAssetId  User Not Logged in");
             return null;
         }
 
@@ -523,7 +523,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
                 return severity;
             }
             // The log text names GetAssetByAssetId, not InsertAssetSeverity.
-            SyneNix.Logger.LogWarning("FCServiceClient GetAssetByAssetId  User Not Logged in");
+            ZenmeRexLogger.Logger.LogWarning("FCServiceClient GetAssetByAssetId  User Not Logged in");
             return null;
         }
 
@@ -556,7 +556,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
                 var compositeView = SendAuthRequest<CompositeViewAPIResponse>(resource, Method.POST, compositeDto);
                 return compositeView;
             }
-            SyneNix.Logger.LogWarning("FCServiceClient EditAssetImage  User Not Logged in");
+            ZenmeRexLogger.Logger.LogWarning("FCServiceClient EditAssetImage  User Not Logged in");
             return null;
         }
 
@@ -579,7 +579,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
 
                 return compositeView;
             }
-            SyneNix.Logger.LogWarning("FCServiceClient DeleteAssetImage  User Not Logged in");
+            ZenmeRexLogger.Logger.LogWarning("FCServiceClient DeleteAssetImage  User Not Logged in");
             return null;
         }
 
@@ -607,7 +607,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
                 return containers;
             }
 
-            SyneNix.Logger.LogWarning("FCServiceClient GetContainersRelatedToAsset  User Not Logged in");
+            ZenmeRexLogger.Logger.LogWarning("FCServiceClient GetContainersRelatedToAsset  User Not Logged in");
             return null;
         }
 
@@ -628,7 +628,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
                 return assets;
             }
 
-            SyneNix.Logger.LogWarning("FCServiceClient GetAssetDetailsBasedonSerialNumberAndModelName: User Not Logged in");
+            ZenmeRexLogger.Logger.LogWarning("FCServiceClient GetAssetDetailsBasedonSerialNumberAndModelName: User Not Logged in");
             return null;
         }
 
@@ -647,7 +647,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
                 return assets;
             }
 
-            SyneNix.Logger.LogWarning("FCServiceClient GetAssetDetailsBasedonSerialNumber: User Not Logged in");
+            ZenmeRexLogger.Logger.LogWarning("FCServiceClient GetAssetDetailsBasedonSerialNumber: User Not Logged in");
             return null;
         }
         #endregion

@@ -215,7 +215,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
                 {
                     try
                     {
-                        SyneNix.Logger.LogDebug("In TokenUpdateRequired to refresh token");
+                        ZenmeRexLogger.Logger.LogDebug("In TokenUpdateRequired to refresh token");
                         if (user.UserType == SocialProviderOptions.ZENMEREX_SIGN_IN)
                         {
                             // The last argument differs from SendAuthRequest; the login request
@@ -284,12 +284,12 @@ namespace ZenmeRex.Services.WebApiClients.Default
             if (isTokenExpired && _refreshTokenInProgress)
             {
                 _failedAttemptsToRefreshToken++;
-                SyneNix.Logger.LogDebug("FailedAttemptsToRefreshToken: " + _failedAttemptsToRefreshToken);
+                ZenmeRexLogger.Logger.LogDebug("FailedAttemptsToRefreshToken: " + _failedAttemptsToRefreshToken);
                 if (_failedAttemptsToRefreshToken >= 100)
                 {
                     _refreshTokenInProgress = false;
                     _failedAttemptsToRefreshToken = 0;
-                    SyneNix.Logger.LogDebug("Reset refresh token in progress flag, after certain attempts.");
+                    ZenmeRexLogger.Logger.LogDebug("Reset refresh token in progress flag, after certain attempts.");
                 }
             }
             return false;

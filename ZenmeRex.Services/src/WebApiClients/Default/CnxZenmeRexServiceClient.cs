@@ -49,7 +49,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
             }
 
 
-            SyneNix.Logger.LogWarning("FCServiceClient GetModifiedMeasurements  User Not Logged in");
+            ZenmeRexLogger.Logger.LogWarning("FCServiceClient GetModifiedMeasurements  User Not Logged in");
             return null;
         }
 
@@ -190,7 +190,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
                 return seriesReadingList;
             }
 
-            SyneNix.Logger.LogWarning("FCServiceClient GetSeriesReadingListFromWebService  User Not Logged in");
+            ZenmeRexLogger.Logger.LogWarning("FCServiceClient GetSeriesReadingListFromWebService  User Not Logged in");
             return null;
         }
 

@@ -35,7 +35,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
                 return asset;
             }
 
-            SyneNix.Logger.LogWarning("ExistingMeasurementSyncZenmeRexServiceClient GetMappedAssetDetail  User Not Logged in");
+            ZenmeRexLogger.Logger.LogWarning("ExistingMeasurementSyncZenmeRexServiceClient GetMappedAssetDetail  User Not Logged in");
             return null;
         }
         /// <summary>

@@ -75,7 +75,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
                 return reports;
             }
 
-            SyneNix.Logger.LogWarning("ReportServiceClient GetReportsFromWebService User Not Logged in");
+            ZenmeRexLogger.Logger.LogWarning("ReportServiceClient GetReportsFromWebService User Not Logged in");
             return null;
         }
 
@@ -104,7 +104,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
                 return modifiedReportList;
             }
 
-            SyneNix.Logger.LogWarning("ReportServiceClient GetModifiedReportsFromService User Not Logged in");
+            ZenmeRexLogger.Logger.LogWarning("ReportServiceClient GetModifiedReportsFromService User Not Logged in");
             return null;
         }
 

@@ -35,7 +35,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
                 // Any failure falls back to "1", so callers never receive null from this path.
                 this._version = "1";
 
-                SyneNix.Logger.LogException("PrepareVersionInfo ",ex);
+                ZenmeRexLogger.Logger.LogException("PrepareVersionInfo ",ex);
             }
         }
 

@@ -177,7 +177,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
             {
                 // Errors are logged and swallowed, so callers carry on with whatever token is
                 // currently stored.
-                SyneNix.Logger.LogException("EnsureValidToken Failed", ex);
+                ZenmeRexLogger.Logger.LogException("EnsureValidToken Failed", ex);
             }
             
         }
@@ -233,13 +233,13 @@ namespace ZenmeRex.Services.WebApiClients.Default
                 {
                     // The continuation logs the exception when a task faulted; the method then
                     // returns false, and true when all updates completed.
-                    return await Task.WhenAll(tasks).ContinueWith(task => { if (task.IsFaulted) { SyneNix.Logger.LogException("In ContinueWith", task.Exception); return false; } return true; });
+                    return await Task.WhenAll(tasks).ContinueWith(task => { if (task.IsFaulted) { ZenmeRexLogger.Logger.LogException("In ContinueWith", task.Exception); return false; } return true; });
                 }
                 return false;
             }
             catch(Exception e)
             {
-                SyneNix.Logger.LogException("TryUpdateCacheData Failed", e);
+                ZenmeRexLogger.Logger.LogException("TryUpdateCacheData Failed", e);
                 return false;
             }
         }
@@ -582,7 +582,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
                 }
                 catch (Exception e)
                 {
-                    SyneNix.Logger.LogException(String.Format("Failed UpdateMeasurementCacheDataDb Key {0}", key), e);
+                    ZenmeRexLogger.Logger.LogException(String.Format("Failed UpdateMeasurementCacheDataDb Key {0}", key), e);
                 }
             }
             return true;
@@ -607,7 +607,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
                 }
                 catch (Exception e)
                 {
-                    SyneNix.Logger.LogException(String.Format("Failed UpdateMeasurementCacheDataDb Key {0}", key), e);
+                    ZenmeRexLogger.Logger.LogException(String.Format("Failed UpdateMeasurementCacheDataDb Key {0}", key), e);
                 }
             }
             return true;
@@ -669,7 +669,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
 
         public Task<ActiveRadioDto> GetActiveRadioDetails(string countryCode, string modelName)
         {
-            SyneNix.Logger.LogDebug("ZenmeRexClient: GetActiveRadioDetails");
+            ZenmeRexLogger.Logger.LogDebug("ZenmeRexClient: GetActiveRadioDetails");
             // A '+' in the model name is encoded as "%2B" so it is not read as a space in the
             // query string; other reserved characters are left as they are.
             if (modelName.Contains('+'))

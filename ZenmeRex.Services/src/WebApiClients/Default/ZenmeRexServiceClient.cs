@@ -26,8 +26,8 @@ namespace ZenmeRex.Services.WebApiClients.Default
             // must handle a null response as well as a failed one.
             if (!_loginData.IsLoggedIn) { return null; }
 
-            SyneNix.Logger.LogDebug("SendAuthRequestAsync:XtUserAgent\n" + XtUserAgent + "\nmethod:" + method.ToString());
-            SyneNix.Logger.LogDebug("SendAuthRequestAsync:\nisMicroService" + isMicroService.ToString() + "\nZenmeRexMeasurementServiceBaseUrl:" + ZenmeRexMeasurementServiceBaseUrl);
+            ZenmeRexLogger.Logger.LogDebug("SendAuthRequestAsync:XtUserAgent\n" + XtUserAgent + "\nmethod:" + method.ToString());
+            ZenmeRexLogger.Logger.LogDebug("SendAuthRequestAsync:\nisMicroService" + isMicroService.ToString() + "\nZenmeRexMeasurementServiceBaseUrl:" + ZenmeRexMeasurementServiceBaseUrl);
 
             // isMicroService picks the measurement service base URL from app settings; otherwise
             // the inherited ZenmeRexBaseUrl is used. Both paths send the same two headers.
@@ -104,7 +104,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
 
                 return SendAuthRequest<MeasurementGroupResponseDto>(resource, Method.GET,null,true);                
             }
-            SyneNix.Logger.LogWarning("FCServiceClient GetModifiedMeasurements  User Not Logged in");
+            ZenmeRexLogger.Logger.LogWarning("FCServiceClient GetModifiedMeasurements  User Not Logged in");
             return null;
         }
 
@@ -116,7 +116,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
 
                 return SendAuthRequest<MeasurementGroupResponseDto>(resource, Method.GET,null,true);                
             }
-            SyneNix.Logger.LogWarning("FCServiceClient GetModifiedMeasurements  User Not Logged in");
+            ZenmeRexLogger.Logger.LogWarning("FCServiceClient GetModifiedMeasurements  User Not Logged in");
             return null;
         }
 

@@ -74,7 +74,7 @@ namespace AssetWcfService.AssetContainer.Base.Default
 			}
 			catch (System.Exception exception)
 			{
-				ZenmeRex.Logger.SyneNix.Logger.LogException("Exception in AssetContainerDownload:DownloadAllContainersHeirarchy", exception);
+				ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("Exception in AssetContainerDownload:DownloadAllContainersHeirarchy", exception);
 				return false;
 			}
 		}

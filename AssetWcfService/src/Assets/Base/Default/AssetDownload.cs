@@ -3,7 +3,7 @@ using ZenmeRex.Services.WebApiClients;
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using static ZenmeRex.Logger.SyneNix;
+using static ZenmeRex.Logger.ZenmeRexLogger;
 using AssetWcfService.Assets.Base.Interface;
 using ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers;
 using ZenmeRex.ModelEntities.Assets;

@@ -43,7 +43,7 @@ namespace WcfServiceHelpers.MeasurementImport.DataService.Default
             {
                 // Failures are logged and swallowed, so a caller cannot tell a failed fill from a
                 // skipped one.
-                SyneNix.Logger.LogException("Exception in FillPath", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in FillPath", ex);
             }
         }
 
@@ -334,7 +334,7 @@ namespace WcfServiceHelpers.MeasurementImport.DataService.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("Exception in CheckIfPathBelongsToCurrentUser", e);
+                ZenmeRexLogger.Logger.LogException("Exception in CheckIfPathBelongsToCurrentUser", e);
                 return false;
             }
         }

@@ -95,7 +95,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("AssetDownloadHandler:ProcessSaveData ", ex);
+                ZenmeRexLogger.Logger.LogException("AssetDownloadHandler:ProcessSaveData ", ex);
                 return cloudHandlerResponse.SetSucess(false);
             }
         }
@@ -117,7 +117,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in CheckUpdateDataStatusRequired", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in CheckUpdateDataStatusRequired", ex);
                 return true;
             }
         }

@@ -66,7 +66,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("Detail Upload ProcessSaveData", e);
+                ZenmeRexLogger.Logger.LogException("Detail Upload ProcessSaveData", e);
                 return handler.SetSucess(false);
             }
         }
@@ -105,7 +105,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
                     {
                         // Marking the row synced here stops the same stale edit from being retried
                         // on every pass.
-                        SyneNix.Logger.LogDebug("Cloud copy is latest. hence skipping the upload");
+                        ZenmeRexLogger.Logger.LogDebug("Cloud copy is latest. hence skipping the upload");
                         dbController.UpdateAssetContainerDataStatus(LocalDataStatus.Clean, data.ContainerId);
                         return obj.SetSucess(true);
                     }
@@ -144,7 +144,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("Exception in IsUploadRequired", e);
+                ZenmeRexLogger.Logger.LogException("Exception in IsUploadRequired", e);
             }
             return true;
         }

@@ -57,7 +57,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
                 handlers.AddHandlerResponse(handler);
                 if (handler.IsSuccess)
                 {
-                    SyneNix.Logger.LogDebug("ProcessDownload: Asset download is success");
+                    ZenmeRexLogger.Logger.LogDebug("ProcessDownload: Asset download is success");
                 }
             }
             return handlers;
@@ -99,7 +99,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("AssetDownloadHandler:ProcessSaveData ", e);
+                ZenmeRexLogger.Logger.LogException("AssetDownloadHandler:ProcessSaveData ", e);
                 return handler.SetSucess(false);
             }
         }
@@ -145,10 +145,10 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
                     ICompositeView compositeView = dbController.GetAssetCompositeObject(compositeViewDto.CompositeViewId);
                     if (DownloadImageFileFromAmazon(compositeView))
                     {
-                        SyneNix.Logger.LogDebug($"Asset image successfully downloaded:{compositeViewDto.ImageFile}");
+                        ZenmeRexLogger.Logger.LogDebug($"Asset image successfully downloaded:{compositeViewDto.ImageFile}");
                     }
                 }
-                SyneNix.Logger.LogDebug("Create asset Done");
+                ZenmeRexLogger.Logger.LogDebug("Create asset Done");
                 return data;
             }
             return data;
@@ -171,7 +171,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
                 }
                 catch (Exception e)
                 {
-                    SyneNix.Logger.LogException("DownloadImageFileFromAmazon", e);
+                    ZenmeRexLogger.Logger.LogException("DownloadImageFileFromAmazon", e);
                     return false;
                 }
             }
@@ -214,7 +214,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("Exception in CheckIfUpdateRequired", e);
+                ZenmeRexLogger.Logger.LogException("Exception in CheckIfUpdateRequired", e);
                 return true;
             }
         }

@@ -71,7 +71,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("AssetFeedDownloadHandler:ProcessSaveData ", e);
+                ZenmeRexLogger.Logger.LogException("AssetFeedDownloadHandler:ProcessSaveData ", e);
                 return handler.SetSucess(false);
             }
         }

@@ -80,7 +80,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
                         {
                             return obj.SetSucess(false);
                         }
-                        SyneNix.Logger.LogDebug("Cloud copy is latest. hence skipping the upload");
+                        ZenmeRexLogger.Logger.LogDebug("Cloud copy is latest. hence skipping the upload");
                         dbController.UpdateAssetDataStatus(LocalDataStatus.Clean, data.AssetId);
                         return obj.SetSucess(true);
                     }
@@ -181,7 +181,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("Exception in UploadImagesToAmazon", e);
+                ZenmeRexLogger.Logger.LogException("Exception in UploadImagesToAmazon", e);
                 return false;
             }
             return true;
@@ -208,7 +208,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("Exception in IsUploadRequired", e);
+                ZenmeRexLogger.Logger.LogException("Exception in IsUploadRequired", e);
             }
             return true;
         }
@@ -266,7 +266,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("Asset Upload ProcessSaveData", e);
+                ZenmeRexLogger.Logger.LogException("Asset Upload ProcessSaveData", e);
                 return handler.SetSucess(false);
             }
         }

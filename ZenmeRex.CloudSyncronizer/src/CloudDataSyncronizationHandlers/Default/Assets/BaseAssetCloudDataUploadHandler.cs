@@ -35,7 +35,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Asse
         protected void LogFailure(string message, string objectID)
         {
             string dberrorMessage = $"FAILED: {message} ID : {objectID} ";
-            SyneNix.Logger.LogWarning(dberrorMessage);
+            ZenmeRexLogger.Logger.LogWarning(dberrorMessage);
         }
 
         /// <summary>

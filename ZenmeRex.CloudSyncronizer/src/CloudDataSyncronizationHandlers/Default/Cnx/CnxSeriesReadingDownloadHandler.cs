@@ -91,7 +91,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Cnx
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("ProcessSaveData", ex);
+                ZenmeRexLogger.Logger.LogException("ProcessSaveData", ex);
                 return cloudHandlerResponse.SetSucess(false);
             }
         }

@@ -39,7 +39,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.DevE
         protected void LogFailure(string message, string objectID)
         {
             string errorMessage = string.Format("FAILED: {0} ID : {1} ", message, objectID);
-            SyneNix.Logger.LogWarning(errorMessage);
+            ZenmeRexLogger.Logger.LogWarning(errorMessage);
         }
         /// <summary>
         /// A null response counts as not OK, so a skipped or failed service call is treated as

@@ -57,7 +57,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.DevE
                 // logged nowhere except the exception path and does not undo the save.
                 if (DownloadReportFileFromAmazon(reportData))
                 {
-                    SyneNix.Logger.LogDebug("Synced Report successfully downloaded:" + reportData.PdfDataFile);
+                    ZenmeRexLogger.Logger.LogDebug("Synced Report successfully downloaded:" + reportData.PdfDataFile);
                 }
                 return reportData;
             }
@@ -83,7 +83,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.DevE
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("DownloadReportFileFromAmazon", ex);
+                    ZenmeRexLogger.Logger.LogException("DownloadReportFileFromAmazon", ex);
                     return false;
                 }
             }
@@ -117,7 +117,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.DevE
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in CheckIfUpdateRequired", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in CheckIfUpdateRequired", ex);
                 return true;
             }
         }
@@ -183,7 +183,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.DevE
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Non DevExpress Report Download Handler ProcessSaveData", ex);
+                ZenmeRexLogger.Logger.LogException("Non DevExpress Report Download Handler ProcessSaveData", ex);
                 return cloudHandlerResponse.SetSucess(false);
             }
         }

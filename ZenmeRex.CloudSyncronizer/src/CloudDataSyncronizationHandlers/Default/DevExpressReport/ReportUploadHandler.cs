@@ -98,7 +98,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.DevE
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Report Upload ProcessSaveData", ex);
+                ZenmeRexLogger.Logger.LogException("Report Upload ProcessSaveData", ex);
                 return obj.SetSucess(false);
             }
         }

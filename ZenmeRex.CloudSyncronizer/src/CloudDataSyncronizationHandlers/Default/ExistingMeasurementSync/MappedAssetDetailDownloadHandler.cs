@@ -84,7 +84,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Exis
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("MappedAssetDetailDownloadHandler ProcessSaveData ", ex);
+                ZenmeRexLogger.Logger.LogException("MappedAssetDetailDownloadHandler ProcessSaveData ", ex);
                 return new SyncronizeHandlerResponse<IMappedAssetDetail>(default(IMappedAssetDetail)).SetSucess(false);
             }
             var processResult = new SyncronizeHandlerResponse<IMappedAssetDetail>(entity);
@@ -104,7 +104,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.Exis
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("MappedAssetDetailDownloadHandler ProcessSaveData ", ex);
+                ZenmeRexLogger.Logger.LogException("MappedAssetDetailDownloadHandler ProcessSaveData ", ex);
                 return processResult.SetSucess(false);
             }
         }

@@ -176,7 +176,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.BaseViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in CreateCompositeViewModel", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in CreateCompositeViewModel", ex);
                 return null;
             }
         }
@@ -245,7 +245,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.BaseViewModels
             catch (Exception ex)
             {
                 // A failure here is only logged, and the window stays open.
-                SyneNix.Logger.LogException("Exception in AssetImageUploadViewModel:OnUpload", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in AssetImageUploadViewModel:OnUpload", ex);
             }
         }
 

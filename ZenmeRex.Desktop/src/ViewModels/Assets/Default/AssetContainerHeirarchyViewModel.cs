@@ -177,7 +177,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
         {
             try
             {
-                SyneNix.Logger.LogDebug("Recieved response from server");
+                ZenmeRexLogger.Logger.LogDebug("Recieved response from server");
                 IClientServiceChanel clientServiceChanel = _assetService?.ReadClientServiceChanelValue(_orgId);
 
                 // A null channel value is handled like a finished tree or container load, so the
@@ -202,7 +202,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in ClientCommunicationChanelInstance_ServerResponseEvent:", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in ClientCommunicationChanelInstance_ServerResponseEvent:", ex);
             }
         }
 
@@ -584,7 +584,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in OnMoveAssetContainerClick", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in OnMoveAssetContainerClick", ex);
             }
         }
 
@@ -744,7 +744,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("AssetContainerHeirarchyViewModel:OnDispose:", ex);
+                ZenmeRexLogger.Logger.LogException("AssetContainerHeirarchyViewModel:OnDispose:", ex);
             }
             finally
             {

@@ -259,7 +259,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in PopulateChildren", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in PopulateChildren", ex);
             }
 
         }
@@ -348,7 +348,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in AddChildren", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in AddChildren", ex);
             }
         }
 

@@ -252,7 +252,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
       }
       catch (Exception ex)
       {
-        SyneNix.Logger.LogException("Exception in UpdateSelectedAssetDetails", ex);
+        ZenmeRexLogger.Logger.LogException("Exception in UpdateSelectedAssetDetails", ex);
       }
     }
 

@@ -95,7 +95,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
                         }
                         catch (Exception ex)
                         {
-                            SyneNix.Logger.LogException("Exception in DecideMeasurementType", ex);
+                            ZenmeRexLogger.Logger.LogException("Exception in DecideMeasurementType", ex);
                         }
                     }
                     else

@@ -120,7 +120,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in ClientCommunicationChanelInstance_ServerResponseEvent", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in ClientCommunicationChanelInstance_ServerResponseEvent", ex);
             }
         }
 

@@ -204,7 +204,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in AddChildren", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in AddChildren", ex);
             }
         }
 

@@ -192,7 +192,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
             }
             catch(Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in OnScrollDown", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in OnScrollDown", ex);
             }
         }
         #endregion

@@ -666,7 +666,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in AddAssetsInBackground", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in AddAssetsInBackground", ex);
             }
         }
 

@@ -158,7 +158,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
                 }
                 catch (UnauthorizedAccessException unauthorizedAccessException)
                 {
-                    SyneNix.Logger.LogException("Access to report path denied", unauthorizedAccessException);
+                    ZenmeRexLogger.Logger.LogException("Access to report path denied", unauthorizedAccessException);
                     // Access-denied errors get their own message naming the chosen destination;
                     // everything else falls through to the generic message below.
                     string failedMessage = LanguageLookup.GetString("ACCESS_ERROR_DOWNLOAD_REPORT", reportDownloadViewModel.DestinationPath);

@@ -255,7 +255,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Failed to edit report measurement", ex);
+                ZenmeRexLogger.Logger.LogException("Failed to edit report measurement", ex);
                 _messageService.ShowError(LanguageLookup.GetString("SOMETHING_WENT_WRONG_TRY_AGAIN"),
                     LanguageLookup.GetString("STR_ERROR"));
             }

@@ -455,7 +455,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
             var reportData = report as IDevExpressTemplateReportCommonData;
             if (reportData != null)
             {
-                SyneNix.Logger.LogDebug($"DevExpressReport: OnEditReport :: Report Type is {reportData.ReportType}");
+                ZenmeRexLogger.Logger.LogDebug($"DevExpressReport: OnEditReport :: Report Type is {reportData.ReportType}");
                 IDevExpressReport viewDevExpressReport = _devExpressReportService.OpenReport(reportData.Id);
 
                 ShowReport(viewDevExpressReport);
@@ -494,7 +494,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
                     }
                     catch (UnauthorizedAccessException ex)
                     {
-                        SyneNix.Logger.LogException("Access to report path denied", ex);
+                        ZenmeRexLogger.Logger.LogException("Access to report path denied", ex);
                         var message = LanguageLookup.GetString("ACCESS_ERROR_DOWNLOAD_REPORT", downloadViewModel.DestinationPath);
                         _messageService.Show(message, LanguageLookup.GetString("DOWNLOAD_ERROR"), Catel.Services.MessageButton.OK, Catel.Services.MessageImage.Warning);
                     }

@@ -186,7 +186,7 @@ namespace ZenmeRex.Desktop.ViewModels.Measurement.Default
                     }
                     catch (Exception exception)
                     {
-                        SyneNix.Logger.LogException("In Acoustic Image Preview : ", exception);
+                        ZenmeRexLogger.Logger.LogException("In Acoustic Image Preview : ", exception);
                     }
 
                 }

@@ -155,7 +155,7 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BaseViewModels
                         _previewViewModel.IsDataLoaded = true;
                         if (e.Error != null)
                         {
-                            SyneNix.Logger.LogException("Exception in OnReportPreviewToolBarItemSelected", e.Error);
+                            ZenmeRexLogger.Logger.LogException("Exception in OnReportPreviewToolBarItemSelected", e.Error);
                             _messageService?.Show(e.Error.Message, LanguageLookup.GetString("DOWNLOAD_ERROR"), Catel.Services.MessageButton.OK, Catel.Services.MessageImage.Error);
                         }
                         else if (action.Equals("Download"))
@@ -270,7 +270,7 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BaseViewModels
                 {
                     if (e.Error != null)
                     {
-                        SyneNix.Logger.LogException("Exception in BGProcess", e.Error);
+                        ZenmeRexLogger.Logger.LogException("Exception in BGProcess", e.Error);
                         _messageService?.Show(e.Error.Message, LanguageLookup.GetString("STR_ERROR"), Catel.Services.MessageButton.OK, Catel.Services.MessageImage.Error);
                     }
                     _toolBarViewModel.IsLoading = false;
@@ -369,7 +369,7 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BaseViewModels
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in GenerateReportImageViewModel", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in GenerateReportImageViewModel", ex);
             }
         }
         protected void GenerateRepoteDividerViewModel(AdvanceReportTagItem tagItem, ref ReportDividerViewModel reportDividerViewModel)

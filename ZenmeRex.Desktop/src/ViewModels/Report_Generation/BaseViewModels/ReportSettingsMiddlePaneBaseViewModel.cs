@@ -441,13 +441,13 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BaseViewModels
             }
             catch (UnauthorizedAccessException ex)
             {
-                SyneNix.Logger.LogException("Access to report path denied", ex);
+                ZenmeRexLogger.Logger.LogException("Access to report path denied", ex);
                 _appMessageService.Show(ex.Message, LanguageLookup.GetString("DOWNLOAD_ERROR"), MessageButton.OKCancel, MessageImage.Warning);
                 _isReportCreateSuccess = false;
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Error downloading report", ex);
+                ZenmeRexLogger.Logger.LogException("Error downloading report", ex);
                 _isReportCreateSuccess = false;
                 _appMessageService.Show(ex.Message, LanguageLookup.GetString("DOWNLOAD_ERROR"), MessageButton.OKCancel, MessageImage.Warning);
             }
@@ -568,13 +568,13 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BaseViewModels
             }
             catch (UnauthorizedAccessException ex)
             {
-                SyneNix.Logger.LogException("Access to report path denied", ex);
+                ZenmeRexLogger.Logger.LogException("Access to report path denied", ex);
                 _isReportCreateSuccess = false;
                 return ex.Message;
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(ex.Message, ex);
+                ZenmeRexLogger.Logger.LogException(ex.Message, ex);
                 _isReportCreateSuccess = false;
                 return ex.Message;
             }

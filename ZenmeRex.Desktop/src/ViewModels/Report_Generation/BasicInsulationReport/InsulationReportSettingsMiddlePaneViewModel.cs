@@ -67,7 +67,7 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BasicInsulationReport
             {
                 // A failure is logged, marks the report as not created and shows the error on the
                 // UI thread; the finally block still closes the open processors.
-                SyneNix.Logger.LogException(ex.Message, ex);
+                ZenmeRexLogger.Logger.LogException(ex.Message, ex);
                 _isReportCreateSuccess = false;
                 _asyncUtilsSingleton.ExecuteOnUIThread(() =>
                 {
@@ -319,7 +319,7 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BasicInsulationReport
                 }
                 catch (Exception exp)
                 {
-                    SyneNix.Logger.LogException("Exception", exp);
+                    ZenmeRexLogger.Logger.LogException("Exception", exp);
                     _isReportCreateSuccess = false;
                     _asyncUtilsSingleton.ExecuteOnUIThread(() =>
                     {
@@ -331,7 +331,7 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BasicInsulationReport
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException(ex.Message, ex);
+                ZenmeRexLogger.Logger.LogException(ex.Message, ex);
                 _isReportCreateSuccess = false;
                 _asyncUtilsSingleton.ExecuteOnUIThread(() =>
                 {
@@ -415,7 +415,7 @@ namespace ZenmeRex.Desktop.ViewModels.Report_Generation.BasicInsulationReport
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException(ex.Message, ex);
+                    ZenmeRexLogger.Logger.LogException(ex.Message, ex);
                 }
             });
         }

@@ -369,7 +369,7 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
                     }
                     catch (Exception ex)
                     {
-                        Logger.SyneNix.Logger.LogException("Exception in SampleData_OnItemRemoved", ex);
+                        Logger.ZenmeRexLogger.Logger.LogException("Exception in SampleData_OnItemRemoved", ex);
                     }
                     finally
                     {

@@ -65,7 +65,7 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
             }
             catch (Exception exception)
             {
-                SyneNix.Logger.LogException("Template EditorViewModel: Casting null", exception);
+                ZenmeRexLogger.Logger.LogException("Template EditorViewModel: Casting null", exception);
             }
         }
 

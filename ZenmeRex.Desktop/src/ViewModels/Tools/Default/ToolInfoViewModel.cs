@@ -95,7 +95,7 @@ namespace ZenmeRex.Desktop.ViewModels.Tools.Default
                         }
                         catch(Exception e)
                         {
-                            SyneNix.Logger.LogException("LoadFirmwareInfo() - Failed to fetch firmware information", e);
+                            ZenmeRexLogger.Logger.LogException("LoadFirmwareInfo() - Failed to fetch firmware information", e);
                             Application.Current.Dispatcher.Invoke(() =>
                                   {
                                       FirmWareInfo = string.Empty;

@@ -661,7 +661,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Markers
                     }
                     catch (NotSupportedException ex)
                     {
-                        SyneNix.Logger.LogException("Emissivity", ex);
+                        ZenmeRexLogger.Logger.LogException("Emissivity", ex);
                     }
                 }
             }
@@ -703,7 +703,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Markers
                     }
                     catch (NotSupportedException ex)
                     {
-                        SyneNix.Logger.LogException("BackgroundTemperature", ex);
+                        ZenmeRexLogger.Logger.LogException("BackgroundTemperature", ex);
                     }
                 }
             }
@@ -848,7 +848,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Markers
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("UpdateUserDefinedMarkerOnEmissivityOrBackgroundTempChange", ex);
+                ZenmeRexLogger.Logger.LogException("UpdateUserDefinedMarkerOnEmissivityOrBackgroundTempChange", ex);
             }
         }
     }

@@ -85,10 +85,10 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
         public BaseStreamingImageSourceModel(Camera_Interface camera_Interface, Selmetra.Thermography.IRAccess.ProtocolBuffers.TEMP_UNIT tempUnit)
             : base(null, null, tempUnit)
         {
-            SyneNix.Logger.LogDebug("BaseStreamingImageSourceModel ctor enter");
+            ZenmeRexLogger.Logger.LogDebug("BaseStreamingImageSourceModel ctor enter");
             _engine = camera_Interface;
             Initialize();
-            SyneNix.Logger.LogDebug("BaseStreamingImageSourceModel ctor exit");
+            ZenmeRexLogger.Logger.LogDebug("BaseStreamingImageSourceModel ctor exit");
         }
         #endregion
 
@@ -186,7 +186,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException(nameof(SetTempVL), ex);
+                    ZenmeRexLogger.Logger.LogException(nameof(SetTempVL), ex);
                 }
             }
         }

@@ -1070,7 +1070,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             }
             catch (Exception ex)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("Exception in MarkerNotificationHelper_MarkerPropertiesChangeNotification", ex);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("Exception in MarkerNotificationHelper_MarkerPropertiesChangeNotification", ex);
             }
         }
 
@@ -1192,7 +1192,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             }
             catch(Exception ex)
             {
-                ZenmeRex.Logger.SyneNix.Logger.LogException("CalculateDeltaTValue", ex);
+                ZenmeRex.Logger.ZenmeRexLogger.Logger.LogException("CalculateDeltaTValue", ex);
                 return deltaTValue;
             }
         }

@@ -888,7 +888,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
       }
       catch (Exception ex)
       {
-        SyneNix.Logger.LogException("PrepareDewPointData : ", ex);
+        ZenmeRexLogger.Logger.LogException("PrepareDewPointData : ", ex);
         // If the file has no usable dew-point data, both values fall back to 20.
         this.AmbientTemperature = 20;
         this.RelativeHumidity = 20; // default value requirement
@@ -933,7 +933,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
       }
       catch (Exception ex)
       {
-        SyneNix.Logger.LogException("UpdateDewPointValues : ", ex);
+        ZenmeRexLogger.Logger.LogException("UpdateDewPointValues : ", ex);
       }
 
       return false;
@@ -1550,7 +1550,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
               }
               catch (Exception ex)
               {
-                SyneNix.Logger.LogException("Markers_CollectionChanged", ex);
+                ZenmeRexLogger.Logger.LogException("Markers_CollectionChanged", ex);
                 throw;
               }
             }
@@ -1671,7 +1671,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
       }
       catch (Exception ex)
       {
-        SyneNix.Logger.LogException("UpdateFormStillFrame", ex);
+        ZenmeRexLogger.Logger.LogException("UpdateFormStillFrame", ex);
         throw;
       }
     }
@@ -2653,7 +2653,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
       }
       catch (IOException ex)
       {
-        SyneNix.Logger.LogException("Exception in SaveImage:", ex);
+        ZenmeRexLogger.Logger.LogException("Exception in SaveImage:", ex);
         throw;
       }
     }

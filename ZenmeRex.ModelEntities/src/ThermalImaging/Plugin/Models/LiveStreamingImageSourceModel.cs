@@ -117,7 +117,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
         {
             // Width and Height are taken from the subwindow before streaming starts.
             Thread.Sleep(50);
-            SyneNix.Logger.LogDebug("StartListener StreamingCamera_Interface enter");
+            ZenmeRexLogger.Logger.LogDebug("StartListener StreamingCamera_Interface enter");
 
             Width = engine.Subwindow.Width;
             Height = engine.Subwindow.Height;
@@ -130,9 +130,9 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
                 engine.IRImageReceived += Listener_IRImageReceived;
                 engine.VisibleImageReceived += Listener_VisibleImageReceived;
 
-                SyneNix.Logger.LogDebug("StartListener before StartStreaming");
+                ZenmeRexLogger.Logger.LogDebug("StartListener before StartStreaming");
                 engine.StartStreaming();
-                SyneNix.Logger.LogDebug("StartListener after StartStreaming");
+                ZenmeRexLogger.Logger.LogDebug("StartListener after StartStreaming");
 
                 // The processing thread is created only once. A second StartListener call reuses
                 // the existing thread.
@@ -156,10 +156,10 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             {
                 // If CurrentConnectedDevice is null, building this message throws from inside the
                 // catch.
-                SyneNix.Logger.LogException($"Error encountered when trying to communicate with engine @{engine.CurrentConnectedDevice.CameraSerial}: {ex.Message}", ex);
+                ZenmeRexLogger.Logger.LogException($"Error encountered when trying to communicate with engine @{engine.CurrentConnectedDevice.CameraSerial}: {ex.Message}", ex);
             }
 
-            SyneNix.Logger.LogDebug("StartListener StreamingCamera_Interface exit");
+            ZenmeRexLogger.Logger.LogDebug("StartListener StreamingCamera_Interface exit");
         }
 
         private void StopListener()
@@ -228,7 +228,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("StartProcessing", ex);
+                    ZenmeRexLogger.Logger.LogException("StartProcessing", ex);
                 }
 
                 if (frame == null && visibleFrame == null)
@@ -359,7 +359,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("GetCalibrationData", e);
+                ZenmeRexLogger.Logger.LogException("GetCalibrationData", e);
             }
 
             return null;
@@ -430,7 +430,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("GetCameraInformation", e);
+                ZenmeRexLogger.Logger.LogException("GetCameraInformation", e);
             }
 
             return null;
@@ -582,7 +582,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("GetImageInformation", e);
+                ZenmeRexLogger.Logger.LogException("GetImageInformation", e);
             }
 
             return null;
@@ -647,7 +647,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("GetImageMetadata", e);
+                ZenmeRexLogger.Logger.LogException("GetImageMetadata", e);
             }
             return null;
         }
@@ -838,7 +838,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("SendCameraCommand", e);
+                ZenmeRexLogger.Logger.LogException("SendCameraCommand", e);
             }
 
             return retVal;
@@ -863,14 +863,14 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
                 }
                 catch (Exception e)
                 {
-                    SyneNix.Logger.LogException("FinishCameraRequest", e);
+                    ZenmeRexLogger.Logger.LogException("FinishCameraRequest", e);
                 }
             }
         }
 
         private bool TurnOffAutoRange()
         {
-            SyneNix.Logger.LogDebug("TurnOffAutoRange enter");
+            ZenmeRexLogger.Logger.LogDebug("TurnOffAutoRange enter");
 
             try
             {
@@ -885,16 +885,16 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("TurnOffAutoRange", e);
+                ZenmeRexLogger.Logger.LogException("TurnOffAutoRange", e);
             }
 
-            SyneNix.Logger.LogDebug("TurnOffAutoRange exit");
+            ZenmeRexLogger.Logger.LogDebug("TurnOffAutoRange exit");
             return false;
         }
 
         private bool GetFocus()
         {
-            SyneNix.Logger.LogDebug("GetFocus enter");
+            ZenmeRexLogger.Logger.LogDebug("GetFocus enter");
             // For other models, and whenever the reading fails or is not positive, the distance is
             // cleared and the slider falls back to its midpoint of 150. The method always returns
             // true.
@@ -941,12 +941,12 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("GetFocus", ex);
+                    ZenmeRexLogger.Logger.LogException("GetFocus", ex);
                 }
             }
             _focusDistance = "";
             _focusValue = 150;
-            SyneNix.Logger.LogDebug("GetFocus exit");
+            ZenmeRexLogger.Logger.LogDebug("GetFocus exit");
             return true;
         }
 
@@ -1019,7 +1019,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("FinishWebRequest", e);
+                ZenmeRexLogger.Logger.LogException("FinishWebRequest", e);
             }
         }
 
@@ -1039,7 +1039,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("ForceFocusUpdate", e);
+                ZenmeRexLogger.Logger.LogException("ForceFocusUpdate", e);
             }
 
             return false;
@@ -1047,7 +1047,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
 
         private void StartPolling()
         {
-            SyneNix.Logger.LogDebug("StartPolling enter");
+            ZenmeRexLogger.Logger.LogDebug("StartPolling enter");
             if (_focusPollingThread == null)
             {
                 _pollFocus = true;
@@ -1055,7 +1055,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
                 _focusPollingThread.Start();
             }
 
-            SyneNix.Logger.LogDebug("StartPolling exit");
+            ZenmeRexLogger.Logger.LogDebug("StartPolling exit");
         }
 
         private void StopPolling()
@@ -1413,7 +1413,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("FillStandardMarkers", ex);
+                ZenmeRexLogger.Logger.LogException("FillStandardMarkers", ex);
             }
         }
 
@@ -1483,15 +1483,15 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
                 }
                 catch (ArgumentOutOfRangeException e)
                 {
-                    SyneNix.Logger.LogException("FillUserDefinedMarkers", e);
+                    ZenmeRexLogger.Logger.LogException("FillUserDefinedMarkers", e);
                 }
                 catch (IndexOutOfRangeException ex)
                 {
-                    SyneNix.Logger.LogException("FillUserDefinedMarkers", ex);
+                    ZenmeRexLogger.Logger.LogException("FillUserDefinedMarkers", ex);
                 }
                 catch (Exception e)
                 {
-                    SyneNix.Logger.LogException("FillUserDefinedMarkers", e);
+                    ZenmeRexLogger.Logger.LogException("FillUserDefinedMarkers", e);
                 }
             }
         }
@@ -1814,11 +1814,11 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
 
         public LiveStreamingImageSourceModel(StreamingCamera_Interface camera_Interface, TEMP_UNIT tempUnit) : base(camera_Interface, tempUnit)
         {
-            SyneNix.Logger.LogDebug("LiveStreamingImageSourceModel ctor enter");
+            ZenmeRexLogger.Logger.LogDebug("LiveStreamingImageSourceModel ctor enter");
             _engine = camera_Interface;
             if (_engine == null)
             {
-                SyneNix.Logger.LogWarning("ENGINE IS NULL");
+                ZenmeRexLogger.Logger.LogWarning("ENGINE IS NULL");
             }
 
             #region Setup the streaming mode
@@ -1856,7 +1856,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
 
             SetTempVL();
 
-            SyneNix.Logger.LogDebug("LiveStreamingImageSourceModel ctor exit");
+            ZenmeRexLogger.Logger.LogDebug("LiveStreamingImageSourceModel ctor exit");
         }
 
         public StreamingMode CurrentStreamingMode

@@ -1222,7 +1222,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
                                 }
                                 catch (Exception ex)
                                 {
-                                    SyneNix.Logger.LogException("Markers_CollectionChanged", ex);
+                                    ZenmeRexLogger.Logger.LogException("Markers_CollectionChanged", ex);
                                     throw;
                                 }
                             }
@@ -1537,7 +1537,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             IrMovieDisplay = Image.LoadableObject as IRMovie;
             if (IrMovieDisplay == null)
             {
-                SyneNix.Logger.LogDebug("Couldn't open file '" + filename + "' as a movie");
+                ZenmeRexLogger.Logger.LogDebug("Couldn't open file '" + filename + "' as a movie");
             }
         }
 
@@ -1712,7 +1712,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("OnFrameChage", ex);
+                ZenmeRexLogger.Logger.LogException("OnFrameChage", ex);
             }
         }
         protected override Color GetColor()
@@ -1929,7 +1929,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("GetDetailsOfUserDefinedMarker", ex);
+                ZenmeRexLogger.Logger.LogException("GetDetailsOfUserDefinedMarker", ex);
             }
         }
 

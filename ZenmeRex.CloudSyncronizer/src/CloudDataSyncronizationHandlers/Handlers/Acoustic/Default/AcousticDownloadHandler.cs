@@ -124,7 +124,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
                 catch (Exception ex)
                 {
                     // An error in one measurement is logged and the loop goes on with the rest.
-                    SyneNix.Logger.LogException("ProcessDownloadMeasurements issue with measurement Id:" + measurementDto.measGroupId, ex);
+                    ZenmeRexLogger.Logger.LogException("ProcessDownloadMeasurements issue with measurement Id:" + measurementDto.measGroupId, ex);
                 }
             }
         }
@@ -151,7 +151,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("CanProcessMeasurement: Acoustic", ex);
+                ZenmeRexLogger.Logger.LogException("CanProcessMeasurement: Acoustic", ex);
                 return false;
             }
             return true;
@@ -190,7 +190,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException($"Exception in {nameof(CheckUpdateDataStatusRequired)}", ex);
+                ZenmeRexLogger.Logger.LogException($"Exception in {nameof(CheckUpdateDataStatusRequired)}", ex);
                 return true;
             }
         }
@@ -256,7 +256,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
                         // and reach outside the measurement folder.
                         if (!IsPathInsideFolder(targetPath, dbPath) || !IsPathInsideFolder(targetPath, rawPath))
                         {
-                            SyneNix.Logger.LogDebug("Photo note path outside measurement folder skipped: " + photoNote.PhotoNoteId);
+                            ZenmeRexLogger.Logger.LogDebug("Photo note path outside measurement folder skipped: " + photoNote.PhotoNoteId);
                             continue;
                         }
                         // A file already under the id-based name wins and the raw copy is removed;
@@ -281,7 +281,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
                     measurementDto.measurementHeader != null &&
                     measurementDto.measurementHeader.Any())
                 {
-                    SyneNix.Logger.LogDebug("Extract text, photo notes from as2 file for new measurement");
+                    ZenmeRexLogger.Logger.LogDebug("Extract text, photo notes from as2 file for new measurement");
                     MeasurementHeaderDto headerDto = measurementDto.measurementHeader.First();
                     measurementDetailInfo = _dataconverter.ConvertFromAcousticMeasurementHeaderDto(group, headerDto, _helperUtils, fileDownloaded: true);
                     group.AcousticMeasurementDetail = measurementDetailInfo;
@@ -350,14 +350,14 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
                     }
                     if (writeResult)
                     {
-                        SyneNix.Logger.LogDebug("DownloadImageFileFromAmazon:Measurements successfully downloaded:" + detail.MeasFile);
+                        ZenmeRexLogger.Logger.LogDebug("DownloadImageFileFromAmazon:Measurements successfully downloaded:" + detail.MeasFile);
                         return _helperUtils.GetAcousticImagePreview(group.MeasurementType, detail,
                             _cloudSyncDatabaseControllor.GetTempUnit(_acousticZenmeRexServiceClient.CurrentUserId), _fileUtilInstance);
                     }
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("DownloadImageFileFromAmazon", ex);
+                    ZenmeRexLogger.Logger.LogException("DownloadImageFileFromAmazon", ex);
                     return new ImagePreivewResult
                     {
                         Error = "DownloadImageFileFromAmazon Failed"
@@ -390,7 +390,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
                     // path.
                     if (!IsPathInsideFolder(photoFolder, fileName) || !IsPathInsideFolder(photoFolder, photoNote.PhotoNotePath))
                     {
-                        SyneNix.Logger.LogDebug("DownloadPhotoNoteFileFromAmazon:Photo note path outside measurement folder skipped: " + photoNote.PhotoNoteId);
+                        ZenmeRexLogger.Logger.LogDebug("DownloadPhotoNoteFileFromAmazon:Photo note path outside measurement folder skipped: " + photoNote.PhotoNoteId);
                         continue;
                     }
                     var objectStatus = _enumMappingService.GuessObjectStatusIdFromEnum(ObjectStatus.Deleted);
@@ -407,13 +407,13 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
                         writeResultStatus = files.Item2;
                         if (writeResultStatus)
                         {
-                            SyneNix.Logger.LogDebug("DownloadPhotoNoteFileFromAmazon:Photo note successfully downloaded:" + photoNote.PhotoNoteName);
+                            ZenmeRexLogger.Logger.LogDebug("DownloadPhotoNoteFileFromAmazon:Photo note successfully downloaded:" + photoNote.PhotoNoteName);
                         }
                     }
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("DownloadPhotoNoteFileFromAmazon", ex);
+                    ZenmeRexLogger.Logger.LogException("DownloadPhotoNoteFileFromAmazon", ex);
                     writeResultStatus = false;
                 }
             }
@@ -448,7 +448,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("IsPathInsideFolder", ex);
+                ZenmeRexLogger.Logger.LogException("IsPathInsideFolder", ex);
                 return false;
             }
         }
@@ -748,7 +748,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
             if (!string.IsNullOrEmpty(_oldFileNameToDelete) && FileUtils.FileExists(_oldFileNameToDelete))
             {
                 FileUtils.DeleteFile(_oldFileNameToDelete);
-                SyneNix.Logger.LogDebug("File deleted: " + _oldFileNameToDelete);
+                ZenmeRexLogger.Logger.LogDebug("File deleted: " + _oldFileNameToDelete);
             }
         }
 
@@ -822,7 +822,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("EnsureValidToken Failed", ex);
+                ZenmeRexLogger.Logger.LogException("EnsureValidToken Failed", ex);
                 return false;
             }
         }

@@ -56,7 +56,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
 
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in UpdateLocalDataStatus", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in UpdateLocalDataStatus", ex);
             }
         }
 
@@ -242,7 +242,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
 
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in UpdateTextNoteLocalDataStatus", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in UpdateTextNoteLocalDataStatus", ex);
             }
         }
         /// <summary>
@@ -260,7 +260,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
             
             if (IsReponseOk(deleteResponse))
             {
-                SyneNix.Logger.LogDebug("Updated delete GROUP status to web service successfully");
+                ZenmeRexLogger.Logger.LogDebug("Updated delete GROUP status to web service successfully");
                 if (string.IsNullOrEmpty(measFilePath))
                 {
                     _cloudSyncDatabaseControllor.DeleteAcousticMeasurementFromDbByGroupId(data.MeasurementGroupId, detailId);
@@ -336,7 +336,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
 
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in UpdatePhotoNoteLocalDataStatus", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in UpdatePhotoNoteLocalDataStatus", ex);
             }
         }
 

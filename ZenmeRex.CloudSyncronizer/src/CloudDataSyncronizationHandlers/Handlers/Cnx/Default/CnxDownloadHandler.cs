@@ -66,7 +66,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Cnx
             }
             if (retval)
             {
-                SyneNix.Logger.LogDebug("Create TextNote Done");
+                ZenmeRexLogger.Logger.LogDebug("Create TextNote Done");
             }
         }
 
@@ -84,7 +84,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Cnx
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in CheckUpdateDataStatusRequired", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in CheckUpdateDataStatusRequired", ex);
                 // If the status lookup fails, this returns true and the downloaded copy overwrites
                 // the local one.
                 return true;
@@ -132,7 +132,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Cnx
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in CheckUpdateDataStatusRequired", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in CheckUpdateDataStatusRequired", ex);
                 // As with notes, a failed lookup allows the overwrite.
                 return true;
             }
@@ -271,7 +271,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Cnx
                         }
                         catch (Exception ex)
                         {
-                            SyneNix.Logger.LogException(String.Empty, ex);
+                            ZenmeRexLogger.Logger.LogException(String.Empty, ex);
                         }
                     }
                 }

@@ -73,7 +73,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Cnx
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("ProcessMeasurement ", ex);
+                ZenmeRexLogger.Logger.LogException("ProcessMeasurement ", ex);
                 return false;
             }
             var isSucceeded = ProcessInsertOrUpdate(data, dto, changedTextNoteList, ref result, header, eeVeeMeasurementDetail);
@@ -168,7 +168,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Cnx
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("Exception in UpdateLocalDataStatus", e);
+                ZenmeRexLogger.Logger.LogException("Exception in UpdateLocalDataStatus", e);
             }
 
             // Also reached when the status update throws, which makes the group count as failed.
@@ -217,7 +217,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Cnx
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("Exception in UpdateLocalDataStatus", e);
+                ZenmeRexLogger.Logger.LogException("Exception in UpdateLocalDataStatus", e);
             }
         }
 

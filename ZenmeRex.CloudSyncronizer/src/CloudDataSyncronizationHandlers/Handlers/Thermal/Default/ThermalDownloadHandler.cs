@@ -215,14 +215,14 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
                     DeleteFswSkipTableEntiresIfRequired(tableList, delResult, writeResult);
                     if (writeResult)
                     {
-                        SyneNix.Logger.LogDebug("DownloadImageFileFromAmazon:Measurements successfully downloaded:" + detail.MeasFile);
+                        ZenmeRexLogger.Logger.LogDebug("DownloadImageFileFromAmazon:Measurements successfully downloaded:" + detail.MeasFile);
                         return _helperUtils.GetImagePreview(_toolManager, header.MeasurementType, detail, _cloudSyncDatabaseControllor.GetTempUnit(_zenmeRexServiceClient.CurrentUserId));
                     }
 
                 }
                 catch (Exception e)
                 {
-                    SyneNix.Logger.LogException("DownloadImageFileFromAmazon", e);
+                    ZenmeRexLogger.Logger.LogException("DownloadImageFileFromAmazon", e);
                     return new ImagePreivewResult() { Error = "DownloadImageFileFromAmazon Failed" };
                 }
             }
@@ -365,7 +365,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("ProcessDownloadMeasurements", e);
+                ZenmeRexLogger.Logger.LogException("ProcessDownloadMeasurements", e);
                 return false;
             }
 
@@ -388,7 +388,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
             {
                 commandSuccessful = _cloudSyncDatabaseControllor.UpdateMeasurementTextNote(textNote);
             }
-            if (commandSuccessful) { SyneNix.Logger.LogDebug("Create TextNote Done"); }
+            if (commandSuccessful) { ZenmeRexLogger.Logger.LogDebug("Create TextNote Done"); }
         }
 
         /// <summary>
@@ -403,7 +403,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in CheckUpdateDataStatusRequired", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in CheckUpdateDataStatusRequired", ex);
                 return true;
             }
         }
@@ -425,7 +425,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in CheckUpdateDataStatusRequired", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in CheckUpdateDataStatusRequired", ex);
                 return true;
             }
         }
@@ -490,7 +490,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
                 }
                 catch (Exception ex)
                 {
-                    SyneNix.Logger.LogException("ProcessDownloadMeasurements issue with measurement Id:" + measurementDto.measGroupId, ex);
+                    ZenmeRexLogger.Logger.LogException("ProcessDownloadMeasurements issue with measurement Id:" + measurementDto.measGroupId, ex);
                 }
 
             }

@@ -62,7 +62,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in IsUploadRequired", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in IsUploadRequired", ex);
                 // Any failure while asking the cloud counts as "upload needed", so the local
                 // change is not marked as synchronized without being sent.
                 return true;
@@ -225,7 +225,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in UpdateLocalDataStatus", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in UpdateLocalDataStatus", ex);
             }
         }
 
@@ -271,7 +271,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in UpdateLocalDataStatus", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in UpdateLocalDataStatus", ex);
             }
         }
 
@@ -285,7 +285,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
             }
             if (IsReponseOk(response))
             {
-                SyneNix.Logger.LogDebug("Updated delete GROUP status to web service successfully");
+                ZenmeRexLogger.Logger.LogDebug("Updated delete GROUP status to web service successfully");
 
                 // After a successful cloud delete, a measurement with no file path has its
                 // database rows removed.
@@ -336,7 +336,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("CheckFileExistance in Thermal GroupUploadHandler", ex);
+                ZenmeRexLogger.Logger.LogException("CheckFileExistance in Thermal GroupUploadHandler", ex);
                 retval = false;
             }
             return retval;

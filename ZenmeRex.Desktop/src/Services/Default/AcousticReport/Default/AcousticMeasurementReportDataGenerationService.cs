@@ -64,7 +64,7 @@ namespace ZenmeRex.Desktop.Services.Default.AcousticReport.Default
                 {
                     // _measurementDetail may be from an earlier run or null here, so the logged
                     // name may not match the failing id.
-                    SyneNix.Logger.LogException("Issue with loading the measurement " + _measurementDetail?.OriginalFileName, e);
+                    ZenmeRexLogger.Logger.LogException("Issue with loading the measurement " + _measurementDetail?.OriginalFileName, e);
                     // Clears slot i so a half-filled measurement is not shown.
                     CleanUpData(i);
                     i++;
@@ -262,7 +262,7 @@ namespace ZenmeRex.Desktop.Services.Default.AcousticReport.Default
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("GetImageFromPreviewBytes", e);
+                ZenmeRexLogger.Logger.LogException("GetImageFromPreviewBytes", e);
                 
                 return null;
             }

@@ -70,7 +70,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.AssetCrud
             }
             catch (Exception ex)
             {
-                SyneNix.Logger.LogException("Exception in OnRename", ex);
+                ZenmeRexLogger.Logger.LogException("Exception in OnRename", ex);
             }
             finally
             {

@@ -62,7 +62,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.ContainerCrud
             }
             catch (Exception e)
             {
-                SyneNix.Logger.LogException("Exception in OnSaveCommand", e);
+                ZenmeRexLogger.Logger.LogException("Exception in OnSaveCommand", e);
                 IsSavePerformed = false;
             }
 

@@ -13,7 +13,7 @@ using System.Diagnostics;
 
 namespace ZenmeRex.Logger
 {
-    public sealed class SyneNix : ISyneNix
+    public sealed class ZenmeRexLogger : IZenmeRexLogger
     {
         //singleton instance creations
         private ILog _log4net = LogManager.GetLogger(_name);
@@ -26,7 +26,7 @@ namespace ZenmeRex.Logger
         /// Created once on first use of the class, which also runs the constructor's log4net
         /// configuration.
         /// </summary>
-        private static readonly ISyneNix instance = new SyneNix();
+        private static readonly IZenmeRexLogger instance = new ZenmeRexLogger();
 
         //configures log4net from the config file next to the executing assembly
         private void SetLog4NetForWindowsService()
@@ -44,7 +44,7 @@ namespace ZenmeRex.Logger
         }
 
         //private constructor for FENLAZA
-        private SyneNix()
+        private ZenmeRexLogger()
         {
             // This relative path resolves against the current working directory, unlike
             // SetLog4NetForWindowsService.
@@ -52,8 +52,8 @@ namespace ZenmeRex.Logger
             _log4net = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         }
 
-        //get derived object from SyneNix interface
-        public static ISyneNix Logger => instance;
+        //get derived object from ZenmeRexLogger interface
+        public static IZenmeRexLogger Logger => instance;
 
         //Start logging methods
 

@@ -2,7 +2,7 @@ using System;
 
 namespace ZenmeRex.Logger
 {
-    public interface ISyneNix
+    public interface IZenmeRexLogger
     {
         void LogDebug(string message);
         void LogException(string message, Exception exception);
