@@ -23,7 +23,7 @@ namespace ThermalImaging.Plugin
     /// false, null or empty, so a derived type only overrides what its camera supports. Only tool
     /// polling, pause handling and the delete loop carry real behaviour.
     /// </summary>
-    public abstract class ThermalImagingToolTypeBase<T> : TelvaZa, IActivateRadio, IRemoteToolType, IRemoteDisplayToolType where T : Selmetra.Thermography.SmartView.Components.ICameraConnection
+    public abstract class ThermalImagingToolTypeBase<T> : ZenmeRexCatelViewModelBase, IActivateRadio, IRemoteToolType, IRemoteDisplayToolType where T : Selmetra.Thermography.SmartView.Components.ICameraConnection
     {
         /// <summary>
         /// Owned by this instance and disposed in Unload.

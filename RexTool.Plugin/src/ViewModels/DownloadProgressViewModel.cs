@@ -4,7 +4,7 @@ using System.Windows.Input;
 
 namespace RexTool.Plugin.ViewModels
 {
-    public class DownloadProgressViewModel : TelvaZa
+    public class DownloadProgressViewModel : ZenmeRexCatelViewModelBase
     {
         public ICommand CancelDownload { get; }
 

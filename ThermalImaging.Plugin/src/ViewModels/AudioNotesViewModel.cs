@@ -22,7 +22,7 @@ namespace ThermalImaging.Plugin.ViewModels
     /// This view model plays, stops, deletes, imports and exports the voice note of one image, and
     /// flags edits through HasPendingChanges.
     /// </summary>
-    public class AudioNotesViewModel : TelvaZa, Interface.IPendingChanges
+    public class AudioNotesViewModel : ZenmeRexCatelViewModelBase, Interface.IPendingChanges
     {
         #region Fields
 

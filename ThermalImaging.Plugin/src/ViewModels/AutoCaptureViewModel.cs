@@ -12,7 +12,7 @@ namespace ThermalImaging.Plugin.ViewModels
     /// The dialog edits a shallow copy of the auto-capture settings. The settings passed in are
     /// only touched when Start is chosen.
     /// </summary>
-    public class AutoCaptureViewModel : TelvaZa
+    public class AutoCaptureViewModel : ZenmeRexCatelViewModelBase
     {
         private readonly ICommand _startCommand;
         private readonly ICommand _cancelCommand;

@@ -29,7 +29,7 @@ namespace ThermalImaging.Plugin.ViewModels
     /// <summary>
     /// Notes view model extension.
     /// </summary>
-    public class NoteViewModel : TelvaZa, Interface.IPendingChanges
+    public class NoteViewModel : ZenmeRexCatelViewModelBase, Interface.IPendingChanges
     {
         #region Private Members
         /// <summary>

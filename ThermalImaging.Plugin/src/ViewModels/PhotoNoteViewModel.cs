@@ -34,7 +34,7 @@ namespace ThermalImaging.Plugin.ViewModels
     /// <summary>
     /// Photo Note View Model
     /// </summary>
-    public class PhotoNoteViewModel : TelvaZa, IPendingChanges
+    public class PhotoNoteViewModel : ZenmeRexCatelViewModelBase, IPendingChanges
     {
         private const int MINUS_ONE = -1;
         private const int ZERO = 0;

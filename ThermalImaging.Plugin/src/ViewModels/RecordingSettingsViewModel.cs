@@ -8,7 +8,7 @@ using System.Windows.Input;
 
 namespace ThermalImaging.Plugin.ViewModels
 {
-    public class RecordingSettingsViewModel : TelvaZa
+    public class RecordingSettingsViewModel : ZenmeRexCatelViewModelBase
     {
         private readonly RecordingSettings _recordingSettings;
 

@@ -3,10 +3,10 @@ using ZenmeRex.Base.Default;
 namespace ThermalImaging.Plugin.ViewModels
 {
     /// <summary>
-    /// Common base for the plugin's view models. It passes null to TelvaZa, so
+    /// Common base for the plugin's view models. It passes null to ZenmeRexCatelViewModelBase, so
     /// subclasses create themselves without a model argument.
     /// </summary>
-    public abstract class ThermalImagingPluginViewModelBase : TelvaZa
+    public abstract class ThermalImagingPluginViewModelBase : ZenmeRexCatelViewModelBase
     {
 
         #region Constructor

@@ -30,7 +30,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// <summary>
     /// About screen showing product and tool info, update checks and a support e-mail draft.
     /// </summary>
-    public class AboutViewModel : TelvaZa
+    public class AboutViewModel : ZenmeRexCatelViewModelBase
     {
         #region Fields
         private readonly IProductInfo _productInfo;

@@ -13,7 +13,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// Shown after a tool radio is activated; the button reads Next while more radios remain,
     /// otherwise Close.
     /// </summary>
-    public class ActivateToolSuccessViewModel : TelvaZa
+    public class ActivateToolSuccessViewModel : ZenmeRexCatelViewModelBase
     {
         #region Constructor
         public ActivateToolSuccessViewModel(ITool tool, EnableType feature)

@@ -19,7 +19,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// Activation dialog for one radio of a tool. Result tells the caller whether the radio was
     /// activated, skipped or the dialog was closed.
     /// </summary>
-    public class ActivateToolViewModel : TelvaZa
+    public class ActivateToolViewModel : ZenmeRexCatelViewModelBase
     {
         #region Fields
         /// <summary>

@@ -13,7 +13,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// Lists the files that failed to download or import, under a title and header chosen by the
     /// failure reason.
     /// </summary>
-    public class AddMeasurementFailureViewModel : TelvaZa
+    public class AddMeasurementFailureViewModel : ZenmeRexCatelViewModelBase
     {
         public ICommand OkCommand { get; set; }
         public IEnumerable<string> FileNames { get; private set; }

@@ -25,7 +25,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// life-span handler. The body posted to the redirect URL is captured into Data, and then the
     /// view closes.
     /// </summary>
-    public class AppleAuthenticationViewModel : TelvaZa, IResourceRequestHandlerFactory, IRequestHandler, ILifeSpanHandler
+    public class AppleAuthenticationViewModel : ZenmeRexCatelViewModelBase, IResourceRequestHandlerFactory, IRequestHandler, ILifeSpanHandler
     {
         #region Fields
 

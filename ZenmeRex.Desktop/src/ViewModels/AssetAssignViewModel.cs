@@ -10,7 +10,7 @@ namespace ZenmeRex.Desktop.ViewModels
   /// Hosts the asset browser in the assign-asset window and closes itself when the browser asks it
   /// to.
   /// </summary>
-  public class AssetAssignViewModel : TelvaZa, IAssetAssignViewModel
+  public class AssetAssignViewModel : ZenmeRexCatelViewModelBase, IAssetAssignViewModel
   {
     private AssetsMainDisplayUserControlViewModel assetsMainDisplayInstance;
 

@@ -9,7 +9,7 @@ namespace ZenmeRex.Desktop.ViewModels
   /// <summary>
   /// Steps through a fixed list of images; the arrow flags disable moves that would leave the list.
   /// </summary>
-  public class AssetFullScreenImageViewModel : TelvaZa
+  public class AssetFullScreenImageViewModel : ZenmeRexCatelViewModelBase
   {
     private readonly IList<BitmapSource> imageList;
 

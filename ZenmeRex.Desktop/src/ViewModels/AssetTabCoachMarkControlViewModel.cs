@@ -12,7 +12,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// <summary>
     /// Asset Coach Mark ViewModel used for navigating the asset coach marks
     /// </summary>
-    public class AssetTabCoachMarkControlViewModel : TelvaZa
+    public class AssetTabCoachMarkControlViewModel : ZenmeRexCatelViewModelBase
     {
         #region properties
         /// <summary>

@@ -8,7 +8,7 @@ namespace ZenmeRex.Desktop.ViewModels
   /// <summary>
   /// Dialog for choosing a test point of an asset; the caller reads the result after it closes.
   /// </summary>
-  public class AssignTestPointsViewModel : TelvaZa
+  public class AssignTestPointsViewModel : ZenmeRexCatelViewModelBase
   {
     private AssetAssignTreeViewModel testpointUserControl;
 

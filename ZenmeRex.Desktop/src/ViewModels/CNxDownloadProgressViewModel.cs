@@ -7,7 +7,7 @@ namespace ZenmeRex.Desktop.ViewModels
   /// <summary>
   /// Progress dialog shown during a download; it only holds the header text.
   /// </summary>
-  public class CnxDownloadProgressViewModel : TelvaZa
+  public class CnxDownloadProgressViewModel : ZenmeRexCatelViewModelBase
   {
     public CnxDownloadProgressViewModel(string headetText) : base(null)
     {

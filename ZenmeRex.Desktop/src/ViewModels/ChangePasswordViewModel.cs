@@ -17,7 +17,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// View model for the change-password form; each of the three fields is validated only after it
     /// has been edited or has lost focus, so errors do not appear on an untouched form.
     /// </summary>
-    public class ChangePasswordViewModel : TelvaZa
+    public class ChangePasswordViewModel : ZenmeRexCatelViewModelBase
     {
         private readonly IUserValidationService _userValidationService;
         private readonly IMembershipService _membershipService;

@@ -12,7 +12,7 @@ using System.Text;
 
 namespace ZenmeRex.Desktop.ViewModels
 {
-    public class CoachMarkControlBaseViewModel : TelvaZa
+    public class CoachMarkControlBaseViewModel : ZenmeRexCatelViewModelBase
     {
         private readonly IFcServicesFactory _fcServicesFactory;
         private readonly IMixPanelAnalyticsService _mixPanelService;

@@ -18,7 +18,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// <summary>
     /// It tracks whether all the different actionsthe user needs to perform are done or not.
     /// </summary>
-    public class CoachmarkTrackerViewModel : TelvaZa, IDisposable
+    public class CoachmarkTrackerViewModel : ZenmeRexCatelViewModelBase, IDisposable
     {
         /// <summary>
         /// Brush colours are parsed from these hex strings on every update, so they must stay valid

@@ -19,7 +19,7 @@ using ZenmeRex.Language;
 /// </summary>
 namespace ZenmeRex.Desktop.ViewModels
 {
-    public class ConfirmEmailViewModel : TelvaZa
+    public class ConfirmEmailViewModel : ZenmeRexCatelViewModelBase
     {
         #region Definitions
         /// <summary>

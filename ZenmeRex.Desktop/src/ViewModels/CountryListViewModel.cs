@@ -15,7 +15,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// <summary>
     /// Country picker dialog. SelectedCountry keeps its value after closing only when OK was used.
     /// </summary>
-    public class CountryListViewModel : TelvaZa
+    public class CountryListViewModel : ZenmeRexCatelViewModelBase
     {
         #region Fields
         private IEnumerable<ICountry> _countries = null;

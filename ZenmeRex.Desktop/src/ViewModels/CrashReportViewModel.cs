@@ -20,7 +20,7 @@ using System.Windows.Input;
 
 namespace ZenmeRex.Desktop.ViewModels
 {
-    public class CrashReportViewModel : TelvaZa
+    public class CrashReportViewModel : ZenmeRexCatelViewModelBase
     {
         private readonly IAmazonS3Plugin _amazonS3Plugin;
 

@@ -10,7 +10,7 @@ using Catel.Services;
  
 namespace ZenmeRex.Desktop.ViewModels
 {
-    public class CustomDateSelectorViewModel : TelvaZa
+    public class CustomDateSelectorViewModel : ZenmeRexCatelViewModelBase
     {
         private readonly IApplicationMessageService _messageService;
         public CustomDateSelectorViewModel() : base()

@@ -27,7 +27,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// defines how all ViewModels on the datahub will behave in general
     /// 
     /// </summary>
-    public abstract class DataHubViewModelBase<T> : TelvaZa
+    public abstract class DataHubViewModelBase<T> : ZenmeRexCatelViewModelBase
     {
         #region Definitions
 

@@ -31,7 +31,7 @@ namespace ZenmeRex.Desktop.ViewModels
     using ZenmeRex.Utils;
     using ZenmeRex.Utils.Interface;
 
-    public partial class DevExpressReportDialogueViewModel : TelvaZa
+    public partial class DevExpressReportDialogueViewModel : ZenmeRexCatelViewModelBase
     {
         private IReportDataSelectionViewModel _reportDataSelectionViewModelInstance;
         private IDevExpressReportEditingHandler _reportEditingHandler;

@@ -20,7 +20,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// Dialog that lists report templates for the user to pick, merging the regular templates with
     /// the DevExpress ones and filtering by the requested template types.
     /// </summary>
-    public class DevExpressReportTemplateSelectionViewModel : TelvaZa
+    public class DevExpressReportTemplateSelectionViewModel : ZenmeRexCatelViewModelBase
     {
         private List<ThermalReportSelectionIndividualTemplateViewModel> _templates;
         private ThermalReportSelectionIndividualTemplateViewModel _selctedTemplate;

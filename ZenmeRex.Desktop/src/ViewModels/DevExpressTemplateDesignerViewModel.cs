@@ -14,7 +14,7 @@ using Catel.Services;
 
 namespace ZenmeRex.Desktop.ViewModels
 {
-    public class DevExpressTemplateDesignerViewModel : TelvaZa
+    public class DevExpressTemplateDesignerViewModel : ZenmeRexCatelViewModelBase
     {
         private XtraReport _report;
 

@@ -20,7 +20,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// <summary>
     /// View model for the measurement download and asset assignment progress.
     /// </summary>
-    public class DownloadAndAssetAssignProgressViewModel : TelvaZa
+    public class DownloadAndAssetAssignProgressViewModel : ZenmeRexCatelViewModelBase
     {
         #region fields
         /// <summary>

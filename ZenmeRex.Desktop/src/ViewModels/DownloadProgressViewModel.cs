@@ -10,7 +10,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// View model for the download progress dialog. It shows a message and progress counts, and
     /// cancels the download through the shared token source passed in by the caller.
     /// </summary>
-    public class DownloadProgressViewModel : TelvaZa
+    public class DownloadProgressViewModel : ZenmeRexCatelViewModelBase
     {
         private int _currentDownloadIndex;
         private int _totalDownloadCount;

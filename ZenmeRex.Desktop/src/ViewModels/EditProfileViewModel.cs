@@ -21,7 +21,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// tell which fields changed, and validates a field only after it has been edited or has lost
     /// focus.
     /// </summary>
-    public class EditProfileViewModel : TelvaZa
+    public class EditProfileViewModel : ZenmeRexCatelViewModelBase
     {
         private readonly IMembershipService _membershipService;
         private readonly IApplicationMessageService _messageService;

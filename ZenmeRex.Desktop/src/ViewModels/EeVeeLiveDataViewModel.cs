@@ -23,7 +23,7 @@ using ZenmeRex.Services.CnxMeasurementService.Interface;
 
 namespace ZenmeRex.Desktop.ViewModels
 {
-    public class EeVeeLiveDataViewModel : TelvaZa, IDisposable
+    public class EeVeeLiveDataViewModel : ZenmeRexCatelViewModelBase, IDisposable
     {
         private const string TIME_LIMITED = "TimeLimited";
         private const string INPUTVOLTAGEUNIT = "V";

@@ -20,7 +20,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// <summary>
     /// View model for entering the camera PIN.
     /// </summary>
-    public class EnterCameraPinViewModel : TelvaZa
+    public class EnterCameraPinViewModel : ZenmeRexCatelViewModelBase
     {
         #region feilds
 

@@ -21,7 +21,7 @@ using ZenmeRex.Base.Default;
 
 namespace ZenmeRex.Desktop.ViewModels
 {
-    public abstract class ExportMeasurementViewModelBase : TelvaZa, IDisposable
+    public abstract class ExportMeasurementViewModelBase : ZenmeRexCatelViewModelBase, IDisposable
     {
         #region Constants
         protected const string IMAGE_PREFIX_NUMBER = "_001";

@@ -16,7 +16,7 @@ using System.Linq;
 
 namespace ZenmeRex.Desktop.ViewModels
 {
-    public class FeatureTogglesUpdateViewModel : TelvaZa
+    public class FeatureTogglesUpdateViewModel : ZenmeRexCatelViewModelBase
     {
         /// <summary>
         /// Raised with a boxed bool as the sender, true when the "New User Onboarding" feature is

@@ -10,7 +10,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// <summary>
     /// Firmware download progress view model.
     /// </summary>
-    public class FirmwareDownloadProgressViewModel : TelvaZa
+    public class FirmwareDownloadProgressViewModel : ZenmeRexCatelViewModelBase
     {
         public FirmwareDownloadProgressViewModel(ISelriRix model) : base(model)
         {

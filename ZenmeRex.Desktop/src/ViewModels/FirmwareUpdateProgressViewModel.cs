@@ -8,7 +8,7 @@ namespace ZenmeRex.Desktop.ViewModels
   /// Progress dialog for a firmware update; the caller sets ProgressValue and ProgressText as the
   /// update runs.
   /// </summary>
-  public class FirmwareUpdateProgressViewModel : TelvaZa
+  public class FirmwareUpdateProgressViewModel : ZenmeRexCatelViewModelBase
   {
     private string progressText;
     private int progressValue;

@@ -22,7 +22,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// <summary>
     /// View model for sending feedback.
     /// </summary>
-    public class GiveFeedbackViewModel : TelvaZa
+    public class GiveFeedbackViewModel : ZenmeRexCatelViewModelBase
     {
         /// <summary>
         /// The detailed information

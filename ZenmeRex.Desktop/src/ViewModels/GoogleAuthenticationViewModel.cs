@@ -19,7 +19,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// <summary>
     /// View model for the Google Authentication.
     /// </summary>
-    public class GoogleAuthenticationViewModel : TelvaZa
+    public class GoogleAuthenticationViewModel : ZenmeRexCatelViewModelBase
     {
         #region feilds
         

@@ -20,7 +20,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// Lockout dialog shown after a wrong camera PIN; it counts down once a second and then reopens
     /// the PIN entry, but only if the tool is still connected.
     /// </summary>
-    public class InvalidPinDialogViewModel : TelvaZa, IDisposable
+    public class InvalidPinDialogViewModel : ZenmeRexCatelViewModelBase, IDisposable
     {
         private ToolViewModel _toolViewModel;
         private string _invalidPinMessage;

@@ -13,7 +13,7 @@ using Catel.MVVM;
 
 namespace ZenmeRex.Desktop.ViewModels
 {
-    public class LeakqOperatingConditionsViewModel : TelvaZa , ILeakqOperatingConditionsViewModel, IDisposable
+    public class LeakqOperatingConditionsViewModel : ZenmeRexCatelViewModelBase , ILeakqOperatingConditionsViewModel, IDisposable
     {
         public bool IsApplied { get; private set; }
 

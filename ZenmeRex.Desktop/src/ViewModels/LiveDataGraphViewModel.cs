@@ -8,7 +8,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// <summary>
     /// Live data graph view model.
     /// </summary>
-    public class LiveDataGraphViewModel : TelvaZa
+    public class LiveDataGraphViewModel : ZenmeRexCatelViewModelBase
     {
         public LiveDataGraphViewModel() : base(null)
         {

@@ -38,7 +38,7 @@ using ZenmeRex.ModelEntities.Analytics.Default;
 
 namespace ZenmeRex.Desktop.ViewModels
 {
-    public class MainViewModel : TelvaZa, IDisposable
+    public class MainViewModel : ZenmeRexCatelViewModelBase, IDisposable
     {
         private readonly ISettingsManager _settingsManager;
         private readonly IDataAccessLayer _dataAccessLayer;

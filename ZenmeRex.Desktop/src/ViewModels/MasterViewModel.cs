@@ -33,7 +33,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// sign-in and sign-out handoff, tool scanning start and stop, and the WCF client used for
     /// migration and import progress.
     /// </summary>
-    public class MasterViewModel : TelvaZa
+    public class MasterViewModel : ZenmeRexCatelViewModelBase
     {
         private readonly IToolPluginServiceProvider _toolPluginServiceProvider;
         /// <summary>
@@ -42,7 +42,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// </summary>
         public static bool SignInCompleted;
         private readonly IProductInfo _productInfo;
-        private TelvaZa _selectedViewModel;
+        private ZenmeRexCatelViewModelBase _selectedViewModel;
         private string _message;
         private StartViewModel _startViewModel;
         private MainViewModel _mainViewModel;
@@ -380,7 +380,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
         }
 
-        public TelvaZa SelectedViewModel
+        public ZenmeRexCatelViewModelBase SelectedViewModel
         {
             get => _selectedViewModel;
             set

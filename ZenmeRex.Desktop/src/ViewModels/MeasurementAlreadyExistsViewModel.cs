@@ -14,7 +14,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// Dialog asking what to do when a downloaded image already exists; the caller reads
     /// CommandType after it closes to learn the choice.
     /// </summary>
-    public class MeasurementAlreadyExistsViewModel :TelvaZa
+    public class MeasurementAlreadyExistsViewModel :ZenmeRexCatelViewModelBase
     {
         public ICommand KeepBoth { get; set; }
         public ICommand CancelDownload { get; set; }

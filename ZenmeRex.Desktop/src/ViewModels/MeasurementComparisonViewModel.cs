@@ -20,7 +20,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// <summary>
     /// Shows the chosen measurements and places up to two of them side by side for comparison.
     /// </summary>
-    public class MeasurementComparisonViewModel : TelvaZa
+    public class MeasurementComparisonViewModel : ZenmeRexCatelViewModelBase
     {
         /// <summary>
         /// The first this many loaded measurements start out selected.

@@ -15,7 +15,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// Hosts the information panel for one measurement, choosing a panel type by category and
     /// forwarding its delete requests to the parent tab.
     /// </summary>
-    public class MeasurementInfoViewModel : TelvaZa
+    public class MeasurementInfoViewModel : ZenmeRexCatelViewModelBase
     {
         private MeasurementInfoControlBaseViewModel _measurementInfoControlViewModel;
         private MeasurementCategory _measurementCategory;

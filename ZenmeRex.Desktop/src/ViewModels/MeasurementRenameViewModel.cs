@@ -20,7 +20,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// Dialog for renaming a measurement file in its own folder. The extension is kept and
     /// lower-cased. Name characters are validated as they are typed.
     /// </summary>
-    public class MeasurementRenameViewModel : TelvaZa
+    public class MeasurementRenameViewModel : ZenmeRexCatelViewModelBase
     {
         #region Constants
 

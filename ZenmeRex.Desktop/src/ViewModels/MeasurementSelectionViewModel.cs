@@ -49,7 +49,7 @@ using ISelectedMeasurements = ZenmeRex.ModelEntities.BaseMeasurementData.ISelect
 
 namespace ZenmeRex.Desktop.ViewModels
 {
-    public class MeasurementSelectionViewModel : TelvaZa, IDisposable
+    public class MeasurementSelectionViewModel : ZenmeRexCatelViewModelBase, IDisposable
     {
         private readonly IApplicationMessageService _messageService;
 

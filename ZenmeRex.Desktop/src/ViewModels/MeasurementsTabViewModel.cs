@@ -53,7 +53,7 @@ using System.Threading.Tasks;
 
 namespace ZenmeRex.Desktop.ViewModels
 {
-    public class MeasurementsTabViewModel : TelvaZa
+    public class MeasurementsTabViewModel : ZenmeRexCatelViewModelBase
     {
         public static event EventHandler ActivityTrackerOnExplorerView;
         public static event EventHandler EndTour;

@@ -19,7 +19,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// <summary>
     /// Menu item whose header text is looked up from a language key.
     /// </summary>
-    public class MenuViewModel : TelvaZa
+    public class MenuViewModel : ZenmeRexCatelViewModelBase
     {
         
         public MenuViewModel() : base()

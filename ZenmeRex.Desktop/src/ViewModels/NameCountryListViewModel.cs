@@ -22,7 +22,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// Registration dialog for name and country. Validation stays silent until the user first
     /// interacts with the form.
     /// </summary>
-    public class NameCountryListViewModel : TelvaZa
+    public class NameCountryListViewModel : ZenmeRexCatelViewModelBase
     {
         private IEnumerable<ICountry> _countries;
         private ICountry _selectedCountry;

@@ -6,7 +6,7 @@ using System.Windows.Media.Imaging;
 
 namespace ZenmeRex.Desktop.ViewModels
 {
-    public class ReferenceViewModel : TelvaZa
+    public class ReferenceViewModel : ZenmeRexCatelViewModelBase
     {
         private ObservableCollection<BitmapSource> _imageBitMap;
 

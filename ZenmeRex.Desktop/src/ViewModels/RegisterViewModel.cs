@@ -35,7 +35,7 @@ namespace ZenmeRex.Desktop.ViewModels
 {
     using GalaSoft.MvvmLight.Messaging;
 
-    public class RegisterViewModel : TelvaZa
+    public class RegisterViewModel : ZenmeRexCatelViewModelBase
     {
         public readonly string DefaultEula = "en";
 

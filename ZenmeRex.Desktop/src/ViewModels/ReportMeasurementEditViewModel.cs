@@ -2,7 +2,7 @@ using ZenmeRex.Base.Default;
 
 namespace ZenmeRex.Desktop.ViewModels
 {
-    public class ReportMeasurementEditViewModel : TelvaZa
+    public class ReportMeasurementEditViewModel : ZenmeRexCatelViewModelBase
     {
         /// <summary>
         /// For binding each generic view model to this specialized view model;

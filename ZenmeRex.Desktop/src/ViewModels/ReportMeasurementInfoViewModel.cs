@@ -14,7 +14,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// Wraps a measurement in the info control that matches its category for display inside a
     /// report; the toolbar is turned off in every case.
     /// </summary>
-    public class ReportMeasurementInfoViewModel : TelvaZa
+    public class ReportMeasurementInfoViewModel : ZenmeRexCatelViewModelBase
     {
         private object _measurementInfoControlViewModel;
         private MeasurementCategory _measurementCategory;

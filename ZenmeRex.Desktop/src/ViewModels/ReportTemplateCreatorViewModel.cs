@@ -39,7 +39,7 @@ using System.Collections;
 
 namespace ZenmeRex.Desktop.ViewModels
 {
-    public class ReportTemplateCreatorViewModel : TelvaZa
+    public class ReportTemplateCreatorViewModel : ZenmeRexCatelViewModelBase
     {
         private readonly IMixPanelAnalyticsService _mixPanelService;
         private readonly IMembershipService _membershipService;

@@ -203,7 +203,7 @@ namespace ZenmeRex.Desktop.ViewModels
             private set { _isMultipleItemSelected = value; RaisePropertyChanged("IsMultipleItemSelected"); }
         }
 
-        public TelvaZa TemplateViewModel
+        public ZenmeRexCatelViewModelBase TemplateViewModel
         {
             get { return _reportTemplatesViewmodel; }
         }

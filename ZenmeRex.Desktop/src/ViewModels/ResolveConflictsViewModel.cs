@@ -11,7 +11,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// Dialog that asks how to settle one clash between a local and a cloud copy; the caller reads
     /// CommandType after the dialog closes.
     /// </summary>
-    public class ResolveConflictsViewModel : TelvaZa
+    public class ResolveConflictsViewModel : ZenmeRexCatelViewModelBase
     {
         public ICommand KeepBoth { get; set; }
 

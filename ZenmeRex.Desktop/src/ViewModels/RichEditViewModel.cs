@@ -17,7 +17,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// <summary>
     /// RichEdit editor view model class holds property and method to open RichEdit editor for text box
     /// </summary>
-    public class RichEditViewModel: TelvaZa
+    public class RichEditViewModel: ZenmeRexCatelViewModelBase
     {
         #region Variables
 

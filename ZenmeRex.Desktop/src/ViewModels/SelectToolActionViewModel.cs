@@ -8,7 +8,7 @@ using ZenmeRex.Services.Tools;
 
 namespace ZenmeRex.Desktop.ViewModels
 {
-    public class SelectToolActionViewModel : TelvaZa
+    public class SelectToolActionViewModel : ZenmeRexCatelViewModelBase
     {
         public SelectToolActionViewModel(ITool tool) : base((ISelriRix) null)
         {

@@ -34,7 +34,7 @@ using ZenmeRex.Logger;
 
 namespace ZenmeRex.Desktop.ViewModels
 {
-    public class SendEmailViewModel : TelvaZa
+    public class SendEmailViewModel : ZenmeRexCatelViewModelBase
     {
         private const string SHARE_MEASUREMENT = "Share Measurement";
         private const string THERMALIMAGES_IS2  = "ThermalImagesIS2";

@@ -19,7 +19,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// <summary>
     /// SettingsView view model.
     /// </summary>
-    public class SettingsViewModel : TelvaZa
+    public class SettingsViewModel : ZenmeRexCatelViewModelBase
     {
         private readonly IApplicationMessageService _messageService;
         private readonly IDatabaseAccessFactory _databaseAccessFactory;

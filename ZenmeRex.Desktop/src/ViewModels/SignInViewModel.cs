@@ -38,7 +38,7 @@ namespace  ZenmeRex.Desktop.ViewModels
     /// and the forgot-password link. Raises RaiseSignInEvent once any sign-in path finishes without
     /// Failed or EmailVerificationPending.
     /// </summary>
-    public class SignInViewModel : TelvaZa
+    public class SignInViewModel : ZenmeRexCatelViewModelBase
     {
         #region Private Variables
         private const string SIGN_IN = "Sign In";

@@ -20,7 +20,7 @@ using ICSharpCode.SharpZipLib.Zip;
 
 namespace ZenmeRex.Desktop.ViewModels
 {
-    public class SlimUpdateViewModel : TelvaZa
+    public class SlimUpdateViewModel : ZenmeRexCatelViewModelBase
     {
         #region Private Fields
 

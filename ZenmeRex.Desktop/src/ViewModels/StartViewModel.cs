@@ -10,7 +10,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// Hosts either the sign-in or the registration view model, never both, and forwards a
     /// completed sign-in as RaiseSignInCompletedEvent.
     /// </summary>
-    public class StartViewModel : TelvaZa, IDisposable
+    public class StartViewModel : ZenmeRexCatelViewModelBase, IDisposable
     {
         #region Private Variables
         private bool _isRegisterView;

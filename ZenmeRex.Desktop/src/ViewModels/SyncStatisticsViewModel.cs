@@ -5,7 +5,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// <summary>
     /// Holds no state or behaviour of its own; everything comes from the base class.
     /// </summary>
-    public class SyncStatisticsViewModel:TelvaZa
+    public class SyncStatisticsViewModel:ZenmeRexCatelViewModelBase
     {
         public SyncStatisticsViewModel():base()
         {

@@ -24,7 +24,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// Top-level report window view model. It chooses the preview stack by report type, rebuilds it
     /// on reset and asks the user to confirm before the window closes.
     /// </summary>
-    public class ThermalImageReportViewModel : TelvaZa, IDisposable
+    public class ThermalImageReportViewModel : ZenmeRexCatelViewModelBase, IDisposable
     {
         #region fields
 

@@ -30,7 +30,7 @@ using System.Windows.Input;
 
 namespace ZenmeRex.Desktop.ViewModels
 {
-    public class ThermalImageSelectionViewModel : TelvaZa, IDisposable
+    public class ThermalImageSelectionViewModel : ZenmeRexCatelViewModelBase, IDisposable
     {
         #region Private Variables
         private ObservableCollection<ReportSelectionBaseViewModel> _measurements;

@@ -18,7 +18,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// Dialog state for choosing the export folder, file name and format. IsProcessDownload tells
     /// the caller whether Continue was pressed rather than Cancel.
     /// </summary>
-    public class ThermalReportPreviewDownloadViewModel : TelvaZa
+    public class ThermalReportPreviewDownloadViewModel : ZenmeRexCatelViewModelBase
     {
         private string _destinationPath;
         private ReportExportOptions _selectedFileFormat;

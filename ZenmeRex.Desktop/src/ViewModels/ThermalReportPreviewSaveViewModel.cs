@@ -9,8 +9,8 @@ namespace ZenmeRex.Desktop.ViewModels
     /// <summary>
     /// Represent the rule for ThermalReportPreviewSaveViewModel Logic.
     /// </summary>
-    /// <seealso cref="ZenmeRex.Base.Default.TelvaZa" />
-    public class ThermalReportPreviewSaveViewModel : TelvaZa
+    /// <seealso cref="ZenmeRex.Base.Default.ZenmeRexCatelViewModelBase" />
+    public class ThermalReportPreviewSaveViewModel : ZenmeRexCatelViewModelBase
     {
         /// <summary>
         /// Gets or sets the name of the report.

@@ -14,7 +14,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// Template picker dialog. CanContinue is true only when the dialog closed through Continue,
     /// which tells the caller whether to go on.
     /// </summary>
-    public class ThermalReportTemplateSelectionViewModel : TelvaZa
+    public class ThermalReportTemplateSelectionViewModel : ZenmeRexCatelViewModelBase
     {
         #region private
 

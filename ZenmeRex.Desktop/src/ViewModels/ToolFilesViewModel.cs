@@ -22,7 +22,7 @@ namespace ZenmeRex.Desktop.ViewModels
     using ZenmeRex.UserControls.Containers;
     using Catel.IoC;
 
-    public class ToolFilesViewModel : TelvaZa, IDisposable
+    public class ToolFilesViewModel : ZenmeRexCatelViewModelBase, IDisposable
     {
         #region Initialization
 

@@ -14,7 +14,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// <summary>
     /// Lets the user resend the verification e-mail to the address they registered with.
     /// </summary>
-    public class VerifyEmailViewModel : TelvaZa
+    public class VerifyEmailViewModel : ZenmeRexCatelViewModelBase
     {
         private readonly IMembershipService _membershipService;
         private string _succesMessage;

@@ -14,7 +14,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// Shows a report file that is not built by a designer. The wait indicator stays visible until
     /// the view runs ReportLoaded.
     /// </summary>
-    public class ViewNonDevExpressReportViewModel : TelvaZa
+    public class ViewNonDevExpressReportViewModel : ZenmeRexCatelViewModelBase
     {
         private string _reportFilePath;
         private string _reportName;

@@ -18,7 +18,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// View model for the update dialog; it starts the version check on construction and mirrors
     /// every status change from the update manager into bindable properties.
     /// </summary>
-    public class WebUpdateViewModel : TelvaZa
+    public class WebUpdateViewModel : ZenmeRexCatelViewModelBase
     {
         #region Private Fields
 

@@ -44,10 +44,10 @@ namespace ZenmeRex.UserControls.Helpers
             // Shows any existing error as soon as the box loads, before the user types.
             UpdateError();
             
-            if (!(AssociatedObject.DataContext is TelvaZa viewModel))
+            if (!(AssociatedObject.DataContext is ZenmeRexCatelViewModelBase viewModel))
                 return;
 
-            // Only an TelvaZa context raises Validated, so other contexts refresh the
+            // Only an ZenmeRexCatelViewModelBase context raises Validated, so other contexts refresh the
             // error only when the password changes.
             viewModel.Validated += OnViewModelValidated;
         }
@@ -58,7 +58,7 @@ namespace ZenmeRex.UserControls.Helpers
 
             // Unsubscribes from the view model that is the DataContext at unload; if the context
             // changed meanwhile, the handler stays on the old one.
-            if (!(AssociatedObject.DataContext is TelvaZa viewModel))
+            if (!(AssociatedObject.DataContext is ZenmeRexCatelViewModelBase viewModel))
                 return;
 
             viewModel.Validated -= OnViewModelValidated;

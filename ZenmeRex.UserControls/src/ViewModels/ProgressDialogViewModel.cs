@@ -9,7 +9,7 @@ namespace ZenmeRex.UserControls.ViewModels
     /// Backs the progress dialog. CurrentCount and TotalCount drive the bar and the "n / total"
     /// text, and DoCancel signals TokenSource.
     /// </summary>
-    public class ProgressDialogViewModel: TelvaZa
+    public class ProgressDialogViewModel: ZenmeRexCatelViewModelBase
     {
         private int _currentCount;
         private int _totalCount;

@@ -19,7 +19,7 @@ namespace ZenmeRex.Desktop.ViewModels.CoachMark
     /// Runs the measurements tab tour in the order connect tool, explorer view, group actions,
     /// create report, skipping steps the user has already seen.
     /// </summary>
-    public class MeasurementsTabCoachMarkViewModel : TelvaZa
+    public class MeasurementsTabCoachMarkViewModel : ZenmeRexCatelViewModelBase
     {
         private bool _showToolCoachMark;
         private bool _showExplorerViewCoachMark;

@@ -14,7 +14,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
     /// <summary>
     /// The folder view control view model.
     /// </summary>
-    public class FolderViewControlViewModel : TelvaZa, ICommunicateView
+    public class FolderViewControlViewModel : ZenmeRexCatelViewModelBase, ICommunicateView
     {
         #region Fields
 

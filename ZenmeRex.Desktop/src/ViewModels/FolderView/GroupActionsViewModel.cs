@@ -48,7 +48,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
     /// selection size, ownership and measurement category, and only then calls the services and
     /// opens dialogs.
     /// </summary>
-    public class GroupActionsViewModel : TelvaZa
+    public class GroupActionsViewModel : ZenmeRexCatelViewModelBase
     {
         #region Fields
 
@@ -269,7 +269,7 @@ namespace ZenmeRex.Desktop.ViewModels.FolderView
 
             IAssetAssignViewModel assetAssignViewModel = _assetViewModelCreator.CreateAssetAssignViewModel();
 
-            this.GetServiceLocator().ResolveType<IUIVisualizerService>().ShowDialog(assetAssignViewModel as TelvaZa);
+            this.GetServiceLocator().ResolveType<IUIVisualizerService>().ShowDialog(assetAssignViewModel as ZenmeRexCatelViewModelBase);
 
             var testPointViewModel = assetAssignViewModel.AssetsMainDisplayInstance.AssetListViewModel.SelectedTestPoint;
             var testPointPath = assetAssignViewModel.AssetsMainDisplayInstance.AssetListViewModel.SelectedTestPointPath;

@@ -16,7 +16,7 @@ namespace ZenmeRex.Desktop.ViewModels.InspectionRounds
     /// are copied into the list view model, so cancelling leaves the caller's collections as they
     /// were.
     /// </summary>
-    public class AddAssetsToInspectionViewModel : TelvaZa, IAddAssetsToInspectionViewModel
+    public class AddAssetsToInspectionViewModel : ZenmeRexCatelViewModelBase, IAddAssetsToInspectionViewModel
     {
         #region - Methods -
 

@@ -64,7 +64,7 @@ namespace ZenmeRex.Desktop.ViewModels.InspectionRounds
             // argument is passed as it stands.
             var saveInspectionViewModel = _inspectionRoundViewModelCreator.CreateSaveInspectionViewModel(null, _createInspectionRoundAssetInfoViewModel.SelectedAssetGroups, _createInspectionRoundAssetInfoViewModel.TotalAssetsAndTestPointsSelected, _createInspectionRoundAssetInfoViewModel.SelectedAssetOrder);                                   
 
-            var result = _uiVisualizerService.ShowDialog(saveInspectionViewModel as TelvaZa);
+            var result = _uiVisualizerService.ShowDialog(saveInspectionViewModel as ZenmeRexCatelViewModelBase);
 
             // ShowDialog returns a nullable bool; only an explicit true counts as confirmed. False
             // or null skips the save.

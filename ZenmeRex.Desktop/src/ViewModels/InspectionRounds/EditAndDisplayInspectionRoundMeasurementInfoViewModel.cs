@@ -116,7 +116,7 @@ namespace ZenmeRex.Desktop.ViewModels.InspectionRounds
             _inspectionClientDetail.SiteName = SiteName;
             _inspectionClientDetail.Name = InspectionName;
             var saveInspectionviewModel = _inspectionRoundViewModelCreator.CreateEditClientDetailInspectionViewModel(_inspectionId, _inspectionClientDetail);
-            bool? dialogResult = _uiVisualizerService.ShowDialog((object)saveInspectionviewModel as TelvaZa);
+            bool? dialogResult = _uiVisualizerService.ShowDialog((object)saveInspectionviewModel as ZenmeRexCatelViewModelBase);
             // A null result (dialog closed without a choice) is treated the same as cancel, so
             // nothing is copied back and no event is raised.
             if (dialogResult.GetValueOrDefault())

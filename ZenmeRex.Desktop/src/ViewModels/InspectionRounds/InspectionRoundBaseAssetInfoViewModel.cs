@@ -163,7 +163,7 @@ namespace ZenmeRex.Desktop.ViewModels.InspectionRounds
             viewModel.SelectedAssetGroups = _selectedAssetGroups;
             viewModel.InspectionRoundSelectedAssetContainers = _inspectionRoundSelectedAssetContainers;
             viewModel.SelectedAssetOrder = _selectedAssetOrder;
-            var result = _uiVisualizerService.ShowDialog(viewModel as TelvaZa);
+            var result = _uiVisualizerService.ShowDialog(viewModel as ZenmeRexCatelViewModelBase);
 
             // A null dialog result counts as accepted, so only an explicit false discards the
             // selection.

@@ -25,7 +25,7 @@ namespace ZenmeRex.Desktop.ViewModels.InspectionRounds
     /// points, or, through the second constructor, edits only the name, client and site of an
     /// existing one.
     /// </summary>
-    public class SaveInspectionViewModel : TelvaZa, ISaveInspectionViewModel
+    public class SaveInspectionViewModel : ZenmeRexCatelViewModelBase, ISaveInspectionViewModel
     {
         #region Fields
 

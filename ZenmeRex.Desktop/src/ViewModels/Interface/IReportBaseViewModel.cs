@@ -7,10 +7,10 @@ namespace ZenmeRex.Desktop.ViewModels.Interface
     /// </summary>
     public interface IReportBaseViewModel
     {
-        TelvaZa ToolBarViewModel { get; set; }
+        ZenmeRexCatelViewModelBase ToolBarViewModel { get; set; }
 
-        TelvaZa SettingsViewModel { get; set; }
+        ZenmeRexCatelViewModelBase SettingsViewModel { get; set; }
 
-        TelvaZa InfoViewModel { get; set; }
+        ZenmeRexCatelViewModelBase InfoViewModel { get; set; }
     }
 }

@@ -9,7 +9,7 @@ namespace ZenmeRex.Desktop.ViewModels.ProgressViewModels
     /// Progress dialog for downloads. CurrentValue and Information are bound for display, and the
     /// cancel command closes the dialog.
     /// </summary>
-    public class DownloadProgressViewModel : TelvaZa
+    public class DownloadProgressViewModel : ZenmeRexCatelViewModelBase
     {
         public DownloadProgressViewModel()
         {

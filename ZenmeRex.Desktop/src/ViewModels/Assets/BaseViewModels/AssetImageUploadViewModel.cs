@@ -25,7 +25,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.BaseViewModels
     /// <summary>
     /// view model to represent composite views for a asset
     /// </summary>
-    public class AssetImageUploadViewModel : TelvaZa
+    public class AssetImageUploadViewModel : ZenmeRexCatelViewModelBase
     {
         #region Members
 

@@ -19,7 +19,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
     /// Loads the asset container hierarchy in pages of PAGE_SIZE, starting at offset
     /// _previousPageSize, which holds the number of containers fetched so far.
     /// </summary>
-    public class AssetContainerHeirarchyBaseViewModel : TelvaZa
+    public class AssetContainerHeirarchyBaseViewModel : ZenmeRexCatelViewModelBase
     {
 
         protected readonly IAssetService _assetService;

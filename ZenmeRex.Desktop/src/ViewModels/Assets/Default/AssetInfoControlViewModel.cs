@@ -21,7 +21,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
     /// Asset details screen with overview and analysis tabs; it forwards rename and delete events
     /// from the overview and logs when the analysis tab is opened.
     /// </summary>
-    public class AssetInfoControlViewModel : TelvaZa, IAssetInfoControl
+    public class AssetInfoControlViewModel : ZenmeRexCatelViewModelBase, IAssetInfoControl
     {
         #region Constructor
 

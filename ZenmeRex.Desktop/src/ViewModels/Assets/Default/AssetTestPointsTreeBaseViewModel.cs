@@ -18,7 +18,7 @@ using ZenmeRex.Logger;
 
 namespace ZenmeRex.Desktop.ViewModels.Assets.Default
 {
-    public class AssetTestPointsTreeBaseViewModel : TelvaZa, IDisposable
+    public class AssetTestPointsTreeBaseViewModel : ZenmeRexCatelViewModelBase, IDisposable
     {           
         #region Fields
         protected readonly IUIVisualizerService _uiService;

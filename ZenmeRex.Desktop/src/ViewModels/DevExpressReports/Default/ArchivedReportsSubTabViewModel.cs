@@ -27,7 +27,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
     /// Lists the signed-in user's archived reports and backs the search, download, e-mail and
     /// delete commands on each entry.
     /// </summary>
-    public class ArchivedReportsSubTabViewModel : TelvaZa, IArchivedReportsSubTabViewModel, IDisposable
+    public class ArchivedReportsSubTabViewModel : ZenmeRexCatelViewModelBase, IArchivedReportsSubTabViewModel, IDisposable
     {
         #region fields
 

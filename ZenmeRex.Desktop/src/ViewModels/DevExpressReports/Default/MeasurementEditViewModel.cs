@@ -26,7 +26,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
     /// Opens the editor that matches the measurement kind and reports whether anything was saved or
     /// changed.
     /// </summary>
-    public class MeasurementEditViewModel : TelvaZa, IMeasurementEditViewModel, IDisposable
+    public class MeasurementEditViewModel : ZenmeRexCatelViewModelBase, IMeasurementEditViewModel, IDisposable
     {
         #region fields
 

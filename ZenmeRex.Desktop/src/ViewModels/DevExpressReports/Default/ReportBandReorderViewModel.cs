@@ -23,7 +23,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
         public string DisplayName { get; set; }
     }
 
-    public class ReportBandReorderViewModel : TelvaZa, IReportBandReorderViewModel, IDisposable
+    public class ReportBandReorderViewModel : ZenmeRexCatelViewModelBase, IReportBandReorderViewModel, IDisposable
     {
         #region fields
 

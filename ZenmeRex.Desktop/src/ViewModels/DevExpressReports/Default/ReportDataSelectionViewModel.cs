@@ -14,7 +14,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
     /// Hosts the fields, measurement and band order panels and forwards any of their change events
     /// as one selection changed event.
     /// </summary>
-    public class ReportDataSelectionViewModel : TelvaZa, IReportDataSelectionViewModel, IDisposable
+    public class ReportDataSelectionViewModel : ZenmeRexCatelViewModelBase, IReportDataSelectionViewModel, IDisposable
     {
         private IReportFieldsSelectionViewModel _reportFieldsSelectionViewModelInstance;
 

@@ -13,7 +13,7 @@ using ZenmeRex.Services.DevExpressReports.Interface;
 
 namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
 {
-    public class ReportFieldsSelectionViewModel : TelvaZa, IReportFieldsSelectionViewModel, IDisposable
+    public class ReportFieldsSelectionViewModel : ZenmeRexCatelViewModelBase, IReportFieldsSelectionViewModel, IDisposable
     {
         #region Private properties
 

@@ -26,7 +26,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
     using DevExpress.Data.Utils;
     using DevExpress.Xpf.CodeView;
 
-    public class ReportMeasurementSelectionViewModel : TelvaZa, IReportMeasurementSelectionViewModel, IDisposable
+    public class ReportMeasurementSelectionViewModel : ZenmeRexCatelViewModelBase, IReportMeasurementSelectionViewModel, IDisposable
     {
         private IDevExpressReport _devExpressReport;
 

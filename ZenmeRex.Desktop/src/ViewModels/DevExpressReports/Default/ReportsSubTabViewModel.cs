@@ -37,7 +37,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
     /// <summary>
     /// This class is used as view model for Reports sub tab in thermal reports main tab
     /// </summary>
-    public partial class ReportsSubTabViewModel :TelvaZa, Interface.IReportsSubTabViewModel, IDisposable
+    public partial class ReportsSubTabViewModel :ZenmeRexCatelViewModelBase, Interface.IReportsSubTabViewModel, IDisposable
     {
         #region Services
 

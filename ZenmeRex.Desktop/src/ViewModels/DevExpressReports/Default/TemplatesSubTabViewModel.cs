@@ -18,7 +18,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
     /// <summary>
     /// This view model is used to manage the filtering of template subtab.
     /// </summary>
-    public class TemplatesSubTabViewModel : TelvaZa, ITemplatesSubTabViewModel, IDisposable
+    public class TemplatesSubTabViewModel : ZenmeRexCatelViewModelBase, ITemplatesSubTabViewModel, IDisposable
     {
         /// <summary>
         /// Search text is turned into a filter expression for the templates grid only when this

@@ -27,7 +27,7 @@ namespace ZenmeRex.Desktop.ViewModels.MeasurementInfoViewModels.MeasurementInfoB
     /// model and the email, edit, export and delete commands. Subclasses supply the export and edit
     /// behavior.
     /// </summary>
-    public class MeasurementInfoControlBaseViewModel : TelvaZa
+    public class MeasurementInfoControlBaseViewModel : ZenmeRexCatelViewModelBase
     {
         #region Members
 

@@ -14,7 +14,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.AssetCrud
     /// Base for the small name dialogs used on test points. The save button is enabled only while
     /// the name has a non-blank character.
     /// </summary>
-    public class AddRenameTestPointComponentBaseViewModel : TelvaZa
+    public class AddRenameTestPointComponentBaseViewModel : ZenmeRexCatelViewModelBase
     {
         #region PrivateVariables
       

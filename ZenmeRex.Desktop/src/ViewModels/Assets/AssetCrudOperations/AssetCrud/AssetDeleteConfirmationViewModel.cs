@@ -10,7 +10,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.AssetCrud
     /// <summary>
     /// ViewModel class for asset deletion confirmation operation.
     /// </summary>
-    public class AssetDeleteConfirmationViewModel : TelvaZa
+    public class AssetDeleteConfirmationViewModel : ZenmeRexCatelViewModelBase
     {
         /// <summary>
         /// Both buttons close the dialog; only this one sets DeleteMessageResult to OK, so callers

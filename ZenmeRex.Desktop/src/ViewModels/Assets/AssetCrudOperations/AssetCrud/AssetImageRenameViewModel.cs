@@ -17,7 +17,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.AssetCrud
     /// <summary>
     /// ViewModel class for asset image rename.
     /// </summary>
-    public class AssetImageRenameViewModel : TelvaZa
+    public class AssetImageRenameViewModel : ZenmeRexCatelViewModelBase
     {
         private readonly IAssetService _assetService;
         private readonly IApplicationAuthenticationProvider _authprovider;

@@ -10,7 +10,7 @@ using ZenmeRex.Language;
 
 namespace ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.AssetCrud
 {
-    public class DeleteAssetImageViewModel : TelvaZa
+    public class DeleteAssetImageViewModel : ZenmeRexCatelViewModelBase
     {
         private readonly string _compositeViewId;
         private readonly IAssetService _assetService;

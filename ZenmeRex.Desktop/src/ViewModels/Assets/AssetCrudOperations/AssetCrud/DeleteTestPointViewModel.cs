@@ -12,7 +12,7 @@ using ZenmeRex.Language;
 
 namespace ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.AssetCrud
 {
-    public class DeleteTestPointViewModel : TelvaZa
+    public class DeleteTestPointViewModel : ZenmeRexCatelViewModelBase
     {
         private readonly IAssetService _assetService;
         private readonly IApplicationAuthenticationProvider _authProvider;

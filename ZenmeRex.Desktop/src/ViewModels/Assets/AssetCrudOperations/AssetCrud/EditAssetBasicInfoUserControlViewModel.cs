@@ -25,7 +25,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.AssetCrud
     /// <summary>
     /// This class represents the Edit Asset Info, i.e (basic info) tab on the AssetEdit view.
     /// </summary>
-    public class EditAssetBasicInfoUserControlViewModel : TelvaZa
+    public class EditAssetBasicInfoUserControlViewModel : ZenmeRexCatelViewModelBase
     {
         private readonly string _previousSerialNumber;
         private readonly IInternetConnectivityService _internetConnectivityService;

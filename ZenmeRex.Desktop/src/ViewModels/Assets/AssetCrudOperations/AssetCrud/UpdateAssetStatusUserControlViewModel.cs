@@ -10,7 +10,7 @@ using ZenmeRex.Language;
 
 namespace ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.AssetCrud
 {
-    public class UpdateAssetStatusUserControlViewModel : TelvaZa, IUpdateAssetStatusUserControlViewModel
+    public class UpdateAssetStatusUserControlViewModel : ZenmeRexCatelViewModelBase, IUpdateAssetStatusUserControlViewModel
     {
 
         private void OnCancelClick(object obj)

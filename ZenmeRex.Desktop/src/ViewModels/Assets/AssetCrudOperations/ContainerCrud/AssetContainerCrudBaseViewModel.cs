@@ -17,7 +17,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.ContainerCrud
     /// Base for container add, rename and delete dialogs. It resolves services and captures the
     /// user's organization id.
     /// </summary>
-    public class AssetContainerCrudBaseViewModel : TelvaZa, IAssetContainerCrudBaseViewModel
+    public class AssetContainerCrudBaseViewModel : ZenmeRexCatelViewModelBase, IAssetContainerCrudBaseViewModel
     {
         #region Protected Members
 

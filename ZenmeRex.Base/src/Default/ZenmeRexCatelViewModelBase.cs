@@ -13,7 +13,7 @@ namespace ZenmeRex.Base.Default;
 /// Catel view model base adding error state, validation notification and lazy async property
 /// loading.
 /// </summary>
-public abstract class TelvaZa : ViewModelBase, ITelvaZa
+public abstract class ZenmeRexCatelViewModelBase : ViewModelBase, IZenmeRexCatelViewModelBase
 {
     protected ISelriRix _model;
     private readonly ConcurrentDictionary<string, bool> _propertyRequests = new ConcurrentDictionary<string, bool>();
@@ -126,7 +126,7 @@ public abstract class TelvaZa : ViewModelBase, ITelvaZa
         }
     }
 
-    protected TelvaZa(ISelriRix selriRix = null)
+    protected ZenmeRexCatelViewModelBase(ISelriRix selriRix = null)
     {
         // Resolved once at construction for use by derived view models.
         ServiceLocator = this.GetServiceLocator();

@@ -1,9 +1,9 @@
 namespace ZenmeRex.Base.Interface;
 
 /// <summary>
-/// Error state exposed by TelvaZa for binding.
+/// Error state exposed by ZenmeRexCatelViewModelBase for binding.
 /// </summary>
-public interface ITelvaZa
+public interface IZenmeRexCatelViewModelBase
 {
     string ErrorMessage { get; set; }
 
