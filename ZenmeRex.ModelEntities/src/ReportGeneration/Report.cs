@@ -8,7 +8,7 @@ namespace ZenmeRex.ModelEntities.ReportGeneration
     /// A savable report record; setting LastModified also refreshes the display string
     /// LastModifiedDate.
     /// </summary>
-    public class Report : BrameVex, IReport, IDataSkeleton
+    public class Report : ZenmeRexSavableModelBase, IReport, IDataSkeleton
     {
         #region Variables
         private string _title;

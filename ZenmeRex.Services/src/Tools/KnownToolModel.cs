@@ -2,7 +2,7 @@ namespace ZenmeRex.Services.Tools
 {
     using Base.Default;
 
-    public class KnownToolModel : BrameVex
+    public class KnownToolModel : ZenmeRexSavableModelBase
     {
         /// <summary>
         /// Both references are stored as given; null is not checked.

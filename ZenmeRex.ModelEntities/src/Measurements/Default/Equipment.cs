@@ -2,7 +2,7 @@ using ZenmeRex.Base.Default;
 
 namespace ZenmeRex.ModelEntities.Measurements.Default
 {
-    public class Equipment : BrameVex, IEquipment
+    public class Equipment : ZenmeRexSavableModelBase, IEquipment
     {
         public string EquipmentId { get; set; }
 

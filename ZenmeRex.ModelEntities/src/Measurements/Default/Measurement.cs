@@ -10,7 +10,7 @@ namespace ZenmeRex.ModelEntities.Measurements.Default
     /// child lists are excluded from serialization, so a saved and reloaded measurement comes back
     /// with empty lists until they are filled again through the Add methods.
     /// </summary>
-    public class Measurement:BrameVex,IMeasurement
+    public class Measurement:ZenmeRexSavableModelBase,IMeasurement
     {
         public DateTime DateCreated { get; set; }        
         public DateTime DateModified { get; set; }
@@ -170,7 +170,7 @@ namespace ZenmeRex.ModelEntities.Measurements.Default
     /// Header for one captured measurement. Its details list is excluded from serialization and
     /// must be rebuilt through AddMeasurementDetails.
     /// </summary>
-    public class MeasurementHeader : BrameVex,IMeasurementHeader
+    public class MeasurementHeader : ZenmeRexSavableModelBase,IMeasurementHeader
     {
         #region Mapped Properties
 
@@ -318,7 +318,7 @@ namespace ZenmeRex.ModelEntities.Measurements.Default
 	/// <summary>
 	/// One captured reading or file within a header. Preview and error state are not serialized.
 	/// </summary>
-	public class MeasurementDetail:BrameVex,IMeasurementDetail
+	public class MeasurementDetail:ZenmeRexSavableModelBase,IMeasurementDetail
     {
 		#region Mapped Properties
 

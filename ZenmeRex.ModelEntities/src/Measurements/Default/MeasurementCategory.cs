@@ -2,7 +2,7 @@ using ZenmeRex.Base.Default;
 
 namespace ZenmeRex.ModelEntities.Measurements.Default
 {
-    public class MeasurementCategory:BrameVex ,IMeasurementCategory
+    public class MeasurementCategory:ZenmeRexSavableModelBase ,IMeasurementCategory
     {
         public string MeasurementCategoryId { get; private set; }
 

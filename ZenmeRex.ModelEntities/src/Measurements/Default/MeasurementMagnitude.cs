@@ -2,7 +2,7 @@ using ZenmeRex.Base.Default;
 
 namespace ZenmeRex.ModelEntities.Measurements.Default
 {
-    public class MeasurementMagnitude: BrameVex, IMeasurementMagnitude
+    public class MeasurementMagnitude: ZenmeRexSavableModelBase, IMeasurementMagnitude
     {
         public string MeasurementMagnitudeId { get; private set; }
         public short? MeasurementMagnitudeKey { get; private set; }

@@ -7,7 +7,7 @@ namespace ZenmeRex.ModelEntities.Measurements.Default
     /// Test parameters attached to a measurement. The nullable fields may be absent for a given
     /// test.
     /// </summary>
-    public class MeasurementTest : BrameVex, IMeasurementTest
+    public class MeasurementTest : ZenmeRexSavableModelBase, IMeasurementTest
     {
         public string MeasTestId { get; set; }
         public string TestDesc { get; set; }

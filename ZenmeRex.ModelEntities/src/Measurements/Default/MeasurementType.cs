@@ -2,7 +2,7 @@ using ZenmeRex.Base.Default;
 
 namespace ZenmeRex.ModelEntities.Measurements.Default
 {
-    public class MeasurementType:BrameVex,IMeasurementType
+    public class MeasurementType:ZenmeRexSavableModelBase,IMeasurementType
     {
         public string MeasurementTypeId { get; private set; }
         public int? BaseMultiplier { get; private set; }

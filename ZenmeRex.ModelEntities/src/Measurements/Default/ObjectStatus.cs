@@ -3,7 +3,7 @@ using ZenmeRex.Base.Default;
 
 namespace ZenmeRex.ModelEntities.Measurements.Default
 {
-    public class ObjectStatus:BrameVex, IObjectStatus
+    public class ObjectStatus:ZenmeRexSavableModelBase, IObjectStatus
     {
         public string ObjectStatusId { get; private set; }
 

@@ -2,7 +2,7 @@ using ZenmeRex.Base.Default;
 
 namespace ZenmeRex.ModelEntities.Measurements.Default
 {
-    public class TagMeasurementDetails : BrameVex, ITagMeasurementDetail
+    public class TagMeasurementDetails : ZenmeRexSavableModelBase, ITagMeasurementDetail
     {
         /// <summary>
         /// When no category is given, the tag is placed under ThermalImage.

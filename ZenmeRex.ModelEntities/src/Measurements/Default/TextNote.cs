@@ -7,7 +7,7 @@ namespace ZenmeRex.ModelEntities.Measurements.Default
     /// A text note tied to a group, and optionally to a detail through ObjectId, ObjectType and
     /// MeasurementDetailId.
     /// </summary>
-    public class TextNote : BrameVex, ITextNote
+    public class TextNote : ZenmeRexSavableModelBase, ITextNote
     {
         public string TextNoteId { get; set; }
         public string MeasurementGroupId { get; set; }

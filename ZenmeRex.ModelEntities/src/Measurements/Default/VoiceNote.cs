@@ -7,7 +7,7 @@ namespace ZenmeRex.ModelEntities.Measurements.Default
     /// Voice recording attached to an object through ObjectId and ObjectType. Duration is a plain
     /// int.
     /// </summary>
-    public class VoiceNote : BrameVex, IVoiceNote
+    public class VoiceNote : ZenmeRexSavableModelBase, IVoiceNote
     {
         public string VoiceNoteId { get; set; }
         public string VoiceNoteName { get; set; }

@@ -10,7 +10,7 @@ namespace ZenmeRex.ModelEntities.Membership.Default
     /// The user model.
     /// </summary>
     [DataContract]
-    public class User : BrameVex, IUser
+    public class User : ZenmeRexSavableModelBase, IUser
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="User"/> class.

@@ -6,7 +6,7 @@ using System.Windows.Media.Imaging;
 
 namespace ZenmeRex.ModelEntities.ReportGeneration.Default
 {
-    public class ImageInfoModel : BrameVex, IDisposable
+    public class ImageInfoModel : ZenmeRexSavableModelBase, IDisposable
     {
         #region Properties
         public BitmapSource Preview { get; set; }

@@ -4,7 +4,7 @@ using System.Windows.Media.Imaging;
 
 namespace ZenmeRex.ModelEntities.ReportGeneration.Default
 {
-    public class ReportRefererenceImageModel : BrameVex
+    public class ReportRefererenceImageModel : ZenmeRexSavableModelBase
     {
         #region Properties
         public BitmapSource MainImage { get; set; }

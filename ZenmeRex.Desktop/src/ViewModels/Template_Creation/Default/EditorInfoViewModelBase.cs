@@ -13,7 +13,7 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
         /// <summary>
         /// The savable model is not used here; the module title is always "EditorInfo".
         /// </summary>
-        public EditorInfoViewModelBase(BrameVex savableModel, string id)
+        public EditorInfoViewModelBase(ZenmeRexSavableModelBase savableModel, string id)
             : base(id, "EditorInfo")
         {
             Id = id;

@@ -16,7 +16,7 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
         /// The savable model is not used here; the toolbar is fixed at construction because its
         /// setter is private.
         /// </summary>
-        public EditorPreviewViewModelBase(BrameVex savableModel, string id,IPreviewToolbarControl previewToolbarControl)
+        public EditorPreviewViewModelBase(ZenmeRexSavableModelBase savableModel, string id,IPreviewToolbarControl previewToolbarControl)
             : base(id,"EditorPreview")
         {
             Id = id;

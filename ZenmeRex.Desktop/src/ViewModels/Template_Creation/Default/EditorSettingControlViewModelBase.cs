@@ -14,7 +14,7 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
         /// The savable model and id are only passed to the base type or ignored; the module title
         /// is always "EditorSetting".
         /// </summary>
-        public EditorSettingControlViewModelBase(BrameVex savableModel, string id)
+        public EditorSettingControlViewModelBase(ZenmeRexSavableModelBase savableModel, string id)
             : base(id,"EditorSetting")
         {
         }

@@ -8,7 +8,7 @@ namespace ZenmeRex.Base.Default;
 /// Catel savable model carrying the same id, description and audit stamp fields as
 /// ZenmeRexModelBase.
 /// </summary>
-public abstract class BrameVex : SavableModelBase<BrameVex>, ISelriRix
+public abstract class ZenmeRexSavableModelBase : SavableModelBase<ZenmeRexSavableModelBase>, ISelriRix
 {
     public string Description { get; set; }
 
@@ -16,7 +16,7 @@ public abstract class BrameVex : SavableModelBase<BrameVex>, ISelriRix
     
     private readonly ZenmeRexUtcTimeStamp _timeStamp;
 
-    protected BrameVex()
+    protected ZenmeRexSavableModelBase()
     {
         _timeStamp = new ZenmeRexUtcTimeStamp();
     }
