@@ -37,7 +37,7 @@ namespace ThermalImaging.Plugin.ViewModels
         /// until Save runs.
         /// </summary>
         public RecordingSettingsViewModel(RecordingSettings recordingSettings)
-            : base((ISelriRix)null)
+            : base((IZenmeRexModel)null)
         {
             _recordingSettings = recordingSettings;
 

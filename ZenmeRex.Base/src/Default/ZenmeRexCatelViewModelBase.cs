@@ -15,7 +15,7 @@ namespace ZenmeRex.Base.Default;
 /// </summary>
 public abstract class ZenmeRexCatelViewModelBase : ViewModelBase, IZenmeRexCatelViewModelBase
 {
-    protected ISelriRix _model;
+    protected IZenmeRexModel _model;
     private readonly ConcurrentDictionary<string, bool> _propertyRequests = new ConcurrentDictionary<string, bool>();
     
     /// <summary>
@@ -126,7 +126,7 @@ public abstract class ZenmeRexCatelViewModelBase : ViewModelBase, IZenmeRexCatel
         }
     }
 
-    protected ZenmeRexCatelViewModelBase(ISelriRix selriRix = null)
+    protected ZenmeRexCatelViewModelBase(IZenmeRexModel selriRix = null)
     {
         // Resolved once at construction for use by derived view models.
         ServiceLocator = this.GetServiceLocator();

@@ -8,7 +8,7 @@ namespace ZenmeRex.Base.Default;
 /// Catel savable model carrying the same id, description and audit stamp fields as
 /// ZenmeRexModelBase.
 /// </summary>
-public abstract class ZenmeRexSavableModelBase : SavableModelBase<ZenmeRexSavableModelBase>, ISelriRix
+public abstract class ZenmeRexSavableModelBase : SavableModelBase<ZenmeRexSavableModelBase>, IZenmeRexModel
 {
     public string Description { get; set; }
 

@@ -19,7 +19,7 @@ namespace ZenmeRex.Base.Default
         /// <summary>
         /// Selmetra Model that ViewModel is bound to...
         /// </summary>
-        protected ISelriRix _model;
+        protected IZenmeRexModel _model;
         #endregion
         
         /// <summary>
@@ -35,7 +35,7 @@ namespace ZenmeRex.Base.Default
         /// <summary>
         /// Chains to the parameterless constructor so the service locator is always set.
         /// </summary>
-        protected ZenmeRexViewModelBase(ISelriRix selriRix) : this()
+        protected ZenmeRexViewModelBase(IZenmeRexModel selriRix) : this()
         {
             _model = selriRix;
         }

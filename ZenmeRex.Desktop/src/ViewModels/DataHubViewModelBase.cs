@@ -161,7 +161,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// <summary>
         /// DataHubViewModelBase Class Construction
         /// </summary>
-        public DataHubViewModelBase() : base((ISelriRix)null)
+        public DataHubViewModelBase() : base((IZenmeRexModel)null)
         {
             _collectionList = new CollectionViewSource();
             // The command passes its parameter straight through to the derived search handler.

@@ -53,7 +53,7 @@ namespace ZenmeRex.Desktop.ViewModels
         protected string _imageHint;
         #endregion
 
-        protected ExportMeasurementViewModelBase(ISelriRix model)
+        protected ExportMeasurementViewModelBase(IZenmeRexModel model)
             : base(model)
         {
             this.OpenDialog = new RelayCommand(param => OnOpenDialogButton());

@@ -29,7 +29,7 @@ namespace ZenmeRex.Desktop.ViewModels
         private bool _isEnabled;
         private readonly IFeatureToggleService _featureToggleservice;
         public FeatureTogglesUpdateViewModel()
-            : base(default(ISelriRix))
+            : base(default(IZenmeRexModel))
         {
             _featureToggleservice = ServiceLocator.ResolveType<IFeatureToggleService>();
 

@@ -12,7 +12,7 @@ namespace ZenmeRex.Desktop.ViewModels
     /// </summary>
     public class FirmwareDownloadProgressViewModel : ZenmeRexCatelViewModelBase
     {
-        public FirmwareDownloadProgressViewModel(ISelriRix model) : base(model)
+        public FirmwareDownloadProgressViewModel(IZenmeRexModel model) : base(model)
         {
             DownloadMessage = LanguageLookup.GetString("DOWNLOAD_PROGRESS");
         }

@@ -10,7 +10,7 @@ namespace ZenmeRex.Desktop.ViewModels
 {
     public class SelectToolActionViewModel : ZenmeRexCatelViewModelBase
     {
-        public SelectToolActionViewModel(ITool tool) : base((ISelriRix) null)
+        public SelectToolActionViewModel(ITool tool) : base((IZenmeRexModel) null)
         {
             Tool = tool;
 

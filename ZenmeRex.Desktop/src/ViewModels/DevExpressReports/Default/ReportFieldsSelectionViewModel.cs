@@ -30,7 +30,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
         #endregion
 
 
-        public ReportFieldsSelectionViewModel(IDevExpressReport devExpressReport) : base(default(ISelriRix))
+        public ReportFieldsSelectionViewModel(IDevExpressReport devExpressReport) : base(default(IZenmeRexModel))
         {
             _devExpressReport = devExpressReport;
             

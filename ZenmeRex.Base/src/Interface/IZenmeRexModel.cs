@@ -3,7 +3,7 @@ namespace ZenmeRex.Base.Interface;
 /// <summary>
 /// Minimal model contract the view model bases hold as their bound model.
 /// </summary>
-public interface ISelriRix
+public interface IZenmeRexModel
 {
     string Id { get; set; }
     
