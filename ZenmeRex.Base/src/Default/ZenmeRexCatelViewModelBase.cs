@@ -126,10 +126,10 @@ public abstract class ZenmeRexCatelViewModelBase : ViewModelBase, IZenmeRexCatel
         }
     }
 
-    protected ZenmeRexCatelViewModelBase(IZenmeRexModel selriRix = null)
+    protected ZenmeRexCatelViewModelBase(IZenmeRexModel model = null)
     {
         // Resolved once at construction for use by derived view models.
         ServiceLocator = this.GetServiceLocator();
-        _model = selriRix;
+        _model = model;
     }
 }

@@ -35,9 +35,9 @@ namespace ZenmeRex.Base.Default
         /// <summary>
         /// Chains to the parameterless constructor so the service locator is always set.
         /// </summary>
-        protected ZenmeRexViewModelBase(IZenmeRexModel selriRix) : this()
+        protected ZenmeRexViewModelBase(IZenmeRexModel model) : this()
         {
-            _model = selriRix;
+            _model = model;
         }
 
         
