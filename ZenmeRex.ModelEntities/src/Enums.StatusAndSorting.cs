@@ -127,7 +127,7 @@ namespace ZenmeRex.ModelEntities
         ACVolt,
         DCVolt,
         AcPlusDcVolt,
-        // Named by the cloud sync (005), the services (033) and the DAL (012).
+        // Named by the cloud sync, the services and the DAL.
         RawITIS,
         ITIS,
         CnxVideo,
@@ -243,7 +243,7 @@ namespace ZenmeRex.ModelEntities
         Celsius = CELSIUS,
         [ResourceValue("KELVIN")]
         Kelvin = KELVIN,
-        // Named by the movie view (024) and the DAL (012).
+        // Named by the movie view and the DAL.
         Default,
         N_A
     }

@@ -19,7 +19,7 @@ namespace ZenmeRex.ModelEntities
         CoachMarkTour,
         DOWNLOAD_MEASUREMENT_ACTION_PERFORMED,
         SKIP_ACTIVITY_TOUR,
-        // Named by the DAL (012).
+        // Named by the DAL.
         StartCoachmarks,
         ResetAll
     }
@@ -189,7 +189,7 @@ namespace ZenmeRex.ModelEntities
         // Named by the desktop (ZenmeRex.Desktop).
         BluetoothAndWifi = 6,
         GeminiSocket,
-        // Named by the tool plug-ins (004, 006, 024).
+        // Named by the tool plug-ins.
         Cnx,
         MTP,
         BuiltInUsb
@@ -237,7 +237,7 @@ namespace ZenmeRex.ModelEntities
         // Named by the desktop (ZenmeRex.Desktop).
         Measurements,
         ThermalView,
-        // Named by the plug-in and tool interfaces (024, 033) as their default tab.
+        // Named by the plug-in and tool interfaces as their default tab.
         TherImgTab,
         ImageTabSelection,
         Report

@@ -441,7 +441,7 @@ namespace ZenmeRex.Utils
         // Named by the desktop (ZenmeRex.Desktop).
         EnergyBox,
         NORMA,
-        // Named by the diagnostic scope's USB tool type (019).
+        // Named by the diagnostic scope's USB tool type.
         UsbStorage
     }
 
@@ -603,7 +603,7 @@ namespace ZenmeRex.Utils
         /// The success
         /// </summary>
         Success,
-        // Named by the export (033) and its dialog (024).
+        // Named by the export and its dialog.
         NullTable,
         NoFileAvailableOK
     }
@@ -1426,7 +1426,7 @@ namespace ZenmeRex.Utils
         ReportTemplateRestoreDefault,
         // Named by the desktop (ZenmeRex.Desktop).
         CancelOpenFolder,
-        // Named by ShowSave (044) and its callers (024, 038).
+        // Named by ShowSave and its callers.
         BatchEditUserConfirmation,
         ReportEditUserConfirmation,
         IS2ImageSave,

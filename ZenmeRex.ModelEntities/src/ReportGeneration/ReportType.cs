@@ -75,7 +75,7 @@ namespace ZenmeRex.ModelEntities.ReportGeneration
         TrendAnalysisPdfReport,
         [ResourceValue("TRENDING")]
         Trending,
-        // Named by the cloud sync (005).
+        // Named by the cloud sync.
         ConsolidatedDataExtraZipFilesReport
     }
 }
