@@ -985,11 +985,11 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             // Only radiometric markers carry a parent image with a reference slot. Other markers,
             // and null, are ignored.
             var marker = _marker as MarkerRadiometric;
-            if (marker == null) return; //DEMOCONTROL-3770
+            if (marker == null) return;
 
             var im = ((MarkerRadiometric)marker).ParentImage as IMarkers;
 
-            if (im == null) return; //DEMOCONTROL-3770
+            if (im == null) return;
 
             if (!isSetToNull)
                 im.DeltaTRefMarker = marker;
@@ -1095,7 +1095,8 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             else if (FcMarker.IsDisplayTemperature)
                 FcMarker.Label = string.Empty;
 
-            //DEMOCONTROL-1669 :  IRDataFrame column issue
+            // A non-empty label gets a line break so the reference or delta text added below starts on
+            // its own line.
             if (!string.IsNullOrEmpty(FcMarker.Label))
             {
                 FcMarker.Label += Environment.NewLine;
