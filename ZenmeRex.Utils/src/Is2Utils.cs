@@ -169,18 +169,18 @@ public static partial class Is2Utils
 	{
 		Bitmap result;
 		Size topLevelDrawingSurfaceSize = new Size(320, 240);
-		float num = topLevelDrawingSurfaceSize.Width;
-		float num2 = topLevelDrawingSurfaceSize.Height;
-		float num3 = (float)image.DrawnSize.Width / (float)image.DrawnSize.Height;
-		if (num3 >= 1f)
+		float width = topLevelDrawingSurfaceSize.Width;
+		float height = topLevelDrawingSurfaceSize.Height;
+		float aspectRatio = (float)image.DrawnSize.Width / (float)image.DrawnSize.Height;
+		if (aspectRatio >= 1f)
 		{
-			num2 = num / num3;
+			height = width / aspectRatio;
 		}
 		else
 		{
-			num = num3 * num2;
+			width = aspectRatio * height;
 		}
-		Size size = new Size((int)num, (int)num2);
+		Size size = new Size((int)width, (int)height);
 		result = new Bitmap(size.Width, size.Height);
 		using (Graphics graphics = Graphics.FromImage(result))
 		{
@@ -188,15 +188,15 @@ public static partial class Is2Utils
 			graphics.Clip = new Region(rectParent);
 			// Rotation is about the surface centre: translate to the centre, rotate, then
 			// translate back.
-			float num4 = (float)rectParent.Width / 2f;
-			float num5 = (float)rectParent.Height / 2f;
-			graphics.TranslateTransform(num4, num5);
+			float centreX = (float)rectParent.Width / 2f;
+			float centreY = (float)rectParent.Height / 2f;
+			graphics.TranslateTransform(centreX, centreY);
 			// Ti100 images are neither rotated nor overlaid with child markers.
 			if (!_isCameraModelTi100)
 			{
 				graphics.RotateTransform(image.Angle);
 			}
-			graphics.TranslateTransform(0f - num4, 0f - num5);
+			graphics.TranslateTransform(0f - centreX, 0f - centreY);
 			RenderMe(graphics, rectParent, size, forPrinting: true, image);
 			Rectangle drawLocation = GetDrawLocation(rectParent, size, forPrinting: true, image);
 			if (!_isCameraModelTi100)
@@ -238,11 +238,11 @@ public static partial class Is2Utils
 		{
 			isiImageLocation = image.GetLocation(topLevelDrawingSurfaceSize, forPrinting);
 		}
-		float num = isiImageLocation.LocationRel.Left * (float)parentRect.Size.Width;
-		float num2 = isiImageLocation.LocationRel.Right * (float)parentRect.Size.Width;
-		float num3 = isiImageLocation.LocationRel.Top * (float)parentRect.Size.Height;
-		float num4 = isiImageLocation.LocationRel.Bottom * (float)parentRect.Size.Height;
-		result = new Rectangle((int)num, (int)num3, (int)(num2 - num), (int)(num4 - num3));
+		float left = isiImageLocation.LocationRel.Left * (float)parentRect.Size.Width;
+		float right = isiImageLocation.LocationRel.Right * (float)parentRect.Size.Width;
+		float top = isiImageLocation.LocationRel.Top * (float)parentRect.Size.Height;
+		float bottom = isiImageLocation.LocationRel.Bottom * (float)parentRect.Size.Height;
+		result = new Rectangle((int)left, (int)top, (int)(right - left), (int)(bottom - top));
 		if (!_isCameraModelTi100)
 		{
 			double angle = image.Angle;
@@ -250,9 +250,9 @@ public static partial class Is2Utils
 			// 320x240 parent gives (40,-40,240,320), so it fills the frame after rotation.
 			if (angle == 90.0 || angle == 270.0)
 			{
-				int num5 = parentRect.Width / 2 - parentRect.Height / 2;
-				int num6 = parentRect.Height / 2 - parentRect.Width / 2;
-				result = new Rectangle(num5, num6, parentRect.Height, parentRect.Width);
+				int x = parentRect.Width / 2 - parentRect.Height / 2;
+				int y = parentRect.Height / 2 - parentRect.Width / 2;
+				result = new Rectangle(x, y, parentRect.Height, parentRect.Width);
 			}
 		}
 		return result;
