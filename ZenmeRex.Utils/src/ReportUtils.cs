@@ -19,7 +19,7 @@ public static class ReportUtils
 	{
 		double resizeAmount = 0.0;
 		using Bitmap bitmap = new Bitmap(new MemoryStream(bytes));
-		if (bitmap.Height <= 240)
+		if (bitmap.Height <= IMAGE_HEIGHT_FOR_REPORT)
 		{
 			resizeAmount = ((!isComparisonReport) ? ((double)bitmap.Height * 0.23) : ((double)bitmap.Height * 0.05));
 		}
@@ -34,7 +34,7 @@ public static class ReportUtils
 		float scaleFactor = (new List<float> { widthRatio, heightRatio }).Min();
 		int newHeight;
 		int newWidth;
-		if (bitmap.Height > 240 && isComparisonReport)
+		if (bitmap.Height > IMAGE_HEIGHT_FOR_REPORT && isComparisonReport)
 		{
 			newHeight = bitmap.Height - (int)Math.Floor((float)bitmap.Height * scaleFactor);
 			newWidth = bitmap.Width - (int)Math.Floor((float)bitmap.Width * scaleFactor);
