@@ -32,13 +32,13 @@ namespace ZenmeRex.ModelEntities.AcousticMeasurements.Default
             }
 
             var value = serializer.Deserialize<string>(reader);
-            long l;
+            long number;
             // Text that is not a valid Int64, such as "abc" or a value past long.MaxValue, gives
             // null instead of throwing; for a non-nullable long target that null is left to the
             // serializer.
-            if (Int64.TryParse(value, out l))
+            if (Int64.TryParse(value, out number))
             {
-                return l;
+                return number;
             }
 
             return null;
@@ -58,8 +58,8 @@ namespace ZenmeRex.ModelEntities.AcousticMeasurements.Default
 
             // The cast assumes the boxed value is a long; any other boxed type throws
             // InvalidCastException.
-            var value2 = (long)value;
-            serializer.Serialize(writer, value2.ToString());
+            var number = (long)value;
+            serializer.Serialize(writer, number.ToString());
         }
     }
 }

@@ -892,7 +892,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             // Builds a unique name from a type prefix and the lowest free counter. Example: with
             // P0 and P1 taken, a new point marker gets P2. Ellipse and other shapes fall to "A".
             string newName;
-            var flag = 0;
+            var counter = 0;
             string prefix;
             {
                 if (marker is PointMarker)
@@ -906,8 +906,8 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
 
                 do
                 {
-                    newName = prefix + flag;
-                    flag++;
+                    newName = prefix + counter;
+                    counter++;
                 }
                 while (Markers.Select(x => x.Name).Contains(newName));
             }
@@ -1029,11 +1029,11 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
         {
             try
             {
-                var temp = e as MarkerNotificationHelperEventArgs;
-                if (temp == null) return;
-                var refMarkerName = temp.RefernceMarkerName;
-                var shouldNotifyAllMarkers = temp.ShouldNotifyAllMarkers;
-                var fcMarkerName = temp.FcMarkerName;
+                var notificationArgs = e as MarkerNotificationHelperEventArgs;
+                if (notificationArgs == null) return;
+                var refMarkerName = notificationArgs.RefernceMarkerName;
+                var shouldNotifyAllMarkers = notificationArgs.ShouldNotifyAllMarkers;
+                var fcMarkerName = notificationArgs.FcMarkerName;
 
                 // This is null when no marker has refMarkerName or the match is not a PointMarker.
                 // Every point then falls back to its plain average.

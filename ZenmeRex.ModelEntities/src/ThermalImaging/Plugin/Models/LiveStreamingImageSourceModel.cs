@@ -987,14 +987,14 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
 
         private string ParseDist(double dist)
         {
-            var temp = dist / 1000.0;
-            if (temp > 6.99)
+            var distanceInMetres = dist / 1000.0;
+            if (distanceInMetres > 6.99)
             {
                 return ("∞");
             }
             else
             {
-                return (temp.ToString("#.##") + " m");
+                return (distanceInMetres.ToString("#.##") + " m");
             }
         }
 
@@ -2236,14 +2236,14 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             {
                 Thread.Sleep(10);
             }
-            var temp = _queuedUpMultiSharpFrames;
+            var collectedFrames = _queuedUpMultiSharpFrames;
             // Clearing the field returns frame routing to _queuedUpFrames. Frames arriving between
-            // the count check and this line still land in temp.
+            // the count check and this line still land in collectedFrames.
             _queuedUpMultiSharpFrames = null;
             var returnArray = new List<IRDataFrame>();
-            foreach (var t in temp)
+            foreach (var frame in collectedFrames)
             {
-                returnArray.Add(t);
+                returnArray.Add(frame);
             }
             return returnArray.ToArray();
         }
