@@ -987,7 +987,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             var marker = _marker as MarkerRadiometric;
             if (marker == null) return;
 
-            var im = ((MarkerRadiometric)marker).ParentImage as IMarkers;
+            var im = marker.ParentImage as IMarkers;
 
             if (im == null) return;
 
