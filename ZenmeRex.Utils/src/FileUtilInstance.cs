@@ -470,8 +470,7 @@ namespace ZenmeRex.Utils
         public string GetSelmetraDirectoryPath()
         {
             string dataFolder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-            string selmetraDirectory = Combine(dataFolder, "ZenmeRex");
-            return selmetraDirectory;
+            return Combine(dataFolder, "ZenmeRex");
         }
 
         /// <summary>
@@ -1136,8 +1135,7 @@ namespace ZenmeRex.Utils
         /// <returns></returns>
         public string GetAcousticMeasurementsPath()
         {
-            var acousticJsonPath = Combine(GetApplicationDataPath(), "AcousticMeasurements");
-            return acousticJsonPath;
+            return Combine(GetApplicationDataPath(), "AcousticMeasurements");
         }
 
         /// <summary>

@@ -1289,8 +1289,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
         }
         private Selmetra.Thermography.SmartView.OpenAccessPlugIn.OANemesisImage GetNemesisImage()
         {
-            var nemesisImage = Image as Selmetra.Thermography.SmartView.OpenAccessPlugIn.OANemesisImage;
-            return nemesisImage;
+            return Image as Selmetra.Thermography.SmartView.OpenAccessPlugIn.OANemesisImage;
         }
 
         #region static properties

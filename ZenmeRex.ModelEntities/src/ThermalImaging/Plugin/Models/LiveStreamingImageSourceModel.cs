@@ -2217,8 +2217,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             AudioTrackSettings audioSettings = null;
             PeripheralDataTrackSettings auxDataTrackSettings = null;
 
-            var videoRecorder = new VideoRecorder(vlSettings, irSettings, audioSettings, auxDataTrackSettings);
-            return videoRecorder;
+            return new VideoRecorder(vlSettings, irSettings, audioSettings, auxDataTrackSettings);
         }
 
         public override IRDataFrame[] GetMultiSharpIRDataFrames()
