@@ -16,8 +16,7 @@ public static class RegionAndLanguageHelper
 	}
 
 	/// <summary>
-	/// GEO_ISO2 selects the two-letter ISO country code; the call below passes the literal 4 for
-	/// it.
+	/// GEO_ISO2 selects the two-letter ISO country code.
 	/// </summary>
 	private const int GEO_ISO2 = 4;
 
@@ -40,7 +39,7 @@ public static class RegionAndLanguageHelper
 		// The default capacity is 16 chars, enough for a two-letter code; the return value of
 		// GetGeoInfo is ignored, so a failure yields an empty string.
 		StringBuilder stringBuilder = new StringBuilder();
-		GetGeoInfo(geoid, 4, stringBuilder, stringBuilder.Capacity, langid);
+		GetGeoInfo(geoid, GEO_ISO2, stringBuilder, stringBuilder.Capacity, langid);
 		return stringBuilder.ToString().Trim();
 	}
 

@@ -39,7 +39,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin
             return (AutoCaptureSettings)this.MemberwiseClone();
         }
 
-        private int _sequenceTime = 60000;
+        private int _sequenceTime = DEFAULT_STOP;
 
         private int _intervalLength = 1000;
 
