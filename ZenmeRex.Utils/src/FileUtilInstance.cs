@@ -968,13 +968,13 @@ namespace ZenmeRex.Utils
                 {
                     using (var image = Image.FromFile(path))
                     {
-                        using (MemoryStream m = new MemoryStream())
+                        using (MemoryStream memoryStream = new MemoryStream())
                         {
                             // Saved in the image's own format so the bytes keep the original
                             // encoding, and the file lock taken by Image.FromFile ends when the
                             // image is disposed.
-                            image.Save(m, image.RawFormat);
-                            return m.ToArray();
+                            image.Save(memoryStream, image.RawFormat);
+                            return memoryStream.ToArray();
                         }
                     }
                 }
@@ -1035,7 +1035,7 @@ namespace ZenmeRex.Utils
         /// <returns></returns>
         private static bool IsValidPath(string path)
         {
-            Regex r = null;
+            Regex invalidPathCharsRegex = null;
             if (string.IsNullOrEmpty(path))
             {
                 return false;
@@ -1043,9 +1043,9 @@ namespace ZenmeRex.Utils
             // Every character from Path.GetInvalidPathChars is escaped into one character class,
             // so any single one of them rejects the path.
             string strPattern = new string(Path.GetInvalidPathChars());
-            r = new Regex("[" + Regex.Escape(strPattern) + "]");
+            invalidPathCharsRegex = new Regex("[" + Regex.Escape(strPattern) + "]");
 
-            return !r.IsMatch(path);
+            return !invalidPathCharsRegex.IsMatch(path);
         }
 
         /// <summary>

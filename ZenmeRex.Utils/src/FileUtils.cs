@@ -164,18 +164,18 @@ namespace ZenmeRex.Utils
         private static byte[] GetBytesExact(string path, int count)
         {
             byte[] bytes = new Byte[count];
-            using (FileStream f = OpenReadFile(path))
+            using (FileStream stream = OpenReadFile(path))
             {
                 FileInfo info = new FileInfo(path);
                 if (info.Length > count)
                 {
-                    f.Read(bytes, 0, count);
+                    stream.Read(bytes, 0, count);
                 }
                 else
                 {
                     // The cast is safe here because this branch runs only when the length is at
                     // most count.
-                    f.Read(bytes, 0, (int)info.Length);
+                    stream.Read(bytes, 0, (int)info.Length);
                 }
             }
 

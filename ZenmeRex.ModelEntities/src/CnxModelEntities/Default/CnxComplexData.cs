@@ -33,9 +33,9 @@ namespace ZenmeRex.ModelEntities.CnxModelEntities.Default
 
         private void PrepareDisplayValue()
         {
-            double r = Math.Round(Value, 2);
+            double roundedValue = Math.Round(Value, 2);
             // N2 uses the current culture. For example, 1234.567 shows as "1,234.57" in en-US.
-            string formatedValueString = r.ToString("N2");
+            string formatedValueString = roundedValue.ToString("N2");
 
             switch (StateCode)
             {
