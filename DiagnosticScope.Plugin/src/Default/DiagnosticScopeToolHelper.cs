@@ -1,33 +1,47 @@
-using DiagnosticScope.Plugin.Interfaces;
+using ZenmeRex.Language;
+using ZenmeRex.Logger;
+using ZenmeRex.ModelEntities;
 using ZenmeRex.Services.Delegates;
 using ZenmeRex.Services.Tools;
 using ZenmeRex.Services.Tools.Default;
-using ZenmeRex.Language;
-using ZenmeRex.Logger.ZenmeRexLogger;
-using ZenmeRex.ModelEntities;
 using BriviFen.Model.Files;
 using BriviFen.Models;
 using BriviFen.Scanner;
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using DiagnosticScope.Plugin.Interfaces;
 
 namespace DiagnosticScope.Plugin.Default
 {
     /// <summary>
-    /// Tracks DS703 scope instruments reported by the scanner and exposes each one as a tool, keyed
-    /// by DeviceId when tracking and by SerialNumber when a caller names a tool.
+    /// Keeps two lists in step: devices seen by the scanner that passed the filter, and the tools
+    /// built from them. Lookups for file operations go by serial number, while connect and
+    /// disconnect go by device id.
     /// </summary>
     public class DiagnosticScopeToolHelper : IDiagnosticScopeToolHelper
     {
         private readonly List<ITool> _connectedTools = new List<ITool>();
         private readonly List<ISelmetraDevice> _availableDevices = new List<ISelmetraDevice>();
+        /// <summary>
+        /// Prefix of the wireless id; the serial number is appended to it.
+        /// </summary>
+        private const string WIRELESS_ID = "SELMETRA-DS703FC";
         private readonly IToolType _toolType;
         private readonly IScanner<ISelmetraDevice> _priraTorScanner;
-        private const string WIRELESS_ID = "SELMETRA-DS703FC";
+
+        public event ToolsConnect OnToolsConnect;
+        public event ToolsDisconnect OnToolsDisconnect;
+
+        /// <summary>
+        /// While true, the flag only marks a pause; connect events still go out.
+        /// StartToolScanAndNotify clears it and replays every connected tool.
+        /// </summary>
+        protected bool _isPauseScan = false;
+        public List<ISelmetraDevice> AvailableDevices => _availableDevices;
+        public bool IsConnected => _connectedTools.Any();
 
         public DiagnosticScopeToolHelper(IToolType toolType, IScanner<ISelmetraDevice> priraTorScanner)
         {
@@ -38,90 +52,78 @@ namespace DiagnosticScope.Plugin.Default
         }
 
         /// <summary>
-        /// The caller's list is kept by reference rather than copied, so connects, disconnects and
-        /// Dispose change that same list.
+        /// The given list replaces the one created by the field initializer, so the caller's list
+        /// is shared and changed by connect, disconnect and Dispose.
         /// </summary>
         public DiagnosticScopeToolHelper(IToolType toolType, IScanner<ISelmetraDevice> priraTorScanner, List<ISelmetraDevice> availableDevices) : this(toolType, priraTorScanner)
         {
             _availableDevices = availableDevices;
         }
-        public event ToolsConnect OnToolsConnect;
-        public event ToolsDisconnect OnToolsDisconnect;
-
-        protected bool _isPauseScan = false;
-        public List<ISelmetraDevice> AvailableDevices => _availableDevices;
-        /// <summary>
-        /// True while at least one tool is tracked.
-        /// </summary>
-        public bool IsConnected => _connectedTools.Any();
-
-        #region Main APIs
-
         public void PauseNotifyToolScan()
         {
             _isPauseScan = true;
         }
 
-        /// <summary>
-        /// Resuming after a pause replays every tracked tool, not just the ones added during the
-        /// pause; otherwise the scanner is started once.
-        /// </summary>
         public void StartToolScanAndNotify()
         {
-            if (_isPauseScan)
-            {
-                _isPauseScan = false;
-
-                if (_connectedTools.Any())
-                    OnToolsConnect?.Invoke(_connectedTools);
-            }
-            else
+            // When not paused, this only starts the scanner if needed and raises no event.
+            if (!_isPauseScan)
             {
                 if (!_priraTorScanner.IsStarted)
                     _priraTorScanner.Start();
+                return;
             }
+
+            // On resume, all tools connected so far are raised in one event, not only those found
+            // during the pause.
+            _isPauseScan = false;
+            if (_connectedTools.Any())
+                OnToolsConnect?.Invoke(_connectedTools, null);
         }
 
         /// <summary>
-        /// Blocks on the device download. Any exception is logged and the files gathered so far are
-        /// returned. A tool with no matching device yields an empty list and records no failures.
+        /// Handled to Download the seleced files from hardware 
         /// </summary>
-        public List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken, IEnumerable<IMimeLin> mimeLins, Action<int, int, string> onDownloadExecute,
-            Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures)
+        /// <param name="tool">Hardware</param>
+        /// <param name="destFolderPath">Destination folder where data needs to be downloaded</param>
+        /// <param name="cancellationToken">To Identify the Cancellation token</param>
+        /// <param name="mimeLins">Files to be downloaded</param>
+        /// <param name="onDownloadExecute">To give the progress status</param>
+        /// <param name="addMeasurementFailures">List of files which failed to download</param>
+        /// <returns></returns>
+        public List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken, IEnumerable<IMimeLin> mimeLins, Action<int, int, string> onDownloadExecute, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures)
         {
             List<string> downloadedFiles = new List<string>();
             try
             {
-                // A Tag that is not an ISelmetraFileInfo becomes a null entry.
-                var fileinfos = mimeLins.Select(x => x.Tag as ISelmetraFileInfo);
-
-                ParallelOptions parallelOptions = new ParallelOptions();
+                // Files whose Tag is not an ISelmetraFileInfo become null entries in the sequence
+                // passed to the device.
+                var files = mimeLins.Select(x => x.Tag as ISelmetraFileInfo);
+                var parallelOptions = new ParallelOptions();
                 parallelOptions.CancellationToken = cancellationToken.Token;
                 parallelOptions.MaxDegreeOfParallelism = Environment.ProcessorCount;
-
+                // When no available device matches the tool's serial number, nothing is downloaded
+                // and an empty list is returned.
                 var device = _availableDevices.FirstOrDefault(x => x.SerialNumber.Equals(tool.SerialNumber));
-
                 if (device != null)
                 {
-                    // The localized progress text is added to every progress callback.
-                    var result = device.DownloadAsync(destFolderPath, fileinfos, parallelOptions, (arg1, arg2) => { onDownloadExecute.Invoke(arg1, arg2, LanguageLookup.GetString("DOWNLOAD_PROGRESS")); }).Result;
-                    if (result != null && result.Item1.Any())
+                    // Blocks on the task. A cancellation or device error surfaces as an exception,
+                    // is logged below, and the files collected so far are returned.
+                    var results = device.DownloadAsync(destFolderPath, files, parallelOptions, (arg1, arg2) => { onDownloadExecute.Invoke(arg1, arg2, LanguageLookup.GetString("DOWNLOAD_PROGRESS")); }).Result;
+                    if (results != null && results.Item1.Any())
                     {
-                        downloadedFiles.AddRange(result.Item1);
+                        downloadedFiles.AddRange(results.Item1);
                     }
-
-                    // A file counts as downloaded only if the result holds exactly destFolderPath
-                    // joined with its FileName, e.g. "C:\dl" and "a.bin" give "C:\dl\a.bin". A
-                    // null result marks every requested file as failed.
-                    var remainingMimeLins = (result == null)?mimeLins:
-                                               mimeLins.Where(item => !result.Item1.Contains(Path.Combine(destFolderPath, item.FileName)));
-
-                    remainingMimeLins.ToList().ForEach(item => {
-                        // The dictionary must already hold a list under DeviceFailure; otherwise
-                        // the indexer throws and the exception is logged by the catch below.
-                        addMeasurementFailures[AddMeasurementFailureReason.DeviceFailure].Add(item.FileName);
-                        ZenmeRexLogger.Logger.LogDebug("DiagnosticScopeTool Download Failed: " + item.FileName);
-                    });
+                    // Each failed name goes under DownloadFailed, so the caller's dictionary
+                    // must already hold a list for that key, or the indexer throws.
+                    if (results.Item2 != null)
+                    {
+                        results.Item2.ToList().ForEach(fileName =>
+                        {
+                            addMeasurementFailures[AddMeasurementFailureReason.DownloadFailed].Add(fileName);
+                            ZenmeRexLogger.Logger.LogDebug("DiagnosticScopeTool Download Failed: " + fileName);
+                        });
+                    }
                 }
             }
             catch (Exception ex)
@@ -132,153 +134,126 @@ namespace DiagnosticScope.Plugin.Default
         }
 
         /// <summary>
-        /// Blocks on the device call and returns an empty list, never null, when no device matches
-        /// or the device returns nothing.
+        /// To Get all Files from the Tool
         /// </summary>
+        /// <param name="tool">Tool</param>
+        /// <returns></returns>
         public List<ISelmetraFileInfo> GetAllFileAsync(ITool tool)
         {
-            List<ISelmetraFileInfo> mimeLins = new List<ISelmetraFileInfo>();
+            List<ISelmetraFileInfo> measurementTreeFiles = new List<ISelmetraFileInfo>();
+            // Holds a token source of its own that nothing cancels, so a listing cannot be stopped
+            // from outside.
             CancellationTokenSource cancellationToken = new CancellationTokenSource();
-            ParallelOptions parallelOptions = new ParallelOptions();
+            var parallelOptions = new ParallelOptions();
             parallelOptions.CancellationToken = cancellationToken.Token;
             parallelOptions.MaxDegreeOfParallelism = Environment.ProcessorCount;
-
             var device = _availableDevices.FirstOrDefault(x => x.SerialNumber.Equals(tool.SerialNumber));
             if (device != null)
             {
-                var fInfos = device.GetAllFileAsync(parallelOptions).Result;
-                if (fInfos != null && fInfos.Any())
-                    mimeLins.AddRange(fInfos);
+                // Blocks until the device returns its whole file list; an empty or null result
+                // yields an empty list.
+                var result = device.GetAllFileAsync(parallelOptions).Result;
+                if (result != null && (result.Item1.Any())) measurementTreeFiles.AddRange(result.Item1);
             }
-
-            return mimeLins;
+            return measurementTreeFiles;
         }
-        #endregion
-
-        #region Event Handler
 
         /// <summary>
-        /// Null-connected entries are ignored. A DeviceId seen twice in one batch is added once,
-        /// because the check reads the list being filled. Listeners receive only the newly added
-        /// tools.
+        /// To Create the Tool for the Device 
         /// </summary>
+        /// <param name="availableCamera">Hardware Device</param>
+        /// <returns><see cref="Tool"/></returns>
+        private Tool CreateTool(ISelmetraDevice availableCamera)
+        {
+            // Falls back to the model when the device reports no name.
+            return new Tool(_toolType, availableCamera.Name == null ? availableCamera.Model : availableCamera.Name,
+                availableCamera.SerialNumber, availableCamera, GetCommunicationChannel(availableCamera.ConnectionType),
+                GetWirelessId(availableCamera), availableCamera.Model, availableCamera.FirmwareVersion, string.Empty);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                _priraTorScanner.OnDeviceConnected -= PriraTorScanner_OnDeviceConnected;
+                _priraTorScanner.OnDeviceDisConnected -= PriraTorScanner_OnDeviceDisConnected;
+                if (_priraTorScanner is IDisposable deviceScanner)
+                    deviceScanner.Dispose();
+                // Disposes every tracked device, including those given through the list
+                // constructor.
+                _availableDevices.ForEach(x => x.Dispose());
+                _availableDevices.Clear();
+            }
+        }
+
         private void PriraTorScanner_OnDeviceConnected(object sender, IEnumerable<ISelmetraDevice> e)
         {
             if (e == null)
                 return;
 
-            List<ITool> connectedTools = new List<ITool>();
+            List<ITool> newDevices = new List<ITool>();
+
             foreach (var device in e)
             {
-                if (device.ConnectionType == ConnectionType.Null)
-                {
-                    continue;
-                }
+                // Serial connections are ignored here and in the disconnect handler, so only Wi-Fi
+                // and USB devices become tools.
+                if (device.ConnectionType == ConnectionType.Serial) continue;
 
-                if (device.Type.Equals(DeviceType.Ds703) && !_availableDevices.Exists(x => x.DeviceId.Equals(device.DeviceId)))
+                if (device.Type.Equals(BriviFen.Models.DeviceType.ROVER)
+                    && !_availableDevices.Exists(x => x.DeviceId.Equals(device.DeviceId)))
                 {
                     _availableDevices.Add(device);
-
-                    var selmetraTool = CreateTool(device);
-                    connectedTools.Add(selmetraTool);
+                    var newTool = CreateTool(device);
+                    newDevices.Add(newTool);
                 }
             }
+            // No event is raised when a batch holds nothing new.
+            if (!newDevices.Any()) return;
 
-            if (connectedTools.Any())
-            {
-                _connectedTools.AddRange(connectedTools);
-                OnToolsConnect?.Invoke(connectedTools);
-            }
+            _connectedTools.AddRange(newDevices);
+            OnToolsConnect?.Invoke(newDevices, null);
         }
 
-        /// <summary>
-        /// Each device is handled in its own try, so one failure does not stop the rest.
-        /// </summary>
         private void PriraTorScanner_OnDeviceDisConnected(object sender, IEnumerable<ISelmetraDevice> e)
         {
             if (e == null)
                 return;
-
-            List<string> disconnectedDevices = new List<string>();
+            List<string> listOfDissconnectedTools = new List<string>();
             foreach (var device in e)
             {
-                if (device.ConnectionType == ConnectionType.Null)
-                    continue;
+                if (device.ConnectionType == ConnectionType.Serial) continue;
+
                 try
                 {
-                    var existDevice = _availableDevices.FirstOrDefault(x => x.DeviceId.Equals(device.DeviceId));
-                    if (existDevice != null)
+                    // Matches by device id because the reported instance may differ from the
+                    // stored one.
+                    var dis_DevTool = _availableDevices.FirstOrDefault(x => x.DeviceId.Equals(device.DeviceId));
+                    if (dis_DevTool != null)
                     {
-                        // Only the first tool with this DeviceId is removed. A tool whose Device
-                        // is not an ISelmetraDevice throws here and is logged.
-                        int index = _connectedTools.FindIndex(x => (x.Device as ISelmetraDevice).DeviceId.Equals(existDevice.DeviceId));
-                        if (index >= 0)
-                            _connectedTools.RemoveAt(index);
-
-                        _availableDevices.Remove(existDevice);
-                        disconnectedDevices.Add(device.SerialNumber);
+                        // The cast assumes every connected tool wraps an ISelmetraDevice, which
+                        // CreateTool always does.
+                        var downedTool = _connectedTools.FindIndex(x => (x.Device as ISelmetraDevice).DeviceId.Equals(dis_DevTool.DeviceId));
+                        if (downedTool >= 0)
+                            _connectedTools.RemoveAt(downedTool);
+                        _availableDevices.Remove(dis_DevTool);
+                        listOfDissconnectedTools.Add(device.SerialNumber);
                     }
                 }
                 catch (Exception ex)
                 {
-                    ZenmeRexLogger.Logger.LogException("PriraTorScanner_OnDeviceDisConnected", ex);
+                    ZenmeRexLogger.Logger.LogException($"PriraTorScanner_OnDeviceDisConnected", ex);
                 }
                 finally
                 {
-                    // Runs for every device that is not Null-connected, whether tracked or not, so
-                    // listeners can receive serials they never saw connect.
+                    // This runs for every non-serial device, even unknown ones, so each such
+                    // serial is added once more here. A known device appears twice in the event
+                    // list, and an untracked device is still reported as disconnected.
                     _availableDevices.Remove(device);
-                    disconnectedDevices.Add(device.SerialNumber);
+                    listOfDissconnectedTools.Add(device.SerialNumber);
+
                 }
             }
-
-            if (disconnectedDevices.Any())
-                OnToolsDisconnect?.Invoke(disconnectedDevices);
-        }
-        #endregion
-
-        #region Helper methods
-
-        private Tool CreateTool(ISelmetraDevice availableCamera)
-        {
-            // The tool name is the model when the device has no Name, and the Name otherwise.
-            return new Tool(_toolType, availableCamera.Name == null ? availableCamera.Model : availableCamera.Name,
-                                               availableCamera.SerialNumber, availableCamera, GetCommunicationChannel(availableCamera.ConnectionType), GetWirelessId(availableCamera),
-                                               availableCamera.Model, availableCamera.FirmwareVersion);
-        }
-
-        private CommunicationChannel GetCommunicationChannel(ConnectionType commChannel)
-        {
-            switch (commChannel)
-            {
-                case ConnectionType.WiFi:
-                    return CommunicationChannel.WiFi;
-
-                // TCPIP and any unlisted type are reported as USB.
-                case ConnectionType.TCPIP:
-                case ConnectionType.Usb:
-                default:
-                    return CommunicationChannel.USB;
-            }
-        }
-
-        private string GetWirelessId(ISelmetraDevice device)
-        {
-            // No separator is added, e.g. serial "123" gives "SELMETRA-DS703FC123".
-            return WIRELESS_ID + device.SerialNumber;
-        }
-        protected virtual void Dispose(bool disposing)
-        {
-            if (disposing)
-            {
-                // Handlers are detached before the devices are disposed and cleared, so a late
-                // scanner event cannot reach a cleared list.
-                _priraTorScanner.OnDeviceConnected -= PriraTorScanner_OnDeviceConnected;
-                _priraTorScanner.OnDeviceDisConnected -= PriraTorScanner_OnDeviceDisConnected;
-                (_priraTorScanner as IDisposable)?.Dispose();
-                _availableDevices.ForEach(x => x.Dispose());
-                _availableDevices.Clear();
-            }
+            if (listOfDissconnectedTools.Any()) OnToolsDisconnect?.Invoke(listOfDissconnectedTools);
         }
 
         public void Dispose()
@@ -287,30 +262,52 @@ namespace DiagnosticScope.Plugin.Default
             GC.SuppressFinalize(this);
         }
 
+        private CommunicationChannel GetCommunicationChannel(ConnectionType commChannel)
+        {
+            switch (commChannel)
+            {
+                case ConnectionType.WIFI:
+                    return CommunicationChannel.WiFi_AccessPoint;
+                default:
+                    // Any connection type other than Wi-Fi maps to USB.
+                    return CommunicationChannel.USB;
+            }
+        }
+
+        private string GetWirelessId(ISelmetraDevice device)
+        {
+            return WIRELESS_ID + device.SerialNumber;
+        }
+        /// <summary>
+        /// Used to Delete the files from Hardware
+        /// </summary>
+        /// <param name="tool">Hardware</param>
+        /// <param name="mimeLins">Files to deleted</param>
+        /// <param name="parallelOptions">Parallel options</param>
+        /// <param name="progressUpdate">To update the Progress</param>
         public void DeleteFiles(ITool tool, IEnumerable<IMimeLin> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
         {
             try
             {
-                var fileinfos = mimeLins.Select(x => x.Tag as ISelmetraFileInfo);
-
-                CancellationTokenSource cancellationToken = new CancellationTokenSource();
-                ParallelOptions poptions = new ParallelOptions();
-                poptions.CancellationToken = cancellationToken.Token;
-                poptions.MaxDegreeOfParallelism = Environment.ProcessorCount;
-
+                var files = mimeLins.Select(x => x.Tag as ISelmetraFileInfo);
+                var cancellationToken = new CancellationTokenSource();
+                var parallelOptionsLocal = new ParallelOptions();
+                parallelOptionsLocal.CancellationToken = cancellationToken.Token;
+                parallelOptionsLocal.MaxDegreeOfParallelism = Environment.ProcessorCount;
+                // If the tool's device has gone, the delete is skipped with no progress callback.
                 var device = _availableDevices.FirstOrDefault(x => x.SerialNumber.Equals(tool.SerialNumber));
                 if (device == null)
+                {
                     return;
-
-                // Blocks until deletion finishes, so the catch covers failures raised by the task.
-                // Callers may pass no options (the desktop does for DS70); the local set is used then.
-                device.DeleteFilesAsync(fileinfos, parallelOptions ?? poptions, progressUpdate).Wait();
+                }
+                // Blocks until the deletes finish, so their errors are caught here. The caller's
+                // parallelOptions are used; the local set only when none are passed.
+                device.DeleteFilesAsync(files, parallelOptions ?? parallelOptionsLocal, progressUpdate).Wait();
             }
             catch (Exception ex)
             {
                 ZenmeRexLogger.Logger.LogException("DiagnosticScopeToolHelper: DeleteFiles", ex);
             }
         }
-        #endregion
     }
 }
