@@ -345,57 +345,57 @@ namespace ThermalImaging.Plugin.Controls
 						// pinned to 0. Otherwise it is centred on the box. Example: corners at 98
 						// and 198, box width 99, label 40 wide, canvas 320 gives left = 98 + 49.5
 						// - 20 = 127.5.
-						Canvas.SetLeft(_partStackPanel, (Canvas.GetLeft((UIElement)_rectangleBottomLeft) + Canvas.GetLeft((UIElement)_rectangleBottomRight)) / 2d + (double)_partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - (double)_partStackPanel.ActualWidth : (Canvas.GetLeft((UIElement)_rectangleBottomLeft) + Canvas.GetLeft((UIElement)_rectangleBottomRight)) / 2d - (double)_partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft((UIElement)_rectangleBottomLeft) + _rectangle.Width / 2d - (double)_partStackPanel.ActualWidth / 2d);
+						Canvas.SetLeft(_partStackPanel, (Canvas.GetLeft(_rectangleBottomLeft) + Canvas.GetLeft(_rectangleBottomRight)) / 2d + _partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - _partStackPanel.ActualWidth : (Canvas.GetLeft(_rectangleBottomLeft) + Canvas.GetLeft(_rectangleBottomRight)) / 2d - _partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft(_rectangleBottomLeft) + _rectangle.Width / 2d - _partStackPanel.ActualWidth / 2d);
 						// Top is the vertical midpoint of the box, unless the midpoint minus the
 						// label height would be negative, in which case it is 0.
-						Canvas.SetTop(_partStackPanel, (Canvas.GetTop((UIElement)_rectangleTopLeft) + Canvas.GetTop((UIElement)_rectangleBottomRight)) / 2d - (double)_partStackPanel.ActualHeight < 0.0 ? 0.0 : (Canvas.GetTop((UIElement)_rectangleTopLeft) + Canvas.GetTop((UIElement)_rectangleBottomRight)) / 2d);
+						Canvas.SetTop(_partStackPanel, (Canvas.GetTop(_rectangleTopLeft) + Canvas.GetTop(_rectangleBottomRight)) / 2d - _partStackPanel.ActualHeight < 0.0 ? 0.0 : (Canvas.GetTop(_rectangleTopLeft) + Canvas.GetTop(_rectangleBottomRight)) / 2d);
 						break;
 					case System.Drawing.ContentAlignment.BottomLeft:
 						// The bound test subtracts the full width, but placement subtracts only
 						// half of it. The label therefore straddles the top-left corner
 						// horizontally.
-						Canvas.SetLeft(_partStackPanel, Canvas.GetLeft((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualWidth / 2.0);
-						Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleTopLeft) + (double)_partStackPanel.ActualHeight > _markerCanvasHeight ? _markerCanvasHeight - (double)_partStackPanel.ActualHeight : Canvas.GetTop((UIElement)_rectangleTopLeft));
+						Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleTopLeft) - _partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft(_rectangleTopLeft) - _partStackPanel.ActualWidth / 2.0);
+						Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleTopLeft) + _partStackPanel.ActualHeight > _markerCanvasHeight ? _markerCanvasHeight - _partStackPanel.ActualHeight : Canvas.GetTop(_rectangleTopLeft));
 						break;
 					case System.Drawing.ContentAlignment.BottomRight:
-						Canvas.SetLeft(_partStackPanel, Canvas.GetLeft((UIElement)_rectangleBottomRight) + (double)_partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - (double)_partStackPanel.ActualWidth : Canvas.GetLeft((UIElement)_rectangleBottomRight));
-						Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleBottomRight) + (double)_partStackPanel.ActualHeight > _markerCanvasHeight ? _markerCanvasHeight - (double)_partStackPanel.ActualHeight : Canvas.GetTop((UIElement)_rectangleBottomRight));
+						Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleBottomRight) + _partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - _partStackPanel.ActualWidth : Canvas.GetLeft(_rectangleBottomRight));
+						Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleBottomRight) + _partStackPanel.ActualHeight > _markerCanvasHeight ? _markerCanvasHeight - _partStackPanel.ActualHeight : Canvas.GetTop(_rectangleBottomRight));
 						break;
 					case System.Drawing.ContentAlignment.MiddleCenter:
 						// Horizontal position uses the same centred-and-clamped rule as
 						// BottomCenter, but with the top corners as reference.
-						Canvas.SetLeft(_partStackPanel, (Canvas.GetLeft((UIElement)_rectangleTopLeft) + Canvas.GetLeft((UIElement)_rectangleTopRight)) / 2d + (double)_partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - (double)_partStackPanel.ActualWidth : (Canvas.GetLeft((UIElement)_rectangleTopLeft) + Canvas.GetLeft((UIElement)_rectangleTopRight)) / 2d - (double)_partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft((UIElement)_rectangleTopLeft) + _rectangle.Width / 2d - (double)_partStackPanel.ActualWidth / 2d);
+						Canvas.SetLeft(_partStackPanel, (Canvas.GetLeft(_rectangleTopLeft) + Canvas.GetLeft(_rectangleTopRight)) / 2d + _partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - _partStackPanel.ActualWidth : (Canvas.GetLeft(_rectangleTopLeft) + Canvas.GetLeft(_rectangleTopRight)) / 2d - _partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft(_rectangleTopLeft) + _rectangle.Width / 2d - _partStackPanel.ActualWidth / 2d);
 						// The test uses the box midpoint, but the label is placed one label-height
 						// above the top-left corner.
-						Canvas.SetTop(_partStackPanel, (Canvas.GetTop((UIElement)_rectangleTopLeft) + Canvas.GetTop((UIElement)_rectangleBottomRight)) / 2d - (double)_partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualHeight);
+						Canvas.SetTop(_partStackPanel, (Canvas.GetTop(_rectangleTopLeft) + Canvas.GetTop(_rectangleBottomRight)) / 2d - _partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop(_rectangleTopLeft) - _partStackPanel.ActualHeight);
 						break;
 					case System.Drawing.ContentAlignment.MiddleLeft:
 						// The label sits fully left of the box, its right edge on the top-left
 						// corner, clamped at 0.
-						Canvas.SetLeft(_partStackPanel, Canvas.GetLeft((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualWidth);
+						Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleTopLeft) - _partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft(_rectangleTopLeft) - _partStackPanel.ActualWidth);
 						// Vertically the label is centred on the top edge: top minus half the
 						// label height.
-						Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualHeight / 2.0);
+						Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleTopLeft) - _partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop(_rectangleTopLeft) - _partStackPanel.ActualHeight / 2.0);
 						break;
 					case System.Drawing.ContentAlignment.MiddleRight:
-						Canvas.SetLeft(_partStackPanel, Canvas.GetLeft((UIElement)_rectangleBottomRight) + (double)_partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - (double)_partStackPanel.ActualWidth : Canvas.GetLeft((UIElement)_rectangleBottomRight));
-						Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleBottomRight) - (double)_partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop((UIElement)_rectangleBottomRight) - (double)_partStackPanel.ActualHeight / 2.0);
+						Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleBottomRight) + _partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - _partStackPanel.ActualWidth : Canvas.GetLeft(_rectangleBottomRight));
+						Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleBottomRight) - _partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop(_rectangleBottomRight) - _partStackPanel.ActualHeight / 2.0);
 						break;
 					case System.Drawing.ContentAlignment.TopCenter:
-						Canvas.SetLeft(_partStackPanel, (Canvas.GetLeft((UIElement)_rectangleTopLeft) + Canvas.GetLeft((UIElement)_rectangleTopRight)) / 2d + (double)_partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - (double)_partStackPanel.ActualWidth : (Canvas.GetLeft((UIElement)_rectangleTopLeft) + Canvas.GetLeft((UIElement)_rectangleTopRight)) / 2d - (double)_partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft((UIElement)_rectangleTopLeft) + _rectangle.Width / 2d - (double)_partStackPanel.ActualWidth / 2d);
-						Canvas.SetTop(_partStackPanel, (Canvas.GetTop((UIElement)_rectangleTopLeft) + Canvas.GetTop((UIElement)_rectangleBottomRight)) / 2d - (double)_partStackPanel.ActualHeight < 0.0 ? 0.0 : (Canvas.GetTop((UIElement)_rectangleTopLeft) + Canvas.GetTop((UIElement)_rectangleBottomRight)) / 2d - (double)_partStackPanel.ActualHeight);
+						Canvas.SetLeft(_partStackPanel, (Canvas.GetLeft(_rectangleTopLeft) + Canvas.GetLeft(_rectangleTopRight)) / 2d + _partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - _partStackPanel.ActualWidth : (Canvas.GetLeft(_rectangleTopLeft) + Canvas.GetLeft(_rectangleTopRight)) / 2d - _partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft(_rectangleTopLeft) + _rectangle.Width / 2d - _partStackPanel.ActualWidth / 2d);
+						Canvas.SetTop(_partStackPanel, (Canvas.GetTop(_rectangleTopLeft) + Canvas.GetTop(_rectangleBottomRight)) / 2d - _partStackPanel.ActualHeight < 0.0 ? 0.0 : (Canvas.GetTop(_rectangleTopLeft) + Canvas.GetTop(_rectangleBottomRight)) / 2d - _partStackPanel.ActualHeight);
 						break;
 					case System.Drawing.ContentAlignment.TopLeft:
 						// Half-width overhang to the left, and one full label height above the
 						// top-left corner.
-						Canvas.SetLeft(_partStackPanel, Canvas.GetLeft((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualWidth / 2.0);
-						Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleTopLeft) - _partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualHeight);
+						Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleTopLeft) - _partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft(_rectangleTopLeft) - _partStackPanel.ActualWidth / 2.0);
+						Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleTopLeft) - _partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop(_rectangleTopLeft) - _partStackPanel.ActualHeight);
 						break;
 					case System.Drawing.ContentAlignment.TopRight:
 						// Anchored on the bottom-right corner's x position but raised one label
 						// height above its y position.
-						Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleBottomRight) + (double)_partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - (double)_partStackPanel.ActualWidth : Canvas.GetLeft(_rectangleBottomRight));
-						Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleBottomRight) - (double)_partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop((UIElement)_rectangleBottomRight) - (double)_partStackPanel.ActualHeight);
+						Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleBottomRight) + _partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - _partStackPanel.ActualWidth : Canvas.GetLeft(_rectangleBottomRight));
+						Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleBottomRight) - _partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop(_rectangleBottomRight) - _partStackPanel.ActualHeight);
 						break;
                 }
             }
@@ -410,46 +410,46 @@ namespace ThermalImaging.Plugin.Controls
 			switch (labelAlignment)
 			{
 				case System.Drawing.ContentAlignment.BottomCenter:
-					Canvas.SetLeft(_partStackPanel, Canvas.GetLeft((UIElement)_rectangleTopRight) + (double)_partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - (double)_partStackPanel.ActualWidth : Canvas.GetLeft((UIElement)_rectangleTopRight));
+					Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleTopRight) + _partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - _partStackPanel.ActualWidth : Canvas.GetLeft(_rectangleTopRight));
 					// Vertically centred on the box: top + height/2 - labelHeight/2. The bound
 					// test uses the full label height.
-					Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleTopRight) + _rectangle.Height / 2.0 - (double)_partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop((UIElement)_rectangleTopRight) + _rectangle.Height / 2.0 - (double)_partStackPanel.ActualHeight / 2.0);
+					Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleTopRight) + _rectangle.Height / 2.0 - _partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop(_rectangleTopRight) + _rectangle.Height / 2.0 - _partStackPanel.ActualHeight / 2.0);
 					break;
 				case System.Drawing.ContentAlignment.BottomLeft:
-					Canvas.SetLeft(_partStackPanel, Canvas.GetLeft((UIElement)_rectangleBottomRight) + (double)_partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - (double)_partStackPanel.ActualWidth : Canvas.GetLeft((UIElement)_rectangleBottomRight));
-					Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleBottomRight) + (double)_partStackPanel.ActualHeight > _markerCanvasHeight ? _markerCanvasHeight - (double)_partStackPanel.ActualHeight : Canvas.GetTop((UIElement)_rectangleBottomRight));
+					Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleBottomRight) + _partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - _partStackPanel.ActualWidth : Canvas.GetLeft(_rectangleBottomRight));
+					Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleBottomRight) + _partStackPanel.ActualHeight > _markerCanvasHeight ? _markerCanvasHeight - _partStackPanel.ActualHeight : Canvas.GetTop(_rectangleBottomRight));
 					break;
 				case System.Drawing.ContentAlignment.BottomRight:
-					Canvas.SetLeft(_partStackPanel, Canvas.GetLeft((UIElement)_rectangleTopRight) + (double)_partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - (double)_partStackPanel.ActualWidth : Canvas.GetLeft((UIElement)_rectangleTopRight));
-					Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleTopRight) - (double)_partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop((UIElement)_rectangleTopRight) - (double)_partStackPanel.ActualHeight);
+					Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleTopRight) + _partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - _partStackPanel.ActualWidth : Canvas.GetLeft(_rectangleTopRight));
+					Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleTopRight) - _partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop(_rectangleTopRight) - _partStackPanel.ActualHeight);
 					break;
 				case System.Drawing.ContentAlignment.MiddleCenter:
 					// The label sits to the left of the box, right edge on the left corners, and
 					// is vertically centred on the box.
-					Canvas.SetLeft(_partStackPanel, Canvas.GetLeft((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualWidth);
-					Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleTopLeft) + _rectangle.Height / 2.0 - (double)_partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop((UIElement)_rectangleTopLeft) + _rectangle.Height / 2.0 - (double)_partStackPanel.ActualHeight / 2.0);
+					Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleTopLeft) - _partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft(_rectangleTopLeft) - _partStackPanel.ActualWidth);
+					Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleTopLeft) + _rectangle.Height / 2.0 - _partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop(_rectangleTopLeft) + _rectangle.Height / 2.0 - _partStackPanel.ActualHeight / 2.0);
 					break;
 				case System.Drawing.ContentAlignment.MiddleLeft:
 					// Horizontally centred under the bottom corners, and clamped to the bottom
 					// edge below.
-					Canvas.SetLeft(_partStackPanel, (Canvas.GetLeft((UIElement)_rectangleBottomLeft) + Canvas.GetLeft((UIElement)_rectangleBottomRight)) / 2d + (double)_partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - (double)_partStackPanel.ActualWidth : (Canvas.GetLeft((UIElement)_rectangleBottomLeft) + Canvas.GetLeft((UIElement)_rectangleBottomRight)) / 2d - (double)_partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft((UIElement)_rectangleBottomLeft) + _rectangle.Width / 2d - (double)_partStackPanel.ActualWidth / 2d);
-					Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleBottomLeft) + (double)_partStackPanel.ActualHeight > _markerCanvasHeight ? _markerCanvasHeight - (double)_partStackPanel.ActualHeight : Canvas.GetTop((UIElement)_rectangleBottomLeft));
+					Canvas.SetLeft(_partStackPanel, (Canvas.GetLeft(_rectangleBottomLeft) + Canvas.GetLeft(_rectangleBottomRight)) / 2d + _partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - _partStackPanel.ActualWidth : (Canvas.GetLeft(_rectangleBottomLeft) + Canvas.GetLeft(_rectangleBottomRight)) / 2d - _partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft(_rectangleBottomLeft) + _rectangle.Width / 2d - _partStackPanel.ActualWidth / 2d);
+					Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleBottomLeft) + _partStackPanel.ActualHeight > _markerCanvasHeight ? _markerCanvasHeight - _partStackPanel.ActualHeight : Canvas.GetTop(_rectangleBottomLeft));
 					break;
 				case System.Drawing.ContentAlignment.MiddleRight:
-					Canvas.SetLeft(_partStackPanel, (Canvas.GetLeft((UIElement)_rectangleTopLeft) + Canvas.GetLeft((UIElement)_rectangleTopRight)) / 2d + (double)_partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - (double)_partStackPanel.ActualWidth : (Canvas.GetLeft((UIElement)_rectangleTopLeft) + Canvas.GetLeft((UIElement)_rectangleTopRight)) / 2d - (double)_partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft((UIElement)_rectangleTopLeft) + _rectangle.Width / 2d - (double)_partStackPanel.ActualWidth / 2d);
-					Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop((UIElement)_rectangleTopLeft) - _partStackPanel.ActualHeight);
+					Canvas.SetLeft(_partStackPanel, (Canvas.GetLeft(_rectangleTopLeft) + Canvas.GetLeft(_rectangleTopRight)) / 2d + _partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - _partStackPanel.ActualWidth : (Canvas.GetLeft(_rectangleTopLeft) + Canvas.GetLeft(_rectangleTopRight)) / 2d - _partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft(_rectangleTopLeft) + _rectangle.Width / 2d - _partStackPanel.ActualWidth / 2d);
+					Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleTopLeft) - _partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop(_rectangleTopLeft) - _partStackPanel.ActualHeight);
 					break;
 				case System.Drawing.ContentAlignment.TopCenter:
-					Canvas.SetLeft(_partStackPanel, Canvas.GetLeft((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualWidth);
-					Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleTopLeft) + _rectangle.Height / 2.0 - (double)_partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop((UIElement)_rectangleTopLeft) + _rectangle.Height / 2.0 - (double)_partStackPanel.ActualHeight / 2.0);
+					Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleTopLeft) - _partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft(_rectangleTopLeft) - _partStackPanel.ActualWidth);
+					Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleTopLeft) + _rectangle.Height / 2.0 - _partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop(_rectangleTopLeft) + _rectangle.Height / 2.0 - _partStackPanel.ActualHeight / 2.0);
 					break;
 				case System.Drawing.ContentAlignment.TopLeft:
-					Canvas.SetLeft(_partStackPanel, Canvas.GetLeft((UIElement)_rectangleBottomLeft) - (double)_partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft((UIElement)_rectangleBottomLeft) - (double)_partStackPanel.ActualWidth / 2.0);
-					Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleBottomLeft) + (double)_partStackPanel.ActualHeight > _markerCanvasHeight ? _markerCanvasHeight - (double)_partStackPanel.ActualHeight : Canvas.GetTop((UIElement)_rectangleBottomLeft));
+					Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleBottomLeft) - _partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft(_rectangleBottomLeft) - _partStackPanel.ActualWidth / 2.0);
+					Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleBottomLeft) + _partStackPanel.ActualHeight > _markerCanvasHeight ? _markerCanvasHeight - _partStackPanel.ActualHeight : Canvas.GetTop(_rectangleBottomLeft));
 					break;
 				case System.Drawing.ContentAlignment.TopRight:
-					Canvas.SetLeft(_partStackPanel, Canvas.GetLeft((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualWidth / 2.0);
-					Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualHeight);
+					Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleTopLeft) - _partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft(_rectangleTopLeft) - _partStackPanel.ActualWidth / 2.0);
+					Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleTopLeft) - _partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop(_rectangleTopLeft) - _partStackPanel.ActualHeight);
 					break;
 			}
         }
@@ -465,40 +465,40 @@ namespace ThermalImaging.Plugin.Controls
                 case System.Drawing.ContentAlignment.BottomCenter:
                     // BottomCenter here uses the top corners and sits one label height above the
                     // box midpoint, the reverse of the unrotated case.
-                    Canvas.SetLeft(_partStackPanel, (Canvas.GetLeft((UIElement)_rectangleTopLeft) + Canvas.GetLeft((UIElement)_rectangleTopRight)) / 2d + (double)_partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - (double)_partStackPanel.ActualWidth : (Canvas.GetLeft((UIElement)_rectangleTopLeft) + Canvas.GetLeft((UIElement)_rectangleTopRight)) / 2d - (double)_partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft((UIElement)_rectangleTopLeft) + _rectangle.Width / 2d - (double)_partStackPanel.ActualWidth / 2d);
-                    Canvas.SetTop(_partStackPanel, (Canvas.GetTop((UIElement)_rectangleTopLeft) + Canvas.GetTop((UIElement)_rectangleBottomRight)) / 2d - (double)_partStackPanel.ActualHeight < 0.0 ? 0.0 : (Canvas.GetTop((UIElement)_rectangleTopLeft) + Canvas.GetTop((UIElement)_rectangleBottomRight)) / 2d - (double)_partStackPanel.ActualHeight);
+                    Canvas.SetLeft(_partStackPanel, (Canvas.GetLeft(_rectangleTopLeft) + Canvas.GetLeft(_rectangleTopRight)) / 2d + _partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - _partStackPanel.ActualWidth : (Canvas.GetLeft(_rectangleTopLeft) + Canvas.GetLeft(_rectangleTopRight)) / 2d - _partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft(_rectangleTopLeft) + _rectangle.Width / 2d - _partStackPanel.ActualWidth / 2d);
+                    Canvas.SetTop(_partStackPanel, (Canvas.GetTop(_rectangleTopLeft) + Canvas.GetTop(_rectangleBottomRight)) / 2d - _partStackPanel.ActualHeight < 0.0 ? 0.0 : (Canvas.GetTop(_rectangleTopLeft) + Canvas.GetTop(_rectangleBottomRight)) / 2d - _partStackPanel.ActualHeight);
                     break;
                 case System.Drawing.ContentAlignment.BottomLeft:
-                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft((UIElement)_rectangleBottomRight) + (double)_partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - (double)_partStackPanel.ActualWidth : Canvas.GetLeft((UIElement)_rectangleBottomRight));
-                    Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleBottomRight) - (double)_partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop((UIElement)_rectangleBottomRight) - (double)_partStackPanel.ActualHeight);
+                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleBottomRight) + _partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - _partStackPanel.ActualWidth : Canvas.GetLeft(_rectangleBottomRight));
+                    Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleBottomRight) - _partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop(_rectangleBottomRight) - _partStackPanel.ActualHeight);
                     break;
                 case System.Drawing.ContentAlignment.BottomRight:
-                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualWidth / 2.0);
-                    Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualHeight);
+                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleTopLeft) - _partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft(_rectangleTopLeft) - _partStackPanel.ActualWidth / 2.0);
+                    Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleTopLeft) - _partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop(_rectangleTopLeft) - _partStackPanel.ActualHeight);
                     break;
                 case System.Drawing.ContentAlignment.MiddleCenter:
-                    Canvas.SetLeft(_partStackPanel, (Canvas.GetLeft((UIElement)_rectangleBottomLeft) + Canvas.GetLeft((UIElement)_rectangleBottomRight)) / 2d + (double)_partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - (double)_partStackPanel.ActualWidth : (Canvas.GetLeft((UIElement)_rectangleBottomLeft) + Canvas.GetLeft((UIElement)_rectangleBottomRight)) / 2d - (double)_partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft((UIElement)_rectangleBottomLeft) + _rectangle.Width / 2d - (double)_partStackPanel.ActualWidth / 2d);
-                    Canvas.SetTop(_partStackPanel, (Canvas.GetTop((UIElement)_rectangleTopLeft) + Canvas.GetTop((UIElement)_rectangleBottomRight)) / 2d - (double)_partStackPanel.ActualHeight < 0.0 ? 0.0 : (Canvas.GetTop((UIElement)_rectangleTopLeft) + Canvas.GetTop((UIElement)_rectangleBottomRight)) / 2d);
+                    Canvas.SetLeft(_partStackPanel, (Canvas.GetLeft(_rectangleBottomLeft) + Canvas.GetLeft(_rectangleBottomRight)) / 2d + _partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - _partStackPanel.ActualWidth : (Canvas.GetLeft(_rectangleBottomLeft) + Canvas.GetLeft(_rectangleBottomRight)) / 2d - _partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft(_rectangleBottomLeft) + _rectangle.Width / 2d - _partStackPanel.ActualWidth / 2d);
+                    Canvas.SetTop(_partStackPanel, (Canvas.GetTop(_rectangleTopLeft) + Canvas.GetTop(_rectangleBottomRight)) / 2d - _partStackPanel.ActualHeight < 0.0 ? 0.0 : (Canvas.GetTop(_rectangleTopLeft) + Canvas.GetTop(_rectangleBottomRight)) / 2d);
                     break;
                 case System.Drawing.ContentAlignment.MiddleLeft:
-                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft((UIElement)_rectangleBottomRight) + (double)_partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - (double)_partStackPanel.ActualWidth : Canvas.GetLeft((UIElement)_rectangleBottomRight));
-                    Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleBottomRight) - (double)_partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop((UIElement)_rectangleBottomRight) - (double)_partStackPanel.ActualHeight / 2.0);
+                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleBottomRight) + _partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - _partStackPanel.ActualWidth : Canvas.GetLeft(_rectangleBottomRight));
+                    Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleBottomRight) - _partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop(_rectangleBottomRight) - _partStackPanel.ActualHeight / 2.0);
                     break;
                 case System.Drawing.ContentAlignment.MiddleRight:
-                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualWidth);
-                    Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualHeight / 2.0);
+                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleTopLeft) - _partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft(_rectangleTopLeft) - _partStackPanel.ActualWidth);
+                    Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleTopLeft) - _partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop(_rectangleTopLeft) - _partStackPanel.ActualHeight / 2.0);
                     break;
                 case System.Drawing.ContentAlignment.TopCenter:
-                    Canvas.SetLeft(_partStackPanel, (Canvas.GetLeft((UIElement)_rectangleBottomLeft) + Canvas.GetLeft((UIElement)_rectangleBottomRight)) / 2d + (double)_partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - (double)_partStackPanel.ActualWidth : (Canvas.GetLeft((UIElement)_rectangleBottomLeft) + Canvas.GetLeft((UIElement)_rectangleBottomRight)) / 2d - (double)_partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft((UIElement)_rectangleBottomLeft) + _rectangle.Width / 2d - (double)_partStackPanel.ActualWidth / 2d);
-                    Canvas.SetTop(_partStackPanel, (Canvas.GetTop((UIElement)_rectangleTopLeft) + Canvas.GetTop((UIElement)_rectangleBottomRight)) / 2d - (double)_partStackPanel.ActualHeight < 0.0 ? 0.0 : (Canvas.GetTop((UIElement)_rectangleTopLeft) + Canvas.GetTop((UIElement)_rectangleBottomRight)) / 2d);
+                    Canvas.SetLeft(_partStackPanel, (Canvas.GetLeft(_rectangleBottomLeft) + Canvas.GetLeft(_rectangleBottomRight)) / 2d + _partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - _partStackPanel.ActualWidth : (Canvas.GetLeft(_rectangleBottomLeft) + Canvas.GetLeft(_rectangleBottomRight)) / 2d - _partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft(_rectangleBottomLeft) + _rectangle.Width / 2d - _partStackPanel.ActualWidth / 2d);
+                    Canvas.SetTop(_partStackPanel, (Canvas.GetTop(_rectangleTopLeft) + Canvas.GetTop(_rectangleBottomRight)) / 2d - _partStackPanel.ActualHeight < 0.0 ? 0.0 : (Canvas.GetTop(_rectangleTopLeft) + Canvas.GetTop(_rectangleBottomRight)) / 2d);
                     break;
                 case System.Drawing.ContentAlignment.TopLeft:
-                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft((UIElement)_rectangleBottomRight) + (double)_partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - (double)_partStackPanel.ActualWidth : Canvas.GetLeft((UIElement)_rectangleBottomRight));
-                    Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleBottomRight) + (double)_partStackPanel.ActualHeight > _markerCanvasHeight ? _markerCanvasHeight - (double)_partStackPanel.ActualHeight : Canvas.GetTop((UIElement)_rectangleBottomRight));
+                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleBottomRight) + _partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - _partStackPanel.ActualWidth : Canvas.GetLeft(_rectangleBottomRight));
+                    Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleBottomRight) + _partStackPanel.ActualHeight > _markerCanvasHeight ? _markerCanvasHeight - _partStackPanel.ActualHeight : Canvas.GetTop(_rectangleBottomRight));
                     break;
                 case System.Drawing.ContentAlignment.TopRight:
-                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualWidth / 2.0);
-                    Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleTopLeft) + (double)_partStackPanel.ActualHeight > _markerCanvasHeight ? _markerCanvasHeight - (double)_partStackPanel.ActualHeight : Canvas.GetTop((UIElement)_rectangleTopLeft));
+                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleTopLeft) - _partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft(_rectangleTopLeft) - _partStackPanel.ActualWidth / 2.0);
+                    Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleTopLeft) + _partStackPanel.ActualHeight > _markerCanvasHeight ? _markerCanvasHeight - _partStackPanel.ActualHeight : Canvas.GetTop(_rectangleTopLeft));
                     break;
             }
         }
@@ -512,42 +512,42 @@ namespace ThermalImaging.Plugin.Controls
             switch (labelAlignment)
             {
                 case System.Drawing.ContentAlignment.BottomCenter:
-                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualWidth);
-                    Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleTopLeft) + _rectangle.Height / 2.0 - (double)_partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop((UIElement)_rectangleTopLeft) + _rectangle.Height / 2.0 - (double)_partStackPanel.ActualHeight / 2.0);
+                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleTopLeft) - _partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft(_rectangleTopLeft) - _partStackPanel.ActualWidth);
+                    Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleTopLeft) + _rectangle.Height / 2.0 - _partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop(_rectangleTopLeft) + _rectangle.Height / 2.0 - _partStackPanel.ActualHeight / 2.0);
                     break;
                 case System.Drawing.ContentAlignment.BottomLeft:
-                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualWidth / 2.0);
-                    Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualHeight);
+                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleTopLeft) - _partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft(_rectangleTopLeft) - _partStackPanel.ActualWidth / 2.0);
+                    Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleTopLeft) - _partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop(_rectangleTopLeft) - _partStackPanel.ActualHeight);
                     break;
                 case System.Drawing.ContentAlignment.BottomRight:
-                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft((UIElement)_rectangleBottomLeft) - (double)_partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft((UIElement)_rectangleBottomLeft) - (double)_partStackPanel.ActualWidth / 2.0);
-                    Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleBottomLeft) + (double)_partStackPanel.ActualHeight > _markerCanvasHeight ? _markerCanvasHeight - (double)_partStackPanel.ActualHeight : Canvas.GetTop((UIElement)_rectangleBottomLeft));
+                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleBottomLeft) - _partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft(_rectangleBottomLeft) - _partStackPanel.ActualWidth / 2.0);
+                    Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleBottomLeft) + _partStackPanel.ActualHeight > _markerCanvasHeight ? _markerCanvasHeight - _partStackPanel.ActualHeight : Canvas.GetTop(_rectangleBottomLeft));
                     break;
                 case System.Drawing.ContentAlignment.MiddleCenter:
                     // The label starts at the right corners and is vertically centred on the box,
                     // clamped to the right edge.
-                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft((UIElement)_rectangleTopRight) + (double)_partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - (double)_partStackPanel.ActualWidth : Canvas.GetLeft((UIElement)_rectangleTopRight));
-                    Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleTopRight) + _rectangle.Height / 2.0 - (double)_partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop((UIElement)_rectangleTopRight) + _rectangle.Height / 2.0 - (double)_partStackPanel.ActualHeight / 2.0);
+                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleTopRight) + _partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - _partStackPanel.ActualWidth : Canvas.GetLeft(_rectangleTopRight));
+                    Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleTopRight) + _rectangle.Height / 2.0 - _partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop(_rectangleTopRight) + _rectangle.Height / 2.0 - _partStackPanel.ActualHeight / 2.0);
                     break;
                 case System.Drawing.ContentAlignment.MiddleLeft:
-                    Canvas.SetLeft(_partStackPanel, (Canvas.GetLeft((UIElement)_rectangleTopLeft) + Canvas.GetLeft((UIElement)_rectangleTopRight)) / 2d + (double)_partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - (double)_partStackPanel.ActualWidth : (Canvas.GetLeft((UIElement)_rectangleTopLeft) + Canvas.GetLeft((UIElement)_rectangleTopRight)) / 2d - (double)_partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft((UIElement)_rectangleTopLeft) + _rectangle.Width / 2d - (double)_partStackPanel.ActualWidth / 2d);
-                    Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop((UIElement)_rectangleTopLeft) - (double)_partStackPanel.ActualHeight);
+                    Canvas.SetLeft(_partStackPanel, (Canvas.GetLeft(_rectangleTopLeft) + Canvas.GetLeft(_rectangleTopRight)) / 2d + _partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - _partStackPanel.ActualWidth : (Canvas.GetLeft(_rectangleTopLeft) + Canvas.GetLeft(_rectangleTopRight)) / 2d - _partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft(_rectangleTopLeft) + _rectangle.Width / 2d - _partStackPanel.ActualWidth / 2d);
+                    Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleTopLeft) - _partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop(_rectangleTopLeft) - _partStackPanel.ActualHeight);
                     break;
                 case System.Drawing.ContentAlignment.MiddleRight:
-                    Canvas.SetLeft(_partStackPanel, (Canvas.GetLeft((UIElement)_rectangleBottomLeft) + Canvas.GetLeft((UIElement)_rectangleBottomRight)) / 2d + (double)_partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - (double)_partStackPanel.ActualWidth : (Canvas.GetLeft((UIElement)_rectangleBottomLeft) + Canvas.GetLeft((UIElement)_rectangleBottomRight)) / 2d - (double)_partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft((UIElement)_rectangleBottomLeft) + _rectangle.Width / 2d - (double)_partStackPanel.ActualWidth / 2d);
-                    Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleBottomLeft) + (double)_partStackPanel.ActualHeight > _markerCanvasHeight ? _markerCanvasHeight - (double)_partStackPanel.ActualHeight : Canvas.GetTop((UIElement)_rectangleBottomLeft));
+                    Canvas.SetLeft(_partStackPanel, (Canvas.GetLeft(_rectangleBottomLeft) + Canvas.GetLeft(_rectangleBottomRight)) / 2d + _partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - _partStackPanel.ActualWidth : (Canvas.GetLeft(_rectangleBottomLeft) + Canvas.GetLeft(_rectangleBottomRight)) / 2d - _partStackPanel.ActualWidth < 0.0 ? 0.0 : Canvas.GetLeft(_rectangleBottomLeft) + _rectangle.Width / 2d - _partStackPanel.ActualWidth / 2d);
+                    Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleBottomLeft) + _partStackPanel.ActualHeight > _markerCanvasHeight ? _markerCanvasHeight - _partStackPanel.ActualHeight : Canvas.GetTop(_rectangleBottomLeft));
                     break;
                 case System.Drawing.ContentAlignment.TopCenter:
-                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft((UIElement)_rectangleTopRight) + (double)_partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - (double)_partStackPanel.ActualWidth : Canvas.GetLeft((UIElement)_rectangleTopRight));
-                    Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleTopRight) + _rectangle.Height / 2.0 - (double)_partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop((UIElement)_rectangleTopRight) + _rectangle.Height / 2.0 - (double)_partStackPanel.ActualHeight / 2.0);
+                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleTopRight) + _partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - _partStackPanel.ActualWidth : Canvas.GetLeft(_rectangleTopRight));
+                    Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleTopRight) + _rectangle.Height / 2.0 - _partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop(_rectangleTopRight) + _rectangle.Height / 2.0 - _partStackPanel.ActualHeight / 2.0);
                     break;
                 case System.Drawing.ContentAlignment.TopLeft:
-                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft((UIElement)_rectangleTopRight) + (double)_partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - (double)_partStackPanel.ActualWidth : Canvas.GetLeft((UIElement)_rectangleTopRight));
-                    Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleTopRight) - (double)_partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop((UIElement)_rectangleTopRight) - (double)_partStackPanel.ActualHeight);
+                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleTopRight) + _partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - _partStackPanel.ActualWidth : Canvas.GetLeft(_rectangleTopRight));
+                    Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleTopRight) - _partStackPanel.ActualHeight < 0.0 ? 0.0 : Canvas.GetTop(_rectangleTopRight) - _partStackPanel.ActualHeight);
                     break;
                 case System.Drawing.ContentAlignment.TopRight:
-                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft((UIElement)_rectangleBottomRight) + (double)_partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - (double)_partStackPanel.ActualWidth : Canvas.GetLeft((UIElement)_rectangleBottomRight));
-                    Canvas.SetTop(_partStackPanel, Canvas.GetTop((UIElement)_rectangleBottomRight) + (double)_partStackPanel.ActualHeight > _markerCanvasHeight ? _markerCanvasHeight - (double)_partStackPanel.ActualHeight : Canvas.GetTop((UIElement)_rectangleBottomRight));
+                    Canvas.SetLeft(_partStackPanel, Canvas.GetLeft(_rectangleBottomRight) + _partStackPanel.ActualWidth > _markerCanvasWidth ? _markerCanvasWidth - _partStackPanel.ActualWidth : Canvas.GetLeft(_rectangleBottomRight));
+                    Canvas.SetTop(_partStackPanel, Canvas.GetTop(_rectangleBottomRight) + _partStackPanel.ActualHeight > _markerCanvasHeight ? _markerCanvasHeight - _partStackPanel.ActualHeight : Canvas.GetTop(_rectangleBottomRight));
                     break;
             }
         }
