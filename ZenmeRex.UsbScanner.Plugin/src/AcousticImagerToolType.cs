@@ -638,9 +638,9 @@ namespace ZenmeRex.UsbScanner.Plugin.Default
             };
 
             Dictionary<string, object> dictionary = new Dictionary<string, object>();
-            dictionary.AddRange((Dictionary<string, object>)_mixPanelService.GetSuperSetInformation(false), true);
-            dictionary.AddRange((Dictionary<string, object>)_mixPanelService.GetProductInformation(), true);
-            dictionary.AddRange((Dictionary<string, object>)_mixPanelService.GetToolsInformation(new List<Tuple<string, string>> { new Tuple<string, string>(_mediaDeviceWrapperForFirmwareUpdate.Model, string.Empty) }), true);
+            dictionary.AddRange(_mixPanelService.GetSuperSetInformation(false), true);
+            dictionary.AddRange(_mixPanelService.GetProductInformation(), true);
+            dictionary.AddRange(_mixPanelService.GetToolsInformation(new List<Tuple<string, string>> { new Tuple<string, string>(_mediaDeviceWrapperForFirmwareUpdate.Model, string.Empty) }), true);
             logTrack.Properties = dictionary;
             _analyticsService.LogAsync(LogTypes.REPORT, logTrack);
         }

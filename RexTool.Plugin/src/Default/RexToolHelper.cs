@@ -918,9 +918,9 @@ namespace RexTool.Plugin.Default
             var logTrack = new LogTrack { Event = "Firmware Update" };
 
             var dictionary = new Dictionary<string, object>();
-            dictionary.AddRange((Dictionary<string, object>)mixPanelAnalyticsService.GetSuperSetInformation(false), true);
-            dictionary.AddRange((Dictionary<string, object>)mixPanelAnalyticsService.GetProductInformation(), true);
-            dictionary.AddRange((Dictionary<string, object>)mixPanelAnalyticsService.GetToolsInformation(new List<Tuple<string, string>> { new Tuple<string, string>(model, string.Empty) }), true);
+            dictionary.AddRange(mixPanelAnalyticsService.GetSuperSetInformation(false), true);
+            dictionary.AddRange(mixPanelAnalyticsService.GetProductInformation(), true);
+            dictionary.AddRange(mixPanelAnalyticsService.GetToolsInformation(new List<Tuple<string, string>> { new Tuple<string, string>(model, string.Empty) }), true);
             logTrack.Properties = dictionary;
 
             mixPanelAnalytics.LogAsync(LogTypes.FIRMWARE_UPDATE, logTrack);

@@ -124,7 +124,7 @@ namespace ThermalImaging.Plugin.Controls
 
             // The result is used without a null check below. Applying the template without a
             // MarkerViewModel data context fails here or inside GetDrawLocation.
-            MarkerViewModel markerViewModel = GetDataContext() as MarkerViewModel;
+            MarkerViewModel markerViewModel = GetDataContext();
             System.Drawing.Rectangle rect = GetDrawLocation();
 
             // A nonzero size loses one unit after taking the absolute value, so a marker stored

@@ -452,7 +452,7 @@ namespace ThermalImaging.Plugin.Default
                         return;
                     }
 
-                    ((BriviFen.Models.Default.SelmetraDevice)geminiPriraTor).Delete(filesInfo, parallelOptions ?? deleteParallelOptions, progressUpdate, protocol, accessToken);
+                    geminiPriraTor.Delete(filesInfo, parallelOptions ?? deleteParallelOptions, progressUpdate, protocol, accessToken);
                 }
                 else if (selectedDevice != null && selectedDevice.ConnectionType == ConnectionType.USB)
                 {

@@ -1943,7 +1943,7 @@ namespace ThermalImaging.Plugin.UserControls
 
 		private void Change_MediaVolume(object sender, RoutedPropertyChangedEventArgs<double> e)
 		{
-			soundVolume = (double)volumeSlider.Value;
+			soundVolume = volumeSlider.Value;
 			SelmetraMediaPlayer.Volume = soundVolume;
 			object valuevolume = soundVolume;
 

@@ -906,8 +906,8 @@ namespace ThermalImaging.Plugin.ViewModels
 
             // add super set properties
             var dictionary = new Dictionary<string, object>();
-            dictionary.AddRange((Dictionary<string, object>)_mixPanelService.GetSuperSetInformation(false), true);
-            dictionary.AddRange((Dictionary<string, object>)_mixPanelService.GetProductInformation(), true);
+            dictionary.AddRange(_mixPanelService.GetSuperSetInformation(false), true);
+            dictionary.AddRange(_mixPanelService.GetProductInformation(), true);
 
             logTracker.Properties = dictionary;
             return logTracker;

@@ -3625,12 +3625,12 @@ namespace ThermalImaging.Plugin.ViewModels
         {
             var logTrack = new LogTrack { Event = "Modify Measurement" };
             var properties = new Dictionary<string, object>();
-            properties.AddRange((Dictionary<string, object>)_mixPanelService.GetSuperSetInformation(false), true);
-            properties.AddRange((Dictionary<string, object>)_mixPanelService.GetProductInformation(), true);
-            properties.AddRange((Dictionary<string, object>)_mixPanelService.GetMeasurementInformation(
+            properties.AddRange(_mixPanelService.GetSuperSetInformation(false), true);
+            properties.AddRange(_mixPanelService.GetProductInformation(), true);
+            properties.AddRange(_mixPanelService.GetMeasurementInformation(
                 NoteViewModelInstance.HasPendingChanges,
                 _audioNotesInstance != null && _audioNotesInstance.HasPendingChanges), true);
-            properties.AddRange((Dictionary<string, object>)_mixPanelService.GetToolsInformation(
+            properties.AddRange(_mixPanelService.GetToolsInformation(
                 new List<Tuple<string, string>> { new Tuple<string, string>(ImageInfo?.Model, string.Empty) }), true);
             logTrack.Properties = properties;
             return logTrack;

@@ -53,7 +53,7 @@ namespace ThermalImaging.Plugin.ViewModels
         /// <summary>
         /// 900 * 1000 = 900000. It is used as the auto-stop length of movie recordings.
         /// </summary>
-        public const int PHANTOM_MOVIE_AUTO_STOP_LENGTH = (int)(900 * 1000);
+        public const int PHANTOM_MOVIE_AUTO_STOP_LENGTH = 900 * 1000;
         public const string PHANTOM_IMAGE_PREFIX = "LiveCapture";
         public const string IS2 = "IS2";
         public const string IS2_FILE_EXTENSION = ".IS2";
