@@ -267,9 +267,7 @@ namespace ThermalImaging.Plugin
 
         private static Dictionary<string, string> deserializeVersionsToDictionary(string st)
         {
-            var dictObj1 =
-        JsonConvert.DeserializeObject<Dictionary<string, string>>(st);
-            return dictObj1;
+            return JsonConvert.DeserializeObject<Dictionary<string, string>>(st);
         }
 
 

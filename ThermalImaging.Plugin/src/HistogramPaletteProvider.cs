@@ -67,8 +67,7 @@ namespace ThermalImaging.Plugin
 
             // The palette colour's R and B channels are passed in swapped order, and alpha is
             // forced to 255 so bars are always opaque.
-            var mediaC = Color.FromArgb(255, col.B, col.G, col.R);
-            return mediaC;
+            return Color.FromArgb(255, col.B, col.G, col.R);
         }
     }
 }

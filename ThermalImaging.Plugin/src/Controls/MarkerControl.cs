@@ -118,8 +118,7 @@ namespace ThermalImaging.Plugin.Controls
 
         protected MarkerViewModel GetDataContext()
         {
-            var frameworkElement = this.DataContext as MarkerViewModel;
-            return frameworkElement;
+            return this.DataContext as MarkerViewModel;
         }
 
         /// <summary>

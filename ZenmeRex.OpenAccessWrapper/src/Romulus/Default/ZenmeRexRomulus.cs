@@ -104,8 +104,7 @@ namespace ZenmeRex.OpenAccessWrapper.Romulus.Default
             // Returns null, not an empty string, when no camera is connected.
             if( Engine is null) return null;
             var vInfo = ReadDeviceInfo().FirmwareRev;
-            string str = vInfo.ToString();
-            return str;
+            return vInfo.ToString();
         }
     }
 
