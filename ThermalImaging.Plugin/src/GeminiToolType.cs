@@ -211,12 +211,12 @@ namespace ThermalImaging.Plugin
             if (ssdpDevice.CameraSerial == "Non-authenticated")
             {
                 string url = "https://" + ssdpDevice.Location;
-                string s = url + "/camera/caminfo";
-                HttpWebRequest req2 = (HttpWebRequest)WebRequest.Create(s);
-                req2.ProtocolVersion = HttpVersion.Version11;
-                req2.Method = "GET";
-                req2.ServerCertificateValidationCallback += delegate { return true; };
-                string st = SendHttpRequestAndReceiveTextResponse(req2);
+                string camInfoUrl = url + "/camera/caminfo";
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(camInfoUrl);
+                request.ProtocolVersion = HttpVersion.Version11;
+                request.Method = "GET";
+                request.ServerCertificateValidationCallback += delegate { return true; };
+                string st = SendHttpRequestAndReceiveTextResponse(request);
                 Dictionary<string, string> info = deserializeVersionsToDictionary(st);
 
                 if (info != null)

@@ -673,12 +673,12 @@ namespace CnxTool.Plugin.Default
 
             foreach (var data in fileData)
             {
-                var buff1 = Encoding.ASCII.GetBytes(data);
-                var length2 = buff1.Length + 2;
-                var buff = new byte[length2];
-                buff1.CopyTo(buff, 0);
-                buff[length2 - 2] = 13;
-                buff[length2 - 1] = 10;
+                var dataBytes = Encoding.ASCII.GetBytes(data);
+                var lineLength = dataBytes.Length + 2;
+                var buff = new byte[lineLength];
+                dataBytes.CopyTo(buff, 0);
+                buff[lineLength - 2] = 13;
+                buff[lineLength - 1] = 10;
 
                 _serialPortWrapper.Write(buff, 0, buff.Count());
                 counter++;

@@ -206,7 +206,7 @@ namespace ThermalImaging.Plugin.Controls
                     {
                         int cnt = 0;
                         RectangleF r = Rectangle.Empty;
-                        RectangleF r2;
+                        RectangleF imageRect;
                         string debugging = string.Empty;
                         Size bmpSize = image.IRBitmapSize;
 
@@ -217,8 +217,8 @@ namespace ThermalImaging.Plugin.Controls
                         {
 
                             r = image.GetStdMarker(IR_MARKER_TYPE.IR_MARKER_TYPE_RECTANGLE).GetLocationOnIRImageBitmap();
-                            r2 = ConvertToImageSpace(r, bmpSize, irRectangleOnBitmap.Size);
-                            g.DrawRectangle(Pens.White, r2.Left, r2.Top, r2.Width, r2.Height);
+                            imageRect = ConvertToImageSpace(r, bmpSize, irRectangleOnBitmap.Size);
+                            g.DrawRectangle(Pens.White, imageRect.Left, imageRect.Top, imageRect.Width, imageRect.Height);
 
                         }
                         try
@@ -227,8 +227,8 @@ namespace ThermalImaging.Plugin.Controls
                             {
 
                                 r = image.GetStdMarker(IR_MARKER_TYPE.IR_MARKER_TYPE_CROSSHAIR).GetLocationOnIRImageBitmap();
-                                r2 = ConvertToImageSpace(r, bmpSize, irRectangleOnBitmap.Size);
-                                g.DrawRectangle(Pens.White, (int)r2.Left, (int)r2.Top, (int)r2.Width, (int)r2.Height);
+                                imageRect = ConvertToImageSpace(r, bmpSize, irRectangleOnBitmap.Size);
+                                g.DrawRectangle(Pens.White, (int)imageRect.Left, (int)imageRect.Top, (int)imageRect.Width, (int)imageRect.Height);
                                 r = image.GetStdMarker(IR_MARKER_TYPE.IR_MARKER_TYPE_CROSSHAIR).GetLocationOnIRImageBitmap();
                             }
                         }
@@ -243,8 +243,8 @@ namespace ThermalImaging.Plugin.Controls
                             {
 
                                 r = image.GetStdMarker(IR_MARKER_TYPE.IR_MARKER_TYPE_SPOT).GetLocationOnIRImageBitmap();
-                                r2 = ConvertToImageSpace(r, bmpSize, irRectangleOnBitmap.Size);
-                                g.DrawRectangle(Pens.Red, r2.Left, r2.Top, r2.Width, r2.Height);
+                                imageRect = ConvertToImageSpace(r, bmpSize, irRectangleOnBitmap.Size);
+                                g.DrawRectangle(Pens.Red, imageRect.Left, imageRect.Top, imageRect.Width, imageRect.Height);
 
                             }
                         }
@@ -260,8 +260,8 @@ namespace ThermalImaging.Plugin.Controls
                             {
 
                                 r = image.GetStdMarker(IR_MARKER_TYPE.IR_MARKER_TYPE_BOX).GetLocationOnIRImageBitmap();
-                                r2 = ConvertToImageSpace(r, bmpSize, irRectangleOnBitmap.Size);
-                                g.DrawRectangle(Pens.Blue, r2.Left, r2.Top, r2.Width, r2.Height);
+                                imageRect = ConvertToImageSpace(r, bmpSize, irRectangleOnBitmap.Size);
+                                g.DrawRectangle(Pens.Blue, imageRect.Left, imageRect.Top, imageRect.Width, imageRect.Height);
 
                             }
                         }
@@ -271,12 +271,12 @@ namespace ThermalImaging.Plugin.Controls
                         }
 
 
-                        int cnt2 = image.GetUserDefinedMarkerCount();
-                        debugging += "\nAll user-defined marker count: " + cnt2;
+                        int userDefinedMarkerCount = image.GetUserDefinedMarkerCount();
+                        debugging += "\nAll user-defined marker count: " + userDefinedMarkerCount;
                         // Only circle, isotherm-sphere and ellipse markers are drawn, as their
                         // bounding box with gray borders one pixel inside and outside. Line and
                         // polygon markers are skipped.
-                        for (cnt = 0; cnt < cnt2; cnt++)
+                        for (cnt = 0; cnt < userDefinedMarkerCount; cnt++)
                         {
                             IRMarker m = image.GetUserDefinedMarkerByIndex(cnt);
                             if (m.Visible)
@@ -306,10 +306,10 @@ namespace ThermalImaging.Plugin.Controls
 
                                 if (bShow)
                                 {
-                                    r2 = ConvertToImageSpace(r, bmpSize, irRectangleOnBitmap.Size);
-                                    g.DrawRectangle(Pens.Gray, (int)r2.Left - 1, (int)r2.Top - 1, (int)r2.Width + 1, (int)r2.Height + 1);
-                                    g.DrawRectangle(Pens.White, (int)r2.Left, (int)r2.Top, (int)r2.Width, (int)r2.Height);
-                                    g.DrawRectangle(Pens.Gray, (int)r2.Left + 1, (int)r2.Top + 1, (int)r2.Width - 1, (int)r2.Height - 1);
+                                    imageRect = ConvertToImageSpace(r, bmpSize, irRectangleOnBitmap.Size);
+                                    g.DrawRectangle(Pens.Gray, (int)imageRect.Left - 1, (int)imageRect.Top - 1, (int)imageRect.Width + 1, (int)imageRect.Height + 1);
+                                    g.DrawRectangle(Pens.White, (int)imageRect.Left, (int)imageRect.Top, (int)imageRect.Width, (int)imageRect.Height);
+                                    g.DrawRectangle(Pens.Gray, (int)imageRect.Left + 1, (int)imageRect.Top + 1, (int)imageRect.Width - 1, (int)imageRect.Height - 1);
                                 }
 
                             }

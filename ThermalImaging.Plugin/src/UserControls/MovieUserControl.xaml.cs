@@ -606,15 +606,15 @@ namespace ThermalImaging.Plugin.UserControls
 			{
 				// With no file name, the movie is written from its blob to a temporary file whose
 				// extension is replaced with .AVI. For example, x.tmp becomes x.AVI.
-				DateTime t1 = DateTime.Now;
+				DateTime saveStartTime = DateTime.Now;
 				byte[] buffIn = IRmovieObject.GetMovieBlob(ref sz);
 				if (buffIn != null)
 				{
 					_originalAviWidth = sz.Width;
 					_originalAviHeight = sz.Height;
 					_tempPathforAvi = FileUtils.CreateTempFileName();
-					string s1 = Path.GetExtension(_tempPathforAvi);
-					int j = _tempPathforAvi.LastIndexOf(s1);
+					string extension = Path.GetExtension(_tempPathforAvi);
+					int j = _tempPathforAvi.LastIndexOf(extension);
 					_tempPathforAvi = _tempPathforAvi.Remove(j);
 					_tempFullPathforAvi = _tempPathforAvi + ".AVI";
 					fileWriteSucceeded = WriteByteArrayToFile(buffIn, _tempFullPathforAvi);
@@ -626,7 +626,7 @@ namespace ThermalImaging.Plugin.UserControls
 						return;
 					}
 					fileToPlayFrom = _tempFullPathforAvi;
-					TimeSpan saveTime = DateTime.Now - t1;
+					TimeSpan saveTime = DateTime.Now - saveStartTime;
 				}
 			}
 
@@ -2205,14 +2205,14 @@ namespace ThermalImaging.Plugin.UserControls
 					bmp = new System.Drawing.Bitmap(originalBitmap.Width, originalBitmap.Height, originalBitmap.PixelFormat);
 					System.Drawing.Rectangle rect = new System.Drawing.Rectangle(0, 0, originalBitmap.Width, originalBitmap.Height);
 					System.Drawing.Imaging.BitmapData bmpData = originalBitmap.LockBits(rect, System.Drawing.Imaging.ImageLockMode.ReadOnly, originalBitmap.PixelFormat);
-					System.Drawing.Imaging.BitmapData bmpData2 = bmp.LockBits(rect, System.Drawing.Imaging.ImageLockMode.ReadWrite, originalBitmap.PixelFormat);
+					System.Drawing.Imaging.BitmapData targetBmpData = bmp.LockBits(rect, System.Drawing.Imaging.ImageLockMode.ReadWrite, originalBitmap.PixelFormat);
 					int bytes = Math.Abs(bmpData.Stride) * originalBitmap.Height;
 					byte[] sourcePixels = new byte[bytes];
-					IntPtr dataArraysPointer = bmpData2.Scan0;
+					IntPtr dataArraysPointer = targetBmpData.Scan0;
 					System.Runtime.InteropServices.Marshal.Copy(bmpData.Scan0, sourcePixels, 0, bytes);
-					System.Runtime.InteropServices.Marshal.Copy(sourcePixels, 0, bmpData2.Scan0, bytes);
+					System.Runtime.InteropServices.Marshal.Copy(sourcePixels, 0, targetBmpData.Scan0, bytes);
 					originalBitmap.UnlockBits(bmpData);
-					bmp.UnlockBits(bmpData2);
+					bmp.UnlockBits(targetBmpData);
 					originalBitmap.Dispose();
 				}
 			}

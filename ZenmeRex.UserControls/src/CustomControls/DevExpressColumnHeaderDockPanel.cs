@@ -42,10 +42,10 @@ namespace ZenmeRex.UserControls.CustomControls
 
         private double ArrangeLeft(UIElement element, double left, double height)
         {
-            var change = (DevExpress.Xpf.Grid.ColumnBase)((FrameworkElement)element).DataContext;
-            var change2 = change.ActualColumnChooserHeaderCaption;
+            var column = (DevExpress.Xpf.Grid.ColumnBase)((FrameworkElement)element).DataContext;
+            var caption = column.ActualColumnChooserHeaderCaption;
 
-            var strlen = change2.ToString().Length;
+            var strlen = caption.ToString().Length;
             // The sort indicator is placed 9 px per caption character from the left; an
             // 11-character caption puts it at 99. Its height is padded by 5. The element's
             // DataContext must be a ColumnBase.
