@@ -735,8 +735,7 @@ namespace ThermalImaging.Plugin.ViewModels
                     processedItems.Add(item.Key);
                 }
             }
-            // Six matches the page size, InitialCount.
-            return processedItems.Count > 6 ? false : true;
+            return processedItems.Count > InitialCount ? false : true;
         }
 
         private void ApplyLastSetImageProperties()
