@@ -171,12 +171,12 @@ namespace FlashAir.Plugin
             _checkHasFiles = true;
             try
             {
-                string s = null;
+                string dcimResponse = null;
                 // This loop retries with no pause and no limit until the DCIM listing returns
                 // content. If the card never answers, the call never returns.
-                while (string.IsNullOrEmpty(s))
+                while (string.IsNullOrEmpty(dcimResponse))
                 {
-                    s = _commnicator.SendRequest(FLASHAIR_URL + "command.cgi?op=101&DIR=/DCIM");
+                    dcimResponse = _commnicator.SendRequest(FLASHAIR_URL + "command.cgi?op=101&DIR=/DCIM");
                 }
 
                 GetDirectoryContents(tool);

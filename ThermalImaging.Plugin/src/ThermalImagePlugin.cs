@@ -109,11 +109,11 @@ namespace ThermalImaging.Plugin
         {
             ImageLoaderEx.LoadImage(null); // Initialize the Extension library.
 
-            Type t = typeof(ImageLoaderEx);
-            MethodInfo preloadDLL = t.GetMethod("LoadPluginsFromDir", BindingFlags.Static | BindingFlags.NonPublic);
+            Type loaderType = typeof(ImageLoaderEx);
+            MethodInfo preloadDLL = loaderType.GetMethod("LoadPluginsFromDir", BindingFlags.Static | BindingFlags.NonPublic);
             if (preloadDLL == null) return;
 
-            string dirPath = System.Reflection.Assembly.GetAssembly(t).GetDirectory();
+            string dirPath = System.Reflection.Assembly.GetAssembly(loaderType).GetDirectory();
             DirectoryInfo dir = new DirectoryInfo(dirPath);
             preloadDLL.Invoke(null, new object[] { dir });
         }
