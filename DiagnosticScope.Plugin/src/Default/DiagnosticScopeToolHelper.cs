@@ -227,15 +227,15 @@ namespace DiagnosticScope.Plugin.Default
                 {
                     // Matches by device id because the reported instance may differ from the
                     // stored one.
-                    var dis_DevTool = _availableDevices.FirstOrDefault(x => x.DeviceId.Equals(device.DeviceId));
-                    if (dis_DevTool != null)
+                    var existingDevice = _availableDevices.FirstOrDefault(x => x.DeviceId.Equals(device.DeviceId));
+                    if (existingDevice != null)
                     {
                         // The cast assumes every connected tool wraps an ISelmetraDevice, which
                         // CreateTool always does.
-                        var downedTool = _connectedTools.FindIndex(x => (x.Device as ISelmetraDevice).DeviceId.Equals(dis_DevTool.DeviceId));
-                        if (downedTool >= 0)
-                            _connectedTools.RemoveAt(downedTool);
-                        _availableDevices.Remove(dis_DevTool);
+                        var toolIndex = _connectedTools.FindIndex(x => (x.Device as ISelmetraDevice).DeviceId.Equals(existingDevice.DeviceId));
+                        if (toolIndex >= 0)
+                            _connectedTools.RemoveAt(toolIndex);
+                        _availableDevices.Remove(existingDevice);
                         listOfDissconnectedTools.Add(device.SerialNumber);
                     }
                 }
