@@ -142,40 +142,40 @@ namespace ThermalImaging.Plugin.Model
         {
             if (item == null) return;
 
-            object obj = null;
-            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.Palette, out obj))
+            object changedValue = null;
+            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.Palette, out changedValue))
             {
-                item.Palette = obj as ImageSourcePaletteModel;
+                item.Palette = changedValue as ImageSourcePaletteModel;
             }
 
-            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.Saturation, out obj))
+            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.Saturation, out changedValue))
             {
-                item.Saturation = obj as Saturation;
+                item.Saturation = changedValue as Saturation;
             }
 
             IRadiometricPalette presetPalette = item.Image as IRadiometricPalette;
             // Ultra contrast is set only when the image palette supports it. Other images keep
             // their current value.
-            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.UltraContrast, out obj) && obj is bool && presetPalette != null && presetPalette.SupportsUltracontrast)
+            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.UltraContrast, out changedValue) && changedValue is bool && presetPalette != null && presetPalette.SupportsUltracontrast)
             {
-                item.UltraContrastEnabled = Convert.ToBoolean(obj);
+                item.UltraContrastEnabled = Convert.ToBoolean(changedValue);
             }
             // The range values are applied only when stored as double. A boxed value of another
             // numeric type is ignored.
-            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.LowRange, out obj) && obj is double)
-                item.LowRange = Convert.ToDouble(obj);
+            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.LowRange, out changedValue) && changedValue is double)
+                item.LowRange = Convert.ToDouble(changedValue);
 
-            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.HighRange, out obj) && obj is double)
-                item.HighRange = Convert.ToDouble(obj);
+            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.HighRange, out changedValue) && changedValue is double)
+                item.HighRange = Convert.ToDouble(changedValue);
 
-            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.AutoScale, out obj) && obj is bool)
+            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.AutoScale, out changedValue) && changedValue is bool)
             {
-                item.IsAutoScale = Convert.ToBoolean(obj);
+                item.IsAutoScale = Convert.ToBoolean(changedValue);
             }
 
-            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.DisplayMarker, out obj) && obj is bool)
+            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.DisplayMarker, out changedValue) && changedValue is bool)
             {
-                item.IsDisplayMarker = Convert.ToBoolean(obj);
+                item.IsDisplayMarker = Convert.ToBoolean(changedValue);
             }
         }
 
@@ -777,31 +777,31 @@ namespace ThermalImaging.Plugin.Model
         {
             if (item == null) return;
 
-            object obj = null;
-            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.Palette, out obj))
+            object changedValue = null;
+            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.Palette, out changedValue))
             {
-                item.Palette = obj as ImageSourcePaletteModel;
+                item.Palette = changedValue as ImageSourcePaletteModel;
             }
 
-            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.Saturation, out obj))
+            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.Saturation, out changedValue))
             {
-                item.Saturation = obj as Saturation;
+                item.Saturation = changedValue as Saturation;
             }
 
             IRadiometricPalette presetPalette = item.Image as IRadiometricPalette;
-            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.UltraContrast, out obj) && obj is bool && presetPalette != null && presetPalette.SupportsUltracontrast)
+            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.UltraContrast, out changedValue) && changedValue is bool && presetPalette != null && presetPalette.SupportsUltracontrast)
             {
-                item.UltraContrastEnabled = Convert.ToBoolean(obj);
+                item.UltraContrastEnabled = Convert.ToBoolean(changedValue);
             }
-            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.LowRange, out obj) && obj is double)
-                item.LowRange = Convert.ToDouble(obj);
+            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.LowRange, out changedValue) && changedValue is double)
+                item.LowRange = Convert.ToDouble(changedValue);
 
-            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.HighRange, out obj) && obj is double)
-                item.HighRange = Convert.ToDouble(obj);
+            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.HighRange, out changedValue) && changedValue is double)
+                item.HighRange = Convert.ToDouble(changedValue);
 
-            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.AutoScale, out obj) && obj is bool)
+            if (ImageChangeHistoryDict.TryGetValue(ImageChangeType.AutoScale, out changedValue) && changedValue is bool)
             {
-                item.IsAutoScale = Convert.ToBoolean(obj);
+                item.IsAutoScale = Convert.ToBoolean(changedValue);
             }
 
         }
