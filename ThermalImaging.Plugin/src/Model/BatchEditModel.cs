@@ -586,8 +586,8 @@ namespace ThermalImaging.Plugin.Model
                     ImageLoaderEx.UnloadImage(measuerment.MeasFilePath);
                     ImageLoaderEx.Cache.Remove(measuerment.MeasFilePath);
 
-                    string str = LanguageLookup.GetString("BATCH_LOAD_FAIL") + "\n" + measuerment.MeasFilePath;
-                    _messageService.Show(str, LanguageLookup.GetString("BATCH_EDITING_MULTIPLE_IMAGES"), MessageButton.OK, MessageImage.Warning);
+                    string message = LanguageLookup.GetString("BATCH_LOAD_FAIL") + "\n" + measuerment.MeasFilePath;
+                    _messageService.Show(message, LanguageLookup.GetString("BATCH_EDITING_MULTIPLE_IMAGES"), MessageButton.OK, MessageImage.Warning);
                     return null;
                 }
                 finally

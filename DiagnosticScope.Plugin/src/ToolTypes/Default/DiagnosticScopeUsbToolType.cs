@@ -511,9 +511,9 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
 
                 var data = _basicWebClient.DownloadData(_firmwareUpdateURL + _firmwareVersionFileName);
 
-                string str = Encoding.UTF8.GetString(data);
+                string versionFileContent = Encoding.UTF8.GetString(data);
 
-                FetchAvailableFirmwareUpdates(str, _currentFirmwareVersion);
+                FetchAvailableFirmwareUpdates(versionFileContent, _currentFirmwareVersion);
             }
             catch (Exception ex)
             {
