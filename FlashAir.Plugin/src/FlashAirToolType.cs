@@ -195,10 +195,10 @@ namespace FlashAir.Plugin
         /// </summary>
         /// <param name="tool">The tool asking.</param>
         /// <param name="path">The path.</param>
-        /// <returns>IEnumerable&lt;IMimeLin&gt;.</returns>
-        public IEnumerable<IMimeLin> GetDirectoryContents(ITool tool, string path = null)
+        /// <returns>IEnumerable&lt;IToolFile&gt;.</returns>
+        public IEnumerable<IToolFile> GetDirectoryContents(ITool tool, string path = null)
         {
-            List<IMimeLin> mimeLins = new List<IMimeLin>();
+            List<IToolFile> mimeLins = new List<IToolFile>();
             // The path argument is ignored. The walk always starts at the root of the card.
             GetDirectoryContentsRecursive("/", mimeLins);
             return mimeLins;
@@ -280,7 +280,7 @@ namespace FlashAir.Plugin
         /// field 1 is the name, and fields 4 and 5 are the date and time. Subdirectories are walked
         /// only after the current level has been scanned, with a pause before each one.
         /// </summary>
-        private void GetDirectoryContentsRecursive(string directory, IList<IMimeLin> files)
+        private void GetDirectoryContentsRecursive(string directory, IList<IToolFile> files)
         {
             string[] childrenRaw = GetChildren(directory);
             if (childrenRaw.Length == 0)
@@ -308,7 +308,7 @@ namespace FlashAir.Plugin
                     // If the file is an image file... attempt to add to the list.
                     if (FileUtils.IsRecognizedImageFilename(innerFileName))
                     {
-                        IMimeLin file = CreateMimeLin(child);
+                        IToolFile file = CreateMimeLin(child);
                         if (file != null && IsSDCardMemoryFile(file.FileName))
                         {
                             // If this is the initial call to see if the camera is "has files" - then return that it has files.
@@ -359,8 +359,8 @@ namespace FlashAir.Plugin
         /// Creates the selmetra file.
         /// </summary>
         /// <param name="contentData">The content data.</param>
-        /// <returns>IMimeLin.</returns>
-        private IMimeLin CreateMimeLin(string[] contentData)
+        /// <returns>IToolFile.</returns>
+        private IToolFile CreateMimeLin(string[] contentData)
         {
             string directory = contentData[0];
             string filename = contentData[1];
@@ -381,7 +381,7 @@ namespace FlashAir.Plugin
             // The date comes from the date field, and only the time of day comes from the time
             // field.
             DateTime dateTime = new DateTime(date.Year, date.Month, date.Day, time.Hour, time.Minute, time.Second);
-            return new MimeLin(fileName, dateTime);
+            return new ToolFile(fileName, dateTime);
         }
 
         /// <summary>
@@ -487,8 +487,8 @@ namespace FlashAir.Plugin
             return localfilenames;
         }
 
-        public List<string> DownloadFiles(ITool tool, IEnumerable<IMimeLin> mimeLins, string newMeasDetailFolderId, System.Collections.Generic.Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, System.Threading.CancellationTokenSource cancellationToken, System.Action<int, int, string> onDownloadExecute) => null;
-        public void DeleteFiles(ITool tool, IList<IMimeLin> files, Action<int, int> progressUpdate, System.Threading.CancellationTokenSource cancellationToken) => throw new NotSupportedException();
+        public List<string> DownloadFiles(ITool tool, IEnumerable<IToolFile> mimeLins, string newMeasDetailFolderId, System.Collections.Generic.Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, System.Threading.CancellationTokenSource cancellationToken, System.Action<int, int, string> onDownloadExecute) => null;
+        public void DeleteFiles(ITool tool, IList<IToolFile> files, Action<int, int> progressUpdate, System.Threading.CancellationTokenSource cancellationToken) => throw new NotSupportedException();
         public bool ActivateRadio(ITool tool, bool wifiEnable, bool bleEnable, bool btcEnable, bool cnxEnable) => false;
         public bool GetWifiActiveRadioStatus() => false;
         /// <summary>
@@ -519,7 +519,7 @@ namespace FlashAir.Plugin
         {
 
         }
-        public IEnumerable<IMimeLin> GetDirectories(ITool tool, string path = null) => throw new NotSupportedException();
+        public IEnumerable<IToolFile> GetDirectories(ITool tool, string path = null) => throw new NotSupportedException();
         public AuthenticateResponse ToolAuthenticate(ITool tool, string cameraPin) => throw new NotSupportedException();
     }
 }

@@ -55,7 +55,7 @@ namespace SimulatedThermalImaging.Plugin
         /// The only way tools get into the dictionary. Passing the same tool to a second Add on one
         /// instance would throw ArgumentException.
         /// </summary>
-        public SimulatedSdCard(ITool tool, IList<IMimeLin> filesList) : this()
+        public SimulatedSdCard(ITool tool, IList<IToolFile> filesList) : this()
         {
             _toolsFiles.Add(tool, filesList);
         }
@@ -133,7 +133,7 @@ namespace SimulatedThermalImaging.Plugin
             return true;
         }
 
-        public IEnumerable<IMimeLin> GetDirectoryContents(ITool tool, string path = null)
+        public IEnumerable<IToolFile> GetDirectoryContents(ITool tool, string path = null)
         {
             // Throws KeyNotFoundException for a tool that was never added.
             return _toolsFiles[tool];
@@ -161,12 +161,12 @@ namespace SimulatedThermalImaging.Plugin
             throw new NotSupportedException();
         }
 
-        public List<string> DownloadFiles(ITool tool, IEnumerable<IMimeLin> mimeLins, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute)
+        public List<string> DownloadFiles(ITool tool, IEnumerable<IToolFile> mimeLins, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute)
         {
             return null;
         }
 
-        public void DeleteFiles(ITool tool, IList<IMimeLin> files, Action<int, int> progressUpdate, CancellationTokenSource cancellationToken)
+        public void DeleteFiles(ITool tool, IList<IToolFile> files, Action<int, int> progressUpdate, CancellationTokenSource cancellationToken)
         {
             throw new NotSupportedException();
         }
@@ -174,7 +174,7 @@ namespace SimulatedThermalImaging.Plugin
 
         #region Dictionary to hold tools and their files that Unit tests will fill.
 
-        Dictionary<ITool, IEnumerable<IMimeLin>> _toolsFiles = new Dictionary<ITool, IEnumerable<IMimeLin>>();
+        Dictionary<ITool, IEnumerable<IToolFile>> _toolsFiles = new Dictionary<ITool, IEnumerable<IToolFile>>();
 
         #endregion
 
@@ -200,7 +200,7 @@ namespace SimulatedThermalImaging.Plugin
         public void StartRefreshingAvailableCamera()
         { }
 
-        public IEnumerable<IMimeLin> GetDirectories(ITool tool, string path = null)
+        public IEnumerable<IToolFile> GetDirectories(ITool tool, string path = null)
         {
             throw new NotSupportedException();
         }
@@ -251,7 +251,7 @@ namespace SimulatedThermalImaging.Plugin
 
         #region Test methods
 
-        public SimulatedToolType(ITool tool, IList<IMimeLin> filesList) : this()
+        public SimulatedToolType(ITool tool, IList<IToolFile> filesList) : this()
         {
             _toolsFiles.Add(tool, filesList);
         }
@@ -348,7 +348,7 @@ namespace SimulatedThermalImaging.Plugin
             _toolsFiles[tool] = _toolsFiles[tool].Where((f) => { return f.FileName != fileName; });
         }
 
-        public IEnumerable<IMimeLin> GetDirectoryContents(ITool tool, string path = null)
+        public IEnumerable<IToolFile> GetDirectoryContents(ITool tool, string path = null)
         {
             // Returns the current, possibly filtered, sequence. Callers enumerating it see
             // deletions made before they enumerate.
@@ -377,7 +377,7 @@ namespace SimulatedThermalImaging.Plugin
             throw new NotSupportedException();
         }
 
-        public List<string> DownloadFiles(ITool tool, IEnumerable<IMimeLin> mimeLins, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute)
+        public List<string> DownloadFiles(ITool tool, IEnumerable<IToolFile> mimeLins, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute)
         {
             return null;
             
@@ -386,7 +386,7 @@ namespace SimulatedThermalImaging.Plugin
         /// <summary>
         /// Each file costs one second through DeleteFile, so progress arrives about once a second.
         /// </summary>
-        public void DeleteFiles(ITool tool, IList<IMimeLin> files, Action<int, int> progressUpdate, CancellationTokenSource cancellationToken)
+        public void DeleteFiles(ITool tool, IList<IToolFile> files, Action<int, int> progressUpdate, CancellationTokenSource cancellationToken)
         {
             int currentProgress = 0;
             int totalfiles = files.Count;
@@ -413,7 +413,7 @@ namespace SimulatedThermalImaging.Plugin
         /// <summary>
         /// Filled only through the test constructor. Without it no tools are available.
         /// </summary>
-        Dictionary<ITool, IEnumerable<IMimeLin>> _toolsFiles = new Dictionary<ITool, IEnumerable<IMimeLin>>();
+        Dictionary<ITool, IEnumerable<IToolFile>> _toolsFiles = new Dictionary<ITool, IEnumerable<IToolFile>>();
 
         #endregion
 
@@ -439,7 +439,7 @@ namespace SimulatedThermalImaging.Plugin
         public void StartRefreshingAvailableCamera()
         { }
 
-        public IEnumerable<IMimeLin> GetDirectories(ITool tool, string path = null)
+        public IEnumerable<IToolFile> GetDirectories(ITool tool, string path = null)
         {
             throw new NotSupportedException();
         }

@@ -1777,7 +1777,7 @@ namespace ThermalImaging.Plugin
 
         public override List<string> DownloadFiles(
                         ITool tool,
-                        IEnumerable<IMimeLin> mimeLins,
+                        IEnumerable<IToolFile> mimeLins,
                         string newMeasDetailFolderId,
                         Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures,
                         CancellationTokenSource cancellationToken,
@@ -1803,14 +1803,14 @@ namespace ThermalImaging.Plugin
                 try
                 {
                     List<ISelmetraFileInfo> deviceFiles = _geminiToolHelper.GetAllFileAsync(tool);
-                    List<IMimeLin> mimeLins = new List<IMimeLin>();
+                    List<IToolFile> mimeLins = new List<IToolFile>();
 
                     foreach (string item in fileName)
                     {
                         ISelmetraFileInfo mimeLin = deviceFiles.FirstOrDefault(x => x.FileName.Equals(item, StringComparison.InvariantCultureIgnoreCase));
                         if (mimeLin != null)
                         {
-                            mimeLins.Add(new MimeLin(mimeLin.FileName, mimeLin.ModifiedDate, mimeLin));
+                            mimeLins.Add(new ToolFile(mimeLin.FileName, mimeLin.ModifiedDate, mimeLin));
                         }
                         else
                         {
@@ -1909,7 +1909,7 @@ namespace ThermalImaging.Plugin
 						return;
 
 					_geminiToolHelper.DeleteFiles(tool,
-						new List<IMimeLin> { new MimeLin(mimeLin.FileName, mimeLin.ModifiedDate, mimeLin) },
+						new List<IToolFile> { new ToolFile(mimeLin.FileName, mimeLin.ModifiedDate, mimeLin) },
 						new ParallelOptions { CancellationToken = CancellationToken.None, MaxDegreeOfParallelism = Environment.ProcessorCount },
 						(count, total) => { });
 					return;
@@ -1938,7 +1938,7 @@ namespace ThermalImaging.Plugin
 			}
         }
 
-        protected override void OnDeleteFiles(ITool tool, IList<IMimeLin> files, Action<int, int> progressUpdate, CancellationTokenSource cancellationToken)
+        protected override void OnDeleteFiles(ITool tool, IList<IToolFile> files, Action<int, int> progressUpdate, CancellationTokenSource cancellationToken)
         {
             try
             {
@@ -1977,7 +1977,7 @@ namespace ThermalImaging.Plugin
 
                 LockSDCard(true);
 
-                foreach (IMimeLin mimeLin in files)
+                foreach (IToolFile mimeLin in files)
                 {
                     if (cancellationToken?.IsCancellationRequested == true)
                     {
@@ -2009,14 +2009,14 @@ namespace ThermalImaging.Plugin
             }
         }
 
-        public override IEnumerable<IMimeLin> GetDirectoryContents(ITool tool, string path = null)
+        public override IEnumerable<IToolFile> GetDirectoryContents(ITool tool, string path = null)
         {
             ISelmetraStreamableDevice wifiDevice = GetWifiStreamableDevice(tool);
             if (wifiDevice != null)
             {
                 List<ISelmetraFileInfo> deviceFiles = _geminiToolHelper.GetAllFileAsync(tool);
                 return deviceFiles
-                    .Select(x => new MimeLin(x.FileName, x.ModifiedDate, x))
+                    .Select(x => new ToolFile(x.FileName, x.ModifiedDate, x))
                     .OrderBy(x => x.FileName)
                     .ToList();
             }
@@ -2029,7 +2029,7 @@ namespace ThermalImaging.Plugin
 
             _engineManagerWrapper.OpenCameraConnection(ssdpDevice, _pin);
 
-            Collection<IMimeLin> files = new Collection<IMimeLin>();
+            Collection<IToolFile> files = new Collection<IToolFile>();
 
             Dictionary<string, object> sdDir = _engineWrapper.GetDirectoryContents(GeminiCamera.FilesystemRoot.SD, "/", true, true);
             Dictionary<string, object> usbDir = _engineWrapper.GetDirectoryContents(GeminiCamera.FilesystemRoot.USB, "/", true, true);
@@ -2041,21 +2041,21 @@ namespace ThermalImaging.Plugin
                     if (CheckFileName(file))
                     {
                         DateTime date = ((CameraDirEntry)sdDir[file]).ModifiedTimestamp;
-                        files.Add(new MimeLin(file, date));
+                        files.Add(new ToolFile(file, date));
                     }
 
                 foreach (string file in usbDir.Keys)
                     if (CheckFileName(file))
                     {
                         DateTime date = ((CameraDirEntry)usbDir[file]).ModifiedTimestamp;
-                        files.Add(new MimeLin(file, date));
+                        files.Add(new ToolFile(file, date));
                     }
 
                 foreach (string file in dcimDir.Keys)
                     if (CheckFileName(file))
                     {
                         DateTime date = ((CameraDirEntry)dcimDir[file]).ModifiedTimestamp;
-                        files.Add(new MimeLin(file, date));
+                        files.Add(new ToolFile(file, date));
                     }
             }
             catch (Exception ex)
@@ -2091,7 +2091,7 @@ namespace ThermalImaging.Plugin
 
         public override bool CheckingForFirmware { get; set; }
 
-        public override void DeleteFilesAsync(ITool tool, IEnumerable<IMimeLin> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
+        public override void DeleteFilesAsync(ITool tool, IEnumerable<IToolFile> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
         {
             _geminiToolHelper.DeleteFiles(tool, mimeLins, parallelOptions, progressUpdate);
         }

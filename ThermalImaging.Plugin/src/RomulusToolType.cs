@@ -272,13 +272,13 @@ namespace ThermalImaging.Plugin {
             }
         }
 
-        public override IEnumerable<IMimeLin> GetDirectoryContents(ITool tool, string path = null) {
+        public override IEnumerable<IToolFile> GetDirectoryContents(ITool tool, string path = null) {
             if (_romulusEngineManagerWrapper.State == EngineState.Active) {
-                var result = GetAllFileToDownload().Where(x => IsSDCardMemoryFile(x.FileName)).Select(x => new MimeLin(x.FileName, x.Modified)).ToArray();
+                var result = GetAllFileToDownload().Where(x => IsSDCardMemoryFile(x.FileName)).Select(x => new ToolFile(x.FileName, x.Modified)).ToArray();
                 return result;
             }
             else
-                return Enumerable.Empty<IMimeLin>();
+                return Enumerable.Empty<IToolFile>();
         }
 
         public override void LaunchRemoteStreaming(ITool tool) {

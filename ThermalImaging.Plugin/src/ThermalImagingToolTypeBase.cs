@@ -174,7 +174,7 @@ namespace ThermalImaging.Plugin
         /// <param name="tool"></param>
         /// <param name="path"></param>
         /// <returns></returns>
-        public virtual IEnumerable<IMimeLin> GetDirectoryContents(ITool tool, string path = null)
+        public virtual IEnumerable<IToolFile> GetDirectoryContents(ITool tool, string path = null)
         {
             // Returns null rather than an empty sequence, so callers must check for null before
             // enumerating.
@@ -184,7 +184,7 @@ namespace ThermalImaging.Plugin
         /// <summary>
         /// Used to get the directories on the tool
         /// </summary>
-        public virtual IEnumerable<IMimeLin> GetDirectories(ITool tool, string path = null)
+        public virtual IEnumerable<IToolFile> GetDirectories(ITool tool, string path = null)
         {
             return null;
         }
@@ -541,7 +541,7 @@ namespace ThermalImaging.Plugin
         }
 
         /// <summary>
-        /// This method is intended to take the grouping of the tool and all the IMimeLins for the selected images and start the download process.
+        /// This method is intended to take the grouping of the tool and all the IToolFiles for the selected images and start the download process.
         /// </summary>
         /// <param name="tool"></param>
         /// <param name="mimeLins"></param>
@@ -550,7 +550,7 @@ namespace ThermalImaging.Plugin
         /// <param name="cancellationToken"></param>
         /// <param name="onDownloadExecute"></param>
         /// <returns></returns>
-        public virtual List<string> DownloadFiles( ITool tool, IEnumerable<IMimeLin> mimeLins, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, System.Threading.CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute)
+        public virtual List<string> DownloadFiles( ITool tool, IEnumerable<IToolFile> mimeLins, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, System.Threading.CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute)
         {
             // Returns null when downloading is not supported; same null check applies as for
             // DownloadFile_Ex.
@@ -571,7 +571,7 @@ namespace ThermalImaging.Plugin
         /// <param name="files">The list of files to be deleted</param>
         /// <param name="progressUpdate">Action to report progress</param>
         /// <param name="cancellationToken">CancellationTokenSource</param>
-        public void DeleteFiles(ITool tool, IList<IMimeLin> files, Action<int, int> progressUpdate, CancellationTokenSource cancellationToken)
+        public void DeleteFiles(ITool tool, IList<IToolFile> files, Action<int, int> progressUpdate, CancellationTokenSource cancellationToken)
         {
             OnDeleteFiles(tool, files, progressUpdate, cancellationToken);
         }
@@ -580,7 +580,7 @@ namespace ThermalImaging.Plugin
         /// Derived classes may replace the whole sequential loop. The public DeleteFiles only
         /// forwards here. cancellationToken must not be null when the list is non-empty.
         /// </summary>
-        protected virtual void OnDeleteFiles(ITool tool, IList<IMimeLin> files, Action<int, int> progressUpdate, CancellationTokenSource cancellationToken)
+        protected virtual void OnDeleteFiles(ITool tool, IList<IToolFile> files, Action<int, int> progressUpdate, CancellationTokenSource cancellationToken)
         {
             // Progress is reported as (done, total), starting at (0, total) before any deletion.
             // For 3 files the calls are (0,3), (1,3), (2,3), (3,3). For an empty list only (0,0)
@@ -792,7 +792,7 @@ namespace ThermalImaging.Plugin
         /// <param name="mimeLins"></param>
         /// <param name="parallelOptions"></param>
         /// <param name="progressUpdate"></param>
-        public virtual void DeleteFilesAsync(ITool tool, IEnumerable<IMimeLin> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
+        public virtual void DeleteFilesAsync(ITool tool, IEnumerable<IToolFile> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
         {
         }
 

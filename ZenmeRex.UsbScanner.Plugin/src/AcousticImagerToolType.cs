@@ -226,9 +226,9 @@ namespace ZenmeRex.UsbScanner.Plugin.Default
         /// <param name="tool">The tool.</param>
         /// <param name="path">The path.</param>
         /// <returns>
-        /// IEnumerable of IMimeLin
+        /// IEnumerable of IToolFile
         /// </returns>
-        public override IEnumerable<IMimeLin> GetDirectoryContents(ITool tool, string path)
+        public override IEnumerable<IToolFile> GetDirectoryContents(ITool tool, string path)
         {
             IMediaDeviceWrapper mediaDeviceWrapper = _mediaDeviceWrappers.FirstOrDefault(x => x.SerialNumber.Equals(tool.SerialNumber));
             if (mediaDeviceWrapper != null)
@@ -236,7 +236,7 @@ namespace ZenmeRex.UsbScanner.Plugin.Default
                 path = path == null ? "User Data\\Storage" : path;
                 return mediaDeviceWrapper.GetDirectoryContents("*.as2", path);
             }
-            return new List<IMimeLin>();
+            return new List<IToolFile>();
         }
 
         /// <summary>
@@ -246,7 +246,7 @@ namespace ZenmeRex.UsbScanner.Plugin.Default
         /// <param name="files">List of file</param>
         /// <param name="progressUpdate"></param>
         /// <param name="cancellationToken"></param>
-        protected override void OnDeleteFiles(ITool tool, IList<IMimeLin> files, Action<int, int> progressUpdate, CancellationTokenSource cancellationToken)
+        protected override void OnDeleteFiles(ITool tool, IList<IToolFile> files, Action<int, int> progressUpdate, CancellationTokenSource cancellationToken)
         {
             var mediaDeviceWrapper = _mediaDeviceWrappers.FirstOrDefault(x => x.SerialNumber.Equals(tool.SerialNumber));
             mediaDeviceWrapper.DeleteFiles(files, progressUpdate);
@@ -258,12 +258,12 @@ namespace ZenmeRex.UsbScanner.Plugin.Default
         /// <param name="tool">Current tool.</param>
         /// <param name="path">Directory path insides the tool.</param>
         /// <returns></returns>
-        public override IEnumerable<IMimeLin> GetDirectories(ITool tool, string path = null)
+        public override IEnumerable<IToolFile> GetDirectories(ITool tool, string path = null)
         {
             IMediaDeviceWrapper mediaDeviceWrapper = _mediaDeviceWrappers.FirstOrDefault(x => x.SerialNumber.Equals(tool.SerialNumber));
             if (mediaDeviceWrapper != null)
                 return mediaDeviceWrapper.GetDirectories("*.as2", path);
-            return new List<IMimeLin>();
+            return new List<IToolFile>();
         }
 
         protected override void Dispose(bool disposing)

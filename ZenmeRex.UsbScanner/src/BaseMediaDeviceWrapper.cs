@@ -145,7 +145,7 @@ namespace ZenmeRex.UsbScanner.Default
         /// file actually deleted, so the final count can stay below the total when files are
         /// missing or keep failing.
         /// </summary>
-        public bool DeleteFiles(IEnumerable<IMimeLin> mimeLins, Action<int, int> progressUpdate)
+        public bool DeleteFiles(IEnumerable<IToolFile> mimeLins, Action<int, int> progressUpdate)
         {
             string fileName;
             // Count() enumerates the sequence, and the loop below enumerates it again, so a lazy
@@ -157,7 +157,7 @@ namespace ZenmeRex.UsbScanner.Default
                 progressUpdate(deletedFileCount, totalFiles);
             }
 
-            foreach (IMimeLin mimeLin in mimeLins)
+            foreach (IToolFile mimeLin in mimeLins)
             {
                 for (int i = 0; i < 3; i++)
                 {
@@ -230,9 +230,9 @@ namespace ZenmeRex.UsbScanner.Default
         /// treated as possibly transient. The same list is passed to every attempt, so
         /// RetrieveContents must skip entries already added.
         /// </summary>
-        public IEnumerable<IMimeLin> GetDirectoryContents(string filters, string path = null)
+        public IEnumerable<IToolFile> GetDirectoryContents(string filters, string path = null)
         {
-            List<IMimeLin> availableFiles = new List<IMimeLin>();
+            List<IToolFile> availableFiles = new List<IToolFile>();
             for (int count = 0; count < 3; count++)
             {
                 try
@@ -258,14 +258,14 @@ namespace ZenmeRex.UsbScanner.Default
         /// The base lists nothing, so on this class GetDirectoryContents always makes 3 attempts
         /// and returns an empty list.
         /// </summary>
-        protected virtual void RetrieveContents(List<IMimeLin> availableFiles, string filters, string path = null)
+        protected virtual void RetrieveContents(List<IToolFile> availableFiles, string filters, string path = null)
         {
 
         }
 
-        public IEnumerable<IMimeLin> GetDirectories(string filters, string path = null)
+        public IEnumerable<IToolFile> GetDirectories(string filters, string path = null)
         {
-            List<IMimeLin> availableDirectories = new List<IMimeLin>();
+            List<IToolFile> availableDirectories = new List<IToolFile>();
             for (int count = 0; count < 3; count++)
             {
                 try
@@ -289,7 +289,7 @@ namespace ZenmeRex.UsbScanner.Default
             return availableDirectories;
         }
 
-        protected virtual void RetrieveDirectories(List<IMimeLin> availableDirectories)
+        protected virtual void RetrieveDirectories(List<IToolFile> availableDirectories)
         {
 
         }

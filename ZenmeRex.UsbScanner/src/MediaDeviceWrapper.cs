@@ -67,7 +67,7 @@ namespace ZenmeRex.UsbScanner.Default
             }
         }
 
-        protected override void RetrieveContents(List<IMimeLin> availableFiles, string filters, string path)
+        protected override void RetrieveContents(List<IToolFile> availableFiles, string filters, string path)
         {
             string[] files = _mediaDevice.GetFiles(path, filters, SearchOption.AllDirectories);
             if (files.Any() == false)
@@ -83,7 +83,7 @@ namespace ZenmeRex.UsbScanner.Default
                 if (availableFiles.Exists(x => x.FileName.Equals(file)) == false)
                 {
                     mediaFileInfo = _mediaDevice.GetFileInfo(file);
-                    availableFiles.Add(new MimeLin(file, mediaFileInfo.LastWriteTime ?? DateTime.Now, file, mediaFileInfo.Directory.Name));
+                    availableFiles.Add(new ToolFile(file, mediaFileInfo.LastWriteTime ?? DateTime.Now, file, mediaFileInfo.Directory.Name));
 
                     // Only a trailing ".as2" extension is replaced, in any letter case.
                     // Companions get the recording's own timestamp and folder name.
@@ -93,21 +93,21 @@ namespace ZenmeRex.UsbScanner.Default
 
                     if (_mediaDevice.FileExists(jpgPath) == true)
                     {
-                        availableFiles.Add(new MimeLin(jpgPath, mediaFileInfo.LastWriteTime ?? DateTime.Now, jpgPath, mediaFileInfo.Directory.Name));
+                        availableFiles.Add(new ToolFile(jpgPath, mediaFileInfo.LastWriteTime ?? DateTime.Now, jpgPath, mediaFileInfo.Directory.Name));
                     }
                     else if (_mediaDevice.FileExists(pngPath) == true)
                     {
-                        availableFiles.Add(new MimeLin(pngPath, mediaFileInfo.LastWriteTime ?? DateTime.Now, pngPath, mediaFileInfo.Directory.Name));
+                        availableFiles.Add(new ToolFile(pngPath, mediaFileInfo.LastWriteTime ?? DateTime.Now, pngPath, mediaFileInfo.Directory.Name));
                     }
                     else if (_mediaDevice.FileExists(mp4Path) == true)
                     {
-                        availableFiles.Add(new MimeLin(mp4Path, mediaFileInfo.LastWriteTime ?? DateTime.Now, mp4Path, mediaFileInfo.Directory.Name));
+                        availableFiles.Add(new ToolFile(mp4Path, mediaFileInfo.LastWriteTime ?? DateTime.Now, mp4Path, mediaFileInfo.Directory.Name));
                     }
                 }
             }
         }
 
-        protected override void RetrieveDirectories(List<IMimeLin> availableDirectories)
+        protected override void RetrieveDirectories(List<IToolFile> availableDirectories)
         {
             // Each storage folder becomes an entry whose display name is the folder name and whose
             // path is the full storage path. Duplicates are detected by name only.
@@ -124,7 +124,7 @@ namespace ZenmeRex.UsbScanner.Default
                 mediaDirectoryInfo = _mediaDevice.GetDirectoryInfo(storageName);
                 if (availableDirectories.Exists(x => x.FileName.Equals(mediaDirectoryInfo.Name)) == false)
                 {
-                    availableDirectories.Add(new MimeLin(mediaDirectoryInfo.Name, mediaDirectoryInfo.LastWriteTime ?? DateTime.Now, storageName, mediaDirectoryInfo.Name));
+                    availableDirectories.Add(new ToolFile(mediaDirectoryInfo.Name, mediaDirectoryInfo.LastWriteTime ?? DateTime.Now, storageName, mediaDirectoryInfo.Name));
                 }
             }
         }

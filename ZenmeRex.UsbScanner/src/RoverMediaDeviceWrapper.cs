@@ -19,7 +19,7 @@ namespace ZenmeRex.UsbScanner.Default
         }
 
 
-        protected override void RetrieveContents(List<IMimeLin> availableFiles, string filters, string path = null)
+        protected override void RetrieveContents(List<IToolFile> availableFiles, string filters, string path = null)
         {
             // Ignores both the filters and path arguments and always scans the whole device from
             // the root.
@@ -45,7 +45,7 @@ namespace ZenmeRex.UsbScanner.Default
                 if (availableFiles.Exists(x => x.FileName.Equals(file)) == false)
                 {
                     var mediaFileInfo = _mediaDevice.GetFileInfo(file);
-                    availableFiles.Add(new MimeLin(file, mediaFileInfo.LastWriteTime ?? DateTime.Now, null, null));
+                    availableFiles.Add(new ToolFile(file, mediaFileInfo.LastWriteTime ?? DateTime.Now, null, null));
                 }
             }
         }

@@ -86,7 +86,7 @@ namespace DiagnosticScope.Plugin.Default
         /// Blocks on the device download. Any exception is logged and the files gathered so far are
         /// returned. A tool with no matching device yields an empty list and records no failures.
         /// </summary>
-        public List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken, IEnumerable<IMimeLin> mimeLins, Action<int, int, string> onDownloadExecute,
+        public List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken, IEnumerable<IToolFile> mimeLins, Action<int, int, string> onDownloadExecute,
             Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures)
         {
             List<string> downloadedFiles = new List<string>();
@@ -287,7 +287,7 @@ namespace DiagnosticScope.Plugin.Default
             GC.SuppressFinalize(this);
         }
 
-        public void DeleteFiles(ITool tool, IEnumerable<IMimeLin> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
+        public void DeleteFiles(ITool tool, IEnumerable<IToolFile> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
         {
             try
             {

@@ -91,7 +91,7 @@ namespace DiagnosticScope.Plugin.Default
         /// <param name="onDownloadExecute">To give the progress status</param>
         /// <param name="addMeasurementFailures">List of files which failed to download</param>
         /// <returns></returns>
-        public List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken, IEnumerable<IMimeLin> mimeLins, Action<int, int, string> onDownloadExecute, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures)
+        public List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken, IEnumerable<IToolFile> mimeLins, Action<int, int, string> onDownloadExecute, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures)
         {
             List<string> downloadedFiles = new List<string>();
             try
@@ -285,7 +285,7 @@ namespace DiagnosticScope.Plugin.Default
         /// <param name="mimeLins">Files to deleted</param>
         /// <param name="parallelOptions">Parallel options</param>
         /// <param name="progressUpdate">To update the Progress</param>
-        public void DeleteFiles(ITool tool, IEnumerable<IMimeLin> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
+        public void DeleteFiles(ITool tool, IEnumerable<IToolFile> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
         {
             try
             {

@@ -10,7 +10,7 @@ namespace RexTool.Plugin.Default
         public DateTime ModifiedDate { get; set; }
 
         /// <summary>
-        /// Set alongside FileName when the tool's listing is built; both are handed to MimeLin.
+        /// Set alongside FileName when the tool's listing is built; both are handed to ToolFile.
         /// </summary>
         public string UpdatedFileName { get; set;  }
 

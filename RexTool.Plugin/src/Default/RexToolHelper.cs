@@ -212,7 +212,7 @@ namespace RexTool.Plugin.Default
         /// <param name="destFolderPath">Destination folder path.</param>
         /// <param name="mimeLins">Selmetra files.</param>
         /// <param name="onDownloadExecute">on Download execute event</param>
-        public List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken, IEnumerable<IMimeLin> mimeLins, Action<int, int, string> onDownloadExecute, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures)
+        public List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken, IEnumerable<IToolFile> mimeLins, Action<int, int, string> onDownloadExecute, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures)
         {
             IMediaDeviceWrapper mediaDeviceWrapper = null;
             bool deviceConnectedByTool = false;
@@ -451,7 +451,7 @@ namespace RexTool.Plugin.Default
         /// </summary>
         /// <param name="tool">Tool.</param>
         /// <param name="mimeLins">Selected files.</param>
-        public void DeleteFiles(ITool tool, IEnumerable<IMimeLin> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
+        public void DeleteFiles(ITool tool, IEnumerable<IToolFile> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
         {
             IMediaDeviceWrapper mediaDeviceWrapper = null;
             try

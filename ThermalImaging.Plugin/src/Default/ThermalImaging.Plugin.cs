@@ -177,7 +177,7 @@ namespace ThermalImaging.Plugin.Default
         }
 
         public List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken
-           , IEnumerable<IMimeLin> mimeLins, Action<int, int, string> onDownloadExecute
+           , IEnumerable<IToolFile> mimeLins, Action<int, int, string> onDownloadExecute
            , Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures)
         {
             var downloadedFiles = new List<string>();
@@ -419,7 +419,7 @@ namespace ThermalImaging.Plugin.Default
             }
         }
 
-        public void DeleteFiles(ITool tool, IEnumerable<IMimeLin> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
+        public void DeleteFiles(ITool tool, IEnumerable<IToolFile> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
         {
             try
             {

@@ -34,33 +34,33 @@ namespace ZenmeRex.Desktop.Services
         /// The DownloadFromTool.
         /// </summary>
         /// <param name="tool">The tool<see cref="ITool"/>.</param>
-        /// <param name="files">The files<see cref="IEnumerable{IMimeLin}"/>.</param>
+        /// <param name="files">The files<see cref="IEnumerable{IToolFile}"/>.</param>
         /// <param name="checkDuplicateMeasurement">The checkDuplicateMeasurement<see cref="bool"/>.</param>
         /// <param name="localDrive">The localDrive<see cref="bool"/>.</param>
         /// <param name="downloadLocation">The downloadLocation<see cref="string"/>.</param>
         /// <returns>The <see cref="Task"/>.</returns>
-        Task DownloadFromTool(ITool tool, IEnumerable<IMimeLin> files, bool checkDuplicateMeasurement = false, bool localDrive = false, string downloadLocation = "");
+        Task DownloadFromTool(ITool tool, IEnumerable<IToolFile> files, bool checkDuplicateMeasurement = false, bool localDrive = false, string downloadLocation = "");
 
         /// <summary>
         /// The DownloadFromToolToLocalDrive.
         /// </summary>
         /// <param name="tool">The tool<see cref="ITool"/>.</param>
-        /// <param name="files">The files<see cref="IList{IMimeLin}"/>.</param>
+        /// <param name="files">The files<see cref="IList{IToolFile}"/>.</param>
         /// <param name="downloadLocation">The downloadLocation<see cref="string"/>.</param>
-        /// <returns>The <see cref="Task{IList{IMimeLin}}"/>.</returns>
-        Task<IList<IMimeLin>> DownloadFromToolToLocalDrive(ITool tool, IList<IMimeLin> files, string downloadLocation);
+        /// <returns>The <see cref="Task{IList{IToolFile}}"/>.</returns>
+        Task<IList<IToolFile>> DownloadFromToolToLocalDrive(ITool tool, IList<IToolFile> files, string downloadLocation);
 
         /// <summary>
         /// The DeleteFromTool.
         /// </summary>
         /// <param name="tool">The tool<see cref="ITool"/>.</param>
-        /// <param name="files">The files<see cref="IEnumerable{IMimeLin}"/>.</param>
+        /// <param name="files">The files<see cref="IEnumerable{IToolFile}"/>.</param>
         /// <param name="skipConfirmationDialog">The skipConfirmationDialog<see cref="bool"/>.</param>
         /// <param name="location">The location<see cref="string"/>.</param>
         /// <param name="zenmeRex">The zenmeRex<see cref="bool"/>.</param>
         /// <param name="localDrive">The localDrive<see cref="bool"/>.</param>
         /// <returns>The <see cref="Task"/>.</returns>
-        Task DeleteFromTool(ITool tool, IEnumerable<IMimeLin> files, bool skipConfirmationDialog = false, string location = "", bool zenmeRex = false, bool localDrive = false);
+        Task DeleteFromTool(ITool tool, IEnumerable<IToolFile> files, bool skipConfirmationDialog = false, string location = "", bool zenmeRex = false, bool localDrive = false);
 
         /// <summary>
         /// The ImportFiles.
@@ -86,7 +86,7 @@ namespace ZenmeRex.Desktop.Services
         /// <summary>
         /// Gets or Sets the NewFiles.
         /// </summary>
-        List<IMimeLin> NewFiles
+        List<IToolFile> NewFiles
         {
             get; set;
         }

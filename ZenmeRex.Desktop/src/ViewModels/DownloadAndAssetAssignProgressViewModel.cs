@@ -43,7 +43,7 @@ namespace ZenmeRex.Desktop.ViewModels
         private bool _showCloseButton = true;
         private bool _isAssignmentInProgress;
         private ITool _tool;
-        private IEnumerable<IMimeLin> _files;
+        private IEnumerable<IToolFile> _files;
         private string _measurementDownloadLocation;
         private bool _zenmeRex;
         private bool _localDrive;
@@ -74,7 +74,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// Initializes a new instance of the <see cref="DownloadAndAssetAssignProgressViewModel"/> class.
         /// </summary>
         public DownloadAndAssetAssignProgressViewModel(CancellationTokenSource cancellationTokenSource,
-            IImportService importService, ITool tool, IEnumerable<IMimeLin> files, string measurementDownloadLocation,
+            IImportService importService, ITool tool, IEnumerable<IToolFile> files, string measurementDownloadLocation,
             bool zenmeRex, bool localDrive)
         {
             //Commands initialization

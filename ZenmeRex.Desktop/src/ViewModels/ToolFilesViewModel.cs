@@ -17,7 +17,7 @@ namespace ZenmeRex.Desktop.ViewModels
     using ZenmeRex.Services.Messages;
 
     using ConnectedToolType = ZenmeRex.Utils.ConnectedToolType;
-    using IMimeLin = ZenmeRex.Services.Tools.IMimeLin;
+    using IToolFile = ZenmeRex.Services.Tools.IToolFile;
     using ITool = ZenmeRex.Services.Tools.ITool;
     using ZenmeRex.UserControls.Containers;
     using Catel.IoC;
@@ -57,7 +57,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// <summary>
         /// Represents the state of the file row collection for the <see cref="ITool"/> instance.
         /// </summary>
-        private RowCollection<IMimeLin> _files;
+        private RowCollection<IToolFile> _files;
 
         /// <summary>
         /// The is loading flag.
@@ -72,7 +72,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// <summary>
         /// The _all files.
         /// </summary>
-        private IEnumerable<IMimeLin> _directoryContents;
+        private IEnumerable<IToolFile> _directoryContents;
 
         private Dictionary<string, object> _availableFilterValues = new Dictionary<string, object>();
 
@@ -83,7 +83,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// </summary>
         private int _selectedMeasurementCount;
 
-        private List<IMimeLin> _filteredFiles;
+        private List<IToolFile> _filteredFiles;
 
         /// <summary>
         /// Gets all files from selected location in device.
@@ -98,7 +98,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 // Get the extensions enabled
                 var extensionsToAllow = _selectedFilterValues.Where(item => _supportedTypes.ContainsKey(item.Value.ToString())).Select(item => _supportedTypes[item.Value.ToString()]);
 
-                _filteredFiles = new List<IMimeLin>();
+                _filteredFiles = new List<IToolFile>();
                 foreach (var file in _directoryContents)
                 {
                     // Upper-casing lets ".as2" and ".AS2" match the same filter entry.
@@ -180,7 +180,7 @@ namespace ZenmeRex.Desktop.ViewModels
             if (filesSorted != null)
             {
                 // Order the files by their modified date in the selected direction
-                Files = (_sortType == SortByDate.NewestToOldest) ? new RowCollection<IMimeLin>(filesSorted.OrderByDescending(f => f.ModifiedDate)) : new RowCollection<IMimeLin>(filesSorted.OrderBy(f => f.ModifiedDate));
+                Files = (_sortType == SortByDate.NewestToOldest) ? new RowCollection<IToolFile>(filesSorted.OrderByDescending(f => f.ModifiedDate)) : new RowCollection<IToolFile>(filesSorted.OrderBy(f => f.ModifiedDate));
 
                 Files.OnSelectionCountChanged += OnFiles_CollectionChanged;
             }
@@ -213,12 +213,12 @@ namespace ZenmeRex.Desktop.ViewModels
         /// <param name="e"></param>
         private void OnFiles_CollectionChanged(object sender, EventArgs e)
         {
-            var file = sender as RowViewModel<IMimeLin>;
+            var file = sender as RowViewModel<IToolFile>;
 
-            var fileInfo = sender as RowViewModel<IMimeLin>;
+            var fileInfo = sender as RowViewModel<IToolFile>;
 
             // Selection is tracked by file name, so two rows with the same name share one entry.
-            var pathName = sender is RowViewModel<IMimeLin> ? fileInfo.RowDataItem.FileName : null;
+            var pathName = sender is RowViewModel<IToolFile> ? fileInfo.RowDataItem.FileName : null;
 
             // The sender must be a RowViewModel; any other sender makes file null and this line
             // throws.
@@ -266,12 +266,12 @@ namespace ZenmeRex.Desktop.ViewModels
 
         private ICommand _directoryDoubleClickCommand;
 
-        private List<IMimeLin> _filesFromSelectedDirectory;
+        private List<IToolFile> _filesFromSelectedDirectory;
 
         /// <summary>
         /// base receives null; the message service is still resolved through ServiceLocator.
         /// </summary>
-        public ToolFilesViewModel(ITool tool, IEnumerable<IMimeLin> files) : base(null)
+        public ToolFilesViewModel(ITool tool, IEnumerable<IToolFile> files) : base(null)
         {
             Argument.IsNotNull(() => tool);
 
@@ -342,7 +342,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// <summary>
         /// Gets or sets the thermal file names.
         /// </summary>
-        public RowCollection<IMimeLin> Files
+        public RowCollection<IToolFile> Files
         {
             get => _files;
 
@@ -357,9 +357,9 @@ namespace ZenmeRex.Desktop.ViewModels
         /// <summary>
         /// Gets or sets the property value.
         /// </summary>
-        private RowViewModel<IMimeLin> _selectedFile;
+        private RowViewModel<IToolFile> _selectedFile;
 
-        public RowViewModel<IMimeLin> SelectedFile
+        public RowViewModel<IToolFile> SelectedFile
         {
             get => _selectedFile;
 
@@ -379,7 +379,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// <summary>
         /// Gets selected files.
         /// </summary>
-        public IEnumerable<IMimeLin> SelectedFiles { get; private set; }
+        public IEnumerable<IToolFile> SelectedFiles { get; private set; }
 
         /// <summary>
         /// Gets or sets a value indicating whether this instance is loading.
@@ -606,10 +606,10 @@ namespace ZenmeRex.Desktop.ViewModels
         /// <summary>
         /// Gets files from the list of selected directories
         /// </summary>
-        public async Task<IEnumerable<IMimeLin>> GetFilesFromSelectedDirectories()
+        public async Task<IEnumerable<IToolFile>> GetFilesFromSelectedDirectories()
         {
-            _filesFromSelectedDirectory = new List<IMimeLin>();
-            var allFilesList = new List<IMimeLin>();
+            _filesFromSelectedDirectory = new List<IToolFile>();
+            var allFilesList = new List<IToolFile>();
 
             if (SelectedFiles != null)
             {

@@ -1260,7 +1260,7 @@ namespace ZenmeRex.Desktop.ViewModels
         {
             // CnX tools are passed an empty file list, so the import service decides what to
             // download.
-            await _importService.DownloadFromTool(Tool, new List<IMimeLin>(), false, false);
+            await _importService.DownloadFromTool(Tool, new List<IToolFile>(), false, false);
         }
         private bool IsStreamingCamera()
         {
@@ -1340,11 +1340,11 @@ namespace ZenmeRex.Desktop.ViewModels
         /// </summary>
         /// <param name="files">Files List</param>
         /// <returns>Updated list of files needed to be downloaded</returns>
-        private IList<IMimeLin> GetRequiredFiles(IList<IMimeLin> files, string measurementDownloadLocation)
+        private IList<IToolFile> GetRequiredFiles(IList<IToolFile> files, string measurementDownloadLocation)
         {
             // A file counts as a duplicate when its name, mapped through GetTempFileName into the
             // target folder, already exists there.
-            List<IMimeLin> filesToRename = files.Where(file => File.Exists(FileUtils.GetTempFileName(file.FileName, measurementDownloadLocation))).ToList();
+            List<IToolFile> filesToRename = files.Where(file => File.Exists(FileUtils.GetTempFileName(file.FileName, measurementDownloadLocation))).ToList();
             MeasurementAlreadyExistsCommand action = MeasurementAlreadyExistsCommand.Replace;
 
             bool repeatForRemainingDuplicates = false;
@@ -1880,7 +1880,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 if (showSelectActionDialog == true)
                 {
                     ActionType actionType = selectAction.SelectedAction;
-                    IEnumerable<IMimeLin> selectedFiles = null;
+                    IEnumerable<IToolFile> selectedFiles = null;
 
                     if (actionType == ActionType.DownloadAll)
                     {
@@ -1899,7 +1899,7 @@ namespace ZenmeRex.Desktop.ViewModels
                     {
                         _messageService.ShowPleaseWaitHelper(LanguageLookup.GetString("FETCHING_MEASUREMENTS"));
 
-                        IEnumerable<IMimeLin> files;
+                        IEnumerable<IToolFile> files;
                         bool acousticImager = false;
                         // These acoustic imager models are listed by directory, not by file. Their
                         // selected directories are expanded into files after the file dialog
@@ -1977,7 +1977,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// </summary>
         /// <param name="tool">Contains the information of the connected tool from which files need to be downloaded</param>
         /// <param name="files"> List of files containing relevant information of all the files present on the tool</param>
-        private async Task PerformDownload(ITool tool, IList<IMimeLin> files)
+        private async Task PerformDownload(ITool tool, IList<IToolFile> files)
         {
             // Cancelling the folder browser returns empty and ends the download before any file is
             // touched.
@@ -2000,7 +2000,7 @@ namespace ZenmeRex.Desktop.ViewModels
             //Start Displaying the progressBar before the Download Starts for the selected files of the Tool.
             DownloadProgressService downloadProgressService = new DownloadProgressService(_importService, AsyncUtilsSingleton.Instance);
 
-            IList<IMimeLin> filesDownloaded = await _importService.DownloadFromToolToLocalDrive(tool, files, measurementDownloadLocation);
+            IList<IToolFile> filesDownloaded = await _importService.DownloadFromToolToLocalDrive(tool, files, measurementDownloadLocation);
 
             // close the progress window when the download of all the the Tool's file completes.
             downloadProgressService?.EndDownloadProgress();

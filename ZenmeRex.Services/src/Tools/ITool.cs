@@ -99,13 +99,13 @@ namespace ZenmeRex.Services.Tools
         /// </summary>
         /// <param name="path">Path for which to retreive the files</param>
         /// <returns>List of files in the tool for a given path</returns>
-        Task<IEnumerable<IMimeLin>> GetDirectoryContentsAsync(string path = null);
+        Task<IEnumerable<IToolFile>> GetDirectoryContentsAsync(string path = null);
 
         /// <summary>
         /// Asynchronously gets the tool's IR directory list
         /// </summary>
         /// <returns>List of directories in the tool</returns>
-        Task<IEnumerable<IMimeLin>> GetDirectoriesAsync();
+        Task<IEnumerable<IToolFile>> GetDirectoriesAsync();
 
         /// <summary>
         /// Deletes a given file from the tool
@@ -131,7 +131,7 @@ namespace ZenmeRex.Services.Tools
         /// <param name="progressUpdate">A handler to update the progress of the operation</param>
         /// <param name="cancellationToken">Cancellation token usd to signal to stop the operation</param>
         /// <returns>The task that deletes all the files from the tool current directory</returns>
-        Task DeleteFiles(IList<IMimeLin> files, Action<int, int> progressUpdate, CancellationTokenSource cancellationToken);
+        Task DeleteFiles(IList<IToolFile> files, Action<int, int> progressUpdate, CancellationTokenSource cancellationToken);
 
         /// <summary>
         /// Download a file from the tool
@@ -148,7 +148,7 @@ namespace ZenmeRex.Services.Tools
         /// <param name="cancellationToken">Cancellation token usd to signal to stop the operation</param>
         /// <param name="onDownloadExecute">Callback to provide control back to the view</param>
         /// <returns>List of files downloaded</returns>
-        Task<List<string>> DownloadFiles(IEnumerable<IMimeLin> mimeLins, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures,
+        Task<List<string>> DownloadFiles(IEnumerable<IToolFile> mimeLins, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures,
                                         CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute);
 
         /// <summary>
@@ -158,7 +158,7 @@ namespace ZenmeRex.Services.Tools
         /// <param name="parallelOptions">Parallel options to be used during the operations</param>
         /// <param name="progressUpdate">Progress update</param>
         /// <returns>A Task with the operation being performed</returns>
-        Task DeleteFilesAsync(IEnumerable<IMimeLin> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate);
+        Task DeleteFilesAsync(IEnumerable<IToolFile> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate);
 
         /// <summary>
         /// Asynchronous wrappers over the synchronous refresh controls on IToolType.

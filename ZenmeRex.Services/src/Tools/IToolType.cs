@@ -39,8 +39,8 @@ namespace ZenmeRex.Services.Tools
         /// </summary>
         /// <param name="tool">Target tool</param>
         /// <param name="path">Tool's directory that we want to retrieve the contents from</param>
-        /// <returns>A collection of IMimeLins that reflect the contents of the given tool directory</returns>
-        IEnumerable<IMimeLin> GetDirectoryContents(ITool tool,string path = null);
+        /// <returns>A collection of IToolFiles that reflect the contents of the given tool directory</returns>
+        IEnumerable<IToolFile> GetDirectoryContents(ITool tool,string path = null);
 
         /// <summary>
         /// Creates the Tool's registration link
@@ -153,7 +153,7 @@ namespace ZenmeRex.Services.Tools
         /// <param name="cancellationToken">Cancellation token usd to signal to stop the operation</param>
         /// <param name="onDownloadExecute">Callback to provide control back to the view</param>
         /// <returns>List of files downloaded</returns>
-        List<string> DownloadFiles(ITool tool, IEnumerable<IMimeLin> mimeLins, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures,
+        List<string> DownloadFiles(ITool tool, IEnumerable<IToolFile> mimeLins, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures,
                         CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute);
 
         /// <summary>
@@ -163,7 +163,7 @@ namespace ZenmeRex.Services.Tools
         /// <param name="files">Collection of files to be deleted</param>
         /// <param name="progressUpdate">A handler to update the progress of the operation</param>
         /// <param name="cancellationToken">Cancellation token usd to signal to stop the operation</param>
-        void DeleteFiles(ITool tool, IList<IMimeLin> files, Action<int, int> progressUpdate, CancellationTokenSource cancellationToken);
+        void DeleteFiles(ITool tool, IList<IToolFile> files, Action<int, int> progressUpdate, CancellationTokenSource cancellationToken);
 
         /// <summary>
         /// Activates the Tool radio values
@@ -221,7 +221,7 @@ namespace ZenmeRex.Services.Tools
         /// Returns only directories, whereas GetDirectoryContents returns a directory's entries; a
         /// null path defaults to the implementation's root.
         /// </summary>
-        IEnumerable<IMimeLin> GetDirectories(ITool tool, string path = null);
+        IEnumerable<IToolFile> GetDirectories(ITool tool, string path = null);
         /// <summary>
         /// Authenticates the tool with the camera PIN; check IsPINCodeRequired before calling.
         /// </summary>

@@ -21,10 +21,10 @@ namespace ZenmeRex.UsbScanner.Interface
         CommunicationChannel Channel { get; }
         string FirmwareVersion { get; }
         bool UploadFile(string sourcePath, string firmwareFileName);
-        bool DeleteFiles(IEnumerable<IMimeLin> mimeLins, Action<int, int> progressUpdate);
+        bool DeleteFiles(IEnumerable<IToolFile> mimeLins, Action<int, int> progressUpdate);
         bool DownloadFile(string path, Stream stream);
-        IEnumerable<IMimeLin> GetDirectoryContents(string filters, string path = null);
-        IEnumerable<IMimeLin> GetDirectories(string filters, string path = null);
+        IEnumerable<IToolFile> GetDirectoryContents(string filters, string path = null);
+        IEnumerable<IToolFile> GetDirectories(string filters, string path = null);
     }
 
     /// <summary>

@@ -98,7 +98,7 @@ namespace CnxTool.Plugin.ToolTypes.Default
 			return null;
 		}
 
-		public virtual IEnumerable<IMimeLin> GetDirectoryContents(ITool tool, string path = null)
+		public virtual IEnumerable<IToolFile> GetDirectoryContents(ITool tool, string path = null)
 		{
 			return null;
 		}
@@ -196,7 +196,7 @@ namespace CnxTool.Plugin.ToolTypes.Default
 
 		#endregion Public methods
 
-		public List<string> DownloadFiles(ITool tool, IEnumerable<IMimeLin> mimeLins, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute)
+		public List<string> DownloadFiles(ITool tool, IEnumerable<IToolFile> mimeLins, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute)
 		{
 			return null;
 		}
@@ -237,7 +237,7 @@ namespace CnxTool.Plugin.ToolTypes.Default
 		public bool IsPINCodeRequired { get; set; }
 
 		public void DeleteFiles(ITool tool,
-			IList<IMimeLin> files,
+			IList<IToolFile> files,
 			Action<int, int> progressUpdate,
 			CancellationTokenSource cancellationToken)
 		{
@@ -254,7 +254,7 @@ namespace CnxTool.Plugin.ToolTypes.Default
 		/// <summary>
 		/// Meters hold no directories and need no PIN, so both give null.
 		/// </summary>
-		public IEnumerable<IMimeLin> GetDirectories(ITool tool, string path = null)
+		public IEnumerable<IToolFile> GetDirectories(ITool tool, string path = null)
 		{
 			return null;
 		}

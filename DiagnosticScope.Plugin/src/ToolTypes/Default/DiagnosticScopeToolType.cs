@@ -101,7 +101,7 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
         /// <param name="mimeLins">The selmetra files.</param>
         /// <param name="newMeasDetailFolderId">The document collection id.</param>
         /// <returns></returns>
-        public override List<string> DownloadFiles(ITool tool, IEnumerable<IMimeLin> mimeLins, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute)
+        public override List<string> DownloadFiles(ITool tool, IEnumerable<IToolFile> mimeLins, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute)
         {
             return _diagnosticScopeToolHelper.DownloadMeasurementData(tool, newMeasDetailFolderId, cancellationToken, mimeLins, onDownloadExecute, addMeasurementFailures);
         }
@@ -111,9 +111,9 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
         /// </summary>
         /// <param name="tool">The tool.</param>
         /// <returns></returns>
-        public override IEnumerable<IMimeLin> GetDirectoryContents(ITool tool, string path = null)
+        public override IEnumerable<IToolFile> GetDirectoryContents(ITool tool, string path = null)
         {
-            var fileList = new System.Collections.ObjectModel.Collection<IMimeLin>();
+            var fileList = new System.Collections.ObjectModel.Collection<IToolFile>();
 
             try
             {
@@ -131,7 +131,7 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
                 }
                 foreach (var valreTro in dirs)
                 {
-                    fileList.Add(new MimeLin(valreTro.FileName, valreTro.ModifiedDate, valreTro));
+                    fileList.Add(new ToolFile(valreTro.FileName, valreTro.ModifiedDate, valreTro));
                 }
             }
             catch (Exception ex)
@@ -157,7 +157,7 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
             return _diagnosticScopeToolHelper.IsConnected;
         }
 
-        public override void DeleteFilesAsync(ITool tool, IEnumerable<IMimeLin> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
+        public override void DeleteFilesAsync(ITool tool, IEnumerable<IToolFile> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
         {
             _diagnosticScopeToolHelper.DeleteFiles(tool, mimeLins, parallelOptions, progressUpdate);
         }

@@ -95,13 +95,13 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
         /// </summary>
         /// <param name="path">The directory path</param>
         /// <returns>Items in the media directory</returns>
-        public override IEnumerable<IMimeLin> GetDirectoryContents(ITool tool, string path = null)
+        public override IEnumerable<IToolFile> GetDirectoryContents(ITool tool, string path = null)
         {
             var rMediaWrapper = _mediaDeviceWrappers.FirstOrDefault(x => x.SerialNumber.Equals(tool.SerialNumber));
             if (rMediaWrapper != null)
                 return rMediaWrapper.GetDirectoryContents("*.jpg;*.avi;*.mp4", null);
 
-            return new List<IMimeLin>();
+            return new List<IToolFile>();
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
         /// <param name="addMeasurementFailures">The add measurement failures</param>
         /// <param name="cancellationToken">Cancellation token</param>
         /// <returns>The downloaded files local directory</returns>
-        public override List<string> DownloadFiles(ITool tool, IEnumerable<IMimeLin> mimeLins, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute = null)
+        public override List<string> DownloadFiles(ITool tool, IEnumerable<IToolFile> mimeLins, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute = null)
         {
             var downloadLocations = new List<string>();
 
@@ -160,7 +160,7 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
             return downloadLocations;
         }
 
-        public override void DeleteFilesAsync(ITool tool, IEnumerable<IMimeLin> mimeLins,
+        public override void DeleteFilesAsync(ITool tool, IEnumerable<IToolFile> mimeLins,
             ParallelOptions parallelOptions, Action<int,int> progressUpdate = null)
         {
             var rMediaWrapper = _mediaDeviceWrappers.FirstOrDefault(x => x.SerialNumber.Equals(tool.SerialNumber));

@@ -123,15 +123,15 @@ namespace RexTool.Plugin.ToolTypes.Default
             return null;
         }
 
-        public override List<string> DownloadFiles(ITool tool, IEnumerable<IMimeLin> mimeLins, string newMeasDetailFolderId,
+        public override List<string> DownloadFiles(ITool tool, IEnumerable<IToolFile> mimeLins, string newMeasDetailFolderId,
             Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, System.Threading.CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute)
         {
           return  _rexToolHelper.DownloadMeasurementData(tool, newMeasDetailFolderId, cancellationToken, mimeLins, onDownloadExecute, addMeasurementFailures);
         }
 
-        public override IEnumerable<IMimeLin> GetDirectoryContents(ITool tool, string path = null)
+        public override IEnumerable<IToolFile> GetDirectoryContents(ITool tool, string path = null)
         {
-            var returnValue = new Collection<IMimeLin>();
+            var returnValue = new Collection<IToolFile>();
 
             try
             {
@@ -140,7 +140,7 @@ namespace RexTool.Plugin.ToolTypes.Default
                 var allFileNames = _rexToolHelper.GetAllFileAsync(tool);
 
                 foreach (var mimeLin in allFileNames)
-                    returnValue.Add(new MimeLin(mimeLin.FileName, mimeLin, mimeLin.ModifiedDate, mimeLin.UpdatedFileName));
+                    returnValue.Add(new ToolFile(mimeLin.FileName, mimeLin, mimeLin.ModifiedDate, mimeLin.UpdatedFileName));
             }
             catch (Exception ex)
             {
@@ -161,7 +161,7 @@ namespace RexTool.Plugin.ToolTypes.Default
         /// Delete work and progress reporting are handed to the helper together with the caller's
         /// parallel options.
         /// </summary>
-        public override void DeleteFilesAsync(ITool tool, IEnumerable<IMimeLin> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
+        public override void DeleteFilesAsync(ITool tool, IEnumerable<IToolFile> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
         {
             _rexToolHelper.DeleteFiles(tool, mimeLins, parallelOptions, progressUpdate);
         }

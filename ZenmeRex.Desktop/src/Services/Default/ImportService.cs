@@ -127,7 +127,7 @@ namespace ZenmeRex.Desktop.Services.Default
 
         public bool DownloadCancelled { get; private set; }
 
-        public List<IMimeLin> NewFiles { get; set; }
+        public List<IToolFile> NewFiles { get; set; }
 
         public bool DownloadSuccess { get; set; }
 
@@ -151,15 +151,15 @@ namespace ZenmeRex.Desktop.Services.Default
             return measImgFilePath;
         }
 
-        public async Task<IList<IMimeLin>> DownloadFromToolToLocalDrive(
+        public async Task<IList<IToolFile>> DownloadFromToolToLocalDrive(
             ITool tool,
-            IList<IMimeLin> files,
+            IList<IToolFile> files,
             string downloadLocation)
         {
             // Startup - Unhandled exception - When mouse pointer is busy and if any exceptions occurs   
             // Cursor is not getting restored.
             SetDownloadPreConditions(tool);
-            IList<IMimeLin> downloadMeas = new List<IMimeLin>();
+            IList<IToolFile> downloadMeas = new List<IToolFile>();
             try
             {
                 CancelationTaskStatus?.Invoke(this, true);
@@ -195,7 +195,7 @@ namespace ZenmeRex.Desktop.Services.Default
             return downloadMeas;
         }
 
-        public async Task DownloadFromTool(ITool tool, IEnumerable<IMimeLin> files, bool checkDuplicateMeasurement
+        public async Task DownloadFromTool(ITool tool, IEnumerable<IToolFile> files, bool checkDuplicateMeasurement
             = false, bool localDrive = false, String downloadLocation = "")
         {
             // Startup - Unhandled exception - When mouse pointer is busy and if any exceptions occurs   
@@ -248,7 +248,7 @@ namespace ZenmeRex.Desktop.Services.Default
                     //detect new files - they're already filtered in server, but we want to know about here, for showing correct message in UI
                     if (checkDuplicateMeasurement)
                     {
-                        NewFiles = new List<IMimeLin>();
+                        NewFiles = new List<IToolFile>();
                         // Matches local paths to tool files by the name after the last backslash
                         // versus the name after the last slash, so a tool file counts as new only
                         // when its bare name was downloaded and not found as a duplicate.
@@ -415,7 +415,7 @@ namespace ZenmeRex.Desktop.Services.Default
             return Path.Combine(downloadLocation, fileNameOnly);
         }
 
-        public async Task DeleteFromTool(ITool tool, IEnumerable<IMimeLin> files, bool skipConfirmationDialog = false,
+        public async Task DeleteFromTool(ITool tool, IEnumerable<IToolFile> files, bool skipConfirmationDialog = false,
             String location = "", bool zenmeRex = false, bool localDrive = false)
         {
             MessageResult confirmResult = MessageResult.None;
@@ -1213,7 +1213,7 @@ namespace ZenmeRex.Desktop.Services.Default
             }
         }
 
-        private Dictionary<string, DateTime> GetFilesWithCaptureDate(IEnumerable<IMimeLin> files)
+        private Dictionary<string, DateTime> GetFilesWithCaptureDate(IEnumerable<IToolFile> files)
         {
             Dictionary<string, DateTime> filesCapturedDate = new Dictionary<string, DateTime>();
             foreach (var file in files)
@@ -1259,7 +1259,7 @@ namespace ZenmeRex.Desktop.Services.Default
 
         private async Task<List<string>> PerformDownload(
             ITool tool,
-            IEnumerable<IMimeLin> files,
+            IEnumerable<IToolFile> files,
             string newImportFolder,
             List<string> res = null,
             bool checkDuplicateMeasurement = false)
@@ -1388,14 +1388,14 @@ namespace ZenmeRex.Desktop.Services.Default
             return assetTagDetails;
         }
 
-        private IList<IMimeLin> MoveDownloadedFiles(string downloadLocation, string tempLocation, List<string> downloadedMeasurements,
-            ITool tool, IList<IMimeLin> files)
+        private IList<IToolFile> MoveDownloadedFiles(string downloadLocation, string tempLocation, List<string> downloadedMeasurements,
+            ITool tool, IList<IToolFile> files)
         {
-            IList<IMimeLin> result = new List<IMimeLin>();
+            IList<IToolFile> result = new List<IToolFile>();
             try
             {
                 string fileName;
-                IMimeLin fileToRemove;
+                IToolFile fileToRemove;
                 string sourceImage = @"DCIM\GCamera\SourceImage";
                 String model = tool.Model.ToUpper();
                 if (model.Equals("TIS55+", StringComparison.InvariantCultureIgnoreCase)||
@@ -1453,11 +1453,11 @@ namespace ZenmeRex.Desktop.Services.Default
             return result;
         }
 
-        private IList<IMimeLin> MoveDaytonaMeasurements(string downloadLocation, List<string> downloadedMeasurements, ITool tool, IList<IMimeLin > files,
+        private IList<IToolFile> MoveDaytonaMeasurements(string downloadLocation, List<string> downloadedMeasurements, ITool tool, IList<IToolFile > files,
             string sourceImage)
         {
             string fileName = string.Empty;
-            IList<IMimeLin> result = new List<IMimeLin>();
+            IList<IToolFile> result = new List<IToolFile>();
             foreach (var file in downloadedMeasurements)
             {
                 try

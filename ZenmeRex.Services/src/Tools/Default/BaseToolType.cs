@@ -59,7 +59,7 @@ namespace ZenmeRex.Services.Tools.Default
 
         public virtual void DeleteFilesAsync(
             ITool tool,
-            IEnumerable<IMimeLin> mimeLins,
+            IEnumerable<IToolFile> mimeLins,
             ParallelOptions parallelOptions,
             Action<int, int> progressUpdate)
         {
@@ -140,12 +140,12 @@ namespace ZenmeRex.Services.Tools.Default
             return null;
         }
 
-        public virtual List<string> DownloadFiles(ITool tool, IEnumerable<IMimeLin> mimeLins, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute)
+        public virtual List<string> DownloadFiles(ITool tool, IEnumerable<IToolFile> mimeLins, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute)
         {
             return null;
         }
 
-        public virtual IEnumerable<IMimeLin> GetDirectoryContents(ITool tool, string path)
+        public virtual IEnumerable<IToolFile> GetDirectoryContents(ITool tool, string path)
         {
             return null;
         }
@@ -234,7 +234,7 @@ namespace ZenmeRex.Services.Tools.Default
         /// </param>
         public void DeleteFiles(
             ITool tool,
-            IList<IMimeLin> files,
+            IList<IToolFile> files,
             Action<int, int> progressUpdate,
             CancellationTokenSource cancellationToken)
         {
@@ -257,7 +257,7 @@ namespace ZenmeRex.Services.Tools.Default
         /// </param>
         protected virtual void OnDeleteFiles(
             ITool tool,
-            IList<IMimeLin> files,
+            IList<IToolFile> files,
             Action<int, int> progressUpdate,
             CancellationTokenSource cancellationToken)
         {
@@ -313,7 +313,7 @@ namespace ZenmeRex.Services.Tools.Default
             this.OnFirmwareAvailable?.Invoke(serialNumber);
         }
 
-        public virtual IEnumerable<IMimeLin> GetDirectories(ITool tool, string path = null)
+        public virtual IEnumerable<IToolFile> GetDirectories(ITool tool, string path = null)
         {
             return null;
         }

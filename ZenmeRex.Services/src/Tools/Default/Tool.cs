@@ -166,7 +166,7 @@ namespace ZenmeRex.Services.Tools.Default
         public Func<ITool, bool> CheckIfCalibrationCertificateExists { get; set; }
         public string Protocol { get; private set; }
 
-        public async Task<IEnumerable<IMimeLin>> GetDirectoryContentsAsync(string path = null)
+        public async Task<IEnumerable<IToolFile>> GetDirectoryContentsAsync(string path = null)
         {
             // The work is synchronous inside ToolType; Task.Run moves it off the caller's thread,
             // and the inner Task.FromResult is unwrapped by Task.Run.
@@ -206,14 +206,14 @@ namespace ZenmeRex.Services.Tools.Default
             return Task.Run(() => ToolType.StartRefreshingAvailableCamera());
         }
 
-        public Task<List<string>> DownloadFiles(IEnumerable<IMimeLin> mimeLins, string newMeasDetailFolderId,
+        public Task<List<string>> DownloadFiles(IEnumerable<IToolFile> mimeLins, string newMeasDetailFolderId,
             Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures,
             System.Threading.CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute)
         {
             return Task.Run(() => ToolType.DownloadFiles(this, mimeLins, newMeasDetailFolderId, addMeasurementFailures, cancellationToken, onDownloadExecute));
         }
 
-        public async Task DeleteFilesAsync(IEnumerable<IMimeLin> mimeLins, System.Threading.Tasks.ParallelOptions parallelOptions, Action<int, int> progressUpdate)
+        public async Task DeleteFilesAsync(IEnumerable<IToolFile> mimeLins, System.Threading.Tasks.ParallelOptions parallelOptions, Action<int, int> progressUpdate)
         {
             // Only BaseToolType supports parallel deletion; for any other tool type this method
             // completes without deleting anything.
@@ -223,12 +223,12 @@ namespace ZenmeRex.Services.Tools.Default
             }
         }
 
-        public async Task DeleteFiles(IList<IMimeLin> files, Action<int, int> progressUpdate, System.Threading.CancellationTokenSource cancellationToken)
+        public async Task DeleteFiles(IList<IToolFile> files, Action<int, int> progressUpdate, System.Threading.CancellationTokenSource cancellationToken)
         {
             await Task.Run(() => ToolType.DeleteFiles(this, files, progressUpdate, cancellationToken));
         }
 
-        public async Task<IEnumerable<IMimeLin>> GetDirectoriesAsync()
+        public async Task<IEnumerable<IToolFile>> GetDirectoriesAsync()
         {
             // A null path is passed, which the tool type treats as its default directory.
             var result = await Task.Run(() => Task.FromResult(ToolType.GetDirectories(this, null)));

@@ -5,7 +5,7 @@ namespace ZenmeRex.Services.Tools.Default
     /// <summary>
     /// Plain data holder; no argument is validated, so FileName may be null.
     /// </summary>
-    public class MimeLin : IMimeLin
+    public class ToolFile : IToolFile
     {
         #region Fields
 
@@ -19,12 +19,12 @@ namespace ZenmeRex.Services.Tools.Default
 
         #endregion
 
-        public MimeLin(string fileName)
+        public ToolFile(string fileName)
         {
             this.FileName = fileName;
         }
 
-        public MimeLin(string fileName, DateTime modifiedDate)
+        public ToolFile(string fileName, DateTime modifiedDate)
         {
             this.FileName = fileName;
             this.ModifiedDate = modifiedDate;
@@ -33,7 +33,7 @@ namespace ZenmeRex.Services.Tools.Default
         /// <summary>
         /// DirectoryName is optional and stays null when omitted; UpdatedFileName is not set here.
         /// </summary>
-        public MimeLin(string fileName, DateTime modifiedDate, object tag, string directoryName = null)
+        public ToolFile(string fileName, DateTime modifiedDate, object tag, string directoryName = null)
         {
             this.FileName = fileName;
             this.ModifiedDate = modifiedDate;
@@ -45,7 +45,7 @@ namespace ZenmeRex.Services.Tools.Default
         /// The tag comes before the date here, unlike the other constructor, so argument order
         /// picks the overload; DirectoryName stays null.
         /// </summary>
-        public MimeLin(string fileName, object tag, DateTime modifiedDate, string updatedFileName)
+        public ToolFile(string fileName, object tag, DateTime modifiedDate, string updatedFileName)
         {
             this.FileName = fileName;
             this.ModifiedDate = modifiedDate;

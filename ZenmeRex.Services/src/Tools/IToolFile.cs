@@ -5,7 +5,7 @@ namespace ZenmeRex.Services.Tools
     /// <summary>
     /// A file or directory entry as listed on a tool.
     /// </summary>
-    public interface IMimeLin
+    public interface IToolFile
     {
         string FileName { get; }
         DateTime ModifiedDate { get; }
