@@ -80,25 +80,25 @@ namespace ZenmeRex.Services.DevExpressReports.LeakQ
 		public IList<UnitSystem> GetAllUnitSystems(UnitSystem unitSystem)
 		{
 			IList<UnitSystem> list = new List<UnitSystem>();
-			UnitSystem unitSystem2;
+			UnitSystem otherUnitSystem;
 			if (unitSystem.UnitSystemType == UnitSystemType.Imperial)
 			{
-				unitSystem2 = new UnitSystem(UnitSystemType.Metric);
-				list.Add(unitSystem2);
+				otherUnitSystem = new UnitSystem(UnitSystemType.Metric);
+				list.Add(otherUnitSystem);
 				list.Add(unitSystem);
 			}
 			else
 			{
-				unitSystem2 = new UnitSystem(UnitSystemType.Imperial);
+				otherUnitSystem = new UnitSystem(UnitSystemType.Imperial);
 				list.Add(unitSystem);
-				list.Add(unitSystem2);
+				list.Add(otherUnitSystem);
 			}
-			unitSystem2.GasType = unitSystem.GasType;
-			unitSystem2.OperatingPressure = unitSystem.OperatingPressure;
-			unitSystem2.GasCost = unitSystem.GasCost;
-			unitSystem2.CostOfElectricity = unitSystem.CostOfElectricity;
-			unitSystem2.SpecificPower = unitSystem.SpecificPower;
-			unitSystem2.OperatingHoursPerYear = unitSystem.OperatingHoursPerYear;
+			otherUnitSystem.GasType = unitSystem.GasType;
+			otherUnitSystem.OperatingPressure = unitSystem.OperatingPressure;
+			otherUnitSystem.GasCost = unitSystem.GasCost;
+			otherUnitSystem.CostOfElectricity = unitSystem.CostOfElectricity;
+			otherUnitSystem.SpecificPower = unitSystem.SpecificPower;
+			otherUnitSystem.OperatingHoursPerYear = unitSystem.OperatingHoursPerYear;
 			return list;
 		}
 
@@ -129,18 +129,18 @@ namespace ZenmeRex.Services.DevExpressReports.LeakQ
 				}
 				// Specific power is per 100 l/min, so dividing by 100 gives kW per l/min; times
 				// price and hours gives the yearly electricity cost per l/min.
-				double num = _leakqUnitSystem.SpecificPower.Value / 100.0 * _leakqUnitSystem.CostOfElectricity.Value * _leakqUnitSystem.OperatingHoursPerYear;
+				double yearlyElectricityCostPerLiterMinute = _leakqUnitSystem.SpecificPower.Value / 100.0 * _leakqUnitSystem.CostOfElectricity.Value * _leakqUnitSystem.OperatingHoursPerYear;
 				double estimatedLeakRate = acousticMeasurementData.EstimatedLeakRate;
 				// Rate per minute times 60 gives litres per hour, then times hours gives litres
 				// per year.
-				double num2 = estimatedLeakRate * 60.0;
-				double num3 = num2 * _leakqUnitSystem.OperatingHoursPerYear;
+				double litersPerHour = estimatedLeakRate * 60.0;
+				double litersPerYear = litersPerHour * _leakqUnitSystem.OperatingHoursPerYear;
 				// Gas cost per thousand litres becomes cost per litre; for example 0.02 becomes
 				// 0.00002.
-				double value = _leakqUnitSystem.GasCost.Value / 1000.0;
-				double num4 = num3 * value;
-				double num5 = num * estimatedLeakRate;
-				return num4 + num5;
+				double gasCostPerLiter = _leakqUnitSystem.GasCost.Value / 1000.0;
+				double gasCostPerYear = litersPerYear * gasCostPerLiter;
+				double electricityCostPerYear = yearlyElectricityCostPerLiterMinute * estimatedLeakRate;
+				return gasCostPerYear + electricityCostPerYear;
 			}
 			// Non-metric branch: stored values are converted to dollar and cfm units before the
 			// same yearly formula is applied.
@@ -174,14 +174,14 @@ namespace ZenmeRex.Services.DevExpressReports.LeakQ
 			{
 				_leakqUnitSystem.OperatingHoursPerYear = acousticMeasurementData.OperatingHoursPerYearOriginal.Value;
 			}
-			double num6 = _leakqUnitSystem.SpecificPower.Value / 100.0 * _leakqUnitSystem.CostOfElectricity.Value * _leakqUnitSystem.OperatingHoursPerYear;
-			double estimatedLeakRate2 = acousticMeasurementData.EstimatedLeakRate;
-			double num7 = estimatedLeakRate2 * 60.0;
-			double num8 = num7 * _leakqUnitSystem.OperatingHoursPerYear;
-			double value2 = _leakqUnitSystem.GasCost.Value;
-			double num9 = num8 * value2;
-			double num10 = num6 * estimatedLeakRate2;
-			return num9 + num10;
+			double yearlyElectricityCostPerCfm = _leakqUnitSystem.SpecificPower.Value / 100.0 * _leakqUnitSystem.CostOfElectricity.Value * _leakqUnitSystem.OperatingHoursPerYear;
+			double imperialLeakRate = acousticMeasurementData.EstimatedLeakRate;
+			double cubicFeetPerHour = imperialLeakRate * 60.0;
+			double cubicFeetPerYear = cubicFeetPerHour * _leakqUnitSystem.OperatingHoursPerYear;
+			double gasCostPerCubicFoot = _leakqUnitSystem.GasCost.Value;
+			double imperialGasCostPerYear = cubicFeetPerYear * gasCostPerCubicFoot;
+			double imperialElectricityCostPerYear = yearlyElectricityCostPerCfm * imperialLeakRate;
+			return imperialGasCostPerYear + imperialElectricityCostPerYear;
 		}
 
 		public double CalculateCostsPerLiterPerMinuteUsingDefaultOpConditions(UnitSystem unitSystem, IAcousticMeasurementData acousticMeasurementData)
@@ -189,17 +189,17 @@ namespace ZenmeRex.Services.DevExpressReports.LeakQ
 			UpdateMeasurementWithDefaultOpConditions(unitSystem, acousticMeasurementData);
 			// Power per l/min times price times hours gives the yearly electricity cost for each
 			// l/min of leak.
-			double num = unitSystem.SpecificPower.ToUnit(FlowEffort.KwPerliterMinute);
-			double num2 = unitSystem.CostOfElectricity.ToUnit(Currency.Euro);
-			double num3 = num * num2 * unitSystem.OperatingHoursPerYear;
+			double kilowattsPerLiterMinute = unitSystem.SpecificPower.ToUnit(FlowEffort.KwPerliterMinute);
+			double electricityPrice = unitSystem.CostOfElectricity.ToUnit(Currency.Euro);
+			double electricityCostPerYear = kilowattsPerLiterMinute * electricityPrice * unitSystem.OperatingHoursPerYear;
 			// Litres per minute in one of the chosen flow unit, used to turn the gas price per
 			// flow unit into a price per litre.
-			double num4 = new UnitValue(1.0, unitSystem.FlowUnit).ToUnit(Flow.LiterMinute);
-			double num5 = unitSystem.GasCost.ToUnit(Currency.Euro);
+			double litersPerMinuteInFlowUnit = new UnitValue(1.0, unitSystem.FlowUnit).ToUnit(Flow.LiterMinute);
+			double gasPrice = unitSystem.GasCost.ToUnit(Currency.Euro);
 			// Per-litre gas price times 60 minutes times hours gives the yearly gas cost per
 			// l/min.
-			double num6 = num5 / num4 * 60.0 * unitSystem.OperatingHoursPerYear;
-			return num3 + num6;
+			double gasCostPerYear = gasPrice / litersPerMinuteInFlowUnit * 60.0 * unitSystem.OperatingHoursPerYear;
+			return electricityCostPerYear + gasCostPerYear;
 		}
 
 		public void UpdateLeakQDataToReport(XtraReport report, UnitSystem unitSystem, ObservableTypedList<IMeasurementData> measData)
@@ -214,22 +214,22 @@ namespace ZenmeRex.Services.DevExpressReports.LeakQ
 			UpdateReportParam(report, "UnitSystemValueParam", LanguageLookup.GetString(unitSystem.UnitSystemType.ToString()));
 			UpdateReportParam(report, "GasTypeValueParam", LanguageLookup.GetString(unitSystem.GasType.ToString()));
 			UpdateReportParam(report, "PressureValueParam", unitSystem.OperatingPressure.Value.ToString("0.##"));
-			double num = unitSystem.GasCost.Value;
+			double costOfGas = unitSystem.GasCost.Value;
 			if (unitSystem.UnitSystemType == UnitSystemType.Metric)
 			{
-				num *= 1000.0;
+				costOfGas *= 1000.0;
 			}
-			UpdateReportParam(report, "CostOfGasValueParam", num.ToString("0.##########"));
+			UpdateReportParam(report, "CostOfGasValueParam", costOfGas.ToString("0.##########"));
 			UpdateReportParam(report, "CostOfElectricityValueParam", unitSystem.CostOfElectricity.Value.ToString("0.##########"));
 			UpdateReportParam(report, "SpecificPowerValueParam", unitSystem.SpecificPower.Value.ToString("0.##"));
 			UpdateReportParam(report, "OperatingHoursValueParam", unitSystem.OperatingHoursPerYear.ToString("0.#####"));
 			// Both capture-mode spellings are accepted; any item that is not acoustic data becomes
 			// null and is skipped.
-			IEnumerable<IAcousticMeasurementData> enumerable = from x in measData.Select((IMeasurementData x) => x as IAcousticMeasurementData)
+			IEnumerable<IAcousticMeasurementData> leakQMeasurements = from x in measData.Select((IMeasurementData x) => x as IAcousticMeasurementData)
 															   where x != null && (x.CaptureMode.Equals("LeakQ") || x.CaptureMode.Equals("LeaQ"))
 															   select x;
 			ILeakRateService leakRateService = new CurveFittedMeasurementsLeakRateService();
-			foreach (IAcousticMeasurementData item in enumerable)
+			foreach (IAcousticMeasurementData item in leakQMeasurements)
 			{
 				double soundPressurelevelAtSource = item.SoundPressurelevelAtSource;
 				As2LeakType as2LeakType = EnumToStringConverter.ToEnum<As2LeakType>(item.LeakType);
@@ -243,7 +243,7 @@ namespace ZenmeRex.Services.DevExpressReports.LeakQ
 				// The leak rate is stored in the report's flow unit, while the cost below still
 				// multiplies the litres-per-minute rate.
 				item.EstimatedLeakRate = new UnitValue(leakqResult.LeakRate, Flow.LiterMinute).ToUnit(unitSystem.FlowUnit);
-				double num2;
+				double calculatedCost;
 				if (unitSystem.OperatingConditions == OperatingConditions.MetaData)
 				{
 					if (item.HasDefaultOperatingConditions)
@@ -253,15 +253,15 @@ namespace ZenmeRex.Services.DevExpressReports.LeakQ
 					// With metadata conditions, a measurement carrying its own conditions gets a
 					// finished cost back; one without falls back to the defaults, which return a
 					// cost per unit of flow.
-					num2 = (item.HasOperatingConditions ? CalculateCostsPerLiterPerMinuteUsingMetadataOpConditions(_leakqUnitSystem, item) : CalculateCostsPerLiterPerMinuteUsingDefaultOpConditions(unitSystem, item));
+					calculatedCost = (item.HasOperatingConditions ? CalculateCostsPerLiterPerMinuteUsingMetadataOpConditions(_leakqUnitSystem, item) : CalculateCostsPerLiterPerMinuteUsingDefaultOpConditions(unitSystem, item));
 					// Only the default result is a per-flow rate, so only it is multiplied by the
 					// leak rate and converted from euro to the chosen currency.
-					item.EstimatedCost = (item.HasOperatingConditions ? num2 : new UnitValue(leakqResult.LeakRate * num2, Currency.Euro).ToUnit(unitSystem.CurrencyUnit));
+					item.EstimatedCost = (item.HasOperatingConditions ? calculatedCost : new UnitValue(leakqResult.LeakRate * calculatedCost, Currency.Euro).ToUnit(unitSystem.CurrencyUnit));
 				}
 				else
 				{
-					num2 = CalculateCostsPerLiterPerMinuteUsingDefaultOpConditions(unitSystem, item);
-					item.EstimatedCost = new UnitValue(leakqResult.LeakRate * num2, Currency.Euro).ToUnit(unitSystem.CurrencyUnit);
+					calculatedCost = CalculateCostsPerLiterPerMinuteUsingDefaultOpConditions(unitSystem, item);
+					item.EstimatedCost = new UnitValue(leakqResult.LeakRate * calculatedCost, Currency.Euro).ToUnit(unitSystem.CurrencyUnit);
 				}
 			}
 		}
