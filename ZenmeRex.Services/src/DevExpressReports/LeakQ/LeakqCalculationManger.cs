@@ -52,12 +52,12 @@ namespace ZenmeRex.Services.DevExpressReports.LeakQ
 		/// </summary>
 		private void UpdateMeasurementWithDefaultOpConditions(UnitSystem unitSystem, IAcousticMeasurementData acousticMeasurementData)
 		{
-			acousticMeasurementData.CostsOfElectricity = (double)unitSystem.CostOfElectricity.Value;
-			acousticMeasurementData.CostsOfGas = (double)unitSystem.GasCost.Value;
-			acousticMeasurementData.RatioOfPowerToFlowRate = (double)unitSystem.SpecificPower.Value;
-			acousticMeasurementData.OperatingHoursPerYear = (double)unitSystem.OperatingHoursPerYear;
+			acousticMeasurementData.CostsOfElectricity = unitSystem.CostOfElectricity.Value;
+			acousticMeasurementData.CostsOfGas = unitSystem.GasCost.Value;
+			acousticMeasurementData.RatioOfPowerToFlowRate = unitSystem.SpecificPower.Value;
+			acousticMeasurementData.OperatingHoursPerYear = unitSystem.OperatingHoursPerYear;
 			acousticMeasurementData.HasDefaultOperatingConditions = true;
-			acousticMeasurementData.OperatingPressure = (double)unitSystem.OperatingPressure.Value;
+			acousticMeasurementData.OperatingPressure = unitSystem.OperatingPressure.Value;
 			acousticMeasurementData.OperatingPressureUnit = unitSystem.OperatingPressureUnit.UnitName.ToUpper();
 		}
 
