@@ -208,21 +208,21 @@ namespace ZenmeRex.Services.DevExpressReports.LeakQ
 			// unit system keeps its values; values set for one measurement stay for the next
 			// unless that one has its own.
 			_leakqUnitSystem = unitSystem.Clone() as UnitSystem;
-			UpdateReportParam(report, "CurrencyValueParam", unitSystem.CurrencyName);
-			UpdateReportParam(report, "GasUnitParam", unitSystem.GasUnitName);
-			UpdateReportParam(report, "SpecificPowerUnitParam", unitSystem.FlowUnit.UnitName);
-			UpdateReportParam(report, "UnitSystemValueParam", LanguageLookup.GetString(unitSystem.UnitSystemType.ToString()));
-			UpdateReportParam(report, "GasTypeValueParam", LanguageLookup.GetString(unitSystem.GasType.ToString()));
-			UpdateReportParam(report, "PressureValueParam", unitSystem.OperatingPressure.Value.ToString("0.##"));
+			UpdateReportParam(report, CURRENCYVALUEPARAM, unitSystem.CurrencyName);
+			UpdateReportParam(report, GASUNITPARAM, unitSystem.GasUnitName);
+			UpdateReportParam(report, SPECIFICPOWERUNITPARAM, unitSystem.FlowUnit.UnitName);
+			UpdateReportParam(report, UNITSYSTEMVALUEPARAM, LanguageLookup.GetString(unitSystem.UnitSystemType.ToString()));
+			UpdateReportParam(report, GASTYPEVALUEPARAM, LanguageLookup.GetString(unitSystem.GasType.ToString()));
+			UpdateReportParam(report, PRESSUREVALUEPARAM, unitSystem.OperatingPressure.Value.ToString("0.##"));
 			double costOfGas = unitSystem.GasCost.Value;
 			if (unitSystem.UnitSystemType == UnitSystemType.Metric)
 			{
 				costOfGas *= 1000.0;
 			}
-			UpdateReportParam(report, "CostOfGasValueParam", costOfGas.ToString("0.##########"));
-			UpdateReportParam(report, "CostOfElectricityValueParam", unitSystem.CostOfElectricity.Value.ToString("0.##########"));
-			UpdateReportParam(report, "SpecificPowerValueParam", unitSystem.SpecificPower.Value.ToString("0.##"));
-			UpdateReportParam(report, "OperatingHoursValueParam", unitSystem.OperatingHoursPerYear.ToString("0.#####"));
+			UpdateReportParam(report, COSTOFGASVALUEPARAM, costOfGas.ToString("0.##########"));
+			UpdateReportParam(report, COSTOFELECTRICITYVALUEPARAM, unitSystem.CostOfElectricity.Value.ToString("0.##########"));
+			UpdateReportParam(report, SPECIFICPOWERVALUEPARAM, unitSystem.SpecificPower.Value.ToString("0.##"));
+			UpdateReportParam(report, OPERATINGHOURSVALUEPARAM, unitSystem.OperatingHoursPerYear.ToString("0.#####"));
 			// Both capture-mode spellings are accepted; any item that is not acoustic data becomes
 			// null and is skipped.
 			IEnumerable<IAcousticMeasurementData> leakQMeasurements = from x in measData.Select((IMeasurementData x) => x as IAcousticMeasurementData)
