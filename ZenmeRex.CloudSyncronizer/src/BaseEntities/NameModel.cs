@@ -3,7 +3,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities
     /// <summary>
     /// Adds no members; carries only the shared base properties.
     /// </summary>
-    public class NameModel :SelnoLin
+    public class NameModel :SyncDataModelBase
     {
         public NameModel()
         {

@@ -5,11 +5,11 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities
     /// <summary>
     /// Common base for the sync data models shown here.
     /// </summary>
-    public abstract class SelnoLin
+    public abstract class SyncDataModelBase
     {
         public string TestString { get; set; }
         public DateTime DataGeneratedDateTime { get; set; }
-        protected SelnoLin()
+        protected SyncDataModelBase()
         {
         }
     }
