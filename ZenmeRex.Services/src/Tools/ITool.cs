@@ -144,21 +144,21 @@ namespace ZenmeRex.Services.Tools
         /// <summary>
         /// Downloads a list of files from the tool
         /// </summary>
-        /// <param name="mimeLins">List of files to be downloaded from the tool</param>
+        /// <param name="toolFiles">List of files to be downloaded from the tool</param>
         /// <param name="cancellationToken">Cancellation token usd to signal to stop the operation</param>
         /// <param name="onDownloadExecute">Callback to provide control back to the view</param>
         /// <returns>List of files downloaded</returns>
-        Task<List<string>> DownloadFiles(IEnumerable<IToolFile> mimeLins, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures,
+        Task<List<string>> DownloadFiles(IEnumerable<IToolFile> toolFiles, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures,
                                         CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute);
 
         /// <summary>
         /// Asynchronously deletes a list of files from the tool
         /// </summary>
-        /// <param name="mimeLins">Files to be deleted</param>
+        /// <param name="toolFiles">Files to be deleted</param>
         /// <param name="parallelOptions">Parallel options to be used during the operations</param>
         /// <param name="progressUpdate">Progress update</param>
         /// <returns>A Task with the operation being performed</returns>
-        Task DeleteFilesAsync(IEnumerable<IToolFile> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate);
+        Task DeleteFilesAsync(IEnumerable<IToolFile> toolFiles, ParallelOptions parallelOptions, Action<int, int> progressUpdate);
 
         /// <summary>
         /// Asynchronous wrappers over the synchronous refresh controls on IToolType.

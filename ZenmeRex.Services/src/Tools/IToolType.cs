@@ -149,11 +149,11 @@ namespace ZenmeRex.Services.Tools
         /// Downloads files from the tool
         /// </summary>
         /// <param name="tool">Target tool</param>
-        /// <param name="mimeLins">List of files to be downloaded from the tool</param>
+        /// <param name="toolFiles">List of files to be downloaded from the tool</param>
         /// <param name="cancellationToken">Cancellation token usd to signal to stop the operation</param>
         /// <param name="onDownloadExecute">Callback to provide control back to the view</param>
         /// <returns>List of files downloaded</returns>
-        List<string> DownloadFiles(ITool tool, IEnumerable<IToolFile> mimeLins, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures,
+        List<string> DownloadFiles(ITool tool, IEnumerable<IToolFile> toolFiles, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures,
                         CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute);
 
         /// <summary>

@@ -59,7 +59,7 @@ namespace ZenmeRex.Services.Tools.Default
 
         public virtual void DeleteFilesAsync(
             ITool tool,
-            IEnumerable<IToolFile> mimeLins,
+            IEnumerable<IToolFile> toolFiles,
             ParallelOptions parallelOptions,
             Action<int, int> progressUpdate)
         {
@@ -140,7 +140,7 @@ namespace ZenmeRex.Services.Tools.Default
             return null;
         }
 
-        public virtual List<string> DownloadFiles(ITool tool, IEnumerable<IToolFile> mimeLins, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute)
+        public virtual List<string> DownloadFiles(ITool tool, IEnumerable<IToolFile> toolFiles, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute)
         {
             return null;
         }

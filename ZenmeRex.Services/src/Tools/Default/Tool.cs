@@ -206,20 +206,20 @@ namespace ZenmeRex.Services.Tools.Default
             return Task.Run(() => ToolType.StartRefreshingAvailableCamera());
         }
 
-        public Task<List<string>> DownloadFiles(IEnumerable<IToolFile> mimeLins, string newMeasDetailFolderId,
+        public Task<List<string>> DownloadFiles(IEnumerable<IToolFile> toolFiles, string newMeasDetailFolderId,
             Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures,
             System.Threading.CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute)
         {
-            return Task.Run(() => ToolType.DownloadFiles(this, mimeLins, newMeasDetailFolderId, addMeasurementFailures, cancellationToken, onDownloadExecute));
+            return Task.Run(() => ToolType.DownloadFiles(this, toolFiles, newMeasDetailFolderId, addMeasurementFailures, cancellationToken, onDownloadExecute));
         }
 
-        public async Task DeleteFilesAsync(IEnumerable<IToolFile> mimeLins, System.Threading.Tasks.ParallelOptions parallelOptions, Action<int, int> progressUpdate)
+        public async Task DeleteFilesAsync(IEnumerable<IToolFile> toolFiles, System.Threading.Tasks.ParallelOptions parallelOptions, Action<int, int> progressUpdate)
         {
             // Only BaseToolType supports parallel deletion; for any other tool type this method
             // completes without deleting anything.
             if (ToolType is BaseToolType tool)
             {
-                await Task.Run(() => tool.DeleteFilesAsync(this, mimeLins, parallelOptions, progressUpdate));
+                await Task.Run(() => tool.DeleteFilesAsync(this, toolFiles, parallelOptions, progressUpdate));
             }
         }
 
