@@ -152,14 +152,13 @@ namespace WCFClient
         private void CreateMeasurementImportServiceClient()
         {
             ZenmeRexLogger.Logger.LogDebug("Start " + nameof(CreateMeasurementImportServiceClient));
-            // Despite its name this is the callback object; the InstanceContext wrapping it is
-            // built on the next line.
-            MeasurementImportServiceCallBack instanceContext = new MeasurementImportServiceCallBack();
-            ((IMeasurementImportServiceCallBack)instanceContext).ImportProgressEvent += CallBack_ImportProgressEvent;
-            InstanceContext instanceContext2 = new InstanceContext(instanceContext);
+            // The callback object that the InstanceContext built below wraps.
+            MeasurementImportServiceCallBack callBack = new MeasurementImportServiceCallBack();
+            ((IMeasurementImportServiceCallBack)callBack).ImportProgressEvent += CallBack_ImportProgressEvent;
+            InstanceContext instanceContext = new InstanceContext(callBack);
             try
             {
-                _importServiceClient = new WcfClientClass(instanceContext2, _importServiceClientGuid);
+                _importServiceClient = new WcfClientClass(instanceContext, _importServiceClientGuid);
             }
             catch (EndpointNotFoundException ex)
             {

@@ -326,13 +326,13 @@ namespace ThermalImaging.Plugin.Model
             //Fetch the filename of what we are going to unload.
             if (filename == null)
             {
-                var iISIImageFile = imageReference as IsiImage;
-                if (iISIImageFile != null)
+                var isiImage = imageReference as IsiImage;
+                if (isiImage != null)
                 {
-                    IIsiImageFile isiImageFile2 = iISIImageFile as IIsiImageFile;
-                    if (isiImageFile2 != null)
+                    IIsiImageFile isiImageFile = isiImage as IIsiImageFile;
+                    if (isiImageFile != null)
                     {
-                        filename = isiImageFile2.FileName;
+                        filename = isiImageFile.FileName;
                     }
                 }
                 else

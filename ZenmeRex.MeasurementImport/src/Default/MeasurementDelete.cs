@@ -40,9 +40,9 @@ namespace ZenmeRex.MeasurementImport.Default
         {
             // Both services are always called. The non-short-circuit OR keeps the second call and
             // reports true if either store changed.
-            var result1 = _acousticMeasurementService.DeleteMeasurementsBasedOnPathForAcoustic(pathList, isFcCloudEntry);
-            var result2 = _measurementService.DeleteMeasurementsBasedOnPath(pathList, isFcCloudEntry);
-            return result1 | result2;
+            var acousticResult = _acousticMeasurementService.DeleteMeasurementsBasedOnPathForAcoustic(pathList, isFcCloudEntry);
+            var measurementResult = _measurementService.DeleteMeasurementsBasedOnPath(pathList, isFcCloudEntry);
+            return acousticResult | measurementResult;
         }
 
         #endregion Public Methods

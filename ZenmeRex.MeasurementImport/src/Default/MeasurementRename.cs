@@ -47,9 +47,9 @@ namespace ZenmeRex.MeasurementImport.Default
                 // For folders the acoustic service gets FileUtils.GetFileName of the new name,
                 // while for .AS2 files it gets the name without its extension.
                 var newName = FileUtils.GetFileName(newOriginalName);
-                var result1 = _acousticMeasurementService.RenameMeasurement(oldPath, newPath, isFcCloudEntry, newName);
-                var result2 = _measurementService.RenameMeasurement(oldPath, newPath, isFcCloudEntry, newOriginalName, oldOriginalName);
-                return result1 | result2;
+                var acousticResult = _acousticMeasurementService.RenameMeasurement(oldPath, newPath, isFcCloudEntry, newName);
+                var measurementResult = _measurementService.RenameMeasurement(oldPath, newPath, isFcCloudEntry, newOriginalName, oldOriginalName);
+                return acousticResult | measurementResult;
             }
             else
             {

@@ -145,21 +145,21 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
             }
             // Only one decimal digit of the rate is kept for the ffmpeg argument, built by hand so
             // the decimal mark is always a period whatever the culture. For example, 20.25 rounded
-            // to 20.3 gives the integer part 20 and temp1 3, so the string is "20.3".
-            int temp1 = (int)Math.Round((frameFrqDouble - (int)frameFrqDouble) * 10, 0);
+            // to 20.3 gives the integer part 20 and decimalDigit 3, so the string is "20.3".
+            int decimalDigit = (int)Math.Round((frameFrqDouble - (int)frameFrqDouble) * 10, 0);
             // Rounding the fraction times ten can reach 10, for example 19.96 rounded to three
             // places, fraction 0.96, times ten is 9.6, rounded to 10; the digit is then carried
             // into the integer part so the result is "20.0" and not "19.10".
-            if (temp1 >= 10)
+            if (decimalDigit >= 10)
             {
-                temp1 = 0;
+                decimalDigit = 0;
                 frameFrqDouble = (int)frameFrqDouble + 1;
             }
-            string temp = ((int)frameFrqDouble).ToString("0") + "." + temp1.ToString("0");
+            string frameRateText = ((int)frameFrqDouble).ToString("0") + "." + decimalDigit.ToString("0");
             // ffmpeg reads the frames as a numbered image sequence MIX_1.jpg, MIX_2.jpg and so on,
             // so the input pattern here must match the names WriteFrame produces, and numbering
             // must start at 1 with no gaps or ffmpeg stops at the first missing number.
-            exeProcess.StartInfo.Arguments = "-y -r " + temp + " -f image2 -i \""
+            exeProcess.StartInfo.Arguments = "-y -r " + frameRateText + " -f image2 -i \""
                 + _tempDirectory + "\\MIX_%d.jpg\" -vcodec mpeg4 -q:v 5 -s "
                 + _width + "x" + _height + " \"" + _exportFullPath + "\"";
             exeProcess.EnableRaisingEvents = false;

@@ -67,13 +67,13 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
         /// </summary>
         private bool UploadFileToAmazonAsync(string userId, string s3Path, string localPath, string measDetailId)
         {
-            bool success1, success2;
-            success1 = success2 = false;
+            bool fileUploaded, previewUploaded;
+            fileUploaded = previewUploaded = false;
             if (!string.IsNullOrWhiteSpace(localPath))
             {
                 // Blocks on the async upload, so this runs synchronously on the calling thread.
-                success1 = AsyncUtils.ExecuteAsync(() => _amazonS3Plugin.UploadFile(userId, s3Path, localPath)).Result;
-                if (!success1)
+                fileUploaded = AsyncUtils.ExecuteAsync(() => _amazonS3Plugin.UploadFile(userId, s3Path, localPath)).Result;
+                if (!fileUploaded)
                     return false;
                 
                 int width;
@@ -89,10 +89,10 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
 
                 if (task != null)
                 {
-                    success2 = task.Result;
+                    previewUploaded = task.Result;
                 }
             }
-            return success1 && success2;
+            return fileUploaded && previewUploaded;
         }
 
         /// <summary>
@@ -101,14 +101,14 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
         /// </summary>
         private bool UploadPhotoNoteFileToAmazonAsync(string userId, string s3Path, string localPath, string measDetailId)
         {
-            bool success1 = false;
+            bool fileUploaded = false;
             if (!string.IsNullOrWhiteSpace(localPath))
             {
-                success1 = AsyncUtils.ExecuteAsync(() => _amazonS3Plugin.UploadFile(userId, s3Path, localPath)).Result;
-                if (!success1)
+                fileUploaded = AsyncUtils.ExecuteAsync(() => _amazonS3Plugin.UploadFile(userId, s3Path, localPath)).Result;
+                if (!fileUploaded)
                     return false;
             }
-            return success1;
+            return fileUploaded;
         }
         /// <summary>
         /// Picks insert, edit or delete from the group's DataStatus and ObjectStatus. On failure it
