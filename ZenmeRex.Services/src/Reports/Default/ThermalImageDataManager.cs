@@ -563,12 +563,12 @@ namespace ZenmeRex.Services.Reports.Default
         /// <summary>
         ///  clean up resources
         /// </summary>
-        /// <param name="flag"></param>
-        private void Dispose(bool flag)
+        /// <param name="disposing"></param>
+        private void Dispose(bool disposing)
         {
             // Only the explicit Dispose path does cleanup. The IsDisposed flag makes repeat calls
             // do nothing.
-            if (!flag)
+            if (!disposing)
             {
                 return;
             }
