@@ -173,8 +173,7 @@ namespace AssetWcfService
             // Resolves from the Catel locator, so the factory must already be registered.
             var databaseFactory = this.GetServiceLocator().ResolveType<IDatabaseAccessFactory>();
             IDataAccessLayer retrievedDataAccessLayer = databaseFactory.GetDataAccessLayer<IDataAccessLayer>();
-            CloudSyncDatabaseControllor cloudSyncDatabaseControllor = new CloudSyncDatabaseControllor(retrievedDataAccessLayer);
-            return cloudSyncDatabaseControllor;
+            return new CloudSyncDatabaseControllor(retrievedDataAccessLayer);
         }
     }
 }

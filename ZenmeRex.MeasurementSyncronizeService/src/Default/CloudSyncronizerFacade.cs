@@ -412,14 +412,12 @@ namespace ZenmeRex.MeasurementSyncronizeService.Default
 
         private bool IsNewMeasurementsAvailableToUpload(string userId)
         {
-            bool retValue = _dataService.IsNewMeasurementsAvailableToUpload(userId);
-            return retValue;
+            return _dataService.IsNewMeasurementsAvailableToUpload(userId);
         }
 
         private bool IsModifiedMeasurementsAvailableToUpload(string userId)
         {
-            bool retValue = _dataService.IsModifiedMeasurementsAvailableToUpload(userId);
-            return retValue;
+            return _dataService.IsModifiedMeasurementsAvailableToUpload(userId);
         }
 
         protected override bool IsMeasurementsAvailableToUpload(string userId)

@@ -346,8 +346,7 @@ namespace MeasurementImportWcfService.MeasurementImportServiceWrapper.Default
             {
                 // Takes the text after the last backslash. A path with no backslash gives
                 // LastIndexOf of -1, so the start index is 0 and the whole path is returned.
-                var filePath = _fileUtilInstance.Substring(path, (path.LastIndexOf(@"\") + 1));
-                return filePath;
+                return _fileUtilInstance.Substring(path, (path.LastIndexOf(@"\") + 1));
             }
             catch (Exception ex)
             {

@@ -30,16 +30,14 @@ namespace ZenmeRex.CloudSyncronizer.Assets.Default
         /// </summary>
         private AssetDBController GetDatabaseControllor()
         {
-            var assetController = new AssetDBController();
-            return assetController;
+            return new AssetDBController();
         }
 
         private IAmazonS3Plugin GetAmazonS3Plugin()
         {
             // Resolved from the Catel service locator on each call, so the registration decides
             // whether handlers share one plugin instance.
-            var amazonS3Plugin = this.GetServiceLocator().ResolveType<IAmazonS3Plugin>();                      
-            return amazonS3Plugin;
+            return this.GetServiceLocator().ResolveType<IAmazonS3Plugin>();
         }
 
         private IDataConverter GetDataConverter()

@@ -85,8 +85,7 @@ namespace ZenmeRex.Services.BaseService.Default
 
 		public async Task<bool> UpdateDatabaseWithNewMeasurementTypes()
 		{
-			var response = await _zenmeRexClient.UpdateMeasurementCacheData() ;
-			return response ;
+			return await _zenmeRexClient.UpdateMeasurementCacheData();
 		}
 
 

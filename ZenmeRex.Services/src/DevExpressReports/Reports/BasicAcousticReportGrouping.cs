@@ -39,8 +39,7 @@ namespace ZenmeRex.Services.DevExpressReports.Reports
             }
             // First() cannot fail because a GroupBy group always holds at least one item.
             var sortedGroupedData = sortedGroupedMeasurements.OrderBy(x => ((IBasicMeasurementData)(x.Value.First() as IAcousticMeasurementData)).CaptureDate);
-            var sortedData = sortedGroupedData.SelectMany(x => x.Value).ToList();
-            return sortedData;
+            return sortedGroupedData.SelectMany(x => x.Value).ToList();
         }
         private IList<IMeasurementData> GroupByAssetName(ObservableCollection<IMeasurementData> measurements)
         {

@@ -45,14 +45,12 @@ namespace ZenmeRex.Services.DevExpressReports.Reports
 
         private IList<IMeasurementData> GroupByAssetName(ObservableCollection<IMeasurementData> measurements)
         {
-            var orderedByCaptureDate = this.SortAndGroupByCaptureDate(measurements, AssetOption);
-            return orderedByCaptureDate;
+            return this.SortAndGroupByCaptureDate(measurements, AssetOption);
         }
 
         private IList<IMeasurementData> GroupByAssetGroupName(ObservableCollection<IMeasurementData> measurements)
         {
-            var orderedByCaptureDate = this.SortAndGroupByCaptureDate(measurements, AssetGroupOption);
-            return orderedByCaptureDate;
+            return this.SortAndGroupByCaptureDate(measurements, AssetGroupOption);
         }
 
         /// <summary>

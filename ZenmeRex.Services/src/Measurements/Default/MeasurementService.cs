@@ -570,8 +570,7 @@ namespace ZenmeRex.Services.Measurements.Default
         /// <returns>Measurement Details list</returns>
         public IList<IMeasurementDetail> RetrieveMeasurementDetailsByDetailIds(IList<string> detailIds)
         {
-            IList<IMeasurementDetail> detailList = _dataAccessLayer.RetrieveMeasurementDetailsByDetailIds(detailIds);
-            return detailList;
+            return _dataAccessLayer.RetrieveMeasurementDetailsByDetailIds(detailIds);
         }
 
         /// <summary>

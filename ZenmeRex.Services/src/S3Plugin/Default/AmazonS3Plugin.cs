@@ -397,8 +397,7 @@ namespace ZenmeRex.Services.S3Plugin.Default
                     var url = _s3Client.GetPreSignedURL(pre_request);
                     // The result is a single-element array holding the URL. Null means the upload
                     // failed.
-                    var list = new string[1] { url };
-                    return list;
+                    return new string[1] { url };
                 }
                 ZenmeRexLogger.Logger.LogDebug("Upload failed for :" + fileName);
                 ZenmeRexLogger.Logger.LogWarning(response.HttpStatusCode.ToString());

@@ -76,8 +76,7 @@ namespace ZenmeRex.Services.Settings.Default
         {
             get
             {
-                var value = ReadSetting(nameof(AutomaticUpdateInterval), "Daily");
-                return value;
+                return ReadSetting(nameof(AutomaticUpdateInterval), "Daily");
             }
             set => WriteSetting(nameof(AutomaticUpdateInterval), value);
         }

@@ -170,8 +170,7 @@ namespace ZenmeRex.Services.Tools.Default
         {
             // The work is synchronous inside ToolType; Task.Run moves it off the caller's thread,
             // and the inner Task.FromResult is unwrapped by Task.Run.
-            var result = await Task.Run(() => Task.FromResult(ToolType.GetDirectoryContents(this, path)));
-            return result;
+            return await Task.Run(() => Task.FromResult(ToolType.GetDirectoryContents(this, path)));
         }
 
         public async Task DeleteFileAsync(string fileName)
@@ -231,8 +230,7 @@ namespace ZenmeRex.Services.Tools.Default
         public async Task<IEnumerable<IToolFile>> GetDirectoriesAsync()
         {
             // A null path is passed, which the tool type treats as its default directory.
-            var result = await Task.Run(() => Task.FromResult(ToolType.GetDirectories(this, null)));
-            return result;
+            return await Task.Run(() => Task.FromResult(ToolType.GetDirectories(this, null)));
         }
     }
 }

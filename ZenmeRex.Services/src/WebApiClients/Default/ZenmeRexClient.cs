@@ -543,23 +543,20 @@ namespace ZenmeRex.Services.WebApiClients.Default
         public async Task<Boolean> UpdateUserCacheData()
         {
             var list = new String[] { "role", "jobrole", "country" };
-            var result = await TryUpdateCacheData(list);
-            return result;
+            return await TryUpdateCacheData(list);
         }
 
 
         public async Task<Boolean> UpdateMeasurementCacheData()
         {
             var list = new String[] { "measurementtype", "measurementcategory", "objectstatus", "measurementmagnitude" };
-            var result = await TryUpdateCacheData(list);
-            return result;
+            return await TryUpdateCacheData(list);
         }
 
         public async Task<Boolean> UpdateFeedbackIssuesCacheData()
         {
             var list = new String[] { "feedback/issues" };
-            var result = await TryUpdateCacheData(list);
-            return result;
+            return await TryUpdateCacheData(list);
         }
 
         public async Task<Boolean> UpdateMeasurementCacheDataDb()
