@@ -759,11 +759,11 @@ namespace ZenmeRex.Services.Membership.Default
                     return SignInResult.EmailNotVerified;
                 }
 
-                var user1 = ProtectUserPersonalInformation(_user);
+                var protectedUser = ProtectUserPersonalInformation(_user);
 
                 // The settings hold the protected copy. _user stays readable and becomes
                 // CurrentUser.
-                _settingsManager.LoggedUser = SerializationUtils.SaveModel(user1);
+                _settingsManager.LoggedUser = SerializationUtils.SaveModel(protectedUser);
 
                 _settingsManager.Token = loginResponse.token;
                 // Password is null for Google and Apple sign-in, so the stored password is only
@@ -1366,8 +1366,8 @@ namespace ZenmeRex.Services.Membership.Default
 
                     // No refresh token is passed here, so the token stored in the database is left
                     // as it is.
-                    var result1 = await GoogleAppleLoginAsync(loginResponseDto, _authenticationProvider.CurrentUser.UserType);
-                    if (result1 == SignInResult.Unsuccessful || result1 == SignInResult.EmailNotVerified)
+                    var socialLoginResult = await GoogleAppleLoginAsync(loginResponseDto, _authenticationProvider.CurrentUser.UserType);
+                    if (socialLoginResult == SignInResult.Unsuccessful || socialLoginResult == SignInResult.EmailNotVerified)
                     {
                         return false;
                     }
