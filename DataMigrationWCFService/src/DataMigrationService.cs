@@ -270,7 +270,7 @@ namespace DataMigrationWCFService
 		{
 			try
 			{
-				_fileUtilInstance.SetDMConfig(false, 3, false);
+				_fileUtilInstance.SetDMConfig(false, (int)DMVersion.DMv3, false);
 
 				var userFolders = _fileUtilInstance.GetDirectories(_fileUtilInstance.GetSelmetraDirectoryPath());
 				var userInfo = _fileUtilInstance.GetDMUserInfo();
@@ -293,12 +293,12 @@ namespace DataMigrationWCFService
 
 				if (entity.OperationStatus == OperationStatus.Failed)
 				{
-					_fileUtilInstance.SetDMConfig(true, 3, true, failedMeas);
+					_fileUtilInstance.SetDMConfig(true, (int)DMVersion.DMv3, true, failedMeas);
 					ZenmeRexLogger.Logger.LogDebug("DMv3 Failed.");
 				}
 				else
 				{
-					_fileUtilInstance.SetDMConfig(true, 3, false);
+					_fileUtilInstance.SetDMConfig(true, (int)DMVersion.DMv3, false);
 					ZenmeRexLogger.Logger.LogDebug("DMv3 Completed.");
 				}
 
@@ -410,7 +410,7 @@ namespace DataMigrationWCFService
 			{
 				// Not perform DM again
 				// Move these corrupted files to Unmigrated Files folder
-				_fileUtilInstance.SetDMConfig(false, 3, false);
+				_fileUtilInstance.SetDMConfig(false, (int)DMVersion.DMv3, false);
 
 				entity.TotalCount = GetRequiredFilesCount(userFolders, userInfo);
 				entity.OperationStatus = OperationStatus.InProgress;
@@ -418,7 +418,7 @@ namespace DataMigrationWCFService
 				userFolders.ForEach(userFolder => MoveToUnmigratedFiles(userFolder, entity, failedMeas));
 
 				// Set DM complete
-				_fileUtilInstance.SetDMConfig(true, 3, false);
+				_fileUtilInstance.SetDMConfig(true, (int)DMVersion.DMv3, false);
 				ZenmeRexLogger.Logger.LogDebug("DMv3 Completed, after max retrieval.");
 			}
 		}
