@@ -340,7 +340,7 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
                         images = new Image[CONST_ONE];
                         // The composite image is always taken at 2560x1920, whatever size was
                         // computed above. That size is used only for images without fusion.
-                        images[CONST_ZERO] = image.GetCompositeBitmap(new Size(2560, 1920)); // high resolution so won't go blurry
+                        images[CONST_ZERO] = image.GetCompositeBitmap(new Size(EXPORT_SCALE_WIDTH, EXPORT_SCALE_HEIGHT)); // high resolution so won't go blurry
                         break;
                     case SVComponents.FusionImageType.VisibleLight:
                         int imageCount = fusion.GetVLReferenceImageCount();
