@@ -198,10 +198,10 @@ namespace FlashAir.Plugin
         /// <returns>IEnumerable&lt;IToolFile&gt;.</returns>
         public IEnumerable<IToolFile> GetDirectoryContents(ITool tool, string path = null)
         {
-            List<IToolFile> mimeLins = new List<IToolFile>();
+            List<IToolFile> toolFiles = new List<IToolFile>();
             // The path argument is ignored. The walk always starts at the root of the card.
-            GetDirectoryContentsRecursive("/", mimeLins);
-            return mimeLins;
+            GetDirectoryContentsRecursive("/", toolFiles);
+            return toolFiles;
         }
 
         public string DownloadFile(ITool tool, string fileName, string newMeasDetailFolderId)
@@ -308,7 +308,7 @@ namespace FlashAir.Plugin
                     // If the file is an image file... attempt to add to the list.
                     if (FileUtils.IsRecognizedImageFilename(innerFileName))
                     {
-                        IToolFile file = CreateMimeLin(child);
+                        IToolFile file = CreateToolFile(child);
                         if (file != null && IsSDCardMemoryFile(file.FileName))
                         {
                             // If this is the initial call to see if the camera is "has files" - then return that it has files.
@@ -360,7 +360,7 @@ namespace FlashAir.Plugin
         /// </summary>
         /// <param name="contentData">The content data.</param>
         /// <returns>IToolFile.</returns>
-        private IToolFile CreateMimeLin(string[] contentData)
+        private IToolFile CreateToolFile(string[] contentData)
         {
             string directory = contentData[0];
             string filename = contentData[1];
@@ -487,7 +487,7 @@ namespace FlashAir.Plugin
             return localfilenames;
         }
 
-        public List<string> DownloadFiles(ITool tool, IEnumerable<IToolFile> mimeLins, string newMeasDetailFolderId, System.Collections.Generic.Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, System.Threading.CancellationTokenSource cancellationToken, System.Action<int, int, string> onDownloadExecute) => null;
+        public List<string> DownloadFiles(ITool tool, IEnumerable<IToolFile> toolFiles, string newMeasDetailFolderId, System.Collections.Generic.Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, System.Threading.CancellationTokenSource cancellationToken, System.Action<int, int, string> onDownloadExecute) => null;
         public void DeleteFiles(ITool tool, IList<IToolFile> files, Action<int, int> progressUpdate, System.Threading.CancellationTokenSource cancellationToken) => throw new NotSupportedException();
         public bool ActivateRadio(ITool tool, bool wifiEnable, bool bleEnable, bool btcEnable, bool cnxEnable) => false;
         public bool GetWifiActiveRadioStatus() => false;

@@ -91,7 +91,7 @@ namespace ThermalImaging.Plugin
         #region Event Handlers
 
 
-        private void GeminiToolHelper_OnToolsConnect(IList<ITool> tools, IList<ISelmetraDevice> priraTors = null)
+        private void GeminiToolHelper_OnToolsConnect(IList<ITool> tools, IList<ISelmetraDevice> selmetraDevices = null)
         {
             if (_connectedTools.Any())
             {
@@ -1153,9 +1153,9 @@ namespace ThermalImaging.Plugin
             : this(new GeminiEngineManagerWrapper(FileUtilInstance.Instance), AsyncUtilsSingleton.Instance)
         {
             // not called by test, not sure if still used.
-            BriviFen.Scanner.Default.SelmetraDeviceScanner priraTorScanner = SelmetraDeviceScanner.Instance;
+            BriviFen.Scanner.Default.SelmetraDeviceScanner selmetraDeviceScanner = SelmetraDeviceScanner.Instance;
 
-            _geminiToolHelper = new GeminiToolHelper(this, priraTorScanner, new GeminiEngineManagerWrapper(FileUtilInstance.Instance), FileUtilInstance.Instance, new ZenmeRex.Utils.TimerWrapper(2000));
+            _geminiToolHelper = new GeminiToolHelper(this, selmetraDeviceScanner, new GeminiEngineManagerWrapper(FileUtilInstance.Instance), FileUtilInstance.Instance, new ZenmeRex.Utils.TimerWrapper(2000));
             _featureToggleService = ServiceLocator.ResolveType<IFeatureToggleService>();
             _messageService = ServiceLocator.ResolveType<IApplicationMessageService>();
             _asyncUtilsSingleton = AsyncUtilsSingleton.Instance;
@@ -1777,13 +1777,13 @@ namespace ThermalImaging.Plugin
 
         public override List<string> DownloadFiles(
                         ITool tool,
-                        IEnumerable<IToolFile> mimeLins,
+                        IEnumerable<IToolFile> toolFiles,
                         string newMeasDetailFolderId,
                         Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures,
                         CancellationTokenSource cancellationToken,
                         Action<int, int, string> onDownloadExecute)
         {
-            return _geminiToolHelper.DownloadMeasurementData(tool, newMeasDetailFolderId, cancellationToken, mimeLins, onDownloadExecute, addMeasurementFailures);
+            return _geminiToolHelper.DownloadMeasurementData(tool, newMeasDetailFolderId, cancellationToken, toolFiles, onDownloadExecute, addMeasurementFailures);
         }
 
         public override List<string> DownloadFile_Ex(
@@ -1803,14 +1803,14 @@ namespace ThermalImaging.Plugin
                 try
                 {
                     List<ISelmetraFileInfo> deviceFiles = _geminiToolHelper.GetAllFileAsync(tool);
-                    List<IToolFile> mimeLins = new List<IToolFile>();
+                    List<IToolFile> toolFiles = new List<IToolFile>();
 
                     foreach (string item in fileName)
                     {
-                        ISelmetraFileInfo mimeLin = deviceFiles.FirstOrDefault(x => x.FileName.Equals(item, StringComparison.InvariantCultureIgnoreCase));
-                        if (mimeLin != null)
+                        ISelmetraFileInfo toolFile = deviceFiles.FirstOrDefault(x => x.FileName.Equals(item, StringComparison.InvariantCultureIgnoreCase));
+                        if (toolFile != null)
                         {
-                            mimeLins.Add(new ToolFile(mimeLin.FileName, mimeLin.ModifiedDate, mimeLin));
+                            toolFiles.Add(new ToolFile(toolFile.FileName, toolFile.ModifiedDate, toolFile));
                         }
                         else
                         {
@@ -1819,9 +1819,9 @@ namespace ThermalImaging.Plugin
                         }
                     }
 
-                    if (mimeLins.Any())
+                    if (toolFiles.Any())
                     {
-                        return _geminiToolHelper.DownloadMeasurementData(tool, newMeasDetailFolderId, cancellationToken, mimeLins, onDownloadExecute, addMeasurementFailures);
+                        return _geminiToolHelper.DownloadMeasurementData(tool, newMeasDetailFolderId, cancellationToken, toolFiles, onDownloadExecute, addMeasurementFailures);
                     }
                     return downloadedFiles;
                 }
@@ -1904,12 +1904,12 @@ namespace ThermalImaging.Plugin
 				if (wifiDevice != null)
 				{
 					List<ISelmetraFileInfo> deviceFiles = _geminiToolHelper.GetAllFileAsync(tool);
-					ISelmetraFileInfo mimeLin = deviceFiles.FirstOrDefault(x => x.FileName.Equals(fileName, StringComparison.InvariantCultureIgnoreCase));
-					if (mimeLin == null)
+					ISelmetraFileInfo toolFile = deviceFiles.FirstOrDefault(x => x.FileName.Equals(fileName, StringComparison.InvariantCultureIgnoreCase));
+					if (toolFile == null)
 						return;
 
 					_geminiToolHelper.DeleteFiles(tool,
-						new List<IToolFile> { new ToolFile(mimeLin.FileName, mimeLin.ModifiedDate, mimeLin) },
+						new List<IToolFile> { new ToolFile(toolFile.FileName, toolFile.ModifiedDate, toolFile) },
 						new ParallelOptions { CancellationToken = CancellationToken.None, MaxDegreeOfParallelism = Environment.ProcessorCount },
 						(count, total) => { });
 					return;
@@ -1977,7 +1977,7 @@ namespace ThermalImaging.Plugin
 
                 LockSDCard(true);
 
-                foreach (IToolFile mimeLin in files)
+                foreach (IToolFile toolFile in files)
                 {
                     if (cancellationToken?.IsCancellationRequested == true)
                     {
@@ -1990,7 +1990,7 @@ namespace ThermalImaging.Plugin
                         throw new NotSupportedException();
                     }
 
-                    string fileName = mimeLin.FileName;
+                    string fileName = toolFile.FileName;
                     GeminiCamera.FilesystemRoot fileSystemRoot = GetFileSystemType(fileName);
                     _engineWrapper.DeleteFile(fileSystemRoot, fileName.Substring(fileName.IndexOf('/')));
 
@@ -2091,9 +2091,9 @@ namespace ThermalImaging.Plugin
 
         public override bool CheckingForFirmware { get; set; }
 
-        public override void DeleteFilesAsync(ITool tool, IEnumerable<IToolFile> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
+        public override void DeleteFilesAsync(ITool tool, IEnumerable<IToolFile> toolFiles, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
         {
-            _geminiToolHelper.DeleteFiles(tool, mimeLins, parallelOptions, progressUpdate);
+            _geminiToolHelper.DeleteFiles(tool, toolFiles, parallelOptions, progressUpdate);
         }
 
         public override bool EnableUpdateFromMenu

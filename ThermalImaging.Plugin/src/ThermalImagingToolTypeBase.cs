@@ -544,13 +544,13 @@ namespace ThermalImaging.Plugin
         /// This method is intended to take the grouping of the tool and all the IToolFiles for the selected images and start the download process.
         /// </summary>
         /// <param name="tool"></param>
-        /// <param name="mimeLins"></param>
+        /// <param name="toolFiles"></param>
         /// <param name="newMeasDetailFolderId"></param>
         /// <param name="addMeasurementFailures"></param>
         /// <param name="cancellationToken"></param>
         /// <param name="onDownloadExecute"></param>
         /// <returns></returns>
-        public virtual List<string> DownloadFiles( ITool tool, IEnumerable<IToolFile> mimeLins, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, System.Threading.CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute)
+        public virtual List<string> DownloadFiles( ITool tool, IEnumerable<IToolFile> toolFiles, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, System.Threading.CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute)
         {
             // Returns null when downloading is not supported; same null check applies as for
             // DownloadFile_Ex.
@@ -789,10 +789,10 @@ namespace ThermalImaging.Plugin
         /// Delete selected files from tool
         /// </summary>
         /// <param name="tool"></param>
-        /// <param name="mimeLins"></param>
+        /// <param name="toolFiles"></param>
         /// <param name="parallelOptions"></param>
         /// <param name="progressUpdate"></param>
-        public virtual void DeleteFilesAsync(ITool tool, IEnumerable<IToolFile> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
+        public virtual void DeleteFilesAsync(ITool tool, IEnumerable<IToolFile> toolFiles, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
         {
         }
 

@@ -280,7 +280,7 @@ namespace ZenmeRex.UsbScanner.Plugin.Default
         #endregion Public methods
 
         #region Event Methods
-        private void UsbToolScanner_OnIi900ToolConnect(IList<IMediaDeviceWrapper> tools, IList<ISelmetraDevice> priraTors = null)
+        private void UsbToolScanner_OnIi900ToolConnect(IList<IMediaDeviceWrapper> tools, IList<ISelmetraDevice> selmetraDevices = null)
         {
             if (_featureToggleService.IsFeatureToBeToggled("SqueakyLemurToolConnect")) return;
 
@@ -290,7 +290,7 @@ namespace ZenmeRex.UsbScanner.Plugin.Default
                 toolList.Add(new Tool(this, mediaDeviceWrapper.Model, mediaDeviceWrapper.SerialNumber, mediaDeviceWrapper.Channel, mediaDeviceWrapper.Model, ZenmeRex.Utils.ConnectedToolType.Acoustic, mediaDeviceWrapper.FirmwareVersion));
                 _mediaDeviceWrappers.Add(mediaDeviceWrapper);
             }
-            RaiseOnToolsConnect(toolList, priraTors);
+            RaiseOnToolsConnect(toolList, selmetraDevices);
             if (_featureToggleService.IsFeatureToBeToggled("SqueakyLemurFirmwareUpdate")) return;
             if (tools.Any(mediaDeviceWrapper => mediaDeviceWrapper.Model != null && (mediaDeviceWrapper.Model.ToUpper().Contains("II1030") || mediaDeviceWrapper.Model.ToUpper().Contains("II1050"))))
             {

@@ -145,26 +145,26 @@ namespace ZenmeRex.UsbScanner.Default
         /// file actually deleted, so the final count can stay below the total when files are
         /// missing or keep failing.
         /// </summary>
-        public bool DeleteFiles(IEnumerable<IToolFile> mimeLins, Action<int, int> progressUpdate)
+        public bool DeleteFiles(IEnumerable<IToolFile> toolFiles, Action<int, int> progressUpdate)
         {
             string fileName;
             // Count() enumerates the sequence, and the loop below enumerates it again, so a lazy
             // sequence is evaluated twice.
-            int totalFiles = mimeLins.Count();
+            int totalFiles = toolFiles.Count();
             int deletedFileCount = 0;
             if (progressUpdate != null)
             {
                 progressUpdate(deletedFileCount, totalFiles);
             }
 
-            foreach (IToolFile mimeLin in mimeLins)
+            foreach (IToolFile toolFile in toolFiles)
             {
                 for (int i = 0; i < 3; i++)
                 {
                     try
                     {
                         CheckAndConnectDevice();
-                        fileName = mimeLin.FileName;
+                        fileName = toolFile.FileName;
                         // A file already gone is retried rather than skipped, so it costs all 3
                         // attempts and never advances the progress count.
                         if (_mediaDevice.FileExists(fileName) == false)

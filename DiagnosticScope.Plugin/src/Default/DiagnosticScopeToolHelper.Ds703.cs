@@ -26,22 +26,22 @@ namespace DiagnosticScope.Plugin.Default
         private readonly List<ITool> _connectedTools = new List<ITool>();
         private readonly List<ISelmetraDevice> _availableDevices = new List<ISelmetraDevice>();
         private readonly IToolType _toolType;
-        private readonly IScanner<ISelmetraDevice> _priraTorScanner;
+        private readonly IScanner<ISelmetraDevice> _selmetraDeviceScanner;
         private const string WIRELESS_ID = "SELMETRA-DS703FC";
 
-        public DiagnosticScopeToolHelper(IToolType toolType, IScanner<ISelmetraDevice> priraTorScanner)
+        public DiagnosticScopeToolHelper(IToolType toolType, IScanner<ISelmetraDevice> selmetraDeviceScanner)
         {
             _toolType = toolType;
-            _priraTorScanner = priraTorScanner;
-            _priraTorScanner.OnDeviceConnected += PriraTorScanner_OnDeviceConnected;
-            _priraTorScanner.OnDeviceDisConnected += PriraTorScanner_OnDeviceDisConnected;
+            _selmetraDeviceScanner = selmetraDeviceScanner;
+            _selmetraDeviceScanner.OnDeviceConnected += SelmetraDeviceScanner_OnDeviceConnected;
+            _selmetraDeviceScanner.OnDeviceDisConnected += SelmetraDeviceScanner_OnDeviceDisConnected;
         }
 
         /// <summary>
         /// The caller's list is kept by reference rather than copied, so connects, disconnects and
         /// Dispose change that same list.
         /// </summary>
-        public DiagnosticScopeToolHelper(IToolType toolType, IScanner<ISelmetraDevice> priraTorScanner, List<ISelmetraDevice> availableDevices) : this(toolType, priraTorScanner)
+        public DiagnosticScopeToolHelper(IToolType toolType, IScanner<ISelmetraDevice> selmetraDeviceScanner, List<ISelmetraDevice> availableDevices) : this(toolType, selmetraDeviceScanner)
         {
             _availableDevices = availableDevices;
         }
@@ -77,8 +77,8 @@ namespace DiagnosticScope.Plugin.Default
             }
             else
             {
-                if (!_priraTorScanner.IsStarted)
-                    _priraTorScanner.Start();
+                if (!_selmetraDeviceScanner.IsStarted)
+                    _selmetraDeviceScanner.Start();
             }
         }
 
@@ -86,14 +86,14 @@ namespace DiagnosticScope.Plugin.Default
         /// Blocks on the device download. Any exception is logged and the files gathered so far are
         /// returned. A tool with no matching device yields an empty list and records no failures.
         /// </summary>
-        public List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken, IEnumerable<IToolFile> mimeLins, Action<int, int, string> onDownloadExecute,
+        public List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken, IEnumerable<IToolFile> toolFiles, Action<int, int, string> onDownloadExecute,
             Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures)
         {
             List<string> downloadedFiles = new List<string>();
             try
             {
                 // A Tag that is not an ISelmetraFileInfo becomes a null entry.
-                var fileinfos = mimeLins.Select(x => x.Tag as ISelmetraFileInfo);
+                var fileinfos = toolFiles.Select(x => x.Tag as ISelmetraFileInfo);
 
                 ParallelOptions parallelOptions = new ParallelOptions();
                 parallelOptions.CancellationToken = cancellationToken.Token;
@@ -113,10 +113,10 @@ namespace DiagnosticScope.Plugin.Default
                     // A file counts as downloaded only if the result holds exactly destFolderPath
                     // joined with its FileName, e.g. "C:\dl" and "a.bin" give "C:\dl\a.bin". A
                     // null result marks every requested file as failed.
-                    var remainingMimeLins = (result == null)?mimeLins:
-                                               mimeLins.Where(item => !result.Item1.Contains(Path.Combine(destFolderPath, item.FileName)));
+                    var remainingToolFiles = (result == null)?toolFiles:
+                                               toolFiles.Where(item => !result.Item1.Contains(Path.Combine(destFolderPath, item.FileName)));
 
-                    remainingMimeLins.ToList().ForEach(item => {
+                    remainingToolFiles.ToList().ForEach(item => {
                         // The dictionary must already hold a list under DeviceFailure; otherwise
                         // the indexer throws and the exception is logged by the catch below.
                         addMeasurementFailures[AddMeasurementFailureReason.DeviceFailure].Add(item.FileName);
@@ -137,7 +137,7 @@ namespace DiagnosticScope.Plugin.Default
         /// </summary>
         public List<ISelmetraFileInfo> GetAllFileAsync(ITool tool)
         {
-            List<ISelmetraFileInfo> mimeLins = new List<ISelmetraFileInfo>();
+            List<ISelmetraFileInfo> toolFiles = new List<ISelmetraFileInfo>();
             CancellationTokenSource cancellationToken = new CancellationTokenSource();
             ParallelOptions parallelOptions = new ParallelOptions();
             parallelOptions.CancellationToken = cancellationToken.Token;
@@ -148,10 +148,10 @@ namespace DiagnosticScope.Plugin.Default
             {
                 var fInfos = device.GetAllFileAsync(parallelOptions).Result;
                 if (fInfos != null && fInfos.Any())
-                    mimeLins.AddRange(fInfos);
+                    toolFiles.AddRange(fInfos);
             }
 
-            return mimeLins;
+            return toolFiles;
         }
         #endregion
 
@@ -162,7 +162,7 @@ namespace DiagnosticScope.Plugin.Default
         /// because the check reads the list being filled. Listeners receive only the newly added
         /// tools.
         /// </summary>
-        private void PriraTorScanner_OnDeviceConnected(object sender, IEnumerable<ISelmetraDevice> e)
+        private void SelmetraDeviceScanner_OnDeviceConnected(object sender, IEnumerable<ISelmetraDevice> e)
         {
             if (e == null)
                 return;
@@ -194,7 +194,7 @@ namespace DiagnosticScope.Plugin.Default
         /// <summary>
         /// Each device is handled in its own try, so one failure does not stop the rest.
         /// </summary>
-        private void PriraTorScanner_OnDeviceDisConnected(object sender, IEnumerable<ISelmetraDevice> e)
+        private void SelmetraDeviceScanner_OnDeviceDisConnected(object sender, IEnumerable<ISelmetraDevice> e)
         {
             if (e == null)
                 return;
@@ -221,7 +221,7 @@ namespace DiagnosticScope.Plugin.Default
                 }
                 catch (Exception ex)
                 {
-                    ZenmeRexLogger.Logger.LogException("PriraTorScanner_OnDeviceDisConnected", ex);
+                    ZenmeRexLogger.Logger.LogException("SelmetraDeviceScanner_OnDeviceDisConnected", ex);
                 }
                 finally
                 {
@@ -273,9 +273,9 @@ namespace DiagnosticScope.Plugin.Default
             {
                 // Handlers are detached before the devices are disposed and cleared, so a late
                 // scanner event cannot reach a cleared list.
-                _priraTorScanner.OnDeviceConnected -= PriraTorScanner_OnDeviceConnected;
-                _priraTorScanner.OnDeviceDisConnected -= PriraTorScanner_OnDeviceDisConnected;
-                (_priraTorScanner as IDisposable)?.Dispose();
+                _selmetraDeviceScanner.OnDeviceConnected -= SelmetraDeviceScanner_OnDeviceConnected;
+                _selmetraDeviceScanner.OnDeviceDisConnected -= SelmetraDeviceScanner_OnDeviceDisConnected;
+                (_selmetraDeviceScanner as IDisposable)?.Dispose();
                 _availableDevices.ForEach(x => x.Dispose());
                 _availableDevices.Clear();
             }
@@ -287,11 +287,11 @@ namespace DiagnosticScope.Plugin.Default
             GC.SuppressFinalize(this);
         }
 
-        public void DeleteFiles(ITool tool, IEnumerable<IToolFile> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
+        public void DeleteFiles(ITool tool, IEnumerable<IToolFile> toolFiles, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
         {
             try
             {
-                var fileinfos = mimeLins.Select(x => x.Tag as ISelmetraFileInfo);
+                var fileinfos = toolFiles.Select(x => x.Tag as ISelmetraFileInfo);
 
                 CancellationTokenSource cancellationToken = new CancellationTokenSource();
                 ParallelOptions poptions = new ParallelOptions();

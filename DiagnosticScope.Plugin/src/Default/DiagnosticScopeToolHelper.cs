@@ -30,7 +30,7 @@ namespace DiagnosticScope.Plugin.Default
         /// </summary>
         private const string WIRELESS_ID = "SELMETRA-DS703FC";
         private readonly IToolType _toolType;
-        private readonly IScanner<ISelmetraDevice> _priraTorScanner;
+        private readonly IScanner<ISelmetraDevice> _selmetraDeviceScanner;
 
         public event ToolsConnect OnToolsConnect;
         public event ToolsDisconnect OnToolsDisconnect;
@@ -43,19 +43,19 @@ namespace DiagnosticScope.Plugin.Default
         public List<ISelmetraDevice> AvailableDevices => _availableDevices;
         public bool IsConnected => _connectedTools.Any();
 
-        public DiagnosticScopeToolHelper(IToolType toolType, IScanner<ISelmetraDevice> priraTorScanner)
+        public DiagnosticScopeToolHelper(IToolType toolType, IScanner<ISelmetraDevice> selmetraDeviceScanner)
         {
             _toolType = toolType;
-            _priraTorScanner = priraTorScanner;
-            _priraTorScanner.OnDeviceConnected += PriraTorScanner_OnDeviceConnected;
-            _priraTorScanner.OnDeviceDisConnected += PriraTorScanner_OnDeviceDisConnected;
+            _selmetraDeviceScanner = selmetraDeviceScanner;
+            _selmetraDeviceScanner.OnDeviceConnected += SelmetraDeviceScanner_OnDeviceConnected;
+            _selmetraDeviceScanner.OnDeviceDisConnected += SelmetraDeviceScanner_OnDeviceDisConnected;
         }
 
         /// <summary>
         /// The given list replaces the one created by the field initializer, so the caller's list
         /// is shared and changed by connect, disconnect and Dispose.
         /// </summary>
-        public DiagnosticScopeToolHelper(IToolType toolType, IScanner<ISelmetraDevice> priraTorScanner, List<ISelmetraDevice> availableDevices) : this(toolType, priraTorScanner)
+        public DiagnosticScopeToolHelper(IToolType toolType, IScanner<ISelmetraDevice> selmetraDeviceScanner, List<ISelmetraDevice> availableDevices) : this(toolType, selmetraDeviceScanner)
         {
             _availableDevices = availableDevices;
         }
@@ -69,8 +69,8 @@ namespace DiagnosticScope.Plugin.Default
             // When not paused, this only starts the scanner if needed and raises no event.
             if (!_isPauseScan)
             {
-                if (!_priraTorScanner.IsStarted)
-                    _priraTorScanner.Start();
+                if (!_selmetraDeviceScanner.IsStarted)
+                    _selmetraDeviceScanner.Start();
                 return;
             }
 
@@ -87,18 +87,18 @@ namespace DiagnosticScope.Plugin.Default
         /// <param name="tool">Hardware</param>
         /// <param name="destFolderPath">Destination folder where data needs to be downloaded</param>
         /// <param name="cancellationToken">To Identify the Cancellation token</param>
-        /// <param name="mimeLins">Files to be downloaded</param>
+        /// <param name="toolFiles">Files to be downloaded</param>
         /// <param name="onDownloadExecute">To give the progress status</param>
         /// <param name="addMeasurementFailures">List of files which failed to download</param>
         /// <returns></returns>
-        public List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken, IEnumerable<IToolFile> mimeLins, Action<int, int, string> onDownloadExecute, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures)
+        public List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken, IEnumerable<IToolFile> toolFiles, Action<int, int, string> onDownloadExecute, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures)
         {
             List<string> downloadedFiles = new List<string>();
             try
             {
                 // Files whose Tag is not an ISelmetraFileInfo become null entries in the sequence
                 // passed to the device.
-                var files = mimeLins.Select(x => x.Tag as ISelmetraFileInfo);
+                var files = toolFiles.Select(x => x.Tag as ISelmetraFileInfo);
                 var parallelOptions = new ParallelOptions();
                 parallelOptions.CancellationToken = cancellationToken.Token;
                 parallelOptions.MaxDegreeOfParallelism = Environment.ProcessorCount;
@@ -175,9 +175,9 @@ namespace DiagnosticScope.Plugin.Default
         {
             if (disposing)
             {
-                _priraTorScanner.OnDeviceConnected -= PriraTorScanner_OnDeviceConnected;
-                _priraTorScanner.OnDeviceDisConnected -= PriraTorScanner_OnDeviceDisConnected;
-                if (_priraTorScanner is IDisposable deviceScanner)
+                _selmetraDeviceScanner.OnDeviceConnected -= SelmetraDeviceScanner_OnDeviceConnected;
+                _selmetraDeviceScanner.OnDeviceDisConnected -= SelmetraDeviceScanner_OnDeviceDisConnected;
+                if (_selmetraDeviceScanner is IDisposable deviceScanner)
                     deviceScanner.Dispose();
                 // Disposes every tracked device, including those given through the list
                 // constructor.
@@ -186,7 +186,7 @@ namespace DiagnosticScope.Plugin.Default
             }
         }
 
-        private void PriraTorScanner_OnDeviceConnected(object sender, IEnumerable<ISelmetraDevice> e)
+        private void SelmetraDeviceScanner_OnDeviceConnected(object sender, IEnumerable<ISelmetraDevice> e)
         {
             if (e == null)
                 return;
@@ -214,7 +214,7 @@ namespace DiagnosticScope.Plugin.Default
             OnToolsConnect?.Invoke(newDevices, null);
         }
 
-        private void PriraTorScanner_OnDeviceDisConnected(object sender, IEnumerable<ISelmetraDevice> e)
+        private void SelmetraDeviceScanner_OnDeviceDisConnected(object sender, IEnumerable<ISelmetraDevice> e)
         {
             if (e == null)
                 return;
@@ -241,7 +241,7 @@ namespace DiagnosticScope.Plugin.Default
                 }
                 catch (Exception ex)
                 {
-                    ZenmeRexLogger.Logger.LogException($"PriraTorScanner_OnDeviceDisConnected", ex);
+                    ZenmeRexLogger.Logger.LogException($"SelmetraDeviceScanner_OnDeviceDisConnected", ex);
                 }
                 finally
                 {
@@ -282,14 +282,14 @@ namespace DiagnosticScope.Plugin.Default
         /// Used to Delete the files from Hardware
         /// </summary>
         /// <param name="tool">Hardware</param>
-        /// <param name="mimeLins">Files to deleted</param>
+        /// <param name="toolFiles">Files to deleted</param>
         /// <param name="parallelOptions">Parallel options</param>
         /// <param name="progressUpdate">To update the Progress</param>
-        public void DeleteFiles(ITool tool, IEnumerable<IToolFile> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
+        public void DeleteFiles(ITool tool, IEnumerable<IToolFile> toolFiles, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
         {
             try
             {
-                var files = mimeLins.Select(x => x.Tag as ISelmetraFileInfo);
+                var files = toolFiles.Select(x => x.Tag as ISelmetraFileInfo);
                 var cancellationToken = new CancellationTokenSource();
                 var parallelOptionsLocal = new ParallelOptions();
                 parallelOptionsLocal.CancellationToken = cancellationToken.Token;

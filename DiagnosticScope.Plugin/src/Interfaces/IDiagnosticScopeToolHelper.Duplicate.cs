@@ -21,9 +21,9 @@ namespace DiagnosticScope.Plugin.Interfaces
         /// Returns the paths of the files downloaded and adds failed names to the dictionary;
         /// errors are logged, not thrown.
         /// </summary>
-        List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken, IEnumerable<IToolFile> mimeLins, Action<int, int, string> onDownloadExecute, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures);
+        List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken, IEnumerable<IToolFile> toolFiles, Action<int, int, string> onDownloadExecute, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures);
         List<ISelmetraFileInfo> GetAllFileAsync(ITool tool);
-        void DeleteFiles(ITool tool, IEnumerable<IToolFile> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate);
+        void DeleteFiles(ITool tool, IEnumerable<IToolFile> toolFiles, ParallelOptions parallelOptions, Action<int, int> progressUpdate);
         void StartToolScanAndNotify();
         /// <summary>
         /// Connect events still fire while paused; the next StartToolScanAndNotify call replays all

@@ -23,13 +23,13 @@ namespace DiagnosticScope.Plugin.Interfaces
         /// <summary>
         /// Returns the paths that arrived; names that did not are added to the DeviceFailure list.
         /// </summary>
-        List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken, IEnumerable<IToolFile> mimeLins, Action<int, int, string> onDownloadExecute,
+        List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken, IEnumerable<IToolFile> toolFiles, Action<int, int, string> onDownloadExecute,
             Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures);       
         /// <summary>
         /// Returns an empty list when the tool's device is unknown.
         /// </summary>
         List<ISelmetraFileInfo> GetAllFileAsync(ITool tool);
-        void DeleteFiles(ITool tool, IEnumerable<IToolFile> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate);
+        void DeleteFiles(ITool tool, IEnumerable<IToolFile> toolFiles, ParallelOptions parallelOptions, Action<int, int> progressUpdate);
         /// <summary>
         /// Starts the tool scan and notify.
         /// </summary>

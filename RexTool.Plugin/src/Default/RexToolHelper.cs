@@ -51,7 +51,7 @@ namespace RexTool.Plugin.Default
         #region Fields
 
         private readonly IToolType _toolType;
-        private readonly IScanner<ISelmetraDevice> _priraTorScanner;
+        private readonly IScanner<ISelmetraDevice> _selmetraDeviceScanner;
         private readonly IApplicationMessageService _messageService;
         private readonly IPocketThermalImageContainer _pocketThermalImagerContainer;
         private readonly ITimerWrapper _timerWrapper;
@@ -108,17 +108,17 @@ namespace RexTool.Plugin.Default
         /// Initializes a new instance of the <see cref="RexToolHelper"/> class.
         /// </summary>
         /// <param name="toolType">Tool type.</param>
-        /// <param name="priraTorScanner">Thermal Imager scanner.</param>
-        public RexToolHelper(IToolType toolType, IScanner<ISelmetraDevice> priraTorScanner, IPocketThermalImageContainer pocketThermalImagerContainer, IFileUtilInstance fileUtilInstance, ITimerWrapper timerWrapper)
+        /// <param name="selmetraDeviceScanner">Thermal Imager scanner.</param>
+        public RexToolHelper(IToolType toolType, IScanner<ISelmetraDevice> selmetraDeviceScanner, IPocketThermalImageContainer pocketThermalImagerContainer, IFileUtilInstance fileUtilInstance, ITimerWrapper timerWrapper)
         {
             _messageService = this.GetServiceLocator().ResolveType<IApplicationMessageService>();
             _membershipService = this.GetServiceLocator().ResolveType<IMembershipService>();
             _authProvider = this.GetServiceLocator().ResolveType<IApplicationAuthenticationProvider>();
             _fileUtilInstance = fileUtilInstance;
             _toolType = toolType;
-            _priraTorScanner = priraTorScanner;
-            _priraTorScanner.OnDeviceConnected += PriraTorScanner_OnDeviceConnected;
-            _priraTorScanner.OnDeviceDisConnected += PriraTorScanner_OnDeviceDisConnected;
+            _selmetraDeviceScanner = selmetraDeviceScanner;
+            _selmetraDeviceScanner.OnDeviceConnected += SelmetraDeviceScanner_OnDeviceConnected;
+            _selmetraDeviceScanner.OnDeviceDisConnected += SelmetraDeviceScanner_OnDeviceDisConnected;
 
             _timerWrapper = timerWrapper;
             _timerWrapper.TimerElapsed += TimerWrapper_TimerElapsed;
@@ -129,8 +129,8 @@ namespace RexTool.Plugin.Default
             _featureToggleService = this.GetServiceLocator().ResolveType<IFeatureToggleService>();
         }
 
-        public RexToolHelper(IToolType toolType, IScanner<ISelmetraDevice> priraTorScanner, List<ISelmetraDevice> availableDevices, IPocketThermalImageContainer pocketThermalImagerWrapper,
-           IPocketThermalImagerToolPluginWrapper pocketThermalImagerToolPluginWrapper, IPocketThermalImagerEngineManagerWrapper pocketThermalImagerEngineManagerWrapper, IFileUtilInstance fileUtilInstance, ITimerWrapper timerWrapper) : this(toolType, priraTorScanner, pocketThermalImagerWrapper, fileUtilInstance, timerWrapper)
+        public RexToolHelper(IToolType toolType, IScanner<ISelmetraDevice> selmetraDeviceScanner, List<ISelmetraDevice> availableDevices, IPocketThermalImageContainer pocketThermalImagerWrapper,
+           IPocketThermalImagerToolPluginWrapper pocketThermalImagerToolPluginWrapper, IPocketThermalImagerEngineManagerWrapper pocketThermalImagerEngineManagerWrapper, IFileUtilInstance fileUtilInstance, ITimerWrapper timerWrapper) : this(toolType, selmetraDeviceScanner, pocketThermalImagerWrapper, fileUtilInstance, timerWrapper)
         {
             _availableDevices = availableDevices;
             _pocketThermalImagerToolPluginWrapper = pocketThermalImagerToolPluginWrapper;
@@ -190,8 +190,8 @@ namespace RexTool.Plugin.Default
             if (!_isPauseScan)
             {
                 _timerWrapper.StartTimer();
-                if (!_priraTorScanner.IsStarted)
-                    _priraTorScanner.Start();
+                if (!_selmetraDeviceScanner.IsStarted)
+                    _selmetraDeviceScanner.Start();
             }
             else
             {
@@ -210,16 +210,16 @@ namespace RexTool.Plugin.Default
         /// <returns>Downloaded measurement file with path.</returns>
         /// <param name="tool">Tool.</param>
         /// <param name="destFolderPath">Destination folder path.</param>
-        /// <param name="mimeLins">Selmetra files.</param>
+        /// <param name="toolFiles">Selmetra files.</param>
         /// <param name="onDownloadExecute">on Download execute event</param>
-        public List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken, IEnumerable<IToolFile> mimeLins, Action<int, int, string> onDownloadExecute, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures)
+        public List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken, IEnumerable<IToolFile> toolFiles, Action<int, int, string> onDownloadExecute, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures)
         {
             IMediaDeviceWrapper mediaDeviceWrapper = null;
             bool deviceConnectedByTool = false;
             List<string> output = new List<string>();
             try
             {
-                var selectFiles = mimeLins.Select(x => x.Tag as ISelmetraFileInfo);
+                var selectFiles = toolFiles.Select(x => x.Tag as ISelmetraFileInfo);
 
                 var options = new ParallelOptions();
                 options.CancellationToken = cancellationToken.Token;
@@ -255,13 +255,13 @@ namespace RexTool.Plugin.Default
                 }
                 else
                 {
-                    int totalCount = mimeLins.Count();
+                    int totalCount = toolFiles.Count();
                     int counter = 0;
                     if (_engineManager.Engine != null)
                     {
                         lock (MediaDeviceWrapper.LockObject)
                         {
-                            foreach (var file in mimeLins)
+                            foreach (var file in toolFiles)
                             {
                                 try
                                 {
@@ -450,13 +450,13 @@ namespace RexTool.Plugin.Default
         /// Delete measurement data from device.
         /// </summary>
         /// <param name="tool">Tool.</param>
-        /// <param name="mimeLins">Selected files.</param>
-        public void DeleteFiles(ITool tool, IEnumerable<IToolFile> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
+        /// <param name="toolFiles">Selected files.</param>
+        public void DeleteFiles(ITool tool, IEnumerable<IToolFile> toolFiles, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
         {
             IMediaDeviceWrapper mediaDeviceWrapper = null;
             try
             {
-                var selectFiles = mimeLins.Select(x => x.Tag as ISelmetraFileInfo);
+                var selectFiles = toolFiles.Select(x => x.Tag as ISelmetraFileInfo);
 
                 var cancellationToken = new CancellationTokenSource();
                 var options = new ParallelOptions();
@@ -480,7 +480,7 @@ namespace RexTool.Plugin.Default
                     mediaDeviceWrapper = _engineManager.Engine.PTITool_MediaDevice;
                     mediaDeviceWrapper.Connect();
 
-                    foreach (var file in mimeLins)
+                    foreach (var file in toolFiles)
                     {
                         _engineManager.Engine.RemoteCommand_DELETE_FILE(file.FileName);
                     }
@@ -595,12 +595,12 @@ namespace RexTool.Plugin.Default
             {
                 _timerWrapper.TimerElapsed -= TimerWrapper_TimerElapsed;
                 _timerWrapper.Dispose();
-                _priraTorScanner.OnDeviceConnected -= PriraTorScanner_OnDeviceConnected;
-                _priraTorScanner.OnDeviceDisConnected -= PriraTorScanner_OnDeviceDisConnected;
+                _selmetraDeviceScanner.OnDeviceConnected -= SelmetraDeviceScanner_OnDeviceConnected;
+                _selmetraDeviceScanner.OnDeviceDisConnected -= SelmetraDeviceScanner_OnDeviceDisConnected;
 
-                if (_priraTorScanner is IDisposable)
+                if (_selmetraDeviceScanner is IDisposable)
                 {
-                    (_priraTorScanner as IDisposable).Dispose();
+                    (_selmetraDeviceScanner as IDisposable).Dispose();
                 }
                 _availableDevices.ForEach(x => x.Dispose());
                 _availableDevices.Clear();
@@ -616,7 +616,7 @@ namespace RexTool.Plugin.Default
         /// </summary>
         /// <param name="sender">Sender Object.</param>
         /// <param name="e">SelmetraDevice list.</param>
-        private void PriraTorScanner_OnDeviceConnected(object sender, IEnumerable<ISelmetraDevice> e)
+        private void SelmetraDeviceScanner_OnDeviceConnected(object sender, IEnumerable<ISelmetraDevice> e)
         {
             if (e == null)
                 return;
@@ -649,7 +649,7 @@ namespace RexTool.Plugin.Default
         /// </summary>
         /// <param name="sender">Sender Object.</param>
         /// <param name="e">SelmetraDevice list.</param>
-        private void PriraTorScanner_OnDeviceDisConnected(object sender, IEnumerable<ISelmetraDevice> e)
+        private void SelmetraDeviceScanner_OnDeviceDisConnected(object sender, IEnumerable<ISelmetraDevice> e)
         {
             if (e == null)
                 return;
@@ -675,7 +675,7 @@ namespace RexTool.Plugin.Default
                 }
                 catch (Exception exp)
                 {
-                    ZenmeRexLogger.Logger.LogException("PriraTorScanner_OnDeviceDisConnected", exp);
+                    ZenmeRexLogger.Logger.LogException("SelmetraDeviceScanner_OnDeviceDisConnected", exp);
                 }
                 finally
                 {

@@ -20,7 +20,7 @@ public interface IRexToolHelper : IDisposable
   /// Failures are added to the caller's addMeasurementFailures dictionary, grouped by reason. The
   /// method returns a list of strings.
   /// </summary>
-  List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken, IEnumerable<IToolFile> mimeLins, Action<int, int, string> onDownloadExecute, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures);
+  List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken, IEnumerable<IToolFile> toolFiles, Action<int, int, string> onDownloadExecute, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures);
   /// <summary>
   /// Despite the Async name, this returns a list synchronously.
   /// </summary>
@@ -29,7 +29,7 @@ public interface IRexToolHelper : IDisposable
   /// <summary>
   /// Deletion honours the supplied ParallelOptions, and progress is reported as two integers.
   /// </summary>
-  void DeleteFiles(ITool tool, IEnumerable<IToolFile> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate);
+  void DeleteFiles(ITool tool, IEnumerable<IToolFile> toolFiles, ParallelOptions parallelOptions, Action<int, int> progressUpdate);
   bool IsFirmwareUpdateAvailable { get; }
   event EventHandler RaiseOnFirmwareStatusChanges;
   bool ActivateRadio();

@@ -37,7 +37,7 @@ namespace ThermalImaging.Plugin.Default
     {
         #region Fields
         private readonly IToolType _toolType;
-        private readonly IScanner<ISelmetraDevice> _priraTorScanner;
+        private readonly IScanner<ISelmetraDevice> _selmetraDeviceScanner;
         private readonly IApplicationMessageService _messageService;
         private readonly IGeminiEngineManagerWrapper _engineManagerWrapper;
         private readonly ITimerWrapper _timerWrapper;
@@ -71,16 +71,16 @@ namespace ThermalImaging.Plugin.Default
 
         #region Constructor
 
-        public GeminiToolHelper(IToolType toolType, IScanner<ISelmetraDevice> priraTorScanner
+        public GeminiToolHelper(IToolType toolType, IScanner<ISelmetraDevice> selmetraDeviceScanner
             , IGeminiEngineManagerWrapper engineManagerWrapper, IFileUtilInstance fileUtilInstance, ITimerWrapper timerWrapper
             )
         {
             _messageService = this.GetServiceLocator().ResolveType<IApplicationMessageService>();
             _fileUtilInstance = fileUtilInstance;
             _toolType = toolType;
-            _priraTorScanner = priraTorScanner;
-            _priraTorScanner.OnDeviceConnected += PriraTorScanner_OnDeviceConnected;
-            _priraTorScanner.OnDeviceDisConnected += PriraTorScanner_OnDeviceDisConnected;
+            _selmetraDeviceScanner = selmetraDeviceScanner;
+            _selmetraDeviceScanner.OnDeviceConnected += SelmetraDeviceScanner_OnDeviceConnected;
+            _selmetraDeviceScanner.OnDeviceDisConnected += SelmetraDeviceScanner_OnDeviceDisConnected;
             _timerWrapper = timerWrapper;
             _timerWrapper.TimerElapsed += TimerWrapper_TimerElapsed;
             _engineManagerWrapper = engineManagerWrapper;
@@ -99,9 +99,9 @@ namespace ThermalImaging.Plugin.Default
             get;
             private set;
         }
-        public GeminiToolHelper(IToolType toolType, IScanner<ISelmetraDevice> priraTorScanner, List<ISelmetraDevice> availableDevices,
+        public GeminiToolHelper(IToolType toolType, IScanner<ISelmetraDevice> selmetraDeviceScanner, List<ISelmetraDevice> availableDevices,
             IGeminiEngineManagerWrapper engineManagerWrapper, IFileUtilInstance fileUtilInstance, ITimerWrapper timerWrapper)
-            : this(toolType, priraTorScanner, engineManagerWrapper, fileUtilInstance, timerWrapper)
+            : this(toolType, selmetraDeviceScanner, engineManagerWrapper, fileUtilInstance, timerWrapper)
         {
             // This replaces the list created by the field initialiser, so the caller's list is
             // shared and mutated by this helper.
@@ -131,8 +131,8 @@ namespace ThermalImaging.Plugin.Default
             // the pause and replays the connect notification for tools already known.
             if (!_isPauseScan)
             {
-                if (!_priraTorScanner.IsStarted)
-                    _priraTorScanner.Start();
+                if (!_selmetraDeviceScanner.IsStarted)
+                    _selmetraDeviceScanner.Start();
             }
             else
             {
@@ -143,9 +143,9 @@ namespace ThermalImaging.Plugin.Default
                     // Only devices whose serial number matches an already connected tool are
                     // re-announced after a pause. A tool whose Device is not an ISelmetraDevice never
                     // matches.
-                    var priraTors = _availableDevices.Where(availDev => _connectedTools.Any(ct => (ct.Device as ISelmetraDevice)?.SerialNumber == availDev.SerialNumber)).ToList();
+                    var selmetraDevices = _availableDevices.Where(availDev => _connectedTools.Any(ct => (ct.Device as ISelmetraDevice)?.SerialNumber == availDev.SerialNumber)).ToList();
                     // notify when scan start again
-                    OnToolsConnect?.Invoke(_connectedTools, priraTors);
+                    OnToolsConnect?.Invoke(_connectedTools, selmetraDevices);
                 }
             }
         }
@@ -177,13 +177,13 @@ namespace ThermalImaging.Plugin.Default
         }
 
         public List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken
-           , IEnumerable<IToolFile> mimeLins, Action<int, int, string> onDownloadExecute
+           , IEnumerable<IToolFile> toolFiles, Action<int, int, string> onDownloadExecute
            , Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures)
         {
             var downloadedFiles = new List<string>();
             try
             {
-                var filesInfo = mimeLins.Select(x => x.Tag as ISelmetraFileInfo);
+                var filesInfo = toolFiles.Select(x => x.Tag as ISelmetraFileInfo);
 
                 AuthenticateResponse authenticateResponse = null;
 
@@ -419,11 +419,11 @@ namespace ThermalImaging.Plugin.Default
             }
         }
 
-        public void DeleteFiles(ITool tool, IEnumerable<IToolFile> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
+        public void DeleteFiles(ITool tool, IEnumerable<IToolFile> toolFiles, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
         {
             try
             {
-                var filesInfo = mimeLins.Select(x => x.Tag as ISelmetraFileInfo);
+                var filesInfo = toolFiles.Select(x => x.Tag as ISelmetraFileInfo);
                 // The caller's parallelOptions are used; a local set only when none are passed.
                 var cancellationTokenSource = new CancellationTokenSource();
                 ParallelOptions deleteParallelOptions = new ParallelOptions()
@@ -447,12 +447,12 @@ namespace ThermalImaging.Plugin.Default
 
                     // Deletion is supported only for GeminiDevice on Wi-Fi. Other device
                     // types return silently.
-                    if (!(selectedDevice is GeminiDevice geminiPriraTor))
+                    if (!(selectedDevice is GeminiDevice geminiDevice))
                     {
                         return;
                     }
 
-                    geminiPriraTor.Delete(filesInfo, parallelOptions ?? deleteParallelOptions, progressUpdate, protocol, accessToken);
+                    geminiDevice.Delete(filesInfo, parallelOptions ?? deleteParallelOptions, progressUpdate, protocol, accessToken);
                 }
                 else if (selectedDevice != null && selectedDevice.ConnectionType == ConnectionType.USB)
                 {
@@ -567,11 +567,11 @@ namespace ThermalImaging.Plugin.Default
                 availableCamera.Model, availableCamera.FirmwareVersion, "");
         }
 
-        private void RetriveCameraFirmwareVersion(List<ITool> newTools, List<ISelmetraDevice> priraTors)
+        private void RetriveCameraFirmwareVersion(List<ITool> newTools, List<ISelmetraDevice> selmetraDevices)
         {
             try
             {
-                foreach (var device in priraTors)
+                foreach (var device in selmetraDevices)
                 {
                     if (!newTools.Exists(x => x.SerialNumber.Equals(device.SerialNumber)))
                         continue;
@@ -666,10 +666,10 @@ namespace ThermalImaging.Plugin.Default
             {
                 _timerWrapper.TimerElapsed -= TimerWrapper_TimerElapsed;
                 _timerWrapper.Dispose();
-                _priraTorScanner.OnDeviceConnected -= PriraTorScanner_OnDeviceConnected;
-                _priraTorScanner.OnDeviceDisConnected -= PriraTorScanner_OnDeviceDisConnected;
-                if (_priraTorScanner is IDisposable)
-                    (_priraTorScanner as IDisposable).Dispose();
+                _selmetraDeviceScanner.OnDeviceConnected -= SelmetraDeviceScanner_OnDeviceConnected;
+                _selmetraDeviceScanner.OnDeviceDisConnected -= SelmetraDeviceScanner_OnDeviceDisConnected;
+                if (_selmetraDeviceScanner is IDisposable)
+                    (_selmetraDeviceScanner as IDisposable).Dispose();
                 _availableDevices.ForEach(x => x.Dispose());
                 _availableDevices.Clear();
                 _usbConnectedDevices.Clear();
@@ -678,7 +678,7 @@ namespace ThermalImaging.Plugin.Default
         }
 
 
-        private void PriraTorScanner_OnDeviceConnected(object sender, IEnumerable<ISelmetraDevice> e)
+        private void SelmetraDeviceScanner_OnDeviceConnected(object sender, IEnumerable<ISelmetraDevice> e)
         {
             if (e == null)
                 return;
@@ -718,7 +718,7 @@ namespace ThermalImaging.Plugin.Default
             }
         }
 
-        private void PriraTorScanner_OnDeviceDisConnected(object sender, IEnumerable<ISelmetraDevice> e)
+        private void SelmetraDeviceScanner_OnDeviceDisConnected(object sender, IEnumerable<ISelmetraDevice> e)
         {
             if (e == null)
                 return;
@@ -757,7 +757,7 @@ namespace ThermalImaging.Plugin.Default
                 }
                 catch (Exception ex)
                 {
-                    ZenmeRexLogger.Logger.LogException("PriraTorScanner_OnDeviceDisConnected", ex);
+                    ZenmeRexLogger.Logger.LogException("SelmetraDeviceScanner_OnDeviceDisConnected", ex);
                 }
                 finally
                 {
@@ -942,7 +942,7 @@ namespace ThermalImaging.Plugin.Default
         private void RefreshWiFiConnectedCameras()
         {
             // Check if scanner is valid for WiFi scanning operations
-            if (_priraTorScanner == null || !_priraTorScanner.IsStarted)
+            if (_selmetraDeviceScanner == null || !_selmetraDeviceScanner.IsStarted)
             {
                 ZenmeRexLogger.Logger.LogDebug("WiFi scanner not available or not started");
                 return;

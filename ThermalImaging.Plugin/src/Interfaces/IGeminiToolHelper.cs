@@ -31,13 +31,13 @@ namespace ThermalImaging.Plugin.Interfaces
         /// Returns downloaded paths; the progress callback gets two counts and a name, and failures
         /// are grouped by reason into the caller's dictionary.
         /// </summary>
-        List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken, IEnumerable<IToolFile> mimeLins, Action<int, int, string> onDownloadExecute, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures);
+        List<string> DownloadMeasurementData(ITool tool, string destFolderPath, CancellationTokenSource cancellationToken, IEnumerable<IToolFile> toolFiles, Action<int, int, string> onDownloadExecute, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures);
         List<ISelmetraFileInfo> GetAllFileAsync(ITool tool);
         void UpdateFirmware();
         /// <summary>
         /// Deletion may run in parallel under the given options; progress reports two counts.
         /// </summary>
-        void DeleteFiles(ITool tool, IEnumerable<IToolFile> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate);
+        void DeleteFiles(ITool tool, IEnumerable<IToolFile> toolFiles, ParallelOptions parallelOptions, Action<int, int> progressUpdate);
         bool ActivateRadio();
         bool GetWifiActiveRadioStatus();
 

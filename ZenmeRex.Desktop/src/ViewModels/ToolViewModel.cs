@@ -1350,13 +1350,13 @@ namespace ZenmeRex.Desktop.ViewModels
             bool repeatForRemainingDuplicates = false;
             // The index drives the prompt. With 3 duplicates, the first prompt shows 2 remaining
             // and offers "apply to remaining"; the last one hides that option.
-            foreach (var (mimeLin, index) in filesToRename.Select((mimeLin, index) => (mimeLin, index)))
+            foreach (var (toolFile, index) in filesToRename.Select((toolFile, index) => (toolFile, index)))
             {
                 if (!repeatForRemainingDuplicates)
                 {
                     var measurementAlreadyExistsViewModel = new MeasurementAlreadyExistsViewModel
                     {
-                        ImageName = Path.GetFileName(mimeLin.FileName),
+                        ImageName = Path.GetFileName(toolFile.FileName),
                         ApplyToRemainingDuplicatesVisible = index < filesToRename.Count - 1,
                         RemainingItems = filesToRename.Count - 1 - index
                     };
@@ -1376,7 +1376,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 if (action == MeasurementAlreadyExistsCommand.Skip)
                 {
                     // remove this duplicate file
-                    files.Remove(mimeLin);
+                    files.Remove(toolFile);
                 }
             }
 

@@ -17,7 +17,7 @@ namespace ZenmeRex.Services.Delegates
     /// <summary>
     /// Tool Connected
     /// </summary>
-    public delegate void ToolsConnect(IList<ITool> tools, IList<ISelmetraDevice> priraTors = null);
+    public delegate void ToolsConnect(IList<ITool> tools, IList<ISelmetraDevice> selmetraDevices = null);
 
     /// <summary>
     /// Tool Disconnected

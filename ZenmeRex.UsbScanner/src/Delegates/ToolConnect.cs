@@ -12,7 +12,7 @@ namespace ZenmeRex.UsbScanner.Delegates
     /// <summary>
     /// Raised by the scanner with the acoustic imagers that connected.
     /// </summary>
-    public delegate void AcousticToolConnect(IList<IMediaDeviceWrapper> tools, IList<ISelmetraDevice> priraTors = null);
+    public delegate void AcousticToolConnect(IList<IMediaDeviceWrapper> tools, IList<ISelmetraDevice> selmetraDevices = null);
 
     /// <summary>
     /// Raised by the scanner with the devices using the 100SELMETRA folder layout that connected.

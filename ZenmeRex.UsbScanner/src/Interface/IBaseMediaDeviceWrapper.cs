@@ -21,7 +21,7 @@ namespace ZenmeRex.UsbScanner.Interface
         CommunicationChannel Channel { get; }
         string FirmwareVersion { get; }
         bool UploadFile(string sourcePath, string firmwareFileName);
-        bool DeleteFiles(IEnumerable<IToolFile> mimeLins, Action<int, int> progressUpdate);
+        bool DeleteFiles(IEnumerable<IToolFile> toolFiles, Action<int, int> progressUpdate);
         bool DownloadFile(string path, Stream stream);
         IEnumerable<IToolFile> GetDirectoryContents(string filters, string path = null);
         IEnumerable<IToolFile> GetDirectories(string filters, string path = null);

@@ -91,7 +91,7 @@ namespace BriviFen.Model.Response
                         continue;
                     }
 
-                    var file = CreateMimeLin(entry);
+                    var file = CreateToolFile(entry);
 
                     if (file != null && IsSDCardMemoryFile(file.Filename))
                     {
@@ -122,7 +122,7 @@ namespace BriviFen.Model.Response
             return Path.GetFileName(fileNamePath) != FILE_NAME_TO_SKIP;
         }
 
-        private CameraDirEntry CreateMimeLin(string[] contentData) 
+        private CameraDirEntry CreateToolFile(string[] contentData) 
 		{
 			var file = new CameraDirEntry();
 			var foldername = contentData[0];

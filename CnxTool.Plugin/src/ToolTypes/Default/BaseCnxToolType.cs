@@ -196,7 +196,7 @@ namespace CnxTool.Plugin.ToolTypes.Default
 
 		#endregion Public methods
 
-		public List<string> DownloadFiles(ITool tool, IEnumerable<IToolFile> mimeLins, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute)
+		public List<string> DownloadFiles(ITool tool, IEnumerable<IToolFile> toolFiles, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute)
 		{
 			return null;
 		}

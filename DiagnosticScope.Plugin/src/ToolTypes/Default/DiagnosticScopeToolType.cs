@@ -48,12 +48,12 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
             }
         }
 
-        private void DiagnosticScopeToolHelper_OnToolsConnect(IList<ITool> tools, IList<ISelmetraDevice> priraTors = null)
+        private void DiagnosticScopeToolHelper_OnToolsConnect(IList<ITool> tools, IList<ISelmetraDevice> selmetraDevices = null)
         {
             // Connect events from the helper are swallowed while the "Rover Release One Enabled"
             // feature is on, so listeners only hear about tools when that feature is off.
             if (!_featureToggleService.IsFeatureToBeToggled("Rover Release One Enabled"))
-                RaiseOnToolsConnect(tools, priraTors);
+                RaiseOnToolsConnect(tools, selmetraDevices);
         }
 
         private void DiagnosticScopeToolHelper_OnToolsDisconnect(IEnumerable<string> tools)
@@ -98,12 +98,12 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
         /// Downloads the files.
         /// </summary>
         /// <param name="tool">The tool.</param>
-        /// <param name="mimeLins">The selmetra files.</param>
+        /// <param name="toolFiles">The selmetra files.</param>
         /// <param name="newMeasDetailFolderId">The document collection id.</param>
         /// <returns></returns>
-        public override List<string> DownloadFiles(ITool tool, IEnumerable<IToolFile> mimeLins, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute)
+        public override List<string> DownloadFiles(ITool tool, IEnumerable<IToolFile> toolFiles, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute)
         {
-            return _diagnosticScopeToolHelper.DownloadMeasurementData(tool, newMeasDetailFolderId, cancellationToken, mimeLins, onDownloadExecute, addMeasurementFailures);
+            return _diagnosticScopeToolHelper.DownloadMeasurementData(tool, newMeasDetailFolderId, cancellationToken, toolFiles, onDownloadExecute, addMeasurementFailures);
         }
 
         /// <summary>
@@ -129,9 +129,9 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
                     // "a.avi.csv" is also removed.
                     dirs.RemoveAll(x => x.FileName.Contains(".avi") || x.FileName.Contains(".thumb"));
                 }
-                foreach (var valreTro in dirs)
+                foreach (var selmetraFileInfo in dirs)
                 {
-                    fileList.Add(new ToolFile(valreTro.FileName, valreTro.ModifiedDate, valreTro));
+                    fileList.Add(new ToolFile(selmetraFileInfo.FileName, selmetraFileInfo.ModifiedDate, selmetraFileInfo));
                 }
             }
             catch (Exception ex)
@@ -157,9 +157,9 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
             return _diagnosticScopeToolHelper.IsConnected;
         }
 
-        public override void DeleteFilesAsync(ITool tool, IEnumerable<IToolFile> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
+        public override void DeleteFilesAsync(ITool tool, IEnumerable<IToolFile> toolFiles, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
         {
-            _diagnosticScopeToolHelper.DeleteFiles(tool, mimeLins, parallelOptions, progressUpdate);
+            _diagnosticScopeToolHelper.DeleteFiles(tool, toolFiles, parallelOptions, progressUpdate);
         }
     }
 }

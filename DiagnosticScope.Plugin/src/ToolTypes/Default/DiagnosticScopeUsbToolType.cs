@@ -108,18 +108,18 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
         /// Download files
         /// </summary>
         /// <param name="tool">The tool</param>
-        /// <param name="mimeLins">Files to be downloaded</param>
+        /// <param name="toolFiles">Files to be downloaded</param>
         /// <param name="newMeasDetailFolderId">New measurement detail folder</param>
         /// <param name="addMeasurementFailures">The add measurement failures</param>
         /// <param name="cancellationToken">Cancellation token</param>
         /// <returns>The downloaded files local directory</returns>
-        public override List<string> DownloadFiles(ITool tool, IEnumerable<IToolFile> mimeLins, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute = null)
+        public override List<string> DownloadFiles(ITool tool, IEnumerable<IToolFile> toolFiles, string newMeasDetailFolderId, Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute = null)
         {
             var downloadLocations = new List<string>();
 
             var rMediaWrapper = _mediaDeviceWrappers.FirstOrDefault(x => x.SerialNumber.Equals(tool.SerialNumber));
 
-            foreach (string fileName in mimeLins.Select(x => x.FileName))
+            foreach (string fileName in toolFiles.Select(x => x.FileName))
             {
                 try
                 {
@@ -160,14 +160,14 @@ namespace DiagnosticScope.Plugin.ToolTypes.Default
             return downloadLocations;
         }
 
-        public override void DeleteFilesAsync(ITool tool, IEnumerable<IToolFile> mimeLins,
+        public override void DeleteFilesAsync(ITool tool, IEnumerable<IToolFile> toolFiles,
             ParallelOptions parallelOptions, Action<int,int> progressUpdate = null)
         {
             var rMediaWrapper = _mediaDeviceWrappers.FirstOrDefault(x => x.SerialNumber.Equals(tool.SerialNumber));
 
             if (rMediaWrapper != null)
             {
-                rMediaWrapper.DeleteFiles(mimeLins, progressUpdate);
+                rMediaWrapper.DeleteFiles(toolFiles, progressUpdate);
             }
         }
 

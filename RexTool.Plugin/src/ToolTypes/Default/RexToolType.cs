@@ -123,10 +123,10 @@ namespace RexTool.Plugin.ToolTypes.Default
             return null;
         }
 
-        public override List<string> DownloadFiles(ITool tool, IEnumerable<IToolFile> mimeLins, string newMeasDetailFolderId,
+        public override List<string> DownloadFiles(ITool tool, IEnumerable<IToolFile> toolFiles, string newMeasDetailFolderId,
             Dictionary<AddMeasurementFailureReason, List<string>> addMeasurementFailures, System.Threading.CancellationTokenSource cancellationToken, Action<int, int, string> onDownloadExecute)
         {
-          return  _rexToolHelper.DownloadMeasurementData(tool, newMeasDetailFolderId, cancellationToken, mimeLins, onDownloadExecute, addMeasurementFailures);
+          return  _rexToolHelper.DownloadMeasurementData(tool, newMeasDetailFolderId, cancellationToken, toolFiles, onDownloadExecute, addMeasurementFailures);
         }
 
         public override IEnumerable<IToolFile> GetDirectoryContents(ITool tool, string path = null)
@@ -139,8 +139,8 @@ namespace RexTool.Plugin.ToolTypes.Default
                 // straight away.
                 var allFileNames = _rexToolHelper.GetAllFileAsync(tool);
 
-                foreach (var mimeLin in allFileNames)
-                    returnValue.Add(new ToolFile(mimeLin.FileName, mimeLin, mimeLin.ModifiedDate, mimeLin.UpdatedFileName));
+                foreach (var toolFile in allFileNames)
+                    returnValue.Add(new ToolFile(toolFile.FileName, toolFile, toolFile.ModifiedDate, toolFile.UpdatedFileName));
             }
             catch (Exception ex)
             {
@@ -161,9 +161,9 @@ namespace RexTool.Plugin.ToolTypes.Default
         /// Delete work and progress reporting are handed to the helper together with the caller's
         /// parallel options.
         /// </summary>
-        public override void DeleteFilesAsync(ITool tool, IEnumerable<IToolFile> mimeLins, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
+        public override void DeleteFilesAsync(ITool tool, IEnumerable<IToolFile> toolFiles, ParallelOptions parallelOptions, Action<int, int> progressUpdate)
         {
-            _rexToolHelper.DeleteFiles(tool, mimeLins, parallelOptions, progressUpdate);
+            _rexToolHelper.DeleteFiles(tool, toolFiles, parallelOptions, progressUpdate);
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
@@ -191,11 +191,11 @@ namespace RexTool.Plugin.ToolTypes.Default
         /// Connects are forwarded only while the "RexToolConnection" feature is not toggled; when
         /// it is, found tools are dropped silently.
         /// </summary>
-        private void RexToolHelper_OnToolsConnect(IList<ITool> tools, IList<ISelmetraDevice> priraTors = null)
+        private void RexToolHelper_OnToolsConnect(IList<ITool> tools, IList<ISelmetraDevice> selmetraDevices = null)
         {
             if (!_featureToggleService.IsFeatureToBeToggled(REX_FEATURE_TOGGLE))
             {
-                RaiseOnToolsConnect(tools, priraTors);
+                RaiseOnToolsConnect(tools, selmetraDevices);
             }
         }
 

@@ -430,7 +430,7 @@ namespace ZenmeRex.Desktop.Services.Default
 
             if (skipConfirmationDialog || confirmResult == MessageResult.Yes)
             {
-                var mimeLins = files.ToList();
+                var toolFiles = files.ToList();
                 var model = tool.Model;
                 if (model.Contains("DS70"))
                 {
@@ -467,7 +467,7 @@ namespace ZenmeRex.Desktop.Services.Default
                     try
                     {
                         // Any failure while deleting is reported as a disconnected device.
-                        await tool.DeleteFiles(mimeLins, UpdateProgress, progressCts);
+                        await tool.DeleteFiles(toolFiles, UpdateProgress, progressCts);
                     }
                     catch (Exception ex)
                     {

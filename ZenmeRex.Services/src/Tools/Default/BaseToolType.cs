@@ -297,10 +297,10 @@ namespace ZenmeRex.Services.Tools.Default
         {
         }
 
-        protected void RaiseOnToolsConnect(IList<ITool> tools, IList<BriviFen.Models.ISelmetraDevice> priraTors = null)
+        protected void RaiseOnToolsConnect(IList<ITool> tools, IList<BriviFen.Models.ISelmetraDevice> selmetraDevices = null)
         {
-            // Invoked synchronously; priraTors may be null when a caller passes only tools.
-            this.OnToolsConnect?.Invoke(tools, priraTors);
+            // Invoked synchronously; selmetraDevices may be null when a caller passes only tools.
+            this.OnToolsConnect?.Invoke(tools, selmetraDevices);
         }
 
         protected void RaiseOnToolsDisconnect(IEnumerable<string> tools)

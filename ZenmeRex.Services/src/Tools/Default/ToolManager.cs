@@ -32,9 +32,9 @@ namespace ZenmeRex.Services.Tools.Default
             OnToolsDisconnect?.Invoke(e);
         }
 
-        private void SupportedToolType_OnToolsConnect(IList<ITool> e, IList<ISelmetraDevice> priraTors = null)
+        private void SupportedToolType_OnToolsConnect(IList<ITool> e, IList<ISelmetraDevice> selmetraDevices = null)
         {
-            OnToolsConnect?.Invoke(e, priraTors);
+            OnToolsConnect?.Invoke(e, selmetraDevices);
         }
 
         private void SupportedToolType_FirmwareAvailableEvent(string serialNumber)
