@@ -66,7 +66,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                 return false;
             }
 
-            bool flag = true;
+            bool success = true;
             CameraCommunicationMode cameraMode = camera.CameraMode;
             camera.CameraMode = CameraCommunicationMode.remote;
             string splashKey = "Splash";
@@ -82,16 +82,16 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             byte[] soc_binData = null;
             var incrementValue = (int)(100 / (_firmwareComponents.Count + 2));
             indicationInterface.ProgressPercent = 0;
-            foreach (string text in _firmwareComponents.Keys)
+            foreach (string componentKey in _firmwareComponents.Keys)
             {
                 indicationInterface.ProgressPercent += incrementValue;
                 FirmwareTarget target = FirmwareTarget.Unknown;
-                int num = 0;
-                byte[] array = null;
+                int startingBlock = 0;
+                byte[] binData = null;
                 int dataLengthStartingPoint = 0;
-                int num2 = 0;
-                bool flag2 = false;
-                if (!flag2 && text.ToUpper().CompareTo("SOC") == 0)
+                int dataLengthTotal = 0;
+                bool readyToUpload = false;
+                if (!readyToUpload && componentKey.ToUpper().CompareTo("SOC") == 0)
                 {
                     try
                     {
@@ -100,35 +100,35 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                     }
                     catch
                     {
-                        array = null;
-                        flag = false;
+                        binData = null;
+                        success = false;
                         break;
                     }
                     
                 }
-                if (!flag2 && text.ToUpper().CompareTo("ENGINE NIOS") == 0 && _firmwareComponents.ContainsKey("ENGINE NIOS"))
+                if (!readyToUpload && componentKey.ToUpper().CompareTo("ENGINE NIOS") == 0 && _firmwareComponents.ContainsKey("ENGINE NIOS"))
                 {
                     try
                     {
                         WriteLine("Updating ENGINE NIOS");
                         target = FirmwareTarget.Engine;
-                        array = (byte[])_firmwareComponents["ENGINE NIOS"];
-                        num = 0;
+                        binData = (byte[])_firmwareComponents["ENGINE NIOS"];
+                        startingBlock = 0;
                         dataLengthStartingPoint = 0;
-                        num2 = (int)array.Length;
-                        flag2 = true;
+                        dataLengthTotal = (int)binData.Length;
+                        readyToUpload = true;
                     }
                     catch
                     {
-                        array = null;
-                        flag = false;
+                        binData = null;
+                        success = false;
                         break;
                     }
                 }
-                if (flag2)
+                if (readyToUpload)
                 {
-                    UploadFirmwareToCamera(camera, target, (uint)num, array, dataLengthStartingPoint, num2);
-                    array = null;
+                    UploadFirmwareToCamera(camera, target, (uint)startingBlock, binData, dataLengthStartingPoint, dataLengthTotal);
+                    binData = null;
                 }
             }
 
@@ -138,23 +138,23 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             if (soc_binData != null)
             {
                 WriteLine("Updating SOC");
-                int num = -1;
+                int startingBlock = -1;
                 int dataLengthStartingPoint = 0;
-                int num2 = (int)soc_binData.Length;
+                int dataLengthTotal = (int)soc_binData.Length;
 
                 FirmwareTarget target = FirmwareTarget.CameraMainBoard;
-                UploadFirmwareToCamera(camera, target, (uint)num, soc_binData, dataLengthStartingPoint, num2);
+                UploadFirmwareToCamera(camera, target, (uint)startingBlock, soc_binData, dataLengthStartingPoint, dataLengthTotal);
                 soc_binData = null;
-                flag = true;
+                success = true;
             }
 
             indicationInterface.ProgressPercent = 100;
-            return flag;
+            return success;
         }
 
         private void UploadFirmwareToCamera(GeminiCamera camera, FirmwareTarget target, uint startingBlockInTarget, byte[] binData, int dataLengthStartingPoint, int dataLengthTotal)
         {
-            bool flag = false;
+            bool success = false;
 
             dataLengthTotal = binData.Length;
             try
@@ -194,21 +194,21 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                         }
                 }
                 dataLengthStartingPoint += (int)binData.Length;
-                flag = true;
+                success = true;
             }
             catch(Exception ex)
             {
                 if (ex.Message.Contains("Unexpected result (time out?)"))
                 {
-                    flag = true;
+                    success = true;
                 }
                 else
                 {
                     WriteLine($"Uploading firmware got exception '{ex.Message}'");
-                    flag = false;
+                    success = false;
                 }
             }
-            if (!flag)
+            if (!success)
             {
                 throw new Exception();
             }
