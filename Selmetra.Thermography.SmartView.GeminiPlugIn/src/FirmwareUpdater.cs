@@ -216,67 +216,67 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
 
         public static int CompareVersions(string versionID, string v1, string v2, Action<string> writeLine = null)
         {
-            int num = -1;
-            int[] array = FirmwareUpdater.GetVersionParts(v1);
-            int[] array2 = FirmwareUpdater.GetVersionParts(v2);
-            bool flag = true;
-            for (int i = 0; i < array.Length; i++)
+            int comparison = -1;
+            int[] v1Parts = FirmwareUpdater.GetVersionParts(v1);
+            int[] v2Parts = FirmwareUpdater.GetVersionParts(v2);
+            bool equal = true;
+            for (int i = 0; i < v1Parts.Length; i++)
             {
-                if (array[i] != array2[i])
+                if (v1Parts[i] != v2Parts[i])
                 {
-                    flag = false;
+                    equal = false;
                     break;
                 }
             }
-            if (flag)
+            if (equal)
             {
-                num = 0;
-                return num;
+                comparison = 0;
+                return comparison;
             }
-            bool flag2 = true;
-            for (int j = 0; j < array.Length; j++)
+            bool v1IsLower = true;
+            for (int j = 0; j < v1Parts.Length; j++)
             {
-                if (array[j] != array2[j])
+                if (v1Parts[j] != v2Parts[j])
                 {
-                    flag2 = array[j] < array2[j];
+                    v1IsLower = v1Parts[j] < v2Parts[j];
                     break;
                 }
             }
-            if (flag2)
+            if (v1IsLower)
             {
-                num = -1;
-                return num;
+                comparison = -1;
+                return comparison;
             }
-            bool flag3 = true;
-            for (int k = 0; k < array.Length; k++)
+            bool v1IsHigher = true;
+            for (int k = 0; k < v1Parts.Length; k++)
             {
-                if (array[k] != array2[k])
+                if (v1Parts[k] != v2Parts[k])
                 {
-                    flag3 = array[k] > array2[k];
+                    v1IsHigher = v1Parts[k] > v2Parts[k];
                     break;
                 }
             }
-            if (flag3)
+            if (v1IsHigher)
             {
-                num = 1;
-                return num;
+                comparison = 1;
+                return comparison;
             }
-            return num;
+            return comparison;
         }
 
-        private static int[] GetVersionParts(string v)
+        private static int[] GetVersionParts(string version)
         {
 
-            string[] strArray = v.Split('.');
-            int[] ia = new int[strArray.Length];
+            string[] partTexts = version.Split('.');
+            int[] parts = new int[partTexts.Length];
             int k = 0;
-            foreach (string s in strArray)
+            foreach (string partText in partTexts)
             {
-                int n = int.Parse(s);
-                ia[k] = n;
+                int part = int.Parse(partText);
+                parts[k] = part;
                 k++;
             }
-            return ia;
+            return parts;
         }
 
         public void CleanupResource()
