@@ -300,18 +300,18 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
 
         private Dictionary<string, byte[]> LoadZipFile(CoreLibrary_DeviceType deviceType, string hwConfig, string zipFileName)
         {
-            ZipArchive zf = System.IO.Compression.ZipFile.OpenRead(zipFileName);
+            ZipArchive zipArchive = System.IO.Compression.ZipFile.OpenRead(zipFileName);
 
-            return (LoadZipFile(deviceType, hwConfig, zf));
+            return (LoadZipFile(deviceType, hwConfig, zipArchive));
         }
 
-        private Dictionary<string, byte[]> LoadZipFile(CoreLibrary_DeviceType deviceType, string hwConfig, ZipArchive zf)
+        private Dictionary<string, byte[]> LoadZipFile(CoreLibrary_DeviceType deviceType, string hwConfig, ZipArchive zipArchive)
         {
             Dictionary<string, byte[]> fileContents = new Dictionary<string, byte[]>();
             Dictionary<string, byte[]> localizedFileContents = new Dictionary<string, byte[]>();
             Dictionary<string, Dictionary<string, string>> modulesList = new Dictionary<string, Dictionary<string, string>>();
 
-            string versionsXMLPath = string.Empty;
+            string versionsXml = string.Empty;
 
             CoreLibrary_DeviceType recalbin_deviceType = CoreLibrary_DeviceType.Unknown;
             switch (deviceType)
@@ -340,16 +340,16 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             }
             try
             {
-                if (zf == null)
+                if (zipArchive == null)
                 {
                 }
                 else
                 {
-                    foreach (ZipArchiveEntry item in zf.Entries)
+                    foreach (ZipArchiveEntry item in zipArchive.Entries)
                     {
                         if (item != null)
                         {
-                            var fn = item.Name;
+                            var entryName = item.Name;
 
                             var binContents = item.Open();
                             byte[] content = new byte[item.Length];
@@ -366,15 +366,15 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                             using (System.IO.MemoryStream ms = new System.IO.MemoryStream(content))
                             {
                                 ms.Seek(0, System.IO.SeekOrigin.Begin);
-                                if (fn.CompareTo("versions.xml") == 0)
+                                if (entryName.CompareTo("versions.xml") == 0)
                                 {
-                                    versionsXMLPath = new StreamReader(ms).ReadToEnd();
+                                    versionsXml = new StreamReader(ms).ReadToEnd();
                                 }
                                 else
                                 {
-                                    byte[] buffer2 = new byte[item.Length];
-                                    ms.Read(buffer2, 0, (int)item.Length);
-                                    fileContents[fn.ToLower()] = buffer2;
+                                    byte[] buffer = new byte[item.Length];
+                                    ms.Read(buffer, 0, (int)item.Length);
+                                    fileContents[entryName.ToLower()] = buffer;
                                 }
                             }
                         }
@@ -388,14 +388,14 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                 // We will just use what we already have...    
             }
 
-            if (!string.IsNullOrEmpty(versionsXMLPath))
+            if (!string.IsNullOrEmpty(versionsXml))
             {
-                string dtfield = deviceType.ToString().ToUpper();
-                string rdt = recalbin_deviceType.ToString().ToUpper();
+                string deviceTypeName = deviceType.ToString().ToUpper();
+                string recalbinDeviceTypeName = recalbin_deviceType.ToString().ToUpper();
                 XmlDocument doc = new XmlDocument();
-                doc.LoadXml(versionsXMLPath);
-                string moduleNode = "/" + firmwarePackageRootNodeName + "/" + moduleNodeName;
-                foreach (XmlNode module in doc.SelectNodes(moduleNode))
+                doc.LoadXml(versionsXml);
+                string moduleXPath = "/" + firmwarePackageRootNodeName + "/" + moduleNodeName;
+                foreach (XmlNode module in doc.SelectNodes(moduleXPath))
                 {
                     Dictionary<string, string> moduleParams = new Dictionary<string, string>();
                     string key = string.Empty;
@@ -449,7 +449,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                             // note that we are not going to add this version file if we 
                             // have an HWConfig setting and this file does not match the Cameras HW config....
                             node_name = node.InnerText;
-                            if (dtfield.CompareTo(node_name.ToUpper()) == 0 || rdt.CompareTo(node_name.ToUpper()) == 0)
+                            if (deviceTypeName.CompareTo(node_name.ToUpper()) == 0 || recalbinDeviceTypeName.CompareTo(node_name.ToUpper()) == 0)
                             {
                                 matched++;
                                 hwcheck = string.IsNullOrEmpty(hwConfig);
