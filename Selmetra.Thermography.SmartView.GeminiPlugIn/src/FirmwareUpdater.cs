@@ -80,7 +80,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
 
             // Make sure we do the soc update last as it causes camera to reboot
             byte[] soc_binData = null;
-            var incrementValue = (int)(100 / (_firmwareComponents.Count + 2));
+            var incrementValue = 100 / (_firmwareComponents.Count + 2);
             indicationInterface.ProgressPercent = 0;
             foreach (string componentKey in _firmwareComponents.Keys)
             {
@@ -96,7 +96,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                     try
                     {
                         WriteLine("Reserving SOC update for last");
-                        soc_binData = (byte[])_firmwareComponents["SOC"];
+                        soc_binData = _firmwareComponents["SOC"];
                     }
                     catch
                     {
@@ -112,10 +112,10 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                     {
                         WriteLine("Updating ENGINE NIOS");
                         target = FirmwareTarget.Engine;
-                        binData = (byte[])_firmwareComponents["ENGINE NIOS"];
+                        binData = _firmwareComponents["ENGINE NIOS"];
                         startingBlock = 0;
                         dataLengthStartingPoint = 0;
-                        dataLengthTotal = (int)binData.Length;
+                        dataLengthTotal = binData.Length;
                         readyToUpload = true;
                     }
                     catch
@@ -140,7 +140,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                 WriteLine("Updating SOC");
                 int startingBlock = -1;
                 int dataLengthStartingPoint = 0;
-                int dataLengthTotal = (int)soc_binData.Length;
+                int dataLengthTotal = soc_binData.Length;
 
                 FirmwareTarget target = FirmwareTarget.CameraMainBoard;
                 UploadFirmwareToCamera(camera, target, (uint)startingBlock, soc_binData, dataLengthStartingPoint, dataLengthTotal);
@@ -193,7 +193,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                             break;
                         }
                 }
-                dataLengthStartingPoint += (int)binData.Length;
+                dataLengthStartingPoint += binData.Length;
                 success = true;
             }
             catch(Exception ex)
