@@ -272,8 +272,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             int k = 0;
             foreach (string partText in partTexts)
             {
-                int part = int.Parse(partText);
-                parts[k] = part;
+                parts[k] = int.Parse(partText);
                 k++;
             }
             return parts;
