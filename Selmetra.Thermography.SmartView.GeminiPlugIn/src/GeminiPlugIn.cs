@@ -2283,7 +2283,7 @@ sa85gEEy
             MessageBox.Show(LanguageLookup.GetString("MESSAGE_THERE_IS_A_PROBLEM_COMMUNICATING_WITH_THE_CAMERA") + Environment.NewLine + LanguageLookup.GetString("MESSAGE_PLEASE_RESTART_CAMERA"), caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         }
 
-        private static bool LockSDCard(bool flag)
+        private static bool LockSDCard(bool lockCard)
         {
             bool locked = false;
             try
@@ -2291,7 +2291,7 @@ sa85gEEy
                 if (Manager is not null && Manager.Engine is not null)
                 {
                     GeminiCamera.CameraCommunicationMode mode;
-                    if (flag)
+                    if (lockCard)
                         mode = GeminiCamera.CameraCommunicationMode.remote;
                     else
                         mode = GeminiCamera.CameraCommunicationMode.local;
@@ -2546,25 +2546,25 @@ sa85gEEy
                 return string.Empty;
             }
 
-            string text = string.Empty;
-            text = LanguageLookup.GetString("DOWNLOAD_LOG_TITLE");
-            xslt.Replace("DOWNLOAD_LOG_TITLE", text);
-            text = LanguageLookup.GetString("DOWNLOAD_LOG_H1");
-            xslt.Replace("DOWNLOAD_LOG_H1", text);
-            text = LanguageLookup.GetString("DOWNLOAD_LOG_DOWNLOAD_DATE");
-            xslt.Replace("DOWNLOAD_LOG_DOWNLOAD_DATE", text);
-            text = LanguageLookup.GetString("DOWNLOAD_LOG_SERIAL_NUMBER");
-            xslt.Replace("DOWNLOAD_LOG_SERIAL_NUMBER", text);
-            text = LanguageLookup.GetString("DOWNLOAD_LOG_FILE_DATE");
-            xslt.Replace("DOWNLOAD_LOG_FILE_DATE", text);
-            text = LanguageLookup.GetString("DOWNLOAD_LOG_SOURCE_FILENAME");
-            xslt.Replace("DOWNLOAD_LOG_SOURCE_FILENAME", text);
-            text = LanguageLookup.GetString("DOWNLOAD_LOG_TARGET_FILENAME");
-            xslt.Replace("DOWNLOAD_LOG_TARGET_FILENAME", text);
-            text = LanguageLookup.GetString("DOWNLOAD_LOG_FILE_SIZE");
-            xslt.Replace("DOWNLOAD_LOG_FILE_SIZE", text);
-            text = LanguageLookup.GetString("DOWNLOAD_LOG_DOWNLOAD_STATUS");
-            xslt.Replace("DOWNLOAD_LOG_DOWNLOAD_STATUS", text);
+            string localizedText = string.Empty;
+            localizedText = LanguageLookup.GetString("DOWNLOAD_LOG_TITLE");
+            xslt.Replace("DOWNLOAD_LOG_TITLE", localizedText);
+            localizedText = LanguageLookup.GetString("DOWNLOAD_LOG_H1");
+            xslt.Replace("DOWNLOAD_LOG_H1", localizedText);
+            localizedText = LanguageLookup.GetString("DOWNLOAD_LOG_DOWNLOAD_DATE");
+            xslt.Replace("DOWNLOAD_LOG_DOWNLOAD_DATE", localizedText);
+            localizedText = LanguageLookup.GetString("DOWNLOAD_LOG_SERIAL_NUMBER");
+            xslt.Replace("DOWNLOAD_LOG_SERIAL_NUMBER", localizedText);
+            localizedText = LanguageLookup.GetString("DOWNLOAD_LOG_FILE_DATE");
+            xslt.Replace("DOWNLOAD_LOG_FILE_DATE", localizedText);
+            localizedText = LanguageLookup.GetString("DOWNLOAD_LOG_SOURCE_FILENAME");
+            xslt.Replace("DOWNLOAD_LOG_SOURCE_FILENAME", localizedText);
+            localizedText = LanguageLookup.GetString("DOWNLOAD_LOG_TARGET_FILENAME");
+            xslt.Replace("DOWNLOAD_LOG_TARGET_FILENAME", localizedText);
+            localizedText = LanguageLookup.GetString("DOWNLOAD_LOG_FILE_SIZE");
+            xslt.Replace("DOWNLOAD_LOG_FILE_SIZE", localizedText);
+            localizedText = LanguageLookup.GetString("DOWNLOAD_LOG_DOWNLOAD_STATUS");
+            xslt.Replace("DOWNLOAD_LOG_DOWNLOAD_STATUS", localizedText);
 
             try
             {
