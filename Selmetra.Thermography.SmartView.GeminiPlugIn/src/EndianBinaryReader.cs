@@ -383,7 +383,7 @@ namespace BriviFen.Utils
         public Int32[] ReadCompressedIntRow(int width, bool diff)
         {
             Int32[] rowArray = new Int32[width];
-            int temp;
+            int readValue;
             int accum = 0;
             int col = 0;
             // A group that runs past width overflows rowArray and throws IndexOutOfRange. A
@@ -397,11 +397,11 @@ namespace BriviFen.Utils
                     val -= 240;
                     for (int i = 0; i < val; i++)
                     {
-                        temp = ReadSByte();
+                        readValue = ReadSByte();
                         if (diff)
-                            accum += temp;
+                            accum += readValue;
                         else
-                            accum = temp;
+                            accum = readValue;
                         rowArray[col++] = accum;
                     }
                 }
@@ -411,11 +411,11 @@ namespace BriviFen.Utils
                     for (int i = 0; i < val; i++)
                     {
                         // This read and the ones below follow the current endian setting.
-                        temp = ReadInt16();
+                        readValue = ReadInt16();
                         if (diff)
-                            accum += temp;
+                            accum += readValue;
                         else
-                            accum = temp;
+                            accum = readValue;
                         rowArray[col++] = accum;
                     }
                 }
@@ -426,12 +426,12 @@ namespace BriviFen.Utils
                     {
                         // Sign-extended high byte, then 16 low bits. For example, 0xFF then 0x0001
                         // gives -65535.
-                        temp = ReadSByte() << 16;
-                        temp |= ReadUInt16();
+                        readValue = ReadSByte() << 16;
+                        readValue |= ReadUInt16();
                         if (diff)
-                            accum += temp;
+                            accum += readValue;
                         else
-                            accum = temp;
+                            accum = readValue;
                         rowArray[col++] = accum;
                     }
                 }
@@ -439,11 +439,11 @@ namespace BriviFen.Utils
                 {
                     for (int i = 0; i < val; i++)
                     {
-                        temp = ReadInt32();
+                        readValue = ReadInt32();
                         if (diff)
-                            accum += temp;
+                            accum += readValue;
                         else
-                            accum = temp;
+                            accum = readValue;
                         rowArray[col++] = accum;
                     }
                 }

@@ -2270,8 +2270,8 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             string testString = camSerial;
             for (int i = 0; i < testString.Length; i++)
             {
-                int num = testString[i];
-                string hexVal = num.ToString("X4");
+                int charCode = testString[i];
+                string hexVal = charCode.ToString("X4");
                 sb.Append(hexVal + " ");
             }
 
