@@ -720,7 +720,7 @@ sa85gEEy
             updateFirmware.Click += new System.EventHandler(UpdateFirmwareClick);
             tbMenu.MenuItems.Add(updateFirmware);
             SsdpDevice updateDevice = Manager.GetCurrentConnectedDevice();
-            bool temp = UpdateAvailable(ref updateDevice);
+            UpdateAvailable(ref updateDevice);
 
             DateTime testEnd = DateTime.Now;
             TimeSpan duration = testEnd - testStart;
