@@ -273,9 +273,9 @@ namespace BriviFen.FileSystem.Default
                 string filename = Path.GetFileName(filePath);
 
                 // Upload file to device with HTTP PUT request
-                string str = _neworkMgr.UploadLargeFile(url + "/" + filename,
+                string response = _neworkMgr.UploadLargeFile(url + "/" + filename,
                        filePath, "file", "application/xml", nameValCollection, @"PUT");
-                if (!string.IsNullOrEmpty(str) && str.ToLower().Contains("ok"))
+                if (!string.IsNullOrEmpty(response) && response.ToLower().Contains("ok"))
                 {
                     result = true;
                 }
