@@ -1550,12 +1550,12 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             return retVal;
         }
 
-        private bool AddToCollection(XyyDataSeries<DateTime, double> collection, DateTime frameTime, double value1, double value2)
+        private bool AddToCollection(XyyDataSeries<DateTime, double> collection, DateTime frameTime, double minValue, double maxValue)
         {
             bool retVal = false;
             if (collection.Count == 0)
             {
-                collection.Append(frameTime, value1, value2);
+                collection.Append(frameTime, minValue, maxValue);
                 retVal = true;
             }
 
@@ -1565,7 +1565,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
                 {
                     if (collection.XMin.CompareTo(frameTime) > 0)
                     {
-                        collection.Insert(0, frameTime, value1, value2);
+                        collection.Insert(0, frameTime, minValue, maxValue);
                         retVal = true;
                     }
 
@@ -1573,7 +1573,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
                     {
                         if (collection.XMax.CompareTo(frameTime) < 0)
                         {
-                            collection.Append(frameTime, value1, value2);
+                            collection.Append(frameTime, minValue, maxValue);
                             retVal = true;
                         }
                     }
@@ -1587,7 +1587,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
                             var dataFrameTime = collection.XValues[i];
                             if (frameTime < dataFrameTime)
                             {
-                                collection.Insert(i, frameTime, value1, value2);
+                                collection.Insert(i, frameTime, minValue, maxValue);
                                 break;
                             }
                         }
