@@ -1733,10 +1733,10 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                 var resp = JsonConvert.DeserializeObject<Dictionary<String, Object>>(SendHttpRequestAndReceiveTextResponse(req));
                 if (null != resp)
                 {
-                    Object obj = null;
-                    if (resp.TryGetValue("mode", out obj))
+                    Object rawMode = null;
+                    if (resp.TryGetValue("mode", out rawMode))
                     {
-                        string value = (string)obj;
+                        string value = (string)rawMode;
                         if (String.Compare(value, GeminiCamera.CameraCommunicationMode.local.ToString(), false) == 0)
                         {
                             returnValue = GeminiCamera.CameraCommunicationMode.local;
@@ -3648,8 +3648,8 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             {
                 for (int x = 0; x < input.Length; x += 2)
                 {
-                    UInt16 num = ReverseBytes(BitConverter.ToUInt16(input, x));
-                    tempList.Add(num);
+                    UInt16 value = ReverseBytes(BitConverter.ToUInt16(input, x));
+                    tempList.Add(value);
                 }
             }
 
