@@ -107,15 +107,15 @@ namespace Selmetra.Thermography.AudioLib
         /// <summary>Raises the AudioPlaybackCompleted event.</summary>
         [System.Runtime.CompilerServices.SpecialName]
         protected virtual void raise_AudioPlaybackCompleted(
-            object value0,
-        System.ComponentModel.AsyncCompletedEventArgs value1
+            object sender,
+        System.ComponentModel.AsyncCompletedEventArgs e
         )
         {
             // Copies the field first so that a concurrent remove that sets the field to null
             // between the test and the call cannot cause a NullReferenceException.
             AudioPlaybackCompletedEventHandler handler = m_AudioPlaybackCompletedDelegate;
             if (handler != null)
-                handler(value0, value1);
+                handler(sender, e);
         }
         private AudioPlaybackCompletedEventHandler m_AudioPlaybackCompletedDelegate;
 
@@ -140,14 +140,14 @@ namespace Selmetra.Thermography.AudioLib
         }
         [System.Runtime.CompilerServices.SpecialName]
         protected virtual void raise_ProgressChanged(
-            object value0,
-        ProgressChangedEventArgs value1
+            object sender,
+        ProgressChangedEventArgs e
         )
         {
             // Snapshot read, for the same reason as in raise_AudioPlaybackCompleted.
             ProgressChangedEventHandler handler = m_ProgressChangedDelegate;
             if (handler != null)
-                handler(value0, value1);
+                handler(sender, e);
         }
         private ProgressChangedEventHandler m_ProgressChangedDelegate;
 
