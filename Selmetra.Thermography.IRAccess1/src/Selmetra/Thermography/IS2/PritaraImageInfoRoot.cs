@@ -238,15 +238,15 @@ namespace Selmetra.Thermography.IS2
 
         public virtual unsafe int GetLanguageCode()
         {
-            uint num = 0;
+            uint displayUnitsWord = 0;
             THERMAL_IMAGE_INFO_DATA_V3* tiidv = this.GetDataPtr_Common();
             if (null != tiidv)
             {
                 // Language code shares the DisplayTemperatureUnits word, in bits 8..13, so
                 // changing units must keep these bits.
-                num = tiidv->DisplayTemperatureUnits.UInt32;
+                displayUnitsWord = tiidv->DisplayTemperatureUnits.UInt32;
             }
-            return (int) ((num >> 8) & 0x3f);
+            return (int) ((displayUnitsWord >> 8) & 0x3f);
         }
 
         public virtual unsafe uint GetMaximumCenterBoxHeight()
@@ -490,14 +490,14 @@ namespace Selmetra.Thermography.IS2
             bool associatedControlImage = this.HasAssociatedControlImage();
             // A visible-light width of 1200 allows PIP regardless of the stored PIP flag;
             // otherwise the flag decides.
-            int num = (1200 == this.GetVLDataWidth()) ? 1 : 0;
+            int vlWidthAllowsPIP = (1200 == this.GetVLDataWidth()) ? 1 : 0;
             pipModeFlag = this.GetPIPModeFlag();
             // Without a visible-light image PIP is never supported, even at width 1200.
             if (!associatedControlImage)
             {
                 return false;
             }
-            if (num == 0)
+            if (vlWidthAllowsPIP == 0)
             {
                 if (!pipModeFlag)
                 {
@@ -564,10 +564,10 @@ namespace Selmetra.Thermography.IS2
             if (tiidv != null)
             {
                 uint flags = tiidv->ShowAnnotations.UInt32;
-                uint num = showCB ? 1u : 0u;
+                uint showBit = showCB ? 1u : 0u;
                 // Each Show setter replaces just its own bit of ShowAnnotations: 15 cold, 16 hot,
                 // 17 centre point, 18 centre box, 19 radiometric.
-                tiidv->ShowAnnotations.UInt32 = (num << 18) | (flags & ~(1u << 18));
+                tiidv->ShowAnnotations.UInt32 = (showBit << 18) | (flags & ~(1u << 18));
             }
         }
 
@@ -577,8 +577,8 @@ namespace Selmetra.Thermography.IS2
             if (tiidv != null)
             {
                 uint flags = tiidv->ShowAnnotations.UInt32;
-                uint num = showCP ? 1u : 0u;
-                tiidv->ShowAnnotations.UInt32 = (num << 17) | (flags & ~(1u << 17));
+                uint showBit = showCP ? 1u : 0u;
+                tiidv->ShowAnnotations.UInt32 = (showBit << 17) | (flags & ~(1u << 17));
             }
         }
 
@@ -588,8 +588,8 @@ namespace Selmetra.Thermography.IS2
             if (tiidv != null)
             {
                 uint flags = tiidv->ShowAnnotations.UInt32;
-                uint num = showCold ? 1u : 0u;
-                tiidv->ShowAnnotations.UInt32 = (num << 15) | (flags & ~(1u << 15));
+                uint showBit = showCold ? 1u : 0u;
+                tiidv->ShowAnnotations.UInt32 = (showBit << 15) | (flags & ~(1u << 15));
             }
         }
 
@@ -599,8 +599,8 @@ namespace Selmetra.Thermography.IS2
             if (tiidv != null)
             {
                 uint flags = tiidv->ShowAnnotations.UInt32;
-                uint num = showHot ? 1u : 0u;
-                tiidv->ShowAnnotations.UInt32 = (num << 16) | (flags & ~(1u << 16));
+                uint showBit = showHot ? 1u : 0u;
+                tiidv->ShowAnnotations.UInt32 = (showBit << 16) | (flags & ~(1u << 16));
             }
         }
 
@@ -610,8 +610,8 @@ namespace Selmetra.Thermography.IS2
             if (tiidv != null)
             {
                 uint flags = tiidv->ShowAnnotations.UInt32;
-                uint num = showRA ? 1u : 0u;
-                tiidv->ShowAnnotations.UInt32 = (num << 19) | (flags & ~(1u << 19));
+                uint showBit = showRA ? 1u : 0u;
+                tiidv->ShowAnnotations.UInt32 = (showBit << 19) | (flags & ~(1u << 19));
             }
         }
 
@@ -657,13 +657,13 @@ namespace Selmetra.Thermography.IS2
             }
             // Only the primary lens string is read, as up to 0x20 characters at the given offset;
             // the add-on offset is ignored. Null becomes empty.
-            string str = base.ExtractFixedLengthUnicodeString(this.GetIS2DataPtr(), primaryIRLensStringOffset, 0x20);
-            if (null == str)
+            string lensString = base.ExtractFixedLengthUnicodeString(this.GetIS2DataPtr(), primaryIRLensStringOffset, 0x20);
+            if (null == lensString)
             {
-                str = string.Empty;
+                lensString = string.Empty;
             }
             GC.KeepAlive(this);
-            return str;
+            return lensString;
         }
 
         protected uint GetNumCenterPointPixels()
@@ -741,53 +741,53 @@ namespace Selmetra.Thermography.IS2
         [return: MarshalAs(UnmanagedType.U1)]
         protected override unsafe bool IsLoadedDataValid()
         {
-            bool flag = false;
-            bool flag2 = false;
+            bool isValid = false;
+            bool versionValid = false;
             uint embeddedVersion = this.GetIS2DataEmbeddedVersion();
             // Version 3 and 4 are both accepted here, without checking that each matches its size.
             if ((3 == embeddedVersion) || (4 == embeddedVersion))
             {
-                flag2 = true;
+                versionValid = true;
             }
-            bool flag3 = false;
-            int num3 = (int)this.GetIS2DataSizeBytes();
-            if ((0x30 == num3) || (0x34 == num3))
+            bool sizeValid = false;
+            int dataSizeBytes = (int)this.GetIS2DataSizeBytes();
+            if ((0x30 == dataSizeBytes) || (0x34 == dataSizeBytes))
             {
-                flag3 = true;
+                sizeValid = true;
             }
             ushort vlDataWidth = this.GetVLDataWidth();
             ushort vlDataHeight = this.GetVLDataHeight();
-            bool flag4 = false;
+            bool vlSizeValid = false;
             // Only square visible-light sizes 240, 0x69 and 120 pass; any other width, including
             // 0, fails validation.
             switch (vlDataWidth)
             {
                 case 240:
-                    flag4 = (vlDataHeight == 240);
+                    vlSizeValid = (vlDataHeight == 240);
                     break;
 
                 case 0x69:
-                    flag4 = (vlDataHeight == 0x69);
+                    vlSizeValid = (vlDataHeight == 0x69);
                     break;
 
                 case 120:
-                    flag4 = (vlDataHeight == 120);
+                    vlSizeValid = (vlDataHeight == 120);
                     break;
             }
-            if ((((flag2 && flag3) && flag4) && (IRLENS_TYPE.SCANNER_8D_IR_LENS == this.GetIRLensType())) && (ADDON_IRLENS_TYPE.ADDON_IRLENS_NONE == this.GetAddOnIRLensType()))
+            if ((((versionValid && sizeValid) && vlSizeValid) && (IRLENS_TYPE.SCANNER_8D_IR_LENS == this.GetIRLensType())) && (ADDON_IRLENS_TYPE.ADDON_IRLENS_NONE == this.GetAddOnIRLensType()))
             {
-                long num5;
+                long imageTimestamp;
                 // The timestamp is 8 bytes at offset 0x10, so the data must reach offset 0x18
                 // before reading it.
                 if (!base.IsValidIS2DataOffset(0x18))
                 {
-                    num5 = -1;
+                    imageTimestamp = -1;
                 }
                 else
                 {
-                    num5 = *((long*)(((byte*)this.GetIS2DataPtr()) + 0x10));
+                    imageTimestamp = *((long*)(((byte*)this.GetIS2DataPtr()) + 0x10));
                 }
-                if (Conversions.IsValidWindowsFileTime(num5))
+                if (Conversions.IsValidWindowsFileTime(imageTimestamp))
                 {
                     TemperatureUnit temperatureUnits = this.GetDisplayTemperatureUnits();
                     switch (temperatureUnits)
@@ -803,10 +803,10 @@ namespace Selmetra.Thermography.IS2
                             this.SetDisplayTemperatureUnits(TemperatureUnit.Celsius);
                             break;
                     }
-                    flag = true;
+                    isValid = true;
                 }
             }
-            return flag;
+            return isValid;
         }
 
         [HandleProcessCorruptedStateExceptions]
