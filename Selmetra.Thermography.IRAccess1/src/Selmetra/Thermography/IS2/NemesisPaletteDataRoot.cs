@@ -46,8 +46,7 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 	public unsafe virtual uint ReadPaletteSizeField()
 	{
 		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
-		int result = ((iS2DataPtr == null) ? 0 : (*(int*)((byte*)iS2DataPtr + 8)));
-		return (uint)result;
+		return (uint)((iS2DataPtr == null) ? 0 : (*(int*)((byte*)iS2DataPtr + 8)));
 	}
 
 	public unsafe virtual float ReadMinPaletteSpanCForManualScaleMode()
@@ -75,8 +74,7 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
-			int value = (int)(autoScaleMode ? PaletteScaleMode.PaletteScaleMode_AutoTempsAutoSpan : PaletteScaleMode.PaletteScaleMode_ManualTempsManualSpan);
-			*(int*)((byte*)iS2DataPtr + 24) = value;
+			*(int*)((byte*)iS2DataPtr + 24) = (int)(autoScaleMode ? PaletteScaleMode.PaletteScaleMode_AutoTempsAutoSpan : PaletteScaleMode.PaletteScaleMode_ManualTempsManualSpan);
 		}
 	}
 
@@ -144,8 +142,7 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 	public unsafe virtual uint ReadCustomMinSaturationColorRGB32Field()
 	{
 		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
-		int result = ((iS2DataPtr == null) ? 0 : (*(int*)((byte*)iS2DataPtr + 40)));
-		return (uint)result;
+		return (uint)((iS2DataPtr == null) ? 0 : (*(int*)((byte*)iS2DataPtr + 40)));
 	}
 
 	public unsafe virtual void WriteCustomMinSaturationColorRGB32Field(uint rgbColorValue)
@@ -160,8 +157,7 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 	public unsafe virtual uint ReadCustomMaxSaturationColorRGB32Field()
 	{
 		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
-		int result = ((iS2DataPtr == null) ? 0 : (*(int*)((byte*)iS2DataPtr + 44)));
-		return (uint)result;
+		return (uint)((iS2DataPtr == null) ? 0 : (*(int*)((byte*)iS2DataPtr + 44)));
 	}
 
 	public unsafe virtual void WriteCustomMaxSaturationColorRGB32Field(uint rgbColorValue)
@@ -218,10 +214,9 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
-			uint num = (uint)(*(int*)((byte*)iS2DataPtr + 56));
-			uint num2 = (enabled ? 1u : 0u);
-			uint num3 = num2;
-			*(int*)((byte*)iS2DataPtr + 56) = (int)((num & 0xFFFFFFFEu) | (num3 & 1));
+			uint paletteFlags = (uint)(*(int*)((byte*)iS2DataPtr + 56));
+			uint flagBit = (enabled ? 1u : 0u);
+			*(int*)((byte*)iS2DataPtr + 56) = (int)((paletteFlags & 0xFFFFFFFEu) | (flagBit & 1));
 		}
 	}
 
@@ -241,10 +236,9 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
-			uint num = (uint)(*(int*)((byte*)iS2DataPtr + 56));
-			uint num2 = (invertedFlag ? 1u : 0u);
-			uint num3 = num2;
-			*(int*)((byte*)iS2DataPtr + 56) = (int)((num3 & 1) << 1) | (int)(num & 0xFFFFFFFDu);
+			uint paletteFlags = (uint)(*(int*)((byte*)iS2DataPtr + 56));
+			uint flagBit = (invertedFlag ? 1u : 0u);
+			*(int*)((byte*)iS2DataPtr + 56) = (int)((flagBit & 1) << 1) | (int)(paletteFlags & 0xFFFFFFFDu);
 		}
 	}
 
@@ -264,10 +258,9 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
-			uint num = (uint)(*(int*)((byte*)iS2DataPtr + 56));
-			uint num2 = (minRangeEnabled ? 1u : 0u);
-			uint num3 = num2;
-			*(int*)((byte*)iS2DataPtr + 56) = (int)((num3 & 1) << 2) | (int)(num & 0xFFFFFFFBu);
+			uint paletteFlags = (uint)(*(int*)((byte*)iS2DataPtr + 56));
+			uint flagBit = (minRangeEnabled ? 1u : 0u);
+			*(int*)((byte*)iS2DataPtr + 56) = (int)((flagBit & 1) << 2) | (int)(paletteFlags & 0xFFFFFFFBu);
 		}
 	}
 
@@ -304,10 +297,9 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
-			uint num = (uint)(*(int*)((byte*)iS2DataPtr + 56));
-			uint num2 = (maxRangeEnabled ? 1u : 0u);
-			uint num3 = num2;
-			*(int*)((byte*)iS2DataPtr + 56) = (int)((num3 & 1) << 3) | (int)(num & 0xFFFFFFF7u);
+			uint paletteFlags = (uint)(*(int*)((byte*)iS2DataPtr + 56));
+			uint flagBit = (maxRangeEnabled ? 1u : 0u);
+			*(int*)((byte*)iS2DataPtr + 56) = (int)((flagBit & 1) << 3) | (int)(paletteFlags & 0xFFFFFFF7u);
 		}
 	}
 
@@ -344,12 +336,12 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
-			uint num = (uint)(*(int*)((byte*)iS2DataPtr + 56));
-			uint num2 = (uint)((isothermModeFlag ? 1 : 0) << 4);
+			uint paletteFlags = (uint)(*(int*)((byte*)iS2DataPtr + 56));
+			uint isothermBit = (uint)((isothermModeFlag ? 1 : 0) << 4);
 			// Bit 4 is set from the flag and then copied into bit 5, so both bits always match
 			// after a write. For example, true gives 0x30 and false clears both bits.
-			uint num3 = (num & 0xFFFFFFEFu) | num2;
-			*(int*)((byte*)iS2DataPtr + 56) = (int)((num3 & 0x10) << 1) | (int)(num3 & 0xFFFFFFDFu);
+			uint updatedFlags = (paletteFlags & 0xFFFFFFEFu) | isothermBit;
+			*(int*)((byte*)iS2DataPtr + 56) = (int)((updatedFlags & 0x10) << 1) | (int)(updatedFlags & 0xFFFFFFDFu);
 		}
 	}
 
@@ -371,9 +363,9 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 		{
 			// The colour is masked to 24 bits and written to both offset 72 and offset 68, so the
 			// two fields stay equal; reads use offset 68.
-			uint num = isothermModeColorRGB32 & 0xFFFFFFu;
-			*(int*)((byte*)iS2DataPtr + 72) = (int)num;
-			*(int*)((byte*)iS2DataPtr + 68) = (int)num;
+			uint colorRGB24 = isothermModeColorRGB32 & 0xFFFFFFu;
+			*(int*)((byte*)iS2DataPtr + 72) = (int)colorRGB24;
+			*(int*)((byte*)iS2DataPtr + 68) = (int)colorRGB24;
 		}
 	}
 
