@@ -217,8 +217,7 @@ namespace Selmetra.Thermography.IS2
 			if(thermalImageInfoDataV1_0 == null)
 				return false;
 			// Bit 19 of DispFlags is the radiometric-annotation flag.
-			bool value = (thermalImageInfoDataV1_0->DispFlags >> 19 & 1) != 0;
-			return value;
+			return (thermalImageInfoDataV1_0->DispFlags >> 19 & 1) != 0;
 		}
 
 		/// <summary>
@@ -274,8 +273,7 @@ namespace Selmetra.Thermography.IS2
 			if(thermalImageInfoDataV1_0 == null)
 				return false;
 			// Bit 17 is the show-center-point flag.
-			bool value = (thermalImageInfoDataV1_0->DispFlags >> 17 & 1) != 0;
-			return value;
+			return (thermalImageInfoDataV1_0->DispFlags >> 17 & 1) != 0;
 		}
 
 		/// <summary>Sets a flag whether to show center point.</summary>
@@ -315,8 +313,7 @@ namespace Selmetra.Thermography.IS2
 					num1 |= 262144U;
 				}
 			}
-			bool value = (num1 >> 18 & 1U) != 0U;
-			return value;
+			return (num1 >> 18 & 1U) != 0U;
 		}
 
 		/// <summary>Sets a flag whether to show center box.</summary>
@@ -342,8 +339,7 @@ namespace Selmetra.Thermography.IS2
 			if(thermalImageInfoDataV1_0 == null)
 				return false;
 			// Bit 16 is the show-hot-point flag.
-			bool value = (thermalImageInfoDataV1_0->DispFlags >> 16 & 1) != 0;
-			return value;
+			return (thermalImageInfoDataV1_0->DispFlags >> 16 & 1) != 0;
 		}
 
 		/// <summary>Sets a flag whether to show hot point.</summary>
@@ -369,8 +365,7 @@ namespace Selmetra.Thermography.IS2
 			if(thermalImageInfoDataV1_0 == null)
 				return false;
 			// Bit 15 is the show-cold-point flag.
-			bool value = (thermalImageInfoDataV1_0->DispFlags >> 15 & 1) != 0;
-			return value;
+			return (thermalImageInfoDataV1_0->DispFlags >> 15 & 1) != 0;
 		}
 
 		/// <summary>Sets a flag whether to show cold point.</summary>
@@ -517,8 +512,7 @@ namespace Selmetra.Thermography.IS2
 			if(this.GetDataPtr_V1_0() != null && this.IsPIPModeSupported())
 			{
 				uint num = (uint) this.GetDataPtr_V1_0()->DispFlags;
-				bool value = (num >> 14 & 1U) != 0U;
-				return value;
+				return (num >> 14 & 1U) != 0U;
 			}
 			return false;
 		}
@@ -565,8 +559,7 @@ namespace Selmetra.Thermography.IS2
 			if(thermalImageInfoDataV1_0 == null)
 				return false;
 			// This is the raw bit 14, read without checking whether PIP is supported.
-			bool value = (thermalImageInfoDataV1_0->DispFlags >> 14 & 1) != 0;
-			return value;
+			return (thermalImageInfoDataV1_0->DispFlags >> 14 & 1) != 0;
 		}
 
 		/// <summary>Obtains the level at which the infrared and visible light images are blended.</summary>
@@ -776,8 +769,7 @@ namespace Selmetra.Thermography.IS2
 			if(thermalImageInfoDataV1_0 == null)
 				return false;
 			// Bit 23 is the center-box-temperature-valid flag.
-			bool value = (thermalImageInfoDataV1_0->DispFlags >> 23 & 1) != 0;
-			return value;
+			return (thermalImageInfoDataV1_0->DispFlags >> 23 & 1) != 0;
 		}
 
 		/// <summary>Sets Gladiator CenterBox average temperature flag.</summary>
