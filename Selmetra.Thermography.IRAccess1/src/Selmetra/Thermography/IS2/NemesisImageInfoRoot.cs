@@ -42,7 +42,7 @@ namespace Selmetra.Thermography.IS2
 		protected unsafe string ExtractIRLensString(int primaryIRLensStringOffset, int addOnIRLensStringOffset)
 		{
 			// Only bother if the data is valid and version is correct
-			string value;
+			string lensString;
 			THERMAL_IMAGE_INFO_DATA_V1_0* thermalImageInfoDataV1_0 = GetDataPtr_V1_0();
 			// Lens strings are read only when IRLensCode is 4. Every other code, including a
 			// missing header, gives an empty string and never null.
@@ -52,26 +52,26 @@ namespace Selmetra.Thermography.IS2
 				if(thermalImageInfoDataV1_0->AddOnIRLensCode == 0)
 				{
 					// Extract string (at which offset?)
-					value = ExtractFixedLengthUnicodeString(GetIS2DataPtr(), primaryIRLensStringOffset, 32);
+					lensString = ExtractFixedLengthUnicodeString(GetIS2DataPtr(), primaryIRLensStringOffset, 32);
 
 					// Handle potential null
-					if(value == null)
-						value = string.Empty;
+					if(lensString == null)
+						lensString = string.Empty;
 					// This keeps the object, and the memory block it owns, alive until the
 					// raw-pointer read has finished.
 					GC.KeepAlive(this);
-					return value;
+					return lensString;
 				}
 				else
 				{
 					// Extract string (at whic offset?)
-					value = ExtractFixedLengthUnicodeString(GetIS2DataPtr(), addOnIRLensStringOffset, 32);
+					lensString = ExtractFixedLengthUnicodeString(GetIS2DataPtr(), addOnIRLensStringOffset, 32);
 
 					// Handle potential null
-					if(value == null)
-						value = string.Empty;
+					if(lensString == null)
+						lensString = string.Empty;
 					GC.KeepAlive(this);
-					return value;
+					return lensString;
 				}
 			}
 			return string.Empty;
@@ -126,8 +126,8 @@ namespace Selmetra.Thermography.IS2
 				return 5023;
 			// The value is normalized on a copy, and the header is written only if normalization
 			// returns 0, so a rejected value leaves the old emissivity in place.
-			float value = em;
-			int res = TempHelpers.NormalizeEmissivity(ref value);
+			float normalizedEmissivity = em;
+			int res = TempHelpers.NormalizeEmissivity(ref normalizedEmissivity);
 			if(res != 0)
 			{
 				GC.KeepAlive(this);
@@ -135,7 +135,7 @@ namespace Selmetra.Thermography.IS2
 			}
 
 			// Store in Object Data
-			thermalImageInfoDataV1_0->Emissivity = value;
+			thermalImageInfoDataV1_0->Emissivity = normalizedEmissivity;
 			return 0;
 		}
 
@@ -175,10 +175,10 @@ namespace Selmetra.Thermography.IS2
 		/// <returns>Temperature units code TU_C or TU_F.</returns>
 		public virtual unsafe TemperatureUnit GetDisplayTemperatureUnits()
 		{
-			int value = this.GetDataPtr_V1_0() != null ? this.GetDataPtr_V1_0()->DispFlags : 0;
+			int dispFlags = this.GetDataPtr_V1_0() != null ? this.GetDataPtr_V1_0()->DispFlags : 0;
 			// Bits 20..22 of DispFlags hold the unit code. A missing header reads as 0 and is cast
 			// the same way, not reported as an error.
-			return (TemperatureUnit) (value >> 20 & 7);
+			return (TemperatureUnit) (dispFlags >> 20 & 7);
 		}
 
 		/// <summary>
@@ -229,9 +229,9 @@ namespace Selmetra.Thermography.IS2
 			// silent no-op with no error code.
 			if(this.GetDataPtr_V1_0() == null)
 				return;
-			int num = this.GetDataPtr_V1_0()->DispFlags;
+			int dispFlags = this.GetDataPtr_V1_0()->DispFlags;
 			// -524289 clears only bit 19.
-			this.GetDataPtr_V1_0()->DispFlags = (!showRA ? 0 : 1) << 19 | num & -524289;
+			this.GetDataPtr_V1_0()->DispFlags = (!showRA ? 0 : 1) << 19 | dispFlags & -524289;
 		}
 
 		/// <summary>
@@ -281,9 +281,9 @@ namespace Selmetra.Thermography.IS2
 		{
 			if(this.GetDataPtr_V1_0() == null)
 				return;
-			int num = this.GetDataPtr_V1_0()->DispFlags;
+			int dispFlags = this.GetDataPtr_V1_0()->DispFlags;
 			// -131073 clears only bit 17.
-			this.GetDataPtr_V1_0()->DispFlags = (!showCP ? 0 : 1) << 17 | num & -131073;
+			this.GetDataPtr_V1_0()->DispFlags = (!showCP ? 0 : 1) << 17 | dispFlags & -131073;
 		}
 
 		/// <summary>Gets a flag whether to show center box.</summary>
@@ -294,26 +294,26 @@ namespace Selmetra.Thermography.IS2
 			THERMAL_IMAGE_INFO_DATA_V1_0* thermalImageInfoDataV1_0 = this.GetDataPtr_V1_0();
 			if(thermalImageInfoDataV1_0 == null)
 				return false;
-			uint num1 = (uint) thermalImageInfoDataV1_0->DispFlags;
+			uint dispFlags = (uint) thermalImageInfoDataV1_0->DispFlags;
 			// Bit 18 (262144) is the show-center-box flag. When it is clear, bit 0 of the center
 			// box control flags can still request the box, so that bit is checked next.
-			if(0U == (num1 & 262144U))
+			if(0U == (dispFlags & 262144U))
 			{
 				// Check if not defaulted
-				uint num2 = this.GetCenterBoxFlags();
-				if(0U != (num2 & 1U))
+				uint centerBoxFlags = this.GetCenterBoxFlags();
+				if(0U != (centerBoxFlags & 1U))
 				{
 					// Steal bits from here.
 					this.SetShowCenterbox(true);
 					// 4294967294 is every bit except bit 0. Clearing only bit 0 means the move
 					// happens once and the other control flags survive.
-					this.SetCenterBoxFlags(num2 & 4294967294U);
-					// The local copy is updated as well, because num1 was read before
+					this.SetCenterBoxFlags(centerBoxFlags & 4294967294U);
+					// The local copy is updated as well, because dispFlags was read before
 					// SetShowCenterbox wrote to the header.
-					num1 |= 262144U;
+					dispFlags |= 262144U;
 				}
 			}
-			return (num1 >> 18 & 1U) != 0U;
+			return (dispFlags >> 18 & 1U) != 0U;
 		}
 
 		/// <summary>Sets a flag whether to show center box.</summary>
@@ -321,9 +321,9 @@ namespace Selmetra.Thermography.IS2
 		{
 			if(this.GetDataPtr_V1_0() == null)
 				return;
-			int num = this.GetDataPtr_V1_0()->DispFlags;
+			int dispFlags = this.GetDataPtr_V1_0()->DispFlags;
 			// -262145 clears only bit 18, the center-box flag.
-			this.GetDataPtr_V1_0()->DispFlags = (!showCB ? 0 : 1) << 18 | num & -262145;
+			this.GetDataPtr_V1_0()->DispFlags = (!showCB ? 0 : 1) << 18 | dispFlags & -262145;
 		}
 		
 		/// <summary>Gets pixel index of hot point.</summary>
@@ -347,9 +347,9 @@ namespace Selmetra.Thermography.IS2
 		{
 			if(this.GetDataPtr_V1_0() == null)
 				return;
-			int num = this.GetDataPtr_V1_0()->DispFlags;
+			int dispFlags = this.GetDataPtr_V1_0()->DispFlags;
 			// -65537 clears only bit 16.
-			this.GetDataPtr_V1_0()->DispFlags = (!showHot ? 0 : 1) << 16 | num & -65537;
+			this.GetDataPtr_V1_0()->DispFlags = (!showHot ? 0 : 1) << 16 | dispFlags & -65537;
 		}
 
 		/// <summary>Gets pixel index of cold point.</summary>
@@ -373,9 +373,9 @@ namespace Selmetra.Thermography.IS2
 		{
 			if(this.GetDataPtr_V1_0() == null)
 				return;
-			int num = this.GetDataPtr_V1_0()->DispFlags;
+			int dispFlags = this.GetDataPtr_V1_0()->DispFlags;
 			// -32769 clears only bit 15.
-			this.GetDataPtr_V1_0()->DispFlags = (!showCold ? 0 : 1) << 15 | num & -32769;
+			this.GetDataPtr_V1_0()->DispFlags = (!showCold ? 0 : 1) << 15 | dispFlags & -32769;
 		}
 
 		/// <summary>
@@ -452,9 +452,9 @@ namespace Selmetra.Thermography.IS2
 				// A negative stored timestamp is treated as unset, and -1 is returned.
 				if(imageTimestamp >= 0L)
 				{
-					long num = Module1.ToWindowsFileTime(imageTimestamp);
+					long windowsFileTime = Module1.ToWindowsFileTime(imageTimestamp);
 					GC.KeepAlive(this);
-					return num;
+					return windowsFileTime;
 				}
 			}
 			// -1 is returned both when there is no header and when the stored timestamp is
@@ -511,8 +511,8 @@ namespace Selmetra.Thermography.IS2
 			// returns the raw bit.
 			if(this.GetDataPtr_V1_0() != null && this.IsPIPModeSupported())
 			{
-				uint num = (uint) this.GetDataPtr_V1_0()->DispFlags;
-				return (num >> 14 & 1U) != 0U;
+				uint dispFlags = (uint) this.GetDataPtr_V1_0()->DispFlags;
+				return (dispFlags >> 14 & 1U) != 0U;
 			}
 			return false;
 		}
@@ -530,21 +530,21 @@ namespace Selmetra.Thermography.IS2
 				return 5023;
 
 			// PIP supported?
-			bool num = !this.IsPIPModeSupported();
+			bool pipUnsupported = !this.IsPIPModeSupported();
 			// Asking to turn PIP off when it is unsupported, or asking for the state it already
 			// has, succeeds without a write. This keeps an unsupported image from failing a
 			// harmless request.
-			if(num && !pipMode || this.GetPIPMode() == pipMode)
+			if(pipUnsupported && !pipMode || this.GetPIPMode() == pipMode)
 				return 0;
 
 			// When PIP is not supported it can only be turned off
-			if(num)
+			if(pipUnsupported)
 				return 50;
 
 			// Commit data to memory
-			int num1 = thermalImageInfoDataV1_0->DispFlags;
+			int dispFlags = thermalImageInfoDataV1_0->DispFlags;
 			// Bit 14 is the PIP flag, and -16385 clears only that bit.
-			thermalImageInfoDataV1_0->DispFlags = (!pipMode ? 0 : 1) << 14 | num1 & -16385;
+			thermalImageInfoDataV1_0->DispFlags = (!pipMode ? 0 : 1) << 14 | dispFlags & -16385;
 			return 0;
 		}
 
@@ -742,10 +742,10 @@ namespace Selmetra.Thermography.IS2
 			{
 				// Without the extended header this falls back to a centered half-size box. With
 				// the fixed 320x240 size this is X=80, Y=60, W=160, H=120.
-				uint num1 = (uint) this.GetIRDataHeight() >> 1;
-				uint num2 = (uint) this.GetIRDataWidth() >> 1;
-				uint num3 = (uint) this.GetIRDataHeight() >> 2;
-				rectangle = new Rectangle(this.GetIRDataWidth() >> 2, (int) num3, (int) num2, (int) num1);
+				uint halfHeight = (uint) this.GetIRDataHeight() >> 1;
+				uint halfWidth = (uint) this.GetIRDataWidth() >> 1;
+				uint quarterHeight = (uint) this.GetIRDataHeight() >> 2;
+				rectangle = new Rectangle(this.GetIRDataWidth() >> 2, (int) quarterHeight, (int) halfWidth, (int) halfHeight);
 			}
 			else
 			{
@@ -778,9 +778,9 @@ namespace Selmetra.Thermography.IS2
 		{
 			if(this.GetDataPtr_V1_0() == null)
 				return;
-			int num = this.GetDataPtr_V1_0()->DispFlags;
+			int dispFlags = this.GetDataPtr_V1_0()->DispFlags;
 			// -8388609 clears only bit 23.
-			this.GetDataPtr_V1_0()->DispFlags = (!flag ? 0 : 1) << 23 | num & -8388609;
+			this.GetDataPtr_V1_0()->DispFlags = (!flag ? 0 : 1) << 23 | dispFlags & -8388609;
 		}
 
 		/// <summary>Gets Gladiator CenterBox average temperature.</summary>
