@@ -171,8 +171,7 @@ internal abstract partial class RomulusImageInfoRoot : IS2DataProxy, IIRImageInf
 			return false;
 		}
 		dataPtr_V = (THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr();
-		bool result = (byte)((uint)((dataPtr_V->flags >> 19) & 1) & 0xFFu) != 0;
-		return result;
+		return (byte)((uint)((dataPtr_V->flags >> 19) & 1) & 0xFFu) != 0;
 	}
 
 	public virtual unsafe void SetShowRadiometricAnnotations([MarshalAs(UnmanagedType.U1)] bool showRA)
@@ -191,8 +190,7 @@ internal abstract partial class RomulusImageInfoRoot : IS2DataProxy, IIRImageInf
 		int result;
 		if (GetIS2DataEmbeddedSize() != 332 || ((THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr() == null))
 		{
-			int num = 0;
-			result = num;
+			result = 0;
 		}
 		else
 		{
@@ -232,8 +230,7 @@ internal abstract partial class RomulusImageInfoRoot : IS2DataProxy, IIRImageInf
 			return false;
 		}
 		dataPtr_V = (THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr();
-		bool result = (byte)((uint)((dataPtr_V->flags >> 17) & 1) & 0xFFu) != 0;
-		return result;
+		return (byte)((uint)((dataPtr_V->flags >> 17) & 1) & 0xFFu) != 0;
 	}
 
 	public virtual unsafe void SetShowCenterpoint([MarshalAs(UnmanagedType.U1)] bool showCP)
@@ -270,8 +267,7 @@ internal abstract partial class RomulusImageInfoRoot : IS2DataProxy, IIRImageInf
 				flags |= 0x40000u;
 			}
 		}
-		bool result = ((flags >> 18) & 1) != 0;
-		return result;
+		return ((flags >> 18) & 1) != 0;
 	}
 
 	public virtual unsafe void SetShowCenterbox([MarshalAs(UnmanagedType.U1)] bool showCB)
@@ -299,8 +295,7 @@ internal abstract partial class RomulusImageInfoRoot : IS2DataProxy, IIRImageInf
 			return false;
 		}
 		dataPtr_V = (THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr();
-		bool result = (byte)((uint)((dataPtr_V->flags >> 16) & 1) & 0xFFu) != 0;
-		return result;
+		return (byte)((uint)((dataPtr_V->flags >> 16) & 1) & 0xFFu) != 0;
 	}
 
 	public virtual unsafe void SetShowHotpoint([MarshalAs(UnmanagedType.U1)] bool showHot)
@@ -328,8 +323,7 @@ internal abstract partial class RomulusImageInfoRoot : IS2DataProxy, IIRImageInf
 			return false;
 		}
 		dataPtr_V = (THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr();
-		bool result = (byte)((uint)((dataPtr_V->flags >> 15) & 1) & 0xFFu) != 0;
-		return result;
+		return (byte)((uint)((dataPtr_V->flags >> 15) & 1) & 0xFFu) != 0;
 	}
 
 	public virtual unsafe void SetShowColdpoint([MarshalAs(UnmanagedType.U1)] bool showCold)
@@ -350,8 +344,7 @@ internal abstract partial class RomulusImageInfoRoot : IS2DataProxy, IIRImageInf
 		// A visible-light width of 1200 counts as PIP-capable even when the stored PIP flag is
 		// clear. Without a control image, PIP is never supported.
 		byte b = (byte)((1200 == GetVLDataWidth()) ? 1u : 0u);
-		bool flag = HasAssociatedControlImage();
-		if (!flag)
+		if (!HasAssociatedControlImage())
 		{
 			return false;
 		}
@@ -402,8 +395,7 @@ internal abstract partial class RomulusImageInfoRoot : IS2DataProxy, IIRImageInf
 		uint result;
 		if (GetIS2DataEmbeddedSize() != 332 || ((THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr() == null))
 		{
-			uint num = 0u;
-			result = num;
+			result = 0u;
 		}
 		else
 		{
@@ -419,8 +411,7 @@ internal abstract partial class RomulusImageInfoRoot : IS2DataProxy, IIRImageInf
 		uint result;
 		if (GetIS2DataEmbeddedSize() != 332 || ((THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr() == null))
 		{
-			uint num = 0u;
-			result = num;
+			result = 0u;
 		}
 		else
 		{
@@ -502,8 +493,7 @@ internal abstract partial class RomulusImageInfoRoot : IS2DataProxy, IIRImageInf
 			return false;
 		}
 		THERMAL_IMAGE_INFO_DATA_V2* dataPtr_V = (THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr();
-		bool result = (byte)((uint)((dataPtr_V->flags >> 14) & 1) & 0xFFu) != 0;
-		return result;
+		return (byte)((uint)((dataPtr_V->flags >> 14) & 1) & 0xFFu) != 0;
 	}
 
 	public virtual unsafe int SetPIPMode([MarshalAs(UnmanagedType.U1)] bool pipMode)
@@ -554,8 +544,7 @@ internal abstract partial class RomulusImageInfoRoot : IS2DataProxy, IIRImageInf
 			return false;
 		}
 		dataPtr_V = (THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr();
-		bool result = (byte)((uint)((dataPtr_V->flags >> 14) & 1) & 0xFFu) != 0;
-		return result;
+		return (byte)((uint)((dataPtr_V->flags >> 14) & 1) & 0xFFu) != 0;
 	}
 
 	public virtual unsafe byte GetAlphaLevel()
@@ -656,17 +645,14 @@ internal abstract partial class RomulusImageInfoRoot : IS2DataProxy, IIRImageInf
 		}
 		else
 		{
-			int num3 = GetIRDataWidth();
-			Point pointCoordinates = GetPointCoordinates((uint)value->center_box_raw_pixel_index_ul, num3);
-			int num4 = GetIRDataWidth();
-			Point pointCoordinates2 = GetPointCoordinates((uint)value->center_box_raw_pixel_index_lr, num4);
+			Point pointCoordinates = GetPointCoordinates((uint)value->center_box_raw_pixel_index_ul, GetIRDataWidth());
+			Point pointCoordinates2 = GetPointCoordinates((uint)value->center_box_raw_pixel_index_lr, GetIRDataWidth());
 			int x = pointCoordinates.X;
 			int y = pointCoordinates.Y;
 			int x2 = pointCoordinates2.X;
 			// The lower-right pixel is inclusive, so 1 is added to get an exclusive right and
 			// bottom edge.
-			int num5 = pointCoordinates2.Y + 1;
-			result = Rectangle.FromLTRB(x, y, x2 + 1, num5);
+			result = Rectangle.FromLTRB(x, y, x2 + 1, pointCoordinates2.Y + 1);
 		}
 		GC.KeepAlive(this);
 		return result;
