@@ -80,12 +80,12 @@ internal abstract partial class RomulusImageInfoRoot : IS2DataProxy, IIRImageInf
 	{
 		// A width of -1 means the object's own IR width is used. Example: with width 120, index
 		// 245 gives Y = 2 and X = 5.
-		uint sensorWidth2 = ((-1 != sensorWidth) ? ((uint)sensorWidth) : GetIRDataWidth());
+		uint rowWidth = ((-1 != sensorWidth) ? ((uint)sensorWidth) : GetIRDataWidth());
 		Point result = new Point
 		{
-			Y = (int)(pixelIndex / sensorWidth2)
+			Y = (int)(pixelIndex / rowWidth)
 		};
-		result.X = (int)(pixelIndex - result.Y * sensorWidth2);
+		result.X = (int)(pixelIndex - result.Y * rowWidth);
 		GC.KeepAlive(this);
 		return result;
 	}
@@ -120,18 +120,18 @@ internal abstract partial class RomulusImageInfoRoot : IS2DataProxy, IIRImageInf
 
 	public virtual unsafe TemperatureUnit GetDisplayTemperatureUnits()
 	{
-		uint num;
+		uint flags;
 		if (GetIS2DataEmbeddedSize() != 332 || ((THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr() == null))
 		{
-			num = 0u;
+			flags = 0u;
 		}
 		else
 		{
 			THERMAL_IMAGE_INFO_DATA_V2* dataPtr_V = (THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr();
-			num = (uint)dataPtr_V->flags;
+			flags = (uint)dataPtr_V->flags;
 		}
 		// The display unit is stored in bits 20 to 22 of flags.
-		return (TemperatureUnit)((num >> 20) & 7);
+		return (TemperatureUnit)((flags >> 20) & 7);
 	}
 
 	public virtual unsafe int SetDisplayTemperatureUnits(TemperatureUnit dispTU)
@@ -179,9 +179,9 @@ internal abstract partial class RomulusImageInfoRoot : IS2DataProxy, IIRImageInf
 		if (GetIS2DataEmbeddedSize() == 332 && ((THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr() != null))
 		{
 			THERMAL_IMAGE_INFO_DATA_V2* dataPtr_V = (THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr();
-			uint num = (uint)dataPtr_V->flags;
+			uint flags = (uint)dataPtr_V->flags;
 			// -524289 is ~(1 << 19), so only the annotation bit changes.
-			dataPtr_V->flags = (((showRA == true) ? 1 : 0) << 19) | ((int)num & -524289);
+			dataPtr_V->flags = (((showRA == true) ? 1 : 0) << 19) | ((int)flags & -524289);
 		}
 	}
 
@@ -238,9 +238,9 @@ internal abstract partial class RomulusImageInfoRoot : IS2DataProxy, IIRImageInf
 		if (GetIS2DataEmbeddedSize() == 332 && ((THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr() != null))
 		{
 			THERMAL_IMAGE_INFO_DATA_V2* dataPtr_V = (THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr();
-			uint num = (uint)dataPtr_V->flags;
+			uint flags = (uint)dataPtr_V->flags;
 			// -131073 is ~(1 << 17).
-			dataPtr_V->flags = (((showCP == true) ? 1 : 0) << 17) | ((int)num & -131073);
+			dataPtr_V->flags = (((showCP == true) ? 1 : 0) << 17) | ((int)flags & -131073);
 		}
 	}
 
@@ -275,9 +275,9 @@ internal abstract partial class RomulusImageInfoRoot : IS2DataProxy, IIRImageInf
 		if (GetIS2DataEmbeddedSize() == 332 && ((THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr() != null))
 		{
 			THERMAL_IMAGE_INFO_DATA_V2* dataPtr_V = (THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr();
-			uint num = (uint)dataPtr_V->flags;
+			uint flags = (uint)dataPtr_V->flags;
 			// -262145 is ~(1 << 18).
-			dataPtr_V->flags = (((showCB == true) ? 1 : 0) << 18) | ((int)num & -262145);
+			dataPtr_V->flags = (((showCB == true) ? 1 : 0) << 18) | ((int)flags & -262145);
 		}
 	}
 
@@ -303,9 +303,9 @@ internal abstract partial class RomulusImageInfoRoot : IS2DataProxy, IIRImageInf
 		if (GetIS2DataEmbeddedSize() == 332 && ((THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr() != null))
 		{
 			THERMAL_IMAGE_INFO_DATA_V2* dataPtr_V = (THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr();
-			uint num = (uint)dataPtr_V->flags;
+			uint flags = (uint)dataPtr_V->flags;
 			// -65537 is ~(1 << 16).
-			dataPtr_V->flags = (((showHot == true) ? 1 : 0) << 16) | ((int)num & -65537);
+			dataPtr_V->flags = (((showHot == true) ? 1 : 0) << 16) | ((int)flags & -65537);
 		}
 	}
 
@@ -331,29 +331,29 @@ internal abstract partial class RomulusImageInfoRoot : IS2DataProxy, IIRImageInf
 		if (GetIS2DataEmbeddedSize() == 332 && ((THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr() != null))
 		{
 			THERMAL_IMAGE_INFO_DATA_V2* dataPtr_V = (THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr();
-			uint num = (uint)dataPtr_V->flags;
+			uint flags = (uint)dataPtr_V->flags;
 			// -32769 is ~(1 << 15).
-			dataPtr_V->flags = (((showCold == true) ? 1 : 0) << 15) | ((int)num & -32769);
+			dataPtr_V->flags = (((showCold == true) ? 1 : 0) << 15) | ((int)flags & -32769);
 		}
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public virtual bool IsPIPModeSupported()
 	{
-		bool pIPModeFlag = GetPIPModeFlag();
+		bool pipModeFlag = GetPIPModeFlag();
 		// A visible-light width of 1200 counts as PIP-capable even when the stored PIP flag is
 		// clear. Without a control image, PIP is never supported.
-		byte b = (byte)((1200 == GetVLDataWidth()) ? 1u : 0u);
+		byte vlWidthAllowsPIP = (byte)((1200 == GetVLDataWidth()) ? 1u : 0u);
 		if (!HasAssociatedControlImage())
 		{
 			return false;
 		}
-		if (b != 0)
+		if (vlWidthAllowsPIP != 0)
 		{
 			return true;
 		}
-		byte b2 = (byte)((pIPModeFlag ? 1 : 0) & 0xFF);
-		return (byte)((b2 != 0) ? 1 : 0) != 0;
+		byte pipFlagSet = (byte)((pipModeFlag ? 1 : 0) & 0xFF);
+		return (byte)((pipFlagSet != 0) ? 1 : 0) != 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -431,14 +431,14 @@ internal abstract partial class RomulusImageInfoRoot : IS2DataProxy, IIRImageInf
 		if ((THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr() != null)
 		{
 			THERMAL_IMAGE_INFO_DATA_V2* dataPtr_V = (THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr();
-			long num = dataPtr_V->utc_timestamp;
+			long utcTimestamp = dataPtr_V->utc_timestamp;
 			// A negative stored timestamp is returned as -1, the same value used when there is no
 			// record.
-			if (num >= 0)
+			if (utcTimestamp >= 0)
 			{
-				long result = IS2TimeUtils.ToWindowsFileTime(num);
+				long windowsFileTime = IS2TimeUtils.ToWindowsFileTime(utcTimestamp);
 				GC.KeepAlive(this);
-				return result;
+				return windowsFileTime;
 			}
 		}
 		return -1L;
@@ -498,7 +498,7 @@ internal abstract partial class RomulusImageInfoRoot : IS2DataProxy, IIRImageInf
 
 	public virtual unsafe int SetPIPMode([MarshalAs(UnmanagedType.U1)] bool pipMode)
 	{
-		bool flag8 = true;
+		bool pipOn = true;
 		if (GetIS2DataEmbeddedSize() != 332 || ((THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr() == null))
 		{
 			return 5023;
@@ -510,28 +510,28 @@ internal abstract partial class RomulusImageInfoRoot : IS2DataProxy, IIRImageInf
 		{
 			return 0;
 		}
-		byte b = (byte)(IsPIPModeSupported() ? 1u : 0u);
-		if (b == 0 && pipMode == false)
+		byte pipSupported = (byte)(IsPIPModeSupported() ? 1u : 0u);
+		if (pipSupported == 0 && pipMode == false)
 		{
 			return 0;
 		}
-		byte b2 = (byte)(IsPIPModeRequired() ? 1u : 0u);
-		byte b3 = (byte)((b2 != 0 && pipMode == false) ? 1 : 0);
-		byte b4 = (byte)(IsFSModeRequired() ? 1u : 0u);
+		byte pipRequired = (byte)(IsPIPModeRequired() ? 1u : 0u);
+		byte pipOffWhileRequired = (byte)((pipRequired != 0 && pipMode == false) ? 1 : 0);
+		byte fsRequired = (byte)(IsFSModeRequired() ? 1u : 0u);
 		// 50 is returned when the request conflicts with a required mode, for example PIP on when
 		// full-screen is required, or when PIP is unsupported.
-		if (((b4 != 0 && pipMode == true) || b3 != 0) ? true : false)
+		if (((fsRequired != 0 && pipMode == true) || pipOffWhileRequired != 0) ? true : false)
 		{
 			return 50;
 		}
-		if (b == 0)
+		if (pipSupported == 0)
 		{
 			return 50;
 		}
 		uint flags = (uint)dataPtr_V->flags;
-		byte b5 = ((pipMode == flag8) ? ((byte)1) : ((byte)0));
+		byte pipBit = ((pipMode == pipOn) ? ((byte)1) : ((byte)0));
 		// -16385 is ~(1 << 14).
-		dataPtr_V->flags = ((b5 & 1) << 14) | ((int)flags & -16385);
+		dataPtr_V->flags = ((pipBit & 1) << 14) | ((int)flags & -16385);
 		return 0;
 	}
 
@@ -624,35 +624,35 @@ internal abstract partial class RomulusImageInfoRoot : IS2DataProxy, IIRImageInf
 
 	public virtual unsafe Rectangle GetCenterBoxRectangle()
 	{
-		THERMAL_IMAGE_INFO_DATA_V2* value;
+		THERMAL_IMAGE_INFO_DATA_V2* imageInfo;
 		if (GetIS2DataEmbeddedSize() != 332)
 		{
-			value = null;
+			imageInfo = null;
 		}
 		else
 		{
-			value = (THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr();
+			imageInfo = (THERMAL_IMAGE_INFO_DATA_V2*)GetIS2DataPtr();
 		}
 		Rectangle result = default(Rectangle);
 		// Without a record, the default box is the centred half-size box. Example: 120x160 gives
 		// x=30, y=40, w=60, h=80.
-		if (0 == (nint)value)
+		if (0 == (nint)imageInfo)
 		{
-			uint num = (uint)GetIRDataHeight() >> 1;
-			uint val = (uint)GetIRDataWidth() >> 1;
-			uint num2 = (uint)GetIRDataHeight() >> 2;
-			result = new Rectangle((int)(GetIRDataWidth() >> 2), (int)num2, (int)val, (int)num);
+			uint halfHeight = (uint)GetIRDataHeight() >> 1;
+			uint halfWidth = (uint)GetIRDataWidth() >> 1;
+			uint quarterHeight = (uint)GetIRDataHeight() >> 2;
+			result = new Rectangle((int)(GetIRDataWidth() >> 2), (int)quarterHeight, (int)halfWidth, (int)halfHeight);
 		}
 		else
 		{
-			Point pointCoordinates = GetPointCoordinates((uint)value->center_box_raw_pixel_index_ul, GetIRDataWidth());
-			Point pointCoordinates2 = GetPointCoordinates((uint)value->center_box_raw_pixel_index_lr, GetIRDataWidth());
-			int x = pointCoordinates.X;
-			int y = pointCoordinates.Y;
-			int x2 = pointCoordinates2.X;
+			Point upperLeft = GetPointCoordinates((uint)imageInfo->center_box_raw_pixel_index_ul, GetIRDataWidth());
+			Point lowerRight = GetPointCoordinates((uint)imageInfo->center_box_raw_pixel_index_lr, GetIRDataWidth());
+			int left = upperLeft.X;
+			int top = upperLeft.Y;
+			int lowerRightX = lowerRight.X;
 			// The lower-right pixel is inclusive, so 1 is added to get an exclusive right and
 			// bottom edge.
-			result = Rectangle.FromLTRB(x, y, x2 + 1, pointCoordinates2.Y + 1);
+			result = Rectangle.FromLTRB(left, top, lowerRightX + 1, lowerRight.Y + 1);
 		}
 		GC.KeepAlive(this);
 		return result;
