@@ -25,10 +25,9 @@ internal partial class NemesisImageInfo_V1 : NemesisImageInfoRoot
 			return false;
 		}
 		uint iS2DataSizeBytes = ((IS2DataProxy)this).GetIS2DataSizeBytes();
-		uint num = iS2DataSizeBytes;
 		// Only the two known section sizes, 356 and 376 bytes, are handled; any other size reports
 		// failure without touching the buffer.
-		if (num == 356 || (uint)num == 376u)
+		if (iS2DataSizeBytes == 356 || iS2DataSizeBytes == 376u)
 		{
 			if (((DataSegment)m_dataHost).GetLoader().GetDataSerializer()
 				.IsLittleEndianSerializer() != DataSerializer.IsLittleEndianPlatform())
@@ -56,7 +55,7 @@ internal partial class NemesisImageInfo_V1 : NemesisImageInfoRoot
 	{
 		// Size is checked before any field read, so later reads stay inside a section of 356 or
 		// 376 bytes.
-		if (((IS2DataProxy)this).GetIS2DataSizeBytes() != 356 && (uint)((IS2DataProxy)this).GetIS2DataSizeBytes() != 376u)
+		if (((IS2DataProxy)this).GetIS2DataSizeBytes() != 356 && ((IS2DataProxy)this).GetIS2DataSizeBytes() != 376u)
 		{
 			return false;
 		}
@@ -72,7 +71,7 @@ internal partial class NemesisImageInfo_V1 : NemesisImageInfoRoot
 		bool result = false;
 		// The width and height test requires both 320 wide and 240 high to match.
 		if (GetIS2DataEmbeddedVersion() == 1
-			&& (GetIS2DataEmbeddedSize() == 356 || (uint)GetIS2DataEmbeddedSize() == 376u)
+			&& (GetIS2DataEmbeddedSize() == 356 || GetIS2DataEmbeddedSize() == 376u)
 			&& (iRDataWidth == 320 && iRDataHeight == 240)
 			&& GetVLDataWidth() == 640 && GetVLDataHeight() == 480 && GetIRLensType() == IRLENS_TYPE.IRLENS_TYPE_NEMESIS_FOV_16DEG && TempHelpers.NormalizeEmissivity(ref emissivity) == 0 && TempHelpers.NormalizeTransmissionCorrectionCoefficient(ref transmissionCorrectionCoefficient) == 0 && TempHelpers.IsValidTempC(bgTempC))
 		{
