@@ -53,13 +53,13 @@ internal partial class NemesisImageInfoDataSegment : DataSegment
 			// be read.
 			if (detectedTIDeviceFamily == TI_FAMILY.TI_FAMILY_OMAP && (byte)((numAllocatedBytes > 0) ? 1 : 0) != 0 && numAllocatedBytes > 8)
 			{
-				uint num = dataSerializer.U32FromBuffer((byte*)memoryPtrDirect, 0u);
-				uint num2 = dataSerializer.U32FromBuffer((byte*)memoryPtrDirect, 4u);
+				uint embeddedVersion = dataSerializer.U32FromBuffer((byte*)memoryPtrDirect, 0u);
+				uint embeddedSize = dataSerializer.U32FromBuffer((byte*)memoryPtrDirect, 4u);
 				// The first word must be 1 and the second must be 356 or 376; the two branches
 				// below are the same apart from this size.
-				if (num == 1)
+				if (embeddedVersion == 1)
 				{
-					if (num2 == 356)
+					if (embeddedSize == 356)
 					{
 						try
 						{
@@ -80,7 +80,7 @@ internal partial class NemesisImageInfoDataSegment : DataSegment
 							result = ((NemesisImageInfoRoot)m_imageInfo.op_MemberSelection()).LoadFromTopLevelData(data, reload, ref err);
 						}
 					}
-					else if (num2 == 376)
+					else if (embeddedSize == 376)
 					{
 						try
 						{

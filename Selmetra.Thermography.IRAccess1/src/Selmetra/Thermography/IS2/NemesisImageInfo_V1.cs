@@ -67,8 +67,8 @@ internal partial class NemesisImageInfo_V1 : NemesisImageInfoRoot
 		THERMAL_IMAGE_INFO_DATA_V1_0* dataPtr_V = GetDataPtr_V1_0();
 		// Offset 64 holds the centre point pixel index; it is read before any correction so the
 		// original value is the one tested below.
-		int num = ((dataPtr_V != null) ? (*(int*)((byte*)dataPtr_V + 64)) : 0);
-		bool result = false;
+		int centerPointPixelIndex = ((dataPtr_V != null) ? (*(int*)((byte*)dataPtr_V + 64)) : 0);
+		bool isValid = false;
 		// The width and height test requires both 320 wide and 240 high to match.
 		if (GetIS2DataEmbeddedVersion() == 1
 			&& (GetIS2DataEmbeddedSize() == 356 || GetIS2DataEmbeddedSize() == 376u)
@@ -99,35 +99,35 @@ internal partial class NemesisImageInfo_V1 : NemesisImageInfoRoot
 					// writing them back stores the normalised values.
 					SetEmissivity(emissivity);
 					SetTransmissionCorrectionCoefficient(transmissionCorrectionCoefficient);
-					THERMAL_IMAGE_INFO_DATA_V1_0* dataPtr_V2 = GetDataPtr_V1_0();
+					THERMAL_IMAGE_INFO_DATA_V1_0* updatedDataPtr = GetDataPtr_V1_0();
 					// The field at offset 68 is forced to 1, and only if the section reaches
 					// offset 72.
-					if (dataPtr_V2 == null || *(int*)((byte*)dataPtr_V2 + 68) != 1)
+					if (updatedDataPtr == null || *(int*)((byte*)updatedDataPtr + 68) != 1)
 					{
 						if (IsValidIS2DataOffset(72u))
 						{
 							*(int*)(GetIS2DataPtr() + 68) = 1;
 						}
 					}
-					uint num2;
+					uint firstCenterPointPixelIndex;
 					// An out-of-range centre point index is replaced with the first possible index
 					// for the image size, written at offset 64.
-					if (IIRImageInfoBaseHelpers.IsValidCenterPointPixelIndex((uint)num, iRDataWidth, iRDataHeight, 4) == 0)
+					if (IIRImageInfoBaseHelpers.IsValidCenterPointPixelIndex((uint)centerPointPixelIndex, iRDataWidth, iRDataHeight, 4) == 0)
 					{
-						num2 = (uint)IIRImageInfoBaseHelpers.GetFirstPossibleCenterPointPixelIndex(iRDataWidth, iRDataHeight, 4);
+						firstCenterPointPixelIndex = (uint)IIRImageInfoBaseHelpers.GetFirstPossibleCenterPointPixelIndex(iRDataWidth, iRDataHeight, 4);
 						if (IsValidIS2DataOffset(68u))
 						{
-							*(int*)(GetIS2DataPtr() + 64) = (int)num2;
+							*(int*)(GetIS2DataPtr() + 64) = (int)firstCenterPointPixelIndex;
 						}
 					}
 					// Corrections above are applied only when every check passed; a failed check
 					// leaves the data untouched and returns false.
-					result = true;
+					isValid = true;
 				}
 			}
 		}
 		GC.KeepAlive(this);
-		return result;
+		return isValid;
 	}
 
 	[HandleProcessCorruptedStateExceptions]
