@@ -285,7 +285,7 @@ namespace Selmetra.Thermography.IRAccess1
 				{
 					b = 1;
 				}
-				bool result = (byte)b != 0;
+				bool result = b != 0;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -423,9 +423,8 @@ namespace Selmetra.Thermography.IRAccess1
 			Size result = default(Size);
 			Rectangle sensorPixelsRect = _imageObj.GetSensorPixelsRect(true);
 			result = new Size(sensorPixelsRect.Width, sensorPixelsRect.Height);
-			Size result2 = result;
 			GC.KeepAlive(this);
-			return result2;
+			return result;
 		}
 
 		/// <summary>
