@@ -55,11 +55,11 @@ namespace Selmetra.Thermography.IRAccess1
 						continue;
 					}
 					int pointIndex = pointMarkerIndex - markersBefore;
-					IRMarker2 result = (IRMarker2)_pointMarkers[pointIndex];
+					IRMarker2 pointMarker = (IRMarker2)_pointMarkers[pointIndex];
 					// Keeps this object reachable until the result has been taken, so it cannot be
 					// collected while the call is still running.
 					GC.KeepAlive(this);
-					return result;
+					return pointMarker;
 				case IR_MARKER_TYPE.RECTANGLE_MARKER:
 					if (markersBefore + _rectMarkers.Count - 1 < pointMarkerIndex)
 					{
@@ -68,9 +68,9 @@ namespace Selmetra.Thermography.IRAccess1
 						continue;
 					}
 					int rectIndex = pointMarkerIndex - markersBefore;
-					IRMarker2 result2 = (IRMarker2)_rectMarkers[rectIndex];
+					IRMarker2 rectMarker = (IRMarker2)_rectMarkers[rectIndex];
 					GC.KeepAlive(this);
-					return result2;
+					return rectMarker;
 				case IR_MARKER_TYPE.LINE_MARKER:
 					if (markersBefore + _lineMarkers.Count - 1 < pointMarkerIndex)
 					{
@@ -79,9 +79,9 @@ namespace Selmetra.Thermography.IRAccess1
 						continue;
 					}
 					int lineIndex = pointMarkerIndex - markersBefore;
-					IRMarker2 result3 = (IRMarker2)_lineMarkers[lineIndex];
+					IRMarker2 lineMarker = (IRMarker2)_lineMarkers[lineIndex];
 					GC.KeepAlive(this);
-					return result3;
+					return lineMarker;
 				case IR_MARKER_TYPE.ELLIPSE_MARKER:
 					if (markersBefore + _ellipseMarkers.Count - 1 < pointMarkerIndex)
 					{
@@ -92,16 +92,16 @@ namespace Selmetra.Thermography.IRAccess1
 						continue;
 					}
 					int ellipseIndex = pointMarkerIndex - markersBefore;
-					IRMarker2 result4 = (IRMarker2)_ellipseMarkers[ellipseIndex];
+					IRMarker2 ellipseMarker = (IRMarker2)_ellipseMarkers[ellipseIndex];
 					GC.KeepAlive(this);
-					return result4;
+					return ellipseMarker;
 				case IR_MARKER_TYPE.POLYGON_MARKER:
 					if (markersBefore + _polygonMarkers.Count - 1 >= pointMarkerIndex)
 					{
 						int polygonIndex = pointMarkerIndex - markersBefore;
-						IRMarker2 result5 = (IRMarker2)_polygonMarkers[polygonIndex];
+						IRMarker2 polygonMarker = (IRMarker2)_polygonMarkers[polygonIndex];
 						GC.KeepAlive(this);
-						return result5;
+						return polygonMarker;
 					}
 					// Falls through only if the index lies past the last list. The range check
 					// above rules this out as long as the count matches the list sizes.
@@ -144,36 +144,36 @@ namespace Selmetra.Thermography.IRAccess1
 				throw new ArgumentException("Standard marker can't be deleted");
 			}
 			IRMarkerImpl iRMarkerImpl = (IRMarkerImpl)(object)marker;
-			ArrayList arrayList = null;
+			ArrayList markerList = null;
 			switch (iRMarkerImpl.Type)
 			{
 			case IR_MARKER_TYPE.POINT_MARKER:
-				arrayList = _pointMarkers;
+				markerList = _pointMarkers;
 				break;
 			case IR_MARKER_TYPE.RECTANGLE_MARKER:
-				arrayList = _rectMarkers;
+				markerList = _rectMarkers;
 				break;
 			case IR_MARKER_TYPE.LINE_MARKER:
-				arrayList = _lineMarkers;
+				markerList = _lineMarkers;
 				break;
 			case IR_MARKER_TYPE.ELLIPSE_MARKER:
-				arrayList = _ellipseMarkers;
+				markerList = _ellipseMarkers;
 				break;
 			case IR_MARKER_TYPE.POLYGON_MARKER:
-				arrayList = _polygonMarkers;
+				markerList = _polygonMarkers;
 				break;
 			}
-			int num;
+			int markerListIndex;
 			// A marker that is not in its type's list throws here, before the native image is
 			// changed.
-			if (arrayList == null || (num = arrayList.IndexOf(iRMarkerImpl)) < 0)
+			if (markerList == null || (markerListIndex = markerList.IndexOf(iRMarkerImpl)) < 0)
 			{
 				throw new IRAccessLibException("Unable to find marker");
 			}
 			// The native delete runs first. If it throws, the list and the marker's orphan state
 			// stay as they were.
 			_imageObj.DeleteMarker(iRMarkerImpl.GetMarkerSetup());
-			arrayList.RemoveAt(num);
+			markerList.RemoveAt(markerListIndex);
 			// Orphaning is what makes a second DeleteMarker on the same object throw "already
 			// deleted".
 			iRMarkerImpl.MakeOrphan();
@@ -186,45 +186,45 @@ namespace Selmetra.Thermography.IRAccess1
 		/// </summary>
 		public virtual int DeleteSpecifiedMarkers(IR_MARKER_TYPE typeOfMarkersToDelete)
 		{
-			ArrayList arrayList;
+			ArrayList markerList;
 			SegmentType segmentType;
 			switch (typeOfMarkersToDelete)
 			{
 			case IR_MARKER_TYPE.POINT_MARKER:
-				arrayList = _pointMarkers;
+				markerList = _pointMarkers;
 				segmentType = SegmentType.PointMarkers;
 				break;
 			case IR_MARKER_TYPE.RECTANGLE_MARKER:
-				arrayList = _rectMarkers;
+				markerList = _rectMarkers;
 				segmentType = SegmentType.RectangleMarkers;
 				break;
 			case IR_MARKER_TYPE.LINE_MARKER:
-				arrayList = _lineMarkers;
+				markerList = _lineMarkers;
 				segmentType = SegmentType.LineMarkers;
 				break;
 			case IR_MARKER_TYPE.ELLIPSE_MARKER:
-				arrayList = _ellipseMarkers;
+				markerList = _ellipseMarkers;
 				segmentType = SegmentType.EllipseMarkers;
 				break;
 			case IR_MARKER_TYPE.POLYGON_MARKER:
-				arrayList = _polygonMarkers;
+				markerList = _polygonMarkers;
 				segmentType = SegmentType.PolygonMarkers;
 				break;
 			default:
 				throw new ArgumentException("typeOfMarkersToDelete");
 			}
-			int count = arrayList.Count;
+			int count = markerList.Count;
 			IRMarkerImpl iRMarkerImpl;
 			// Each marker is orphaned before the list is cleared, so callers still holding
 			// references see them as deleted.
 			for (int i = 0; i < count; i++)
 			{
-				iRMarkerImpl = (IRMarkerImpl)arrayList[i];
+				iRMarkerImpl = (IRMarkerImpl)markerList[i];
 				iRMarkerImpl.MakeOrphan();
 			}
 			if (count > 0)
 			{
-				arrayList.RemoveRange(0, count);
+				markerList.RemoveRange(0, count);
 			}
 			// The native delete-all runs even when count is 0, keeping the native side cleared for
 			// that segment.
@@ -276,16 +276,16 @@ namespace Selmetra.Thermography.IRAccess1
 			get
 			{
 				object firstSelectedAnnotation = Annotations.GetFirstSelectedAnnotation();
-				byte b;
+				byte hasSelectedAnnotation;
 				if (null == firstSelectedAnnotation)
 				{
-					b = 0;
+					hasSelectedAnnotation = 0;
 				}
 				else
 				{
-					b = 1;
+					hasSelectedAnnotation = 1;
 				}
-				bool result = b != 0;
+				bool result = hasSelectedAnnotation != 0;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -433,48 +433,48 @@ namespace Selmetra.Thermography.IRAccess1
 		/// </summary>
 		public virtual ulong MapIRBitmapPoints2IRSensorPoints(ref Point[] pointsOnIRBitmap, float floatZoom, [MarshalAs(UnmanagedType.U1)] bool pipMode)
 		{
-			Point[] array = pointsOnIRBitmap;
-			if (array == null)
+			Point[] points = pointsOnIRBitmap;
+			if (points == null)
 			{
 				throw new ArgumentNullException("pointsOnIRBitmap");
 			}
-			ulong result = _imageObj.MapIRImageBitmapPointsIntoIRSensorPoints(array, array.Length, floatZoom, pipMode);
+			ulong result = _imageObj.MapIRImageBitmapPointsIntoIRSensorPoints(points, points.Length, floatZoom, pipMode);
 			GC.KeepAlive(this);
 			return result;
 		}
 
 		public virtual ulong MapIRSensorPoints2IRBitmapPoints(ref Point[] pointsOnIRSensor, float floatZoom, [MarshalAs(UnmanagedType.U1)] bool pipMode)
 		{
-			Point[] array = pointsOnIRSensor;
-			if (array == null)
+			Point[] points = pointsOnIRSensor;
+			if (points == null)
 			{
 				throw new ArgumentNullException("pointsOnIRSensor");
 			}
-			ulong result = _imageObj.MapIRSensorPointsIntoIRImageBitmapPoints(array, array.Length, floatZoom, pipMode);
+			ulong result = _imageObj.MapIRSensorPointsIntoIRImageBitmapPoints(points, points.Length, floatZoom, pipMode);
 			GC.KeepAlive(this);
 			return result;
 		}
 
 		public virtual ulong MapIRBitmapRects2IRSensorRects(ref Rectangle[] rectsOnIRBitmap, float floatZoom, [MarshalAs(UnmanagedType.U1)] bool pipMode)
 		{
-			Rectangle[] array = rectsOnIRBitmap;
-			if (array == null)
+			Rectangle[] rects = rectsOnIRBitmap;
+			if (rects == null)
 			{
 				throw new ArgumentNullException("rectsOnIRBitmap");
 			}
-			ulong result = _imageObj.MapIRImageBitmapRectsIntoIRSensorRects(array, array.Length, floatZoom, pipMode);
+			ulong result = _imageObj.MapIRImageBitmapRectsIntoIRSensorRects(rects, rects.Length, floatZoom, pipMode);
 			GC.KeepAlive(this);
 			return result;
 		}
 
 		public virtual ulong MapIRSensorRects2IRBitmapRects(ref Rectangle[] rectsOnIRSensor, float floatZoom, [MarshalAs(UnmanagedType.U1)] bool pipMode)
 		{
-			Rectangle[] array = rectsOnIRSensor;
-			if (array == null)
+			Rectangle[] rects = rectsOnIRSensor;
+			if (rects == null)
 			{
 				throw new ArgumentNullException("rectsOnIRSensor");
 			}
-			ulong result = _imageObj.MapIRSensorRectsIntoIRImageBitmapRects(array, array.Length, floatZoom, pipMode);
+			ulong result = _imageObj.MapIRSensorRectsIntoIRImageBitmapRects(rects, rects.Length, floatZoom, pipMode);
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -508,7 +508,7 @@ namespace Selmetra.Thermography.IRAccess1
 		public virtual string GetPrivatePropertyValue(Guid propertySetGuid, string keyName)
 		{
 			string privatePropertyInternal = GetPrivatePropertyInternal(propertySetGuid, true);
-			string text = string.Empty;
+			string propertyValue = string.Empty;
 			if (null != privatePropertyInternal)
 			{
 				string[] entries = privatePropertyInternal.Substring(1, privatePropertyInternal.Length - 1).Split(new char[1] { ',' });
@@ -517,22 +517,22 @@ namespace Selmetra.Thermography.IRAccess1
 					string[] keyAndValue = entries[i].Split(new char[1] { ':' });
 					if (null != keyAndValue && keyAndValue.Length != 0)
 					{
-						char[] trimChars = new char[1] { '"' };
-						string key = keyAndValue[0].Trim(trimChars);
+						char[] quoteChars = new char[1] { '"' };
+						string key = keyAndValue[0].Trim(quoteChars);
 						// Compared with CompareTo, so the match is culture-sensitive and not
 						// ordinal.
 						if (0 == keyName.CompareTo(key))
 						{
-							char[] trimChars2 = new char[1] { '}' };
-							char[] trimChars3 = new char[1] { '"' };
-							text = keyAndValue[1].Trim(trimChars3).Trim(trimChars2).Trim(trimChars);
+							char[] braceChars = new char[1] { '}' };
+							char[] valueQuoteChars = new char[1] { '"' };
+							propertyValue = keyAndValue[1].Trim(valueQuoteChars).Trim(braceChars).Trim(quoteChars);
 							break;
 						}
 					}
 				}
 			}
 			GC.KeepAlive(this);
-			return text;
+			return propertyValue;
 		}
 
 		/// <summary>
@@ -657,9 +657,9 @@ namespace Selmetra.Thermography.IRAccess1
 			{
 				return null;
 			}
-			IImageFrame[] array = new IImageFrame[2];
-			GetOverlays(frameIndex, frameChoice, displayRect, ref array, units);
-			return array;
+			IImageFrame[] overlays = new IImageFrame[2];
+			GetOverlays(frameIndex, frameChoice, displayRect, ref overlays, units);
+			return overlays;
 		}
 
 		public virtual FrameMapEntry[] GetFrameMap()
