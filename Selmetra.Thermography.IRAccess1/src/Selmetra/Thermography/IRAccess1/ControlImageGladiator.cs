@@ -47,16 +47,14 @@ namespace Selmetra.Thermography.IRAccess1
             {
                 // Half the control image in each axis, for example 640x480 gives 320x240.
                 // irSensorSize is not used.
-                Size size = new Size(_width >> 1, _height >> 1);
-                result2 = size;
+                result2 = new Size(_width >> 1, _height >> 1);
             }
             else
             {
                 int fieldOfView_Y = (int)_fusionParallaxParameters.GetFieldOfView_Y();
                 // The field of view is read as an unsigned value. New has already checked it is
                 // within 1..640 by 1..480.
-                Size size = new Size((int)unchecked((uint)_fusionParallaxParameters.GetFieldOfView_X()), fieldOfView_Y);
-                result2 = size;
+                result2 = new Size((int)unchecked((uint)_fusionParallaxParameters.GetFieldOfView_X()), fieldOfView_Y);
             }
             GC.KeepAlive(this);
             return result2;
