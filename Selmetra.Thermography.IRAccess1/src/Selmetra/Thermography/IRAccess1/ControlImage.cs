@@ -106,9 +106,9 @@ namespace Selmetra.Thermography.IRAccess1
         /// </summary>
         public virtual Size GetPIPAreaSize(Size irSensorSize)
         {
-            Size result2 = new Size(0, 0);
+            Size pipAreaSize = new Size(0, 0);
             GC.KeepAlive(this);
-            return result2;
+            return pipAreaSize;
         }
 
         /// <summary>

@@ -42,22 +42,22 @@ namespace Selmetra.Thermography.IRAccess1
 
         public override Size GetPIPAreaSize(Size irSensorSize)
         {
-            Size result2;
+            Size pipAreaSize;
             if (_fusionParallaxParameters == null)
             {
                 // Half the control image in each axis, for example 640x480 gives 320x240.
                 // irSensorSize is not used.
-                result2 = new Size(_width >> 1, _height >> 1);
+                pipAreaSize = new Size(_width >> 1, _height >> 1);
             }
             else
             {
                 int fieldOfView_Y = (int)_fusionParallaxParameters.GetFieldOfView_Y();
                 // The field of view is read as an unsigned value. New has already checked it is
                 // within 1..640 by 1..480.
-                result2 = new Size((int)unchecked((uint)_fusionParallaxParameters.GetFieldOfView_X()), fieldOfView_Y);
+                pipAreaSize = new Size((int)unchecked((uint)_fusionParallaxParameters.GetFieldOfView_X()), fieldOfView_Y);
             }
             GC.KeepAlive(this);
-            return result2;
+            return pipAreaSize;
         }
 
         public override float GetVLAreaSizeToIRAreaSizeRatioInPIPMode()
@@ -134,10 +134,10 @@ namespace Selmetra.Thermography.IRAccess1
             // shifted.
             if (pipMode)
             {
-                Rectangle result2 = rectangle;
-                result2.Offset(-xOffset, -yOffset);
+                Rectangle shiftedRectangle = rectangle;
+                shiftedRectangle.Offset(-xOffset, -yOffset);
                 GC.KeepAlive(this);
-                return result2;
+                return shiftedRectangle;
             }
             int areaWidth;
             int areaHeight;
@@ -202,7 +202,7 @@ namespace Selmetra.Thermography.IRAccess1
                 // The step is capped at the remaining room. For example, with 120 pixels of room
                 // and 50 requested, the offset moves 50 and 70 is returned.
                 int step = Math.Min(room, numPixels);
-                int result = room - step;
+                int remainingRoom = room - step;
                 if (dir < 0)
                 {
                     step = 0 - step;
@@ -220,7 +220,7 @@ namespace Selmetra.Thermography.IRAccess1
                     _iiGladiator.SetYParallaxOffset(pipMode, (short)newYOffset);
                 }
                 GC.KeepAlive(this);
-                return result;
+                return remainingRoom;
             }
             return -1;
         }
