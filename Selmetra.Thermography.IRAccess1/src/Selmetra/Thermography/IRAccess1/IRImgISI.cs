@@ -199,12 +199,12 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        IRPaletteObject irPaletteObject1 = _palette;
-        if (irPaletteObject1 != null)
-          return irPaletteObject1;
-        IRPaletteObject irPaletteObject2 = new IRPaletteObject(this);
-        _palette = irPaletteObject2;
-        return irPaletteObject2;
+        IRPaletteObject palette = _palette;
+        if (palette != null)
+          return palette;
+        IRPaletteObject newPalette = new IRPaletteObject(this);
+        _palette = newPalette;
+        return newPalette;
       }
     }
 
@@ -337,19 +337,19 @@ namespace Selmetra.Thermography.IRAccess1
       get
       {
         int zoomFactor = 0;
-        int num;
+        int currentZoomFactor;
         // Returns 0 when the image cannot report an integral zoom factor. 0 is not a valid factor,
         // so callers can treat it as "none".
         if (_imageObj.GetCurrentIntegralZoomFactor(true, ref zoomFactor))
         {
-          num = zoomFactor;
+          currentZoomFactor = zoomFactor;
         }
         else
         {
-          num = 0;
+          currentZoomFactor = 0;
         }
         GC.KeepAlive(this);
-        return num;
+        return currentZoomFactor;
       }
       set
       {
@@ -427,7 +427,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       [return: MarshalAs(UnmanagedType.U1)] get
       {
-        bool flag;
+        bool pipMode;
         Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
         if (!imageBase.IsPIPModeSupported())
         {
@@ -437,11 +437,11 @@ namespace Selmetra.Thermography.IRAccess1
         // Without PIP support, false is returned whatever the override says. Otherwise the
         // override takes priority over the stored mode.
         if (_pipModeSetting.HasValue)
-          flag = (bool) _pipModeSetting;
+          pipMode = (bool) _pipModeSetting;
         else
-          flag = imageBase.GetPIPMode();
+          pipMode = imageBase.GetPIPMode();
         GC.KeepAlive(this);
-        return flag;
+        return pipMode;
       }
       [param: MarshalAs(UnmanagedType.U1)] set
       {
@@ -475,27 +475,27 @@ namespace Selmetra.Thermography.IRAccess1
       get
       {
         Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        int num;
+        int blendingLevel;
         // When blending cannot be adjusted, 255 is reported, the top of the 0..255 range used by
         // ChangeBlendingLevel.
         if (!imageBase.IsBlendingLevelAdjustmentSupported())
         {
           GC.KeepAlive(this);
-          num = (int) byte.MaxValue;
+          blendingLevel = (int) byte.MaxValue;
         }
         else
         {
           if (_blendingLevelSetting.HasValue)
           {
-            num = (int) _blendingLevelSetting;
+            blendingLevel = (int) _blendingLevelSetting;
           }
           else
           {
-            num = imageBase.GetBlendingLevel();
+            blendingLevel = imageBase.GetBlendingLevel();
           }
           GC.KeepAlive(this);
         }
-        return num;
+        return blendingLevel;
       }
       set
       {
@@ -597,12 +597,12 @@ namespace Selmetra.Thermography.IRAccess1
     public virtual object GetIRBitmap(BITMAP_OBJECT_TYPE bmpType, int requiredWidth, int requiredHeight)
     {
       Bitmap bitmap = (Bitmap) null;
-      IRBitmapGenerationSettings bitmapGenerationSettings1 = _bmpGenerationSettings;
-      IRBitmapGenerationSettings bitmapGenerationSettings2 = _bmpGenerationSettings;
-      bitmap = GetIRBitmap(requiredWidth, requiredHeight, bitmapGenerationSettings2.BitmapFormat, bitmapGenerationSettings1.IRPortionInterpolationMode);
-      object bitmap1 = BmpConverter.ConvertBitmap2SpecifiedType(ref bitmap, bmpType, _bmpGenerationSettings.BitmapObjectType);
+      IRBitmapGenerationSettings irInterpolationSettings = _bmpGenerationSettings;
+      IRBitmapGenerationSettings formatSettings = _bmpGenerationSettings;
+      bitmap = GetIRBitmap(requiredWidth, requiredHeight, formatSettings.BitmapFormat, irInterpolationSettings.IRPortionInterpolationMode);
+      object convertedBitmap = BmpConverter.ConvertBitmap2SpecifiedType(ref bitmap, bmpType, _bmpGenerationSettings.BitmapObjectType);
       GC.KeepAlive(this);
-      return bitmap1;
+      return convertedBitmap;
     }
 
     public virtual Bitmap GetControlImageBitmap(int frameIndex, int requiredWidth, int requiredHeight, PixelFormat requiredPixelFormat, InterpolationMode requiredInterpolation)
@@ -632,17 +632,17 @@ namespace Selmetra.Thermography.IRAccess1
       // bitmap from the image throws inside the Bitmap overload.
       if (!HasEmbeddedControlImage)
         return (object) null;
-      IRBitmapGenerationSettings bitmapGenerationSettings1 = _bmpGenerationSettings;
-      IRBitmapGenerationSettings bitmapGenerationSettings2 = _bmpGenerationSettings;
-      bitmap = GetControlImageBitmap(frameIndex, requiredWidth, requiredHeight, bitmapGenerationSettings2.BitmapFormat, bitmapGenerationSettings1.VLPortionInterpolationMode);
+      IRBitmapGenerationSettings vlInterpolationSettings = _bmpGenerationSettings;
+      IRBitmapGenerationSettings formatSettings = _bmpGenerationSettings;
+      bitmap = GetControlImageBitmap(frameIndex, requiredWidth, requiredHeight, formatSettings.BitmapFormat, vlInterpolationSettings.VLPortionInterpolationMode);
       if (bitmap == null)
       {
         GC.KeepAlive(this);
         return (object) null;
       }
-      object controlImageBitmap1 = BmpConverter.ConvertBitmap2SpecifiedType(ref bitmap, bmpType, _bmpGenerationSettings.BitmapObjectType);
+      object convertedBitmap = BmpConverter.ConvertBitmap2SpecifiedType(ref bitmap, bmpType, _bmpGenerationSettings.BitmapObjectType);
       GC.KeepAlive(this);
-      return controlImageBitmap1;
+      return convertedBitmap;
     }
 
     public virtual object GetControlImageBitmap(BITMAP_OBJECT_TYPE bmpType, int requiredWidth, int requiredHeight)
@@ -655,17 +655,17 @@ namespace Selmetra.Thermography.IRAccess1
       Bitmap bitmap = (Bitmap) null;
       if (!HasEmbeddedControlImage)
         return (object) null;
-      IRBitmapGenerationSettings bitmapGenerationSettings1 = _bmpGenerationSettings;
-      IRBitmapGenerationSettings bitmapGenerationSettings2 = _bmpGenerationSettings;
-      bitmap = GetControlImageBitmap(frameIndex, requiredWidth, requiredHeight, bitmapGenerationSettings2.BitmapFormat, bitmapGenerationSettings1.VLPortionInterpolationMode);
+      IRBitmapGenerationSettings vlInterpolationSettings = _bmpGenerationSettings;
+      IRBitmapGenerationSettings formatSettings = _bmpGenerationSettings;
+      bitmap = GetControlImageBitmap(frameIndex, requiredWidth, requiredHeight, formatSettings.BitmapFormat, vlInterpolationSettings.VLPortionInterpolationMode);
       if (bitmap == null)
       {
         GC.KeepAlive(this);
         return (object) null;
       }
-      object controlImageBitmap1 = BmpConverter.ConvertBitmap2SpecifiedType(ref bitmap, bmpType, _bmpGenerationSettings.BitmapObjectType);
+      object convertedBitmap = BmpConverter.ConvertBitmap2SpecifiedType(ref bitmap, bmpType, _bmpGenerationSettings.BitmapObjectType);
       GC.KeepAlive(this);
-      return controlImageBitmap1;
+      return convertedBitmap;
     }
 
     public virtual object GetOriginalControlImageBitmap(BITMAP_OBJECT_TYPE bmpType, int requiredWidth, int requiredHeight)
@@ -702,12 +702,12 @@ namespace Selmetra.Thermography.IRAccess1
     public virtual object GetFusedBitmap(int frameIndex, BITMAP_OBJECT_TYPE bmpType, int requiredWidth, int requiredHeight, int requiredBlendingLevel)
     {
       Bitmap bitmap = (Bitmap) null;
-      IRBitmapGenerationSettings bitmapGenerationSettings1 = _bmpGenerationSettings;
-      IRBitmapGenerationSettings bitmapGenerationSettings2 = _bmpGenerationSettings;
-      IRBitmapGenerationSettings bitmapGenerationSettings3 = _bmpGenerationSettings;
+      IRBitmapGenerationSettings irInterpolationSettings = _bmpGenerationSettings;
+      IRBitmapGenerationSettings vlInterpolationSettings = _bmpGenerationSettings;
+      IRBitmapGenerationSettings formatSettings = _bmpGenerationSettings;
       // The effective PIP mode and the interpolation and format settings are taken from the
       // current generation settings. Only the size and blending level come from the caller.
-      bitmap = GetFusedBitmap(frameIndex, requiredWidth, requiredHeight, requiredBlendingLevel, PIPMode, bitmapGenerationSettings3.BitmapFormat, bitmapGenerationSettings1.IRPortionInterpolationMode, bitmapGenerationSettings2.VLPortionInterpolationMode);
+      bitmap = GetFusedBitmap(frameIndex, requiredWidth, requiredHeight, requiredBlendingLevel, PIPMode, formatSettings.BitmapFormat, irInterpolationSettings.IRPortionInterpolationMode, vlInterpolationSettings.VLPortionInterpolationMode);
       object fusedBitmap = BmpConverter.ConvertBitmap2SpecifiedType(ref bitmap, bmpType, _bmpGenerationSettings.BitmapObjectType);
       GC.KeepAlive(this);
       return fusedBitmap;
@@ -834,12 +834,12 @@ namespace Selmetra.Thermography.IRAccess1
 
     public virtual int GetUserDefinedMarkerCount()
     {
-      int num = 0;
+      int markerCount = 0;
       ArrayList arrayList = _userDefinedMarkers;
       if (null != arrayList)
-        num = arrayList.Count;
+        markerCount = arrayList.Count;
       GC.KeepAlive(this);
-      return num;
+      return markerCount;
     }
 
     public virtual IRMarker GetUserDefinedMarkerByIndex(int pointMarkerIndex)
@@ -873,13 +873,13 @@ namespace Selmetra.Thermography.IRAccess1
         throw new ArgumentException("Standard marker can't be deleted");
       IRMarkerImpl irMarkerImpl = (IRMarkerImpl) marker;
       ArrayList arrayList = _userDefinedMarkers;
-      int num;
-      if (arrayList == null || (num = arrayList.IndexOf(irMarkerImpl)) < 0)
+      int markerListIndex;
+      if (arrayList == null || (markerListIndex = arrayList.IndexOf(irMarkerImpl)) < 0)
         throw new IRAccessLibException("Unable to find marker");
       // The native marker is deleted first. If that throws, the managed list and the marker's
       // orphan state are left unchanged.
       _imageObj.DeleteMarker(irMarkerImpl.GetMarkerSetup());
-      arrayList.RemoveAt(num);
+      arrayList.RemoveAt(markerListIndex);
       irMarkerImpl.MakeOrphan();
       GC.KeepAlive(this);
     }
@@ -988,16 +988,16 @@ namespace Selmetra.Thermography.IRAccess1
     {
       [return: MarshalAs(UnmanagedType.U1)] get
       {
-        int num;
+        int hasSelectedAnnotation;
         // An image counts as annotated when at least one annotation is selected. This reads
         // Annotations, so the annotations block is created if it does not exist yet.
         if (Annotations.GetFirstSelectedAnnotation() == null)
-          num = 0;
+          hasSelectedAnnotation = 0;
         else
-          num = 1;
-        bool flag = num != 0;
+          hasSelectedAnnotation = 1;
+        bool isAnnotated = hasSelectedAnnotation != 0;
         GC.KeepAlive(this);
-        return flag;
+        return isAnnotated;
       }
     }
 
@@ -1005,18 +1005,18 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        IRAnnotationsBlockObject annotationsBlockObject1 = _annotationsBlock;
-        if (annotationsBlockObject1 != null)
-          return annotationsBlockObject1;
+        IRAnnotationsBlockObject annotationsBlock = _annotationsBlock;
+        if (annotationsBlock != null)
+          return annotationsBlock;
         // Annotations are built once from their private property. A missing or empty property
         // yields an empty annotations block.
         string annotationsXml = GetPrivatePropertyInternal(PrivatePropertiesContainer._aGuid, true);
         if (string.IsNullOrEmpty(annotationsXml))
           annotationsXml = IRAnnotationsBlockObject.EMPTY_ANNOTATIONS_BLOCK_XML;
         GC.KeepAlive(this);
-        IRAnnotationsBlockObject annotationsBlockObject2 = new IRAnnotationsBlockObject((object) this, IR_OBJECT_TYPE.IR_SPEC_OBJTYPE_IR_IMAGE, annotationsXml);
-        _annotationsBlock = annotationsBlockObject2;
-        return annotationsBlockObject2;
+        IRAnnotationsBlockObject newAnnotationsBlock = new IRAnnotationsBlockObject((object) this, IR_OBJECT_TYPE.IR_SPEC_OBJTYPE_IR_IMAGE, annotationsXml);
+        _annotationsBlock = newAnnotationsBlock;
+        return newAnnotationsBlock;
       }
     }
 
@@ -1136,9 +1136,9 @@ namespace Selmetra.Thermography.IRAccess1
       // coordinates. The returned value comes directly from the image.
       if (points == null)
         throw new ArgumentNullException("pointsOnIRBitmap");
-      ulong num = _imageObj.MapIRImageBitmapPointsIntoIRSensorPoints(points, points.Length, floatZoom, pipMode);
+      ulong result = _imageObj.MapIRImageBitmapPointsIntoIRSensorPoints(points, points.Length, floatZoom, pipMode);
       GC.KeepAlive(this);
-      return num;
+      return result;
     }
 
     public virtual ulong MapIRSensorPoints2IRBitmapPoints(ref Point[] pointsOnIRSensor, float floatZoom, [MarshalAs(UnmanagedType.U1)] bool pipMode)
@@ -1146,9 +1146,9 @@ namespace Selmetra.Thermography.IRAccess1
       Point[] points = pointsOnIRSensor;
       if (points == null)
         throw new ArgumentNullException("pointsOnIRSensor");
-      ulong num = _imageObj.MapIRSensorPointsIntoIRImageBitmapPoints(points, points.Length, floatZoom, pipMode);
+      ulong result = _imageObj.MapIRSensorPointsIntoIRImageBitmapPoints(points, points.Length, floatZoom, pipMode);
       GC.KeepAlive(this);
-      return num;
+      return result;
     }
 
     public virtual ulong MapIRBitmapRects2IRSensorRects(ref Rectangle[] rectsOnIRBitmap, float floatZoom, [MarshalAs(UnmanagedType.U1)] bool pipMode)
@@ -1156,9 +1156,9 @@ namespace Selmetra.Thermography.IRAccess1
       Rectangle[] rectangles = rectsOnIRBitmap;
       if (rectangles == null)
         throw new ArgumentNullException("rectsOnIRBitmap");
-      ulong num = _imageObj.MapIRImageBitmapRectsIntoIRSensorRects(rectangles, rectangles.Length, floatZoom, pipMode);
+      ulong result = _imageObj.MapIRImageBitmapRectsIntoIRSensorRects(rectangles, rectangles.Length, floatZoom, pipMode);
       GC.KeepAlive(this);
-      return num;
+      return result;
     }
 
     public virtual ulong MapIRSensorRects2IRBitmapRects(ref Rectangle[] rectsOnIRSensor, float floatZoom, [MarshalAs(UnmanagedType.U1)] bool pipMode)
@@ -1166,25 +1166,25 @@ namespace Selmetra.Thermography.IRAccess1
       Rectangle[] rectangles = rectsOnIRSensor;
       if (rectangles == null)
         throw new ArgumentNullException("rectsOnIRSensor");
-      ulong num = _imageObj.MapIRSensorRectsIntoIRImageBitmapRects(rectangles, rectangles.Length, floatZoom, pipMode);
+      ulong result = _imageObj.MapIRSensorRectsIntoIRImageBitmapRects(rectangles, rectangles.Length, floatZoom, pipMode);
       GC.KeepAlive(this);
-      return num;
+      return result;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool MapIRBitmapPoint2IRSensorPoint(ref Point ptOnIRBitmap, ref Point ptOnIRSensor)
     {
-      bool flag = _imageObj.MapIRImageBitmapPointIntoIRSensorPoint(ref ptOnIRBitmap, ref ptOnIRSensor);
+      bool mapped = _imageObj.MapIRImageBitmapPointIntoIRSensorPoint(ref ptOnIRBitmap, ref ptOnIRSensor);
       GC.KeepAlive(this);
-      return flag;
+      return mapped;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool MapIRSensorPoint2IRBitmapPoint(ref Point ptOnIRSensor, ref Point ptOnIRBitmap)
     {
-      bool flag = _imageObj.MapIRSensorPointIntoIRImageBitmapPoint(ref ptOnIRSensor, ref ptOnIRBitmap);
+      bool mapped = _imageObj.MapIRSensorPointIntoIRImageBitmapPoint(ref ptOnIRSensor, ref ptOnIRBitmap);
       GC.KeepAlive(this);
-      return flag;
+      return mapped;
     }
 
     public virtual string GetPrivatePropertyValue(Guid propertySetGuid, string keyName)
@@ -1196,13 +1196,13 @@ namespace Selmetra.Thermography.IRAccess1
         // The first character of the stored string is dropped. The rest is read as comma-separated
         // "key:value" pairs. For a stored "xk:v,m:w", key "m" gives "w". Keys are compared with
         // the current culture, and a key that is not found gives string.Empty.
-        string[] strArray1 = propertyInternal.Substring(1, propertyInternal.Length - 1).Split(',');
-        for (int index = 0; index < strArray1.Length; ++index)
+        string[] entries = propertyInternal.Substring(1, propertyInternal.Length - 1).Split(',');
+        for (int index = 0; index < entries.Length; ++index)
         {
-          string[] strArray2 = strArray1[index].Split(':');
-          if (null != strArray2 && strArray2.Length > 1 && 0 == keyName.CompareTo(strArray2[0]))
+          string[] keyAndValue = entries[index].Split(':');
+          if (null != keyAndValue && keyAndValue.Length > 1 && 0 == keyName.CompareTo(keyAndValue[0]))
           {
-            privatePropertyValue = strArray2[1];
+            privatePropertyValue = keyAndValue[1];
             break;
           }
         }
@@ -1229,9 +1229,9 @@ namespace Selmetra.Thermography.IRAccess1
       double emissivity = imageBase.GetEmissivity();
       // frameIndex is not passed on. The Ex chain reads the first frame's settings, and the 3Ex
       // call always uses frame 0.
-      IDisposableDataBlock tempMapOfIrSensor2 = GetTempMapOfIRSensor2Ex(tempsInDoubles, rectOnSensor, emissivity, backgroundTempC, desiredTempUnits, out average, out stdDev, out minTempArrayIndex, out maxTempArrayIndex);
+      IDisposableDataBlock tempMap = GetTempMapOfIRSensor2Ex(tempsInDoubles, rectOnSensor, emissivity, backgroundTempC, desiredTempUnits, out average, out stdDev, out minTempArrayIndex, out maxTempArrayIndex);
       GC.KeepAlive(this);
-      return tempMapOfIrSensor2;
+      return tempMap;
     }
 
     public virtual IDisposableDataBlock GetTempMapOfIRSensor2([MarshalAs(UnmanagedType.U1)] bool tempsInDoubles, Rectangle rectOnSensor, TemperatureUnit desiredTempUnits, out double average, out double stdDev, out int minTempArrayIndex, out int maxTempArrayIndex)
@@ -1418,7 +1418,7 @@ namespace Selmetra.Thermography.IRAccess1
 
     public virtual IRMarker2 GetMarkerByIndex(IR_MARKER_TYPE markerType, int markerIndex)
     {
-      IRMarker2 irMarker2 = (IRMarker2) null;
+      IRMarker2 foundMarker = (IRMarker2) null;
       switch (markerType)
       {
         case IR_MARKER_TYPE.IR_MARKER_CENTER_POINT:
@@ -1463,7 +1463,7 @@ namespace Selmetra.Thermography.IRAccess1
                 ++typeIndex;
                 if (typeIndex == markerIndex)
                 {
-                  irMarker2 = (IRMarker2) irMarker;
+                  foundMarker = (IRMarker2) irMarker;
                   break;
                 }
               }
@@ -1472,7 +1472,7 @@ namespace Selmetra.Thermography.IRAccess1
             while (i < _userDefinedMarkers.Count);
           }
           GC.KeepAlive(this);
-          return irMarker2;
+          return foundMarker;
       }
     }
 
@@ -1485,7 +1485,7 @@ namespace Selmetra.Thermography.IRAccess1
         case IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_ELLIPSE:
           // A zero-sized rectangle is widened to a nonzero area before the containment check and
           // the coordinate mapping.
-          Rectangle rectangle1 = GeometryHelpers.MakeSureRectHasNonNullArea(markerLocation);
+          Rectangle markerRect = GeometryHelpers.MakeSureRectHasNonNullArea(markerLocation);
           Rectangle irSensorRect = GetIRSensorRect();
           Rectangle irBitmapRect = GetIRBitmapRect();
           Rectangle irAreaRect = GetIRAreaRect();
@@ -1494,16 +1494,16 @@ namespace Selmetra.Thermography.IRAccess1
             rect = irSensorRect;
           else
             rect = !IsMarkerCoordinatesConstrainedByIRAreaOnly() ? irBitmapRect : irAreaRect;
-          Rectangle rectangle2 = rect;
+          Rectangle boundsRect = rect;
           // Containment is enforced only for sensor coordinates or IR-area-constrained files.
           // Otherwise bitmap rectangles are passed on unchecked.
-          if ((sensorLocation || IsMarkerCoordinatesConstrainedByIRAreaOnly()) && !rectangle2.Contains(rectangle1))
+          if ((sensorLocation || IsMarkerCoordinatesConstrainedByIRAreaOnly()) && !boundsRect.Contains(markerRect))
             throw new ArgumentException("markerLocation");
           // A one-element array is used because the mapper converts arrays in place.
           // markerLocation itself stays in the caller's coordinates.
           Rectangle[] rectangleArray = new Rectangle[1]
           {
-            rectangle1
+            markerRect
           };
           if (!sensorLocation)
           {
@@ -1511,24 +1511,24 @@ namespace Selmetra.Thermography.IRAccess1
           }
           // Default names use the count of existing markers of the same type, taken before the new
           // marker is added. With two point markers present, the next unnamed point is "P2".
-          string markerName1 = IRMarkerImpl.NormalizeMarkerName(markerName);
-          if (string.IsNullOrEmpty(markerName1))
+          string normalizedName = IRMarkerImpl.NormalizeMarkerName(markerName);
+          if (string.IsNullOrEmpty(normalizedName))
           {
             switch (markerType)
             {
               case IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_POINT:
-                int markerCount1 = GetMarkerCount(IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_POINT);
-                markerName1 = "P" + markerCount1.ToString();
+                int pointMarkerCount = GetMarkerCount(IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_POINT);
+                normalizedName = "P" + pointMarkerCount.ToString();
                 break;
               case IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_RECT:
-                int markerCount2 = GetMarkerCount(IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_RECT);
-                markerName1 = "A" + markerCount2.ToString();
+                int rectMarkerCount = GetMarkerCount(IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_RECT);
+                normalizedName = "A" + rectMarkerCount.ToString();
                 break;
               default:
                 if (markerType == IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_ELLIPSE)
                 {
-                  int markerCount3 = GetMarkerCount(IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_ELLIPSE);
-                  markerName1 = "E" + markerCount3.ToString();
+                  int ellipseMarkerCount = GetMarkerCount(IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_ELLIPSE);
+                  normalizedName = "E" + ellipseMarkerCount.ToString();
                   break;
                 }
                 break;
@@ -1536,11 +1536,11 @@ namespace Selmetra.Thermography.IRAccess1
           }
           int errorCode = 0;
           IIRMarkerSetup markerSetup = (IIRMarkerSetup) null;
-          Selmetra.Thermography.IRImage.IRImageBase imageBase3 = _imageObj;
+          Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
           switch (markerType)
           {
             case IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_POINT:
-              IIRPointMarkerSetup irPointMarkerSetup = (IIRPointMarkerSetup) imageBase3.CreatePointMarker(markerName1, ref errorCode);
+              IIRPointMarkerSetup irPointMarkerSetup = (IIRPointMarkerSetup) imageBase.CreatePointMarker(normalizedName, ref errorCode);
               markerSetup = (IIRMarkerSetup) irPointMarkerSetup;
               if (irPointMarkerSetup == null)
                 throw new IRAccessLibException();
@@ -1549,20 +1549,20 @@ namespace Selmetra.Thermography.IRAccess1
               irPointMarkerSetup.SetPointLocation(point);
               break;
             case IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_RECT:
-              IIRRectMarkerSetup markerSegment1 = (IIRRectMarkerSetup) imageBase3.CreateRectMarker(markerName1, ref errorCode);
-              markerSetup = (IIRMarkerSetup) markerSegment1;
-              if (markerSegment1 == null)
+              IIRRectMarkerSetup rectMarkerSetup = (IIRRectMarkerSetup) imageBase.CreateRectMarker(normalizedName, ref errorCode);
+              markerSetup = (IIRMarkerSetup) rectMarkerSetup;
+              if (rectMarkerSetup == null)
                 throw new IRAccessLibException();
-              markerSegment1.SetRectLocation(rectangleArray[0]);
+              rectMarkerSetup.SetRectLocation(rectangleArray[0]);
               break;
             default:
               if (markerType == IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_ELLIPSE)
               {
-                IIREllipseMarkerSetup markerSegment2 = (IIREllipseMarkerSetup) imageBase3.CreateEllipseMarker(markerName1, ref errorCode);
-                markerSetup = (IIRMarkerSetup) markerSegment2;
-                if (markerSegment2 == null)
+                IIREllipseMarkerSetup ellipseMarkerSetup = (IIREllipseMarkerSetup) imageBase.CreateEllipseMarker(normalizedName, ref errorCode);
+                markerSetup = (IIRMarkerSetup) ellipseMarkerSetup;
+                if (ellipseMarkerSetup == null)
                   throw new IRAccessLibException();
-                markerSegment2.SetEllipseLocation(rectangleArray[0]);
+                ellipseMarkerSetup.SetEllipseLocation(rectangleArray[0]);
                 break;
               }
               break;
@@ -1614,16 +1614,16 @@ namespace Selmetra.Thermography.IRAccess1
       {
         _imageObj.GetCoordinatesMapper().MapIRImageBitmapPointsIntoIRSensorPoints(pointArray, pointArray.Length);
       }
-      string markerName1 = IRMarkerImpl.NormalizeMarkerName(markerName);
-      if (string.IsNullOrEmpty(markerName1))
+      string normalizedName = IRMarkerImpl.NormalizeMarkerName(markerName);
+      if (string.IsNullOrEmpty(normalizedName))
       {
         int markerCount = GetMarkerCount(IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_LINE);
         // Unnamed lines are named "L" plus the current number of lines, for example "L0" for the
         // first one.
-        markerName1 = "L" + markerCount.ToString();
+        normalizedName = "L" + markerCount.ToString();
       }
       int errorCode = 0;
-      IIRLineMarkerSetup irLineMarkerSetup = (IIRLineMarkerSetup) _imageObj.CreateLineMarker(markerName1, ref errorCode);
+      IIRLineMarkerSetup irLineMarkerSetup = (IIRLineMarkerSetup) _imageObj.CreateLineMarker(normalizedName, ref errorCode);
       if (irLineMarkerSetup == null)
         throw new IRAccessLibException();
       irLineMarkerSetup.SetStartLocation(pointArray[0]);
@@ -2009,21 +2009,21 @@ namespace Selmetra.Thermography.IRAccess1
     [return: MarshalAs(UnmanagedType.U1)]
     internal bool IsFusionLevelConstrained()
     {
-      IRFileObject irFileObject1 = this._irFile as IRFileObject;
-      if (null != irFileObject1)
+      IRFileObject irFileObject = this._irFile as IRFileObject;
+      if (null != irFileObject)
       {
         // Bit 0 of the open flags, inverted: the fusion level counts as constrained when bit 0 is
         // clear. For flags 0b0001 the result is false; for flags 0b0000 it is true.
-        int num = ~((int) irFileObject1.GetOpenFlagsInternal() & 1) & 1;
+        int flagBit = ~((int) irFileObject.GetOpenFlagsInternal() & 1) & 1;
         GC.KeepAlive((object) this);
-        return num != 0;
+        return flagBit != 0;
       }
       IRFileExObject irFileExObject = this._irFile as IRFileExObject;
       if (null != irFileExObject)
       {
-        int num = ~((int) irFileExObject.GetOpenFlagsInternal() & 1) & 1;
+        int flagBit = ~((int) irFileExObject.GetOpenFlagsInternal() & 1) & 1;
         GC.KeepAlive((object) this);
-        return num != 0;
+        return flagBit != 0;
       }
       GC.KeepAlive((object) this);
       // A file object of any other type gives no flags, so every constraint defaults to false.
@@ -2039,16 +2039,16 @@ namespace Selmetra.Thermography.IRAccess1
         // Bit 1 of the open flags, inverted: marker coordinates are limited to the IR area only
         // when bit 1 is clear. For flags 0b0010 this returns false; for flags 0b0000 it returns
         // true.
-        uint num = ~(irFileObject.GetOpenFlagsInternal() >> 1) & 1u;
+        uint flagBit = ~(irFileObject.GetOpenFlagsInternal() >> 1) & 1u;
         GC.KeepAlive((object) this);
-        return num != 0;
+        return flagBit != 0;
       }
       IRFileExObject irFileExObject = this._irFile as IRFileExObject;
       if (null != irFileExObject)
       {
-        uint num = ~(irFileExObject.GetOpenFlagsInternal() >> 1) & 1u;
+        uint flagBit = ~(irFileExObject.GetOpenFlagsInternal() >> 1) & 1u;
         GC.KeepAlive((object) this);
-        return num != 0;
+        return flagBit != 0;
       }
       GC.KeepAlive((object) this);
       return false;
@@ -2062,16 +2062,16 @@ namespace Selmetra.Thermography.IRAccess1
       {
         // Unlike the two checks above, this one is not inverted: isotherms may be combined with
         // color alarms only when bit 2 is set. For flags 0b0100 the result is true.
-        uint num = irFileObject.GetOpenFlagsInternal() >> 2 & 1u;
+        uint flagBit = irFileObject.GetOpenFlagsInternal() >> 2 & 1u;
         GC.KeepAlive((object) this);
-        return num != 0;
+        return flagBit != 0;
       }
       IRFileExObject irFileExObject = this._irFile as IRFileExObject;
       if (null != irFileExObject)
       {
-        uint num = irFileExObject.GetOpenFlagsInternal() >> 2 & 1u;
+        uint flagBit = irFileExObject.GetOpenFlagsInternal() >> 2 & 1u;
         GC.KeepAlive((object) this);
-        return num != 0;
+        return flagBit != 0;
       }
       GC.KeepAlive((object) this);
       return false;
@@ -2086,16 +2086,16 @@ namespace Selmetra.Thermography.IRAccess1
         // Interactive mode is bit 3 of the open flags. For flags 8 (0b1000) this returns true, and
         // for flags 7 it returns false. Change notifications and PropertyChanged subscription both
         // depend on this bit.
-        uint num = irFileObject.GetOpenFlagsInternal() >> 3 & 1u;
+        uint flagBit = irFileObject.GetOpenFlagsInternal() >> 3 & 1u;
         GC.KeepAlive((object) this);
-        return num != 0;
+        return flagBit != 0;
       }
       IRFileExObject irFileExObject = this._irFile as IRFileExObject;
       if (null != irFileExObject)
       {
-        uint num = irFileExObject.GetOpenFlagsInternal() >> 3 & 1u;
+        uint flagBit = irFileExObject.GetOpenFlagsInternal() >> 3 & 1u;
         GC.KeepAlive((object) this);
-        return num != 0;
+        return flagBit != 0;
       }
       GC.KeepAlive((object) this);
       return false;
@@ -2412,16 +2412,16 @@ namespace Selmetra.Thermography.IRAccess1
         GC.KeepAlive(this);
         return false;
       }
-      bool flag;
+      bool pipMode;
       bool? pipModeOverride = _bmpGenerationSettings.PIPModeOverride;
       // The override from the generation settings is copied into _pipModeSetting as a side effect.
       // PIPMode reads this field later.
       _pipModeSetting = pipModeOverride;
       if (_pipModeSetting.HasValue)
       {
-        flag = (bool) _pipModeSetting;
+        pipMode = (bool) _pipModeSetting;
         GC.KeepAlive(this);
-        return flag;
+        return pipMode;
       }
       GC.KeepAlive(this);
       return pipModeOnImageOpen;
@@ -2431,21 +2431,21 @@ namespace Selmetra.Thermography.IRAccess1
     protected bool ChangePIPMode([MarshalAs(UnmanagedType.U1)] bool throwOnInvalidPIP, bool? newPIPMode, [MarshalAs(UnmanagedType.U1)] bool clientCall)
     {
       Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      // pipMode1 is the image's stored mode. pipMode2 is the effective mode, which may come from
+      // storedPIPMode is the image's stored mode. effectivePIPMode is the effective mode, which may come from
       // the override. The override is compared with the new value so that no-op changes return
       // false before anything is written.
-      bool pipMode1 = imageBase.GetPIPMode();
-      bool pipMode2 = this.PIPMode;
-      bool flag;
+      bool storedPIPMode = imageBase.GetPIPMode();
+      bool effectivePIPMode = this.PIPMode;
+      bool requestedPIPMode;
       if (newPIPMode.HasValue)
       {
-        flag = (bool) newPIPMode;
+        requestedPIPMode = (bool) newPIPMode;
         if (imageBase.IsPIPModeSupported())
         {
           // An override is stored only when it does not contradict what the image demands. PIP on
           // is ignored when full-screen mode is required, and PIP off is ignored when PIP is
           // required. In those cases the previous override stays in place.
-          if (flag)
+          if (requestedPIPMode)
           {
             if (!imageBase.IsFSModeRequired())
               _pipModeSetting = newPIPMode;
@@ -2458,22 +2458,22 @@ namespace Selmetra.Thermography.IRAccess1
           // On images without PIP support, a request to turn PIP on throws only when
           // throwOnInvalidPIP is set. Otherwise the mode is forced off and any override is
           // cleared.
-          if (flag && throwOnInvalidPIP)
+          if (requestedPIPMode && throwOnInvalidPIP)
             throw new NotSupportedException("PIP mode adjustment");
-          flag = false;
+          requestedPIPMode = false;
           _pipModeSetting = new bool?();
         }
       }
       else
       {
-        flag = pipMode1;
+        requestedPIPMode = storedPIPMode;
         _pipModeSetting = new bool?();
       }
-      if (pipMode2 == flag)
+      if (effectivePIPMode == requestedPIPMode)
         return false;
       // The mode is written to the file only for client calls or when no override remains. This
       // matches the rule in ChangeBlendingLevel.
-      SetPIPMode_ImageTypeSpecific(flag, clientCall || !_pipModeSetting.HasValue);
+      SetPIPMode_ImageTypeSpecific(requestedPIPMode, clientCall || !_pipModeSetting.HasValue);
       PropertyChangesCollector accumulatedChanges = _accumulatedChanges;
       if (accumulatedChanges == null)
         return true;
@@ -2776,13 +2776,13 @@ namespace Selmetra.Thermography.IRAccess1
       Rectangle irSensorRect = imageBase.GetIRSensorRect();
       irRectMarkerSetup.SetRectLocation(irSensorRect);
       IIRRectMarkerSetup markerSetup = imageBase.GetCenterBox();
-      IR_CAMERA_FAMILY irCameraFamily1 = this.CameraInfo.IRCameraFamily;
-      if (irCameraFamily1 == IR_CAMERA_FAMILY.IR_CAMERA_FAMILY_NEMESIS)
+      IR_CAMERA_FAMILY irCameraFamily = this.CameraInfo.IRCameraFamily;
+      if (irCameraFamily == IR_CAMERA_FAMILY.IR_CAMERA_FAMILY_NEMESIS)
       {
         Rectangle centerBoxRectangle = ((Selmetra.Thermography.IRImage.IRImageNemesis) _imageObj).GetCenterBoxRectangle();
         markerSetup.SetRectLocation(centerBoxRectangle);
       }
-      else if (irCameraFamily1 == IR_CAMERA_FAMILY.IR_CAMERA_FAMILY_ROMULUS)
+      else if (irCameraFamily == IR_CAMERA_FAMILY.IR_CAMERA_FAMILY_ROMULUS)
       {
         Rectangle centerBoxRectangle = ((Selmetra.Thermography.IRImage.IRImageRomulus) _imageObj).GetCenterBoxRectangle();
         markerSetup.SetRectLocation(centerBoxRectangle);
@@ -2791,7 +2791,7 @@ namespace Selmetra.Thermography.IRAccess1
       this._hotPoint = new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_HOT_POINT, (IIRMarkerSetup) imageBase.GetHotPoint());
       this._coldPoint = new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_COLD_POINT, (IIRMarkerSetup) imageBase.GetColdPoint());
       this._fullIRSensorBox = new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_FULL_ARRAY_BOX, (IIRMarkerSetup) irRectMarkerSetup);
-      int index1 = 0;
+      int pointIndex = 0;
       // The frame index returned by each Get...Marker call is ignored. All markers are wrapped for
       // the whole image.
       int imageFrameIndex = 0;
@@ -2799,59 +2799,59 @@ namespace Selmetra.Thermography.IRAccess1
       {
         do
         {
-          this._userDefinedMarkers.Add((object) new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_POINT, imageBase.GetPointMarker(index1, ref imageFrameIndex)));
-          ++index1;
+          this._userDefinedMarkers.Add((object) new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_POINT, imageBase.GetPointMarker(pointIndex, ref imageFrameIndex)));
+          ++pointIndex;
         }
-        while (index1 < imageBase.GetPointMarkersCount());
+        while (pointIndex < imageBase.GetPointMarkersCount());
       }
-      int index2 = 0;
+      int rectIndex = 0;
       if (0 < imageBase.GetRectMarkersCount())
       {
         do
         {
-          this._userDefinedMarkers.Add((object) new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_RECT, imageBase.GetRectMarker(index2, ref imageFrameIndex)));
-          ++index2;
+          this._userDefinedMarkers.Add((object) new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_RECT, imageBase.GetRectMarker(rectIndex, ref imageFrameIndex)));
+          ++rectIndex;
         }
-        while (index2 < imageBase.GetRectMarkersCount());
+        while (rectIndex < imageBase.GetRectMarkersCount());
       }
-      int index3 = 0;
+      int ellipseIndex = 0;
       if (0 < imageBase.GetEllipseMarkersCount())
       {
         do
         {
-          this._userDefinedMarkers.Add((object) new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_ELLIPSE, imageBase.GetEllipseMarker(index3, ref imageFrameIndex)));
-          ++index3;
+          this._userDefinedMarkers.Add((object) new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_ELLIPSE, imageBase.GetEllipseMarker(ellipseIndex, ref imageFrameIndex)));
+          ++ellipseIndex;
         }
-        while (index3 < imageBase.GetEllipseMarkersCount());
+        while (ellipseIndex < imageBase.GetEllipseMarkersCount());
       }
-      int index4 = 0;
+      int lineIndex = 0;
       if (0 < imageBase.GetLineMarkersCount())
       {
         do
         {
-          this._userDefinedMarkers.Add((object) new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_LINE, imageBase.GetLineMarker(index4, ref imageFrameIndex)));
-          ++index4;
+          this._userDefinedMarkers.Add((object) new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_LINE, imageBase.GetLineMarker(lineIndex, ref imageFrameIndex)));
+          ++lineIndex;
         }
-        while (index4 < imageBase.GetLineMarkersCount());
+        while (lineIndex < imageBase.GetLineMarkersCount());
       }
-      int index5 = 0;
+      int polygonIndex = 0;
       if (0 < imageBase.GetPolygonMarkersCount())
       {
         do
         {
-          IIRMarkerSetup markerSetup1 = imageBase.GetPolygonMarker(index5, ref imageFrameIndex);
+          IIRMarkerSetup polygonMarkerSetup = imageBase.GetPolygonMarker(polygonIndex, ref imageFrameIndex);
           // Polygon markers loaded without initialized data are removed from the image instead of
           // being wrapped; the next one then takes this index, so the index stays. The loop
           // condition calls GetPolygonMarkersCount again on each pass.
-          if (!markerSetup1.IsInitialized())
+          if (!polygonMarkerSetup.IsInitialized())
           {
-            imageBase.DeleteMarker(markerSetup1);
+            imageBase.DeleteMarker(polygonMarkerSetup);
             continue;
           }
-          this._userDefinedMarkers.Add((object) new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_POLYGON, markerSetup1));
-          ++index5;
+          this._userDefinedMarkers.Add((object) new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_POLYGON, polygonMarkerSetup));
+          ++polygonIndex;
         }
-        while (index5 < imageBase.GetPolygonMarkersCount());
+        while (polygonIndex < imageBase.GetPolygonMarkersCount());
       }
       GC.KeepAlive(this);
     }
@@ -2885,31 +2885,31 @@ namespace Selmetra.Thermography.IRAccess1
           switch (((AudioDataStream) gladiatorAudioStream).AudioDataFormat.BitsPerSample)
           {
             case 8:
-              byte[] data1 = (byte[]) gladiatorAudioStream.GetHardwareCompatibleAudioData((short) 0, typeof (byte));
-              int length1 = data1.Length;
-              audioData.reset(MemoryBlock.New((uint) length1));
-              if (length1 > 0)
+              byte[] byteSamples = (byte[]) gladiatorAudioStream.GetHardwareCompatibleAudioData((short) 0, typeof (byte));
+              int byteCount = byteSamples.Length;
+              audioData.reset(MemoryBlock.New((uint) byteCount));
+              if (byteCount > 0)
               {
                 byte* memoryPtrDirect = (byte*) audioData.op_MemberSelection().GetMemoryPtrDirect();
-                for (int index1 = 0; index1 < length1; ++index1)
+                for (int index1 = 0; index1 < byteCount; ++index1)
                 {
-                  *memoryPtrDirect = data1[index1];
+                  *memoryPtrDirect = byteSamples[index1];
                   ++memoryPtrDirect;
                 }
               }
               break;
             case 16:
-              short[] data2 = (short[]) gladiatorAudioStream.GetHardwareCompatibleAudioData((short) 0, typeof (short));
-              int length2 = data2.Length;
+              short[] shortSamples = (short[]) gladiatorAudioStream.GetHardwareCompatibleAudioData((short) 0, typeof (short));
+              int sampleCount = shortSamples.Length;
               // 16-bit samples take two bytes each. For example, 1000 samples need a 2000-byte
               // block.
-              audioData.reset(MemoryBlock.New((uint) (length2 * 2)));
-              if (length2 > 0)
+              audioData.reset(MemoryBlock.New((uint) (sampleCount * 2)));
+              if (sampleCount > 0)
               {
                 short* memoryPtrDirect = (short*) audioData.op_MemberSelection().GetMemoryPtrDirect();
-                for (int index1 = 0; index1 < length2; ++index1)
+                for (int index1 = 0; index1 < sampleCount; ++index1)
                 {
-                  *memoryPtrDirect = data2[index1];
+                  *memoryPtrDirect = shortSamples[index1];
                   ++memoryPtrDirect;
                 }
               }
