@@ -18,28 +18,28 @@ namespace Selmetra.Thermography.IRImage
         // Methods
         private void ReleaseResources()
         {
-            IIRCameraInfo3 info2;
-            IDisposable local1;
-            IIRImageInfoV1 info0;
-            IDisposable local2;
-            info2 = this._cameraInfoPritara;
-            if (info2 != null)
+            IIRCameraInfo3 cameraInfo;
+            IDisposable disposableCameraInfo;
+            IIRImageInfoV1 imageInfo;
+            IDisposable disposableImageInfo;
+            cameraInfo = this._cameraInfoPritara;
+            if (cameraInfo != null)
             {
                 // The camera and image info objects are only disposed when they implement
                 // IDisposable. Otherwise the references are just dropped.
-                local1 = info2 as IDisposable;
-                if (local1 != null)
+                disposableCameraInfo = cameraInfo as IDisposable;
+                if (disposableCameraInfo != null)
                 {
-                    local1.Dispose();
+                    disposableCameraInfo.Dispose();
                 }
             }
-            info0 = this._imageInfoPritara;
-            if (info0 != null)
+            imageInfo = this._imageInfoPritara;
+            if (imageInfo != null)
             {
-                local2 = info0 as IDisposable;
-                if (local2 != null)
+                disposableImageInfo = imageInfo as IDisposable;
+                if (disposableImageInfo != null)
                 {
-                    local2.Dispose();
+                    disposableImageInfo.Dispose();
                 }
             }
             // Clears the held palette view before the holder itself is disposed in Dispose.
@@ -56,18 +56,18 @@ namespace Selmetra.Thermography.IRImage
 
         public override float GetCenterPointTempC(int frameIndex)
         {
-            double num;
+            double centerPointTempC;
             ICalibratedMeasurementPoint point;
             // NaN is returned when the image has no marker segment. The frame index is not used
             // because this image holds a single frame.
-            num = double.NaN;
+            centerPointTempC = double.NaN;
             point = this.GetCalibratedMeasurementPoint(SegmentType.T_DATA_IMAGER_MARKERS, null);
             if (null != point)
             {
-                num = point.GetValue(TemperatureUnit.Celsius);
+                centerPointTempC = point.GetValue(TemperatureUnit.Celsius);
             }
             GC.KeepAlive(this);
-            return (float)num;
+            return (float)centerPointTempC;
         }
 
         public override float GetAvgTempC(int frameIndex)
@@ -89,11 +89,11 @@ namespace Selmetra.Thermography.IRImage
         {
             get
             {
-                CompassData_Impl local1;
+                CompassData_Impl compassData;
                 // This family carries no compass data, so the returned value is flagged as invalid
                 // with -1 for both readings.
-                local1 = new CompassData_Impl(false, -1.0, -1.0);
-                return local1;
+                compassData = new CompassData_Impl(false, -1.0, -1.0);
+                return compassData;
             }
         }
 
@@ -126,10 +126,10 @@ namespace Selmetra.Thermography.IRImage
         [return: MarshalAs(UnmanagedType.U1)]
         public override bool GetShowRadiometricAnnotations()
         {
-            bool local1;
-            local1 = this._imageInfoPritara.GetShowRadiometricAnnotations();
+            bool showAnnotations;
+            showAnnotations = this._imageInfoPritara.GetShowRadiometricAnnotations();
             GC.KeepAlive(this);
-            return local1;
+            return showAnnotations;
         }
 
         public override void SetShowRadiometricAnnotations([MarshalAs(UnmanagedType.U1)]bool showFlag)
@@ -152,12 +152,12 @@ namespace Selmetra.Thermography.IRImage
 
         protected override int GetImageTypeCompatibleBlendingLevelValue_ImageTypeSpecific()
         {
-            byte num;
+            byte alphaLevel;
             if (this.IsBlendingLevelAdjustmentSupported() && this._imageInfoPritara != null)
             {
-                num = this._imageInfoPritara.GetAlphaLevel();
+                alphaLevel = this._imageInfoPritara.GetAlphaLevel();
                 GC.KeepAlive(this);
-                return (int)num;
+                return (int)alphaLevel;
             }
             // Images without adjustable blending report the fully infrared value.
             return this.GetImageTypeCompatibleBlendingLevelValueForFullIR();
@@ -179,9 +179,9 @@ namespace Selmetra.Thermography.IRImage
         protected override Size GetStandardTargetImageSize()
         {
             Size size;
-            int num;
-            num = this._cameraInfoPritara.GetVLSensorHeight();
-            size = new Size((int)this._cameraInfoPritara.GetVLSensorWidth(), num);
+            int sensorHeight;
+            sensorHeight = this._cameraInfoPritara.GetVLSensorHeight();
+            size = new Size((int)this._cameraInfoPritara.GetVLSensorWidth(), sensorHeight);
             Size size2;
             size2 = size;
             GC.KeepAlive(this);
@@ -197,9 +197,9 @@ namespace Selmetra.Thermography.IRImage
             if (this.ContainsEmbeddedControlImage())
             {
                 Size size;
-                int num;
-                num = this._cameraInfoPritara.GetVLSensorHeight();
-                size = new Size((int)this._cameraInfoPritara.GetVLSensorWidth(), num);
+                int sensorHeight;
+                sensorHeight = this._cameraInfoPritara.GetVLSensorHeight();
+                size = new Size((int)this._cameraInfoPritara.GetVLSensorWidth(), sensorHeight);
                 standardTargetImageSize = this._controlImage.op_MemberSelection().GetPIPAreaSize(size);
             }
             GC.KeepAlive(this);
@@ -219,9 +219,9 @@ namespace Selmetra.Thermography.IRImage
         protected override Size GetTIDeviceIRModelSensorSize_ImageTypeSpecific()
         {
             Size size;
-            int num;
-            num = this._cameraInfoPritara.GetIRSensorHeight();
-            size = new Size((int)this._cameraInfoPritara.GetIRSensorWidth(), num);
+            int sensorHeight;
+            sensorHeight = this._cameraInfoPritara.GetIRSensorHeight();
+            size = new Size((int)this._cameraInfoPritara.GetIRSensorWidth(), sensorHeight);
             Size size2;
             size2 = size;
             GC.KeepAlive(this);
@@ -231,9 +231,9 @@ namespace Selmetra.Thermography.IRImage
         protected override Size GetTIDeviceVLSensorSize_ImageTypeSpecific()
         {
             Size size;
-            int num;
-            num = this._cameraInfoPritara.GetVLSensorHeight();
-            size = new Size((int)this._cameraInfoPritara.GetVLSensorWidth(), num);
+            int sensorHeight;
+            sensorHeight = this._cameraInfoPritara.GetVLSensorHeight();
+            size = new Size((int)this._cameraInfoPritara.GetVLSensorWidth(), sensorHeight);
             Size size2;
             size2 = size;
             GC.KeepAlive(this);
@@ -242,7 +242,7 @@ namespace Selmetra.Thermography.IRImage
 
         protected override void CheckRadiometryCoefficients_ImageTypeSpecific()
         {
-            IIRSensorData2 data2;
+            IIRSensorData2 sensorData;
             float transmission;
             float bgTempC;
             float emissivity;
@@ -252,10 +252,10 @@ namespace Selmetra.Thermography.IRImage
             {
                 throw new ApplicationException("");
             }
-            data2 = (IIRSensorData2)IIRDataServices.GetIRSensorData(this._loader.Get());
-            emissivity = data2.GetEmissivity();
-            bgTempC = data2.GetBgTempC();
-            transmission = data2.GetTransmissionCorrectionCoefficient();
+            sensorData = (IIRSensorData2)IIRDataServices.GetIRSensorData(this._loader.Get());
+            emissivity = sensorData.GetEmissivity();
+            bgTempC = sensorData.GetBgTempC();
+            transmission = sensorData.GetTransmissionCorrectionCoefficient();
             // Any NaN or infinite emissivity, background temperature or transmission coefficient
             // aborts the check before anything is written back, so a partial repair is never
             // stored.
@@ -266,12 +266,12 @@ namespace Selmetra.Thermography.IRImage
             // Emissivity is normalized and always written back, even when normalization leaves it
             // unchanged.
             TempHelpers.NormalizeEmissivity(ref emissivity);
-            data2.SetEmissivity(emissivity);
+            sensorData.SetEmissivity(emissivity);
             // An out-of-range background temperature is replaced with absolute zero rather than
             // rejected, so the check never throws for it.
             if (!TempHelpers.IsValidTempC(bgTempC))
             {
-                data2.SetBgTempC(-273.15f);
+                sensorData.SetBgTempC(-273.15f);
             }
             // Values in (0.25, 0.3) are raised to 0.3 and values above 1 are capped at 1. A value
             // exactly 0.25 or below also lands on 0.3. Values in [0.3, 1] pass through unchanged,
@@ -280,11 +280,11 @@ namespace Selmetra.Thermography.IRImage
             {
                 if (transmission < 0.3f)
                 {
-                    data2.SetTransmissionCorrectionCoefficient(0.3f);
+                    sensorData.SetTransmissionCorrectionCoefficient(0.3f);
                 }
                 else if (transmission > 1f)
                 {
-                    data2.SetTransmissionCorrectionCoefficient(1f);
+                    sensorData.SetTransmissionCorrectionCoefficient(1f);
                 }
             }
             GC.KeepAlive(this);
@@ -292,18 +292,18 @@ namespace Selmetra.Thermography.IRImage
 
         protected override string GetTIDeviceModelName_ImageTypeSpecific()
         {
-            IIRCameraInfo3 info0;
-            string local1;
-            info0 = this._cameraInfoPritara;
-            if (info0 == null)
+            IIRCameraInfo3 cameraInfo;
+            string modelName;
+            cameraInfo = this._cameraInfoPritara;
+            if (cameraInfo == null)
             {
                 return null;
             }
-            local1 = info0.GetModelName();
-            if (!string.IsNullOrEmpty(local1))
+            modelName = cameraInfo.GetModelName();
+            if (!string.IsNullOrEmpty(modelName))
             {
                 GC.KeepAlive(this);
-                return local1;
+                return modelName;
             }
             // A missing model name falls back to a generic series name, but a missing camera info
             // returns null.
@@ -312,28 +312,28 @@ namespace Selmetra.Thermography.IRImage
 
         protected override string GetTIDeviceSerialNumber_ImageTypeSpecific()
         {
-            IIRCameraInfo3 info0;
-            string local1;
-            info0 = this._cameraInfoPritara;
-            local1 = info0 == null ? null : info0.GetTIDeviceSerialNumberString();
+            IIRCameraInfo3 cameraInfo;
+            string serialNumber;
+            cameraInfo = this._cameraInfoPritara;
+            serialNumber = cameraInfo == null ? null : cameraInfo.GetTIDeviceSerialNumberString();
             GC.KeepAlive(this);
-            return local1;
+            return serialNumber;
         }
 
         protected override long GetCaptureDateTimeInWindowsFormat_ImageTypeSpecific()
         {
-            long num;
-            num = this._imageInfoPritara.GetImageTimestampInWindowsFormat();
+            long windowsTimestamp;
+            windowsTimestamp = this._imageInfoPritara.GetImageTimestampInWindowsFormat();
             GC.KeepAlive(this);
-            return num;
+            return windowsTimestamp;
         }
 
         protected override TemperatureUnit GetDefaultTempUnits_ImageTypeSpecific()
         {
-            TemperatureUnit local1;
-            local1 = this._imageInfoPritara.GetDisplayTemperatureUnits();
+            TemperatureUnit displayUnits;
+            displayUnits = this._imageInfoPritara.GetDisplayTemperatureUnits();
             GC.KeepAlive(this);
-            return local1;
+            return displayUnits;
         }
 
         protected override void SetDefaultTempUnits_ImageTypeSpecific(TemperatureUnit desiredTempUnits)
@@ -345,22 +345,22 @@ namespace Selmetra.Thermography.IRImage
         [return: MarshalAs(UnmanagedType.U1)]
         protected virtual bool UpdateTDataSegments()
         {
-            bool local1;
+            bool recalculated;
             ICalibratedMeasurementPoint point;
             ICalibratedMeasurementPointBackup backup;
-            IIRSensorData2 data0;
-            local1 = false;
+            IIRSensorData2 sensorData;
+            recalculated = false;
             point = this.GetCalibratedMeasurementPoint(SegmentType.T_DATA_IMAGER_MARKERS, null);
             backup = this.GetCalibratedMeasurementPointBackup(SegmentType.T_DATA_RAW_BACKUP_AND_RECALC_PARMS, null);
             // Without a backup segment there is nothing to recalculate from, so the method returns
             // false and the marker point keeps its current value.
             if (null != backup && null != point)
             {
-                data0 = this.GetIRSensorData(SegmentType.T_DATA_IR_SENSOR_DATA, null);
-                local1 = point.Recalculate(backup, data0.GetEmissivity(), data0.GetBgTempC());
+                sensorData = this.GetIRSensorData(SegmentType.T_DATA_IR_SENSOR_DATA, null);
+                recalculated = point.Recalculate(backup, sensorData.GetEmissivity(), sensorData.GetBgTempC());
             }
             GC.KeepAlive(this);
-            return local1;
+            return recalculated;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -369,14 +369,14 @@ namespace Selmetra.Thermography.IRImage
             ICalibratedMeasurementPointBackup backup;
             IIRSensorData2 data;
             LoaderHandle loader;
-            int num = 0;
+            int errorCode = 0;
             this.GetCalibratedMeasurementPoint(SegmentType.T_DATA_IMAGER_MARKERS, null);
             if (null == this.GetCalibratedMeasurementPoint(SegmentType.T_DATA_RAW_BACKUP_AND_RECALC_PARMS, null))
             {
                 data = this.GetIRSensorData(SegmentType.T_DATA_IR_SENSOR_DATA, null);
                 // Asks the loader to add the backup segment. It is then looked up again, because
                 // the creation call does not return it.
-                this._loader.op_MemberSelection().AddDataSegment(SegmentType.T_DATA_RAW_BACKUP_AND_RECALC_PARMS, ref num);
+                this._loader.op_MemberSelection().AddDataSegment(SegmentType.T_DATA_RAW_BACKUP_AND_RECALC_PARMS, ref errorCode);
                 backup = this.GetCalibratedMeasurementPoint(SegmentType.T_DATA_RAW_BACKUP_AND_RECALC_PARMS, null) as ICalibratedMeasurementPointBackup;
                 // If the added segment cannot be read back as a backup, nothing is initialized and
                 // the method still reports success.
@@ -392,23 +392,23 @@ namespace Selmetra.Thermography.IRImage
 
         protected override float GetEmissivity_ImageTypeSpecific()
         {
-            float num;
-            IIRSensorData2 data0;
+            float emissivity;
+            IIRSensorData2 sensorData;
             // Returns 0 when there is no sensor data segment, an emissivity no real reading has.
-            num = 0f;
-            data0 = (IIRSensorData2)IIRDataServices.GetIRSensorData(this._loader.Get());
-            if (null != data0)
+            emissivity = 0f;
+            sensorData = (IIRSensorData2)IIRDataServices.GetIRSensorData(this._loader.Get());
+            if (null != sensorData)
             {
-                num = data0.GetEmissivity();
+                emissivity = sensorData.GetEmissivity();
             }
             GC.KeepAlive(this);
-            return num;
+            return emissivity;
         }
 
         protected override float SetEmissivity_ImageTypeSpecific(float emissivity)
         {
             float storedEmissivity;
-            IIRSensorData2 data0;
+            IIRSensorData2 sensorData;
             float appliedEmissivity;
             // The backup must be taken before the new emissivity is applied, so the recalculation
             // in UpdateTDataSegments starts from the raw values saved before any change.
@@ -416,15 +416,15 @@ namespace Selmetra.Thermography.IRImage
             // The image info copy is updated first so it still holds the new value if the sensor
             // data segment is absent. In that case the image info value is returned instead.
             this._imageInfoPritara.SetEmissivity(emissivity);
-            data0 = (IIRSensorData2)IIRDataServices.GetIRSensorData(this._loader.Get());
-            if (null != data0)
+            sensorData = (IIRSensorData2)IIRDataServices.GetIRSensorData(this._loader.Get());
+            if (null != sensorData)
             {
-                data0.SetEmissivity(emissivity);
+                sensorData.SetEmissivity(emissivity);
                 // Recalculates the measurement point from the saved backup with the new
                 // emissivity. The value read back afterwards may differ from the argument if the
                 // setter adjusts it.
                 this.UpdateTDataSegments();
-                appliedEmissivity = data0.GetEmissivity();
+                appliedEmissivity = sensorData.GetEmissivity();
                 GC.KeepAlive(this);
                 return appliedEmissivity;
             }
@@ -445,34 +445,34 @@ namespace Selmetra.Thermography.IRImage
 
         protected override float GetBackgroundTempC_ImageTypeSpecific()
         {
-            float num;
-            IIRSensorData2 data0;
+            float bgTempC;
+            IIRSensorData2 sensorData;
             // -274 lies below absolute zero, so callers can tell that no sensor data was present.
-            num = -274f;
-            data0 = (IIRSensorData2)IIRDataServices.GetIRSensorData(this._loader.Get());
-            if (null != data0)
+            bgTempC = -274f;
+            sensorData = (IIRSensorData2)IIRDataServices.GetIRSensorData(this._loader.Get());
+            if (null != sensorData)
             {
-                num = data0.GetBgTempC();
+                bgTempC = sensorData.GetBgTempC();
             }
             GC.KeepAlive(this);
-            return num;
+            return bgTempC;
         }
 
         protected override float SetBackgroundTempC_ImageTypeSpecific(float bgTempC)
         {
             float storedBgTempC;
-            IIRSensorData2 data0;
+            IIRSensorData2 sensorData;
             float appliedBgTempC;
             // Same order as SetEmissivity_ImageTypeSpecific: back up the raw segment, update the
             // image info, then update the sensor data and recalculate.
             this.BackupTDataSegment();
             this._imageInfoPritara.SetBgTempC(bgTempC);
-            data0 = (IIRSensorData2)IIRDataServices.GetIRSensorData(this._loader.Get());
-            if (null != data0)
+            sensorData = (IIRSensorData2)IIRDataServices.GetIRSensorData(this._loader.Get());
+            if (null != sensorData)
             {
-                data0.SetBgTempC(bgTempC);
+                sensorData.SetBgTempC(bgTempC);
                 this.UpdateTDataSegments();
-                appliedBgTempC = data0.GetBgTempC();
+                appliedBgTempC = sensorData.GetBgTempC();
                 GC.KeepAlive(this);
                 return appliedBgTempC;
             }
@@ -483,50 +483,50 @@ namespace Selmetra.Thermography.IRImage
 
         protected override IRLENS_TYPE GetIRLensType_ImageTypeSpecific()
         {
-            IRLENS_TYPE local1;
-            local1 = this._imageInfoPritara.GetIRLensType();
+            IRLENS_TYPE lensType;
+            lensType = this._imageInfoPritara.GetIRLensType();
             GC.KeepAlive(this);
-            return local1;
+            return lensType;
         }
 
         protected override string GetIRLensDescription_ImageTypeSpecific()
         {
-            string local1;
-            IIRImageInfoV1 info0;
-            string local2;
-            info0 = this._imageInfoPritara;
+            string description;
+            IIRImageInfoV1 imageInfo;
+            string lensDescription;
+            imageInfo = this._imageInfoPritara;
             // An empty string, not null, is returned when image info is missing, unlike the model
             // name getter.
-            if (info0 == null)
+            if (imageInfo == null)
             {
-                local1 = string.Empty;
+                description = string.Empty;
             }
             else
             {
-                local2 = info0.GetIRLensDescription();
-                local1 = local2;
+                lensDescription = imageInfo.GetIRLensDescription();
+                description = lensDescription;
             }
             GC.KeepAlive(this);
-            return local1;
+            return description;
         }
 
         protected override string GetIRLensSerialNumber_ImageTypeSpecific()
         {
-            string local1;
-            IIRImageInfoV1 info0;
-            string local2;
-            info0 = this._imageInfoPritara;
-            if (info0 == null)
+            string serialNumber;
+            IIRImageInfoV1 imageInfo;
+            string lensSerialNumber;
+            imageInfo = this._imageInfoPritara;
+            if (imageInfo == null)
             {
-                local1 = string.Empty;
+                serialNumber = string.Empty;
             }
             else
             {
-                local2 = info0.GetIRLensSerialNumber();
-                local1 = local2;
+                lensSerialNumber = imageInfo.GetIRLensSerialNumber();
+                serialNumber = lensSerialNumber;
             }
             GC.KeepAlive(this);
-            return local1;
+            return serialNumber;
         }
 
         protected override IRLENS_TYPE GetAddOnIRLensType_ImageTypeSpecific()
@@ -548,19 +548,19 @@ namespace Selmetra.Thermography.IRImage
         [return: MarshalAs(UnmanagedType.U1)]
         protected override bool IsPIPModeSupported_CameraSpecific()
         {
-            bool local1;
-            local1 = this._controlImage.op_MemberSelection().IsPIPModeSupported() && this._imageInfoPritara.IsPIPModeSupported();
+            bool pipModeSupported;
+            pipModeSupported = this._controlImage.op_MemberSelection().IsPIPModeSupported() && this._imageInfoPritara.IsPIPModeSupported();
             GC.KeepAlive(this);
-            return local1;
+            return pipModeSupported;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         protected override bool IsPIPModeRequired_CameraSpecific()
         {
-            bool local1;
-            local1 = this._controlImage.op_MemberSelection().IsPIPModeSupported() && this._controlImage.op_MemberSelection().IsPIPModeRequired();
+            bool pipModeRequired;
+            pipModeRequired = this._controlImage.op_MemberSelection().IsPIPModeSupported() && this._controlImage.op_MemberSelection().IsPIPModeRequired();
             GC.KeepAlive(this);
-            return local1;
+            return pipModeRequired;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -588,10 +588,10 @@ namespace Selmetra.Thermography.IRImage
         [return: MarshalAs(UnmanagedType.U1)]
         protected override bool GetPIPMode_ImageTypeSpecific()
         {
-            bool local1;
-            local1 = this._imageInfoPritara.GetPIPMode();
+            bool pipMode;
+            pipMode = this._imageInfoPritara.GetPIPMode();
             GC.KeepAlive(this);
-            return local1;
+            return pipMode;
         }
 
         protected override void SetPIPMode_ImageTypeSpecific([MarshalAs(UnmanagedType.U1)]bool pipMode)
@@ -602,12 +602,12 @@ namespace Selmetra.Thermography.IRImage
 
         protected override IIRPaletteData GetPaletteData_ImageTypeSpecific()
         {
-            IIRPaletteData local1;
-            IPaletteDataContainer container0;
-            container0 = this.GetPaletteData2(SegmentType.RADIOMETRIC_PALETTE_DATA, null);
-            local1 = null == container0 ? null : container0.GetPaletteData();
+            IIRPaletteData paletteData;
+            IPaletteDataContainer container;
+            container = this.GetPaletteData2(SegmentType.RADIOMETRIC_PALETTE_DATA, null);
+            paletteData = null == container ? null : container.GetPaletteData();
             GC.KeepAlive(this);
-            return local1;
+            return paletteData;
         }
 
         protected override ITempAlarmData GetTempAlarmData_ImageTypeSpecific()
@@ -617,24 +617,24 @@ namespace Selmetra.Thermography.IRImage
             // "unsupported".
             if (this.ContainsEmbeddedControlImage() && this.IsBlendingLevelAdjustmentSupported())
             {
-                ITempAlarmData local1;
-                IPaletteDataContainer container0;
-                container0 = this.GetPaletteData2(SegmentType.RADIOMETRIC_PALETTE_DATA, null);
-                local1 = null == container0 ? null : container0.GetTempAlarmData();
-                if (null == local1)
+                ITempAlarmData tempAlarmData;
+                IPaletteDataContainer container;
+                container = this.GetPaletteData2(SegmentType.RADIOMETRIC_PALETTE_DATA, null);
+                tempAlarmData = null == container ? null : container.GetTempAlarmData();
+                if (null == tempAlarmData)
                 {
                     throw new ApplicationException("tempAlarmData");
                 }
                 GC.KeepAlive(this);
-                return local1;
+                return tempAlarmData;
             }
             return null;
         }
 
         protected override int EnsureColorAlarmsSegmentPresence()
         {
-            ITempAlarmData local2;
-            IPaletteDataContainer container0;
+            ITempAlarmData tempAlarmData;
+            IPaletteDataContainer container;
             // Returns 0 when the proxy already exists or is created, 8 when creating it runs out
             // of memory, and 13 when the palette segment has no alarm data.
             if (null != this._colorAlarmSettings.get())
@@ -642,13 +642,13 @@ namespace Selmetra.Thermography.IRImage
                 GC.KeepAlive(this);
                 return 0;
             }
-            container0 = this.GetPaletteData2(SegmentType.RADIOMETRIC_PALETTE_DATA, null);
-            local2 = null == container0 ? null : container0.GetTempAlarmData();
-            if (null != local2)
+            container = this.GetPaletteData2(SegmentType.RADIOMETRIC_PALETTE_DATA, null);
+            tempAlarmData = null == container ? null : container.GetTempAlarmData();
+            if (null != tempAlarmData)
             {
                 try
                 {
-                    this._colorAlarmSettings.reset(new TempAlarmScaleProxy(local2));
+                    this._colorAlarmSettings.reset(new TempAlarmScaleProxy(tempAlarmData));
                 }
                 catch (OutOfMemoryException)
                 {
@@ -663,10 +663,10 @@ namespace Selmetra.Thermography.IRImage
 
         public virtual Rectangle GetCenterBoxRectangle()
         {
-            Rectangle local1;
-            local1 = this._imageInfoPritara.GetCenterBoxRectangle();
+            Rectangle centerBoxRectangle;
+            centerBoxRectangle = this._imageInfoPritara.GetCenterBoxRectangle();
             GC.KeepAlive(this);
-            return local1;
+            return centerBoxRectangle;
         }
 
         public virtual void SetCenterBoxAverageTemperature(float value)
@@ -730,9 +730,9 @@ namespace Selmetra.Thermography.IRImage
             [return: MarshalAs(UnmanagedType.U1)]
             public override bool ReadUltraContrastModeField()
             {
-                bool local1;
-                local1 = base.ReadUltraContrastModeField();
-                return local1;
+                bool ultraContrastMode;
+                ultraContrastMode = base.ReadUltraContrastModeField();
+                return ultraContrastMode;
             }
 
             [return: MarshalAs(UnmanagedType.U1)]
