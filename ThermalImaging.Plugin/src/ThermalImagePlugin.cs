@@ -41,7 +41,7 @@ namespace ThermalImaging.Plugin
         /// Stored as the severity whenever the image has none, so such images count as having no
         /// alert.
         /// </summary>
-        const string SEVERITYNONE = "None"; //Bug 5049
+        const string SEVERITYNONE = "None";
         private BatchIrAnalysisViewModel _batchEditAnalysisVm;
         private VideoPlayerViewModel _videoPlayerVM;
         #endregion
@@ -177,7 +177,7 @@ namespace ThermalImaging.Plugin
         }
 
         /// <summary>
-        /// Determines if the plugin supports editing this measurement type. Thermal Image plug returns true for previous version .IS2, and ALL file format images(>= V4.0) i.e, .IS3 also!(Rel102 - Bug 1894)
+        /// Determines if the plugin supports editing this measurement type. Thermal Image plug returns true for previous version .IS2, and ALL file format images(>= V4.0) i.e, .IS3 also!
         /// </summary>
         /// <param name="measurementHeader"></param>
         /// <returns></returns>
@@ -188,7 +188,7 @@ namespace ThermalImaging.Plugin
         }
 
         /// <summary>
-        /// Determines if the plugin supports editing this measurement type. Thermal Image plug returns true for previous version .IS2, and ALL file format images(>= V4.0) i.e, .IS3 also!(Rel102 - Bug 1894)
+        /// Determines if the plugin supports editing this measurement type. Thermal Image plug returns true for previous version .IS2, and ALL file format images(>= V4.0) i.e, .IS3 also!
         /// </summary>
         /// <param name="measurementType"></param>
         /// <returns></returns>
@@ -410,7 +410,7 @@ namespace ThermalImaging.Plugin
                     }
                 }
 
-                //Bug 5049 - In the past All image files had severity value stored during creation, later it was optional to the user, 
+                //In the past All image files had severity value stored during creation, later it was optional to the user, 
                 //so showing the Alert Icon if severity value is null or "None". Other Functionality Logs these details with Severity as "None", Hence 
                 // now showing the NoAlert Icon.
                 properties.Severity = string.IsNullOrEmpty(imageInfo.Severity) ? SEVERITYNONE : imageInfo.Severity;

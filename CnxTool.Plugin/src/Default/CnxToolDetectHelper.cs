@@ -243,7 +243,7 @@ namespace CnxTool.Plugin.Default
                     {
                         // Waits 2000 ms before the firmware check so any pending serial response
                         // clears first; otherwise the check reads the wrong reply.
-                        _threadSleeper.Sleep(2000); //EEV-3033: Minor delay fix before Firmware check; If any Serial response pending will be cleared instead we get wrong response
+                        _threadSleeper.Sleep(2000); //Minor delay fix before Firmware check; If any Serial response pending will be cleared instead we get wrong response
                         cnxDevice.CheckAndUpdateFirmware();
                     }
                 });

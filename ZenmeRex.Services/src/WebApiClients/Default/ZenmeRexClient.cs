@@ -97,7 +97,6 @@ namespace ZenmeRex.Services.WebApiClients.Default
                 var tokenInvalid = String.IsNullOrEmpty(user.Token);
 
 
-                //IPSO-9701 
                 if ((tokenInvalid || tokenExpired) && !_refreshTokenInProgress) //Request new token
                 {
                     // The flag is static and is set before taking the lock, so other instances and
@@ -151,7 +150,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
                     {
                         user.Token = null;
                         this._settingsManager.Token = null;
-                        _refreshTokenInProgress = false; //IPSO-9701 
+                        _refreshTokenInProgress = false;
                         return;
                     }
 
@@ -160,7 +159,7 @@ namespace ZenmeRex.Services.WebApiClients.Default
                     this._settingsManager.Token = user.Token;
 
                 }
-                else if ((tokenInvalid || tokenExpired) && _refreshTokenInProgress) //IPSO-9701 
+                else if ((tokenInvalid || tokenExpired) && _refreshTokenInProgress)
                 {
                     // While a refresh is marked in progress, each caller that still sees a bad
                     // token counts one attempt; on the third (MAX_FAILED_REFRESH_ATTEMPTS) the

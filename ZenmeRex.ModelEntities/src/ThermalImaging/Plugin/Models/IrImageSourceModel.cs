@@ -1047,7 +1047,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
 
                         if (!string.IsNullOrEmpty(refMarkerName))
                         {
-                            //##Referencemarker is added for DC-8713
+                            //##Referencemarker is added
                             //##The historyview backend label shows temperature as reference marker+deltatref.
                             SetLabelValue(referenceMarker?.IrMarker, point.IrMarker, point);
                         }
