@@ -899,7 +899,7 @@ namespace BriviFen.Model.DeviceSpecific
                 short middle = short.Parse(reader.ReadElementString("middle"));
                 short minor = short.Parse(reader.ReadElementString("minor"));
 
-                VersionInfo v = VersionInfo.New((short)(byte)major, (short)(byte)middle, minor);
+                VersionInfo v = VersionInfo.New((byte)major, (byte)middle, minor);
 
                 reader.Close();
                 reader = null;
@@ -1003,7 +1003,7 @@ namespace BriviFen.Model.DeviceSpecific
                     {"Authenticate", pin}
                 };
                 var reqStr = JsonConvert.SerializeObject(new RequestChallenge<string>(lockIdentifier));
-                var response = ((IFileCrud)fileCrud).Update(resourcePath, reqStr, header);
+                var response = fileCrud.Update(resourcePath, reqStr, header);
                 if (!String.IsNullOrEmpty(response) && response.Contains("Unknown Content-Type!"))
                 {
                     response = response.Replace("Unknown Content-Type!", "");
@@ -1026,7 +1026,7 @@ namespace BriviFen.Model.DeviceSpecific
             {
                 string resourcePath = String.Format(Config.ResourcePaths["lockstatus"], Protocol);
                 var reqStr = JsonConvert.SerializeObject(new RequestChallenge<string>(lockIdentifier));
-                var response = ((IFileCrud)fileCrud).Update(resourcePath, reqStr);
+                var response = fileCrud.Update(resourcePath, reqStr);
                 if (!String.IsNullOrEmpty(response) && response.Contains("Unknown Content-Type!"))
                 {
                     response = response.Replace("Unknown Content-Type!", "");

@@ -157,7 +157,7 @@ namespace BriviFen.Scanner.Default
                             instance.ConnectionAddress = connectedDevice.Key;
                             // Each device gets its own clone of the configuration, so changes to
                             // one device never reach the shared configuration or other devices.
-                            instance.Configuration = (SelmetraDeviceConfiguration)((ICloneable)configurationXml).Clone();
+                            instance.Configuration = (SelmetraDeviceConfiguration)configurationXml.Clone();
                             config.Add(instance, connectedDevice.Value.Type);
                         }
                     }
