@@ -153,7 +153,7 @@ namespace ExistingMeasurementSyncService
                         _existingMeasurementSyncTaskCancellation = new CancellationTokenSource();
                         CloudSynchronizeWrapperDataService cloudSynchronizeWrapperDataService = new CloudSynchronizeWrapperDataService();
                         IExistingMeasurementSyncZenmeRexServiceClient existingMeasurementSyncServiceClient = new ExistingMeasurementSyncZenmeRexServiceClient(new WebApiClient());
-                        _wrapper = new ExistingMeasurementSyncWrapper((ICloudSynchronizeWrapperDataService)cloudSynchronizeWrapperDataService, existingMeasurementSyncServiceClient);
+                        _wrapper = new ExistingMeasurementSyncWrapper(cloudSynchronizeWrapperDataService, existingMeasurementSyncServiceClient);
                     }
                 }
 
