@@ -31,7 +31,7 @@ namespace msclr
 			// Resetting to the same instance is a no-op, so the held object is not disposed while
 			// it is still in use.
 			if(object.ReferenceEquals(ptr, _new_ptr) == false) {
-				if (ptr != null) { ((IDisposable)ptr).Dispose(); }
+				if (ptr != null) { ptr.Dispose(); }
 				m_handle = _new_ptr;
 			}
 		}
@@ -41,7 +41,7 @@ namespace msclr
 		/// </summary>
 		private void UsedInCppOnly_Dispose() {
 			AutoResetEvent ptr = m_handle;
-			if (ptr != null) { ((IDisposable)ptr).Dispose(); }
+			if (ptr != null) { ptr.Dispose(); }
 			GC.KeepAlive(this);
 		}
 
@@ -86,13 +86,13 @@ namespace msclr
 		{
 			ManualResetEvent ptr = m_handle;
 			if(object.ReferenceEquals(ptr, _new_ptr) == false) {
-				if (ptr != null) { ((IDisposable)ptr).Dispose(); }
+				if (ptr != null) { ptr.Dispose(); }
 				m_handle = _new_ptr;
 			}
 		}
 		private void UsedInCppOnly_Dispose() {
 			ManualResetEvent ptr = m_handle;
-			if (ptr != null) { ((IDisposable)ptr).Dispose(); }
+			if (ptr != null) { ptr.Dispose(); }
 			GC.KeepAlive(this);
 		}
 
@@ -137,13 +137,13 @@ namespace msclr
 		{
 			Semaphore ptr = m_handle;
 			if(object.ReferenceEquals(ptr, _new_ptr) == false) {
-				if (ptr != null) { ((IDisposable)ptr).Dispose(); }
+				if (ptr != null) { ptr.Dispose(); }
 				m_handle = _new_ptr;
 			}
 		}
 		private void UsedInCppOnly_Dispose() {
 			Semaphore ptr = m_handle;
-			if (ptr != null) { ((IDisposable)ptr).Dispose(); }
+			if (ptr != null) { ptr.Dispose(); }
 			GC.KeepAlive(this);
 		}
 
