@@ -459,7 +459,7 @@ namespace Selmetra.Thermography.IRAccess.GuideIS2Export
       } // End forach
 
       // We don't want to proceed with a curve file generated for which we don't have most coefficient sets.
-      double percentCurveSegmentSetsFailed                         = 100.0f * ((float) curveSegmentSets.Count) / ((float)(curveSegmentSets.Count + failureCount));
+      double percentCurveSegmentSetsFailed                         = 100.0f * curveSegmentSets.Count / (curveSegmentSets.Count + failureCount);
       if (percentCurveSegmentSetsFailed <= 70.0f)
       {
         throw new ArgumentException("Inadequate data samples for complete conversion!");

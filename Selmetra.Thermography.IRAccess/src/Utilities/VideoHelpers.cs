@@ -238,7 +238,7 @@ namespace Selmetra.Thermography.IRAccess.Utilities
 					backgroundWorker.ReportProgress(progress);
 
 					// check for token stream
-					tcpResponseReader = (StreamReader)runit.StandardError;
+					tcpResponseReader = runit.StandardError;
 					do
 					{
 						string line = tcpResponseReader.ReadLine();
@@ -342,7 +342,7 @@ namespace Selmetra.Thermography.IRAccess.Utilities
 						runit.Start();
 
 						// read the output stream for information
-						StreamReader tcpResponseReader = (StreamReader)runit.StandardError;
+						StreamReader tcpResponseReader = runit.StandardError;
 						do
 						{
 							string line = tcpResponseReader.ReadLine();
@@ -638,7 +638,7 @@ namespace Selmetra.Thermography.IRAccess.Utilities
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			Rectangle rect = e.ClipRectangle;
-			rect.Width = (int)(rect.Width * ((double)Value / (double)Maximum)) - 4;
+			rect.Width = (int)(rect.Width * ((double)Value / Maximum)) - 4;
 
 			// Draw the default progress bar
 			if (ProgressBarRenderer.IsSupported)
