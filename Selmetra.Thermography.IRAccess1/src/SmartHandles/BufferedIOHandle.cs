@@ -30,7 +30,7 @@ namespace SmartHandles
         public unsafe void reset(BufferedIO _new_ptr__)
         {
             BufferedIO ptr = m_handle;
-            if ((object)ptr != (object)_new_ptr__)
+            if (ptr != _new_ptr__)
             {
                 if (ptr != null)
                 {

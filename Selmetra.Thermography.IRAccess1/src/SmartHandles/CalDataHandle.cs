@@ -34,7 +34,7 @@ namespace SmartHandles
 		public void reset(NemesisCalDataExtensionRoot newPtr)
 		{
 			NemesisCalDataExtensionRoot current = m_handle;
-			if ((object)current != (object)newPtr)
+			if (current != newPtr)
 			{
 				if (current != null)
 				{

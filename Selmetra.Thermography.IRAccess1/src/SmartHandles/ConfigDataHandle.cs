@@ -49,7 +49,7 @@ namespace SmartHandles
         public unsafe void reset(ConfigData _new_ptr__)
         {
             ConfigData ptr = m_handle;
-            if ((object)ptr != (object)_new_ptr__)
+            if (ptr != _new_ptr__)
             {
                 if (ptr != null)
                 {

@@ -46,7 +46,7 @@ namespace SmartHandles
         {
             if (m_handle != null)
             {
-                IDisposable maybeDisposable = m_handle as IDisposable;
+                IDisposable maybeDisposable = m_handle;
                 if (maybeDisposable != null)
                     maybeDisposable.Dispose();
             }

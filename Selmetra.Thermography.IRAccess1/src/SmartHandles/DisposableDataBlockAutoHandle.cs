@@ -26,7 +26,7 @@ namespace SmartHandles {
 		#region Private members
 		void ReleaseHandle() {
 			if (m_handle != null) {
-				IDisposable disp = (m_handle as IDisposable);
+				IDisposable disp = (m_handle);
 				if (disp != null) disp.Dispose();
 			}
 			GC.KeepAlive (this);
@@ -86,7 +86,7 @@ namespace SmartHandles {
 			// that is being kept. Passing null disposes and clears the current block.
 			if (m_handle != _new_ptr) {
 				if (m_handle != null) {
-					IDisposable disp = (m_handle as IDisposable);
+					IDisposable disp = (m_handle);
 					if (disp != null) disp.Dispose();
 				}
 				m_handle = _new_ptr;

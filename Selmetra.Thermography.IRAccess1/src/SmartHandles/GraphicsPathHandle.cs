@@ -35,7 +35,7 @@ namespace SmartHandles
 			{
 				if (m_handle != null)
 				{
-					((IDisposable)m_handle).Dispose();
+					(m_handle).Dispose();
 				}
 				m_handle = _new_ptr;
 			}
@@ -50,7 +50,7 @@ namespace SmartHandles
 			GraphicsPath graphicsPath = m_handle;
 			if (graphicsPath != null)
 			{
-				((IDisposable)graphicsPath).Dispose();
+				(graphicsPath).Dispose();
 			}
 			GC.KeepAlive(this);
 		}

@@ -48,7 +48,7 @@ namespace SmartHandles
 				IRLoadable irloadable2 = irloadable;
 				if (irloadable2 != null)
 				{
-					((IDisposable)irloadable2).Dispose();
+					(irloadable2).Dispose();
 				}
 			}
 			GC.KeepAlive(this);

@@ -60,7 +60,7 @@ namespace SmartHandles
             PritaraImageInfoRoot InfoRoot = this.m_handle;
             // Resetting to the same object does nothing, so the held object is not disposed while
             // still in use.
-            if ((object)InfoRoot != (object)_new_ptr)
+            if (InfoRoot != _new_ptr)
             {
                 if (InfoRoot != null)
                 {

@@ -26,7 +26,7 @@ namespace SmartHandles
         public void reset(T _new_ptr)
         {
             T current = m_handle;
-            if ((object)current != (object)_new_ptr)
+            if (current != _new_ptr)
             {
                 (current as IDisposable)?.Dispose();
                 m_handle = _new_ptr;

@@ -32,7 +32,7 @@ namespace SmartHandles
 			IRasterizedIRMarkerIterator iRasterizedIRMarkerIterator = m_handle;
 			if (iRasterizedIRMarkerIterator != null && iRasterizedIRMarkerIterator is IDisposable)
 			{
-				(iRasterizedIRMarkerIterator as IDisposable).Dispose();
+				iRasterizedIRMarkerIterator.Dispose();
 			}
 			GC.KeepAlive(this);
 		}

@@ -21,7 +21,7 @@ namespace SmartHandles
         {
             IRMovieObjectBase current = this.m_handle;
             // Reference comparison, so resetting to the object already held does not dispose it.
-            if ((object) current != (object) _new_ptr)
+            if (current != _new_ptr)
             {
                 if (current != null)
                 {

@@ -25,7 +25,7 @@ namespace SmartHandles
             {
                 if (tLocal is IDisposable)
                 {
-                    IDisposable d = (IDisposable)tLocal;
+                    IDisposable d = tLocal;
                     d?.Dispose();
                 }
             }
@@ -68,13 +68,13 @@ namespace SmartHandles
             FrameCacheList tLocal = m_handle;
             // Resetting to the object already held is a no-op, which avoids disposing an object
             // that is still in use.
-            if ((object)tLocal != (object)_new_ptr)
+            if (tLocal != _new_ptr)
             {
                 if (tLocal != null)
                 {
                     if (tLocal is IDisposable)
                     {
-                        IDisposable d = (IDisposable)tLocal;
+                        IDisposable d = tLocal;
                         d?.Dispose();
                     }
                 }

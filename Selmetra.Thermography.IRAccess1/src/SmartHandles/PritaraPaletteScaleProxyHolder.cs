@@ -60,7 +60,7 @@ namespace SmartHandles
 		public void reset(IRImagePritara.IRPaletteScaleProxyPritaraInternal _new_ptr)
 		{
 			IRImagePritara.IRPaletteScaleProxyPritaraInternal old = m_handle;
-			if ((object)old != (object)_new_ptr)
+			if (old != _new_ptr)
 			{
 				if (old != null)
 				{

@@ -27,7 +27,7 @@ namespace SmartHandles
             IRSensorPritara current = this.m_handle;
             // Reset to the same instance is a no-op; otherwise the old sensor is disposed before
             // it is replaced.
-            if ((object) current != (object) _new_ptr)
+            if (current != _new_ptr)
             {
                 if (current != null)
                 {

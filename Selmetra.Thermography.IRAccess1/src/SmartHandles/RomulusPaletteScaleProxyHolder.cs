@@ -67,7 +67,7 @@ namespace SmartHandles
 
         public void reset()
         {
-            reset((IRImageRomulus.IRPaletteScaleProxyRomulusInternal)null);
+            reset(null);
         }
         
         /// <summary>

@@ -22,7 +22,7 @@ namespace SmartHandles {
 			return m_handle;
 		}
 		public void reset() {
-			reset((SegmentDescriptorList)null);
+			reset(null);
 		}
 		/// <summary>
 		/// Set the new wrapped object.
@@ -31,11 +31,11 @@ namespace SmartHandles {
 		public void reset(SegmentDescriptorList _new_ptr) {
 			// Resetting to the object already held is a no-op, so it is not disposed and then
 			// kept.
-			if ((object)m_handle != (object)_new_ptr) {
+			if (m_handle != _new_ptr) {
 				// The previous object is disposed before the new one is stored, so callers must
 				// not keep using a replaced list.
 				if (m_handle != null) {
-					IDisposable toDispose = (IDisposable)m_handle;
+					IDisposable toDispose = m_handle;
 					if (toDispose != null)
 						toDispose.Dispose();
 				}
@@ -48,7 +48,7 @@ namespace SmartHandles {
 		/// </summary>
 		private void dispose() {
 			if (valid()) {
-				IDisposable _ptr = (IDisposable)m_handle;
+				IDisposable _ptr = m_handle;
 				if (_ptr != null)
 					_ptr.Dispose();
 			}
@@ -138,7 +138,7 @@ namespace SmartHandles {
 		/// </summary>
 		/// <param name="_new_ptr">New managed object to set.</param>
 		public void reset(IS2Descriptor _new_ptr) {
-			if ((object)m_handle != (object)_new_ptr) {
+			if (m_handle != _new_ptr) {
 				if (m_handle != null) {
 					IDisposable toDispose = (object)m_handle as IDisposable;
 					if (toDispose != null)
@@ -164,7 +164,7 @@ namespace SmartHandles {
 			m_handle = _ptr;
 		}
 		public void reset() {
-			reset((IS2Descriptor)null);
+			reset(null);
 		}
 	}
 }

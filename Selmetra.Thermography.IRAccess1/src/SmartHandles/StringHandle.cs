@@ -42,7 +42,7 @@ namespace SmartHandles
 
         public void reset()
         {
-            reset((string)null);
+            reset(null);
         }
 
         // takes over the string held by the other handle

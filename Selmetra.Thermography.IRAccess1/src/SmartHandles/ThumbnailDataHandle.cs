@@ -34,7 +34,7 @@ namespace SmartHandles
 		public void reset(NemesisThumbnailDataRoot newPtr)
 		{
 			NemesisThumbnailDataRoot current = m_handle;
-			if ((object)current != (object)newPtr)
+			if (current != newPtr)
 			{
 				if (current != null)
 				{

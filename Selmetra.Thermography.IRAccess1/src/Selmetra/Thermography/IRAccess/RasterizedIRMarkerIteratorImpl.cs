@@ -67,7 +67,7 @@ namespace Selmetra.Thermography.IRAccess
 			// read from the head of the block.
 			if (coord == null)
 			{
-				ptr = (short*)(void*)_raster.op_MemberSelection().GetMemoryPtrDirect();
+				ptr = (short*)_raster.op_MemberSelection().GetMemoryPtrDirect();
 				short firstRow = *ptr;
 				ptr++;
 				// A leading -1 means an empty raster with no points.
@@ -130,7 +130,7 @@ namespace Selmetra.Thermography.IRAccess
 		{
 			ThrowIfDisposed();
 			irSensorRow = -1;
-			short* ptr = (short*)(void*)_raster.op_MemberSelection().GetMemoryPtrDirect();
+			short* ptr = (short*)_raster.op_MemberSelection().GetMemoryPtrDirect();
 			short firstRow = *ptr;
 			if (firstRow != -1)
 			{
@@ -142,7 +142,7 @@ namespace Selmetra.Thermography.IRAccess
 					int[] rasterLine = GetRasterLine(ptr);
 					// The end pointer is advanced by the line length in shorts (2 bytes each), so
 					// it lands on the -1 that closes this line.
-					_endOfRasterLine = (short*)((long)rasterLine.Length * 2L + (long)ptr);
+					_endOfRasterLine = (short*)(rasterLine.Length * 2L + (long)ptr);
 					irSensorRow = row;
 					return rasterLine;
 				}
@@ -176,7 +176,7 @@ namespace Selmetra.Thermography.IRAccess
 				endOfRasterLine += 2;
 				_endOfRasterLine = endOfRasterLine;
 				int[] rasterLine = GetRasterLine(endOfRasterLine);
-				_endOfRasterLine = (short*)((long)rasterLine.Length * 2L + (long)_endOfRasterLine);
+				_endOfRasterLine = (short*)(rasterLine.Length * 2L + (long)_endOfRasterLine);
 				irSensorRow = row;
 				return rasterLine;
 			}

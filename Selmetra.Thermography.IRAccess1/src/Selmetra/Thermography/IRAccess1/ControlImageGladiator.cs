@@ -54,7 +54,7 @@ namespace Selmetra.Thermography.IRAccess1
                 int fieldOfView_Y = (int)_fusionParallaxParameters.GetFieldOfView_Y();
                 // The field of view is read as an unsigned value. New has already checked it is
                 // within 1..640 by 1..480.
-                pipAreaSize = new Size((int)unchecked((uint)_fusionParallaxParameters.GetFieldOfView_X()), fieldOfView_Y);
+                pipAreaSize = new Size((int)unchecked(_fusionParallaxParameters.GetFieldOfView_X()), fieldOfView_Y);
             }
             GC.KeepAlive(this);
             return pipAreaSize;
@@ -69,9 +69,9 @@ namespace Selmetra.Thermography.IRAccess1
             }
             else
             {
-                double width = unchecked((uint)_width);
+                double width = unchecked(_width);
                 // For example, a width of 640 and a field of view of 320 give a ratio of 2.
-                result = (float)(width / unchecked((uint)_fusionParallaxParameters.GetFieldOfView_X()));
+                result = (float)(width / unchecked(_fusionParallaxParameters.GetFieldOfView_X()));
             }
             GC.KeepAlive(this);
             return result;

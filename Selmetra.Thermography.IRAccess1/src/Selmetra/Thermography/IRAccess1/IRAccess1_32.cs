@@ -44,7 +44,7 @@ namespace Selmetra.Thermography.IRAccess1
             {
                 // A null pointer with zero stride and zero byte count empties the stored thumbnail
                 // blob.
-                tid.SetThumbnailImageBlobPtr(null, (uint)0, (uint)0);
+                tid.SetThumbnailImageBlobPtr(null, 0, 0);
             }
             System.GC.KeepAlive(this);
         }
@@ -93,7 +93,7 @@ namespace Selmetra.Thermography.IRAccess1
                                 SmartHandles.GraphicsHandle g = new SmartHandles.GraphicsHandle();
                                 try
                                 {
-                                    g.reset(System.Drawing.Graphics.FromImage((System.Drawing.Bitmap)resizedFusedBmp_.@get()));
+                                    g.reset(System.Drawing.Graphics.FromImage(resizedFusedBmp_.@get()));
                                     if (null != g.op_MemberSelection())
                                     {
                                         // The copy area is clamped to the smaller of the two
@@ -112,7 +112,7 @@ namespace Selmetra.Thermography.IRAccess1
                                             // smaller copy area leaves uncovered.
                                             g.op_MemberSelection().FillRectangle(wBr, destRect);
                                         }
-                                        g.op_MemberSelection().DrawImage((System.Drawing.Bitmap)fusedBmp_.@get(), copyRect, srcRect, System.Drawing.GraphicsUnit.Pixel);
+                                        g.op_MemberSelection().DrawImage(fusedBmp_.@get(), copyRect, srcRect, System.Drawing.GraphicsUnit.Pixel);
                                     }
                                     // The Graphics object must be released before the bitmap it
                                     // draws on is handed over to fusedBmp_.
@@ -218,7 +218,7 @@ namespace Selmetra.Thermography.IRAccess1
                 }
                 // The center point uses the setup fetched before any segment is added, so it can
                 // be null on a file that had none.
-                this._centerPoint = new Selmetra.Thermography.IRAccess1.IRMarkerImpl(this, (Selmetra.Thermography.IRAccess.IR_MARKER_TYPE)0, centerPointMarkerSetup);
+                this._centerPoint = new Selmetra.Thermography.IRAccess1.IRMarkerImpl(this, 0, centerPointMarkerSetup);
                 Selmetra.Thermography.IRData.IIRImageInfoBase info = Selmetra.Thermography.IRData.IIRDataServices.GetThermalImageInfo((Selmetra.Thermography.IRAccess.TI_FAMILY)4, this._loader);
                 ii = (Selmetra.Thermography.IRData.IIRImageInfoV1)info;
                 SmartHandles.MarkerSegmentHandle ps2 = new SmartHandles.MarkerSegmentHandle();
@@ -334,7 +334,7 @@ namespace Selmetra.Thermography.IRAccess1
                                 SmartHandles.GraphicsHandle g = new SmartHandles.GraphicsHandle();
                                 try
                                 {
-                                    g.reset(System.Drawing.Graphics.FromImage((System.Drawing.Bitmap)resizedFusedBmp_.@get()));
+                                    g.reset(System.Drawing.Graphics.FromImage(resizedFusedBmp_.@get()));
                                     if (null != g.op_MemberSelection())
                                     {
                                         // If the width fits, the copy height is the width times
@@ -342,7 +342,7 @@ namespace Selmetra.Thermography.IRAccess1
                                         // For example, with a 160x120 thumbnail the ratio is about
                                         // 1.333, so the height is 213 and offsetY is (120-213)/2,
                                         // which gives -46.
-                                        double aspectRatio = ((double)origWidth) / ((double)origHeight);
+                                        double aspectRatio = ((double)origWidth) / origHeight;
                                         int sdx = System.Math.Min(origWidth, destWidth);
                                         int copyHeight = System.Math.Min(origHeight, destHeight);
                                         int offsetY;
@@ -362,7 +362,7 @@ namespace Selmetra.Thermography.IRAccess1
                                         {
                                             g.op_MemberSelection().FillRectangle(wBr, destRect);
                                         }
-                                        g.op_MemberSelection().DrawImage((System.Drawing.Bitmap)fusedBmp_.@get(), copyRect, srcRect, System.Drawing.GraphicsUnit.Pixel);
+                                        g.op_MemberSelection().DrawImage(fusedBmp_.@get(), copyRect, srcRect, System.Drawing.GraphicsUnit.Pixel);
                                     }
                                     g.reset(null);
                                     fusedBmp_.reset(resizedFusedBmp_.release());
@@ -555,7 +555,7 @@ namespace Selmetra.Thermography.IRAccess1
                                 SmartHandles.GraphicsHandle g = new SmartHandles.GraphicsHandle();
                                 try
                                 {
-                                    g.reset(System.Drawing.Graphics.FromImage((System.Drawing.Bitmap)resizedFusedBmp_.@get()));
+                                    g.reset(System.Drawing.Graphics.FromImage(resizedFusedBmp_.@get()));
                                     if (null != g.op_MemberSelection())
                                     {
                                         int sdx = System.Math.Min(origWidth, destWidth);
@@ -567,7 +567,7 @@ namespace Selmetra.Thermography.IRAccess1
                                         {
                                             g.op_MemberSelection().FillRectangle(wBr, destRect);
                                         }
-                                        g.op_MemberSelection().DrawImage((System.Drawing.Bitmap)fusedBmp_.@get(), copyRect, srcRect, System.Drawing.GraphicsUnit.Pixel);
+                                        g.op_MemberSelection().DrawImage(fusedBmp_.@get(), copyRect, srcRect, System.Drawing.GraphicsUnit.Pixel);
                                     }
                                     g.reset(null);
                                     fusedBmp_.reset(resizedFusedBmp_.release());

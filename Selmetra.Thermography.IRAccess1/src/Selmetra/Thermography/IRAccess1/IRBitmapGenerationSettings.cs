@@ -326,7 +326,7 @@ namespace Selmetra.Thermography.IRAccess1
             {
                 int? blendingOverride = this._blendingOverride;
                 int? nullable2 = value;
-                if ((((int) blendingOverride.GetValueOrDefault()) == ((int) nullable2.GetValueOrDefault())) && (blendingOverride.HasValue == nullable2.HasValue))
+                if ((blendingOverride.GetValueOrDefault() == nullable2.GetValueOrDefault()) && (blendingOverride.HasValue == nullable2.HasValue))
                 {
                     GC.KeepAlive(this);
                 }

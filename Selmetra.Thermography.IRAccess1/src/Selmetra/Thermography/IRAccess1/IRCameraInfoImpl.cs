@@ -134,7 +134,7 @@ namespace Selmetra.Thermography.IRAccess1
                     {
                         // Strips NUL, CR, LF and tab characters, which plain Trim() would not
                         // remove as a NUL.
-                        char[] wsChars = new char[] { (char)0, (char)'\r', (char)'\n', (char)'\t' };
+                        char[] wsChars = new char[] { (char)0, '\r', '\n', '\t' };
                         _modelName = _modelName.Trim(wsChars);
                     }
                 }
@@ -489,7 +489,7 @@ namespace Selmetra.Thermography.IRAccess1
                 }
                 else
                 {
-                    ticksTemp = (long)_IRMovieObject.GetTIDeviceCalibrationDateInWindowsFormat();
+                    ticksTemp = _IRMovieObject.GetTIDeviceCalibrationDateInWindowsFormat();
                 }
 
                 // A negative tick count is treated as unknown and replaced by the current UTC
@@ -528,7 +528,7 @@ namespace Selmetra.Thermography.IRAccess1
 
                 // The movie value is cast to int, so a result above int.MaxValue wraps to a
                 // negative number.
-                int irMoCalRun = (int)_IRMovieObject.GetTIDeviceCalibrationRun();
+                int irMoCalRun = _IRMovieObject.GetTIDeviceCalibrationRun();
                 System.GC.KeepAlive(this);
                 return irMoCalRun;
             }

@@ -79,8 +79,8 @@ namespace Selmetra.Thermography.IRAccess1
       // object reachable until all three are released.
       IRFile_Base irFileBase = _irFile;
       if (irFileBase != null)
-        ((IDisposable) irFileBase).Dispose();
-      _controlImage.reset((ControlImage) null);
+        irFileBase.Dispose();
+      _controlImage.reset(null);
       Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
       if (imageBase != null)
         ((IDisposable) imageBase).Dispose();
@@ -157,7 +157,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        return (object) null;
+        return null;
       }
     }
 
@@ -165,7 +165,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        return (object) null;
+        return null;
       }
     }
 
@@ -191,7 +191,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        return (IRMovie) null;
+        return null;
       }
     }
 
@@ -416,7 +416,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        return (Bitmap) null;
+        return null;
       }
       set
       {
@@ -481,7 +481,7 @@ namespace Selmetra.Thermography.IRAccess1
         if (!imageBase.IsBlendingLevelAdjustmentSupported())
         {
           GC.KeepAlive(this);
-          blendingLevel = (int) byte.MaxValue;
+          blendingLevel = byte.MaxValue;
         }
         else
         {
@@ -596,7 +596,7 @@ namespace Selmetra.Thermography.IRAccess1
 
     public virtual object GetIRBitmap(BITMAP_OBJECT_TYPE bmpType, int requiredWidth, int requiredHeight)
     {
-      Bitmap bitmap = (Bitmap) null;
+      Bitmap bitmap = null;
       IRBitmapGenerationSettings irInterpolationSettings = _bmpGenerationSettings;
       IRBitmapGenerationSettings formatSettings = _bmpGenerationSettings;
       bitmap = GetIRBitmap(requiredWidth, requiredHeight, formatSettings.BitmapFormat, irInterpolationSettings.IRPortionInterpolationMode);
@@ -611,7 +611,7 @@ namespace Selmetra.Thermography.IRAccess1
       if (!imageBase.ContainsEmbeddedControlImage())
       {
         GC.KeepAlive(this);
-        return (Bitmap) null;
+        return null;
       }
       Bitmap controlImageBitmap = imageBase.GetControlImageBitmap(requiredWidth, requiredHeight, requiredPixelFormat, requiredInterpolation);
       if (controlImageBitmap == null)
@@ -627,18 +627,18 @@ namespace Selmetra.Thermography.IRAccess1
 
     public virtual object GetControlImageBitmap(int frameIndex, BITMAP_OBJECT_TYPE bmpType, int requiredWidth, int requiredHeight)
     {
-      Bitmap bitmap = (Bitmap) null;
+      Bitmap bitmap = null;
       // A null result means the image has no control image. When a control image exists, a null
       // bitmap from the image throws inside the Bitmap overload.
       if (!HasEmbeddedControlImage)
-        return (object) null;
+        return null;
       IRBitmapGenerationSettings vlInterpolationSettings = _bmpGenerationSettings;
       IRBitmapGenerationSettings formatSettings = _bmpGenerationSettings;
       bitmap = GetControlImageBitmap(frameIndex, requiredWidth, requiredHeight, formatSettings.BitmapFormat, vlInterpolationSettings.VLPortionInterpolationMode);
       if (bitmap == null)
       {
         GC.KeepAlive(this);
-        return (object) null;
+        return null;
       }
       object convertedBitmap = BmpConverter.ConvertBitmap2SpecifiedType(ref bitmap, bmpType, _bmpGenerationSettings.BitmapObjectType);
       GC.KeepAlive(this);
@@ -652,16 +652,16 @@ namespace Selmetra.Thermography.IRAccess1
 
     public virtual object GetOriginalControlImageBitmap(int frameIndex, BITMAP_OBJECT_TYPE bmpType, int requiredWidth, int requiredHeight)
     {
-      Bitmap bitmap = (Bitmap) null;
+      Bitmap bitmap = null;
       if (!HasEmbeddedControlImage)
-        return (object) null;
+        return null;
       IRBitmapGenerationSettings vlInterpolationSettings = _bmpGenerationSettings;
       IRBitmapGenerationSettings formatSettings = _bmpGenerationSettings;
       bitmap = GetControlImageBitmap(frameIndex, requiredWidth, requiredHeight, formatSettings.BitmapFormat, vlInterpolationSettings.VLPortionInterpolationMode);
       if (bitmap == null)
       {
         GC.KeepAlive(this);
-        return (object) null;
+        return null;
       }
       object convertedBitmap = BmpConverter.ConvertBitmap2SpecifiedType(ref bitmap, bmpType, _bmpGenerationSettings.BitmapObjectType);
       GC.KeepAlive(this);
@@ -691,7 +691,7 @@ namespace Selmetra.Thermography.IRAccess1
 
     public virtual Bitmap GetFusedBitmap(int frameIndex, int requiredWidth, int requiredHeight, int requiredBlendingLevel, [MarshalAs(UnmanagedType.U1)] bool requiredPIP, PixelFormat requiredPixelFormat, InterpolationMode requiredIRInterpolation, InterpolationMode requiredVLInterpolation)
     {
-      return GetFusedBitmap(frameIndex, requiredWidth, requiredHeight, requiredBlendingLevel, requiredPIP, 0, (string) null, requiredPixelFormat, requiredIRInterpolation, requiredVLInterpolation, float.NaN);
+      return GetFusedBitmap(frameIndex, requiredWidth, requiredHeight, requiredBlendingLevel, requiredPIP, 0, null, requiredPixelFormat, requiredIRInterpolation, requiredVLInterpolation, float.NaN);
     }
 
     public virtual Bitmap GetFusedBitmap(int requiredWidth, int requiredHeight, int requiredBlendingLevel, [MarshalAs(UnmanagedType.U1)] bool requiredPIP, PixelFormat requiredPixelFormat, InterpolationMode requiredIRInterpolation, InterpolationMode requiredVLInterpolation)
@@ -701,7 +701,7 @@ namespace Selmetra.Thermography.IRAccess1
 
     public virtual object GetFusedBitmap(int frameIndex, BITMAP_OBJECT_TYPE bmpType, int requiredWidth, int requiredHeight, int requiredBlendingLevel)
     {
-      Bitmap bitmap = (Bitmap) null;
+      Bitmap bitmap = null;
       IRBitmapGenerationSettings irInterpolationSettings = _bmpGenerationSettings;
       IRBitmapGenerationSettings vlInterpolationSettings = _bmpGenerationSettings;
       IRBitmapGenerationSettings formatSettings = _bmpGenerationSettings;
@@ -768,15 +768,15 @@ namespace Selmetra.Thermography.IRAccess1
       switch (stdMarkerType)
       {
         case IR_MARKER_TYPE.IR_MARKER_CENTER_POINT:
-          return (IRMarker) _centerPoint;
+          return _centerPoint;
         case IR_MARKER_TYPE.IR_MARKER_CENTER_BOX:
-          return (IRMarker) _centerBox;
+          return _centerBox;
         case IR_MARKER_TYPE.IR_MARKER_HOT_POINT:
-          return (IRMarker) _hotPoint;
+          return _hotPoint;
         case IR_MARKER_TYPE.IR_MARKER_COLD_POINT:
-          return (IRMarker) _coldPoint;
+          return _coldPoint;
         case IR_MARKER_TYPE.IR_MARKER_FULL_ARRAY_BOX:
-          return (IRMarker) _fullIRSensorBox;
+          return _fullIRSensorBox;
         default:
           throw new ArgumentException("stdMarkerType");
       }
@@ -922,7 +922,7 @@ namespace Selmetra.Thermography.IRAccess1
           if (irMarker.Type == typeOfMarkersToDelete)
           {
             ((IRMarkerImpl) irMarker).MakeOrphan();
-            _userDefinedMarkers[i] = (object) null;
+            _userDefinedMarkers[i] = null;
           }
           ++i;
         }
@@ -946,7 +946,7 @@ namespace Selmetra.Thermography.IRAccess1
         while (j >= 0);
       }
       // Native markers are deleted only after the managed list no longer holds their wrappers.
-      _imageObj.DeleteAllMarkers((int) index);
+      _imageObj.DeleteAllMarkers(index);
       GC.KeepAlive(this);
       return removedCount;
     }
@@ -1014,7 +1014,7 @@ namespace Selmetra.Thermography.IRAccess1
         if (string.IsNullOrEmpty(annotationsXml))
           annotationsXml = IRAnnotationsBlockObject.EMPTY_ANNOTATIONS_BLOCK_XML;
         GC.KeepAlive(this);
-        IRAnnotationsBlockObject newAnnotationsBlock = new IRAnnotationsBlockObject((object) this, IR_OBJECT_TYPE.IR_SPEC_OBJTYPE_IR_IMAGE, annotationsXml);
+        IRAnnotationsBlockObject newAnnotationsBlock = new IRAnnotationsBlockObject(this, IR_OBJECT_TYPE.IR_SPEC_OBJTYPE_IR_IMAGE, annotationsXml);
         _annotationsBlock = newAnnotationsBlock;
         return newAnnotationsBlock;
       }
@@ -1045,7 +1045,7 @@ namespace Selmetra.Thermography.IRAccess1
         if (sensorFovObject != null)
           return sensorFovObject;
         Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        _irSensorFOV = (ISensorFOV) new SensorFOVProxy(imageBase.GetIRSensorFOVControl());
+        _irSensorFOV = new SensorFOVProxy(imageBase.GetIRSensorFOVControl());
         GC.KeepAlive(this);
         return _irSensorFOV;
       }
@@ -1067,8 +1067,8 @@ namespace Selmetra.Thermography.IRAccess1
           return _vlSensorFOV;
         }
         SensorFOVProxy sensorFovProxy = new SensorFOVProxy(sensorFov);
-        _vlSensorFOV = (ISensorFOV) sensorFovProxy;
-        return (ISensorFOV) sensorFovProxy;
+        _vlSensorFOV = sensorFovProxy;
+        return sensorFovProxy;
       }
     }
 
@@ -1270,7 +1270,7 @@ namespace Selmetra.Thermography.IRAccess1
         // The data block receives its own handle built from colorMapHandle. The local handle is
         // then disposed on every path, both on failure and after success.
         MemoryBlockHandle transferredHandle = new MemoryBlockHandle(colorMapHandle);
-        disposableDataBlock = DisposableDataBlockImpl.New(transferredHandle, (ushort) 4, sensorPixelsRect, ref errorCode);
+        disposableDataBlock = DisposableDataBlockImpl.New(transferredHandle, 4, sensorPixelsRect, ref errorCode);
         ownsHandle = true;
       }
       finally
@@ -1304,7 +1304,7 @@ namespace Selmetra.Thermography.IRAccess1
         // arguments are not used.
         memoryHandle.reset(MemoryBlock.New(0U));
         MemoryBlockHandle transferredHandle = new MemoryBlockHandle(memoryHandle);
-        disposableDataBlock = DisposableDataBlockImpl.New(transferredHandle, (ushort) 0, empty, ref errorCode);
+        disposableDataBlock = DisposableDataBlockImpl.New(transferredHandle, 0, empty, ref errorCode);
         ownsHandle = true;
       }
       finally
@@ -1329,7 +1329,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        return (AudioDataStream) null;
+        return null;
       }
       set
       {
@@ -1368,7 +1368,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        return (string) null;
+        return null;
       }
       set
       {
@@ -1418,7 +1418,7 @@ namespace Selmetra.Thermography.IRAccess1
 
     public virtual IRMarker2 GetMarkerByIndex(IR_MARKER_TYPE markerType, int markerIndex)
     {
-      IRMarker2 foundMarker = (IRMarker2) null;
+      IRMarker2 foundMarker = null;
       switch (markerType)
       {
         case IR_MARKER_TYPE.IR_MARKER_CENTER_POINT:
@@ -1431,19 +1431,19 @@ namespace Selmetra.Thermography.IRAccess1
           {
             case IR_MARKER_TYPE.IR_MARKER_CENTER_POINT:
               GC.KeepAlive(this);
-              return (IRMarker2) _centerPoint;
+              return _centerPoint;
             case IR_MARKER_TYPE.IR_MARKER_CENTER_BOX:
               GC.KeepAlive(this);
-              return (IRMarker2) _centerBox;
+              return _centerBox;
             case IR_MARKER_TYPE.IR_MARKER_HOT_POINT:
               GC.KeepAlive(this);
-              return (IRMarker2) _hotPoint;
+              return _hotPoint;
             case IR_MARKER_TYPE.IR_MARKER_COLD_POINT:
               GC.KeepAlive(this);
-              return (IRMarker2) _coldPoint;
+              return _coldPoint;
             case IR_MARKER_TYPE.IR_MARKER_FULL_ARRAY_BOX:
               GC.KeepAlive(this);
-              return (IRMarker2) _fullIRSensorBox;
+              return _fullIRSensorBox;
             default:
               throw new ArgumentException("markerType");
           }
@@ -1535,13 +1535,13 @@ namespace Selmetra.Thermography.IRAccess1
             }
           }
           int errorCode = 0;
-          IIRMarkerSetup markerSetup = (IIRMarkerSetup) null;
+          IIRMarkerSetup markerSetup = null;
           Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
           switch (markerType)
           {
             case IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_POINT:
               IIRPointMarkerSetup irPointMarkerSetup = (IIRPointMarkerSetup) imageBase.CreatePointMarker(normalizedName, ref errorCode);
-              markerSetup = (IIRMarkerSetup) irPointMarkerSetup;
+              markerSetup = irPointMarkerSetup;
               if (irPointMarkerSetup == null)
                 throw new IRAccessLibException();
               // A point marker keeps only the top-left corner of the mapped rectangle.
@@ -1550,7 +1550,7 @@ namespace Selmetra.Thermography.IRAccess1
               break;
             case IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_RECT:
               IIRRectMarkerSetup rectMarkerSetup = (IIRRectMarkerSetup) imageBase.CreateRectMarker(normalizedName, ref errorCode);
-              markerSetup = (IIRMarkerSetup) rectMarkerSetup;
+              markerSetup = rectMarkerSetup;
               if (rectMarkerSetup == null)
                 throw new IRAccessLibException();
               rectMarkerSetup.SetRectLocation(rectangleArray[0]);
@@ -1559,7 +1559,7 @@ namespace Selmetra.Thermography.IRAccess1
               if (markerType == IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_ELLIPSE)
               {
                 IIREllipseMarkerSetup ellipseMarkerSetup = (IIREllipseMarkerSetup) imageBase.CreateEllipseMarker(normalizedName, ref errorCode);
-                markerSetup = (IIRMarkerSetup) ellipseMarkerSetup;
+                markerSetup = ellipseMarkerSetup;
                 if (ellipseMarkerSetup == null)
                   throw new IRAccessLibException();
                 ellipseMarkerSetup.SetEllipseLocation(rectangleArray[0]);
@@ -1570,11 +1570,11 @@ namespace Selmetra.Thermography.IRAccess1
           if (markerSetup == null)
             throw new IRAccessLibException();
           markerSetup.SetVisible(visible);
-          IRMarkerImpl irMarkerImpl = (IRMarkerImpl) null;
+          IRMarkerImpl irMarkerImpl = null;
           try
           {
             irMarkerImpl = new IRMarkerImpl(this, markerType, markerSetup);
-            _userDefinedMarkers.Add((object) irMarkerImpl);
+            _userDefinedMarkers.Add(irMarkerImpl);
           }
           catch (Exception)
           {
@@ -1582,7 +1582,7 @@ namespace Selmetra.Thermography.IRAccess1
             throw;
           }
           GC.KeepAlive(this);
-          return (IRMarker2) irMarkerImpl;
+          return irMarkerImpl;
         default:
           throw new ArgumentException("markerType");
       }
@@ -1629,19 +1629,19 @@ namespace Selmetra.Thermography.IRAccess1
       irLineMarkerSetup.SetStartLocation(pointArray[0]);
       irLineMarkerSetup.SetEndLocation(pointArray[1]);
       irLineMarkerSetup.SetVisible(visible);
-      IRMarkerImpl irMarkerImpl = (IRMarkerImpl) null;
+      IRMarkerImpl irMarkerImpl = null;
       try
       {
-        irMarkerImpl = new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_LINE, (IIRMarkerSetup) irLineMarkerSetup);
-        _userDefinedMarkers.Add((object) irMarkerImpl);
+        irMarkerImpl = new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_LINE, irLineMarkerSetup);
+        _userDefinedMarkers.Add(irMarkerImpl);
       }
       catch (Exception)
       {
-        GetImageObj().DeleteMarker((IIRMarkerSetup) irLineMarkerSetup);
+        GetImageObj().DeleteMarker(irLineMarkerSetup);
         throw;
       }
       GC.KeepAlive(this);
-      return (IRMarker2) irMarkerImpl;
+      return irMarkerImpl;
     }
 
     public virtual IRMarker2 CreatePolygonMarker(Point[] polygonPoints, string markerName, [MarshalAs(UnmanagedType.U1)] bool visible, [MarshalAs(UnmanagedType.U1)] bool sensorLocation)
@@ -1652,7 +1652,7 @@ namespace Selmetra.Thermography.IRAccess1
       // becomes 4294967295 and is rejected, a length of 3 gives 0 and passes, and a length of
       // 65536 gives 65533 and is rejected. The upper bound matches the ushort count passed to
       // SetPointList.
-      if ((uint) (polygonPoints.Length - 3) > (uint) ushort.MaxValue - 3U)
+      if ((uint) (polygonPoints.Length - 3) > ushort.MaxValue - 3U)
         throw new ArgumentException("polygonPoints");
       Rectangle irSensorRect = GetIRSensorRect();
       Rectangle irBitmapRect = GetIRBitmapRect();
@@ -1697,23 +1697,23 @@ namespace Selmetra.Thermography.IRAccess1
       // already exists at that point, so it is deleted before throwing.
       if (irPolygonMarkerSetup.SetPointList(polygonPoints, (ushort) polygonPoints.Length, sensorLocation) != 0)
       {
-        GetImageObj().DeleteMarker((IIRMarkerSetup) irPolygonMarkerSetup);
+        GetImageObj().DeleteMarker(irPolygonMarkerSetup);
         throw new IRAccessLibException();
       }
       irPolygonMarkerSetup.SetVisible(visible);
-      IRMarkerImpl irMarkerImpl = (IRMarkerImpl) null;
+      IRMarkerImpl irMarkerImpl = null;
       try
       {
-        irMarkerImpl = new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_POLYGON, (IIRMarkerSetup) irPolygonMarkerSetup);
-        _userDefinedMarkers.Add((object) irMarkerImpl);
+        irMarkerImpl = new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_POLYGON, irPolygonMarkerSetup);
+        _userDefinedMarkers.Add(irMarkerImpl);
       }
       catch (Exception)
       {
-        GetImageObj().DeleteMarker((IIRMarkerSetup) irPolygonMarkerSetup);
+        GetImageObj().DeleteMarker(irPolygonMarkerSetup);
         throw;
       }
       GC.KeepAlive(this);
-      return (IRMarker2) irMarkerImpl;
+      return irMarkerImpl;
     }
 
     public virtual float GetTransmissionCorrectionCoefficient()
@@ -1817,13 +1817,13 @@ namespace Selmetra.Thermography.IRAccess1
         // are batched only in that mode. Unsubscribing is always allowed.
         if (!IsOpenedInInteractiveMode())
           throw new IRAccessLibException("Image has not been opened in interactive mode.");
-        this._handlers = (PropertyChangedEventHandler) Delegate.Combine((Delegate) this._handlers, (Delegate) value);
-        GC.KeepAlive((object) this);
+        this._handlers = (PropertyChangedEventHandler) Delegate.Combine(this._handlers, value);
+        GC.KeepAlive(this);
       }
       remove
       {
-        this._handlers = (PropertyChangedEventHandler) Delegate.Remove((Delegate) this._handlers, (Delegate) value);
-        GC.KeepAlive((object) this);
+        this._handlers = (PropertyChangedEventHandler) Delegate.Remove(this._handlers, value);
+        GC.KeepAlive(this);
       }
     }
 
@@ -1869,7 +1869,7 @@ namespace Selmetra.Thermography.IRAccess1
           return compassInfo;
         }
         GC.KeepAlive(this);
-        return (CompassData) null;
+        return null;
       }
     }
 
@@ -1877,7 +1877,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        return (GPSData) null;
+        return null;
       }
     }
 
@@ -1885,7 +1885,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        return (AirTemperatureData) null;
+        return null;
       }
     }
 
@@ -1893,13 +1893,13 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        return (RelativeHumidityData) null;
+        return null;
       }
     }
 
     public virtual DistanceMeasurementData GetDistanceMeasurement(int frameIndex)
     {
-      return (DistanceMeasurementData) null;
+      return null;
     }
 
     public virtual double GetDewpointValue()
@@ -1920,7 +1920,7 @@ namespace Selmetra.Thermography.IRAccess1
           {
             IFWCSData meterData = imageBase.MeterData;
             if (null != meterData)
-              _meterData = (ISelmetraWirelessMeterData) new MeterReadingHelper(meterData);
+              _meterData = new MeterReadingHelper(meterData);
           }
         }
         return _meterData;
@@ -1951,7 +1951,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        return (string) null;
+        return null;
       }
       set
       {
@@ -1963,7 +1963,7 @@ namespace Selmetra.Thermography.IRAccess1
       get
       {
         // A new wrapper is created on each call. Instances are not shared between calls.
-        return (ReferenceImages) new ReferenceImagesImpl(_imageObj);
+        return new ReferenceImagesImpl(_imageObj);
       }
     }
 
@@ -2015,17 +2015,17 @@ namespace Selmetra.Thermography.IRAccess1
         // Bit 0 of the open flags, inverted: the fusion level counts as constrained when bit 0 is
         // clear. For flags 0b0001 the result is false; for flags 0b0000 it is true.
         int flagBit = ~((int) irFileObject.GetOpenFlagsInternal() & 1) & 1;
-        GC.KeepAlive((object) this);
+        GC.KeepAlive(this);
         return flagBit != 0;
       }
       IRFileExObject irFileExObject = this._irFile as IRFileExObject;
       if (null != irFileExObject)
       {
         int flagBit = ~((int) irFileExObject.GetOpenFlagsInternal() & 1) & 1;
-        GC.KeepAlive((object) this);
+        GC.KeepAlive(this);
         return flagBit != 0;
       }
-      GC.KeepAlive((object) this);
+      GC.KeepAlive(this);
       // A file object of any other type gives no flags, so every constraint defaults to false.
       return false;
     }
@@ -2040,17 +2040,17 @@ namespace Selmetra.Thermography.IRAccess1
         // when bit 1 is clear. For flags 0b0010 this returns false; for flags 0b0000 it returns
         // true.
         uint flagBit = ~(irFileObject.GetOpenFlagsInternal() >> 1) & 1u;
-        GC.KeepAlive((object) this);
+        GC.KeepAlive(this);
         return flagBit != 0;
       }
       IRFileExObject irFileExObject = this._irFile as IRFileExObject;
       if (null != irFileExObject)
       {
         uint flagBit = ~(irFileExObject.GetOpenFlagsInternal() >> 1) & 1u;
-        GC.KeepAlive((object) this);
+        GC.KeepAlive(this);
         return flagBit != 0;
       }
-      GC.KeepAlive((object) this);
+      GC.KeepAlive(this);
       return false;
     }
 
@@ -2063,17 +2063,17 @@ namespace Selmetra.Thermography.IRAccess1
         // Unlike the two checks above, this one is not inverted: isotherms may be combined with
         // color alarms only when bit 2 is set. For flags 0b0100 the result is true.
         uint flagBit = irFileObject.GetOpenFlagsInternal() >> 2 & 1u;
-        GC.KeepAlive((object) this);
+        GC.KeepAlive(this);
         return flagBit != 0;
       }
       IRFileExObject irFileExObject = this._irFile as IRFileExObject;
       if (null != irFileExObject)
       {
         uint flagBit = irFileExObject.GetOpenFlagsInternal() >> 2 & 1u;
-        GC.KeepAlive((object) this);
+        GC.KeepAlive(this);
         return flagBit != 0;
       }
-      GC.KeepAlive((object) this);
+      GC.KeepAlive(this);
       return false;
     }
 
@@ -2087,17 +2087,17 @@ namespace Selmetra.Thermography.IRAccess1
         // for flags 7 it returns false. Change notifications and PropertyChanged subscription both
         // depend on this bit.
         uint flagBit = irFileObject.GetOpenFlagsInternal() >> 3 & 1u;
-        GC.KeepAlive((object) this);
+        GC.KeepAlive(this);
         return flagBit != 0;
       }
       IRFileExObject irFileExObject = this._irFile as IRFileExObject;
       if (null != irFileExObject)
       {
         uint flagBit = irFileExObject.GetOpenFlagsInternal() >> 3 & 1u;
-        GC.KeepAlive((object) this);
+        GC.KeepAlive(this);
         return flagBit != 0;
       }
-      GC.KeepAlive((object) this);
+      GC.KeepAlive(this);
       return false;
     }
 
@@ -2367,7 +2367,7 @@ namespace Selmetra.Thermography.IRAccess1
       string message = "Method '" + methodName + "' has been obsoleted starting from the IRAccess Library release version " + libVersion + ".";
       // The replacement hint is appended only when a non-empty replacement name is given. The
       // method always throws NotSupportedException.
-      if (replacementMethodName != (string) null && replacementMethodName.Length > 0)
+      if (replacementMethodName != null && replacementMethodName.Length > 0)
       {
         message = message + "\r\nPlease switch your code on using replacement method '" + replacementMethodName + "'.";
       }
@@ -2380,7 +2380,7 @@ namespace Selmetra.Thermography.IRAccess1
       // an earlier call. A collector is created only when the image was opened interactively and
       // at least one handler is attached. Otherwise every Notify... method finds null and records
       // nothing.
-      this._accumulatedChanges = (PropertyChangesCollector) null;
+      this._accumulatedChanges = null;
       if (!this.IsOpenedInInteractiveMode() || this._handlers == null)
         return;
       this._accumulatedChanges = new PropertyChangesCollector(this, this._handlers);
@@ -2400,7 +2400,7 @@ namespace Selmetra.Thermography.IRAccess1
         return;
       if (fireChanges)
         accumulatedChanges.FireAccumulatedChanges();
-      this._accumulatedChanges = (PropertyChangesCollector) null;
+      this._accumulatedChanges = null;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -2523,7 +2523,7 @@ namespace Selmetra.Thermography.IRAccess1
         if (requestedLevel < 0)
           clampedLevel = 0;
         else
-          clampedLevel = requestedLevel > (int) byte.MaxValue ? (int) byte.MaxValue : requestedLevel;
+          clampedLevel = requestedLevel > byte.MaxValue ? byte.MaxValue : requestedLevel;
         newLevel = clampedLevel;
         if (imageBase.IsBlendingLevelAdjustmentSupported())
         {
@@ -2769,10 +2769,10 @@ namespace Selmetra.Thermography.IRAccess1
     protected virtual void InitMarkers_FlexCam()
     {
       Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      this._centerPoint = new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_CENTER_POINT, (IIRMarkerSetup) imageBase.GetCenterPoint());
+      this._centerPoint = new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_CENTER_POINT, imageBase.GetCenterPoint());
       // The full-array box is a free-standing rectangle segment covering the whole IR sensor. It
       // is not one of the image's stored markers.
-      IIRRectMarkerSetup irRectMarkerSetup = (IIRRectMarkerSetup) new Selmetra.Thermography.IS2.RectMarkerSegment((IS2Loader) null);
+      IIRRectMarkerSetup irRectMarkerSetup = new Selmetra.Thermography.IS2.RectMarkerSegment(null);
       Rectangle irSensorRect = imageBase.GetIRSensorRect();
       irRectMarkerSetup.SetRectLocation(irSensorRect);
       IIRRectMarkerSetup markerSetup = imageBase.GetCenterBox();
@@ -2787,10 +2787,10 @@ namespace Selmetra.Thermography.IRAccess1
         Rectangle centerBoxRectangle = ((Selmetra.Thermography.IRImage.IRImageRomulus) _imageObj).GetCenterBoxRectangle();
         markerSetup.SetRectLocation(centerBoxRectangle);
       }
-      this._centerBox = new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_CENTER_BOX, (IIRMarkerSetup) markerSetup);
-      this._hotPoint = new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_HOT_POINT, (IIRMarkerSetup) imageBase.GetHotPoint());
-      this._coldPoint = new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_COLD_POINT, (IIRMarkerSetup) imageBase.GetColdPoint());
-      this._fullIRSensorBox = new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_FULL_ARRAY_BOX, (IIRMarkerSetup) irRectMarkerSetup);
+      this._centerBox = new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_CENTER_BOX, markerSetup);
+      this._hotPoint = new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_HOT_POINT, imageBase.GetHotPoint());
+      this._coldPoint = new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_COLD_POINT, imageBase.GetColdPoint());
+      this._fullIRSensorBox = new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_FULL_ARRAY_BOX, irRectMarkerSetup);
       int pointIndex = 0;
       // The frame index returned by each Get...Marker call is ignored. All markers are wrapped for
       // the whole image.
@@ -2799,7 +2799,7 @@ namespace Selmetra.Thermography.IRAccess1
       {
         do
         {
-          this._userDefinedMarkers.Add((object) new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_POINT, imageBase.GetPointMarker(pointIndex, ref imageFrameIndex)));
+          this._userDefinedMarkers.Add(new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_POINT, imageBase.GetPointMarker(pointIndex, ref imageFrameIndex)));
           ++pointIndex;
         }
         while (pointIndex < imageBase.GetPointMarkersCount());
@@ -2809,7 +2809,7 @@ namespace Selmetra.Thermography.IRAccess1
       {
         do
         {
-          this._userDefinedMarkers.Add((object) new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_RECT, imageBase.GetRectMarker(rectIndex, ref imageFrameIndex)));
+          this._userDefinedMarkers.Add(new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_RECT, imageBase.GetRectMarker(rectIndex, ref imageFrameIndex)));
           ++rectIndex;
         }
         while (rectIndex < imageBase.GetRectMarkersCount());
@@ -2819,7 +2819,7 @@ namespace Selmetra.Thermography.IRAccess1
       {
         do
         {
-          this._userDefinedMarkers.Add((object) new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_ELLIPSE, imageBase.GetEllipseMarker(ellipseIndex, ref imageFrameIndex)));
+          this._userDefinedMarkers.Add(new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_ELLIPSE, imageBase.GetEllipseMarker(ellipseIndex, ref imageFrameIndex)));
           ++ellipseIndex;
         }
         while (ellipseIndex < imageBase.GetEllipseMarkersCount());
@@ -2829,7 +2829,7 @@ namespace Selmetra.Thermography.IRAccess1
       {
         do
         {
-          this._userDefinedMarkers.Add((object) new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_LINE, imageBase.GetLineMarker(lineIndex, ref imageFrameIndex)));
+          this._userDefinedMarkers.Add(new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_LINE, imageBase.GetLineMarker(lineIndex, ref imageFrameIndex)));
           ++lineIndex;
         }
         while (lineIndex < imageBase.GetLineMarkersCount());
@@ -2848,7 +2848,7 @@ namespace Selmetra.Thermography.IRAccess1
             imageBase.DeleteMarker(polygonMarkerSetup);
             continue;
           }
-          this._userDefinedMarkers.Add((object) new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_POLYGON, polygonMarkerSetup));
+          this._userDefinedMarkers.Add(new IRMarkerImpl(this, IR_MARKER_TYPE.IR_MARKER_USER_DEFINED_POLYGON, polygonMarkerSetup));
           ++polygonIndex;
         }
         while (polygonIndex < imageBase.GetPolygonMarkersCount());
@@ -2882,10 +2882,10 @@ namespace Selmetra.Thermography.IRAccess1
           audioData = newHandle;
           // Only 8-bit and 16-bit streams are copied. For other sample sizes the block stays empty
           // and nothing is loaded into the segment.
-          switch (((AudioDataStream) gladiatorAudioStream).AudioDataFormat.BitsPerSample)
+          switch (gladiatorAudioStream.AudioDataFormat.BitsPerSample)
           {
             case 8:
-              byte[] byteSamples = (byte[]) gladiatorAudioStream.GetHardwareCompatibleAudioData((short) 0, typeof (byte));
+              byte[] byteSamples = (byte[]) gladiatorAudioStream.GetHardwareCompatibleAudioData(0, typeof (byte));
               int byteCount = byteSamples.Length;
               audioData.reset(MemoryBlock.New((uint) byteCount));
               if (byteCount > 0)
@@ -2899,7 +2899,7 @@ namespace Selmetra.Thermography.IRAccess1
               }
               break;
             case 16:
-              short[] shortSamples = (short[]) gladiatorAudioStream.GetHardwareCompatibleAudioData((short) 0, typeof (short));
+              short[] shortSamples = (short[]) gladiatorAudioStream.GetHardwareCompatibleAudioData(0, typeof (short));
               int sampleCount = shortSamples.Length;
               // 16-bit samples take two bytes each. For example, 1000 samples need a 2000-byte
               // block.
@@ -2988,8 +2988,8 @@ namespace Selmetra.Thermography.IRAccess1
     {
       // Finalization is suppressed only after a successful managed dispose.
       this.Dispose(true);
-      GC.SuppressFinalize((object) this);
-      GC.KeepAlive((object) this);
+      GC.SuppressFinalize(this);
+      GC.KeepAlive(this);
     }
   }
 }

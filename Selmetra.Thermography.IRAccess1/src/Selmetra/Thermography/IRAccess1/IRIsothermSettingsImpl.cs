@@ -25,7 +25,7 @@ namespace Selmetra.Thermography.IRAccess1
       get
       {
         IsothermTempRange isothermTempRange = this._palette.GetIsothermTempRange();
-        GC.KeepAlive((object) this);
+        GC.KeepAlive(this);
         return isothermTempRange;
       }
     }
@@ -34,7 +34,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        return (IRPalette) this._palette;
+        return this._palette;
       }
     }
 
@@ -46,14 +46,14 @@ namespace Selmetra.Thermography.IRAccess1
         if (null == isothermScaleSetup)
         {
           Color white = Color.White;
-          GC.KeepAlive((object) this);
+          GC.KeepAlive(this);
           return white;
         }
         // The stored colour is taken as a packed ARGB value, so Color.FromArgb recovers alpha as
         // well as the RGB channels.
         uint color = isothermScaleSetup.GetColor(true);
         Color fromArgb = Color.FromArgb((int) color);
-        GC.KeepAlive((object) this);
+        GC.KeepAlive(this);
         return fromArgb;
       }
       set
@@ -79,7 +79,7 @@ namespace Selmetra.Thermography.IRAccess1
         // shown.
         if ((isothermColor != colorChoice || oldColor != (uint) value.ToArgb()) && this._palette.IsIsothermsEnabled)
           this._palette.Invalidate();
-        GC.KeepAlive((object) this);
+        GC.KeepAlive(this);
       }
     }
 
@@ -95,7 +95,7 @@ namespace Selmetra.Thermography.IRAccess1
           return -274.0;
         }
         double scaleMin = isothermScaleSetup.GetScaleMin();
-        GC.KeepAlive((object) this);
+        GC.KeepAlive(this);
         return scaleMin;
       }
     }
@@ -110,7 +110,7 @@ namespace Selmetra.Thermography.IRAccess1
           return -274.0;
         }
         double scaleMax = isothermScaleSetup.GetScaleMax();
-        GC.KeepAlive((object) this);
+        GC.KeepAlive(this);
         return scaleMax;
       }
     }

@@ -699,7 +699,7 @@ namespace Selmetra.Thermography.IRAccess1
 		protected Color GetMarkerConfig_Color(IRMarker marker)
 		{
 			// Opaque white is used when there is no config or the MarkerColor entry is empty.
-			Color markerColor = Color.FromArgb((int)255, (int)255, (int)255, (int)255);
+			Color markerColor = Color.FromArgb(255, 255, 255, 255);
 			IConfigDataContainer config = marker.ConfigData;
 			if (null != config)
 			{
@@ -766,7 +766,7 @@ namespace Selmetra.Thermography.IRAccess1
 
 		protected bool GetMarkerConfigBool(IConfigDataContainer config, string key, bool defaultValue)
 		{
-			bool rv = (bool)defaultValue;
+			bool rv = defaultValue;
 			if (null != config)
 			{
 				if (GetMarkerConfigIndex(config, key) >= 0)
@@ -849,8 +849,8 @@ namespace Selmetra.Thermography.IRAccess1
 				Point sensorspaceMarkerLocation = new Point(markerRectInSensorCoordinates.Left, markerRectInSensorCoordinates.Top);
 
 				// Fraction of the respective dimension of the sensor plane.
-				double relativeX = (double)(float)sensorspaceMarkerLocation.X / (float)sensorSize.Width;
-				double relativeY = (double)(float)sensorspaceMarkerLocation.Y / (float)sensorSize.Height;
+				double relativeX = (double)(float)sensorspaceMarkerLocation.X / sensorSize.Width;
+				double relativeY = (double)(float)sensorspaceMarkerLocation.Y / sensorSize.Height;
 
 				int markerDiameter = 5;
 				float arDisplayRectValue;

@@ -302,7 +302,7 @@ namespace Selmetra.Thermography.IRAccess1
 				IRAnnotationsBlockObject annotationsBlock = _annotationsBlock;
 				if (annotationsBlock != null)
 				{
-					return (IRAnnotationsBlock)annotationsBlock;
+					return annotationsBlock;
 				}
 				string value = GetPrivatePropertyInternal(_aGuid, true);
 				if (string.IsNullOrEmpty(value))

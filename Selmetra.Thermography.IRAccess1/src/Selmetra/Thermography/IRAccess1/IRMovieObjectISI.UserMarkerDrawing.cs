@@ -32,14 +32,14 @@ namespace Selmetra.Thermography.IRAccess1 {
 			if (adjustedPolygonCoordinates.Length > 0) {
 				int i = 0;
 				do {
-					float adjustedX = (float)adjustedPolygonCoordinates[i].X;
-					float shiftX = (float)(adjustedX / (float)irSensorSize.Width);
-					float adjustedY = (float)adjustedPolygonCoordinates[i].Y;
-					float shiftY = (float)(adjustedY / (float)irSensorSize.Height);
-					float shiftedXd = (float)Math.Floor((float)rectParent.Width * shiftX + 0.5);
-					shiftX = (float)((float)rectParent.X + shiftedXd);
-					float shiftedYd = (float)Math.Floor((float)rectParent.Height * shiftY + 0.5);
-					shiftY = (float)((float)rectParent.Y + shiftedYd);
+					float adjustedX = adjustedPolygonCoordinates[i].X;
+					float shiftX = (float)(adjustedX / irSensorSize.Width);
+					float adjustedY = adjustedPolygonCoordinates[i].Y;
+					float shiftY = (float)(adjustedY / irSensorSize.Height);
+					float shiftedXd = (float)Math.Floor(rectParent.Width * shiftX + 0.5);
+					shiftX = (float)(rectParent.X + shiftedXd);
+					float shiftedYd = (float)Math.Floor(rectParent.Height * shiftY + 0.5);
+					shiftY = (float)(rectParent.Y + shiftedYd);
 					adjustedPolygonCoordinates[i].X = (int)shiftX;
 					adjustedPolygonCoordinates[i].Y = (int)shiftY;
 					i++;

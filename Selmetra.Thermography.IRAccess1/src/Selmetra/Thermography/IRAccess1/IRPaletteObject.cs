@@ -786,7 +786,7 @@ namespace Selmetra.Thermography.IRAccess1
                     // -20..120 °C. These fields are updated before the settings objects are built,
                     // so the objects constructed next see the widened range.
                     this._displayMinC = Math.Min(displayMinC, img_low_temp);
-                    this._displayMaxC = Math.Max((double)this._displayMaxC, img_hi_temp);
+                    this._displayMaxC = Math.Max(this._displayMaxC, img_hi_temp);
                     this._paletteTempRange = new PaletteTempRange(this);
                     this._paletteSettings = new IRPaletteSettingsImpl(this);
                     this._isothermSettings = new IRIsothermSettingsImpl(this);

@@ -423,8 +423,8 @@ namespace Selmetra.Thermography.IRAccess1
 				if (lowSaturationColor == Color.Blue && highSaturationColor == Color.Red)
 				{
 					nColorChoice = PaletteSaturationColorChoice.SATURATIONCOLOR_TYPE_BLUE_RED;
-					nLowColorArgb = unchecked((uint)0);
-					nHighColorArgb = unchecked((uint)0);
+					nLowColorArgb = unchecked(0);
+					nHighColorArgb = unchecked(0);
 				}
 				else
 				{

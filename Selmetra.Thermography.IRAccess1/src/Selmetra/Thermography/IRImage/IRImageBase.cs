@@ -668,21 +668,21 @@ namespace Selmetra.Thermography.IRImage
         /// </summary>
         private void ReleaseMembers()
         {
-            this._irSensor.reset((IRSensor)null);
-            this._controlImage.reset((Selmetra.Thermography.IRAccess1.ControlImage)null);
-            this._tcMapper.reset((TCMapper)null);
-            this._mapper.reset((IRSensor2IRBitmapCoordinatesMapper)null);
-            this._blendingLevel.reset((BlendingLevel)null);
-            this._upgradedFeatures.reset((Selmetra.Thermography.IRData.IUpgradedFeaturesData)null);
-            this._cameraInfo.reset((Selmetra.Thermography.IRData.IIRCameraInfo2)null);
-            this._iiFlexCam.reset((Selmetra.Thermography.IRData.IIRImageInfo)null);
-            this._paletteSettings.reset((Selmetra.Thermography.IRData.IRPaletteScaleProxy)null);
-            this._isothermSettings.reset((Selmetra.Thermography.IRData.TempIsothermScaleProxy)null);
-            this._colorAlarmSettings.reset((Selmetra.Thermography.IRData.TempAlarmScaleProxy)null);
-            this._irFOVControl.reset((SensorFOV)null);
-            this._vlFOVControl.reset((SensorFOV)null);
-            this._irLensDescription.reset((string)null);
-            this._irLensSerialNumber.reset((string)null);
+            this._irSensor.reset(null);
+            this._controlImage.reset(null);
+            this._tcMapper.reset(null);
+            this._mapper.reset(null);
+            this._blendingLevel.reset(null);
+            this._upgradedFeatures.reset(null);
+            this._cameraInfo.reset(null);
+            this._iiFlexCam.reset(null);
+            this._paletteSettings.reset(null);
+            this._isothermSettings.reset(null);
+            this._colorAlarmSettings.reset(null);
+            this._irFOVControl.reset(null);
+            this._vlFOVControl.reset(null);
+            this._irLensDescription.reset(null);
+            this._irLensSerialNumber.reset(null);
             System.GC.KeepAlive(this);
         }
 
@@ -1705,7 +1705,7 @@ namespace Selmetra.Thermography.IRImage
                 return new System.Drawing.Size(0, 0);
             }
             height = this._controlImage.op_MemberSelection().GetHeight();
-            size = new System.Drawing.Size((int)this._controlImage.op_MemberSelection().GetWidth(), height);
+            size = new System.Drawing.Size(this._controlImage.op_MemberSelection().GetWidth(), height);
             System.GC.KeepAlive(this);
             return size;
         }
@@ -2820,10 +2820,10 @@ namespace Selmetra.Thermography.IRImage
             // An out-of-memory failure while wrapping leaves the settings empty. This is reported
             // as result 8 instead of propagating.
             try {
-                this._colorAlarmSettings.reset(new Selmetra.Thermography.IRData.TempAlarmScaleProxy((Selmetra.Thermography.IRData.ITempAlarmData)colorAlarm));
+                this._colorAlarmSettings.reset(new Selmetra.Thermography.IRData.TempAlarmScaleProxy(colorAlarm));
             }
             catch (System.OutOfMemoryException) {
-                this._colorAlarmSettings.reset((Selmetra.Thermography.IRData.TempAlarmScaleProxy)null);
+                this._colorAlarmSettings.reset(null);
             }
             if (this._colorAlarmSettings.get() != null) {
                 result = 0;

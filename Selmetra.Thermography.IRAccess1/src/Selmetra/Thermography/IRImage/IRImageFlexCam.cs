@@ -154,7 +154,7 @@ namespace Selmetra.Thermography.IRImage
         {
             // Visible-light sensor size is read from the embedded control image, so a control
             // image must be present.
-            Size rv = new Size((int)_controlImage.op_MemberSelection().GetWidth(), _controlImage.op_MemberSelection().GetHeight());
+            Size rv = new Size(_controlImage.op_MemberSelection().GetWidth(), _controlImage.op_MemberSelection().GetHeight());
             GC.KeepAlive(this);
             return rv;
         }

@@ -127,7 +127,7 @@ namespace Selmetra.Thermography.IRImage
             IIRCameraInfo3 tiDeviceInfo3 = IIRDataServices.GetTIDeviceInfo3 (_loader.Get());
             if (null != tiDeviceInfo3)
             {
-                return new Size ((int) tiDeviceInfo3.GetModelIRSensorWidth(), (int) tiDeviceInfo3.GetModelIRSensorHeight());
+                return new Size (tiDeviceInfo3.GetModelIRSensorWidth(), tiDeviceInfo3.GetModelIRSensorHeight());
             }
             //Did not get pointer from Loader when camera connected
             //e.g. in offline analysis case: sensor size can be got from IRImage (NO Loader)
@@ -136,7 +136,7 @@ namespace Selmetra.Thermography.IRImage
 
         protected override Size GetTIDeviceVLSensorSize_ImageTypeSpecific ()
         {
-            return new Size ((int) _cameraInfoNemesis.GetVLSensorWidth(), (int) _cameraInfoNemesis.GetVLSensorHeight());
+            return new Size (_cameraInfoNemesis.GetVLSensorWidth(), _cameraInfoNemesis.GetVLSensorHeight());
         }
 
         //Set defaults to unset values
@@ -426,7 +426,7 @@ namespace Selmetra.Thermography.IRImage
                 {
                     // Out of memory is turned into an empty holder and reported through the return
                     // code rather than thrown.
-                    _colorAlarmSettings.reset ((TempAlarmScaleProxy)null);
+                    _colorAlarmSettings.reset (null);
                 }
                 return _colorAlarmSettings.get() != null ? 0 : 8;
             }
@@ -472,7 +472,7 @@ namespace Selmetra.Thermography.IRImage
             public override uint ReadPaletteSizeField ()
             {
                 // 1022 colours is used when there is no calibration extension.
-                return (uint)(_calDataExtension != null
+                return (_calDataExtension != null
                     ? _calDataExtension.GetMaxDistinctPaletteColors ()
                     : 1022);
             }

@@ -157,7 +157,7 @@ namespace Selmetra.Thermography.IRImage
             {
                 alphaLevel = this._imageInfoPritara.GetAlphaLevel();
                 GC.KeepAlive(this);
-                return (int)alphaLevel;
+                return alphaLevel;
             }
             // Images without adjustable blending report the fully infrared value.
             return this.GetImageTypeCompatibleBlendingLevelValueForFullIR();
@@ -181,7 +181,7 @@ namespace Selmetra.Thermography.IRImage
             Size size;
             int sensorHeight;
             sensorHeight = this._cameraInfoPritara.GetVLSensorHeight();
-            size = new Size((int)this._cameraInfoPritara.GetVLSensorWidth(), sensorHeight);
+            size = new Size(this._cameraInfoPritara.GetVLSensorWidth(), sensorHeight);
             Size size2;
             size2 = size;
             GC.KeepAlive(this);
@@ -199,7 +199,7 @@ namespace Selmetra.Thermography.IRImage
                 Size size;
                 int sensorHeight;
                 sensorHeight = this._cameraInfoPritara.GetVLSensorHeight();
-                size = new Size((int)this._cameraInfoPritara.GetVLSensorWidth(), sensorHeight);
+                size = new Size(this._cameraInfoPritara.GetVLSensorWidth(), sensorHeight);
                 standardTargetImageSize = this._controlImage.op_MemberSelection().GetPIPAreaSize(size);
             }
             GC.KeepAlive(this);
@@ -221,7 +221,7 @@ namespace Selmetra.Thermography.IRImage
             Size size;
             int sensorHeight;
             sensorHeight = this._cameraInfoPritara.GetIRSensorHeight();
-            size = new Size((int)this._cameraInfoPritara.GetIRSensorWidth(), sensorHeight);
+            size = new Size(this._cameraInfoPritara.GetIRSensorWidth(), sensorHeight);
             Size size2;
             size2 = size;
             GC.KeepAlive(this);
@@ -233,7 +233,7 @@ namespace Selmetra.Thermography.IRImage
             Size size;
             int sensorHeight;
             sensorHeight = this._cameraInfoPritara.GetVLSensorHeight();
-            size = new Size((int)this._cameraInfoPritara.GetVLSensorWidth(), sensorHeight);
+            size = new Size(this._cameraInfoPritara.GetVLSensorWidth(), sensorHeight);
             Size size2;
             size2 = size;
             GC.KeepAlive(this);

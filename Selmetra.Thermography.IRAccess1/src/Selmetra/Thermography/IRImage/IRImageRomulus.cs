@@ -156,7 +156,7 @@ namespace Selmetra.Thermography.IRImage
 		protected override Size GetTIDeviceVLSensorSize_ImageTypeSpecific()
 		{
 			ushort vlsensorHeight = _cameraInfoRomulus.GetVLSensorHeight();
-			Size size = new Size((int)_cameraInfoRomulus.GetVLSensorWidth(), (int)vlsensorHeight);
+			Size size = new Size(_cameraInfoRomulus.GetVLSensorWidth(), vlsensorHeight);
 			Size result = size;
 			GC.KeepAlive(this);
 			return result;

@@ -70,20 +70,20 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
     // ========================== ========================== ==========================
     private void ReleaseHandles()
     {
-        this._irSensor.reset((IRSensor) null);
-        this._tcMapper.reset((TCMapper) null);
-        this._mapper.reset((IRSensor2IRBitmapCoordinatesMapper) null);
-        this._blendingLevel.reset((BlendingLevel) null);
-        this._upgradedFeatures.reset((IUpgradedFeaturesData) null);
-        this._cameraInfo.reset((IIRCameraInfo2) null);
-        this._iiFlexCam.reset((IIRImageInfo) null);
-        this._paletteSettings.reset((IRPaletteScaleProxy) null);
-        this._isothermSettings.reset((TempIsothermScaleProxy) null);
-        this._colorAlarmSettings.reset((TempAlarmScaleProxy) null);
-        this._irFOVControl.reset((SensorFOV) null);
-        this._vlFOVControl.reset((SensorFOV) null);
-        this._irLensDescription.reset((string) null);
-        this._irLensSerialNumber.reset((string) null);
+        this._irSensor.reset(null);
+        this._tcMapper.reset(null);
+        this._mapper.reset(null);
+        this._blendingLevel.reset(null);
+        this._upgradedFeatures.reset(null);
+        this._cameraInfo.reset(null);
+        this._iiFlexCam.reset(null);
+        this._paletteSettings.reset(null);
+        this._isothermSettings.reset(null);
+        this._colorAlarmSettings.reset(null);
+        this._irFOVControl.reset(null);
+        this._vlFOVControl.reset(null);
+        this._irLensDescription.reset(null);
+        this._irLensSerialNumber.reset(null);
         // KeepAlive here and throughout holds this object reachable until the preceding
         // native-backed calls finish, so a finalizer cannot release the handles mid-call.
         GC.KeepAlive( this );
@@ -2483,7 +2483,7 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
             return refIrFov;
         }
 
-        this._irFOVControl.reset((SensorFOV) new IRSensorFOV( this ));
+        this._irFOVControl.reset(new IRSensorFOV( this ));
         SensorFOV irFov = this._irFOVControl.get();
         GC.KeepAlive( this );
         return irFov;
@@ -2505,7 +2505,7 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
             return refVlFov;
         }
 
-        this._vlFOVControl.reset((SensorFOV) new VLSensorFOV( this ));
+        this._vlFOVControl.reset(new VLSensorFOV( this ));
         SensorFOV vlFov = this._vlFOVControl.get();
         GC.KeepAlive( this );
         return vlFov;
@@ -2885,7 +2885,7 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
         }
 
         ITempAlarmData tad = this.GetTempAlarmData_ImageTypeSpecific();
-        this._colorAlarmSettings.reset((TempAlarmScaleProxy)new TempAlarmScaleProxy( tad ));
+        this._colorAlarmSettings.reset(new TempAlarmScaleProxy( tad ));
         GC.KeepAlive( this );
         return true;
     }
@@ -2917,9 +2917,9 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
         }
 
         try {
-            this._colorAlarmSettings.reset(new TempAlarmScaleProxy( (ITempAlarmData) alarmObj ));
+            this._colorAlarmSettings.reset(new TempAlarmScaleProxy( alarmObj ));
         } catch(System.OutOfMemoryException) {
-            this._colorAlarmSettings.reset((TempAlarmScaleProxy) null);
+            this._colorAlarmSettings.reset(null);
         }
 
         {

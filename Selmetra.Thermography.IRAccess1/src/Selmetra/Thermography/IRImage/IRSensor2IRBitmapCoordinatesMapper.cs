@@ -139,7 +139,7 @@ namespace Selmetra.Thermography.IRImage
             // Example: factor -3 gives 1 << 3 = 8, so the zoom is 0.125.
             int num = 1 << Math.Abs(zoomFactor);
 
-            return (zoomFactor < 0) ? (float)(1.0 / (float)num) : (float)num;
+            return (zoomFactor < 0) ? (float)(1.0 / num) : num;
         }
 
         /// <summary>
@@ -321,12 +321,12 @@ namespace Selmetra.Thermography.IRImage
             }
 
             //Create matrix
-            float sensor_width = (float)irSensorGeometry.Width;
-            float sensor_height = (float)irSensorGeometry.Height;
-            float area_width = (float)irAreaLocation.Width;
-            float area_height = (float)irAreaLocation.Height;
-            float moveX = (float)irAreaLocation.Left;
-            float moveY = (float)irAreaLocation.Top;
+            float sensor_width = irSensorGeometry.Width;
+            float sensor_height = irSensorGeometry.Height;
+            float area_width = irAreaLocation.Width;
+            float area_height = irAreaLocation.Height;
+            float moveX = irAreaLocation.Left;
+            float moveY = irAreaLocation.Top;
 
             // This is a scale-then-translate matrix. Example: a 160x120 sensor in a 640x480 area
             // at (0,0) scales by 4 on each axis, so sensor (10,5) maps to bitmap (40,20).
@@ -390,8 +390,8 @@ namespace Selmetra.Thermography.IRImage
             {
                 // The float product may be NaN or infinite for extreme zooms; that is tested
                 // before the cast to int.
-                float projectedBitmapWidth = (float)bitmapSize.Width * zoom;
-                float projectedBitmapHeight = (float)bitmapSize.Height * zoom;
+                float projectedBitmapWidth = bitmapSize.Width * zoom;
+                float projectedBitmapHeight = bitmapSize.Height * zoom;
                 SizeF projectedBitmapSize = new SizeF(projectedBitmapWidth, projectedBitmapHeight);
                 if (!Single.IsInfinity(projectedBitmapSize.Width) &&
                     !Single.IsInfinity(projectedBitmapSize.Height) &&
@@ -467,8 +467,8 @@ namespace Selmetra.Thermography.IRImage
                 throw new ArgumentException("nonZoomedBitmapSize");
             }
             float fZoom = ZoomFactor2ZoomValue(zoomFactor);
-            Size newBitmapSize = new Size((int)((float)nonZoomedBitmapSize.Width * fZoom),
-                (int)((float)nonZoomedBitmapSize.Height * fZoom));
+            Size newBitmapSize = new Size((int)(nonZoomedBitmapSize.Width * fZoom),
+                (int)(nonZoomedBitmapSize.Height * fZoom));
 
             if (!IR_ACCESS_CONSTANT.IsValidBitmapSize(newBitmapSize.Width, newBitmapSize.Height))
             {

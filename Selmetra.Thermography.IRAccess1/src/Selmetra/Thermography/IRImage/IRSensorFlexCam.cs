@@ -63,14 +63,14 @@ namespace Selmetra.Thermography.IRImage
 		/// </summary>
 		public override int GetLowestPossibleSensorValue(int selectedRange)
 		{
-			int num = (int)this._uinverseTable.op_MemberSelection().GetLowestPossibleSensorValue();
+			int num = this._uinverseTable.op_MemberSelection().GetLowestPossibleSensorValue();
 			GC.KeepAlive(this);
 			return num;
 		}
 
 		public override int GetHighestPossibleSensorValue(int selectedRange)
 		{
-			int num = (int)this._uinverseTable.op_MemberSelection().GetHighestPossibleSensorValue();
+			int num = this._uinverseTable.op_MemberSelection().GetHighestPossibleSensorValue();
 			GC.KeepAlive(this);
 			return num;
 		}

@@ -58,7 +58,7 @@ namespace Selmetra.Thermography.IRImage
                         {
                             // An allocation failure is turned into an empty handle so that it is
                             // reported as error 8 rather than thrown.
-                            tempRval.reset((IRSensorNemesis)null);
+                            tempRval.reset(null);
                         }
                         rVal = tempRval.get();
                         if (rVal == null)
@@ -94,7 +94,7 @@ namespace Selmetra.Thermography.IRImage
                     }
                     finally
                     {
-                        IDisposable dispTempRVal = (IDisposable)tempRval;
+                        IDisposable dispTempRVal = tempRval;
                         dispTempRVal.Dispose();
                     }
                     return rVal;
@@ -458,7 +458,7 @@ namespace Selmetra.Thermography.IRImage
                             // THERMAL data is read as signed 16-bit values and everything else as
                             // unsigned 16-bit values. Frame 0 is always used, and a failure is
                             // reported through err.
-                            basePtr = (short*)_sensorData.GetIRSensorDataPtrDirect(0, ref err);
+                            basePtr = _sensorData.GetIRSensorDataPtrDirect(0, ref err);
                         }
                         else
                         {
@@ -522,7 +522,7 @@ namespace Selmetra.Thermography.IRImage
                             int* d = (int*)tempRval.op_MemberSelection().GetMemoryPtrDirect();
                             if (t != IR_SENSOR_DATA_TYPE.THERMAL)
                             {
-                                ushort* s = (ushort*)basePtr2;
+                                ushort* s = basePtr2;
                                 for (int currRow = 0; currRow < height; ++currRow)
                                 {
                                     int idx0 = _sensorWidth * (top + currRow) + left;
@@ -565,7 +565,7 @@ namespace Selmetra.Thermography.IRImage
                             long* d = (long*)tempRval.op_MemberSelection().GetMemoryPtrDirect();
                             if (t != IR_SENSOR_DATA_TYPE.THERMAL)
                             {
-                                ushort* s = (ushort*)basePtr2;
+                                ushort* s = basePtr2;
                                 for (int currRow = 0; currRow < height; ++currRow)
                                 {
                                     int idx0 = _sensorWidth * (top + currRow) + left;
@@ -614,7 +614,7 @@ namespace Selmetra.Thermography.IRImage
                 }
                 if (null != tempRval.get())
                 {
-                    tempRval.reset((MemoryBlock)null);
+                    tempRval.reset(null);
                 }
                 System.GC.KeepAlive(this);
                 return null;
@@ -699,7 +699,7 @@ namespace Selmetra.Thermography.IRImage
                 }
                 if (null != tempRval.get())
                 {
-                    tempRval.reset((MemoryBlock)null);
+                    tempRval.reset(null);
                 }
                 System.GC.KeepAlive(this);
                 return null;

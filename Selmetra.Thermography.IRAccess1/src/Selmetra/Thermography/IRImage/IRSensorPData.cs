@@ -472,12 +472,12 @@ namespace Selmetra.Thermography.IRImage
                         if (firstValidSensorValue > sensorTablePosition)
                         {
                             // values are too low
-                            sensorTablePosition = (int)((uint)(firstValidSensorValue - sensorTablePosition - 1) / (uint)32767) * 32767 + sensorTablePosition + 32767;
+                            sensorTablePosition = (int)((uint)(firstValidSensorValue - sensorTablePosition - 1) / 32767) * 32767 + sensorTablePosition + 32767;
                         }
                         if (lastValidSensorValue < sensorTablePosition)
                         {
                             // values are too high
-                            sensorTablePosition = -32767 - (int)((uint)(sensorTablePosition - lastValidSensorValue - 1) / (uint)32767) * 32767 + sensorTablePosition;
+                            sensorTablePosition = -32767 - (int)((uint)(sensorTablePosition - lastValidSensorValue - 1) / 32767) * 32767 + sensorTablePosition;
                         }
 
                         float tempC = conversionTable32[sensorTablePosition];
@@ -503,12 +503,12 @@ namespace Selmetra.Thermography.IRImage
                         if (firstValidSensorValue > sensorTablePosition)
                         {
                             // values are too low
-                            sensorTablePosition = (int)((uint)(firstValidSensorValue - sensorTablePosition - 1) / (uint)32767) * 32767 + sensorTablePosition + 32767;
+                            sensorTablePosition = (int)((uint)(firstValidSensorValue - sensorTablePosition - 1) / 32767) * 32767 + sensorTablePosition + 32767;
                         }
                         if (lastValidSensorValue < sensorTablePosition)
                         {
                             // values are too high
-                            sensorTablePosition = -32767 - (int)((uint)(sensorTablePosition - lastValidSensorValue - 1) / (uint)32767) * 32767 + sensorTablePosition;
+                            sensorTablePosition = -32767 - (int)((uint)(sensorTablePosition - lastValidSensorValue - 1) / 32767) * 32767 + sensorTablePosition;
                         }
 
                         float tempC = conversionTable32[sensorTablePosition];
@@ -583,7 +583,7 @@ namespace Selmetra.Thermography.IRImage
         // gets the size of the temp conversion table, in bytes
         protected int GetTempConversionTableSizeBytes()
         {
-            return GetTempConversionTableSizeElements() * (int)sizeof(float);
+            return GetTempConversionTableSizeElements() * sizeof(float);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -716,12 +716,12 @@ namespace Selmetra.Thermography.IRImage
 
 
             // adjust idx to be relative to the (0,0) of the requested sensor rectangle
-            int minValueRow = ((int)(minValueIdx / _sensorWidth));
-            int minValueColumn = ((int)(minValueIdx % _sensorWidth));
+            int minValueRow = (minValueIdx / _sensorWidth);
+            int minValueColumn = (minValueIdx % _sensorWidth);
             int minValueIdxNew = minValueColumn + (sensorArea.Width * (minValueRow - sensorArea.Top)) - sensorArea.Left;
 
-            int maxValueRow = ((int)(maxValueIdx / _sensorWidth));
-            int maxValueColumn = ((int)(maxValueIdx % _sensorWidth));
+            int maxValueRow = (maxValueIdx / _sensorWidth);
+            int maxValueColumn = (maxValueIdx % _sensorWidth);
             int maxValueIdxNew = maxValueColumn + (sensorArea.Width * (maxValueRow - sensorArea.Top)) - sensorArea.Left;
 
             minValueIdx = minValueIdxNew;
@@ -739,12 +739,12 @@ namespace Selmetra.Thermography.IRImage
                 ref minValueIdx, ref maxValueIdx);
 
             // adjust idx to be relative to the (0,0) of the requested sensor rectangle
-            int minValueRow = ((int)(minValueIdx / _sensorWidth));
-            int minValueColumn = ((int)(minValueIdx % _sensorWidth));
+            int minValueRow = (minValueIdx / _sensorWidth);
+            int minValueColumn = (minValueIdx % _sensorWidth);
             int minValueIdxNew = minValueColumn + (sensorArea.Width * (minValueRow - sensorArea.Top)) - sensorArea.Left;
 
-            int maxValueRow = ((int)(maxValueIdx / _sensorWidth));
-            int maxValueColumn = ((int)(maxValueIdx % _sensorWidth));
+            int maxValueRow = (maxValueIdx / _sensorWidth);
+            int maxValueColumn = (maxValueIdx % _sensorWidth);
             int maxValueIdxNew = maxValueColumn + (sensorArea.Width * (maxValueRow - sensorArea.Top)) - sensorArea.Left;
 
             minValueIdx = minValueIdxNew;
@@ -873,12 +873,12 @@ namespace Selmetra.Thermography.IRImage
 
 
             // adjust idx to be relative to the (0,0) of the requested sensor rectangle
-            int minValueRow = ((int)(minValueIdx / _sensorWidth));
-            int minValueColumn = ((int)(minValueIdx % _sensorWidth));
+            int minValueRow = (minValueIdx / _sensorWidth);
+            int minValueColumn = (minValueIdx % _sensorWidth);
             int minValueIdxNew = minValueColumn + (sensorArea.Width * (minValueRow - sensorArea.Top)) - sensorArea.Left;
 
-            int maxValueRow = ((int)(maxValueIdx / _sensorWidth));
-            int maxValueColumn = ((int)(maxValueIdx % _sensorWidth));
+            int maxValueRow = (maxValueIdx / _sensorWidth);
+            int maxValueColumn = (maxValueIdx % _sensorWidth);
             int maxValueIdxNew = maxValueColumn + (sensorArea.Width * (maxValueRow - sensorArea.Top)) - sensorArea.Left;
 
             minValueIdx = minValueIdxNew;

@@ -412,7 +412,7 @@ namespace Selmetra.Thermography.IRImage
                 {
                     if (null != blockHandle.get())
                     {
-                        blockHandle.reset((MemoryBlock) null);
+                        blockHandle.reset(null);
                     }
                     result = null;
                 }
@@ -559,7 +559,7 @@ namespace Selmetra.Thermography.IRImage
                 {
                     if (null != blockHandle.get())
                     {
-                        blockHandle.reset((MemoryBlock) null);
+                        blockHandle.reset(null);
                     }
                     result = null;
                 }

@@ -392,7 +392,7 @@ namespace Selmetra.Thermography.IRImage
                 {
                     if (null != pixelData.@get())
                     {
-                        pixelData.reset((Selmetra.Thermography.LibSupport1.MemoryBlock)null);
+                        pixelData.reset(null);
                     }
                     return null;
                 }
@@ -472,7 +472,7 @@ namespace Selmetra.Thermography.IRImage
                 {
                     if (null != pixelData.@get())
                     {
-                        pixelData.reset((Selmetra.Thermography.LibSupport1.MemoryBlock)null);
+                        pixelData.reset(null);
                     }
                     return null;
                 }

@@ -164,7 +164,7 @@ namespace Selmetra.Thermography.IRImage
                 }
                 if (null != handle.get())
                 {
-                    handle.reset((MemoryBlock) null);
+                    handle.reset(null);
                 }
                 GC.KeepAlive(this);
                 return null;

@@ -45,7 +45,7 @@ namespace Selmetra.Thermography.IRImage
                 }
                 if (null != handle.get())
                 {
-                    handle.reset((MemoryBlock) null);
+                    handle.reset(null);
                 }
                 GC.KeepAlive(this);
                 return null;
@@ -185,7 +185,7 @@ namespace Selmetra.Thermography.IRImage
                 }
                 if (null != handle.get())
                 {
-                    handle.reset((MemoryBlock) null);
+                    handle.reset(null);
                 }
                 GC.KeepAlive(this);
                 return null;
@@ -318,7 +318,7 @@ namespace Selmetra.Thermography.IRImage
                         }
                         if (null != handle.get())
                         {
-                            handle.reset((MemoryBlock) null);
+                            handle.reset(null);
                         }
                         GC.KeepAlive(this);
                         return null;

@@ -23,7 +23,7 @@ namespace Selmetra.Thermography.IRImage
             // replaces both. Values beyond ±10000 would not be captured by the starting bounds.
             lowestValue_Actual = 10000.0F;
             highestValue_Actual = -10000.0F;
-            lowestValue_Bin = (double)10000.0F;
+            lowestValue_Bin = 10000.0F;
             highestValue_Bin = -(double)10000.0F;
             lowestColorIndex = 0;
             highestColorIndex = 0;

@@ -10,8 +10,8 @@ namespace Selmetra.Thermography.IRImage
         public UltraContrast_Histogram_Romulus()
         {
             bucketsLength = 0;
-            _minValue = (double)0.0F;
-            _maxValue = (double)0.0F;
+            _minValue = 0.0F;
+            _maxValue = 0.0F;
         }
 
         public void Process(float* originalData, uint originalDataLength, int bucketCount, float minValue, float maxValue)
@@ -71,7 +71,7 @@ namespace Selmetra.Thermography.IRImage
                         // decimals, so small gaps or overlaps can appear next to an unrounded
                         // upper bound.
                         pUltraContrast_HistogramBucket_Romulus[bucketIndex].lowestValue_Bin = (int)(aveDistance * 100.0) / 100.0;
-                        pUltraContrast_HistogramBucket_Romulus[bucketIndex].highestValue_Bin = System.Convert.ToDouble((double)pUltraContrast_HistogramBucket_Romulus[bucketIndex].lowestValue_Bin + (double)binIncrement - (double)9.999999747378752E-06F);
+                        pUltraContrast_HistogramBucket_Romulus[bucketIndex].highestValue_Bin = System.Convert.ToDouble(pUltraContrast_HistogramBucket_Romulus[bucketIndex].lowestValue_Bin + (double)binIncrement - (double)9.999999747378752E-06F);
                         aveDistance = binIncrement + aveDistance;
                         ++bucketIndex;
                     } while (bucketIndex < System.Convert.ToInt32(this.bucketsLength));
@@ -248,7 +248,7 @@ namespace Selmetra.Thermography.IRImage
                 bucketIndex = (uint)(((temperatureC - this._minValue) / range) * numBuckets);
             }
 
-            return ((bucketIndex < numBuckets)) ? ((uint)bucketIndex) : ((uint)lastBucket);
+            return ((bucketIndex < numBuckets)) ? bucketIndex : lastBucket;
         }
 
         public void UpdateBinLogCounts()
@@ -290,7 +290,7 @@ namespace Selmetra.Thermography.IRImage
 
                         // A running total, so cumulativeProcessedCount for bucket i is the sum of
                         // the log values for buckets 0 through i.
-                        bucketEntryCount = (System.Convert.ToUInt32(numShifts) + (uint)bucketEntryCount);
+                        bucketEntryCount = (System.Convert.ToUInt32(numShifts) + bucketEntryCount);
                         pUltraContrast_HistogramBucket_Romulus[bucketIndex].cumulativeProcessedCount = bucketEntryCount;
                         ++bucketIndex;
                     } while (bucketIndex < System.Convert.ToInt32(bucketsLength));

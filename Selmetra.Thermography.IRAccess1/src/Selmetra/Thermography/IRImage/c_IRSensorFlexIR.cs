@@ -90,14 +90,14 @@ namespace Selmetra.Thermography.IRImage
 
 		public override int GetLowestPossibleSensorValue(int selectedRange)
 		{
-			int num = (int)this._uinverseTable.op_MemberSelection().GetLowestPossibleSensorValue();
+			int num = this._uinverseTable.op_MemberSelection().GetLowestPossibleSensorValue();
 			GC.KeepAlive(this);
 			return num;
 		}
 
 		public override int GetHighestPossibleSensorValue(int selectedRange)
 		{
-			int num = (int)this._uinverseTable.op_MemberSelection().GetHighestPossibleSensorValue();
+			int num = this._uinverseTable.op_MemberSelection().GetHighestPossibleSensorValue();
 			GC.KeepAlive(this);
 			return num;
 		}
@@ -333,7 +333,7 @@ namespace Selmetra.Thermography.IRImage
 				{
 					if (blockHandle.get() != null)
 					{
-						blockHandle.reset((MemoryBlock)null);
+						blockHandle.reset(null);
 					}
 					GC.KeepAlive(this);
 					return null;
@@ -439,7 +439,7 @@ namespace Selmetra.Thermography.IRImage
 				{
 					if (blockHandle.get() != null)
 					{
-						blockHandle.reset((MemoryBlock)null);
+						blockHandle.reset(null);
 					}
 					GC.KeepAlive(this);
 					return null;

@@ -59,7 +59,7 @@ namespace Selmetra.Thermography.IS2 {
     }
 
     public override int GetSegmentSize(int fileOffset) {
-      return ((int) (0x0A));
+      return (0x0A);
     }
 
     public override Selmetra.Thermography.LibSupport1.MemoryBlock GetSerializedSegmentData(int fileOffset, ref int err) {

@@ -65,19 +65,19 @@ namespace Selmetra.Thermography.IS2 {
           this.m_loader.GetDataSerializer().U32ToBuffer(ptr, 14, this.m_DSPVersion);
           // Each insert returns the bytes it wrote, or a negative value on failure. A failure
           // skips the remaining strings and leaves err set, so the whole result is dropped below.
-          int rv = Selmetra.Thermography.IS2.NativeHelpers.InsertNull2StrSafe((void *) ((ptr + 18)), (size - 18),
+          int rv = Selmetra.Thermography.IS2.NativeHelpers.InsertNull2StrSafe(((ptr + 18)), (size - 18),
             this.m_CompanyName.get(), true, ref err);
           if (rv >= 0) {
             int offset = (rv + 18);
-            rv = Selmetra.Thermography.IS2.NativeHelpers.InsertNull2StrSafe((void *) ((ptr + offset)), (size - offset),
+            rv = Selmetra.Thermography.IS2.NativeHelpers.InsertNull2StrSafe(((ptr + offset)), (size - offset),
               this.m_ModelName.get(), true, ref err);
             if (rv >= 0) {
               offset += rv;
-              rv = Selmetra.Thermography.IS2.NativeHelpers.InsertNull2StrSafe((void *) ((ptr + offset)), (size - offset),
+              rv = Selmetra.Thermography.IS2.NativeHelpers.InsertNull2StrSafe(((ptr + offset)), (size - offset),
                 this.m_LensDescription.get(), true, ref err);
               if (rv >= 0) {
                 offset += rv;
-                rv = Selmetra.Thermography.IS2.NativeHelpers.InsertNull2StrSafe((void *) ((ptr + offset)), (size - offset),
+                rv = Selmetra.Thermography.IS2.NativeHelpers.InsertNull2StrSafe(((ptr + offset)), (size - offset),
                   this.m_LensModelSerialNumber.get(), true, ref err);
               }
             }
@@ -155,7 +155,7 @@ namespace Selmetra.Thermography.IS2 {
     /// </summary>
     public virtual long GetImageTimestampInWindowsFormat() {
       var date = new System.DateTime(0x7B2, 0x01, 0x01);
-      date = (date.AddSeconds((double) (this.m_ImageTimestamp)));
+      date = (date.AddSeconds(this.m_ImageTimestamp));
       var ret = date.Ticks;
       System.GC.KeepAlive(this);
       return (ret);

@@ -51,7 +51,7 @@ internal partial class ControlImageSegmentGladiator : DataSegment, IControlImage
       // + that value. Example: a value of 4 puts the pixels at offset 16 and needs 614416 bytes.
       ushort byte10Val = this.m_loader.GetDataSerializer().U16FromBuffer((byte*) memoryPtrDirect, 10);
       // The first word must be 0, and the picture must be exactly 640x480 at 16 bits per pixel.
-      if (irDataBitsPerPixel == (ushort) 0 && vlHeight == CONTROL_IMAGE_HEIGHT && vlWidth == CONTROL_IMAGE_WIDTH && vlBitsPerPixel == (ushort) 16)
+      if (irDataBitsPerPixel == 0 && vlHeight == CONTROL_IMAGE_HEIGHT && vlWidth == CONTROL_IMAGE_WIDTH && vlBitsPerPixel == 16)
       {
         int netMinusFixedSize = byte10Val + 12;
         int serializationSize = netMinusFixedSize + CONTROL_IMAGE_SIZE_BYTES;

@@ -46,7 +46,7 @@ namespace Selmetra.Thermography.IS2
 
         protected void ClearCachedData()
         {
-            m_cachedData.reset((MemoryBlock)null);
+            m_cachedData.reset(null);
             m_cachedDataOffset = -1;
             m_cachedDataCookie = 0L;
         }

@@ -316,7 +316,7 @@ namespace Selmetra.Thermography.IS2
                 Int32                       offset;
                 void*                       rawBuffer;
                 bufferSize                  = ((Int32)out_buffer.op_MemberSelection().GetNumAllocatedBytes());
-                rawBuffer                   = (void*)out_buffer.op_MemberSelection().GetMemoryPtrDirect();
+                rawBuffer                   = out_buffer.op_MemberSelection().GetMemoryPtrDirect();
                 var sensorOrientation       = m_Visible ? (Byte)1:(Byte)0;        
                 *(SByte*)rawBuffer          =   (SByte)sensorOrientation;   offset=1;
                 var emissivity              =   m_Emissivity;               GetImageTypeSpecificSerializer().FloatToBuffer((Byte*)rawBuffer, offset, emissivity); offset = offset+4;
@@ -326,13 +326,13 @@ namespace Selmetra.Thermography.IS2
                 // Writes the label as 2-byte characters in the serializer's byte order, limited to
                 // the space left. The return value is the number of bytes used, or negative on
                 // failure.
-                var markerLabelStrLengthBytes = Module1.SerializeStringIntoBuffer( (void*)((Byte*)rawBuffer + offset), (Int32)bufferSize - offset, strLabel.get(), 2, GetImageTypeSpecificSerializer().IsLittleEndianSerializer(), true/*isCapacityLimited*/,  ref err);
+                var markerLabelStrLengthBytes = Module1.SerializeStringIntoBuffer( ((Byte*)rawBuffer + offset), bufferSize - offset, strLabel.get(), 2, GetImageTypeSpecificSerializer().IsLittleEndianSerializer(), true/*isCapacityLimited*/,  ref err);
 		        if (markerLabelStrLengthBytes < 0)
                 {
                     GC.KeepAlive(this);
                     return null;
                 }
-                offset = (Int32)offset + markerLabelStrLengthBytes;
+                offset = offset + markerLabelStrLengthBytes;
 
             
                 var xLocationOfPoint        = m_IRSensorX;                  GetImageTypeSpecificSerializer().S16ToBuffer((Byte*)rawBuffer,offset,xLocationOfPoint);     offset = offset+2;
@@ -343,7 +343,7 @@ namespace Selmetra.Thermography.IS2
                 // Configuration data goes last, and only when it exists.
                 if(GetConfigDataSize() > 0)
                 {
-                    markerLabelStrLengthBytes= m_ConfigData.op_MemberSelection().SerializeIntoBuffer(GetImageTypeSpecificSerializer(), (void*)((Byte*)rawBuffer+offset), bufferSize - offset, ref err);
+                    markerLabelStrLengthBytes= m_ConfigData.op_MemberSelection().SerializeIntoBuffer(GetImageTypeSpecificSerializer(), ((Byte*)rawBuffer+offset), bufferSize - offset, ref err);
                     if(markerLabelStrLengthBytes<0)
                     {
                         GC.KeepAlive(this);
@@ -544,7 +544,7 @@ namespace Selmetra.Thermography.IS2
                 Int32                       offset;
                 void*                       rawBuffer;
                 bufferSize              =   ((Int32)out_buffer.op_MemberSelection().GetNumAllocatedBytes());
-                rawBuffer               =   (void*)out_buffer.op_MemberSelection().GetMemoryPtrDirect();
+                rawBuffer               =   out_buffer.op_MemberSelection().GetMemoryPtrDirect();
                 // The header matches the point marker: the visibility byte, two floats, then the
                 // label from offset 9.
                 var sensorOrientation   =   m_Visible?(Byte)1:(Byte)0;
@@ -556,13 +556,13 @@ namespace Selmetra.Thermography.IS2
                 var strLabel            = m_MarkerLabel;   //Access existing property.
                 // Same label encoding as the point marker. A negative result aborts the
                 // serialization and frees the buffer.
-                var markerLabelStrLengthBytes = Module1.SerializeStringIntoBuffer( (void*)((Byte*)rawBuffer + offset), (Int32)bufferSize - offset, strLabel.get(), 2, GetImageTypeSpecificSerializer().IsLittleEndianSerializer(), true/*isCapacityLimited*/,  ref err);
+                var markerLabelStrLengthBytes = Module1.SerializeStringIntoBuffer( ((Byte*)rawBuffer + offset), bufferSize - offset, strLabel.get(), 2, GetImageTypeSpecificSerializer().IsLittleEndianSerializer(), true/*isCapacityLimited*/,  ref err);
                 if (markerLabelStrLengthBytes < 0)
                   {
                     GC.KeepAlive(this);  
                     return null;
                 }
-                offset = (Int32)offset + markerLabelStrLengthBytes;
+                offset = offset + markerLabelStrLengthBytes;
 
                 //expanded point...4 coordinates.
                 var ptX1    =   m_IRSensorX1;   GetImageTypeSpecificSerializer().S16ToBuffer((Byte*)rawBuffer,offset,ptX1);  offset = offset+2;
@@ -575,7 +575,7 @@ namespace Selmetra.Thermography.IS2
                 // GetSegmentSize.
                 if(GetConfigDataSize() > 0)
                 {
-                    markerLabelStrLengthBytes= m_ConfigData.op_MemberSelection().SerializeIntoBuffer(GetImageTypeSpecificSerializer(), (void*)((Byte*)rawBuffer+offset), bufferSize - offset, ref err);
+                    markerLabelStrLengthBytes= m_ConfigData.op_MemberSelection().SerializeIntoBuffer(GetImageTypeSpecificSerializer(), ((Byte*)rawBuffer+offset), bufferSize - offset, ref err);
                     if(markerLabelStrLengthBytes<0)
                     {
                         GC.KeepAlive(this);

@@ -1348,7 +1348,7 @@ namespace Selmetra.Thermography.IS2
 		/// </summary>
 		protected static SegmentList NewMarkersArray(int initialCapacity)
 		{
-			using (MarkerArrayHandle temp = new MarkerArrayHandle((SegmentList)null))
+			using (MarkerArrayHandle temp = new MarkerArrayHandle(null))
 			{
 				try
 				{
@@ -1502,7 +1502,7 @@ namespace Selmetra.Thermography.IS2
 			m_displayFilename = false;
 			m_zoomFactor = 0;
 			m_displayTemperatureUnits = TemperatureUnit.Celsius;
-			m_deltaTReferenceIndex = (short) (2);
+			m_deltaTReferenceIndex = 2;
 			m_deltaTActive = false;
 			//-- delete standard markers
 			m_centerPoint.reset(null);

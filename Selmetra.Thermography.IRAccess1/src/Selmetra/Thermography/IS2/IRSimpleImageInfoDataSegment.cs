@@ -511,22 +511,22 @@ namespace Selmetra.Thermography.IS2
 		{
 			// The center box is fixed at half the data size, so the minimum and maximum are equal.
 			// A 160-wide image gives 80.
-			return (uint)(checked((int)GetIRDataWidth()) >> 1);
+			return (uint)(checked(GetIRDataWidth()) >> 1);
 		}
 
 		public virtual uint GetMinimumCenterBoxHeight()
 		{
-			return (uint)(checked((int)GetIRDataHeight()) >> 1);
+			return (uint)(checked(GetIRDataHeight()) >> 1);
 		}
 
 		public virtual uint GetMaximumCenterBoxWidth()
 		{
-			return (uint)(checked((int)GetIRDataWidth()) >> 1);
+			return (uint)(checked(GetIRDataWidth()) >> 1);
 		}
 
 		public virtual uint GetMaximumCenterBoxHeight()
 		{
-			return (uint)(checked((int)GetIRDataHeight()) >> 1);
+			return (uint)(checked(GetIRDataHeight()) >> 1);
 		}
 
 		public virtual uint GetCenterBoxFlags()
@@ -544,10 +544,10 @@ namespace Selmetra.Thermography.IS2
 			int y = 0;
 			int height = 0;
 			int width = 0;
-			height = checked((int)GetIRDataHeight()) >> 1;
-			width = checked((int)GetIRDataWidth()) >> 1;
-			x = checked((int)GetIRDataWidth()) >> 2;
-			y = checked((int)GetIRDataHeight()) >> 2;
+			height = checked(GetIRDataHeight()) >> 1;
+			width = checked(GetIRDataWidth()) >> 1;
+			x = checked(GetIRDataWidth()) >> 2;
+			y = checked(GetIRDataHeight()) >> 2;
 			Rectangle result = new Rectangle(x, y, width, height);
 			GC.KeepAlive(this);
 			return result;

@@ -48,7 +48,7 @@ namespace Selmetra.Thermography.IS2
         /// </summary>
         public override void ReleaseIS2Data()
         {
-            m_cachedData.reset((MemoryBlock)null);
+            m_cachedData.reset(null);
             m_cachedDataOffset = -1;
             m_cachedDataCookie = 0L;
         }

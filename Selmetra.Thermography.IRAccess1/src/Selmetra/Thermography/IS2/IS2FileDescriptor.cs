@@ -158,7 +158,7 @@ namespace Selmetra.Thermography.IS2
                 }
                 // Releases before the finally runs Dispose, so a successful result is never
                 // disposed.
-                return autoPtrs.release() as IS2Descriptor;
+                return autoPtrs.release();
             }
             finally
             {
@@ -193,7 +193,7 @@ namespace Selmetra.Thermography.IS2
 
                 if (p.get() is IS2FileDescriptor)
                 {
-                    ((IS2FileDescriptor)p.get()).m_ioObject.reset(ioObject);
+                    p.get().m_ioObject.reset(ioObject);
                 }
                 err = (int)IS2ResultCode.Result_OK;
                 return p.release();

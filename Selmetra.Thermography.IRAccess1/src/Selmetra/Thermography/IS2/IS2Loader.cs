@@ -285,7 +285,7 @@ namespace Selmetra.Thermography.IS2
                 : DataSerializer.bigEndianDataSerializer;
             int count = serializer.S32FromBuffer(header, 8);
             if (serializer.U32FromBuffer(header, 0) != ByteOrderMark
-                || count < 0 || (long)HeaderSize + (long)count * DirectoryEntrySize > io.GetDataSizeBytes())
+                || count < 0 || HeaderSize + (long)count * DirectoryEntrySize > io.GetDataSizeBytes())
             {
                 err = 13;
                 return null;

@@ -76,7 +76,7 @@ namespace Selmetra.Thermography.IS2
             // be non-null.
             return hdrV2 != null
                 && (ThumbnailImageHeaderMagicV2 == *(int*)hdrV2 || ThumbnailImageHeaderMagicV3 == *(int*)hdrV3)
-                && ((IS2DataProxy)this).GetIS2DataPtr() != null;
+                && this.GetIS2DataPtr() != null;
         }
 
         public virtual unsafe int GetThumbnailImageBlobFormat()
@@ -116,7 +116,7 @@ namespace Selmetra.Thermography.IS2
                 // exceed the data size. The sums are done in long so that large dimensions cannot
                 // overflow int. Negative dimensions also fail this check.
                 bool blobInBounds = imageWidth >= 0 && imageHeight >= 0
-                    && (long)m_thumbnailDataBlobOffset + (long)imageWidth * imageHeight * sizeof(ushort) <= (long)GetIS2DataSizeBytes();
+                    && m_thumbnailDataBlobOffset + (long)imageWidth * imageHeight * sizeof(ushort) <= GetIS2DataSizeBytes();
                 // A blob that is not a bitmap, or that would read past the data, gives a solid
                 // ForestGreen placeholder of the stated size instead of pixels.
                 if (ImageBlobBitmap != this.GetThumbnailImageBlobFormat() || !blobInBounds)
@@ -129,7 +129,7 @@ namespace Selmetra.Thermography.IS2
                         }
                         catch (OutOfMemoryException)
                         {
-                            bmpRes.reset((Bitmap)null);
+                            bmpRes.reset(null);
                         }
                         gfx.reset(Graphics.FromImage(bmpRes.get()));
                         using (BrushHandle brush = new BrushHandle())
@@ -138,15 +138,15 @@ namespace Selmetra.Thermography.IS2
                             int fillHeight = this.GetThumbnailImageHeight();
                             int fillWidth = this.GetThumbnailImageWidth();
                             gfx.op_MemberSelection().FillRectangle(brush.get(), 0, 0, fillWidth, fillHeight);
-                            brush.reset((Brush)null);
-                            gfx.reset((Graphics)null);
+                            brush.reset(null);
+                            gfx.reset(null);
                         }
                     }
                 }
                 else
                 {
                     // The pixel blob starts m_thumbnailDataBlobOffset bytes into the IS2 data.
-                    byte* imagePtr = ((IS2DataProxy)this).GetIS2DataPtr() + (int)m_thumbnailDataBlobOffset;
+                    byte* imagePtr = this.GetIS2DataPtr() + (int)m_thumbnailDataBlobOffset;
                     if (dataOrientation == DATA_ORIENT.DATA_ORIENT_UPRIGHT)
                     {
                         using (BitmapDataHandle tgtBmpDataWrap = new BitmapDataHandle())
@@ -158,7 +158,7 @@ namespace Selmetra.Thermography.IS2
                             }
                             catch (OutOfMemoryException)
                             {
-                                bmpRes.reset((Bitmap)null);
+                                bmpRes.reset(null);
                             }
                             Rectangle rcSrc = new Rectangle(0, 0, imageWidth, imageHeight);
                             bmpRes.op_MemberSelection().LockBits(rcSrc, ImageLockMode.ReadWrite, pixFmt, tgtBmpDataWrap.Get());
@@ -190,7 +190,7 @@ namespace Selmetra.Thermography.IS2
                             }
                             catch (OutOfMemoryException)
                             {
-                                bmpRes.reset((Bitmap)null);
+                                bmpRes.reset(null);
                             }
                             Rectangle rcSrc = new Rectangle(0, 0, imageWidth, imageHeight);
                             bmpRes.op_MemberSelection().LockBits(rcSrc, ImageLockMode.ReadWrite, pixFmt, srcBmpDataWrap.Get());
@@ -230,7 +230,7 @@ namespace Selmetra.Thermography.IS2
             // thumbnail.
             if (null == bmp)
             {
-                ((IS2DataProxy)this).ReleaseIS2Data();
+                this.ReleaseIS2Data();
                 m_thumbnailDataBlobOffset = 0u;
                 return 0;
             }
@@ -258,7 +258,7 @@ namespace Selmetra.Thermography.IS2
                         }
                         catch (OutOfMemoryException)
                         {
-                            bTgtTypeReview.reset((Bitmap)null);
+                            bTgtTypeReview.reset(null);
                         }
                         using (GraphicsHandle g = new GraphicsHandle())
                         {
@@ -269,7 +269,7 @@ namespace Selmetra.Thermography.IS2
                                 // source format.
                                 g.op_MemberSelection().DrawImage(bmp, 0, 0);
                             }
-                            g.reset((Graphics)null);
+                            g.reset(null);
                             convertedTgtImg.reset(bTgtTypeReview.release());
                             converted = true;
                         }
@@ -307,7 +307,7 @@ namespace Selmetra.Thermography.IS2
                 // Only a bitmap this method created is disposed here.
                 if (converted)
                 {
-                    convertedTgtImg.reset((Bitmap)null);
+                    convertedTgtImg.reset(null);
                 }
                 else
                 {
@@ -328,7 +328,7 @@ namespace Selmetra.Thermography.IS2
             else
             {
                 // use the default header
-                return ((IS2DataProxy)this).GetIS2DataPtr();
+                return this.GetIS2DataPtr();
             }
         }
     }
@@ -365,18 +365,18 @@ namespace Selmetra.Thermography.IS2
             tgtBufOfs = m_thumbnailDataBlobOffset;
             // Everything from the blob offset to the end of the IS2 data is written. This requires
             // the offset to be no greater than the data size, or the unsigned subtraction wraps.
-            tgtBufAmount = (uint)GetIS2DataSizeBytes() - tgtBufOfs;
-            retVal = outStream.Write((byte*)(((IS2DataProxy)this).GetIS2DataPtr() + (int)tgtBufOfs), (int)tgtBufAmount, tgtStrmBufOfs, /*big endian*/ true);
+            tgtBufAmount = GetIS2DataSizeBytes() - tgtBufOfs;
+            retVal = outStream.Write((this.GetIS2DataPtr() + (int)tgtBufOfs), (int)tgtBufAmount, tgtStrmBufOfs, /*big endian*/ true);
             err = retVal;
             if (0 != retVal)
             {
-                GC.KeepAlive((object)(this));
+                GC.KeepAlive(this);
                 return -1;
             }
             imgHdrSize = m_thumbnailDataBlobOffset;
             imgDataSize = m_thumbnailDataHeader.op_MemberSelection().GetNumAllocatedBytes() - imgHdrSize;
             // The return value is the IS2 data size plus the header bytes beyond the blob offset.
-            int ret = (int)((uint)GetIS2DataSizeBytes() + imgDataSize);
+            int ret = (int)(GetIS2DataSizeBytes() + imgDataSize);
             return ret;
         }
 
@@ -393,7 +393,7 @@ namespace Selmetra.Thermography.IS2
                 if (tgtSerializer.IsLittleEndianSerializer() != DataSerializer.IsLittleEndianPlatform())
                 {
                     // Note: Hard code the serialized data buffer offsets for now
-                    uint headerVer = (uint)this.GetIS2DataEmbeddedVersion();
+                    uint headerVer = this.GetIS2DataEmbeddedVersion();
                     if (ThumbnailImageHeaderMagicV2 == headerVer)
                     {
                         // The V2 header is swapped as 13 four-byte ints and the V3 header as 14.
@@ -406,10 +406,10 @@ namespace Selmetra.Thermography.IS2
                         DataSerializer.ChangeEndianess(m_thumbnailDataHeader.op_MemberSelection().GetMemoryPtrDirect(), 14u, 4u);
                     }
                 }
-                GC.KeepAlive((object)(this));
+                GC.KeepAlive(this);
                 return true;
             }
-            GC.KeepAlive((object)(this));
+            GC.KeepAlive(this);
             return false;
         }
 
@@ -460,7 +460,7 @@ namespace SmartHandles
             Selmetra.Thermography.IS2.RomulusThumbnailDataRoot oldPtr = m_handle;
             // Resetting to the same object is a no-op. Without that check, the object held would
             // be disposed while still in use.
-            if ((object)oldPtr != (object)_new_ptr)
+            if (oldPtr != _new_ptr)
             {
                 if (oldPtr != null)
                 {
@@ -481,7 +481,7 @@ namespace SmartHandles
             {
                 ((IDisposable)handle).Dispose();
             }
-            GC.KeepAlive((object)(this));
+            GC.KeepAlive(this);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -501,8 +501,8 @@ namespace SmartHandles
         public void Dispose()
         {
             Dispose(true);
-            GC.SuppressFinalize((object)(this));
-            GC.KeepAlive((object)(this));
+            GC.SuppressFinalize(this);
+            GC.KeepAlive(this);
         }
     }
 }
@@ -519,7 +519,7 @@ namespace Selmetra.Thermography.IS2
             {
                 result = m_thumbnailData.get();
             }
-            GC.KeepAlive((object)(this));
+            GC.KeepAlive(this);
             return result;
         }
 
@@ -536,7 +536,7 @@ namespace Selmetra.Thermography.IS2
             {
                 result = m_thumbnailData.op_MemberSelection().IsInitialized();
             }
-            GC.KeepAlive((object)(this));
+            GC.KeepAlive(this);
             return result;
         }
 
@@ -586,7 +586,7 @@ namespace Selmetra.Thermography.IS2
             }
             // Any failure path leaves the segment with no thumbnail data.
             m_thumbnailData.reset(null);
-            GC.KeepAlive((object)(this));
+            GC.KeepAlive(this);
             return -1;
         }
 
@@ -636,7 +636,7 @@ namespace Selmetra.Thermography.IS2
             {
                 result = m_thumbnailData.get();
             }
-            GC.KeepAlive((object)(this));
+            GC.KeepAlive(this);
             return result;
         }
 

@@ -174,7 +174,7 @@ namespace Selmetra.Thermography.IS2
         public virtual bool ReadTempAlarmRangeInvertedField()
         {
             // The stored flag means "inside range", so the inverted flag is its negation.
-            return (int)(byte)((!m_insideRange) ? 1u : 0u) != 0;
+            return (byte)((!m_insideRange) ? 1u : 0u) != 0;
         }
 
         public virtual void WriteTempAlarmRangeInvertedField([MarshalAs(UnmanagedType.U1)] bool invertedRange)

@@ -51,7 +51,7 @@ namespace Selmetra.Thermography.IS2
 			}
 			// The swap below covers exactly 14 four-byte words, 14 * 4 = 56 bytes, so a block of
 			// any other size is refused rather than partly swapped.
-			if ((uint)GetIS2DataSizeBytes() != 56u)
+			if (GetIS2DataSizeBytes() != 56u)
 			{
 				return false;
 			}
@@ -59,7 +59,7 @@ namespace Selmetra.Thermography.IS2
 			// the data is left as is.
 			if (loader_DataSerializerMemberSelection.IsLittleEndianSerializer() != Selmetra.Thermography.LibSupport1.DataSerializer.IsLittleEndianPlatform())
 			{
-				Selmetra.Thermography.LibSupport1.DataSerializer.ChangeEndianess(((IS2DataProxy)(this)).GetIS2DataPtr(), 14, 4);
+				Selmetra.Thermography.LibSupport1.DataSerializer.ChangeEndianess(this.GetIS2DataPtr(), 14, 4);
 			}
 			GC.KeepAlive(this);
 			return true;
@@ -70,7 +70,7 @@ namespace Selmetra.Thermography.IS2
 		{
 			bool isValid;
 			isValid = false;
-			if (((IS2DataProxy)(this)).GetIS2DataPtr() != null)
+			if (this.GetIS2DataPtr() != null)
 			{
 				// Version must be 1 and the embedded size 56, the same pair the segment checks
 				// before building this object.
@@ -79,7 +79,7 @@ namespace Selmetra.Thermography.IS2
 					bool colorsInRange;
 					// Unsigned wrap folds both bounds into one test: values below 16 wrap to huge
 					// numbers, so this accepts 16 through 1022 (16 + 1006).
-					if ((uint)(GetMaxDistinctPaletteColors() - 16) <= 1006u)
+					if ((GetMaxDistinctPaletteColors() - 16) <= 1006u)
 					{
 						colorsInRange = true;
 					}

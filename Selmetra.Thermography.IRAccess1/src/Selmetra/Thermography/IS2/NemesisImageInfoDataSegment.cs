@@ -77,7 +77,7 @@ internal partial class NemesisImageInfoDataSegment : DataSegment
 						}
 						else
 						{
-							result = ((NemesisImageInfoRoot)m_imageInfo.op_MemberSelection()).LoadFromTopLevelData(data, reload, ref err);
+							result = m_imageInfo.op_MemberSelection().LoadFromTopLevelData(data, reload, ref err);
 						}
 					}
 					else if (embeddedSize == 376)
@@ -96,7 +96,7 @@ internal partial class NemesisImageInfoDataSegment : DataSegment
 						}
 						else
 						{
-							result = ((NemesisImageInfoRoot)m_imageInfo.op_MemberSelection()).LoadFromTopLevelData(data, reload, ref err);
+							result = m_imageInfo.op_MemberSelection().LoadFromTopLevelData(data, reload, ref err);
 						}
 					}
 				}

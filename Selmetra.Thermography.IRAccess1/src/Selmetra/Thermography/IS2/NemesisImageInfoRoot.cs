@@ -619,7 +619,7 @@ namespace Selmetra.Thermography.IS2
 		/// <returns>If successful, returns 0. Otherwise, if stream property retrieval fails, returns 5041; if image info or PData is null, returns 8; if an unknown error occurs, returns 1.</returns>
 		public virtual int PopulatePropertiesTo(IS2Loader loader, IIRImageInfo imageInfo, ICameraAvailableIRData cameraAvailablePData, IGladiatorCenterbox centerboxData, [MarshalAs(UnmanagedType.U1)] bool initialPropertiesMigration)
 		{
-			return IIRImageInfoV1Helpers.PopulatePropertiesTo(loader, (IIRImageInfoV1) this, imageInfo, cameraAvailablePData, centerboxData, initialPropertiesMigration);
+			return IIRImageInfoV1Helpers.PopulatePropertiesTo(loader, this, imageInfo, cameraAvailablePData, centerboxData, initialPropertiesMigration);
 		}
 
 		/// <summary>
@@ -630,7 +630,7 @@ namespace Selmetra.Thermography.IS2
 		/// <param name="cameraAvailablePData">Pointer to ICameraAvailableIRData to populate properties to. Caller keeps the pointer.</param>
 		/// <param name="centerboxData">Pointer to IGladiatorCenterbox to populate properties to. Caller keeps the pointer.</param>
 		/// <returns>If successful, returns 0. Otherwise, if stream property retrieval fails, returns 5041; if image info or PData is null, returns 8; if an unknown error occurs, returns 1.</returns>
-		public virtual int PopulatePropertiesFrom(IS2Loader loader, IIRImageInfo imageInfo, ICameraAvailableIRData cameraAvailablePData, IGladiatorCenterbox centerboxData) { return IIRImageInfoV1Helpers.PopulatePropertiesFrom(loader, imageInfo, (IIRImageInfoV1) this, cameraAvailablePData, centerboxData); }
+		public virtual int PopulatePropertiesFrom(IS2Loader loader, IIRImageInfo imageInfo, ICameraAvailableIRData cameraAvailablePData, IGladiatorCenterbox centerboxData) { return IIRImageInfoV1Helpers.PopulatePropertiesFrom(loader, imageInfo, this, cameraAvailablePData, centerboxData); }
 
 		/// <summary>Gets minimum Gladiator CenterBox width.</summary>
 		/// <returns>Minimum Gladiator CenterBox width.</returns>
@@ -644,7 +644,7 @@ namespace Selmetra.Thermography.IS2
 				return (uint) this.GetIRDataWidth() >> 1;
 
 			// Return value
-			return (uint) thermalImageInfoDataV11->MinCenterBoxWidth_UI16;
+			return thermalImageInfoDataV11->MinCenterBoxWidth_UI16;
 		}
 
 		/// <summary>Gets minimum Gladiator CenterBox height.</summary>
@@ -674,7 +674,7 @@ namespace Selmetra.Thermography.IS2
 				return (uint) this.GetIRDataWidth() >> 1;
 
 			// Return value
-			return (uint) thermalImageInfoDataV11->MaxCenterBoxWidth_UI16;
+			return thermalImageInfoDataV11->MaxCenterBoxWidth_UI16;
 		}
 
 		/// <summary>Gets maximum Gladiator CenterBox height.</summary>

@@ -24,7 +24,7 @@ internal partial class NemesisImageInfo_V1 : NemesisImageInfoRoot
 			GC.KeepAlive(this);
 			return false;
 		}
-		uint iS2DataSizeBytes = ((IS2DataProxy)this).GetIS2DataSizeBytes();
+		uint iS2DataSizeBytes = this.GetIS2DataSizeBytes();
 		// Only the two known section sizes, 356 and 376 bytes, are handled; any other size reports
 		// failure without touching the buffer.
 		if (iS2DataSizeBytes == 356 || iS2DataSizeBytes == 376u)
@@ -32,17 +32,17 @@ internal partial class NemesisImageInfo_V1 : NemesisImageInfoRoot
 			if (((DataSegment)m_dataHost).GetLoader().GetDataSerializer()
 				.IsLittleEndianSerializer() != DataSerializer.IsLittleEndianPlatform())
 			{
-				byte* iS2DataPtr = ((IS2DataProxy)this).GetIS2DataPtr();
+				byte* iS2DataPtr = this.GetIS2DataPtr();
 				// The swap runs in runs of fields: four 4-byte words at the start, one 8-byte
 				// value at offset 16, nineteen 4-byte values from offset 24, and 128 2-byte values
 				// from offset 100.
-				DataSerializer.ChangeEndianess((void*)iS2DataPtr, 4u, 4u);
+				DataSerializer.ChangeEndianess(iS2DataPtr, 4u, 4u);
 				// Offset 16 holds the 8-byte value that IsLoadedDataValid later reads as a long.
-				DataSerializer.ChangeEndianess((void*)(iS2DataPtr + 16), 1u, 8u);
-				DataSerializer.ChangeEndianess((void*)(iS2DataPtr + 24), 19u, 4u);
+				DataSerializer.ChangeEndianess((iS2DataPtr + 16), 1u, 8u);
+				DataSerializer.ChangeEndianess((iS2DataPtr + 24), 19u, 4u);
 				// 128 two-byte values from offset 100 end at byte 356, the size of the shorter
 				// layout; the extra 20 bytes of the 376-byte layout are not swapped.
-				DataSerializer.ChangeEndianess((void*)(iS2DataPtr + 100), 128u, 2u);
+				DataSerializer.ChangeEndianess((iS2DataPtr + 100), 128u, 2u);
 			}
 			GC.KeepAlive(this);
 			return true;
@@ -55,7 +55,7 @@ internal partial class NemesisImageInfo_V1 : NemesisImageInfoRoot
 	{
 		// Size is checked before any field read, so later reads stay inside a section of 356 or
 		// 376 bytes.
-		if (((IS2DataProxy)this).GetIS2DataSizeBytes() != 356 && ((IS2DataProxy)this).GetIS2DataSizeBytes() != 376u)
+		if (this.GetIS2DataSizeBytes() != 356 && this.GetIS2DataSizeBytes() != 376u)
 		{
 			return false;
 		}

@@ -45,33 +45,33 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 
 	public unsafe virtual uint ReadPaletteSizeField()
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		return (uint)((iS2DataPtr == null) ? 0 : (*(int*)((byte*)iS2DataPtr + 8)));
 	}
 
 	public unsafe virtual float ReadMinPaletteSpanCForManualScaleMode()
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		return (iS2DataPtr != null) ? (*(float*)((byte*)iS2DataPtr + 12)) : 0f;
 	}
 
 	public unsafe virtual float ReadMinPaletteSpanCForAutoScaleMode()
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		return (iS2DataPtr != null) ? (*(float*)((byte*)iS2DataPtr + 16)) : 0f;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public unsafe virtual bool ReadAutoScaleModeField()
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		// A field value of 0 means auto scale; any other value reads as manual.
 		return (iS2DataPtr != null) && *(int*)((byte*)iS2DataPtr + 24) == 0;
 	}
 
 	public unsafe virtual void WriteAutoScaleModeField([MarshalAs(UnmanagedType.U1)] bool autoScaleMode)
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
 			*(int*)((byte*)iS2DataPtr + 24) = (int)(autoScaleMode ? PaletteScaleMode.PaletteScaleMode_AutoTempsAutoSpan : PaletteScaleMode.PaletteScaleMode_ManualTempsManualSpan);
@@ -80,13 +80,13 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 
 	public unsafe virtual int ReadPaletteSchemeField()
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		return (iS2DataPtr == null) ? 0 : (*(int*)((byte*)iS2DataPtr + 20));
 	}
 
 	public unsafe virtual void WritePaletteSchemeField(int palScheme)
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
 			*(int*)((byte*)iS2DataPtr + 20) = palScheme;
@@ -95,13 +95,13 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 
 	public unsafe virtual float ReadPaletteRangeMinTempCField()
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		return (iS2DataPtr != null) ? (*(float*)((byte*)iS2DataPtr + 32)) : 0f;
 	}
 
 	public unsafe virtual void WritePaletteRangeMinTempCField(float rangeMinTempC)
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
 			*(float*)((byte*)iS2DataPtr + 32) = rangeMinTempC;
@@ -110,13 +110,13 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 
 	public unsafe virtual float ReadPaletteRangeMaxTempCField()
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		return (iS2DataPtr != null) ? (*(float*)((byte*)iS2DataPtr + 36)) : 0f;
 	}
 
 	public unsafe virtual void WritePaletteRangeMaxTempCField(float rangeMaxTempC)
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
 			*(float*)((byte*)iS2DataPtr + 36) = rangeMaxTempC;
@@ -125,14 +125,14 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 
 	public unsafe virtual int ReadSaturationColorChoiceField()
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		// With no buffer, this read returns 1, not 0 as the other reads do.
 		return (iS2DataPtr == null) ? 1 : (*(int*)((byte*)iS2DataPtr + 28));
 	}
 
 	public unsafe virtual void WriteSaturationColorChoiceField(int saturationColorChoice)
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
 			*(int*)((byte*)iS2DataPtr + 28) = saturationColorChoice;
@@ -141,13 +141,13 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 
 	public unsafe virtual uint ReadCustomMinSaturationColorRGB32Field()
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		return (uint)((iS2DataPtr == null) ? 0 : (*(int*)((byte*)iS2DataPtr + 40)));
 	}
 
 	public unsafe virtual void WriteCustomMinSaturationColorRGB32Field(uint rgbColorValue)
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
 			*(int*)((byte*)iS2DataPtr + 40) = (int)rgbColorValue;
@@ -156,13 +156,13 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 
 	public unsafe virtual uint ReadCustomMaxSaturationColorRGB32Field()
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		return (uint)((iS2DataPtr == null) ? 0 : (*(int*)((byte*)iS2DataPtr + 44)));
 	}
 
 	public unsafe virtual void WriteCustomMaxSaturationColorRGB32Field(uint rgbColorValue)
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
 			*(int*)((byte*)iS2DataPtr + 44) = (int)rgbColorValue;
@@ -172,13 +172,13 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 	[return: MarshalAs(UnmanagedType.U1)]
 	public unsafe virtual bool ReadUltraContrastModeField()
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		return (iS2DataPtr != null) && *(int*)((byte*)iS2DataPtr + 48) != 0;
 	}
 
 	public unsafe virtual void WriteUltraContrastModeField([MarshalAs(UnmanagedType.U1)] bool ultraContrastMode)
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
 			*(int*)((byte*)iS2DataPtr + 48) = (ultraContrastMode ? 1 : 0);
@@ -199,7 +199,7 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 	[return: MarshalAs(UnmanagedType.U1)]
 	public unsafe virtual bool ReadTempAlarmEnabledField()
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
 			// Offset 56 is a bit field: bit 0 alarm enabled, bit 1 range inverted, bit 2 minimum
@@ -211,7 +211,7 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 
 	public unsafe virtual void WriteTempAlarmEnabledField([MarshalAs(UnmanagedType.U1)] bool enabled)
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
 			uint paletteFlags = (uint)(*(int*)((byte*)iS2DataPtr + 56));
@@ -223,7 +223,7 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 	[return: MarshalAs(UnmanagedType.U1)]
 	public unsafe virtual bool ReadTempAlarmRangeInvertedField()
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
 			return ((uint)(*(int*)((byte*)iS2DataPtr + 56) >> 1) & 1) != 0;
@@ -233,7 +233,7 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 
 	public unsafe virtual void WriteTempAlarmRangeInvertedField([MarshalAs(UnmanagedType.U1)] bool invertedFlag)
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
 			uint paletteFlags = (uint)(*(int*)((byte*)iS2DataPtr + 56));
@@ -245,7 +245,7 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 	[return: MarshalAs(UnmanagedType.U1)]
 	public unsafe virtual bool ReadTempAlarmRangeMinEnabledField()
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
 			return ((uint)(*(int*)((byte*)iS2DataPtr + 56) >> 2) & 1) != 0;
@@ -255,7 +255,7 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 
 	public unsafe virtual void WriteTempAlarmRangeMinEnabledField([MarshalAs(UnmanagedType.U1)] bool minRangeEnabled)
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
 			uint paletteFlags = (uint)(*(int*)((byte*)iS2DataPtr + 56));
@@ -266,13 +266,13 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 
 	public unsafe virtual float ReadTempAlarmRangeMinTempCField()
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		return (iS2DataPtr != null) ? (*(float*)((byte*)iS2DataPtr + 60)) : 0f;
 	}
 
 	public unsafe virtual void WriteTempAlarmRangeMinTempCField(float rangeMinTempC)
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		// NaN and infinite temperatures are ignored, so the stored limit keeps its old value.
 		if (iS2DataPtr != null && !float.IsNaN(rangeMinTempC) && !float.IsInfinity(rangeMinTempC))
 		{
@@ -284,7 +284,7 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 	[return: MarshalAs(UnmanagedType.U1)]
 	public unsafe virtual bool ReadTempAlarmRangeMaxEnabledField()
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
 			return ((uint)(*(int*)((byte*)iS2DataPtr + 56) >> 3) & 1) != 0;
@@ -294,7 +294,7 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 
 	public unsafe virtual void WriteTempAlarmRangeMaxEnabledField([MarshalAs(UnmanagedType.U1)] bool maxRangeEnabled)
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
 			uint paletteFlags = (uint)(*(int*)((byte*)iS2DataPtr + 56));
@@ -305,13 +305,13 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 
 	public unsafe virtual float ReadTempAlarmRangeMaxTempCField()
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		return (iS2DataPtr != null) ? (*(float*)((byte*)iS2DataPtr + 64)) : 0f;
 	}
 
 	public unsafe virtual void WriteTempAlarmRangeMaxTempCField(float rangeMaxTempC)
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		if (iS2DataPtr != null && !float.IsNaN(rangeMaxTempC) && !float.IsInfinity(rangeMaxTempC))
 		{
 			*(float*)((byte*)iS2DataPtr + 64) = rangeMaxTempC;
@@ -322,7 +322,7 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 	[return: MarshalAs(UnmanagedType.U1)]
 	public unsafe virtual bool ReadIsothermModeField()
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
 			// Isotherm mode reads as on when either bit 4 or bit 5 is set (mask 0x30).
@@ -333,7 +333,7 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 
 	public unsafe virtual void WriteIsothermModeField([MarshalAs(UnmanagedType.U1)] bool isothermModeFlag)
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
 			uint paletteFlags = (uint)(*(int*)((byte*)iS2DataPtr + 56));
@@ -347,7 +347,7 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 
 	public unsafe virtual uint ReadIsothermModeColorRGB32()
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
 			// Only the low 24 bits are returned, so any top byte in the stored value is dropped.
@@ -358,7 +358,7 @@ internal abstract class NemesisPaletteDataRoot : IS2DataProxy, IPaletteDataConta
 
 	public unsafe virtual void WriteIsothermModeColorRGB32(uint isothermModeColorRGB32)
 	{
-		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)((IS2DataProxy)this).GetIS2DataPtr();
+		IR_PALETTE_DATA_V1* iS2DataPtr = (IR_PALETTE_DATA_V1*)this.GetIS2DataPtr();
 		if (iS2DataPtr != null)
 		{
 			// The colour is masked to 24 bits and written to both offset 72 and offset 68, so the

@@ -28,7 +28,7 @@ namespace Selmetra.Thermography.IS2
 		public virtual unsafe bool IsInitialized()
 		{
 			bool initialized;
-			if (GetThumbnailDataHeader() != null && ((IS2DataProxy)(this)).GetIS2DataPtr() != null)
+			if (GetThumbnailDataHeader() != null && this.GetIS2DataPtr() != null)
 			{
 				initialized = true;
 			}
@@ -141,7 +141,7 @@ namespace Selmetra.Thermography.IS2
 			}
 			else
 			{
-				header = ((IS2DataProxy)this).GetIS2DataPtr();
+				header = this.GetIS2DataPtr();
 			}
 			return header;
 		}

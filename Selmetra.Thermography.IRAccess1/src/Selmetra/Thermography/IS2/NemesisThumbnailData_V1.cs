@@ -90,9 +90,9 @@ namespace Selmetra.Thermography.IS2
 			blobOffset = m_thumbnailDataBlobOffset;
 			// Pixel data runs from the blob offset to the end of the loaded data; the header is
 			// written first and the blob right after it at offset + 52.
-			blobSize = ((IS2DataProxy)(this)).GetIS2DataSizeBytes() - blobOffset;
+			blobSize = this.GetIS2DataSizeBytes() - blobOffset;
 			blobStart = m_thumbnailDataBlobOffset;
-			writeErr = outStream.Write((byte*)((nint)((IS2DataProxy)(this)).GetIS2DataPtr() + (int)blobStart), (int)blobSize, outStreamOffset + 52, true);
+			writeErr = outStream.Write((byte*)((nint)this.GetIS2DataPtr() + (int)blobStart), (int)blobSize, outStreamOffset + 52, true);
 			err = writeErr;
 			if (writeErr != 0)
 			{
@@ -102,7 +102,7 @@ namespace Selmetra.Thermography.IS2
 			// Written length is the data size with its original header replaced by 52 bytes; e.g.
 			// data of 1000 bytes with blob offset 40 gives 1000 + 12 = 1012.
 			headerSizeDelta = 52 - m_thumbnailDataBlobOffset;
-			return (int)(((IS2DataProxy)(this)).GetIS2DataSizeBytes() + headerSizeDelta);
+			return (int)(this.GetIS2DataSizeBytes() + headerSizeDelta);
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]

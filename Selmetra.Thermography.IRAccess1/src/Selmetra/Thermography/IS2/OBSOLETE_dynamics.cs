@@ -136,7 +136,7 @@ namespace Selmetra.Thermography.IS2
 				// failure; the label length varies, so every field after it is placed relative to
 				// the running offset rather than at a fixed position.
 				mysize = EncodeStringRefToBuf(
-					(void*)((byte*)tempPtr + offset),
+					((byte*)tempPtr + offset),
 						count - offset,
 						ml.get(),
 						2,
@@ -291,7 +291,7 @@ namespace Selmetra.Thermography.IS2
 		//
 		public override SegmentType GetRadiometricAnnotationType()
 		{
-			return (SegmentType)SegmentType.ST_IRRECT_MARKER;
+			return SegmentType.ST_IRRECT_MARKER;
 		}
 
 		//
@@ -302,10 +302,10 @@ namespace Selmetra.Thermography.IS2
 			// FromLTRB stores right and bottom as given, so a rectangle with x1 > x2 comes back
 			// with a negative width rather than being normalized.
 			var rc = Rectangle.FromLTRB(
-				(int)m_IRSensorX1,
-				(int)m_IRSensorY1,
-				(int)m_IRSensorX2,
-				(int)m_IRSensorY2);
+				m_IRSensorX1,
+				m_IRSensorY1,
+				m_IRSensorX2,
+				m_IRSensorY2);
 			GC.KeepAlive(this);
 			return rc;
 		}
@@ -474,7 +474,7 @@ namespace Selmetra.Thermography.IS2
 				var ml = m_MarkerLabel;
 				var offset = 9;
 				mysize = EncodeStringRefToBuf(
-					(void*)((byte*)tempPtr + offset),
+					((byte*)tempPtr + offset),
 						count - offset,
 						ml.get(),
 						2,
@@ -602,7 +602,7 @@ namespace Selmetra.Thermography.IS2
 		//
 		public override SegmentType GetRadiometricAnnotationType()
 		{
-			return (SegmentType)SegmentType.ST_IRELLIPSE_MARKER;
+			return SegmentType.ST_IRELLIPSE_MARKER;
 		}
 
 		//
@@ -611,10 +611,10 @@ namespace Selmetra.Thermography.IS2
 		public virtual System.Drawing.Rectangle GetEllipseLocation()
 		{
 			var rc = Rectangle.FromLTRB(
-				(int)m_IRSensorX1,
-				(int)m_IRSensorY1,
-				(int)m_IRSensorX2,
-				(int)m_IRSensorY2);
+				m_IRSensorX1,
+				m_IRSensorY1,
+				m_IRSensorX2,
+				m_IRSensorY2);
 			GC.KeepAlive(this);
 			return rc;
 		}
@@ -767,7 +767,7 @@ namespace Selmetra.Thermography.IS2
 		{
 			// Each point takes two signed 16-bit values, 4 bytes; for example 5 points add 20
 			// bytes. The zero test yields the same 0 that 4 * 0 would.
-			var cb = (int)((m_NumPoints == 0) ? 0 : (4 * m_NumPoints));
+			var cb = ((m_NumPoints == 0) ? 0 : (4 * m_NumPoints));
 
 			var mssg = GetMinSegmentSize() + GetSizeBytesRequiredForLabel();
 
@@ -786,7 +786,7 @@ namespace Selmetra.Thermography.IS2
 		{
 			// Subtracting 3 and comparing unsigned accepts counts 3..65535; counts 0, 1 and 2 wrap
 			// to large values and fail, so a polygon needs at least three points.
-			bool b = (bool)((uint)(m_NumPoints - 3) <= 0xFFFC);
+			bool b = ((uint)(m_NumPoints - 3) <= 0xFFFC);
 			GC.KeepAlive(this);
 			return b;
 		}
@@ -841,7 +841,7 @@ namespace Selmetra.Thermography.IS2
 				var ml = m_MarkerLabel;
 				var offset = 9;
 				var mysize = EncodeStringRefToBuf(
-					(void*)((byte*)tempPtr + offset),
+					((byte*)tempPtr + offset),
 						count - offset,
 						ml.get(),
 						2,
@@ -982,7 +982,7 @@ namespace Selmetra.Thermography.IS2
 		//
 		public override SegmentType GetRadiometricAnnotationType()
 		{
-			return (SegmentType)SegmentType.ST_IRPOLYGON_MARKER;
+			return SegmentType.ST_IRPOLYGON_MARKER;
 		}
 
 		public virtual int GetPointCount()
@@ -1005,7 +1005,7 @@ namespace Selmetra.Thermography.IS2
 		{
 			// Valid indexes are 0..m_NumPoints-1; anything else returns Error_BadValue and leaves
 			// pt unchanged.
-			if ((bool)(!(bool)(pointIndex >= 0 && pointIndex < m_NumPoints)))
+			if (!(pointIndex >= 0 && pointIndex < m_NumPoints))
 			{
 				GC.KeepAlive(this);
 				return (int)ErrorCodes.Error_BadValue;
@@ -1018,7 +1018,7 @@ namespace Selmetra.Thermography.IS2
 
 		public virtual int UpdatePoint(int pointIndex, Point pt)
 		{
-			if ((bool)(!(bool)(pointIndex >= 0 && pointIndex < m_NumPoints)))
+			if (!(pointIndex >= 0 && pointIndex < m_NumPoints))
 			{
 				GC.KeepAlive(this);
 				return (int)ErrorCodes.Error_BadValue;
@@ -1151,7 +1151,7 @@ namespace Selmetra.Thermography.IS2
 		public override unsafe int LoadFromNestedData(void* dataBuffer, int bufferSizeBytes, ref int err)
 		{
 			// Check if there are enough bytes in the buffer
-			if ((bool)((bufferSizeBytes > 0) && (bufferSizeBytes >= GetSegmentSize(unchecked((int)-1)))))
+			if ((bufferSizeBytes > 0) && (bufferSizeBytes >= GetSegmentSize(unchecked(-1))))
 			{
 				// The next reads direct from buffer by hardwired offsets
 				// which is a little dangerous since we check the minimum new data size first
@@ -1161,7 +1161,7 @@ namespace Selmetra.Thermography.IS2
 				var buf = dataBuffer;
 				// Any non-zero byte counts as enabled, not only 1.
 				var checkEnabled = *(byte*)buf;
-				var enabled = (bool)(0 != checkEnabled);
+				var enabled = (0 != checkEnabled);
 				float minT = GetImageTypeSpecificSerializer().FloatFromBuffer((byte*)buf, 1);
 				float maxT = GetImageTypeSpecificSerializer().FloatFromBuffer((byte*)buf, 5);
 				// The color is read as a 32-bit value laid out 0xBBGGRR, so red is 0xFF in the low
@@ -1210,7 +1210,7 @@ namespace Selmetra.Thermography.IS2
 
 				// Set err as success and return count of consumed bytes
 				err = 0;
-				return GetSegmentSize(unchecked((int)-1));
+				return GetSegmentSize(unchecked(-1));
 			}
 			else
 			{
@@ -1246,14 +1246,14 @@ namespace Selmetra.Thermography.IS2
 				// Min and max are written as the smaller and larger of the two stored values, so a
 				// range set in reverse order is written ordered; the fields themselves are left as
 				// set.
-				GetImageTypeSpecificSerializer().FloatToBuffer((byte*)buf, 1, System.Math.Min(minT, maxT));
+				GetImageTypeSpecificSerializer().FloatToBuffer(buf, 1, System.Math.Min(minT, maxT));
 				minT = m_minimum;
 				maxT = m_maximum;
-				GetImageTypeSpecificSerializer().FloatToBuffer((byte*)buf, 5, System.Math.Max(maxT, minT));
+				GetImageTypeSpecificSerializer().FloatToBuffer(buf, 5, System.Math.Max(maxT, minT));
 				// The written color comes from GetTempIsothermColor rather than m_customColor
 				// directly, so a named choice can decide the stored value.
 				var customColor = ITempIsothermDataHelpers.GetTempIsothermColor(this, false);
-				GetImageTypeSpecificSerializer().U32ToBuffer((byte*)buf, 9, customColor);
+				GetImageTypeSpecificSerializer().U32ToBuffer(buf, 9, customColor);
 				err = 0;
 				GC.KeepAlive(this);
 				return memBlck.release();

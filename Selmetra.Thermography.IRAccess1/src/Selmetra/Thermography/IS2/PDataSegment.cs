@@ -263,7 +263,7 @@ internal partial class PDataSegment : DataSegment, IIRSensorData
     if (!this.m_loader.GetDataSerializer().IsLittleEndianSerializer() && fullDataSize > (int) minSize)
     {
       ushort version = this.m_loader.GetDataSerializer().U16FromBuffer((byte*) memoryPtrDirect, 0);
-      if (version == (ushort) 1)
+      if (version == 1)
       {
         ushort irDataHeight = this.m_loader.GetDataSerializer().U16FromBuffer((byte*) memoryPtrDirect, 2);
         ushort irDataWidth = this.m_loader.GetDataSerializer().U16FromBuffer((byte*) memoryPtrDirect, 4);
@@ -273,7 +273,7 @@ internal partial class PDataSegment : DataSegment, IIRSensorData
         if (segmentSize > 0 && segmentSize <= fullDataSize)
         {
           ushort sensorDataFmt = this.m_loader.GetDataSerializer().U16FromBuffer((byte*) memoryPtrDirect, 6);
-          if (sensorDataFmt == (ushort) 16)
+          if (sensorDataFmt == 16)
           {
             float scaleFactor = this.m_loader.GetDataSerializer().FloatFromBuffer((byte*) memoryPtrDirect, 8);
             // Example: 320x240 gives 320*240*2 + 12 = 153612 bytes.

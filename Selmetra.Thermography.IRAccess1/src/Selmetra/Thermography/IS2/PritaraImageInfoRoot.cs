@@ -61,7 +61,7 @@ namespace Selmetra.Thermography.IS2
                 uint flags = tiidv->BlendingLevel.UInt32;
                 // Only the low byte is replaced; the upper 24 bits of BlendingLevel are carried
                 // over from flags. Example: flags 0x12345678 with alpha 0x40 gives 0x12345640.
-                tiidv->BlendingLevel.UInt32 = ((uint) (byte) Math.Abs((int) alphaLevel)) | (flags & 0xffffff00);
+                tiidv->BlendingLevel.UInt32 = ((byte) Math.Abs((int) alphaLevel)) | (flags & 0xffffff00);
                 GC.KeepAlive(this);
                 return alphaLevel;
             }
@@ -363,7 +363,7 @@ namespace Selmetra.Thermography.IS2
 
             // Returns the local copy, which already holds the migrated bit even if
             // SetShowCenterbox found no block to write.
-            return ( 0 != ( ( flags >> 18 ) & (uint)1 ) ) ? true : false;
+            return ( 0 != ( ( flags >> 18 ) & 1 ) ) ? true : false;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -374,7 +374,7 @@ namespace Selmetra.Thermography.IS2
             {
                 return false;
             }
-            return (0 != ((tiidv->ShowAnnotations.UInt32 >> 17) & (uint)1));
+            return (0 != ((tiidv->ShowAnnotations.UInt32 >> 17) & 1));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -385,7 +385,7 @@ namespace Selmetra.Thermography.IS2
             {
                 return false;
             }
-            return (0 != ((tiidv->ShowAnnotations.UInt32 >> 15) & (uint)1));
+            return (0 != ((tiidv->ShowAnnotations.UInt32 >> 15) & 1));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -396,7 +396,7 @@ namespace Selmetra.Thermography.IS2
             {
                 return false;
             }
-            return (0 != ((tiidv->ShowAnnotations.UInt32 >> 16) & (uint)1));
+            return (0 != ((tiidv->ShowAnnotations.UInt32 >> 16) & 1));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -407,7 +407,7 @@ namespace Selmetra.Thermography.IS2
             {
                 return false;
             }
-            return (0 != ((tiidv->ShowAnnotations.UInt32 >> 19) & (uint)1));
+            return (0 != ((tiidv->ShowAnnotations.UInt32 >> 19) & 1));
         }
 
         public virtual float GetTransmissionCorrectionCoefficient()
@@ -785,7 +785,7 @@ namespace Selmetra.Thermography.IS2
                 }
                 else
                 {
-                    imageTimestamp = *((long*)(((byte*)this.GetIS2DataPtr()) + 0x10));
+                    imageTimestamp = *((long*)(this.GetIS2DataPtr() + 0x10));
                 }
                 if (Conversions.IsValidWindowsFileTime(imageTimestamp))
                 {

@@ -148,7 +148,7 @@ namespace Selmetra.Thermography.IS2
 
             // The handle is adopted only while the host has no section data, so a reload keeps the
             // buffer that is already held.
-            if (null == ((IS2DataHost)this).GetIS2DataPtr())
+            if (null == this.GetIS2DataPtr())
             {
                 // Need to take ownership, or else will die when we delete that cached data
                 dh.m_cachedData.op_Assign(data);
@@ -161,7 +161,7 @@ namespace Selmetra.Thermography.IS2
             if (IsLoadedDataValid())
             {
                 err = 0;
-                return (int)((IS2DataHost)this).GetIS2DataSizeBytes();
+                return (int)this.GetIS2DataSizeBytes();
             }
             else
             {
@@ -186,10 +186,10 @@ namespace Selmetra.Thermography.IS2
                 Int32 amtWritten;
                 unsafe
                 {
-                    Int32 size = (int)((IS2DataHost)this).GetIS2DataSizeBytes();
+                    Int32 size = (int)this.GetIS2DataSizeBytes();
 
                     // Writes the whole section buffer, header included, in one call.
-                    amtWritten = outStream.Write(((IS2DataHost)this).GetIS2DataPtr(), size, outStreamOffset, true);
+                    amtWritten = outStream.Write(this.GetIS2DataPtr(), size, outStreamOffset, true);
                     err = amtWritten;
                     // A nonzero result from Write is an error code. It is passed back through err,
                     // and the method returns -1. On success the method returns the number of bytes
@@ -224,7 +224,7 @@ namespace Selmetra.Thermography.IS2
             unsafe
             {
 
-                T_DATA_HEADER_V3* dataV3Ptr = (T_DATA_HEADER_V3*)(((IS2DataHost)this).GetIS2DataPtr());
+                T_DATA_HEADER_V3* dataV3Ptr = (T_DATA_HEADER_V3*)(this.GetIS2DataPtr());
 
                 switch (dataV3Ptr->GetMagicVal())
                 {
@@ -270,7 +270,7 @@ namespace Selmetra.Thermography.IS2
                         // The size is in UInt32 and the comparison is on int, so both sides have
                         // to wrap the same way for a match on very large dimensions.
                         tdataSz *= extendedSize * incrementHeight;
-                        if ((int)((IS2DataHost)this).GetIS2DataSizeBytes() == (int)(tdataSz + GetTDataHeaderSize_V3()))
+                        if ((int)this.GetIS2DataSizeBytes() == (int)(tdataSz + GetTDataHeaderSize_V3()))
                             returnWidth = returnWidth + 1;
 
                         return (UInt16)returnWidth;
@@ -293,7 +293,7 @@ namespace Selmetra.Thermography.IS2
         {
             unsafe
             {
-                T_DATA_HEADER_V3* dataV3Ptr = (T_DATA_HEADER_V3*)(((IS2DataHost)this).GetIS2DataPtr());
+                T_DATA_HEADER_V3* dataV3Ptr = (T_DATA_HEADER_V3*)(this.GetIS2DataPtr());
 
                 Int32 dataFormat;
                 switch (dataV3Ptr->GetMagicVal())
@@ -373,7 +373,7 @@ namespace Selmetra.Thermography.IS2
                             // the 60-byte candidate in tdataSz.
                             UInt32 sizePriSorted = compareSize * (uSize * tSize) + GetTDataHeaderSize_V4();
 
-                            if (((IS2DataHost)this).GetIS2DataSizeBytes() == tdataSz || (int)((IS2DataHost)this).GetIS2DataSizeBytes() == (int)sizePriSorted)
+                            if (this.GetIS2DataSizeBytes() == tdataSz || (int)this.GetIS2DataSizeBytes() == (int)sizePriSorted)
                             {
                                 returnHeight = returnHeight + 1;
                             }
@@ -392,7 +392,7 @@ namespace Selmetra.Thermography.IS2
         {
             unsafe
             {
-                T_DATA_HEADER_V3* dataV3Ptr = (T_DATA_HEADER_V3*)(((IS2DataHost)this).GetIS2DataPtr());
+                T_DATA_HEADER_V3* dataV3Ptr = (T_DATA_HEADER_V3*)(this.GetIS2DataPtr());
 
                 switch (dataV3Ptr->GetMagicVal())
                 {
@@ -418,7 +418,7 @@ namespace Selmetra.Thermography.IS2
         {
             unsafe
             {
-                T_DATA_HEADER_V3* dataV3Ptr = (T_DATA_HEADER_V3*)(((IS2DataHost)this).GetIS2DataPtr());
+                T_DATA_HEADER_V3* dataV3Ptr = (T_DATA_HEADER_V3*)(this.GetIS2DataPtr());
 
                 switch (dataV3Ptr->GetMagicVal())
                 {
@@ -453,11 +453,11 @@ namespace Selmetra.Thermography.IS2
                 // The magic is read through each header layout in turn. The V5 pixels are 32-bit
                 // values returned through an Int16 pointer, so the caller must use the header
                 // version to read them.
-                if (4 == (int)((T_DATA_HEADER_V4*)((IS2DataHost)this).GetIS2DataPtr())->magic)
+                if (4 == ((T_DATA_HEADER_V4*)this.GetIS2DataPtr())->magic)
                 {
                     retVal = GetStoredPixelDataPtr_V4();
                 }
-                else if (5 == (int)((T_DATA_HEADER_V5*)((IS2DataHost)this).GetIS2DataPtr())->magic)
+                else if (5 == ((T_DATA_HEADER_V5*)this.GetIS2DataPtr())->magic)
                 {
                     retVal = (Int16*)GetStoredPixelDataPtr_V5();
                 }
@@ -811,7 +811,7 @@ namespace Selmetra.Thermography.IS2
             float value = 0.0f;
             T_DATA_HEADER_V3* dataV3Ptr;
 
-            dataV3Ptr = (T_DATA_HEADER_V3*)((IS2DataHost)this).GetIS2DataPtr();
+            dataV3Ptr = (T_DATA_HEADER_V3*)this.GetIS2DataPtr();
 
             switch (dataV3Ptr->GetMagicVal())
             {
@@ -839,7 +839,7 @@ namespace Selmetra.Thermography.IS2
             float value = -274.15f;
             T_DATA_HEADER_V3* dataV3Ptr;
 
-            dataV3Ptr = (T_DATA_HEADER_V3*)((IS2DataHost)this).GetIS2DataPtr();
+            dataV3Ptr = (T_DATA_HEADER_V3*)this.GetIS2DataPtr();
 
             switch (dataV3Ptr->GetMagicVal())
             {
@@ -883,7 +883,7 @@ namespace Selmetra.Thermography.IS2
             T_DATA_HEADER_V3* dataV3Ptr;
             // The setters write only when the magic is 3, 4 or 5. They return the value passed in
             // whether it was stored or not.
-            dataV3Ptr = (T_DATA_HEADER_V3*)((IS2DataHost)this).GetIS2DataPtr();
+            dataV3Ptr = (T_DATA_HEADER_V3*)this.GetIS2DataPtr();
 
             switch (dataV3Ptr->GetMagicVal())
             {
@@ -911,7 +911,7 @@ namespace Selmetra.Thermography.IS2
         {
             // Save and return the new value...
             T_DATA_HEADER_V3* dataV3Ptr;
-            dataV3Ptr = (T_DATA_HEADER_V3*)((IS2DataHost)this).GetIS2DataPtr();
+            dataV3Ptr = (T_DATA_HEADER_V3*)this.GetIS2DataPtr();
 
             switch (dataV3Ptr->GetMagicVal())
             {
@@ -935,7 +935,7 @@ namespace Selmetra.Thermography.IS2
         {
             // Save and return the new value...
             T_DATA_HEADER_V3* dataV3Ptr;
-            dataV3Ptr = (T_DATA_HEADER_V3*)((IS2DataHost)this).GetIS2DataPtr();
+            dataV3Ptr = (T_DATA_HEADER_V3*)this.GetIS2DataPtr();
 
             switch (dataV3Ptr->GetMagicVal())
             {
@@ -971,7 +971,7 @@ namespace Selmetra.Thermography.IS2
             bool compassReadingValid1;
             T_DATA_HEADER_V3* dataV3Ptr;
 
-            dataV3Ptr = (T_DATA_HEADER_V3*)((IS2DataHost)this).GetIS2DataPtr();
+            dataV3Ptr = (T_DATA_HEADER_V3*)this.GetIS2DataPtr();
 
             switch (dataV3Ptr->GetMagicVal())
             {
@@ -1009,7 +1009,7 @@ namespace Selmetra.Thermography.IS2
         {
             T_DATA_HEADER_V3* dataV3Ptr;
 
-            dataV3Ptr = (T_DATA_HEADER_V3*)((IS2DataHost)this).GetIS2DataPtr();
+            dataV3Ptr = (T_DATA_HEADER_V3*)this.GetIS2DataPtr();
 
             switch (dataV3Ptr->GetMagicVal())
             {
@@ -1030,7 +1030,7 @@ namespace Selmetra.Thermography.IS2
         {
             T_DATA_HEADER_V3* dataV3Ptr;
 
-            dataV3Ptr = (T_DATA_HEADER_V3*)((IS2DataHost)this).GetIS2DataPtr();
+            dataV3Ptr = (T_DATA_HEADER_V3*)this.GetIS2DataPtr();
 
             switch (dataV3Ptr->GetMagicVal())
             {
@@ -1077,7 +1077,7 @@ namespace Selmetra.Thermography.IS2
                 uint Vstart;
                 T_DATA_HEADER_V3* ptr;
 
-                ptr = (T_DATA_HEADER_V3*)((IS2DataHost)this).GetIS2DataPtr();
+                ptr = (T_DATA_HEADER_V3*)this.GetIS2DataPtr();
 
                 Vstart = (uint)ptr->magic;
                 if (3u != Vstart
@@ -1101,18 +1101,18 @@ namespace Selmetra.Thermography.IS2
                 T_DATA_HEADER_V3* pHdrV3 = this.GetHeaderDataPtr_V3();
                 if (null != pHdrV3)
                 {
-                    return (int)pHdrV3->magic;
+                    return pHdrV3->magic;
                 }
 
-                T_DATA_HEADER_V4* pHdrV4 = (T_DATA_HEADER_V4*)((IS2DataHost)this).GetIS2DataPtr();
-                magic = (int)pHdrV4->magic;
+                T_DATA_HEADER_V4* pHdrV4 = (T_DATA_HEADER_V4*)this.GetIS2DataPtr();
+                magic = pHdrV4->magic;
                 if (4 == magic)
                 {
                     return magic;
                 }
 
-                T_DATA_HEADER_V5* pHdrV5 = (T_DATA_HEADER_V5*)((IS2DataHost)this).GetIS2DataPtr();
-                magic = (int)pHdrV5->magic;
+                T_DATA_HEADER_V5* pHdrV5 = (T_DATA_HEADER_V5*)this.GetIS2DataPtr();
+                magic = pHdrV5->magic;
                 if (5 != magic)
                 {
                     magic = 0;
@@ -1139,7 +1139,7 @@ namespace Selmetra.Thermography.IS2
                     dh.m_cachedDataCookie = 0;
                 }
 
-                pHdr = (T_DATA_HEADER_V3*)((IS2DataHost)this).GetIS2DataPtr();
+                pHdr = (T_DATA_HEADER_V3*)this.GetIS2DataPtr();
                 if (null != pHdr)
                 {
                     pHdr->magic = 3;
@@ -1157,20 +1157,20 @@ namespace Selmetra.Thermography.IS2
         /// </summary>
         unsafe protected Int16* GetStoredPixelDataPtr_V3()
         {
-            ((IS2DataHost)this).GetIS2DataPtr();
-            return (Int16*)((byte*)(((IS2DataHost)this).GetIS2DataPtr()) + GetTDataHeaderSize_V3());
+            this.GetIS2DataPtr();
+            return (Int16*)((this.GetIS2DataPtr()) + GetTDataHeaderSize_V3());
         }
 
         unsafe protected Int16* GetStoredPixelDataPtr_V4()
         {
-            ((IS2DataHost)this).GetIS2DataPtr();
-            return (Int16*)((byte*)(((IS2DataHost)this).GetIS2DataPtr()) + GetTDataHeaderSize_V4());
+            this.GetIS2DataPtr();
+            return (Int16*)((this.GetIS2DataPtr()) + GetTDataHeaderSize_V4());
         }
 
         unsafe protected int* GetStoredPixelDataPtr_V5()
         {
-            ((IS2DataHost)this).GetIS2DataPtr();
-            return (int*)((byte*)(((IS2DataHost)this).GetIS2DataPtr()) + GetTDataHeaderSize_V5());
+            this.GetIS2DataPtr();
+            return (int*)((this.GetIS2DataPtr()) + GetTDataHeaderSize_V5());
         }
 
         /// <summary>

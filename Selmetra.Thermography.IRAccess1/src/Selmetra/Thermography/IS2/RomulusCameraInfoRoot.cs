@@ -60,7 +60,7 @@ namespace Selmetra.Thermography.IS2
 		public virtual unsafe bool IsInitialized()
 		{
 			bool initialized;
-			if ((nint)((IS2DataProxy)(this)).GetIS2DataPtr() == 0)
+			if ((nint)this.GetIS2DataPtr() == 0)
 			{
 				initialized = false;
 			}
@@ -115,7 +115,7 @@ namespace Selmetra.Thermography.IS2
 		{
 			uint version;
 			THERMAL_IMAGER_INFO_DATA_V2* infoData;
-			infoData = (THERMAL_IMAGER_INFO_DATA_V2*)((IS2DataProxy)(this)).GetIS2DataPtr();
+			infoData = (THERMAL_IMAGER_INFO_DATA_V2*)this.GetIS2DataPtr();
 			// All bits set is returned when there is no data.
 			version = uint.MaxValue;
 			if (!(0 == (nint)infoData))
@@ -135,7 +135,7 @@ namespace Selmetra.Thermography.IS2
 		{
 			uint version;
 			THERMAL_IMAGER_INFO_DATA_V2* infoData;
-			infoData = (THERMAL_IMAGER_INFO_DATA_V2*)((IS2DataProxy)(this)).GetIS2DataPtr();
+			infoData = (THERMAL_IMAGER_INFO_DATA_V2*)this.GetIS2DataPtr();
 			version = uint.MaxValue;
 			if (!(0 == (nint)infoData))
 			{
@@ -162,7 +162,7 @@ namespace Selmetra.Thermography.IS2
 		{
 			THERMAL_IMAGER_INFO_DATA_V2* v2_IS2DataPtr;
 			long value;
-			v2_IS2DataPtr = (THERMAL_IMAGER_INFO_DATA_V2*)((IS2DataProxy)(this)).GetIS2DataPtr();
+			v2_IS2DataPtr = (THERMAL_IMAGER_INFO_DATA_V2*)this.GetIS2DataPtr();
 			if (v2_IS2DataPtr == null)
 			{
 				value = 0;
@@ -178,7 +178,7 @@ namespace Selmetra.Thermography.IS2
 		{
 			THERMAL_IMAGER_INFO_DATA_V2* v2_IS2DataPtr;
 			long value;
-			v2_IS2DataPtr = (THERMAL_IMAGER_INFO_DATA_V2*)((IS2DataProxy)(this)).GetIS2DataPtr();
+			v2_IS2DataPtr = (THERMAL_IMAGER_INFO_DATA_V2*)this.GetIS2DataPtr();
 			if (v2_IS2DataPtr == null)
 			{
 				value = 0;
@@ -194,7 +194,7 @@ namespace Selmetra.Thermography.IS2
 		{
 			THERMAL_IMAGER_INFO_DATA_V2* v2_IS2DataPtr;
 			int value;
-			v2_IS2DataPtr = (THERMAL_IMAGER_INFO_DATA_V2*)((IS2DataProxy)(this)).GetIS2DataPtr();
+			v2_IS2DataPtr = (THERMAL_IMAGER_INFO_DATA_V2*)this.GetIS2DataPtr();
 			if (v2_IS2DataPtr == null)
 			{
 				value = 0;
@@ -210,7 +210,7 @@ namespace Selmetra.Thermography.IS2
 		{
 			THERMAL_IMAGER_INFO_DATA_V2* v2_IS2DataPtr;
 			int value;
-			v2_IS2DataPtr = (THERMAL_IMAGER_INFO_DATA_V2*)((IS2DataProxy)(this)).GetIS2DataPtr();
+			v2_IS2DataPtr = (THERMAL_IMAGER_INFO_DATA_V2*)this.GetIS2DataPtr();
 			if (v2_IS2DataPtr == null)
 			{
 				value = 0;
@@ -226,7 +226,7 @@ namespace Selmetra.Thermography.IS2
 		{
 			THERMAL_IMAGER_INFO_DATA_V2* v2_IS2DataPtr;
 			int value;
-			v2_IS2DataPtr = (THERMAL_IMAGER_INFO_DATA_V2*)((IS2DataProxy)(this)).GetIS2DataPtr();
+			v2_IS2DataPtr = (THERMAL_IMAGER_INFO_DATA_V2*)this.GetIS2DataPtr();
 			if (v2_IS2DataPtr == null)
 			{
 				value = 0;
@@ -242,7 +242,7 @@ namespace Selmetra.Thermography.IS2
 		{
 			THERMAL_IMAGER_INFO_DATA_V2* v2_IS2DataPtr;
 			int value;
-			v2_IS2DataPtr = (THERMAL_IMAGER_INFO_DATA_V2*)((IS2DataProxy)(this)).GetIS2DataPtr();
+			v2_IS2DataPtr = (THERMAL_IMAGER_INFO_DATA_V2*)this.GetIS2DataPtr();
 			if (v2_IS2DataPtr == null)
 			{
 				value = 0;
@@ -271,7 +271,7 @@ namespace Selmetra.Thermography.IS2
 		{
 			THERMAL_IMAGER_INFO_DATA_V2* v2_IS2DataPtr;
 			int value;
-			v2_IS2DataPtr = (THERMAL_IMAGER_INFO_DATA_V2*)((IS2DataProxy)(this)).GetIS2DataPtr();
+			v2_IS2DataPtr = (THERMAL_IMAGER_INFO_DATA_V2*)this.GetIS2DataPtr();
 			if (v2_IS2DataPtr == null)
 			{
 				value = 0;
@@ -287,7 +287,7 @@ namespace Selmetra.Thermography.IS2
 		{
 			THERMAL_IMAGER_INFO_DATA_V2* v2_IS2DataPtr;
 			int value;
-			v2_IS2DataPtr = (THERMAL_IMAGER_INFO_DATA_V2*)((IS2DataProxy)(this)).GetIS2DataPtr();
+			v2_IS2DataPtr = (THERMAL_IMAGER_INFO_DATA_V2*)this.GetIS2DataPtr();
 			if (v2_IS2DataPtr == null)
 			{
 				value = 0;
@@ -303,7 +303,7 @@ namespace Selmetra.Thermography.IS2
 		{
 			THERMAL_IMAGER_INFO_DATA_V2* v2_IS2DataPtr;
 			int value;
-			v2_IS2DataPtr = (THERMAL_IMAGER_INFO_DATA_V2*)((IS2DataProxy)(this)).GetIS2DataPtr();
+			v2_IS2DataPtr = (THERMAL_IMAGER_INFO_DATA_V2*)this.GetIS2DataPtr();
 			if (v2_IS2DataPtr == null)
 			{
 				value = 0;
@@ -319,7 +319,7 @@ namespace Selmetra.Thermography.IS2
 		{
 			THERMAL_IMAGER_INFO_DATA_V2* v2_IS2DataPtr;
 			int value;
-			v2_IS2DataPtr = (THERMAL_IMAGER_INFO_DATA_V2*)((IS2DataProxy)(this)).GetIS2DataPtr();
+			v2_IS2DataPtr = (THERMAL_IMAGER_INFO_DATA_V2*)this.GetIS2DataPtr();
 			if (v2_IS2DataPtr == null)
 			{
 				value = 0;
@@ -335,7 +335,7 @@ namespace Selmetra.Thermography.IS2
 		{
 			THERMAL_IMAGER_INFO_DATA_V2* v2_IS2DataPtr;
 			int value;
-			v2_IS2DataPtr = (THERMAL_IMAGER_INFO_DATA_V2*)((IS2DataProxy)(this)).GetIS2DataPtr();
+			v2_IS2DataPtr = (THERMAL_IMAGER_INFO_DATA_V2*)this.GetIS2DataPtr();
 			if (v2_IS2DataPtr == null)
 			{
 				value = 0;

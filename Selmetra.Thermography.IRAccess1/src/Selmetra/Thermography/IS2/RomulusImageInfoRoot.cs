@@ -641,7 +641,7 @@ internal abstract partial class RomulusImageInfoRoot : IS2DataProxy, IIRImageInf
 			uint halfHeight = (uint)GetIRDataHeight() >> 1;
 			uint halfWidth = (uint)GetIRDataWidth() >> 1;
 			uint quarterHeight = (uint)GetIRDataHeight() >> 2;
-			result = new Rectangle((int)(GetIRDataWidth() >> 2), (int)quarterHeight, (int)halfWidth, (int)halfHeight);
+			result = new Rectangle((GetIRDataWidth() >> 2), (int)quarterHeight, (int)halfWidth, (int)halfHeight);
 		}
 		else
 		{

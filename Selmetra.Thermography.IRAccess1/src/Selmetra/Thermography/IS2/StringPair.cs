@@ -78,7 +78,7 @@ namespace Selmetra.Thermography.IS2
                 if (lenWritten < 0)
                     return -1;
                 String valueString = m_strData;
-                int valueLenWritten = MarshalHelper.SerializeStringIntoBuffer((void*)((byte*)dataBuffer + lenWritten), bufferSizeBytes - lenWritten, valueString, lenSize, dataSerializer.IsLittleEndianSerializer(), false, ref err);
+                int valueLenWritten = MarshalHelper.SerializeStringIntoBuffer(((byte*)dataBuffer + lenWritten), bufferSizeBytes - lenWritten, valueString, lenSize, dataSerializer.IsLittleEndianSerializer(), false, ref err);
                 if (valueLenWritten < 0)
                     return -1;
                 else

@@ -41,7 +41,7 @@ namespace Selmetra.Thermography.IS2
             bool result;
             // Dimensions are accepted only when both are nonzero, fit in 16 bits and are multiples
             // of 4; for example 320x240 passes, while 322x240 fails on the low two bits.
-            if (GetIRDataHeight() != 0 && GetIRDataWidth() != 0 && (GetIRDataHeight() | GetIRDataWidth()) >> 16 == 0 && (((uint)GetIRDataHeight() | (uint)GetIRDataWidth()) & 3u) == 0)
+            if (GetIRDataHeight() != 0 && GetIRDataWidth() != 0 && (GetIRDataHeight() | GetIRDataWidth()) >> 16 == 0 && (((uint)GetIRDataHeight() | GetIRDataWidth()) & 3u) == 0)
             {
                 result = true;
             }
@@ -87,7 +87,7 @@ namespace Selmetra.Thermography.IS2
             {
                 // Pixel data starts right after the fixed 60-byte header, and the identity hash
                 // covers only the pixels, at 2 bytes each.
-                byte* lpPixelData = ((IS2DataHost)this).GetIS2DataPtr() + 60;
+                byte* lpPixelData = this.GetIS2DataPtr() + 60;
                 uint irDataHeight = GetIRDataHeight();
                 uint irDataWidth = GetIRDataWidth();
                 // These getters are called and their results dropped; the hash length depends only
@@ -106,7 +106,7 @@ namespace Selmetra.Thermography.IS2
             DataSegment segment = (DataSegment)(object)m_dataHost;
             // Cached data is adopted only when no data block is present yet, so a reload does not
             // replace a block that already exists.
-            if (((IS2DataHost)this).GetIS2DataPtr() == null)
+            if (this.GetIS2DataPtr() == null)
             {
                 segment.m_cachedData.op_Assign(data);
                 segment.m_cachedDataOffset = 0;
@@ -117,7 +117,7 @@ namespace Selmetra.Thermography.IS2
                 err = 0;
                 // Returns the number of bytes consumed, which is the whole stored block; -1 means
                 // the header and size checks failed.
-                return (int)((IS2DataHost)this).GetIS2DataSizeBytes();
+                return (int)this.GetIS2DataSizeBytes();
             }
             return -1;
         }
@@ -133,10 +133,10 @@ namespace Selmetra.Thermography.IS2
                     return -1;
                 }
                 ((DataSegment)(object)m_dataHost).GetLoader().GetDataSerializer();
-                int dataSize = (int)((IS2DataHost)this).GetIS2DataSizeBytes();
+                int dataSize = (int)this.GetIS2DataSizeBytes();
                 // The header and pixels are written as stored, as one block, so edits made to the
                 // header through the setters are written too.
-                err = outStream.Write(((IS2DataHost)this).GetIS2DataPtr(), dataSize, outStreamOffset, true);
+                err = outStream.Write(this.GetIS2DataPtr(), dataSize, outStreamOffset, true);
                 if (err == 0)
                 {
                     GC.KeepAlive(this);
@@ -150,7 +150,7 @@ namespace Selmetra.Thermography.IS2
 
         public virtual unsafe ushort GetIRDataWidth()
         {
-            T_DATA_HEADER_V2* ptr = (T_DATA_HEADER_V2*)((IS2DataHost)this).GetIS2DataPtr();
+            T_DATA_HEADER_V2* ptr = (T_DATA_HEADER_V2*)this.GetIS2DataPtr();
             if (0 == (nint)ptr)
             {
                 return 0;
@@ -160,7 +160,7 @@ namespace Selmetra.Thermography.IS2
 
         public virtual unsafe ushort GetIRDataHeight()
         {
-            T_DATA_HEADER_V2* ptr = (T_DATA_HEADER_V2*)((IS2DataHost)this).GetIS2DataPtr();
+            T_DATA_HEADER_V2* ptr = (T_DATA_HEADER_V2*)this.GetIS2DataPtr();
             if (0 == (nint)ptr)
             {
                 return 0;
@@ -170,17 +170,17 @@ namespace Selmetra.Thermography.IS2
 
         public virtual unsafe T_DATA_FORMAT GetIRDataFormat()
         {
-            T_DATA_HEADER_V2* ptr = (T_DATA_HEADER_V2*)((IS2DataHost)this).GetIS2DataPtr();
+            T_DATA_HEADER_V2* ptr = (T_DATA_HEADER_V2*)this.GetIS2DataPtr();
             if (0 == (nint)ptr)
             {
-                return (T_DATA_FORMAT)0;
+                return 0;
             }
             return (T_DATA_FORMAT)ptr->sensorDataFormat;
         }
 
         public virtual unsafe uint GetPixelCount()
         {
-            T_DATA_HEADER_V2* ptr = (T_DATA_HEADER_V2*)((IS2DataHost)this).GetIS2DataPtr();
+            T_DATA_HEADER_V2* ptr = (T_DATA_HEADER_V2*)this.GetIS2DataPtr();
             if (0 == (nint)ptr)
             {
                 return 0;
@@ -198,7 +198,7 @@ namespace Selmetra.Thermography.IS2
         public virtual unsafe float* GetIRSensorDataPtrDirect(int frameIndex, ref int err)
         {
             float* result = null;
-            T_DATA_HEADER_V2* ptr = (T_DATA_HEADER_V2*)((IS2DataHost)this).GetIS2DataPtr();
+            T_DATA_HEADER_V2* ptr = (T_DATA_HEADER_V2*)this.GetIS2DataPtr();
             if (0 != (nint)ptr)
             {
                 // Pixels are unpacked once and cached; Recalculate clears the destination's cache
@@ -209,7 +209,7 @@ namespace Selmetra.Thermography.IS2
                     uint width = (uint)ptr->xSize;
                     // Unpacking reads width*height shorts after the header, so the stored block
                     // must hold at least that much; for 320x240 that is 153660 bytes.
-                    if (!IsValidIRDataDims(width, height) || ((IS2DataHost)this).GetIS2DataSizeBytes() < width * height * 2 + 60)
+                    if (!IsValidIRDataDims(width, height) || this.GetIS2DataSizeBytes() < width * height * 2 + 60)
                     {
                         err = 5023;
                         GC.KeepAlive(this);
@@ -217,10 +217,10 @@ namespace Selmetra.Thermography.IS2
                     }
                     // K0 is the scale factor between stored integer values and degrees C; each
                     // temperature is the stored value divided by K0.
-                    float calibrationK = (float)(double)(uint)ptr->calibrationInfo.K0;
+                    float calibrationK = (float)(double)ptr->calibrationInfo.K0;
                     m_unpackedData.reset(MemoryBlock.New(GetPixelCount() * 4));
                     float* dest = (float*)m_unpackedData.op_MemberSelection().GetMemoryPtrDirect();
-                    short* source = (short*)(((IS2DataHost)this).GetIS2DataPtr() + 60);
+                    short* source = (short*)(this.GetIS2DataPtr() + 60);
                     switch (ptr->tdataStoreOrder)
                     {
                     // Order 0 is row-major, so pixels are copied straight across.
@@ -387,10 +387,10 @@ namespace Selmetra.Thermography.IS2
         {
             T_DATA_HEADER_V2* ptr2;
             float result = 0f;
-            ptr2 = (T_DATA_HEADER_V2*)((IS2DataHost)this).GetIS2DataPtr();
+            ptr2 = (T_DATA_HEADER_V2*)this.GetIS2DataPtr();
             if (0 != (nint)ptr2)
             {
-                result = (float)ptr2->emissivity;
+                result = ptr2->emissivity;
             }
             return result;
         }
@@ -400,10 +400,10 @@ namespace Selmetra.Thermography.IS2
             T_DATA_HEADER_V2* ptr2;
             // -274.15 C lies below absolute zero and is returned when no header is present.
             float result = -274.15f;
-            ptr2 = (T_DATA_HEADER_V2*)((IS2DataHost)this).GetIS2DataPtr();
+            ptr2 = (T_DATA_HEADER_V2*)this.GetIS2DataPtr();
             if (0 != (nint)ptr2)
             {
-                result = (float)ptr2->backgroundTempC;
+                result = ptr2->backgroundTempC;
             }
             return result;
         }
@@ -412,29 +412,29 @@ namespace Selmetra.Thermography.IS2
         {
             T_DATA_HEADER_V2* ptr2;
             float result = 0f;
-            ptr2 = (T_DATA_HEADER_V2*)((IS2DataHost)this).GetIS2DataPtr();
+            ptr2 = (T_DATA_HEADER_V2*)this.GetIS2DataPtr();
             if (0 != (nint)ptr2)
             {
-                result = (float)ptr2->transmission;
+                result = ptr2->transmission;
             }
             return result;
         }
 
         public virtual unsafe float SetEmissivity(float value)
         {
-            ((T_DATA_HEADER_V2*)((IS2DataHost)this).GetIS2DataPtr())->emissivity = value;
+            ((T_DATA_HEADER_V2*)this.GetIS2DataPtr())->emissivity = value;
             return value;
         }
 
         public virtual unsafe float SetBgTempC(float value)
         {
-            ((T_DATA_HEADER_V2*)((IS2DataHost)this).GetIS2DataPtr())->backgroundTempC = value;
+            ((T_DATA_HEADER_V2*)this.GetIS2DataPtr())->backgroundTempC = value;
             return value;
         }
 
         public virtual unsafe float SetTransmissionCorrectionCoefficient(float value)
         {
-            ((T_DATA_HEADER_V2*)((IS2DataHost)this).GetIS2DataPtr())->transmission = value;
+            ((T_DATA_HEADER_V2*)this.GetIS2DataPtr())->transmission = value;
             return value;
         }
 
@@ -475,7 +475,7 @@ namespace Selmetra.Thermography.IS2
             {
                 return false;
             }
-            T_DATA_HEADER_V2* ptr = (T_DATA_HEADER_V2*)((IS2DataHost)this).GetIS2DataPtr();
+            T_DATA_HEADER_V2* ptr = (T_DATA_HEADER_V2*)this.GetIS2DataPtr();
             if (0 == (nint)ptr || !IsValidIRDataDims((uint)ptr->xSize, (uint)ptr->ySize))
             {
                 return false;
@@ -483,7 +483,7 @@ namespace Selmetra.Thermography.IS2
             // Both buffers must hold the header plus 2 bytes per pixel before any pixel is
             // written.
             uint requiredSize = (uint)ptr->xSize * (uint)ptr->ySize * 2 + 60;
-            if (((IS2DataHost)this).GetIS2DataSizeBytes() < requiredSize || ((IS2DataHost)destination).GetIS2DataSizeBytes() < requiredSize)
+            if (this.GetIS2DataSizeBytes() < requiredSize || ((IS2DataHost)destination).GetIS2DataSizeBytes() < requiredSize)
             {
                 return false;
             }
@@ -503,9 +503,9 @@ namespace Selmetra.Thermography.IS2
             ((TDataSegment)destination).SetBgTempC(bgTempC_new);
             ((TDataSegment)destination).SetTransmissionCorrectionCoefficient(transmissionFactor_new);
             ((TDataSegment)destination).SetEmissivity(emissivity_new);
-            short* sourcePixels = (short*)(((IS2DataHost)this).GetIS2DataPtr() + 60);
+            short* sourcePixels = (short*)(this.GetIS2DataPtr() + 60);
             short* destPixels = (short*)(((IS2DataHost)destination).GetIS2DataPtr() + 60);
-            float calibrationK = (float)(double)(uint)ptr->calibrationInfo.K0;
+            float calibrationK = (float)(double)ptr->calibrationInfo.K0;
             uint pixelCount = GetPixelCount();
             for (uint i = 0; i < pixelCount; i++)
             {
@@ -528,7 +528,7 @@ namespace Selmetra.Thermography.IS2
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe virtual bool GetCompassReadingValid_ImageTypeSpecific(int frameIndex)
         {
-            T_DATA_HEADER_V2* ptr = (T_DATA_HEADER_V2*)((IS2DataHost)this).GetIS2DataPtr();
+            T_DATA_HEADER_V2* ptr = (T_DATA_HEADER_V2*)this.GetIS2DataPtr();
             if (0 != (nint)ptr)
             {
                 return 0 != ptr->isCompassSupported;
@@ -538,7 +538,7 @@ namespace Selmetra.Thermography.IS2
 
         public unsafe virtual double GetCompassBearing_ImageTypeSpecific(int frameIndex)
         {
-            T_DATA_HEADER_V2* ptr = (T_DATA_HEADER_V2*)((IS2DataHost)this).GetIS2DataPtr();
+            T_DATA_HEADER_V2* ptr = (T_DATA_HEADER_V2*)this.GetIS2DataPtr();
             if (!(0 != (nint)ptr))
             {
                 return -1.0;
@@ -548,7 +548,7 @@ namespace Selmetra.Thermography.IS2
 
         public unsafe virtual double GetCompassPitch_ImageTypeSpecific(int frameIndex)
         {
-            T_DATA_HEADER_V2* ptr = (T_DATA_HEADER_V2*)((IS2DataHost)this).GetIS2DataPtr();
+            T_DATA_HEADER_V2* ptr = (T_DATA_HEADER_V2*)this.GetIS2DataPtr();
             if (!(0 != (nint)ptr))
             {
                 return -1.0;
@@ -574,7 +574,7 @@ namespace Selmetra.Thermography.IS2
 
         public unsafe T_DATA_HEADER_V2* GetHeaderDataPtr_V2()
         {
-            return (T_DATA_HEADER_V2*)((IS2DataHost)this).GetIS2DataPtr();
+            return (T_DATA_HEADER_V2*)this.GetIS2DataPtr();
         }
 
         public unsafe T_DATA_HEADER_V2* InitHeaderDataPtr_V2(uint payloadSize)
@@ -589,7 +589,7 @@ namespace Selmetra.Thermography.IS2
                 segment.m_cachedDataOffset = 0;
                 segment.m_cachedDataCookie = 0L;
             }
-            T_DATA_HEADER_V2* ptr = (T_DATA_HEADER_V2*)((IS2DataHost)this).GetIS2DataPtr();
+            T_DATA_HEADER_V2* ptr = (T_DATA_HEADER_V2*)this.GetIS2DataPtr();
             if (0 != (nint)ptr)
             {
                 // headerSize is set to 2, a version-style value rather than the 60-byte length
@@ -602,13 +602,13 @@ namespace Selmetra.Thermography.IS2
 
         protected unsafe short* GetStoredPixelDataPtr_V2()
         {
-            return (short*)(((IS2DataHost)this).GetIS2DataPtr() + 60);
+            return (short*)(this.GetIS2DataPtr() + 60);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         protected override unsafe bool IsLoadedDataValid()
         {
-            T_DATA_HEADER_V2* ptr = (T_DATA_HEADER_V2*)((IS2DataHost)this).GetIS2DataPtr();
+            T_DATA_HEADER_V2* ptr = (T_DATA_HEADER_V2*)this.GetIS2DataPtr();
             if (0 == (nint)ptr)
             {
                 return false;
@@ -618,11 +618,11 @@ namespace Selmetra.Thermography.IS2
             GetDetectedTIDeviceFamily();
             // Loaded data must be exactly the header plus the pixels; any trailing or missing
             // bytes are rejected.
-            if (((IS2DataHost)this).GetIS2DataSizeBytes() != xSize * ySize * 2 + 60)
+            if (this.GetIS2DataSizeBytes() != xSize * ySize * 2 + 60)
             {
                 return false;
             }
-            return (uint)GetIS2DataEmbeddedVersion() == 2;
+            return GetIS2DataEmbeddedVersion() == 2;
         }
 
         [HandleProcessCorruptedStateExceptions]

@@ -25,7 +25,7 @@ namespace Selmetra.Thermography.IS2
 			if (FindCachedFrameIndex(frameIndex) == -1)
 			{
 				const int count = MovieFrameWidth * MovieFrameHeight;
-				float scale = (float)*(uint*)((byte*)pHeader + VideoHeader_ScaleOffset);
+				float scale = *(uint*)((byte*)pHeader + VideoHeader_ScaleOffset);
 				int first = frameIndex;
 				while (first > 0 && GetFrameType(first) == IRData.T_VIDEO_FRAME_TYPE.DELTA_FRAME)
 				{

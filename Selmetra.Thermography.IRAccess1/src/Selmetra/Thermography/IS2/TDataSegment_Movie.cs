@@ -239,9 +239,9 @@ namespace Selmetra.Thermography.IS2
 		}
 		private unsafe void ReleaseResources()
 		{
-			m_frameCache.reset((FrameCacheList)null);
-			m_TemperatureTable.reset((double[])null);
-			m_EnergyTable.reset((double[])null);
+			m_frameCache.reset(null);
+			m_TemperatureTable.reset(null);
+			m_EnergyTable.reset(null);
 			if (m_frameLookupTable != null)
 			{
 				Marshal.FreeHGlobal((IntPtr)m_frameLookupTable);
@@ -287,7 +287,7 @@ namespace Selmetra.Thermography.IS2
 		public override unsafe Int32 LoadFromTopLevelData(MemoryBlockHandle data, [MarshalAs(UnmanagedType.U1)] Boolean reload, ref Int32 err)
 		{
 			DataSegment host = (DataSegment)m_dataHost;
-			if (((IS2DataHost)this).GetIS2DataPtr() == null)
+			if (this.GetIS2DataPtr() == null)
 			{
 				host.m_cachedData.op_Assign(data);
 				host.m_cachedDataOffset = 0;
@@ -298,7 +298,7 @@ namespace Selmetra.Thermography.IS2
 				return -1;
 			}
 			err = 0;
-			return (Int32)((IS2DataHost)this).GetIS2DataSizeBytes();
+			return (Int32)this.GetIS2DataSizeBytes();
 		}
 		public override unsafe Int32 SerializeToFile(BufferedIO outStream, Int32 outStreamOffset, ref Int32 err)
 		{
@@ -312,8 +312,8 @@ namespace Selmetra.Thermography.IS2
 				err = ERROR_INVALID_STATE;
 				return -1;
 			}
-			int size = (int)((IS2DataHost)this).GetIS2DataSizeBytes();
-			err = outStream.Write(((IS2DataHost)this).GetIS2DataPtr(), size, outStreamOffset, true);
+			int size = (int)this.GetIS2DataSizeBytes();
+			err = outStream.Write(this.GetIS2DataPtr(), size, outStreamOffset, true);
 			if (err != 0)
 			{
 				return -1;
@@ -376,7 +376,7 @@ namespace Selmetra.Thermography.IS2
 		public virtual unsafe Boolean UpdateTemperatureDataSegment(TDataSegment destination, Int32 frameIndex)
 		{
 			uint width = GetIRDataWidth();
-			uint size = GetIRDataHeight() * width * 2u + (uint)TDataHeaderV2Size;
+			uint size = GetIRDataHeight() * width * 2u + TDataHeaderV2Size;
 			IRData.T_DATA_HEADER_V2* pDestHeader = destination.InitHeaderDataPtr_V2(size);
 			int err = 0;
 			if (pDestHeader != null)
@@ -407,7 +407,7 @@ namespace Selmetra.Thermography.IS2
 					return false;
 				}
 				short* pDestPixels = (short*)(pDest + TDataHeaderV2Size);
-				double scale = (float)*(uint*)(pDest + 28);
+				double scale = *(uint*)(pDest + 28);
 				int sourceIndex = 0;
 				for (int column = 0; column < MovieFrameWidth; column++)
 				{
@@ -434,8 +434,8 @@ namespace Selmetra.Thermography.IS2
 			}
 			if (FindCachedFrameIndex(frameIndex) == -1)
 			{
-				float scale = (float)*(uint*)((byte*)pHeader + VideoHeader_ScaleOffset);
-				if (GetPixelCount() != (uint)(MovieFrameWidth * MovieFrameHeight))
+				float scale = *(uint*)((byte*)pHeader + VideoHeader_ScaleOffset);
+				if (GetPixelCount() != (MovieFrameWidth * MovieFrameHeight))
 				{
 					err = ERROR_INVALID_DATA;
 					return null;
@@ -456,8 +456,8 @@ namespace Selmetra.Thermography.IS2
 				{
 					pPixels = GetStoredPixelDataPtr_V1();
 				}
-				long pixelDataEnd = (long)((byte*)pPixels - (byte*)pHeader) + (long)MovieFrameWidth * MovieFrameHeight * sizeof(short);
-				if (pixelDataEnd > (long)((IS2DataHost)this).GetIS2DataSizeBytes())
+				long pixelDataEnd = ((byte*)pPixels - (byte*)pHeader) + (long)MovieFrameWidth * MovieFrameHeight * sizeof(short);
+				if (pixelDataEnd > this.GetIS2DataSizeBytes())
 				{
 					err = ERROR_INVALID_DATA;
 					return null;
@@ -527,11 +527,11 @@ namespace Selmetra.Thermography.IS2
 		}
 		protected static System.UInt32 GetTDataHeaderSize_V1()
 		{
-			return (uint)VideoHeaderSize;
+			return VideoHeaderSize;
 		}
 		protected static System.UInt32 GetTDataHeaderSize()
 		{
-			return (uint)VideoHeaderSize;
+			return VideoHeaderSize;
 		}
 		[return:MarshalAs(UnmanagedType.U1)]
 		protected static Boolean IsValidIRDataDims(System.UInt32 irDataWidth, System.UInt32 irDataHeight)
@@ -616,7 +616,7 @@ namespace Selmetra.Thermography.IS2
 		}
 		protected unsafe T_VIDEO_V1* GetHeaderDataPtr_V1()
 		{
-			return (T_VIDEO_V1*)((IS2DataHost)this).GetIS2DataPtr();
+			return (T_VIDEO_V1*)this.GetIS2DataPtr();
 		}
 		protected unsafe System.Int16* GetStoredPixelDataPtr_V1()
 		{
@@ -637,7 +637,7 @@ namespace Selmetra.Thermography.IS2
 			}
 			else
 			{
-				long dataSize = (long)((IS2DataHost)this).GetIS2DataSizeBytes();
+				long dataSize = this.GetIS2DataSizeBytes();
 				long frameStart = VideoHeaderSize;
 				while (true)
 				{
@@ -671,9 +671,9 @@ namespace Selmetra.Thermography.IS2
 				return;
 			}
 			byte* pHeader = (byte*)pHeaderData;
-			long dataSize = (long)((IS2DataHost)this).GetIS2DataSizeBytes();
+			long dataSize = this.GetIS2DataSizeBytes();
 			uint frameCount = *(uint*)(pHeader + VideoHeader_FrameCountOffset);
-			uint tableSize = frameCount <= 0x0FFFFFFFu ? frameCount * (uint)LookupEntrySize : uint.MaxValue;
+			uint tableSize = frameCount <= 0x0FFFFFFFu ? frameCount * LookupEntrySize : uint.MaxValue;
 			m_frameLookupTable = (FrameLookupEntry*)Marshal.AllocHGlobal((IntPtr)(long)tableSize);
 			byte* pEntry = (byte*)m_frameLookupTable;
 			byte* pFrame = pHeader + VideoHeaderSize;

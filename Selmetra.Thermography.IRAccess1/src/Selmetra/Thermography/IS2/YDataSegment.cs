@@ -28,7 +28,7 @@ namespace Selmetra.Thermography.IS2
         
         private void ClearDecompressedData()
         {
-            m_decompressedPixelData.reset((MemoryBlock)null);
+            m_decompressedPixelData.reset(null);
             GC.KeepAlive(this);
         }
 
@@ -198,7 +198,7 @@ namespace Selmetra.Thermography.IS2
                         uint validSize = 12u;
                         if (GetSegmentVer() == 1)
                         {
-                            validSize = (uint)m_irSensorHeight * (uint)m_irSensorWidth * 2u + 12u;
+                            validSize = (uint)m_irSensorHeight * m_irSensorWidth * 2u + 12u;
                         }
                         else if (GetSegmentVer() == 2)
                         {

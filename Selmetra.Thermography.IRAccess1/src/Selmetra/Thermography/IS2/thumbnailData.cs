@@ -305,8 +305,8 @@ namespace Selmetra.Thermography.IS2
 
 			// Computed in long so that offset plus width * height * 2 cannot overflow int. With
 			// offset 56 and a 160x120 image, 38456 bytes are needed.
-			long needed = (long)m_thumbnailDataBlobOffset + (long)wd * ht * 2;
-			return needed <= (long)GetIS2DataSizeBytes();
+			long needed = m_thumbnailDataBlobOffset + (long)wd * ht * 2;
+			return needed <= GetIS2DataSizeBytes();
 		}
 
 		/// <summary>

@@ -52,7 +52,7 @@ namespace Selmetra.Thermography.LibSupport1
         /// <summary>Doubles the buffer (at least to minSize), keeping what it holds.</summary>
         private int Grow(int minSize)
         {
-            long newSize = Math.Max((long)minSize, 2L * m_bufferAllocatedSize);
+            long newSize = Math.Max(minSize, 2L * m_bufferAllocatedSize);
             if (newSize > int.MaxValue)
                 newSize = minSize;
             MemoryBlock block = MemoryBlock.NewZeroed((uint)newSize);

@@ -44,16 +44,16 @@ namespace Selmetra.Thermography.LibSupport1
             InputBuffer = null;
             ushort* histogram = Histogram;
             if (histogram != null)
-                Module1.FreeAllocated((void*)histogram);
+                Module1.FreeAllocated(histogram);
             codeTableEntry_t* codeTable = CodeTable;
             if (codeTable != null)
-                Module1.FreeAllocated((void*)codeTable);
+                Module1.FreeAllocated(codeTable);
             huffNode_t* huffTree = HuffTree;
             if (huffTree != null)
-                Module1.FreeAllocated((void*)huffTree);
+                Module1.FreeAllocated(huffTree);
             ushort* huffSort = HuffSort;
             if (huffSort != null)
-                Module1.FreeAllocated((void*)huffSort);
+                Module1.FreeAllocated(huffSort);
             Histogram = null;
             CodeTable = null;
             HuffTree = null;
@@ -91,7 +91,7 @@ namespace Selmetra.Thermography.LibSupport1
         /// </summary>
         public void Close()
         {
-            if ((ulong)ShiftTotal != 0UL)
+            if (ShiftTotal != 0UL)
                 ++InputIndex;
             ShiftTotal = 0U;
             ShiftReg = 0U;
