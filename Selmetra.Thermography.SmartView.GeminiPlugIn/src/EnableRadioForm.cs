@@ -321,7 +321,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             progressBar.TabIndex = 7;
 
             labelCameraSerialNum.AutoSize = true;
-            labelCameraSerialNum.Font = new Font("Microsoft Sans Serif", 9.75F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            labelCameraSerialNum.Font = new Font("Microsoft Sans Serif", 9.75F, FontStyle.Regular, GraphicsUnit.Point, 0);
             labelCameraSerialNum.Location = new Point(30, 62);
             labelCameraSerialNum.Name = "labelCameraSerialNum";
             labelCameraSerialNum.Size = new Size(85, 16);

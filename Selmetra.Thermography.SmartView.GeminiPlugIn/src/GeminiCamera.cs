@@ -2219,7 +2219,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
 
                 req.Method = "GET";
 
-                return (string)SendHttpRequestAndReceiveTextResponse(req);
+                return SendHttpRequestAndReceiveTextResponse(req);
             }
             catch
             {
@@ -2252,7 +2252,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
 
                 req.Method = "GET";
 
-                return (string)SendHttpRequestAndReceiveTextResponse(req);
+                return SendHttpRequestAndReceiveTextResponse(req);
             }
             catch
             {
@@ -2418,7 +2418,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                     string jsonResponse = SendHttpRequestAndReceiveTextResponse(req);
                     if (jsonResponse.Contains("token"))
                     {
-                        Dictionary<String, Object> resp = (Dictionary<String, Object>)JsonConvert.DeserializeObject<Dictionary<String, Object>>(jsonResponse);
+                        Dictionary<String, Object> resp = JsonConvert.DeserializeObject<Dictionary<String, Object>>(jsonResponse);
                         if (null != resp)
                         {
                             Object obj = null;
@@ -2702,7 +2702,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
         private Dictionary<String, CameraDirEntry> deserializeToDictionary(String st)
         {
             Dictionary<String, CameraDirEntry> stuff = new Dictionary<string, CameraDirEntry>();
-            Dictionary<String, Object> resp = (Dictionary<String, Object>)JsonConvert.DeserializeObject<Dictionary<String, Object>>(st);
+            Dictionary<String, Object> resp = JsonConvert.DeserializeObject<Dictionary<String, Object>>(st);
 
 
             if (null != resp)
@@ -4474,7 +4474,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
 
         private static Dictionary<String, String> deserializeVersionsToDictionary(String st)
         {
-            return (Dictionary<String, String>)JsonConvert.DeserializeObject<Dictionary<String, String>>(st);
+            return JsonConvert.DeserializeObject<Dictionary<String, String>>(st);
 
         }
 

@@ -1564,7 +1564,7 @@ sa85gEEy
             if (sender is Control && contextMenu is not null)
             {
                 EnableToolMenu();
-                contextMenu.Show((Control)toolBarButton.Parent, new Point(
+                contextMenu.Show(toolBarButton.Parent, new Point(
                     toolBarButton.Rectangle.X,
                     toolBarButton.Rectangle.Height
                     ));
@@ -2076,7 +2076,7 @@ sa85gEEy
                             if (downloadedToTempFile)
                             {
                                 var tempFileInfo = new FileInfo(tempFile);
-                                if (tempFileInfo.Length == (long)dirEntry.Size)
+                                if (tempFileInfo.Length == dirEntry.Size)
                                     break;
                                 else
                                     downloadedToTempFile = false;
@@ -2848,7 +2848,7 @@ sa85gEEy
                         var fileEntries = Manager.Engine.GetDirectoryContents(GeminiCamera.FilesystemRoot.eMMC, "/");
                         foreach (var fileEntry in fileEntries.Values)
                         {
-                            GeminiCamera.CameraDirEntry camFileEntry = fileEntry as GeminiCamera.CameraDirEntry;
+                            GeminiCamera.CameraDirEntry camFileEntry = fileEntry;
                             if (camFileEntry.Filename.ToUpper().CompareTo(_SOURCE_CODE_FILENAME.ToUpper()) == 0)
                             {
                                 device.SourceCodeFileExistsInCamera = true;
@@ -2880,7 +2880,7 @@ sa85gEEy
                         var fileEntries = Manager.Engine.GetDirectoryContents(GeminiCamera.FilesystemRoot.eMMC, "/");
                         foreach (var fileEntry in fileEntries.Values)
                         {
-                            GeminiCamera.CameraDirEntry camFileEntry = fileEntry as GeminiCamera.CameraDirEntry;
+                            GeminiCamera.CameraDirEntry camFileEntry = fileEntry;
                             if (camFileEntry.Filename.ToUpper().CompareTo(_CAL_CERT_FILENAME.ToUpper()) == 0)
                             {
                                 if (camFileEntry.Size > 0)
@@ -3061,8 +3061,8 @@ sa85gEEy
         {
             Size size = new Size();
 
-            double imageAspectRatio = (double)originalImageSize.Width / (double)originalImageSize.Height;
-            double canvasAspectRatio = (double)targetSpaceSize.Width / (double)targetSpaceSize.Height;
+            double imageAspectRatio = (double)originalImageSize.Width / originalImageSize.Height;
+            double canvasAspectRatio = (double)targetSpaceSize.Width / targetSpaceSize.Height;
 
             if (imageAspectRatio > canvasAspectRatio)
             {

@@ -595,7 +595,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                         rllDataStream.ReadUInt32();
                         uint pixelColor = rllDataStream.ReadUInt32();
                         int red, green, blue;
-                        byte runLength = (byte)rllDataStream.ReadByte();
+                        byte runLength = rllDataStream.ReadByte();
 
                         blue = (int)(pixelColor >> 24) & 0xFF;
                         green = (int)(pixelColor >> 16) & 0xFF;

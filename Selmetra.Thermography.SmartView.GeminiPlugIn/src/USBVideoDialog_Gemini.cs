@@ -289,7 +289,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                         // The rate counts thermal and overlay frames together over the seconds
                         // since the first frame after the last reset. For example, 60 thermal plus
                         // 60 overlay frames received in 4 seconds gives 120 / 4 = 30.0.
-                        double fr = ((double)_receivedFrameCount_Fusion + (double)_receivedFrameCount_GUI) / ((double)timeElapsed.TotalMilliseconds / 1000.0);
+                        double fr = ((double)_receivedFrameCount_Fusion + _receivedFrameCount_GUI) / ((double)timeElapsed.TotalMilliseconds / 1000.0);
                         lbl_FPS.Text = "FPS: " + fr.ToString("0.0");
                         // Once more than five seconds have passed, both counters go back to -1, so
                         // the next received frame restarts the timing window and the figure
@@ -819,7 +819,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             // 
             // button_HideShowControls
             // 
-            this.button_HideShowControls.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.button_HideShowControls.Anchor = ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right));
             this.button_HideShowControls.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
             this.button_HideShowControls.Location = new System.Drawing.Point(546, 239);
             this.button_HideShowControls.Name = "button_HideShowControls";
@@ -845,7 +845,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             // 
             // button_TopMenu
             // 
-            this.button_TopMenu.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+            this.button_TopMenu.Anchor = ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left));
             this.button_TopMenu.Image = global::Selmetra.Thermography.SmartView.GeminiPlugIn.Properties.Resources.TopMenuButton;
             this.button_TopMenu.BackColor = System.Drawing.SystemColors.Control;
             this.button_TopMenu.Location = new System.Drawing.Point(12, 93);
@@ -873,7 +873,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             // 
             this.button_F2.Anchor = System.Windows.Forms.AnchorStyles.Bottom;
             this.button_F2.BackColor = System.Drawing.SystemColors.Highlight;
-            this.button_F2.Font = new System.Drawing.Font("Microsoft Sans Serif", 6F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.button_F2.Font = new System.Drawing.Font("Microsoft Sans Serif", 6F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.button_F2.ForeColor = System.Drawing.SystemColors.WindowText;
             this.button_F2.Location = new System.Drawing.Point(205, 29);
             this.button_F2.Name = "button_F2";
@@ -888,7 +888,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             // 
             this.button_F3.Anchor = System.Windows.Forms.AnchorStyles.Bottom;
             this.button_F3.BackColor = System.Drawing.SystemColors.Highlight;
-            this.button_F3.Font = new System.Drawing.Font("Microsoft Sans Serif", 6F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.button_F3.Font = new System.Drawing.Font("Microsoft Sans Serif", 6F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.button_F3.ForeColor = System.Drawing.SystemColors.WindowText;
             this.button_F3.Location = new System.Drawing.Point(302, 29);
             this.button_F3.Name = "button_F3";
@@ -917,7 +917,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             // 
             this.button_F1.Anchor = System.Windows.Forms.AnchorStyles.Bottom;
             this.button_F1.BackColor = System.Drawing.SystemColors.Highlight;
-            this.button_F1.Font = new System.Drawing.Font("Microsoft Sans Serif", 6F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.button_F1.Font = new System.Drawing.Font("Microsoft Sans Serif", 6F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.button_F1.ForeColor = System.Drawing.SystemColors.WindowText;
             this.button_F1.Location = new System.Drawing.Point(108, 29);
             this.button_F1.Name = "button_F1";
@@ -983,7 +983,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
             // 
             // panelCameraControl
             // 
-            this.panelCameraControl.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.panelCameraControl.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right));
             this.panelCameraControl.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             this.panelCameraControl.Controls.Add(this.radioButtonSmartView);
             this.panelCameraControl.Controls.Add(this.radioButtonCamera);
