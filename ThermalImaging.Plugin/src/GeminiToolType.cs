@@ -172,7 +172,7 @@ namespace ThermalImaging.Plugin
                     if (_connectedTools.Exists(x => x.SerialNumber.Equals(availableCamera.CameraSerial)))
                         continue;
 
-                    Tool newTool = new Tool((IToolType)this, 
+                    Tool newTool = new Tool(this, 
                                             availableCamera.CameraSerial, 
                                             availableCamera.CameraSerial, 
                                             GetCommunicationChannel(availableCamera.CommChannel), 
@@ -543,14 +543,14 @@ namespace ThermalImaging.Plugin
                 short major = short.Parse(reader.ReadElementString("major"));
                 short middle = short.Parse(reader.ReadElementString("middle"));
                 short minor = short.Parse(reader.ReadElementString("minor"));
-                VersionInfo firmwareVersion = VersionInfo.New((short)(byte)major, (short)(byte)middle, minor);
+                VersionInfo firmwareVersion = VersionInfo.New((byte)major, (byte)middle, minor);
                 reader.Close();
                 reader = null;
                 return firmwareVersion;
             }
             catch (Exception)
             {
-                return VersionInfo.New((short)0, (short)0, (short)0);
+                return VersionInfo.New(0, 0, 0);
             }
         }
 
@@ -1442,7 +1442,7 @@ namespace ThermalImaging.Plugin
 
                         DateTime now = DateTime.Now;
                         TimeSpan interval = now - this._firstFrameTimestamp;
-                        double fps = ((double)(_receivedFrameCount_Fusion + _receivedFrameCount_GUI)) / (interval.TotalMilliseconds / 1000.0);
+                        double fps = (_receivedFrameCount_Fusion + _receivedFrameCount_GUI) / (interval.TotalMilliseconds / 1000.0);
                         this.FPS = fps.ToString("0.0");
                         if (interval.TotalSeconds > 5)
                         {

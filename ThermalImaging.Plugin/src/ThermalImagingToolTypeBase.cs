@@ -64,7 +64,7 @@ namespace ThermalImaging.Plugin
         /// <summary>
         /// The base view model is given no savable model.
         /// </summary>
-        protected ThermalImagingToolTypeBase(T legacyToolPlugin, double interval) : base((IZenmeRexModel)null)
+        protected ThermalImagingToolTypeBase(T legacyToolPlugin, double interval) : base(null)
         {
             // The SDK connection is only stored, not opened here.
             LegacyToolPlugin = legacyToolPlugin;
@@ -78,7 +78,7 @@ namespace ThermalImaging.Plugin
         /// timer already carries its own. Derived code using it must not rely on the SDK
         /// connection.
         /// </summary>
-        protected ThermalImagingToolTypeBase(ITimerWrapper timerWrapper, double interval) : base((IZenmeRexModel)null)
+        protected ThermalImagingToolTypeBase(ITimerWrapper timerWrapper, double interval) : base(null)
         {
             _timerWrapper = timerWrapper;
             _timerWrapper.TimerElapsed += TimerWrapper_TimerElapsed;

@@ -333,10 +333,10 @@ namespace ThermalImaging.Plugin.Controls
             float width = originalCoordinates.Width;
             float height = originalCoordinates.Height;
 
-            x = ((float)newImageSize.Width / (float)originalImageSize.Width) * x;
-            y = ((float)newImageSize.Width / (float)originalImageSize.Width) * y;
-            width = ((float)newImageSize.Height / (float)originalImageSize.Height) * width;
-            height = ((float)newImageSize.Height / (float)originalImageSize.Height) * height;
+            x = ((float)newImageSize.Width / originalImageSize.Width) * x;
+            y = ((float)newImageSize.Width / originalImageSize.Width) * y;
+            width = ((float)newImageSize.Height / originalImageSize.Height) * width;
+            height = ((float)newImageSize.Height / originalImageSize.Height) * height;
 
             return new RectangleF((float)Math.Round(x), (float)Math.Round(y), (float)Math.Round(width), (float)Math.Round(height));
         }

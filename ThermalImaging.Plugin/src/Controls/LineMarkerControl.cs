@@ -998,7 +998,7 @@ namespace ThermalImaging.Plugin.Controls
             // Snapshot of the current location. End drags edit this copy, and it is finished on
             // mouse-up. On a non-radiometric image the previous value stays.
             if (radiometricImage != null)
-                _lineMarkerLocation = new MarkerLine(radiometricImage.AccurateRange, radiometricImage.ApproximateRange, radiometricImage.CalculationsRange, TemperatureUnit.Celsius, (RectangleF)markerImp.Location.LocationAbs, markerImp.Location.LocationRel);
+                _lineMarkerLocation = new MarkerLine(radiometricImage.AccurateRange, radiometricImage.ApproximateRange, radiometricImage.CalculationsRange, TemperatureUnit.Celsius, markerImp.Location.LocationAbs, markerImp.Location.LocationRel);
 
             // Relies on the template part name. Any other sender means the end handle is being
             // dragged.

@@ -924,7 +924,7 @@ namespace ThermalImaging.Plugin.Default
                 // The major and middle parts are cast through byte, so values above 255 wrap (256
                 // becomes 0) while minor keeps its full short range. A parse or read failure
                 // yields 0.0.0 rather than null, so the caller still compares against it.
-                var versionInfo = VersionInfo.New((short)(byte)major, (short)(byte)middle, (short)minor);
+                var versionInfo = VersionInfo.New((byte)major, (byte)middle, minor);
 
                 reader.Close();
 
@@ -933,7 +933,7 @@ namespace ThermalImaging.Plugin.Default
             catch (Exception ex)
             {
                 ZenmeRexLogger.Logger.LogException("GetVersionFromServer", ex);
-                return VersionInfo.New((short)0, (short)0, (short)0);
+                return VersionInfo.New(0, 0, 0);
             }
         }
 

@@ -355,7 +355,7 @@ namespace ThermalImaging.Plugin.Model
                 // Only an image whose loadable object is present is reused. Otherwise the id is
                 // left out and its model is built without an image.
                 if (((IrImageSourceModel)Items[0])?.Image?.LoadableObject != null)
-                    isiImages.TryAdd(measId, ((IrImageSourceModel)Items[0]).Image);
+                    isiImages.TryAdd(measId, (Items[0]).Image);
             }
         }
 
@@ -408,12 +408,12 @@ namespace ThermalImaging.Plugin.Model
         /// <returns></returns>
         private Bitmap GetIs2BitMap(bool includeTemperatureScale, IsiImageSourceModel isiImageSourceModel)
         {
-            string imageModelName = ((IrImageSourceModel)isiImageSourceModel).IrImg?.CameraInfo?.ModelName;
+            string imageModelName = isiImageSourceModel.IrImg?.CameraInfo?.ModelName;
             bool isDouble = false;
             // Models whose name starts with "ti100" are rendered with the isDouble flag. A null
             // model name throws here.
             if (imageModelName.ToLower().StartsWith("ti100")) isDouble = true;
-            Bitmap bitmap = Is2Utils.GetIs2Bitmap(((IrImageSourceModel)isiImageSourceModel).MeasurementDetail.MeasFilePath, includeTemperatureScale, Temp_Unit,isDouble,true);
+            Bitmap bitmap = Is2Utils.GetIs2Bitmap(isiImageSourceModel.MeasurementDetail.MeasFilePath, includeTemperatureScale, Temp_Unit,isDouble,true);
             return bitmap;
         }
 
@@ -534,13 +534,13 @@ namespace ThermalImaging.Plugin.Model
             if (imageModel == null) return;
             // The JPEG of the edited image becomes the main preview. The unit and scale variants
             // are rendered from a separate load of the saved file.
-            var bitmapSource = ((IrImageSourceModel)imageModel).SaveThermalImage(true, true, null);
+            var bitmapSource = imageModel.SaveThermalImage(true, true, null);
 
             var thermalImagePreview = getByteArrayFromImage(bitmapSource);
             var wrapper = IsiImageWrapper.Instance;
             // IsiImageWrapper.Instance is loaded, used and disposed within this call, so it must
             // not be shared across threads while a save runs.
-            wrapper.LoadImage(((IrImageSourceModel)imageModel).MeasurementDetail.MeasFilePath);
+            wrapper.LoadImage(imageModel.MeasurementDetail.MeasFilePath);
 
             var thermalImagePreviewDetails = CreateThermalImagePreviewDetails(((IrImageSourceModel)imageModel)?.MeasurementDetailId, wrapper);
 

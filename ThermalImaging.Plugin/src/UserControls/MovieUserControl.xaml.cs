@@ -194,7 +194,7 @@ namespace ThermalImaging.Plugin.UserControls
 				else
 				{
 					SelmetraMediaPlayer.Dispatcher.BeginInvoke(
-						DispatcherPriority.Normal, (Action)(() =>
+						DispatcherPriority.Normal, (() =>
 						{
 							SelmetraMediaPlayer.Stop();
 							SelmetraMediaPlayer.Source = null;

@@ -417,7 +417,7 @@ namespace ThermalImaging.Plugin.ViewModels
             {
                 // The method is async void because it is a command handler. Nothing can await it,
                 // and exceptions from the dialog are not caught here.
-                var confirmDelete = await ((IMessageService)_messageService).Show(LanguageLookup.GetString
+                var confirmDelete = await _messageService.Show(LanguageLookup.GetString
                     ("CONFIRM_DELETE_CATEGORY"), LanguageLookup.GetString("DELETE_CATEGORY"), MessageButton.YesNo, MessageImage.None);
                 if (confirmDelete == MessageResult.Yes)
                 {

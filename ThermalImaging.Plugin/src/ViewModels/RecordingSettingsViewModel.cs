@@ -37,7 +37,7 @@ namespace ThermalImaging.Plugin.ViewModels
         /// until Save runs.
         /// </summary>
         public RecordingSettingsViewModel(RecordingSettings recordingSettings)
-            : base((IZenmeRexModel)null)
+            : base(null)
         {
             _recordingSettings = recordingSettings;
 

@@ -1831,7 +1831,7 @@ namespace ThermalImaging.Plugin.ViewModels
             Bitmap vlBmp = null;
             if (vl != null && vl.GetBitmap() != null)
             {
-                vlBmp = (Bitmap)vl.GetBitmap();
+                vlBmp = vl.GetBitmap();
             }
 
             Dictionary<string, object> data = sis.CreateOnlineSourceData(streamingDFs);
@@ -1877,15 +1877,15 @@ namespace ThermalImaging.Plugin.ViewModels
 
                             // crop VL image sent from mobile to match IR dimensions
                             Rectangle cropArea = new Rectangle(new System.Drawing.Point((vlBmp.Width - streamingDFs[0].IrHeader.IrWidth) / 2,
-                                (vlBmp.Height - streamingDFs[0].IrHeader.IrHeight) / 2), new System.Drawing.Size((int)streamingDFs[0].IrHeader.IrWidth, (int)streamingDFs[0].IrHeader.IrHeight));
+                                (vlBmp.Height - streamingDFs[0].IrHeader.IrHeight) / 2), new System.Drawing.Size(streamingDFs[0].IrHeader.IrWidth, streamingDFs[0].IrHeader.IrHeight));
                             Bitmap croppedVLImage = vlBmp.Clone(cropArea, vlBmp.PixelFormat);
                             vlBmp = croppedVLImage;
 
                             //we need to clear style data
                             vlMetadataInfo.pipModeAreaWidth = vlMetadataInfo.pipModeAreaHeight = -1;
                             vlMetadataInfo.pipModeFOVWindowWidth = vlMetadataInfo.pipModeFOVWindowHeight = -1;
-                            vlMetadataInfo.fsModeFOVWindowWidth = (int)streamingDFs[0].IrHeader.IrWidth;
-                            vlMetadataInfo.fsModeFOVWindowHeight = (int)streamingDFs[0].IrHeader.IrHeight;
+                            vlMetadataInfo.fsModeFOVWindowWidth = streamingDFs[0].IrHeader.IrWidth;
+                            vlMetadataInfo.fsModeFOVWindowHeight = streamingDFs[0].IrHeader.IrHeight;
                             vlMetadataInfo.fsModeFOVWindowY = vlMetadataInfo.fsModeFOVWindowX = 0;
                         }
 
