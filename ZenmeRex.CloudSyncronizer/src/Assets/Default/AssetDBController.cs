@@ -37,7 +37,7 @@ namespace ZenmeRex.CloudSyncronizer.Assets.Default
             // Holds null when the asset data access layer does not also implement
             // IAssetSyncStatusInfoDal; most methods using this field then throw a
             // NullReferenceException, and only GetAssetSyncStatusInformation returns null.
-            _assetSyncStatusInfoDal = _assetDAL as IAssetSyncStatusInfoDal;
+            _assetSyncStatusInfoDal = _assetDAL;
 
             // A second, general data access layer, used only for assigning assets to measurements.
             _dataAccessLayer = dataAccessFactory.GetDataAccessLayer<IDataAccessLayer>();

@@ -189,7 +189,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
 
             if (measurementCollection.TextNotes != null && measurementCollection.TextNotes.Count > 0)
             {
-                IList<ITextNote> notes = (IList<ITextNote>)measurementCollection.TextNotes.Where(x => x.DataStatus != LocalDataStatus.Clean).ToList();
+                IList<ITextNote> notes = measurementCollection.TextNotes.Where(x => x.DataStatus != LocalDataStatus.Clean).ToList();
                 if (notes != null && notes.Count > 0)
                 {
                     measurementDto.textNotes = notes.ToList().ConvertAll(ConvertToDto);
@@ -1231,7 +1231,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
 
             if (measurementGroup.TextNotes != null && measurementGroup.TextNotes.Count > 0)
             {
-                IList<ITextNote> notes = (IList<ITextNote>)measurementGroup.TextNotes.Where(x => x.DataStatus != LocalDataStatus.Clean).ToList();
+                IList<ITextNote> notes = measurementGroup.TextNotes.Where(x => x.DataStatus != LocalDataStatus.Clean).ToList();
                 if (notes != null && notes.Count > 0)
                 {
                     measurementDto.textNotes = notes.ToList().ConvertAll(ConvertToDto);
@@ -1771,7 +1771,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             //Text notes
             if (measurementGroup.TextNotes != null && measurementGroup.TextNotes.Any() )
             {
-                IList<ITextNote> notes = (IList<ITextNote>)measurementGroup.TextNotes.Where(x => x.DataStatus != LocalDataStatus.Clean).ToList();
+                IList<ITextNote> notes = measurementGroup.TextNotes.Where(x => x.DataStatus != LocalDataStatus.Clean).ToList();
                 if (notes != null && notes.Any())
                 {
                     measurementDto.textNotes = notes.ToList().ConvertAll(ConvertToDto);
@@ -1784,7 +1784,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             //Photo notes
             if (measurementGroup.PhotoNotes != null && measurementGroup.PhotoNotes.Any())
             {
-                IList<IPhotoNote> notes = (IList<IPhotoNote>)measurementGroup.PhotoNotes.Where(x => x.DataStatus != LocalDataStatus.Clean).ToList();
+                IList<IPhotoNote> notes = measurementGroup.PhotoNotes.Where(x => x.DataStatus != LocalDataStatus.Clean).ToList();
                 if (notes != null && notes.Any())
                 {
                     measurementDto.photoNotes = (notes.ToList().ConvertAll(ConvertToDto));

@@ -129,7 +129,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             // The image is loaded through the shared loader, and the finally block below unloads
             // it by the same file name. The loaded image therefore lives only while the bitmap is
             // being built.
-            isiImage = ImageLoaderEx.LoadImage(filename) as IsiImage;
+            isiImage = ImageLoaderEx.LoadImage(filename);
 
             try
             {
@@ -177,7 +177,7 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             IsiImage isiImage = null;
             // Returns null when the loaded object is not an IsiImage. GetThermalImageDetails then
             // skips that measurement.
-            isiImage = ImageLoaderEx.LoadImage(filePath) as IsiImage;
+            isiImage = ImageLoaderEx.LoadImage(filePath);
             return isiImage;
         }
 
