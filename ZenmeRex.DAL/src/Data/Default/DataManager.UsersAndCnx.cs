@@ -97,7 +97,7 @@ namespace ZenmeRex.DAL.Data.Default
                     query.Parameters.Add(new SQLiteParameter("@jobRoleId", jobRoleId));
                     query.Parameters.Add(new SQLiteParameter("@measurementsFolder", measurementsFolder));
                     // A null lastSyncTime is stored as NULL, as for a user that never synced.
-                    query.Parameters.Add(new SQLiteParameter("@syncLastRunTime", lastSyncTime.HasValue ? (object)lastSyncTime.Value : DBNull.Value));
+                    query.Parameters.Add(new SQLiteParameter("@syncLastRunTime", lastSyncTime.HasValue ? lastSyncTime.Value : DBNull.Value));
                     // Password and ServicePassword are both stored from the same input value, each
                     // protected by its own call.
                     query.Parameters.Add(new SQLiteParameter("@password", SecurityUtils.Instance.Protect(password, string.Empty, true)));

@@ -373,7 +373,7 @@ namespace ZenmeRex.DAL.Data.Default
             }
             else
             {
-                isModifiedSinceTime = (long)0;
+                isModifiedSinceTime = 0;
             }
             return offset;
         }

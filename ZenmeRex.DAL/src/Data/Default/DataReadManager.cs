@@ -84,8 +84,8 @@ namespace ZenmeRex.DAL.Data.Default
                 MeasurementMagnitudeId = SafelyGetString(reader, "MeasurementMagnitudeId"),
                 CaptureDate = SafelyGetDateTime(reader, "MD_CaptureDate", DateTime.MinValue),
                 AggregationTypeId = SafelyGetString(reader, "AggregationTypeId"),
-                MeasValue = reader.IsDBNull(reader.GetOrdinal("MeasurementValue")) ? (double?)null : reader.GetDouble(reader.GetOrdinal("MeasurementValue")),
-                MeasDisplayValue = reader.IsDBNull(reader.GetOrdinal("MeasurementDisplayValue")) ? (double?)null : reader.GetDouble(reader.GetOrdinal("MeasurementDisplayValue")),
+                MeasValue = reader.IsDBNull(reader.GetOrdinal("MeasurementValue")) ? null : reader.GetDouble(reader.GetOrdinal("MeasurementValue")),
+                MeasDisplayValue = reader.IsDBNull(reader.GetOrdinal("MeasurementDisplayValue")) ? null : reader.GetDouble(reader.GetOrdinal("MeasurementDisplayValue")),
                 MetaData = SafelyGetString(reader, "MetaData"),
                 MeasFile = SafelyGetString(reader, "MeasurementFile"),
                 MeasFileHash = SafelyGetString(reader, "MeasFileHash"),
@@ -115,8 +115,8 @@ namespace ZenmeRex.DAL.Data.Default
                 measurement.AssetContainerDescription = PrepareContainerPath(containerid, GetContainerNameBasedOnId(containerid));
             }
 
-            measurement.MaxMeasValue = reader.IsDBNull(reader.GetOrdinal("MaxMeasValue")) ? (double?)null : reader.GetDouble(reader.GetOrdinal("MaxMeasValue"));
-            measurement.MinMeasValue = reader.IsDBNull(reader.GetOrdinal("MinMeasValue")) ? (double?)null : reader.GetDouble(reader.GetOrdinal("MinMeasValue"));
+            measurement.MaxMeasValue = reader.IsDBNull(reader.GetOrdinal("MaxMeasValue")) ? null : reader.GetDouble(reader.GetOrdinal("MaxMeasValue"));
+            measurement.MinMeasValue = reader.IsDBNull(reader.GetOrdinal("MinMeasValue")) ? null : reader.GetDouble(reader.GetOrdinal("MinMeasValue"));
             measurement.ModelName = SafelyGetString(reader, "ModelName");
             measurement.DeviceType = SafelyGetString(reader, "DeviceType");
             measurement.UploadRetryCount = SafelyGetInt(reader, "UploadRetryCount");
