@@ -26,7 +26,7 @@ namespace ZenmeRex.Desktop.UserControls
 
         public object ParentControl
         {
-            get { return (object)GetValue(ViewModelProperty); }
+            get { return GetValue(ViewModelProperty); }
             set { SetValue(ViewModelProperty, value); }
         }
 

@@ -681,9 +681,9 @@ namespace ZenmeRex.Desktop.ViewModels
             // Passing true allows later sets to overwrite matching keys, so asset values override
             // super-set values and tool values override both. The casts will throw if a service
             // returns a different dictionary type.
-            properties.AddRange((Dictionary<string, object>)_mixPanelService.GetSuperSetInformation(false), true);
-            properties.AddRange((Dictionary<string, object>)_mixPanelService.GetAssetInformation(assetId), true);
-            properties.AddRange((Dictionary<string, object>)_mixPanelService.GetToolsInformation(toolNames), true);
+            properties.AddRange(_mixPanelService.GetSuperSetInformation(false), true);
+            properties.AddRange(_mixPanelService.GetAssetInformation(assetId), true);
+            properties.AddRange(_mixPanelService.GetToolsInformation(toolNames), true);
 
             logTrack.Properties = properties;
 

@@ -236,7 +236,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// <summary>
         /// Initializes a new object of the ConfirmEmailViewModel class.
         /// </summary>
-        public ConfirmEmailViewModel(): base((IZenmeRexModel)null)
+        public ConfirmEmailViewModel(): base(null)
         {
             this.ChangeEmail = new RelayCommand(param => this.OnChangeEmailExecute());
             this.NewEmailLostFocus = new RelayCommand(param => this.OnNewEmailLostFocusExecute());

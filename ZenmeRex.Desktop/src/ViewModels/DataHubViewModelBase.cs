@@ -161,7 +161,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// <summary>
         /// DataHubViewModelBase Class Construction
         /// </summary>
-        public DataHubViewModelBase() : base((IZenmeRexModel)null)
+        public DataHubViewModelBase() : base(null)
         {
             _collectionList = new CollectionViewSource();
             // The command passes its parameter straight through to the derived search handler.

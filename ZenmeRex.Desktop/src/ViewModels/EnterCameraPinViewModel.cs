@@ -593,7 +593,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// <param name="tool">Tool instance.</param>
         /// <param name="authenticationProvider">Application authentication provider.</param>
         public EnterCameraPinViewModel(ToolViewModel toolViewModel, IUIVisualizerService uiVisualizerService, ToolsTabViewModel toolsTabViewModel, ITool tool, IApplicationAuthenticationProvider authenticationProvider)
-            : base((IZenmeRexModel)null)
+            : base(null)
         {
             _toolViewModel = toolViewModel;
             _uiVisualizerService = uiVisualizerService;

@@ -400,12 +400,12 @@ namespace ZenmeRex.Desktop.ViewModels
             var properties = new Dictionary<string, object>();
             // The casts require the service to return a Dictionary<string, object>; any other
             // dictionary type throws InvalidCastException.
-            properties.AddRange((Dictionary<string, object>)_mixPanelService.GetSuperSetInformation(false));
+            properties.AddRange(_mixPanelService.GetSuperSetInformation(false));
             // Dictionary.Add throws ArgumentException if the super set information already
             // contains this key, and the same applies to "Issue Type".
             properties.Add("Tool Name", ToolName);
             properties.Add("Issue Type", SelectedIssueType);
-            properties.AddRange((Dictionary<string, object>)_mixPanelService.GetProductInformation());
+            properties.AddRange(_mixPanelService.GetProductInformation());
             logTrack.Properties = properties;
             return logTrack;
         }

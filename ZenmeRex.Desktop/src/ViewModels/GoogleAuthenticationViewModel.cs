@@ -249,7 +249,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// <summary>
         /// Initializes a new instance of the GoogleAuthenticationViewModel class.
         /// </summary>
-        public GoogleAuthenticationViewModel():base((IZenmeRexModel)null)
+        public GoogleAuthenticationViewModel():base(null)
         {
             _processExecutor = new ZenmeRex.Services.ProcessExecutor.Default.ProcessExecutor();
             CancelCommand = new RelayCommand((object param) => OnCancelExecute());

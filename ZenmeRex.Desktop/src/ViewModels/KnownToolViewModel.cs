@@ -70,7 +70,7 @@ namespace ZenmeRex.Desktop.ViewModels
             set
             {
                 _isConnecting = value;
-                ((ObservableObject)this).RaisePropertyChanged("IsConnecting");
+                this.RaisePropertyChanged("IsConnecting");
             }
         }
     }

@@ -912,9 +912,9 @@ namespace ZenmeRex.Desktop.ViewModels
                 Event = "Assign Measurements to Asset",
             };
             Dictionary<string, object> analyticsProperties = new Dictionary<string, object>();
-            analyticsProperties.AddRange((Dictionary<string, object>)_mixPanelService.GetSuperSetInformation(false), true);
-            analyticsProperties.AddRange((Dictionary<string, object>)_mixPanelService.GetAssetInformation(assetId), true);
-            analyticsProperties.AddRange((Dictionary<string, object>)_mixPanelService.GetToolsInformation(toolNames), true);
+            analyticsProperties.AddRange(_mixPanelService.GetSuperSetInformation(false), true);
+            analyticsProperties.AddRange(_mixPanelService.GetAssetInformation(assetId), true);
+            analyticsProperties.AddRange(_mixPanelService.GetToolsInformation(toolNames), true);
 
             eventLogTrack.Properties = analyticsProperties;
             return eventLogTrack;
@@ -1060,9 +1060,9 @@ namespace ZenmeRex.Desktop.ViewModels
                 };
             }
             Dictionary<string, object> analyticsProperties = new Dictionary<string, object>();
-            analyticsProperties.AddRange((Dictionary<string, object>)_mixPanelService.GetSuperSetInformation(false), true);
-            analyticsProperties.AddRange((Dictionary<string, object>)_mixPanelService.GetProductInformation(), true);
-            analyticsProperties.AddRange((Dictionary<string, object>)_mixPanelService.GetReportInformation(selectedTemplate), true);
+            analyticsProperties.AddRange(_mixPanelService.GetSuperSetInformation(false), true);
+            analyticsProperties.AddRange(_mixPanelService.GetProductInformation(), true);
+            analyticsProperties.AddRange(_mixPanelService.GetReportInformation(selectedTemplate), true);
 
             eventLogTrack.Properties = analyticsProperties;
             return eventLogTrack;

@@ -1075,7 +1075,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 Event = "Tile View"
             };
             var superSet = new Dictionary<string, object>();
-            superSet.AddRange((Dictionary<string, object>)_mixPanelService.GetSuperSetInformation(false), true);
+            superSet.AddRange(_mixPanelService.GetSuperSetInformation(false), true);
             trackInformation.Properties = superSet;
             return trackInformation;
         }

@@ -149,7 +149,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// Takes its services as arguments instead of resolving them; no message service is set
         /// here, so a failed save would throw in the catch block.
         /// </summary>
-        internal NotesViewModel(string measurementDetailId, IMeasurementService measurementService, IEnumMappingService enumMappingService, IApplicationAuthenticationProvider authenticationProvider) : base((IZenmeRexModel)null)
+        internal NotesViewModel(string measurementDetailId, IMeasurementService measurementService, IEnumMappingService enumMappingService, IApplicationAuthenticationProvider authenticationProvider) : base(null)
         {
             this._enumMappingService = enumMappingService;
             this._measurementService = measurementService;

@@ -394,7 +394,7 @@ namespace ZenmeRex.Desktop.ViewModels
             var logTrack = new LogTrack { Event = REGISTER };
             var propertyBag = new Dictionary<string, object>();
 
-            propertyBag.AddRange((Dictionary<string, object>)_mixPanelService.GetSuperSetInformation(false),true);
+            propertyBag.AddRange(_mixPanelService.GetSuperSetInformation(false),true);
             propertyBag["$email"] = Email;
             propertyBag["$first_name"] = FirstName;
             propertyBag["$last_name"] = LastName;

@@ -682,9 +682,9 @@ namespace ZenmeRex.Desktop.ViewModels
             Dictionary<string, object> properties = new Dictionary<string, object>();
             // Merges the three property sets in order, and the true argument lets later keys
             // replace earlier ones.
-            properties.AddRange((Dictionary<string, object>)_mixPanelService.GetSuperSetInformation(false), true);
-            properties.AddRange((Dictionary<string, object>)_mixPanelService.GetProductInformation(), true);
-            properties.AddRange((Dictionary<string, object>)_mixPanelService.GetReportInformation("Custom", null, TemplateTitle), true);
+            properties.AddRange(_mixPanelService.GetSuperSetInformation(false), true);
+            properties.AddRange(_mixPanelService.GetProductInformation(), true);
+            properties.AddRange(_mixPanelService.GetReportInformation("Custom", null, TemplateTitle), true);
             logTrack.Properties = properties;
             return logTrack;
 

@@ -141,7 +141,7 @@ namespace ZenmeRex.Desktop.ViewModels
             // bitmap is 668*630/96 = 4383 pixels wide.
             Double dpi1 = 630;
             Double dpi2 = 450;
-            Rect bounds = VisualTreeHelper.GetDescendantBounds((Visual)userControlInstance);
+            Rect bounds = VisualTreeHelper.GetDescendantBounds(userControlInstance);
             // Only the width is fixed; the height still comes from the control's rendered bounds.
             bounds.Width = 668;
             RenderTargetBitmap rtb = new RenderTargetBitmap((int)(bounds.Width * dpi1 / 96),

@@ -79,7 +79,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// Initializes a new instance of the RichEditViewModel class.
         /// </summary>
         public RichEditViewModel(string rtfText, XtraReport report)
-            : base((IZenmeRexModel)null)
+            : base(null)
         {
             // Runs before the commands and message service exist, so it must not depend on any of
             // them; it also seeds RichText with the incoming RTF.

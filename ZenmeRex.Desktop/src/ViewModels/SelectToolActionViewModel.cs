@@ -10,7 +10,7 @@ namespace ZenmeRex.Desktop.ViewModels
 {
     public class SelectToolActionViewModel : ZenmeRexCatelViewModelBase
     {
-        public SelectToolActionViewModel(ITool tool) : base((IZenmeRexModel) null)
+        public SelectToolActionViewModel(ITool tool) : base(null)
         {
             Tool = tool;
 

@@ -113,7 +113,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// <summary>
         /// Initializes a new instance of the <see cref="ThermalReportPreviewSaveViewModel"/> class.
         /// </summary>
-        public ThermalReportPreviewSaveViewModel(SaveReportTemplateOptions saveReportTemplateOptions = SaveReportTemplateOptions.SAVE_AS_REPORT) : base((IZenmeRexModel)null)
+        public ThermalReportPreviewSaveViewModel(SaveReportTemplateOptions saveReportTemplateOptions = SaveReportTemplateOptions.SAVE_AS_REPORT) : base(null)
         {
             // The save command is only enabled while CanExecuteSaveCommand returns true, so
             // OnSaveCommandExecute never runs with a null or empty ReportName.

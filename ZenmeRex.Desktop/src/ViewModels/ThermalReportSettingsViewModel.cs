@@ -74,7 +74,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             else
             {
-                Application.Current.Dispatcher.Invoke((Action)(() =>
+                Application.Current.Dispatcher.Invoke((() =>
                 {
                     ViewModels.Add(vm);
                 }));

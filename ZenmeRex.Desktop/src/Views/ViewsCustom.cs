@@ -81,7 +81,7 @@ namespace ZenmeRex.Desktop.Views
         /// The main window is built without a view model; its view model is expected to be attached
         /// later, and OnClosing dereferences it.
         /// </summary>
-        public MainView() : base((IViewModel)null)
+        public MainView() : base(null)
         {
             InitializeComponent();
         }

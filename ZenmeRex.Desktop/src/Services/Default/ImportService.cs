@@ -581,7 +581,7 @@ namespace ZenmeRex.Desktop.Services.Default
                             destinationFile = Path.ChangeExtension(destinationFile, ".IS2");
                             // IRB files are converted to IS2 instead of being copied; if
                             // conversion fails the file is silently left out.
-                            bool isConvertFileFormat = ImageLoader.ImportIRBFile(importFile, ref destinationFile, (IDebuggingLogger)null, false);
+                            bool isConvertFileFormat = ImageLoader.ImportIRBFile(importFile, ref destinationFile, null, false);
                             if (isConvertFileFormat)
                             {
                                 FileUtils.RemoveReadOnlyAttribute(destinationFile);
@@ -1101,7 +1101,7 @@ namespace ZenmeRex.Desktop.Services.Default
                 // The wrapper is a shared instance, so the image is unloaded before disposal so
                 // the next file starts clean.
                 accessWrapper.UnLoadImage();
-                ((IDisposable)accessWrapper).Dispose();
+                accessWrapper.Dispose();
 
                 return returnValue;
             });

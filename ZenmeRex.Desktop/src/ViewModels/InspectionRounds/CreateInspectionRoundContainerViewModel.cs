@@ -22,7 +22,7 @@ namespace ZenmeRex.Desktop.ViewModels.InspectionRounds
         public CreateInspectionRoundContainerViewModel()
         {
         }
-        public CreateInspectionRoundContainerViewModel(IInspectionRoundViewModelCreator inspectionRoundViewModelCreator, ICreateInspectionRoundHeaderInfoViewModel createInspectionRoundHeaderInfoViewModel, ICreateInspectionRoundAssetInfoViewModel createInspectionRoundAssetInfoViewModel, ICreateInspectionRoundMeasurementInfoViewModel createInspectionRoundMeasurementInfoViewModel) : base(createInspectionRoundHeaderInfoViewModel as IInspectionRoundBaseHeaderInfoViewModel, createInspectionRoundAssetInfoViewModel as IInspectionRoundBaseAssetInfoViewModel, createInspectionRoundMeasurementInfoViewModel as IInspectionRoundBaseMeasurementInfoViewModel)
+        public CreateInspectionRoundContainerViewModel(IInspectionRoundViewModelCreator inspectionRoundViewModelCreator, ICreateInspectionRoundHeaderInfoViewModel createInspectionRoundHeaderInfoViewModel, ICreateInspectionRoundAssetInfoViewModel createInspectionRoundAssetInfoViewModel, ICreateInspectionRoundMeasurementInfoViewModel createInspectionRoundMeasurementInfoViewModel) : base(createInspectionRoundHeaderInfoViewModel, createInspectionRoundAssetInfoViewModel, createInspectionRoundMeasurementInfoViewModel)
         {
             _inspectionRoundViewModelCreator = inspectionRoundViewModelCreator;
             // The visualizer comes from the Catel service locator rather than the constructor, so

@@ -217,7 +217,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.BaseViewModels
                 // The copied file stays on disk even when the model cannot be built.
                 if(_compositeModel == null)
                 {
-                    ((IMessageService)_appMsgService).Show(LanguageLookup.GetString("ASSET_IMAGE_UPLOAD_FAILURE_MESSAGE"), LanguageLookup.GetString("STR_ERROR"), MessageButton.OKCancel, MessageImage.None);
+                    _appMsgService.Show(LanguageLookup.GetString("ASSET_IMAGE_UPLOAD_FAILURE_MESSAGE"), LanguageLookup.GetString("STR_ERROR"), MessageButton.OKCancel, MessageImage.None);
                     // close assoc. window and return
                     OnCancel(null);
                     return;

@@ -38,7 +38,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
         protected bool _isAssignAsset;
 
         protected ObservableCollection<AssetContainerViewModel> _items = new ObservableCollection<AssetContainerViewModel>();
-        public AssetContainerHeirarchyBaseViewModel(bool isAssignAsset, IAsyncUtilsSingleton asyncUtilsSingleton) : base((IZenmeRexModel)null)
+        public AssetContainerHeirarchyBaseViewModel(bool isAssignAsset, IAsyncUtilsSingleton asyncUtilsSingleton) : base(null)
         {
             this._isAssignAsset = isAssignAsset;
             _asyncUtilsSingleton = asyncUtilsSingleton;

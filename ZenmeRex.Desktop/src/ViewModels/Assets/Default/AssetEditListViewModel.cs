@@ -697,7 +697,7 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
       {
         if (e.Action.Equals(NotifyCollectionChangedAction.Add))
         {
-          var items = e.NewItems as IList;
+          var items = e.NewItems;
           if (null == items)
           {
             return;

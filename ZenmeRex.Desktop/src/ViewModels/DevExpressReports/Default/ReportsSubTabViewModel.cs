@@ -755,8 +755,8 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
             // The super set properties are added first, then the report properties for this title,
             // with the true flag passed to AddRange for both; the cast expects the service to
             // return a Dictionary<string, object>.
-            analyticsInfo.AddRange((Dictionary<string, object>)_mixPanelService.GetSuperSetInformation(false), true);
-            analyticsInfo.AddRange((Dictionary<string, object>)_mixPanelService.GetReportInformation(templateType), true);
+            analyticsInfo.AddRange(_mixPanelService.GetSuperSetInformation(false), true);
+            analyticsInfo.AddRange(_mixPanelService.GetReportInformation(templateType), true);
             log.Properties = analyticsInfo;
             return log;
         }

@@ -257,7 +257,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
             set
             {
                 _reportsSubTabViewModelInstance = value;
-                ((ObservableObject)this).RaisePropertyChanged(nameof(ReportsSubTabViewModelInstance));
+                this.RaisePropertyChanged(nameof(ReportsSubTabViewModelInstance));
             }
         }
 
@@ -270,7 +270,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
             set
             {
                 _templatesSubTabViewModelInstance = value;
-                ((ObservableObject)this).RaisePropertyChanged(nameof(TemplatesSubTabViewModelInstance));
+                this.RaisePropertyChanged(nameof(TemplatesSubTabViewModelInstance));
             }
         }
 
@@ -280,7 +280,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
             set
             {
                 _archivedReportsSubTabViewModel = value;
-                ((ObservableObject)this).RaisePropertyChanged(nameof(ArchivedReportsSubTabViewModelInstance));
+                this.RaisePropertyChanged(nameof(ArchivedReportsSubTabViewModelInstance));
             }
         }
 
@@ -296,7 +296,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
             set
             {
                 _showCoachmarks = value;
-                ((ObservableObject)this).RaisePropertyChanged(nameof(ShowCoachmarks));
+                this.RaisePropertyChanged(nameof(ShowCoachmarks));
             }
         }
 
@@ -312,7 +312,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
             set
             {
                 _showReportCreateCoachMark = value;
-                ((ObservableObject)this).RaisePropertyChanged(nameof(ShowReportCreateCoachMark));
+                this.RaisePropertyChanged(nameof(ShowReportCreateCoachMark));
             }
         }
 
@@ -325,7 +325,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
             set
             {
                 _isSelected = value;
-                ((ObservableObject)this).RaisePropertyChanged(nameof(IsSelected));
+                this.RaisePropertyChanged(nameof(IsSelected));
             }
         }
 

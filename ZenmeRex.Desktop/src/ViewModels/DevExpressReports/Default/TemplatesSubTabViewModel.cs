@@ -75,7 +75,7 @@ namespace ZenmeRex.Desktop.ViewModels.DevExpressReports.Default
             if (devExpressReportTemplate == null) return;
             // The template name is passed to GetString rather than to string.Format, which gets no
             // arguments.
-            var messageResult = ((IMessageService)_messageService).Show(string.Format(LanguageLookup.GetString("TEMPLATE_DELETE_CONFIRMATION_MESSAGE", devExpressReportTemplate.Name)),
+            var messageResult = _messageService.Show(string.Format(LanguageLookup.GetString("TEMPLATE_DELETE_CONFIRMATION_MESSAGE", devExpressReportTemplate.Name)),
                 LanguageLookup.GetString("DELETE_TEMPLATE"),
                 MessageButton.YesNo, MessageImage.None);
             if (messageResult.Result == MessageResult.Yes)

@@ -25,7 +25,7 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
         {
             if (!string.IsNullOrEmpty(category))
             {
-                var imgBrush = new ImageBrush((ImageSource)_sampleData.GetBasicInfoImgSource(category));
+                var imgBrush = new ImageBrush(_sampleData.GetBasicInfoImgSource(category));
 
                 // StartsWith matches suffixed tags, which is how grouped copies of one item share
                 // a category.
@@ -329,7 +329,7 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
                 var xforImage = (350 - (imageSource.Width / 2));
                 var yForImage = (417.5 - (imageSource.Height / 2));
 
-                var imgBrush = new ImageBrush((ImageSource)imageSource);
+                var imgBrush = new ImageBrush(imageSource);
                 gObject = CreateGraphic(id, imgBrush,
                     (xforImage + imageSource.Width), (yForImage + imageSource.Height),
                     new Point()
@@ -426,7 +426,7 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
                     // The visible-light graphic leaves the page but still gets its data set below.
                     GraphicsList.Remove(graphicObject);
                 }
-                var imgBrush = new ImageBrush((ImageSource)_sampleData.GetBasicInfoImgSource(propId));
+                var imgBrush = new ImageBrush(_sampleData.GetBasicInfoImgSource(propId));
                 graphicObject.Data = imgBrush;
             }
             else
@@ -438,7 +438,7 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
                     if(value == true)
                     {
                         var imageSource = _sampleData.GetBasicInfoImgSource(TemplateConstants.VL_IMAGE);
-                        var imgBrush = new ImageBrush((ImageSource)imageSource);
+                        var imgBrush = new ImageBrush(imageSource);
                         GraphicObject gObject = new GraphicObjectEx()
                         {
                             Tag = propId,

@@ -180,7 +180,7 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
                 ViewModel = vc;
                 // The dropdown starts at the graphic's Flag, so COMBO graphics must be
                 // TemplateCreationLibrary.IGraphic.
-                vc.SelectedIndex = ((graphic as TemplateCreationLibrary.IGraphic).Flag);
+                vc.SelectedIndex = (graphic.Flag);
                 ViewModel.OnDataUpdated += ViewModel_OnDataUpdated;
                 break;
             case SelctionInfo.DIVIDER:

@@ -215,8 +215,8 @@ namespace ZenmeRex.Desktop.Services.Default.AcousticReport.Default
             float nPercentW = 0;
             float nPercentH = 0;
 
-            nPercentW = ((float)size.Width / (float)sourceWidth);
-            nPercentH = ((float)size.Height / (float)sourceHeight);
+            nPercentW = ((float)size.Width / sourceWidth);
+            nPercentH = ((float)size.Height / sourceHeight);
             if (nPercentH < nPercentW)
             {
                 nPercent = nPercentH;
