@@ -417,14 +417,14 @@ namespace ZenmeRex.DevExpressTemplates.DefaultTemplates
             //
             // LabelStyle
             //
-            this.LabelStyle.Font = new System.Drawing.Font("Arial", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.LabelStyle.Font = new System.Drawing.Font("Arial", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.LabelStyle.Name = "LabelStyle";
             this.LabelStyle.Padding = new DevExpress.XtraPrinting.PaddingInfo(8, 8, 8, 8, 100F);
             this.LabelStyle.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleCenter;
             //
             // LabelStyle_Bold
             //
-            this.LabelStyle_Bold.Font = new System.Drawing.Font("Arial", 10F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.LabelStyle_Bold.Font = new System.Drawing.Font("Arial", 10F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.LabelStyle_Bold.Name = "LabelStyle_Bold";
             this.LabelStyle_Bold.Padding = new DevExpress.XtraPrinting.PaddingInfo(8, 8, 8, 8, 100F);
             this.LabelStyle_Bold.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleLeft;
@@ -433,7 +433,7 @@ namespace ZenmeRex.DevExpressTemplates.DefaultTemplates
             //
             this.LabelStyle_Editable.BorderColor = System.Drawing.Color.Black;
             this.LabelStyle_Editable.Borders = DevExpress.XtraPrinting.BorderSide.None;
-            this.LabelStyle_Editable.Font = new System.Drawing.Font("Arial", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.LabelStyle_Editable.Font = new System.Drawing.Font("Arial", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.LabelStyle_Editable.Name = "LabelStyle_Editable";
             this.LabelStyle_Editable.Padding = new DevExpress.XtraPrinting.PaddingInfo(8, 8, 8, 8, 100F);
             this.LabelStyle_Editable.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleLeft;
@@ -441,27 +441,27 @@ namespace ZenmeRex.DevExpressTemplates.DefaultTemplates
             // LongLabelStyle_Editable
             //
             this.LongLabelStyle_Editable.Borders = DevExpress.XtraPrinting.BorderSide.None;
-            this.LongLabelStyle_Editable.Font = new System.Drawing.Font("Arial", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.LongLabelStyle_Editable.Font = new System.Drawing.Font("Arial", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.LongLabelStyle_Editable.Name = "LongLabelStyle_Editable";
             this.LongLabelStyle_Editable.Padding = new DevExpress.XtraPrinting.PaddingInfo(8, 8, 8, 8, 100F);
             //
             // Side_Col_Header
             //
-            this.Side_Col_Header.Font = new System.Drawing.Font("Arial", 10F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.Side_Col_Header.Font = new System.Drawing.Font("Arial", 10F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.Side_Col_Header.Name = "Side_Col_Header";
             this.Side_Col_Header.Padding = new DevExpress.XtraPrinting.PaddingInfo(8, 8, 8, 8, 100F);
             this.Side_Col_Header.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleLeft;
             //
             // Col_Content_CenAlign
             //
-            this.Col_Content_CenAlign.Font = new System.Drawing.Font("Arial", 10F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.Col_Content_CenAlign.Font = new System.Drawing.Font("Arial", 10F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.Col_Content_CenAlign.Name = "Col_Content_CenAlign";
             this.Col_Content_CenAlign.Padding = new DevExpress.XtraPrinting.PaddingInfo(8, 8, 8, 8, 100F);
             this.Col_Content_CenAlign.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleCenter;
             //
             // Col_Content_LeftAlign
             //
-            this.Col_Content_LeftAlign.Font = new System.Drawing.Font("Arial", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.Col_Content_LeftAlign.Font = new System.Drawing.Font("Arial", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.Col_Content_LeftAlign.Name = "Col_Content_LeftAlign";
             this.Col_Content_LeftAlign.Padding = new DevExpress.XtraPrinting.PaddingInfo(8, 8, 8, 8, 100F);
             this.Col_Content_LeftAlign.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleLeft;
