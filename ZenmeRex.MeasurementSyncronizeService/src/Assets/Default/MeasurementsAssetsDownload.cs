@@ -93,7 +93,7 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
                     _containerDownloadTask?.Wait();
                     // A failed download keeps the row for a later pass; otherwise the row is deleted,
                     // even when the root lookup returned nothing, so that asset is not retried.
-                    if ((_assetDownloadTask as Task<bool>)?.Result == false || (_containerDownloadTask as Task<bool>)?.Result == false)
+                    if (_assetDownloadTask?.Result == false || _containerDownloadTask?.Result == false)
                         continue;
                     _assetDBController.DeleteFromeasurementRelatedToAssetsTable(assetID);
                 }
