@@ -130,7 +130,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin
 
                 // Bins are of equal width and contiguous; for example 20 to 40 split into 4 bins
                 // gives 20–25, 25–30, 30–35 and 35–40.
-                IRAccess.TemperatureSpan binSpan = xAxisRange.Span / (double)numBins;
+                IRAccess.TemperatureSpan binSpan = xAxisRange.Span / numBins;
                 IRAccess.Temperature binMin = xAxisRange.Min;
                 for (int index = 0; index < numBins; index++)
                 {

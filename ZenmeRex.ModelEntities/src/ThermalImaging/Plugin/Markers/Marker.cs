@@ -477,26 +477,26 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Markers
         /// </summary>
         private void MinTemperaturesData_DataSeriesChanged(object sender, DataSeriesChangedEventArgs e)
         {
-            LatestMin = e.DataSeriesUpdate == DataSeriesUpdate.DataChanged ? (double?)MinTemperaturesData.LatestYValue : (double?)null;
+            LatestMin = e.DataSeriesUpdate == DataSeriesUpdate.DataChanged ? (double?)MinTemperaturesData.LatestYValue : null;
             RaisePropertyChanged("LatestMin");
         }
 
         private void MaxTemperaturesData_DataSeriesChanged(object sender, DataSeriesChangedEventArgs e)
         {
-            LatestMax = e.DataSeriesUpdate == DataSeriesUpdate.DataChanged ? (double?)MaxTemperaturesData.LatestYValue : (double?)null;
+            LatestMax = e.DataSeriesUpdate == DataSeriesUpdate.DataChanged ? (double?)MaxTemperaturesData.LatestYValue : null;
             RaisePropertyChanged("LatestMax");
         }
 
         private void AverageTemperaturesData_DataSeriesChanged(object sender, DataSeriesChangedEventArgs e)
         {
-            LatestAvg = e.DataSeriesUpdate == DataSeriesUpdate.DataChanged ? (double?)AvgTemperaturesData.LatestYValue : (double?)null;
+            LatestAvg = e.DataSeriesUpdate == DataSeriesUpdate.DataChanged ? (double?)AvgTemperaturesData.LatestYValue : null;
             RaisePropertyChanged("LatestAvg");
         }
 
 
         private void StDevTemperaturesData_DataSeriesChanged(object sender, DataSeriesChangedEventArgs e)
         {
-            LatestStDev = e.DataSeriesUpdate == DataSeriesUpdate.DataChanged ? (double?)StandardDeviationsData.LatestYValue : (double?)null;
+            LatestStDev = e.DataSeriesUpdate == DataSeriesUpdate.DataChanged ? (double?)StandardDeviationsData.LatestYValue : null;
             RaisePropertyChanged("LatestStDev");
         }
 

@@ -998,7 +998,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
       this.Palettes = IrImageSourceModel.AllPalettes.Where(x => this._allowedColorSchemes.ContainsKey(Convert.ToInt32(x.PaletteScheme)));
       if (this.Palettes.Any(x => (int)x.PaletteScheme == (int)this.IrImg.Palette.Settings.PaletteScheme))
       {
-        this.Palette = this.Palettes.FirstOrDefault(x => (int)x.PaletteScheme == (int)this._radiometricPalette.ColorScheme.key);
+        this.Palette = this.Palettes.FirstOrDefault(x => (int)x.PaletteScheme == this._radiometricPalette.ColorScheme.key);
       }
 
       if (_attributes != null)
@@ -1536,9 +1536,9 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
 
                 ActiveMarker.CompletePolygon = true;
                 ActiveMarker.DisplayNameOnLabel = true;
-                (ActiveMarker as MarkerShape).DisplayAverageOnLabel = true;
-                (ActiveMarker as MarkerShape).DisplayMaxOnLabel = true;
-                (ActiveMarker as MarkerShape).DisplayMinOnLabel = true;
+                ActiveMarker.DisplayAverageOnLabel = true;
+                ActiveMarker.DisplayMaxOnLabel = true;
+                ActiveMarker.DisplayMinOnLabel = true;
                 ActiveMarker.LabelAlignment = ContentAlignment.MiddleCenter;
                 if (!markers.Markers.Exists(m => m.Name.Equals(ActiveMarker.Name)))
                 {

@@ -407,8 +407,8 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
                 // The maximum center box is three quarters of the sensor, rounded down to a
                 // multiple of 3. Example: a width of 320 gives 80 * 3 = 240, and 322 gives 80 * 3
                 // = 240 as well.
-                cameraInformation.maximumCenterBoxWidth = (int)(cameraInformation.irSensorWidth / 4) * 3;
-                cameraInformation.maximumCenterBoxHeight = (int)(cameraInformation.irSensorHeight / 4) * 3;
+                cameraInformation.maximumCenterBoxWidth = (cameraInformation.irSensorWidth / 4) * 3;
+                cameraInformation.maximumCenterBoxHeight = (cameraInformation.irSensorHeight / 4) * 3;
                 cameraInformation.centerPointPixelIndex = -1;
                 cameraInformation.numCenterPointPixels = -1;
 
@@ -563,7 +563,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
                     imageInformation.distanceReading = new DISTANCE_READING();
                     // ObjDistance is multiplied by 1000 to fill a field named in millimeters.
                     imageInformation.distanceReading.distanceInMillimeters =
-                            (irHeader.ObjDistance * (float) 1000);
+                            (irHeader.ObjDistance * 1000);
                 }
 
                 // the streaming header doesn't set any humidity or air temperature adjustments, so initialize them to non-modified values
@@ -623,10 +623,10 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
                 int scaledWidth = (int) (irHeader.VisWidth * bmpScaleFactorX);
                 int scaledHeight = (int)(irHeader.VisHeight * bmpScaleFactorY);
 
-                resultImageMetaData.vlDataWidth = (int)irHeader.VisWidth;
-                resultImageMetaData.vlDataHeight = (int)irHeader.VisHeight;
-                resultImageMetaData.fovImageWidth = (int)irHeader.IrWidth;
-                resultImageMetaData.fovImageHeight = (int)irHeader.IrHeight;
+                resultImageMetaData.vlDataWidth = irHeader.VisWidth;
+                resultImageMetaData.vlDataHeight = irHeader.VisHeight;
+                resultImageMetaData.fovImageWidth = irHeader.IrWidth;
+                resultImageMetaData.fovImageHeight = irHeader.IrHeight;
                 resultImageMetaData.fovDataRequired = 1;
                 resultImageMetaData.fovDataFormat = VL_DATA_FORMAT.JPEG;
                 resultImageMetaData.vlDataFormat = VL_DATA_FORMAT.JPEG;
@@ -1159,13 +1159,13 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
                                 var rect = new Rectangle(
                                     new Point((resultBitmapCopy.Width - stremingFrame.IrHeader.IrWidth)/2,
                                         (resultBitmapCopy.Height - stremingFrame.IrHeader.IrHeight)/2),
-                                    new Size((int) stremingFrame.IrHeader.IrWidth, (int) stremingFrame.IrHeader.IrHeight));
+                                    new Size(stremingFrame.IrHeader.IrWidth, stremingFrame.IrHeader.IrHeight));
                                 resultBitmapCopy = resultBitmapCopy.Clone(rect, resultBitmapCopy.PixelFormat);
 
                                 imageInfo.pipModeAreaHeight = imageInfo.pipModeAreaWidth = -1;
                                 imageInfo.pipModeFOVWindowHeight = imageInfo.pipModeFOVWindowWidth = -1;
-                                imageInfo.fsModeFOVWindowWidth = (int) stremingFrame.IrHeader.IrWidth;
-                                imageInfo.fsModeFOVWindowHeight = (int) stremingFrame.IrHeader.IrHeight;
+                                imageInfo.fsModeFOVWindowWidth = stremingFrame.IrHeader.IrWidth;
+                                imageInfo.fsModeFOVWindowHeight = stremingFrame.IrHeader.IrHeight;
                                 imageInfo.fsModeFOVWindowX = imageInfo.fsModeFOVWindowY = 0;
                             }
                             // The saved JPEG entry name carries the size taken from the VL
