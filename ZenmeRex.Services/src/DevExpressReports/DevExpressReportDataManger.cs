@@ -246,7 +246,7 @@ namespace ZenmeRex.Services.DevExpressReports
                 {
                     // If capture dates are equal, OrderBy is stable, so Last() picks the later of
                     // the tied items in list order.
-                    IMeasurementData elementData = item.OrderBy(x => ((IBasicMeasurementData)(x as IThermalMeasurementData)).CaptureDate).Last();
+                    IMeasurementData elementData = item.OrderBy(x => (x as IThermalMeasurementData).CaptureDate).Last();
                     if (item.Key != null)
                     {
                         (elementData as IThermalMeasurementData).IsAssetTrendingSupported = true;

@@ -20,12 +20,12 @@ namespace ZenmeRex.Services.DevExpressReports.Reports
                         // The key selectors passed in here never return null: they map null or
                         // empty IDs to string.Empty, so all unassigned readings form a single
                         // group.
-                        return groupingOption((IMeasurementData)x);
+                        return groupingOption(x);
                     });
             IDictionary<string, List<IMeasurementData>> sortedGroupedMeasurements = new Dictionary<string, List<IMeasurementData>>();
             foreach (var item in groupedMeasurements)
             {
-                var groupedItems = item.OrderBy(x => ((IBasicMeasurementData)(x as IAcousticMeasurementData)).CaptureDate).ToList();
+                var groupedItems = item.OrderBy(x => (x as IAcousticMeasurementData).CaptureDate).ToList();
                 // A null key is stored as string.Empty. The selectors used here never yield null,
                 // so this cannot clash with an empty-string group.
                 if (item.Key == null)
@@ -38,7 +38,7 @@ namespace ZenmeRex.Services.DevExpressReports.Reports
                 }
             }
             // First() cannot fail because a GroupBy group always holds at least one item.
-            var sortedGroupedData = sortedGroupedMeasurements.OrderBy(x => ((IBasicMeasurementData)(x.Value.First() as IAcousticMeasurementData)).CaptureDate);
+            var sortedGroupedData = sortedGroupedMeasurements.OrderBy(x => (x.Value.First() as IAcousticMeasurementData).CaptureDate);
             return sortedGroupedData.SelectMany(x => x.Value).ToList();
         }
         private IList<IMeasurementData> GroupByAssetName(ObservableCollection<IMeasurementData> measurements)

@@ -423,7 +423,7 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
         /// <returns>Font based on the resolution.</returns>
         private Font GetFont(Size drawingAreaSize)
         {
-            float fontSize = (float)CONST_EIGHT;
+            float fontSize = CONST_EIGHT;
 
             // Width thresholds are strict. A width of exactly 640 keeps 8 pt, 641 to 1000 gives 16
             // pt, and above 2000 (for example 2560) gives 48 pt.

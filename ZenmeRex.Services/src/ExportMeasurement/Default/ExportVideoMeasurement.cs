@@ -252,19 +252,19 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
             var fontSize = (float)8;
             if (drawingAreaSize.Width > 2000)
             {
-                fontSize = (float)48;
+                fontSize = 48;
             }
             else if (drawingAreaSize.Width > 1500)
             {
-                fontSize = (float)36;
+                fontSize = 36;
             }
             else if (drawingAreaSize.Width > 1000)
             {
-                fontSize = (float)24;
+                fontSize = 24;
             }
             else if (drawingAreaSize.Width > 640)
             {
-                fontSize = (float)16;
+                fontSize = 16;
             }
             var font = new Font(FontFamily.GenericSansSerif, fontSize,
                             System.Drawing.FontStyle.Regular);
@@ -634,7 +634,7 @@ namespace ZenmeRex.Services.ExportMeasurement.Default
                     PixelFormat.Format32bppRgb, InterpolationMode.High);
                 if (irBitmap != null)
                 {
-                    using (Graphics gr = Graphics.FromImage((Image)irImage))
+                    using (Graphics gr = Graphics.FromImage(irImage))
                         gr.DrawImage(irBitmap, new Rectangle(new Point((_width - size.Width) / 2, (_height - size.Height) / 2), new Size(size.Width, size.Height)));
                 }
             }

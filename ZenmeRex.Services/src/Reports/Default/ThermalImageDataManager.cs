@@ -253,9 +253,9 @@ namespace ZenmeRex.Services.Reports.Default
                 IRImg irImage = _isiImage.LoadableObject as IRImg;
                 // If EBT is missing the reflected temperature shows as 0.0 with the unit symbol,
                 // not as empty. Emissivity, though, becomes null.
-                double? background = ((IRImageCommonAttributes)irImage).EBT?.GetBackgroundTemp(_temperatureUnit);
+                double? background = irImage.EBT?.GetBackgroundTemp(_temperatureUnit);
                 advanceReport.ReflectedTemperature = (background ?? 0).ToString("N1") + " " + _imageSourceModel.TempSymbol;
-                advanceReport.Emissivity = ((IRImageCommonAttributes)irImage).EBT?.GetEmissivity().ToString("N2");
+                advanceReport.Emissivity = irImage.EBT?.GetEmissivity().ToString("N2");
             }
 
             return advanceReport;
@@ -275,12 +275,12 @@ namespace ZenmeRex.Services.Reports.Default
 
                 if (irImage != null)
                 {
-                    string camName = ((IRImageCommonAttributes)irImage).CameraInfo.ModelName;
-                    double? background = ((IRImageCommonAttributes)irImage).EBT?.GetBackgroundTemp(_temperatureUnit);
+                    string camName = irImage.CameraInfo.ModelName;
+                    double? background = irImage.EBT?.GetBackgroundTemp(_temperatureUnit);
                     // The Spot marker average is used as the top of the image range and the Box
                     // marker average as the bottom. A missing marker gives 0.
-                    double redmax = ((MarkersCollection)irImage).GetStdMarker(IR_MARKER_TYPE.SPOT) != null ? ((MarkersCollection)irImage).GetStdMarker(IR_MARKER_TYPE.SPOT).GetAvgTemp(_temperatureUnit) : 0;
-                    double bluemin = ((MarkersCollection)irImage).GetStdMarker(IR_MARKER_TYPE.BOX) != null ? ((MarkersCollection)irImage).GetStdMarker(IR_MARKER_TYPE.BOX).GetAvgTemp(_temperatureUnit) : 0;
+                    double redmax = irImage.GetStdMarker(IR_MARKER_TYPE.SPOT) != null ? irImage.GetStdMarker(IR_MARKER_TYPE.SPOT).GetAvgTemp(_temperatureUnit) : 0;
+                    double bluemin = irImage.GetStdMarker(IR_MARKER_TYPE.BOX) != null ? irImage.GetStdMarker(IR_MARKER_TYPE.BOX).GetAvgTemp(_temperatureUnit) : 0;
                     Selmetra.Thermography.IRAccess.TemperatureUnit tempUnit = Is2Utils.GetTemperatureUnit(_tempUnit);
 
                     // Each row is added only when its option is set, and rows keep this fixed
@@ -293,12 +293,12 @@ namespace ZenmeRex.Services.Reports.Default
 
                     if (advanceReportMeasurementOptions.Emissivity)
                     {
-                        imageInfoModel.Add(new KeyValueModel("Emissivity", ((IRImageCommonAttributes)irImage).EBT?.GetEmissivity().ToString("N2")));
+                        imageInfoModel.Add(new KeyValueModel("Emissivity", irImage.EBT?.GetEmissivity().ToString("N2")));
                     }
 
                     if (advanceReportMeasurementOptions.Transmission)
                     {
-                        imageInfoModel.Add(new KeyValueModel("Transmission", ((IRImageCommonAttributes)irImage).EBT?.GetTransmissionCorrectionCoefficient().ToString("N2")));
+                        imageInfoModel.Add(new KeyValueModel("Transmission", irImage.EBT?.GetTransmissionCorrectionCoefficient().ToString("N2")));
                     }
 
                     if (_imageSourceModel != null && advanceReportMeasurementOptions.AverageTemperature)
@@ -335,7 +335,7 @@ namespace ZenmeRex.Services.Reports.Default
                     {
                         // The null-conditional covers only the ImageInfo lookup; with no ImageInfo
                         // this yields just "X".
-                        imageInfoModel.Add(new KeyValueModel("IR Sensor Size", ((IRImageCommonAttributes)irImage).ImageInfo?.ModelIRSensorSize.Width.ToString() + "X" + ((IRImageCommonAttributes)irImage).ImageInfo?.ModelIRSensorSize.Height.ToString()));
+                        imageInfoModel.Add(new KeyValueModel("IR Sensor Size", irImage.ImageInfo?.ModelIRSensorSize.Width.ToString() + "X" + irImage.ImageInfo?.ModelIRSensorSize.Height.ToString()));
                     }
 
                     string camSerNum = (_isiImage as Selmetra.Thermography.SmartView.Components.IImageInfo)?.CameraSerialNum;
@@ -346,12 +346,12 @@ namespace ZenmeRex.Services.Reports.Default
 
                     if (advanceReportMeasurementOptions.DSPVersion)
                     {
-                        imageInfoModel.Add(new KeyValueModel("DSP Version", ((IRImageCommonAttributes)irImage).CameraInfo?.DSPSoftwareVersion));
+                        imageInfoModel.Add(new KeyValueModel("DSP Version", irImage.CameraInfo?.DSPSoftwareVersion));
                     }
 
                     if (advanceReportMeasurementOptions.OCAVersion)
                     {
-                        imageInfoModel.Add(new KeyValueModel("OCA Version", ((IRImageCommonAttributes)irImage).CameraInfo?.OCASoftwareVersion));
+                        imageInfoModel.Add(new KeyValueModel("OCA Version", irImage.CameraInfo?.OCASoftwareVersion));
                     }
 
                     if (advanceReportMeasurementOptions.CameraManufacturer)
@@ -374,7 +374,7 @@ namespace ZenmeRex.Services.Reports.Default
 
                     if (advanceReportMeasurementOptions.ImageTime)
                     {
-                        imageInfoModel.Add(new KeyValueModel("Image Time", ((IRImageCommonAttributes)irImage).Timestamp.ToString()));
+                        imageInfoModel.Add(new KeyValueModel("Image Time", irImage.Timestamp.ToString()));
                     }
 
                     if (advanceReportMeasurementOptions.FileLocation)
@@ -386,10 +386,10 @@ namespace ZenmeRex.Services.Reports.Default
                     {
                         // Only the first CameraInfo access is null-conditional, so a missing
                         // CameraInfo throws on the Height part.
-                        imageInfoModel.Add(new KeyValueModel("File Resolution", ((IRImageCommonAttributes)irImage).CameraInfo?.VLSensorSize.Width.ToString() + "X" + ((IRImageCommonAttributes)irImage).CameraInfo.VLSensorSize.Height.ToString()));
+                        imageInfoModel.Add(new KeyValueModel("File Resolution", irImage.CameraInfo?.VLSensorSize.Width.ToString() + "X" + irImage.CameraInfo.VLSensorSize.Height.ToString()));
                     }
 
-                    string severity = ((IRImageInfo)irImage).Severity?.ToString();
+                    string severity = irImage.Severity?.ToString();
                     if (advanceReportMeasurementOptions.Severity)
                     {
                         imageInfoModel.Add(new KeyValueModel("Severity", String.IsNullOrEmpty(severity) ? NO_DATA : severity));
@@ -399,25 +399,25 @@ namespace ZenmeRex.Services.Reports.Default
                     // GetCameraInfo always reads frame 0.
                     int frameIdx = _isiImage.MovieFrameIndex;
 
-                    string gpstext = ((IRImageInfo)irImage).GPSInfo?.GetGPSReading(frameIdx);
+                    string gpstext = irImage.GPSInfo?.GetGPSReading(frameIdx);
                     if (advanceReportMeasurementOptions.GPSInformation)
                     {
                         imageInfoModel.Add(new KeyValueModel("GPS Information", String.IsNullOrEmpty(gpstext) ? NO_DATA : gpstext));
                     }
 
-                    string compasstext = ((IRImageInfo)irImage).CompassInfo?.GetCompassBearing(frameIdx).ToString();
+                    string compasstext = irImage.CompassInfo?.GetCompassBearing(frameIdx).ToString();
                     if (advanceReportMeasurementOptions.CompassInformation)
                     {
                         imageInfoModel.Add(new KeyValueModel("Compass Information", String.IsNullOrEmpty(compasstext) ? NO_DATA : compasstext));
                     }
 
-                    string aircorrectiontext = ((IRImageInfo)irImage).AirTemperatureInfo?.GetAirTemperature().ToString();
+                    string aircorrectiontext = irImage.AirTemperatureInfo?.GetAirTemperature().ToString();
                     if (advanceReportMeasurementOptions.AirTemperatureAdjustment)
                     {
                         imageInfoModel.Add(new KeyValueModel("Air Temperature Adjustment", String.IsNullOrEmpty(aircorrectiontext) ? NO_DATA : aircorrectiontext));
                     }
 
-                    string humidityadjustment = ((IRImageInfo)irImage).RelativeHumidityInfo?.GetRelativeHumidity().ToString();
+                    string humidityadjustment = irImage.RelativeHumidityInfo?.GetRelativeHumidity().ToString();
                     if (advanceReportMeasurementOptions.Humidityadjustment)
                     {
                         imageInfoModel.Add(new KeyValueModel("Humidity Adjustment", String.IsNullOrEmpty(humidityadjustment) ? NO_DATA : humidityadjustment));

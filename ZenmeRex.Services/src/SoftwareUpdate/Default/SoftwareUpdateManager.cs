@@ -537,7 +537,7 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
             _downloadFileName = _file;
             _tempFolder = _fileUtilInstance.Combine(Path.GetTempPath(), FENLAZA_UPDATE_FOLDER, RequiredVersion);
 
-            if (File.Exists(_fileUtilInstance.Combine(_tempFolder, _downloadFileName)) && (double)(new FileInfo(_fileUtilInstance.Combine(_tempFolder, _downloadFileName)).Length) == _sizeBytes)
+            if (File.Exists(_fileUtilInstance.Combine(_tempFolder, _downloadFileName)) && (new FileInfo(_fileUtilInstance.Combine(_tempFolder, _downloadFileName)).Length) == _sizeBytes)
             {
                 _updateStatus = SoftwareUpdateStatus.UpdateDownloaded;
             }
@@ -590,7 +590,7 @@ namespace ZenmeRex.Services.SoftwareUpdate.Default
 
             if (_sizeBytes > 0)
             {
-                percentage = (100L * (long)e.BytesReceived) / _sizeBytes;
+                percentage = (100L * e.BytesReceived) / _sizeBytes;
             }
 
             FireWebUpdateStatusChanged(SoftwareUpdateStatus.DownloadingUpdate, (int)percentage);
