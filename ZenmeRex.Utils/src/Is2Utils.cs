@@ -171,7 +171,7 @@ public static partial class Is2Utils
 		Size topLevelDrawingSurfaceSize = new Size(320, 240);
 		float width = topLevelDrawingSurfaceSize.Width;
 		float height = topLevelDrawingSurfaceSize.Height;
-		float aspectRatio = (float)image.DrawnSize.Width / (float)image.DrawnSize.Height;
+		float aspectRatio = (float)image.DrawnSize.Width / image.DrawnSize.Height;
 		if (aspectRatio >= 1f)
 		{
 			height = width / aspectRatio;
@@ -188,8 +188,8 @@ public static partial class Is2Utils
 			graphics.Clip = new Region(rectParent);
 			// Rotation is about the surface centre: translate to the centre, rotate, then
 			// translate back.
-			float centreX = (float)rectParent.Width / 2f;
-			float centreY = (float)rectParent.Height / 2f;
+			float centreX = rectParent.Width / 2f;
+			float centreY = rectParent.Height / 2f;
 			graphics.TranslateTransform(centreX, centreY);
 			// Ti100 images are neither rotated nor overlaid with child markers.
 			if (!_isCameraModelTi100)
@@ -238,10 +238,10 @@ public static partial class Is2Utils
 		{
 			isiImageLocation = image.GetLocation(topLevelDrawingSurfaceSize, forPrinting);
 		}
-		float left = isiImageLocation.LocationRel.Left * (float)parentRect.Size.Width;
-		float right = isiImageLocation.LocationRel.Right * (float)parentRect.Size.Width;
-		float top = isiImageLocation.LocationRel.Top * (float)parentRect.Size.Height;
-		float bottom = isiImageLocation.LocationRel.Bottom * (float)parentRect.Size.Height;
+		float left = isiImageLocation.LocationRel.Left * parentRect.Size.Width;
+		float right = isiImageLocation.LocationRel.Right * parentRect.Size.Width;
+		float top = isiImageLocation.LocationRel.Top * parentRect.Size.Height;
+		float bottom = isiImageLocation.LocationRel.Bottom * parentRect.Size.Height;
 		result = new Rectangle((int)left, (int)top, (int)(right - left), (int)(bottom - top));
 		if (!_isCameraModelTi100)
 		{

@@ -21,14 +21,14 @@ public static class ReportUtils
 		using Bitmap bitmap = new Bitmap(new MemoryStream(bytes));
 		if (bitmap.Height <= IMAGE_HEIGHT_FOR_REPORT)
 		{
-			resizeAmount = ((!isComparisonReport) ? ((double)bitmap.Height * 0.23) : ((double)bitmap.Height * 0.05));
+			resizeAmount = ((!isComparisonReport) ? (bitmap.Height * 0.23) : (bitmap.Height * 0.05));
 		}
 		else
 		{
-			resizeAmount = ((!isComparisonReport) ? ((double)bitmap.Height * 0.03) : ((double)bitmap.Height * 0.06));
+			resizeAmount = ((!isComparisonReport) ? (bitmap.Height * 0.03) : (bitmap.Height * 0.06));
 		}
-		float widthRatio = (float)resizeAmount / (float)bitmap.Width;
-		float heightRatio = (float)resizeAmount / (float)bitmap.Height;
+		float widthRatio = (float)resizeAmount / bitmap.Width;
+		float heightRatio = (float)resizeAmount / bitmap.Height;
 		// The smaller ratio is taken so both sides scale by the same factor and the aspect ratio
 		// is kept.
 		float scaleFactor = (new List<float> { widthRatio, heightRatio }).Min();
@@ -36,13 +36,13 @@ public static class ReportUtils
 		int newWidth;
 		if (bitmap.Height > IMAGE_HEIGHT_FOR_REPORT && isComparisonReport)
 		{
-			newHeight = bitmap.Height - (int)Math.Floor((float)bitmap.Height * scaleFactor);
-			newWidth = bitmap.Width - (int)Math.Floor((float)bitmap.Width * scaleFactor);
+			newHeight = bitmap.Height - (int)Math.Floor(bitmap.Height * scaleFactor);
+			newWidth = bitmap.Width - (int)Math.Floor(bitmap.Width * scaleFactor);
 		}
 		else
 		{
-			newHeight = bitmap.Height + (int)Math.Floor((float)bitmap.Height * scaleFactor);
-			newWidth = bitmap.Width + (int)Math.Floor((float)bitmap.Width * scaleFactor);
+			newHeight = bitmap.Height + (int)Math.Floor(bitmap.Height * scaleFactor);
+			newWidth = bitmap.Width + (int)Math.Floor(bitmap.Width * scaleFactor);
 		}
 		using Bitmap resizedBitmap = new Bitmap(newWidth, newHeight);
 		using Graphics graphics = Graphics.FromImage(resizedBitmap);
