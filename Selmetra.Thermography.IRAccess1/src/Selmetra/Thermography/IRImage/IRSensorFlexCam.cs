@@ -18,30 +18,30 @@ namespace Selmetra.Thermography.IRImage
 		{
 			// GC.KeepAlive after each table call keeps this object, and so the table it owns, from
 			// being finalized while the call is still running.
-			float num = this._uinverseTable.op_MemberSelection().GetMinCalibratedTempC(selectedRange);
+			float minCalibratedTempC = this._uinverseTable.op_MemberSelection().GetMinCalibratedTempC(selectedRange);
 			GC.KeepAlive(this);
-			return num;
+			return minCalibratedTempC;
 		}
 
 		public override float GetMaxCalibratedTempC(int selectedRange)
 		{
-			float num = this._uinverseTable.op_MemberSelection().GetMaxCalibratedTempC(selectedRange);
+			float maxCalibratedTempC = this._uinverseTable.op_MemberSelection().GetMaxCalibratedTempC(selectedRange);
 			GC.KeepAlive(this);
-			return num;
+			return maxCalibratedTempC;
 		}
 
 		public override float GetMinDisplayTempC(int selectedRange)
 		{
-			float num = this._uinverseTable.op_MemberSelection().GetMinDisplayTempC(selectedRange);
+			float minDisplayTempC = this._uinverseTable.op_MemberSelection().GetMinDisplayTempC(selectedRange);
 			GC.KeepAlive(this);
-			return num;
+			return minDisplayTempC;
 		}
 
 		public override float GetMaxDisplayTempC(int selectedRange)
 		{
-			float num = this._uinverseTable.op_MemberSelection().GetMaxDisplayTempC(selectedRange);
+			float maxDisplayTempC = this._uinverseTable.op_MemberSelection().GetMaxDisplayTempC(selectedRange);
 			GC.KeepAlive(this);
-			return num;
+			return maxDisplayTempC;
 		}
 
 		/// <summary>
@@ -63,28 +63,28 @@ namespace Selmetra.Thermography.IRImage
 		/// </summary>
 		public override int GetLowestPossibleSensorValue(int selectedRange)
 		{
-			int num = this._uinverseTable.op_MemberSelection().GetLowestPossibleSensorValue();
+			int lowestSensorValue = this._uinverseTable.op_MemberSelection().GetLowestPossibleSensorValue();
 			GC.KeepAlive(this);
-			return num;
+			return lowestSensorValue;
 		}
 
 		public override int GetHighestPossibleSensorValue(int selectedRange)
 		{
-			int num = this._uinverseTable.op_MemberSelection().GetHighestPossibleSensorValue();
+			int highestSensorValue = this._uinverseTable.op_MemberSelection().GetHighestPossibleSensorValue();
 			GC.KeepAlive(this);
-			return num;
+			return highestSensorValue;
 		}
 
 		public override void SetTransmissionCorrectionCoeff(float transmissionCorrectionCoeff)
 		{
-			float transmissionCorrectionCoeff2 = transmissionCorrectionCoeff;
+			float normalizedCoeff = transmissionCorrectionCoeff;
 			// A nonzero result means the coefficient could not be normalized. The stored value
 			// stays unchanged in that case.
-			if (TempHelpers.NormalizeTransmissionCorrectionCoefficient(ref transmissionCorrectionCoeff2) != 0)
+			if (TempHelpers.NormalizeTransmissionCorrectionCoefficient(ref normalizedCoeff) != 0)
 			{
 				throw new ArgumentException("transmissionCorrectionCoeff");
 			}
-			this._transmissionCorrectionCoeff = transmissionCorrectionCoeff2;
+			this._transmissionCorrectionCoeff = normalizedCoeff;
 		}
 
 		public override float GetTransmissionCorrectionCoeff()
@@ -119,22 +119,22 @@ namespace Selmetra.Thermography.IRImage
 				GC.KeepAlive(this);
 				return 87;
 			}
-			float num = em;
+			float normalizedEm = em;
 			// The table is given the normalized emissivity, not the raw em.
-			TempHelpers.NormalizeEmissivity(ref num);
-			sensorValue = this._uinverseTable.op_MemberSelection().ConvertTempC2SensorValue(tempC, num, transmissionCoeff, bgTempC);
+			TempHelpers.NormalizeEmissivity(ref normalizedEm);
+			sensorValue = this._uinverseTable.op_MemberSelection().ConvertTempC2SensorValue(tempC, normalizedEm, transmissionCoeff, bgTempC);
 			// The result is clamped to the sensor values of this frame's coldest and hottest
 			// pixels. A temperature outside the frame's range therefore maps to the nearest
 			// extreme that actually occurs.
-			float num3 = this.GetSensorValue_Energy(frameIndex, this.GetMinTempIndex(frameIndex));
-			if (sensorValue < num3)
+			float minSensorValue = this.GetSensorValue_Energy(frameIndex, this.GetMinTempIndex(frameIndex));
+			if (sensorValue < minSensorValue)
 			{
-				sensorValue = num3;
+				sensorValue = minSensorValue;
 			}
-			float num4 = this.GetSensorValue_Energy(frameIndex, this.GetMaxTempIndex(frameIndex));
-			if (sensorValue > num4)
+			float maxSensorValue = this.GetSensorValue_Energy(frameIndex, this.GetMaxTempIndex(frameIndex));
+			if (sensorValue > maxSensorValue)
 			{
-				sensorValue = num4;
+				sensorValue = maxSensorValue;
 			}
 			return 0;
 		}
@@ -208,8 +208,8 @@ namespace Selmetra.Thermography.IRImage
 
 		protected override unsafe int DetermineMinMaxOfArea(int frameIndex, Rectangle sensorArea, ref int minValueIdx, ref int maxValueIdx)
 		{
-			int num = 0;
-			int result = this.ConvertShortMinMaxToArea(this._sensorData.GetIRSensorDataPtrDirect(frameIndex, ref num), sensorArea, ref minValueIdx, ref maxValueIdx);
+			int err = 0;
+			int result = this.ConvertShortMinMaxToArea(this._sensorData.GetIRSensorDataPtrDirect(frameIndex, ref err), sensorArea, ref minValueIdx, ref maxValueIdx);
 			GC.KeepAlive(this);
 			return result;
 		}
