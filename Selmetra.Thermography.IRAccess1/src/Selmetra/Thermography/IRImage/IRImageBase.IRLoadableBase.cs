@@ -82,15 +82,15 @@ namespace Selmetra.Thermography.IRImage
                 
                 // Only the first segment of the given type is used. A negative index means the
                 // file has none, and the accessor then returns null.
-                int result = _loader.op_MemberSelection().FindFirstSegmentOfType(dataSegmentType);
+                int segmentIndex = _loader.op_MemberSelection().FindFirstSegmentOfType(dataSegmentType);
               
-                if (result < 0) {
+                if (segmentIndex < 0) {
                     data = null;
                 }
                 else {
                    
                     // The unused argument is passed through unchanged to the loader.
-                    data = _loader.op_MemberSelection().GetFwcsData(result, unused);
+                    data = _loader.op_MemberSelection().GetFwcsData(segmentIndex, unused);
                 }
                 
                 GC.KeepAlive(this);
@@ -150,17 +150,17 @@ namespace Selmetra.Thermography.IRImage
         // IsValidBgTempC
         public virtual bool IsValidBgTempC(bool throwOnError, float bgTempC, float minDisplayTempC, float maxDisplayTempC) {
 
-            bool err = TempHelpers.IsValidTempC(bgTempC);
+            bool isValidTempC = TempHelpers.IsValidTempC(bgTempC);
             // Only the upper bound maxDisplayTempC is checked. minDisplayTempC is accepted but not
             // compared.
-            bool flag2 = err && (bgTempC <= maxDisplayTempC);
+            bool isValid = isValidTempC && (bgTempC <= maxDisplayTempC);
             
-            if (!flag2 && throwOnError) {
+            if (!isValid && throwOnError) {
                 throw new ArgumentException("bgTempC");
             }
 
             GC.KeepAlive(this);
-            return flag2;
+            return isValid;
         }
 
 
@@ -222,14 +222,14 @@ namespace Selmetra.Thermography.IRImage
                         return null;
                 }
                 
-                int result = _loader.op_MemberSelection().FindFirstSegmentOfType(dataSegmentType);
+                int segmentIndex = _loader.op_MemberSelection().FindFirstSegmentOfType(dataSegmentType);
                 
-                if (result < 0) {
+                if (segmentIndex < 0) {
                     container = null;
                 }
                 else {
                     
-                    container = _loader.op_MemberSelection().GetPaletteDataContainer(result, unused);
+                    container = _loader.op_MemberSelection().GetPaletteDataContainer(segmentIndex, unused);
                 }
                 GC.KeepAlive(this);
                 return container;
@@ -254,13 +254,13 @@ namespace Selmetra.Thermography.IRImage
                         return null;
                 }
                 
-                int result = _loader.op_MemberSelection().FindFirstSegmentOfType(dataSegmentType);
+                int segmentIndex = _loader.op_MemberSelection().FindFirstSegmentOfType(dataSegmentType);
                 
-                if (result < 0) {
+                if (segmentIndex < 0) {
                     data = null;
                 }
                 else {
-                    data = _loader.op_MemberSelection().GetVLData(result, unused);
+                    data = _loader.op_MemberSelection().GetVLData(segmentIndex, unused);
                 }
        
                 GC.KeepAlive(this);
@@ -285,13 +285,13 @@ namespace Selmetra.Thermography.IRImage
                     return null;
                 }
                 
-                int result = _loader.op_MemberSelection().FindFirstSegmentOfType(dataSegmentType);
+                int segmentIndex = _loader.op_MemberSelection().FindFirstSegmentOfType(dataSegmentType);
                 
-                if (result < 0) {
+                if (segmentIndex < 0) {
                     point = null;
                 }
                 else {
-                    point = _loader.op_MemberSelection().GetCalibratedMeasurementPoint(result, unused);
+                    point = _loader.op_MemberSelection().GetCalibratedMeasurementPoint(segmentIndex, unused);
                 }
                 GC.KeepAlive(this);
                 return point;
@@ -315,13 +315,13 @@ namespace Selmetra.Thermography.IRImage
                     return null;
                 }
                 
-                int result = _loader.op_MemberSelection().FindFirstSegmentOfType(dataSegmentType);
+                int segmentIndex = _loader.op_MemberSelection().FindFirstSegmentOfType(dataSegmentType);
                 
-                if (result < 0) {
+                if (segmentIndex < 0) {
                     backup = null;
                 }
                 else {
-                    backup = _loader.op_MemberSelection().GetCalibratedMeasurementPointBackup(result, unused);
+                    backup = _loader.op_MemberSelection().GetCalibratedMeasurementPointBackup(segmentIndex, unused);
                 }
                 GC.KeepAlive(this);
                 return backup;
@@ -346,13 +346,13 @@ namespace Selmetra.Thermography.IRImage
                     return null;
                 }
                 
-                int result = _loader.op_MemberSelection().FindFirstSegmentOfType(dataSegmentType);
+                int segmentIndex = _loader.op_MemberSelection().FindFirstSegmentOfType(dataSegmentType);
                 
-                if (result < 0) {
+                if (segmentIndex < 0) {
                     data = null;
                 }
                 else {
-                    data = _loader.op_MemberSelection().GetIRSensorData2(result, unused);
+                    data = _loader.op_MemberSelection().GetIRSensorData2(segmentIndex, unused);
                 }
                 GC.KeepAlive(this);
                 return data;
@@ -376,13 +376,13 @@ namespace Selmetra.Thermography.IRImage
                     return null;
                 }
                 
-                int result = _loader.op_MemberSelection().FindFirstSegmentOfType(dataSegmentType);
+                int segmentIndex = _loader.op_MemberSelection().FindFirstSegmentOfType(dataSegmentType);
                 
-                if (result < 0) {
+                if (segmentIndex < 0) {
                     extension = null;
                 }
                 else {
-                    extension = _loader.op_MemberSelection().GetNemesisCalDataExtension(result, unused);
+                    extension = _loader.op_MemberSelection().GetNemesisCalDataExtension(segmentIndex, unused);
                 }
                 
                 GC.KeepAlive(this);
@@ -406,13 +406,13 @@ namespace Selmetra.Thermography.IRImage
                         return null;
                 }
                 
-                int result = _loader.op_MemberSelection().FindFirstSegmentOfType(dataSegmentType);
+                int segmentIndex = _loader.op_MemberSelection().FindFirstSegmentOfType(dataSegmentType);
                 
-                if (result < 0) {
+                if (segmentIndex < 0) {
                     data = null;
                 }
                 else {
-                    data = _loader.op_MemberSelection().GetVideoData(result, unused);
+                    data = _loader.op_MemberSelection().GetVideoData(segmentIndex, unused);
                 }
                 GC.KeepAlive(this);
                 return data;
@@ -435,13 +435,13 @@ namespace Selmetra.Thermography.IRImage
                         return null;
                 }
                 
-                int result = _loader.op_MemberSelection().FindFirstSegmentOfType(dataSegmentType);
+                int segmentIndex = _loader.op_MemberSelection().FindFirstSegmentOfType(dataSegmentType);
                 
-                if (result < 0) {
+                if (segmentIndex < 0) {
                     frameData = null;
                 }
                 else {
-                    frameData = _loader.op_MemberSelection().GetVideoIRFrameData(result, unused);
+                    frameData = _loader.op_MemberSelection().GetVideoIRFrameData(segmentIndex, unused);
                 }
                 GC.KeepAlive(this);
                 return frameData;
