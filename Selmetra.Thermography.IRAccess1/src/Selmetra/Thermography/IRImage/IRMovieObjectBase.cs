@@ -1762,35 +1762,35 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
 
     public static string GetSettingsValue( string settingsString, string keyName )
     {
-        string[] array2;
-        string str = string.Empty;
+        string[] keyAndValue;
+        string foundValue = string.Empty;
         if( false == string.IsNullOrEmpty( settingsString ))  {
             // Drops the first and last character, which are the enclosing braces of the settings
             // text. A string one character long would make Substring throw.
-            string s = settingsString.Substring( 1, settingsString.Length - 2 );
-            if( s.Length > 0 ) {
+            string settingsBody = settingsString.Substring( 1, settingsString.Length - 2 );
+            if( settingsBody.Length > 0 ) {
                 char[] a1ch1 = new char[] { ',' };
-                string[] parArray1s = s.Split( a1ch1 );
+                string[] parArray1s = settingsBody.Split( a1ch1 );
                 for( int j = 0; j < parArray1s.Length; j = j + 1 ) {
-                    string str2 = parArray1s[ j ];
+                    string pair = parArray1s[ j ];
                     char[] a1ch2 = new char[] { ':' };
-                    array2 = str2.Split( a1ch2 );
-                    if( null != array2 && 1 < array2.Length ) {
+                    keyAndValue = pair.Split( a1ch2 );
+                    if( null != keyAndValue && 1 < keyAndValue.Length ) {
                         char[] a1ch3 = new char[] { '"' };
-                        string text = array2[ 0 ].Trim( a1ch3 );
+                        string key = keyAndValue[ 0 ].Trim( a1ch3 );
                         char[] a1ch4 = new char[] { '"' };
-                        string text2 = array2[ 1 ].Trim( a1ch4 );
+                        string value = keyAndValue[ 1 ].Trim( a1ch4 );
                         // CompareTo is culture-sensitive, so the key is matched with the current
                         // culture's string rules.
-                        if( 0 == keyName.CompareTo( text )) {
-                            str = text2;
+                        if( 0 == keyName.CompareTo( key )) {
+                            foundValue = value;
                             break;
                         }
                     }
                 }
             }
         }
-        return str;
+        return foundValue;
         // -- Sample format of the I2L PresentationSettings segment:
         //  {"PaletteOriginalStart":"-121.700001","PaletteOriginalEnd":"725.599976",
         //   "PaletteOriginalBgTemp":"2712.232178","PaletteVersion":"0","__other":"*""}
