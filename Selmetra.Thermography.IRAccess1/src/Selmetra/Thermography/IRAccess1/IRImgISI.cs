@@ -212,10 +212,9 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
         // The capture time is read as Windows-format ticks and marked as UTC. It is not converted
         // to local time.
-        DateTime dateTime = new DateTime(imageBase.GetCaptureDateTimeInWindowsFormat(), DateTimeKind.Utc);
+        DateTime dateTime = new DateTime(_imageObj.GetCaptureDateTimeInWindowsFormat(), DateTimeKind.Utc);
         GC.KeepAlive(this);
         return dateTime;
       }
@@ -243,8 +242,7 @@ namespace Selmetra.Thermography.IRAccess1
 
     public virtual double GetDisplayRangeMinTemp(TemperatureUnit desiredTempUnits)
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      double minDisplayTempC = imageBase.GetMinDisplayTempC(-1);
+      double minDisplayTempC = _imageObj.GetMinDisplayTempC(-1);
       Selmetra.Thermography.IRImage.TempHelpers.ConvertTemp(ref minDisplayTempC, TemperatureUnit.Celsius, desiredTempUnits);
       GC.KeepAlive(this);
       return minDisplayTempC;
@@ -252,8 +250,7 @@ namespace Selmetra.Thermography.IRAccess1
 
     public virtual double GetDisplayRangeMaxTemp(TemperatureUnit desiredTempUnits)
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      double maxDisplayTempC = imageBase.GetMaxDisplayTempC(-1);
+      double maxDisplayTempC = _imageObj.GetMaxDisplayTempC(-1);
       Selmetra.Thermography.IRImage.TempHelpers.ConvertTemp(ref maxDisplayTempC, TemperatureUnit.Celsius, desiredTempUnits);
       GC.KeepAlive(this);
       return maxDisplayTempC;
@@ -261,8 +258,7 @@ namespace Selmetra.Thermography.IRAccess1
 
     public virtual double GetBackgroundTemp_Min(TemperatureUnit desiredTempUnits)
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      double miN_TempC = imageBase.GetBackgroundTemp_MinTempC(-1);
+      double miN_TempC = _imageObj.GetBackgroundTemp_MinTempC(-1);
       Selmetra.Thermography.IRImage.TempHelpers.ConvertTemp(ref miN_TempC, TemperatureUnit.Celsius, desiredTempUnits);
       GC.KeepAlive(this);
       return miN_TempC;
@@ -270,8 +266,7 @@ namespace Selmetra.Thermography.IRAccess1
 
     public virtual double GetBackgroundTemp_Max(TemperatureUnit desiredTempUnits)
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      double maX_TempC = imageBase.GetBackgroundTemp_MaxTempC(-1);
+      double maX_TempC = _imageObj.GetBackgroundTemp_MaxTempC(-1);
       Selmetra.Thermography.IRImage.TempHelpers.ConvertTemp(ref maX_TempC, TemperatureUnit.Celsius, desiredTempUnits);
       GC.KeepAlive(this);
       return maX_TempC;
@@ -279,16 +274,14 @@ namespace Selmetra.Thermography.IRAccess1
 
     public virtual double GetCalibrationRangeMinTemp(TemperatureUnit desiredTempUnits)
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      double minCalibratedTemp = imageBase.GetMinCalibratedTemp(-1, desiredTempUnits);
+      double minCalibratedTemp = _imageObj.GetMinCalibratedTemp(-1, desiredTempUnits);
       GC.KeepAlive(this);
       return minCalibratedTemp;
     }
 
     public virtual double GetCalibrationRangeMaxTemp(TemperatureUnit desiredTempUnits)
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      double maxCalibratedTemp = imageBase.GetMaxCalibratedTemp(-1, desiredTempUnits);
+      double maxCalibratedTemp = _imageObj.GetMaxCalibratedTemp(-1, desiredTempUnits);
       GC.KeepAlive(this);
       return maxCalibratedTemp;
     }
@@ -297,15 +290,13 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        TemperatureUnit defaultTempUnits = imageBase.GetDefaultTempUnits();
+        TemperatureUnit defaultTempUnits = _imageObj.GetDefaultTempUnits();
         GC.KeepAlive(this);
         return defaultTempUnits;
       }
       set
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        imageBase.SetDefaultTempUnits(value);
+        _imageObj.SetDefaultTempUnits(value);
         GC.KeepAlive(this);
       }
     }
@@ -314,8 +305,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        int supportedIntegralZoomFactor = imageBase.GetMinSupportedIntegralZoomFactor();
+        int supportedIntegralZoomFactor = _imageObj.GetMinSupportedIntegralZoomFactor();
         GC.KeepAlive(this);
         return supportedIntegralZoomFactor;
       }
@@ -325,8 +315,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        int supportedIntegralZoomFactor = imageBase.GetMaxSupportedIntegralZoomFactor();
+        int supportedIntegralZoomFactor = _imageObj.GetMaxSupportedIntegralZoomFactor();
         GC.KeepAlive(this);
         return supportedIntegralZoomFactor;
       }
@@ -397,8 +386,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       [return: MarshalAs(UnmanagedType.U1)] get
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        bool controlImage = imageBase.ContainsEmbeddedControlImage();
+        bool controlImage = _imageObj.ContainsEmbeddedControlImage();
         GC.KeepAlive(this);
         return controlImage;
       }
@@ -517,8 +505,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        Size irBitmapSize = imageBase.GetIRBitmapSize();
+        Size irBitmapSize = _imageObj.GetIRBitmapSize();
         GC.KeepAlive(this);
         return irBitmapSize;
       }
@@ -528,8 +515,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        Size irBitmapSize = imageBase.GetIRBitmapSize();
+        Size irBitmapSize = _imageObj.GetIRBitmapSize();
         GC.KeepAlive(this);
         return irBitmapSize;
       }
@@ -564,8 +550,7 @@ namespace Selmetra.Thermography.IRAccess1
 
     public virtual double GetBackgroundTemp(TemperatureUnit desiredTempUnits)
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      double backgroundTemp = imageBase.GetBackgroundTemp(desiredTempUnits);
+      double backgroundTemp = _imageObj.GetBackgroundTemp(desiredTempUnits);
       GC.KeepAlive(this);
       return backgroundTemp;
     }
@@ -584,8 +569,7 @@ namespace Selmetra.Thermography.IRAccess1
 
     public virtual Bitmap GetIRBitmap(int requiredWidth, int requiredHeight, PixelFormat requiredPixelFormat, InterpolationMode requiredInterpolation)
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      Bitmap bitmap = imageBase.GetIRBitmap(false, requiredWidth, requiredHeight, requiredPixelFormat, requiredInterpolation, float.NaN);
+      Bitmap bitmap = _imageObj.GetIRBitmap(false, requiredWidth, requiredHeight, requiredPixelFormat, requiredInterpolation, float.NaN);
       // A null bitmap from the image is turned into an exception, so this method never returns
       // null.
       if (bitmap == null)
@@ -675,8 +659,7 @@ namespace Selmetra.Thermography.IRAccess1
 
     public virtual Bitmap GetFusedBitmap(int frameIndex, int requiredWidth, int requiredHeight, int requiredBlendingLevel, [MarshalAs(UnmanagedType.U1)] bool requiredPIP, int useImageSharpening, string imageSharpeningModeSettings, PixelFormat requiredPixelFormat, InterpolationMode requiredIRInterpolation, InterpolationMode requiredVLInterpolation, float rotationAngle)
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      Bitmap fusedBitmap = imageBase.GetFusedBitmap(requiredWidth, requiredHeight, requiredBlendingLevel, requiredPIP, useImageSharpening, imageSharpeningModeSettings, requiredPixelFormat, requiredIRInterpolation, requiredVLInterpolation, rotationAngle);
+      Bitmap fusedBitmap = _imageObj.GetFusedBitmap(requiredWidth, requiredHeight, requiredBlendingLevel, requiredPIP, useImageSharpening, imageSharpeningModeSettings, requiredPixelFormat, requiredIRInterpolation, requiredVLInterpolation, rotationAngle);
       // Rendering failure throws instead of returning null.
       if (fusedBitmap == null)
         throw new ApplicationException("");
@@ -955,8 +938,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       [return: MarshalAs(UnmanagedType.U1)] get
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        bool pipModeSupported = imageBase.IsPIPModeSupported();
+        bool pipModeSupported = _imageObj.IsPIPModeSupported();
         GC.KeepAlive(this);
         return pipModeSupported;
       }
@@ -966,8 +948,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       [return: MarshalAs(UnmanagedType.U1)] get
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        bool pipModeRequired = imageBase.IsPIPModeRequired();
+        bool pipModeRequired = _imageObj.IsPIPModeRequired();
         GC.KeepAlive(this);
         return pipModeRequired;
       }
@@ -977,8 +958,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       [return: MarshalAs(UnmanagedType.U1)] get
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        bool fsModeRequired = imageBase.IsFSModeRequired();
+        bool fsModeRequired = _imageObj.IsFSModeRequired();
         GC.KeepAlive(this);
         return fsModeRequired;
       }
@@ -1024,15 +1004,13 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        string comments = imageBase.GetComments();
+        string comments = _imageObj.GetComments();
         GC.KeepAlive(this);
         return comments;
       }
       set
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        imageBase.SetComments(value);
+        _imageObj.SetComments(value);
         GC.KeepAlive(this);
       }
     }
@@ -1044,8 +1022,7 @@ namespace Selmetra.Thermography.IRAccess1
         ISensorFOV sensorFovObject = _irSensorFOV;
         if (sensorFovObject != null)
           return sensorFovObject;
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        _irSensorFOV = new SensorFOVProxy(imageBase.GetIRSensorFOVControl());
+        _irSensorFOV = new SensorFOVProxy(_imageObj.GetIRSensorFOVControl());
         GC.KeepAlive(this);
         return _irSensorFOV;
       }
@@ -1076,8 +1053,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        IR_CAMERA_FAMILY irCameraFamily = imageBase.GetIRCameraFamily();
+        IR_CAMERA_FAMILY irCameraFamily = _imageObj.GetIRCameraFamily();
         GC.KeepAlive(this);
         return irCameraFamily;
       }
@@ -1095,8 +1071,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        float fractionalZoom = imageBase.GetCurrentFractionalZoom();
+        float fractionalZoom = _imageObj.GetCurrentFractionalZoom();
         GC.KeepAlive(this);
         return fractionalZoom;
       }
@@ -1216,8 +1191,7 @@ namespace Selmetra.Thermography.IRAccess1
       // NaN means "use the image's current rotation".
       if (float.IsNaN(rotationAngle))
         rotationAngle = GetCurrentRotationAngle();
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      Bitmap thumbnail = imageBase.GetThumbnail(rotationAngle);
+      Bitmap thumbnail = _imageObj.GetThumbnail(rotationAngle);
       GC.KeepAlive(this);
       return thumbnail;
     }
@@ -1340,8 +1314,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        Guid imageDataGuid = imageBase.GetImageDataGuid();
+        Guid imageDataGuid = _imageObj.GetImageDataGuid();
         GC.KeepAlive(this);
         return imageDataGuid;
       }
@@ -1351,15 +1324,13 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        string title = imageBase.GetTitle();
+        string title = _imageObj.GetTitle();
         GC.KeepAlive(this);
         return title;
       }
       set
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        imageBase.SetTitle(value);
+        _imageObj.SetTitle(value);
         GC.KeepAlive(this);
       }
     }
@@ -1379,15 +1350,13 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        string severity = imageBase.GetSeverity();
+        string severity = _imageObj.GetSeverity();
         GC.KeepAlive(this);
         return severity;
       }
       set
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        imageBase.SetSeverity(value);
+        _imageObj.SetSeverity(value);
         GC.KeepAlive(this);
       }
     }
@@ -1842,8 +1811,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        Size deviceModelIrSensorSize = imageBase.GetTIDeviceModelIRSensorSize();
+        Size deviceModelIrSensorSize = _imageObj.GetTIDeviceModelIRSensorSize();
         GC.KeepAlive(this);
         return deviceModelIrSensorSize;
       }
@@ -2103,8 +2071,7 @@ namespace Selmetra.Thermography.IRAccess1
 
     internal Rectangle GetIRBitmapRect()
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      Rectangle irBitmapRect = imageBase.GetIRBitmapRect();
+      Rectangle irBitmapRect = _imageObj.GetIRBitmapRect();
       GC.KeepAlive(this);
       return irBitmapRect;
     }
@@ -2118,16 +2085,14 @@ namespace Selmetra.Thermography.IRAccess1
 
     internal Rectangle GetIRSensorRect()
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      Rectangle irSensorRect = imageBase.GetIRSensorRect();
+      Rectangle irSensorRect = _imageObj.GetIRSensorRect();
       GC.KeepAlive(this);
       return irSensorRect;
     }
 
     internal Rectangle GetIRAreaRect()
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      Rectangle irAreaRect = imageBase.GetIRAreaRect();
+      Rectangle irAreaRect = _imageObj.GetIRAreaRect();
       GC.KeepAlive(this);
       return irAreaRect;
     }
@@ -2136,8 +2101,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        double minDisplayTempC = imageBase.GetMinDisplayTempC(-1);
+        double minDisplayTempC = _imageObj.GetMinDisplayTempC(-1);
         GC.KeepAlive(this);
         return minDisplayTempC;
       }
@@ -2147,8 +2111,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        double maxDisplayTempC = imageBase.GetMaxDisplayTempC(-1);
+        double maxDisplayTempC = _imageObj.GetMaxDisplayTempC(-1);
         GC.KeepAlive(this);
         return maxDisplayTempC;
       }
@@ -2158,8 +2121,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        Size deviceIrSensorSize = imageBase.GetTIDeviceIRSensorSize();
+        Size deviceIrSensorSize = _imageObj.GetTIDeviceIRSensorSize();
         GC.KeepAlive(this);
         return deviceIrSensorSize;
       }
@@ -2169,8 +2131,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        Size deviceVlSensorSize = imageBase.GetTIDeviceVLSensorSize();
+        Size deviceVlSensorSize = _imageObj.GetTIDeviceVLSensorSize();
         GC.KeepAlive(this);
         return deviceVlSensorSize;
       }
@@ -2180,8 +2141,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        IR_LENS_TYPE primaryIrLensType = (IR_LENS_TYPE) imageBase.GetIRLensType();
+        IR_LENS_TYPE primaryIrLensType = (IR_LENS_TYPE) _imageObj.GetIRLensType();
         GC.KeepAlive(this);
         return primaryIrLensType;
       }
@@ -2189,120 +2149,105 @@ namespace Selmetra.Thermography.IRAccess1
 
     internal uint GetEncodedTIDeviceSoftwareVersion()
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      uint softwareVersion = imageBase.GetEncodedTIDeviceSoftwareVersion();
+      uint softwareVersion = _imageObj.GetEncodedTIDeviceSoftwareVersion();
       GC.KeepAlive(this);
       return softwareVersion;
     }
 
     internal uint GetEncodedTIDeviceFirmwareVersion()
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      uint firmwareVersion = imageBase.GetEncodedTIDeviceFirmwareVersion();
+      uint firmwareVersion = _imageObj.GetEncodedTIDeviceFirmwareVersion();
       GC.KeepAlive(this);
       return firmwareVersion;
     }
 
     internal string GetTIDeviceModelName()
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      string deviceModelName = imageBase.GetTIDeviceModelName();
+      string deviceModelName = _imageObj.GetTIDeviceModelName();
       GC.KeepAlive(this);
       return deviceModelName;
     }
 
     internal string GetTIDeviceSerialNumber()
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      string deviceSerialNumber = imageBase.GetTIDeviceSerialNumber();
+      string deviceSerialNumber = _imageObj.GetTIDeviceSerialNumber();
       GC.KeepAlive(this);
       return deviceSerialNumber;
     }
 
     internal long GetTIDeviceCalibrationDateInWindowsFormat()
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      long deviceCalibrationDateInWindowsFormat = imageBase.GetTIDeviceCalibrationDateInWindowsFormat();
+      long deviceCalibrationDateInWindowsFormat = _imageObj.GetTIDeviceCalibrationDateInWindowsFormat();
       GC.KeepAlive(this);
       return deviceCalibrationDateInWindowsFormat;
     }
 
     internal int GetTIDeviceCalibrationRun()
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      int deviceCalibrationRun = imageBase.GetTIDeviceCalibrationRun();
+      int deviceCalibrationRun = _imageObj.GetTIDeviceCalibrationRun();
       GC.KeepAlive(this);
       return deviceCalibrationRun;
     }
 
     internal IR_LENS_TYPE GetPrimaryIRLensType()
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      IR_LENS_TYPE primaryIrLensType = (IR_LENS_TYPE) imageBase.GetIRLensType();
+      IR_LENS_TYPE primaryIrLensType = (IR_LENS_TYPE) _imageObj.GetIRLensType();
       GC.KeepAlive(this);
       return primaryIrLensType;
     }
 
     internal string GetPrimaryIRLensDescription()
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      string irLensDescription = imageBase.GetIRLensDescription();
+      string irLensDescription = _imageObj.GetIRLensDescription();
       GC.KeepAlive(this);
       return irLensDescription;
     }
 
     internal string GetPrimaryIRLensSerialNumber()
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      string irLensSerialNumber = imageBase.GetIRLensSerialNumber();
+      string irLensSerialNumber = _imageObj.GetIRLensSerialNumber();
       GC.KeepAlive(this);
       return irLensSerialNumber;
     }
 
     internal IR_LENS_TYPE GetAddOnIRLensType()
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      IR_LENS_TYPE irLensType = (IR_LENS_TYPE) imageBase.GetAddOnIRLensType();
+      IR_LENS_TYPE irLensType = (IR_LENS_TYPE) _imageObj.GetAddOnIRLensType();
       GC.KeepAlive(this);
       return irLensType;
     }
 
     internal string GetAddOnIRLensDescription()
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      string irLensDescription = imageBase.GetAddOnIRLensDescription();
+      string irLensDescription = _imageObj.GetAddOnIRLensDescription();
       GC.KeepAlive(this);
       return irLensDescription;
     }
 
     internal string GetAddOnIRLensSerialNumber()
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      string irLensSerialNumber = imageBase.GetAddOnIRLensSerialNumber();
+      string irLensSerialNumber = _imageObj.GetAddOnIRLensSerialNumber();
       GC.KeepAlive(this);
       return irLensSerialNumber;
     }
 
     internal Rectangle GetCenterPointIRSensorLocation()
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      Rectangle pointIrSensorLocation = imageBase.GetCenterPointIRSensorLocation();
+      Rectangle pointIrSensorLocation = _imageObj.GetCenterPointIRSensorLocation();
       GC.KeepAlive(this);
       return pointIrSensorLocation;
     }
 
     internal Rectangle GetColdPointIRSensorLocation(int frameIndex)
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      Rectangle pointIrSensorLocation = imageBase.GetColdPointIRSensorLocation(frameIndex);
+      Rectangle pointIrSensorLocation = _imageObj.GetColdPointIRSensorLocation(frameIndex);
       GC.KeepAlive(this);
       return pointIrSensorLocation;
     }
 
     internal Rectangle GetHotPointIRSensorLocation(int frameIndex)
     {
-      Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-      Rectangle pointIrSensorLocation = imageBase.GetHotPointIRSensorLocation(frameIndex);
+      Rectangle pointIrSensorLocation = _imageObj.GetHotPointIRSensorLocation(frameIndex);
       GC.KeepAlive(this);
       return pointIrSensorLocation;
     }
@@ -2311,8 +2256,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        IIRPaletteScaleSetup paletteSetup = imageBase.GetPaletteSetup();
+        IIRPaletteScaleSetup paletteSetup = _imageObj.GetPaletteSetup();
         GC.KeepAlive(this);
         return paletteSetup;
       }
@@ -2322,8 +2266,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        IIRIsothermScaleSetup isothermSetup = imageBase.GetIsothermSetup();
+        IIRIsothermScaleSetup isothermSetup = _imageObj.GetIsothermSetup();
         GC.KeepAlive(this);
         return isothermSetup;
       }
@@ -2333,8 +2276,7 @@ namespace Selmetra.Thermography.IRAccess1
     {
       get
       {
-        Selmetra.Thermography.IRImage.IRImageBase imageBase = _imageObj;
-        IIRColorAlarmScaleSetup alarmSetup = imageBase.GetTemperatureAlarmSetup();
+        IIRColorAlarmScaleSetup alarmSetup = _imageObj.GetTemperatureAlarmSetup();
         GC.KeepAlive(this);
         return alarmSetup;
       }
