@@ -106,8 +106,7 @@ namespace Selmetra.Thermography.IRImage
         public virtual bool IsValidEmissivity(bool throwOnError, double emissivity) {
             
             // The narrowing to float can round the value before validation.
-            bool flag = IsValidEmissivity(throwOnError, (float)emissivity);
-            return flag;
+            return IsValidEmissivity(throwOnError, (float)emissivity);
         }
 
 

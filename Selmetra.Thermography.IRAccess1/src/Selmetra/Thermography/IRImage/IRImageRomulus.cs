@@ -654,8 +654,7 @@ namespace Selmetra.Thermography.IRImage
 
 			public override uint ReadPaletteSizeField()
 			{
-				uint result = 239u;
-				return result;
+				return 239u;
 			}
 
 			[return: MarshalAs(UnmanagedType.U1)]

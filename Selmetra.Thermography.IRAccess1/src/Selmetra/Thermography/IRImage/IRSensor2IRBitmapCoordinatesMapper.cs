@@ -496,8 +496,7 @@ namespace Selmetra.Thermography.IRImage
         public Size GetZoomAdjustedBitmapSize()
         {
             // This throws if the stored zoom is invalid for the base size.
-            Size sz = GetBitmapSizeWithAppliedZoom(_endUserBitmapSize, _zoom);
-            return sz;
+            return GetBitmapSizeWithAppliedZoom(_endUserBitmapSize, _zoom);
         }
 
         public int GetMinPossibleIntegralZoomFactor()

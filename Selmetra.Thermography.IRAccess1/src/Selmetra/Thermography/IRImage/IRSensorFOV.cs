@@ -51,8 +51,7 @@ namespace Selmetra.Thermography.IRImage
         public sealed override Point GetCurrentOffset()
         {
             // The IR sensor defines the reference position, so its offset is always zero.
-            Point ret = new Point(0, 0);
-            return ret;
+            return new Point(0, 0);
         }
 
         /// <summary>
@@ -71,8 +70,7 @@ namespace Selmetra.Thermography.IRImage
         /// <returns>The size in pixels</returns>
         public sealed override Point GetImageOffsetDelta(FusionAdjustmentDirection direction)
         {
-            Point ret = new Point(0, 0);
-            return ret;
+            return new Point(0, 0);
         }
         #endregion Public Methods
     }

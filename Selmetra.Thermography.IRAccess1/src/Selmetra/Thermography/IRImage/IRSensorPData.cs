@@ -576,8 +576,7 @@ namespace Selmetra.Thermography.IRImage
             int firstSensorValueInConversionTable = GetLowestPossibleSensorValue(-1);
             long lastSensorValueInConversionTable = GetHighestPossibleSensorValue(-1);
 
-            int conversionTableSize32 = (int)(lastSensorValueInConversionTable + 1 - firstSensorValueInConversionTable);
-            return conversionTableSize32;
+            return (int)(lastSensorValueInConversionTable + 1 - firstSensorValueInConversionTable);
         }
 
         // gets the size of the temp conversion table, in bytes

@@ -183,8 +183,7 @@ namespace Selmetra.Thermography.IRImage
         /// <returns>true if the direction is valid</returns>
         protected static bool IsValidDirection(int dir)
         {
-            bool returnValue = (dir != 0);
-            return returnValue;
+            return (dir != 0);
         }
 
         /// <summary>

@@ -372,8 +372,7 @@ namespace Selmetra.Thermography.IS2
         #region IRMarkerSegment_impl
         public override Single   GetEmissivity()
         {
-            var tempEmissivity = m_Emissivity;
-            return tempEmissivity;
+            return m_Emissivity;
         }
         public override Int32    SetEmissivity(Single em)
         {
@@ -383,8 +382,7 @@ namespace Selmetra.Thermography.IS2
         
         public override Single   GetBgTempC()
          {
-             var temp =m_BgTempC;
-            return temp;
+            return m_BgTempC;
         }
         public override Int32    SetBgTempC(Single bgTempC)
         {
@@ -602,8 +600,7 @@ namespace Selmetra.Thermography.IS2
         #region IRMarkerSegment_impl
         public override Single   GetEmissivity()
         {
-            var tempEmissivity = m_Emissivity;
-            return tempEmissivity;
+            return m_Emissivity;
         }
         public override Int32    SetEmissivity(Single em)
         {
@@ -613,8 +610,7 @@ namespace Selmetra.Thermography.IS2
         
         public override Single   GetBgTempC()
          {
-             var temp =m_BgTempC;
-            return temp;
+            return m_BgTempC;
         }
         public override Int32    SetBgTempC(Single bgTempC)
         {

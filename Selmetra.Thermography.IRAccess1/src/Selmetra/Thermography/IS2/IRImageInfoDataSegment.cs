@@ -1469,8 +1469,7 @@ namespace Selmetra.Thermography.IS2
 		{
 			// 4 floats (16) + 1 Int64 (8) + 2 U16 (4) + 3 bytes (3) + 3 U16 (6) + 1 U32 (4) = 41.
 			// This must match the header offsets written in GetSerializedSegmentData.
-			int minSize = 4 * 4 + 8 + 2 * 2 + 3 * 1 + 3 * 2 + 4;
-			return minSize;
+			return 4 * 4 + 8 + 2 * 2 + 3 * 1 + 3 * 2 + 4;
 		}
 		
 		[return: MarshalAs(UnmanagedType.U1)]

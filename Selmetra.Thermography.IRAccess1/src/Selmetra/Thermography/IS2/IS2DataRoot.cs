@@ -135,8 +135,7 @@ namespace Selmetra.Thermography.IS2
                     return -1;
                 err = outStream.Write(GetIS2DataPtr(), size, outStreamOffset, true);
                 ChangeEndianess(IO_STAGE.Serialize2);
-                int result = err != 0 ? -1 : size;
-                return result;
+                return err != 0 ? -1 : size;
             }
             return -1;
         }

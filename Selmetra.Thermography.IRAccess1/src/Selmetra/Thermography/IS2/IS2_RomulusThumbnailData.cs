@@ -376,8 +376,7 @@ namespace Selmetra.Thermography.IS2
             imgHdrSize = m_thumbnailDataBlobOffset;
             imgDataSize = m_thumbnailDataHeader.op_MemberSelection().GetNumAllocatedBytes() - imgHdrSize;
             // The return value is the IS2 data size plus the header bytes beyond the blob offset.
-            int ret = (int)(GetIS2DataSizeBytes() + imgDataSize);
-            return ret;
+            return (int)(GetIS2DataSizeBytes() + imgDataSize);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]

@@ -225,9 +225,7 @@ namespace Selmetra.Thermography.IS2
 
 		public override float GetEmissivity()
 		{
-			var emissivity = m_Emissivity;
-
-			return emissivity;
+			return m_Emissivity;
 		}
 
 		public override int SetEmissivity(float em)
@@ -242,8 +240,7 @@ namespace Selmetra.Thermography.IS2
 		//
 		public override float GetBgTempC()
 		{
-			float bgt = m_BgTempC;
-			return bgt;
+			return m_BgTempC;
 		}
 
 		public override int SetBgTempC(float bgTempC)
@@ -536,9 +533,7 @@ namespace Selmetra.Thermography.IS2
 
 		public override float GetEmissivity()
 		{
-			float emissivity = m_Emissivity;
-
-			return emissivity;
+			return m_Emissivity;
 		}
 
 		public override int SetEmissivity(float em)
@@ -553,8 +548,7 @@ namespace Selmetra.Thermography.IS2
 		//
 		public override float GetBgTempC()
 		{
-			float bgt = m_BgTempC;
-			return bgt;
+			return m_BgTempC;
 		}
 
 		public override int SetBgTempC(float bgTempC)
@@ -709,8 +703,7 @@ namespace SmartHandles
 		{
 			var _old_ptr = m_handle;
 			m_handle = null;
-			System.Drawing.Point[] p = _old_ptr;
-			return p;
+			return _old_ptr;
 		}
 
 		//
@@ -916,9 +909,7 @@ namespace Selmetra.Thermography.IS2
 
 		public override float GetEmissivity()
 		{
-			float emissivity = m_Emissivity;
-
-			return emissivity;
+			return m_Emissivity;
 		}
 
 		public override int SetEmissivity(float em)
@@ -933,8 +924,7 @@ namespace Selmetra.Thermography.IS2
 		//
 		public override float GetBgTempC()
 		{
-			float bgt = m_BgTempC;
-			return bgt;
+			return m_BgTempC;
 		}
 
 		public override int SetBgTempC(float bgTempC)

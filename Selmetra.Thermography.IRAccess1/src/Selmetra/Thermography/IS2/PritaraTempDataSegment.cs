@@ -653,8 +653,7 @@ namespace Selmetra.Thermography.IS2
                     }
             }
 
-            UInt32 reqdSerializationSize = tDataDequeueSize + tDataSize;
-            return reqdSerializationSize;
+            return tDataDequeueSize + tDataSize;
         }
 
         /// <summary>
@@ -865,9 +864,7 @@ namespace Selmetra.Thermography.IS2
         /// </summary>
         virtual public float GetTransmissionCorrectionCoefficient()
         {
-            float value = 1.0f;
-
-            return value;
+            return 1.0f;
         }
 
         // These settors are except for backward compatibility in converting

@@ -118,8 +118,7 @@ namespace Selmetra.Thermography.LibSupport1
 		{
 			// With no cap (max zero or less), this can only be true for an empty list when max is
 			// zero.
-			bool result = m_size == m_maxCapacity;
-			return result;
+			return m_size == m_maxCapacity;
 		}
 
 		public int SetCapacity(int newCapacity)
