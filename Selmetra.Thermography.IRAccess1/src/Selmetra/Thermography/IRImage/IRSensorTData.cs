@@ -54,12 +54,12 @@ namespace Selmetra.Thermography.IRImage
 
         public virtual unsafe float GetSensorValue_Temperature(int frameIndex, int pixelIndex)
         {
-            float* numPtr;
-            int num = 0;
-            numPtr = this._sensorData.GetIRSensorDataPtrDirect(frameIndex, ref num);
+            float* sensorValues;
+            int err = 0;
+            sensorValues = this._sensorData.GetIRSensorDataPtrDirect(frameIndex, ref err);
             GC.KeepAlive(this);
             // No bounds check here; callers must pass an index inside the sensor.
-            return numPtr[pixelIndex];
+            return sensorValues[pixelIndex];
         }
 
         public override IR_SENSOR_DATA_TYPE GetIRSensorDataType() => 
@@ -79,28 +79,28 @@ namespace Selmetra.Thermography.IRImage
                 GC.KeepAlive(this);
                 return 0x57;
             }
-            int num = this.TranslateSensorPoint2SensorPixelIndex(pt.X, pt.Y);
-            if (num < 0)
+            int pixelIndex = this.TranslateSensorPoint2SensorPixelIndex(pt.X, pt.Y);
+            if (pixelIndex < 0)
             {
                 GC.KeepAlive(this);
                 return 0x57;
             }
-            return this.GetTempCByIndex(frameIndex, num, ref tempC);
+            return this.GetTempCByIndex(frameIndex, pixelIndex, ref tempC);
         }
 
         public override int GetTempCByIndex(int frameIndex, int idx, ref float tempC)
         {
-            byte num;
+            byte indexIsValid;
             // Valid indices run from 0 to width*height-1.
             if ((idx >= 0) && (idx < (this._sensorHeight * this._sensorWidth)))
             {
-                num = 1;
+                indexIsValid = 1;
             }
             else
             {
-                num = 0;
+                indexIsValid = 0;
             }
-            if (num == 0)
+            if (indexIsValid == 0)
             {
                 return 0x57;
             }
@@ -194,14 +194,14 @@ namespace Selmetra.Thermography.IRImage
 
         public override int GetMovieTimeOffsetInMilliseconds(int frameIndex)
         {
-            int num = 0;
+            int timeOffset = 0;
             IIRTemperatureData _sensorData = this._sensorData;
             if (null != _sensorData)
             {
-                num = _sensorData.GetMovieTimeOffsetInMilliseconds(frameIndex);
+                timeOffset = _sensorData.GetMovieTimeOffsetInMilliseconds(frameIndex);
             }
             GC.KeepAlive(this);
-            return num;
+            return timeOffset;
         }
 
         public override unsafe MemoryBlock GetTempMap(int frameIndex, [MarshalAs(UnmanagedType.U1)] bool tempInDoubles, [MarshalAs(UnmanagedType.U1)] bool getPIPScaledData, float em, float transmissionCoeff, float bgTempC, TemperatureUnit desiredTempUnits, ref Rectangle areaOfInterest, ref int err, ref double average, ref double stdDev, ref int minTempArrayIndex, ref int maxTempArrayIndex)
@@ -352,16 +352,16 @@ namespace Selmetra.Thermography.IRImage
 
         public virtual float EnergyFromTempC(int frameIndex, float tempC_Target, float em_Orig, float bgTempC_Orig, float transmissionCoeff_Orig)
         {
-            float num = this._sensorData.EnergyFromTempC(frameIndex, tempC_Target, em_Orig, bgTempC_Orig, transmissionCoeff_Orig);
+            float energy = this._sensorData.EnergyFromTempC(frameIndex, tempC_Target, em_Orig, bgTempC_Orig, transmissionCoeff_Orig);
             GC.KeepAlive(this);
-            return num;
+            return energy;
         }
 
         public virtual float TempCFromEnergy(int frameIndex, float energy_Target, float em_Orig, float bgTempC_Orig, float transmissionCoeff_Orig)
         {
-            float num = this._sensorData.TempCFromEnergy(frameIndex, energy_Target, em_Orig, bgTempC_Orig, transmissionCoeff_Orig);
+            float tempC = this._sensorData.TempCFromEnergy(frameIndex, energy_Target, em_Orig, bgTempC_Orig, transmissionCoeff_Orig);
             GC.KeepAlive(this);
-            return num;
+            return tempC;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -370,23 +370,23 @@ namespace Selmetra.Thermography.IRImage
 
         public override float GetEmissivity()
         {
-            float num = this._sensorData.GetEmissivity();
+            float emissivity = this._sensorData.GetEmissivity();
             GC.KeepAlive(this);
-            return num;
+            return emissivity;
         }
 
         public override float GetBgTempC()
         {
-            float num = this._sensorData.GetBgTempC();
+            float bgTempC = this._sensorData.GetBgTempC();
             GC.KeepAlive(this);
-            return num;
+            return bgTempC;
         }
 
         public virtual float GetTransmissionCorrectionCoefficient()
         {
-            float num = this._sensorData.GetTransmissionCorrectionCoefficient();
+            float transmissionCoeff = this._sensorData.GetTransmissionCorrectionCoefficient();
             GC.KeepAlive(this);
-            return num;
+            return transmissionCoeff;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -395,32 +395,32 @@ namespace Selmetra.Thermography.IRImage
 
         protected virtual unsafe int IdentifyMinAndMaxOfTheSensor_F32(int frameIndex, int coldPointPixelIndex, int hotPointPixelIndex)
         {
-            float* numPtr;
-            int num = 0;
+            float* sensorValues;
+            int err = 0;
             Rectangle sensorRect = this.GetSensorRect();
             // The results of these two calls are discarded.
             this.GetLowestPossibleSensorValue(-1);
             this.GetHighestPossibleSensorValue(-1);
-            numPtr = this._sensorData.GetIRSensorDataPtrDirect(frameIndex, ref num);
+            sensorValues = this._sensorData.GetIRSensorDataPtrDirect(frameIndex, ref err);
             int minValueIdx = 0;
             int maxValueIdx = 0;
             // The indices found are not returned to the caller; only the error code is.
-            num = this.FindMinMaxIndicesFloat(numPtr, sensorRect, ref minValueIdx, ref maxValueIdx);
-            if (num != 0)
+            err = this.FindMinMaxIndicesFloat(sensorValues, sensorRect, ref minValueIdx, ref maxValueIdx);
+            if (err != 0)
             {
                 GC.KeepAlive(this);
-                return num;
+                return err;
             }
             return 0;
         }
 
         protected override unsafe int DetermineMinMaxOfArea(int frameIndex, Rectangle sensorArea, ref int minValueIdx, ref int maxValueIdx)
         {
-            float* numPtr;
-            int num = 0;
-            numPtr = this._sensorData.GetIRSensorDataPtrDirect(frameIndex, ref num);
+            float* sensorValues;
+            int err = 0;
+            sensorValues = this._sensorData.GetIRSensorDataPtrDirect(frameIndex, ref err);
             GC.KeepAlive(this);
-            return this.FindMinMaxIndicesFloat(numPtr, sensorArea, ref minValueIdx, ref maxValueIdx);
+            return this.FindMinMaxIndicesFloat(sensorValues, sensorArea, ref minValueIdx, ref maxValueIdx);
         }
 
         protected override int MIN_SENSOR_VALUE() => 
@@ -460,7 +460,7 @@ namespace Selmetra.Thermography.IRImage
         /// </summary>
         protected unsafe int FindMinMaxIndicesFloat(float* sensorValues, Rectangle sensorArea, ref int minValueIdx, ref int maxValueIdx)
         {
-            int num = SensorArrayMath.FindMinMaxFloat(sensorValues, this._sensorWidth, this._sensorHeight, sensorArea, ref minValueIdx, ref maxValueIdx);
+            int err = SensorArrayMath.FindMinMaxFloat(sensorValues, this._sensorWidth, this._sensorHeight, sensorArea, ref minValueIdx, ref maxValueIdx);
             int minRow = minValueIdx / this._sensorWidth;
             int minColumn = minValueIdx - (this._sensorWidth * minRow);
             minValueIdx = (minColumn + (sensorArea.Width * (minRow - sensorArea.Top))) - sensorArea.Left;
@@ -468,7 +468,7 @@ namespace Selmetra.Thermography.IRImage
             int maxColumn = maxValueIdx - (this._sensorWidth * maxRow);
             maxValueIdx = (maxColumn + (sensorArea.Width * (maxRow - sensorArea.Top))) - sensorArea.Left;
             GC.KeepAlive(this);
-            return num;
+            return err;
         }
     }
 }
