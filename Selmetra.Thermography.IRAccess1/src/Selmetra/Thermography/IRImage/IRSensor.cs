@@ -156,8 +156,8 @@ namespace Selmetra.Thermography.IRImage
 			int sensorWidth = _sensorWidth;
 			// Converts a row-major pixel index to a point: with width 320, index 650 gives row 2
 			// and column 10; a zero width throws DivideByZeroException.
-			int num = minTempIndex / sensorWidth;
-			Point result = new Point(minTempIndex - sensorWidth * num, num);
+			int row = minTempIndex / sensorWidth;
+			Point result = new Point(minTempIndex - sensorWidth * row, row);
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -191,8 +191,8 @@ namespace Selmetra.Thermography.IRImage
 			Point result = default(Point);
 			int maxTempIndex = GetMaxTempIndex(frameIndex);
 			int sensorWidth = _sensorWidth;
-			int num = maxTempIndex / sensorWidth;
-			result = new Point(maxTempIndex - sensorWidth * num, num);
+			int row = maxTempIndex / sensorWidth;
+			result = new Point(maxTempIndex - sensorWidth * row, row);
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -230,14 +230,14 @@ namespace Selmetra.Thermography.IRImage
 
 		public virtual int GetTempCByXYIndex(int frameIndex, int x, int y, ref float tempC)
 		{
-			int num = TranslateSensorPoint2SensorPixelIndex(x, y);
-			if (num < 0)
+			int pixelIndex = TranslateSensorPoint2SensorPixelIndex(x, y);
+			if (pixelIndex < 0)
 			{
 				// Error code returned when the point lies outside the sensor; tempC is left
 				// unchanged.
 				return 87;
 			}
-			return GetTempCByIndex(frameIndex, num, ref tempC);
+			return GetTempCByIndex(frameIndex, pixelIndex, ref tempC);
 		}
 
 		/// <summary>
@@ -281,11 +281,11 @@ namespace Selmetra.Thermography.IRImage
 					if (y < sensorHeight)
 					{
 						// Row-major index, so point (10, 2) on a 320-wide sensor maps to 650.
-						int num = sensorWidth * y + x;
+						int pixelIndex = sensorWidth * y + x;
 						int result;
-						if (num >= 0 && num < sensorHeight * sensorWidth)
+						if (pixelIndex >= 0 && pixelIndex < sensorHeight * sensorWidth)
 						{
-							result = num;
+							result = pixelIndex;
 						}
 						else
 						{
@@ -325,15 +325,15 @@ namespace Selmetra.Thermography.IRImage
 		/// </summary>
 		protected int MakeS32(uint value, IR_SENSOR_DATA_TYPE dt)
 		{
-			ushort num = (ushort)value;
+			ushort lowBits = (ushort)value;
 			int result;
 			if (dt == IR_SENSOR_DATA_TYPE.SENSOR_DATA_SIGNED)
 			{
-				result = (short)num;
+				result = (short)lowBits;
 			}
 			else
 			{
-				result = num;
+				result = lowBits;
 			}
 			return result;
 		}
