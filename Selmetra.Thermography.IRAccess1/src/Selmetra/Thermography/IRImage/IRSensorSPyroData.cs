@@ -193,11 +193,11 @@ namespace Selmetra.Thermography.IRImage
         /// </summary>
         protected override unsafe int DetermineMinMaxOfArea(int frameIndex, Rectangle sensorArea, ref int minValueIdx, ref int maxValueIdx)
         {
-            short* numPtr;
-            int num = 0;
-            numPtr = this._sensorData.GetIRSensorDataPtrDirect(frameIndex, ref num);
+            short* sensorValues;
+            int err = 0;
+            sensorValues = this._sensorData.GetIRSensorDataPtrDirect(frameIndex, ref err);
             GC.KeepAlive(this);
-            return this.FindMinMaxIndicesShort(numPtr, sensorArea, ref minValueIdx, ref maxValueIdx);
+            return this.FindMinMaxIndicesShort(sensorValues, sensorArea, ref minValueIdx, ref maxValueIdx);
         }
 
         /// <summary>
@@ -255,7 +255,7 @@ namespace Selmetra.Thermography.IRImage
         /// </summary>
         public unsafe int FindMinMaxIndicesShort(short* sensorValues, Rectangle sensorArea, ref int minValueIdx, ref int maxValueIdx)
         {
-            int num = SensorArrayMath.FindMinMaxShort(sensorValues, this._sensorWidth, this._sensorHeight, sensorArea, ref minValueIdx, ref maxValueIdx);
+            int err = SensorArrayMath.FindMinMaxShort(sensorValues, this._sensorWidth, this._sensorHeight, sensorArea, ref minValueIdx, ref maxValueIdx);
             int minRow = minValueIdx / this._sensorWidth;
             int minColumn = minValueIdx - (this._sensorWidth * minRow);
             minValueIdx = (minColumn + (sensorArea.Width * (minRow - sensorArea.Top))) - sensorArea.Left;
@@ -263,7 +263,7 @@ namespace Selmetra.Thermography.IRImage
             int maxColumn = maxValueIdx - (this._sensorWidth * maxRow);
             maxValueIdx = (maxColumn + (sensorArea.Width * (maxRow - sensorArea.Top))) - sensorArea.Left;
             GC.KeepAlive(this);
-            return num;
+            return err;
         }
     }
 }
