@@ -25,13 +25,13 @@ namespace Selmetra.Thermography.IRImage {
         // Returns True if FOV adjustment is supported.
         public override bool IsFOVAdjustable() {
 
-            ControlImage fLim = _image.GetControlImageObj();
-            if (null != fLim) {
-                bool flag = fLim.IsFOVAdjustmentSupported();
+            ControlImage controlImage = _image.GetControlImageObj();
+            if (null != controlImage) {
+                bool isSupported = controlImage.IsFOVAdjustmentSupported();
                 // KeepAlive holds this instance reachable until the native-backed call has
                 // returned.
                 GC.KeepAlive(this);
-                return flag;
+                return isSupported;
             }
 
             GC.KeepAlive(this);
@@ -45,7 +45,7 @@ namespace Selmetra.Thermography.IRImage {
            
             Rectangle rect;
              
-            ControlImage fLim = _image.GetControlImageObj();
+            ControlImage controlImage = _image.GetControlImageObj();
             bool pipMode = _image.GetPIPMode();
 
             short y = 0;
@@ -54,12 +54,12 @@ namespace Selmetra.Thermography.IRImage {
             // Offsets stay at zero when adjustment is unsupported, so the rectangle is then the
             // unshifted field of view.
             if (IsFOVAdjustable()) {
-                adj = fLim.GetXParallaxOffset(pipMode);
-                y = fLim.GetYParallaxOffset(pipMode);
+                adj = controlImage.GetXParallaxOffset(pipMode);
+                y = controlImage.GetYParallaxOffset(pipMode);
             }
             
             // When the image has no ControlImage, an empty rectangle is returned.
-            rect = (null != fLim) ? fLim.GetSensorFOVRectForDesktop(pipMode, adj, y) : Rectangle.Empty;
+            rect = (null != controlImage) ? controlImage.GetSensorFOVRectForDesktop(pipMode, adj, y) : Rectangle.Empty;
   
             
             GC.KeepAlive(this);
@@ -70,11 +70,11 @@ namespace Selmetra.Thermography.IRImage {
         // Adjust both parallax properties simultaneously
         public override int ZeroAdjustment(Point zeroPoint) {
 
-            ControlImage rImg1 = _image.GetControlImageObj();
+            ControlImage controlImage = _image.GetControlImageObj();
          
             // With no ControlImage, -1 is returned to signal that nothing was adjusted.
-            if (null != rImg1) {
-                int result = rImg1.ZeroAdjustment(zeroPoint);
+            if (null != controlImage) {
+                int result = controlImage.ZeroAdjustment(zeroPoint);
                 GC.KeepAlive(this);
                 return result;
             }
@@ -88,19 +88,19 @@ namespace Selmetra.Thermography.IRImage {
         // Return the VL parallax offsets to the caller.
         public override Point GetCurrentOffset() {
 
-            ControlImage rImg1 = _image.GetControlImageObj();
+            ControlImage controlImage = _image.GetControlImageObj();
             bool pipMode = _image.GetPIPMode();
 
             Point value;
-            Point point2;
+            Point offset;
             // With no ControlImage, the offset is (0,0), as in the other members.
-            if (null == rImg1) {
+            if (null == controlImage) {
                 GC.KeepAlive(this);
                 return new Point(0, 0);
             }
-            int num = rImg1.GetYParallaxOffset(pipMode);
-            point2 = new Point(rImg1.GetXParallaxOffset(pipMode), num);
-            value = point2;
+            int yOffset = controlImage.GetYParallaxOffset(pipMode);
+            offset = new Point(controlImage.GetXParallaxOffset(pipMode), yOffset);
+            value = offset;
             Point result = value;
             GC.KeepAlive(this);
             return result;
@@ -112,14 +112,14 @@ namespace Selmetra.Thermography.IRImage {
         // 'value' parameter.
         public override void SetCurrentOffset(Point value) {
 
-            ControlImage rImg1 = _image.GetControlImageObj();
+            ControlImage controlImage = _image.GetControlImageObj();
             bool pipMode = _image.GetPIPMode();
 
             // The casts to Int16 keep only the low 16 bits without a range check. For example, X =
             // 40000 is stored as -25536.
-            if (null != rImg1) {
-                rImg1.SetXParallaxOffset(pipMode, (Int16)value.X);
-                rImg1.SetYParallaxOffset(pipMode, (Int16)value.Y);
+            if (null != controlImage) {
+                controlImage.SetXParallaxOffset(pipMode, (Int16)value.X);
+                controlImage.SetYParallaxOffset(pipMode, (Int16)value.Y);
             }
 
             GC.KeepAlive(this);
@@ -129,19 +129,19 @@ namespace Selmetra.Thermography.IRImage {
         // GetImageOffsetDelta
         // Return offset deltas in both X and Y
         public override Point GetImageOffsetDelta(FusionAdjustmentDirection direction) {
-            ControlImage flcObj = _image.GetControlImageObj();
+            ControlImage controlImage = _image.GetControlImageObj();
 
-            if (null != flcObj) {
-                Point point = flcObj.GetImageOffsetDelta(direction);
+            if (null != controlImage) {
+                Point delta = controlImage.GetImageOffsetDelta(direction);
                 GC.KeepAlive(this);
-                return point;
+                return delta;
             }
 
             // With no ControlImage, the delta is (0,0), so callers move by nothing.
-            Point point2 = new Point(0, 0);
-            Point point3 = point2;
+            Point zeroDelta = new Point(0, 0);
+            Point result = zeroDelta;
             GC.KeepAlive(this);
-            return point3;
+            return result;
         }
         #endregion
 
@@ -150,13 +150,13 @@ namespace Selmetra.Thermography.IRImage {
         // GetTravelLimit
         // Return the maximum distance to travel in the specified axis
         protected override int GetTravelLimit(bool xAxis, int direction) {
-            ControlImage fLim = _image.GetControlImageObj();
-            if (null != fLim) {
+            ControlImage controlImage = _image.GetControlImageObj();
+            if (null != controlImage) {
                 // Returns the limit for the current PIP mode. A missing ControlImage gives 0,
                 // which means no travel.
-                int base2 = fLim.GetParallaxMovementLimitForDesktop(xAxis, direction, _image.GetPIPMode());
+                int travelLimit = controlImage.GetParallaxMovementLimitForDesktop(xAxis, direction, _image.GetPIPMode());
                 GC.KeepAlive(this);
-                return base2;
+                return travelLimit;
             }
 
             GC.KeepAlive(this);
@@ -166,11 +166,11 @@ namespace Selmetra.Thermography.IRImage {
 
         // MoveXY
         protected override int MoveXY(bool xAxis, int direction, int numPixels) {
-            ControlImage rImg1 = _image.GetControlImageObj();
+            ControlImage controlImage = _image.GetControlImageObj();
 
-            if (null != rImg1) {
+            if (null != controlImage) {
                 // Returns -1 when there is no ControlImage, matching ZeroAdjustment.
-                int pVal = rImg1.AdjustParallaxForDesktop(xAxis, direction, _image.GetPIPMode(), numPixels);
+                int pVal = controlImage.AdjustParallaxForDesktop(xAxis, direction, _image.GetPIPMode(), numPixels);
                 GC.KeepAlive(this);
                 return pVal;
             }
