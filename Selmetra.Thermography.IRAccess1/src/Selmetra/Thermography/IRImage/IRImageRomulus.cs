@@ -287,7 +287,7 @@ namespace Selmetra.Thermography.IRImage
 			IS2Loader loader = _loader.Get();
 			IIRTemperatureData irtsensorData = IIRDataServices.GetIRTSensorData(true, loader);
 			IIRTemperatureData irtsensorData2 = IIRDataServices.GetIRTSensorData(false, loader);
-			int num = 0;
+			int err = 0;
 			if (null == irtsensorData)
 			{
 				BackupTDataSegment();
@@ -296,7 +296,7 @@ namespace Selmetra.Thermography.IRImage
 			{
 				if (null == irtsensorData2)
 				{
-					loader.AddDataSegment(SegmentType.SEG_TEMP_DELTA_REF_BASE, ref num);
+					loader.AddDataSegment(SegmentType.SEG_TEMP_DELTA_REF_BASE, ref err);
 					irtsensorData2 = IIRDataServices.GetIRTSensorData(false, loader);
 				}
 				if (null != irtsensorData2)
@@ -315,10 +315,10 @@ namespace Selmetra.Thermography.IRImage
 			IS2Loader loader = _loader.Get();
 			IIRTemperatureData irtsensorData = IIRDataServices.GetIRTSensorData(true, loader);
 			IIRTemperatureData irtsensorData2 = IIRDataServices.GetIRTSensorData(false, loader);
-			int num = 0;
+			int err = 0;
 			if (null == irtsensorData)
 			{
-				loader.AddDataSegment(SegmentType.SEG_TEMP_DELTA_REF_P1, ref num);
+				loader.AddDataSegment(SegmentType.SEG_TEMP_DELTA_REF_P1, ref err);
 				IIRTemperatureData irtsensorData3 = IIRDataServices.GetIRTSensorData(true, loader);
 				if (null != irtsensorData3 && null != irtsensorData2)
 				{
@@ -660,12 +660,12 @@ namespace Selmetra.Thermography.IRImage
 			[return: MarshalAs(UnmanagedType.U1)]
 			public override bool ReadUltraContrastModeField()
 			{
-				bool flag = base.ReadUltraContrastModeField();
-				if (_privatePaletteScaleSetupView && flag)
+				bool ultraContrastMode = base.ReadUltraContrastModeField();
+				if (_privatePaletteScaleSetupView && ultraContrastMode)
 				{
-					return flag;
+					return ultraContrastMode;
 				}
-				return flag;
+				return ultraContrastMode;
 			}
 
 			[return: MarshalAs(UnmanagedType.U1)]
