@@ -239,9 +239,9 @@ namespace Selmetra.Thermography.IRImage
                             newObj.LoadFilteredMinMaxValues();
                             // If the scan fails, the handle still owns the object, and
                             // handle.Dispose in finally disposes it.
-                            int num = newObj.IdentifyMinAndMaxOfTheSensor_Short(0, radiometryInfo.GetColdpointPixelIndex(), radiometryInfo.GetHotpointPixelIndex());
-                            err = num;
-                            if (num == 0)
+                            int scanErr = newObj.IdentifyMinAndMaxOfTheSensor_Short(0, radiometryInfo.GetColdpointPixelIndex(), radiometryInfo.GetHotpointPixelIndex());
+                            err = scanErr;
+                            if (scanErr == 0)
                             {
                                 pritara = handle.release();
                             }
