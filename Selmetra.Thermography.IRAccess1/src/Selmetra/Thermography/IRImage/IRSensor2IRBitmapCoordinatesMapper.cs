@@ -137,9 +137,9 @@ namespace Selmetra.Thermography.IRImage
         {
             // With a shift of at most 15, this is at most 32768 and does not overflow an int.
             // Example: factor -3 gives 1 << 3 = 8, so the zoom is 0.125.
-            int num = 1 << Math.Abs(zoomFactor);
+            int zoomMagnitude = 1 << Math.Abs(zoomFactor);
 
-            return (zoomFactor < 0) ? (float)(1.0 / num) : num;
+            return (zoomFactor < 0) ? (float)(1.0 / zoomMagnitude) : zoomMagnitude;
         }
 
         /// <summary>
@@ -169,18 +169,18 @@ namespace Selmetra.Thermography.IRImage
         {
             int widthMod = bitmapSize.Width / 16;
             int heightMod = bitmapSize.Height / 12;
-            int unused = Math.Min(widthMod, heightMod);
+            int ratio = Math.Min(widthMod, heightMod);
 
             // search for the largest power of two in the ratio
-            int temp = 0;
+            int exponent = 0;
             int min = 0;
             // Finds the largest power of two that does not exceed the ratio. If the ratio is 0 the
             // loop never runs and the result is 0, meaning no shrinking. The cap at 16 ends the
             // loop before the shift can overflow.
-            while (1 << temp <= unused)
+            while (1 << exponent <= ratio)
             {
-                min = temp;
-                if (++temp == 16)
+                min = exponent;
+                if (++exponent == 16)
                 {
                     break;
                 }
@@ -197,15 +197,15 @@ namespace Selmetra.Thermography.IRImage
         {
             int widthMod = 3200 / bitmapSize.Width;
             int heightMod = 2400 / bitmapSize.Height;
-            int unused = Math.Min(widthMod, heightMod);
+            int ratio = Math.Min(widthMod, heightMod);
 
             // search for the largest power of two in the ratio
-            int temp = 0;
+            int exponent = 0;
             int max = 0;
-            while (1 << temp <= unused)
+            while (1 << exponent <= ratio)
             {
-                max = temp;
-                if (++temp == 16)
+                max = exponent;
+                if (++exponent == 16)
                 {
                     break;
                 }
