@@ -145,9 +145,9 @@ namespace Selmetra.Thermography.IRAccess1
                     return false;
                 }
             }
-            bool flag = ((((this._irBitmapSize == other._irBitmapSize) && (this._fractionalZoom == other._fractionalZoom)) && ((this._bitmapObjectType == other._bitmapObjectType) && (this._bitmapFormat == other._bitmapFormat))) && (((this._irInterpolationMode == other._irInterpolationMode) && (this._vlInterpolationMode == other._vlInterpolationMode)) && (this._pipModeOverride == other._pipModeOverride))) && (this._blendingOverride == other._blendingOverride);
+            bool isEqual = ((((this._irBitmapSize == other._irBitmapSize) && (this._fractionalZoom == other._fractionalZoom)) && ((this._bitmapObjectType == other._bitmapObjectType) && (this._bitmapFormat == other._bitmapFormat))) && (((this._irInterpolationMode == other._irInterpolationMode) && (this._vlInterpolationMode == other._vlInterpolationMode)) && (this._pipModeOverride == other._pipModeOverride))) && (this._blendingOverride == other._blendingOverride);
             GC.KeepAlive(this);
-            return flag;
+            return isEqual;
         }
 
         public static System.Drawing.Imaging.PixelFormat[] SupportedBitmapFormats =>
@@ -273,8 +273,8 @@ namespace Selmetra.Thermography.IRAccess1
             // together may need a particular order to pass both checks.
             set
             {
-                float num = this._fractionalZoom;
-                if (num != value)
+                float currentZoom = this._fractionalZoom;
+                if (currentZoom != value)
                 {
                     Validators.IsValidFractionalZoomForIRBitmapSize(true, this._irBitmapSize, value);
                     this._fractionalZoom = value;
@@ -392,32 +392,32 @@ namespace Selmetra.Thermography.IRAccess1
         /// </summary>
         public static bool IsSupportedVLPortionInterpolationMode(bool throwOnError, InterpolationMode mode)
         {
-            bool flag = IRImgISI.IsSupportedVLInterpolationMode(mode);
-            if (!flag && throwOnError)
+            bool isSupported = IRImgISI.IsSupportedVLInterpolationMode(mode);
+            if (!isSupported && throwOnError)
             {
                 throw new IRAccessLibException(string.Format("Unsupported VL interpolation mode: {0}", (int) mode));
             }
-            return flag;
+            return isSupported;
         }
 
         public static bool IsSupportedIRPortionInterpolationMode(bool throwOnError, InterpolationMode mode)
         {
-            bool flag = IRImgISI.IsSupportedIRInterpolationMode(mode);
-            if (!flag && throwOnError)
+            bool isSupported = IRImgISI.IsSupportedIRInterpolationMode(mode);
+            if (!isSupported && throwOnError)
             {
                 throw new IRAccessLibException(string.Format("Unsupported IR interpolation mode: {0}", (int) mode));
             }
-            return flag;
+            return isSupported;
         }
 
         public static bool IsSupportedBitmapFormat(bool throwOnError, System.Drawing.Imaging.PixelFormat bitmapFormat)
         {
-            bool flag = IRImgISI.IsSupportedPixelFormat(bitmapFormat);
-            if (!flag && throwOnError)
+            bool isSupported = IRImgISI.IsSupportedPixelFormat(bitmapFormat);
+            if (!isSupported && throwOnError)
             {
                 throw new IRAccessLibException(string.Format("Unsupported bitmap format: {0}", (int) bitmapFormat));
             }
-            return flag;
+            return isSupported;
         }
     }
 }
