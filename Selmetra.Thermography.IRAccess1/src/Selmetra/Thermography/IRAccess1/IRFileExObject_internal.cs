@@ -691,13 +691,13 @@ namespace Selmetra.Thermography.IRAccess1
         /// Handles either an image or a movie object; any other loaded type is skipped without
         /// error.
         /// </summary>
-        private void PrepareForSave(bool flag)
+        private void PrepareForSave(bool persistingToDisk)
         {
             IRImgISI    imageObj    = _irObject as IRImgISI;
             
             if (null != imageObj)
             {
-                imageObj.PrepareForSave(flag);              
+                imageObj.PrepareForSave(persistingToDisk);              
             }
             else 
             {
@@ -705,7 +705,7 @@ namespace Selmetra.Thermography.IRAccess1
                 
                 if (null != movieObj)
                 {
-                    movieObj.PrepareForSave(flag);
+                    movieObj.PrepareForSave(persistingToDisk);
                 }
             }
             
