@@ -131,34 +131,34 @@ internal partial class PDataSegment : DataSegment, IIRSensorData
 
   public override int SerializeToFile(BufferedIO outStream, int outStreamOffset, ref int err)
   {
-    int num;
+    int result;
     if (outStream != null && outStreamOffset >= 0)
     {
       if (!this.IsInitialized())
       {
         err = 5023;
-        num = -1;
+        result = -1;
       }
       else
       {
         TI_FAMILY irDataFamily = this.GetDetectedTIDeviceFamily();
         if (irDataFamily == TI_FAMILY.TI_ANTARES_FAMILY)
-          num = this.SerializeToFileGladiatorTIFamilyPData(outStream, outStreamOffset, ref err);
+          result = this.SerializeToFileGladiatorTIFamilyPData(outStream, outStreamOffset, ref err);
         else if (irDataFamily == TI_FAMILY.TI_FAMILY_OMAP)
-          num = this.SerializeToFileNemesisTIFamilyPData(outStream, outStreamOffset, ref err);
+          result = this.SerializeToFileNemesisTIFamilyPData(outStream, outStreamOffset, ref err);
         else
         {
           err = 50;
-          num = -1;
+          result = -1;
         }
       }
     }
     else
     {
       err = 87;
-      num = -1;
+      result = -1;
     }
-    return num;
+    return result;
   }
 
   public virtual ushort GetIRDataWidth()
@@ -376,12 +376,12 @@ internal partial class PDataSegment : DataSegment, IIRSensorData
     uint versionU32 = this.GetSegmentVer32();
     if ((irDataFamily != TI_FAMILY.TI_ANTARES_FAMILY || versionU32 != 1U || irDataFormat != IR_DATA_FORMAT.IR_DATA_USHORT) && (irDataFamily != TI_FAMILY.TI_FAMILY_OMAP || versionU32 != 2U || irDataFormat != IR_DATA_FORMAT.IR_DATA_USHORT))
       return uint.MaxValue;
-    uint num = irDataHeight * irDataWidth * 2U;
+    uint pDataSize = irDataHeight * irDataWidth * 2U;
     // Zero, or a product that overflows into the sign bit, is not cached and gives uint.MaxValue.
-    if ((int) num > 0)
+    if ((int) pDataSize > 0)
     {
-      this.m_sizeOfPDataInMemory = (int) num;
-      return num;
+      this.m_sizeOfPDataInMemory = (int) pDataSize;
+      return pDataSize;
     }
     return uint.MaxValue;
   }
