@@ -24,11 +24,11 @@ internal partial class RomulusImageInfo_V2 : RomulusImageInfoRoot
 		bool result = default(bool);
 		if (GetIS2DataEmbeddedVersion() == 2 && GetIS2DataEmbeddedSize() == 332 && GetIRLensType() == IRLENS_TYPE.IRLENS_TYPE_T250 && GetAddOnIRLensType() == ADDON_IRLENS_TYPE.ADDON_IRLENS_NONE)
 		{
-			long num = -1L;
+			long timestamp = -1L;
 			// The timestamp is the 8 bytes at offset 16. The offset check on 24 confirms those
 			// bytes lie inside the data.
-			num = (IsValidIS2DataOffset(24) ? (*(long*)((nint)GetIS2DataPtr() + 16)) : (-1));
-			if (IS2TimeUtils.IsValidTimestamp(num))
+			timestamp = (IsValidIS2DataOffset(24) ? (*(long*)((nint)GetIS2DataPtr() + 16)) : (-1));
+			if (IS2TimeUtils.IsValidTimestamp(timestamp))
 			{
 				TemperatureUnit displayTemperatureUnits = GetDisplayTemperatureUnits();
 				switch (displayTemperatureUnits)
