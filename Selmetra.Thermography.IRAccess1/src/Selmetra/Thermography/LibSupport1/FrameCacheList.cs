@@ -108,12 +108,12 @@ namespace Selmetra.Thermography.LibSupport1
 				int maxCapacity = m_maxCapacity;
 				if (maxCapacity <= 0 || newCapacity <= maxCapacity)
 				{
-					FrameCacheEntry[] array = NewStorage(newCapacity);
-					if (array == null)
+					FrameCacheEntry[] newStorage = NewStorage(newCapacity);
+					if (newStorage == null)
 					{
 						return 8;
 					}
-					ChangeStorage(array, newCapacity);
+					ChangeStorage(newStorage, newCapacity);
 					return 0;
 				}
 			}
