@@ -240,22 +240,22 @@ namespace Selmetra.Thermography.IRAccess1
             {
                 throw new InvalidOperationException();
             }
-            string str = this._privateProperties[guidPropertyIndex]._propertyValue;
-            if (str == null)
+            string propertyValue = this._privateProperties[guidPropertyIndex]._propertyValue;
+            if (propertyValue == null)
             {
                 Selmetra.Thermography.IRData.IStringProperty property = CreateOrGetPropertySegment(this._loader, this._privateProperties[guidPropertyIndex]._propertyName, false);
                 if (property != null)
                 {
                     this._privateProperties[guidPropertyIndex]._propertyValue = property.GetPropertyValue();
                 }
-                str = this._privateProperties[guidPropertyIndex]._propertyValue;
-                if (str == null)
+                propertyValue = this._privateProperties[guidPropertyIndex]._propertyValue;
+                if (propertyValue == null)
                 {
                     this._privateProperties[guidPropertyIndex]._propertyValue = string.Empty;
-                    str = string.Empty;
+                    propertyValue = string.Empty;
                 }
             }
-            return str;
+            return propertyValue;
         }
 
         public virtual void SetPrivateProperty(Guid propertyGuid, string propertyValue)
