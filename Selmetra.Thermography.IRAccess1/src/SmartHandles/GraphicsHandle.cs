@@ -41,21 +41,21 @@ namespace SmartHandles
 			// held.
 			if (graphics != _new_ptr)
 			{
-				int num;
+				int hasHandle;
 				if (graphics != null)
 				{
-					num = 1;
+					hasHandle = 1;
 				}
 				else
 				{
-					num = 0;
+					hasHandle = 0;
 				}
-				if ((byte)num != 0)
+				if ((byte)hasHandle != 0)
 				{
-					Graphics graphics2 = graphics;
-					if (graphics2 != null)
+					Graphics toDispose = graphics;
+					if (toDispose != null)
 					{
-						graphics2.Dispose();
+						toDispose.Dispose();
 					}
 				}
 				this.m_handle = _new_ptr;
@@ -69,21 +69,21 @@ namespace SmartHandles
 		private void ReleaseHandle()
 		{
 			Graphics graphics = this.m_handle;
-			int num;
+			int hasHandle;
 			if (graphics != null)
 			{
-				num = 1;
+				hasHandle = 1;
 			}
 			else
 			{
-				num = 0;
+				hasHandle = 0;
 			}
-			if ((byte)num != 0)
+			if ((byte)hasHandle != 0)
 			{
-				Graphics graphics2 = graphics;
-				if (graphics2 != null)
+				Graphics toDispose = graphics;
+				if (toDispose != null)
 				{
-					graphics2.Dispose();
+					toDispose.Dispose();
 				}
 			}
 			GC.KeepAlive(this);
@@ -91,16 +91,16 @@ namespace SmartHandles
 
 		private bool valid()
 		{
-			int num;
+			int hasHandle;
 			if (this.m_handle != null)
 			{
-				num = 1;
+				hasHandle = 1;
 			}
 			else
 			{
-				num = 0;
+				hasHandle = 0;
 			}
-			return (byte)num != 0;
+			return (byte)hasHandle != 0;
 		}
 
 		protected virtual void Dispose(bool disposing)

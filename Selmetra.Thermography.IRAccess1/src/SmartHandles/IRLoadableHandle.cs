@@ -34,21 +34,21 @@ namespace SmartHandles
 		private void ReleaseHandle()
 		{
 			IRLoadable irloadable = this.m_handle;
-			int num;
+			int hasHandle;
 			if (irloadable != null)
 			{
-				num = 1;
+				hasHandle = 1;
 			}
 			else
 			{
-				num = 0;
+				hasHandle = 0;
 			}
-			if ((byte)num != 0)
+			if ((byte)hasHandle != 0)
 			{
-				IRLoadable irloadable2 = irloadable;
-				if (irloadable2 != null)
+				IRLoadable toDispose = irloadable;
+				if (toDispose != null)
 				{
-					(irloadable2).Dispose();
+					(toDispose).Dispose();
 				}
 			}
 			GC.KeepAlive(this);
@@ -56,16 +56,16 @@ namespace SmartHandles
 
 		private bool valid()
 		{
-			int num;
+			int hasHandle;
 			if (this.m_handle != null)
 			{
-				num = 1;
+				hasHandle = 1;
 			}
 			else
 			{
-				num = 0;
+				hasHandle = 0;
 			}
-			return (byte)num != 0;
+			return (byte)hasHandle != 0;
 		}
 
 		protected virtual void Dispose(bool disposing)

@@ -45,21 +45,21 @@ namespace SmartHandles
 		private void ReleaseHandle()
 		{
 			IS2SegmentDescriptor iS2SegmentDescriptor = this.m_handle;
-			int num;
+			int hasHandle;
 			if (iS2SegmentDescriptor != null)
 			{
-				num = 1;
+				hasHandle = 1;
 			}
 			else
 			{
-				num = 0;
+				hasHandle = 0;
 			}
-			if ((byte)num != 0)
+			if ((byte)hasHandle != 0)
 			{
-				IS2SegmentDescriptor iS2SegmentDescriptor2 = iS2SegmentDescriptor;
-				if (iS2SegmentDescriptor2 != null)
+				IS2SegmentDescriptor toDispose = iS2SegmentDescriptor;
+				if (toDispose != null)
 				{
-					iS2SegmentDescriptor2.Dispose();
+					toDispose.Dispose();
 				}
 			}
 			GC.KeepAlive(this);
@@ -67,16 +67,16 @@ namespace SmartHandles
 
 		private bool valid()
 		{
-			int num;
+			int hasHandle;
 			if (this.m_handle != null)
 			{
-				num = 1;
+				hasHandle = 1;
 			}
 			else
 			{
-				num = 0;
+				hasHandle = 0;
 			}
-			return (byte)num != 0;
+			return (byte)hasHandle != 0;
 		}
 
 		protected virtual void Dispose(bool disposing)
@@ -113,21 +113,21 @@ namespace SmartHandles
 			// handle pointing at a disposed object.
 			if (iS2SegmentDescriptor != _new_ptr)
 			{
-				int num;
+				int hasHandle;
 				if (iS2SegmentDescriptor != null)
 				{
-					num = 1;
+					hasHandle = 1;
 				}
 				else
 				{
-					num = 0;
+					hasHandle = 0;
 				}
-				if ((byte)num != 0)
+				if ((byte)hasHandle != 0)
 				{
-					IS2SegmentDescriptor iS2SegmentDescriptor2 = iS2SegmentDescriptor;
-					if (iS2SegmentDescriptor2 != null)
+					IS2SegmentDescriptor toDispose = iS2SegmentDescriptor;
+					if (toDispose != null)
 					{
-						iS2SegmentDescriptor2.Dispose();
+						toDispose.Dispose();
 					}
 				}
 				this.m_handle = _new_ptr;

@@ -70,9 +70,9 @@ namespace SmartHandles
 
         private unsafe bool valid()
         {
-            bool temp = m_handle != null;
+            bool isValid = m_handle != null;
             GC.KeepAlive(this);
-            return temp;
+            return isValid;
         }
 
         protected virtual void Dispose(bool A_0)
