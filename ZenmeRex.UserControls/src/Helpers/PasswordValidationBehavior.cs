@@ -47,7 +47,7 @@ namespace ZenmeRex.UserControls.Helpers
             if (!(AssociatedObject.DataContext is ZenmeRexCatelViewModelBase viewModel))
                 return;
 
-            // Only an ZenmeRexCatelViewModelBase context raises Validated, so other contexts refresh the
+            // Only a ZenmeRexCatelViewModelBase context raises Validated, so other contexts refresh the
             // error only when the password changes.
             viewModel.Validated += OnViewModelValidated;
         }
