@@ -8,6 +8,7 @@ using ZenmeRex.DAL.Interface;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Assets.Defualt;
 using ZenmeRex.ModelEntities.CloudSyncronization;
+using ZenmeRex.ModelEntities.CloudSyncronization.Default;
 using ZenmeRex.ModelEntities.DevExpressReports;
 using ZenmeRex.ModelEntities.Measurements;
 using ZenmeRex.ModelEntities.CnxModelEntities.Default;
@@ -159,6 +160,21 @@ namespace ZenmeRex.DAL.Tests
             Assert.Equal(new[] { hall.ContainerId }, _db.Assets.GetChildrenContainerIds(root.ContainerId));
             Assert.Equal("Pump", _db.Assets.GetAssetsByContainerId(hall.ContainerId).Single().AdminDesc);
             Assert.Equal("Hall", _db.Assets.GetContainerNameBasedOnId(hall.ContainerId));
+        }
+
+        [Fact]
+        public void AssetListOffsetIsStoredApartFromTheContainerOffset()
+        {
+            var org = Guid.NewGuid().ToString();
+            Assert.True(_db.Assets.AddAssetSyncStatusInformation(new AssetSyncInformation(0, SyncStatusInfoDataType.ThermalImage), org));
+
+            Assert.True(_db.Assets.UpdateUpdatedAssetConatinerOffset(7, org));
+            Assert.True(_db.Assets.UpdateUpdatedAssetListOffset(40, org));
+
+            Assert.True(_db.Assets.GetUpdatedAssetListOffset(org, out var listOffset));
+            Assert.Equal(40, listOffset);
+            Assert.True(_db.Assets.GetUpdatedAssetConatinerOffset(org, out var containerOffset));
+            Assert.Equal(7, containerOffset);
         }
 
         [Fact]

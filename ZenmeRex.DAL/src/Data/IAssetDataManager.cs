@@ -38,6 +38,12 @@ namespace ZenmeRex.DAL.Data
         bool UpdateUpdatedAssetConatinerOffset(SQLiteCommand cmd, int offset, string orgID);
 
         /// <summary>
+        /// Keeps the paging offset reached while fetching the updated asset list for an
+        /// organization.
+        /// </summary>
+        bool UpdateUpdatedAssetListOffset(SQLiteCommand cmd, int offset, string orgID);
+
+        /// <summary>
         /// Records the time to send as the if-modified-since value on the next asset sync for the
         /// organization.
         /// </summary>

@@ -872,18 +872,14 @@ namespace ZenmeRex.DAL.Default
                 {
                     using (SQLiteCommand agentTxCmd = txManager.BeginTransaction())
                     {
-                        // This writes through UpdateUpdatedAssetConatinerOffset, which is the same
-                        // manager call used for the container offset, and it logs under that name
-                        // as well. As shown, the list offset and the container offset go through
-                        // the same write.
-                        var status = this._assetDataManager.UpdateUpdatedAssetConatinerOffset(agentTxCmd, offset, orgID);
+                        var status = this._assetDataManager.UpdateUpdatedAssetListOffset(agentTxCmd, offset, orgID);
                         this.CompleteTransaction(txManager, status);
                         return status;
                     }
                 }
                 catch (Exception ex)
                 {
-                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateUpdatedAssetConatinerOffset", ex);
+                    ZenmeRexLogger.Logger.LogException("FAILED:UpdateUpdatedAssetListOffset", ex);
                     txManager.RollbackTransaction();
                     throw;
                 }

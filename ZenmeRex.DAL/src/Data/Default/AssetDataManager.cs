@@ -253,6 +253,22 @@ namespace ZenmeRex.DAL.Data.Default
         }
 
         /// <summary>
+        /// Stores the paging offset for the updated asset list. It only changes an existing
+        /// organisation row and returns false when the organisation has none.
+        /// </summary>
+        public bool UpdateUpdatedAssetListOffset(SQLiteCommand cmd, int offset, string orgID)
+        {
+            Func<DbCommand, bool> query = (query1) => {
+
+                query1.Parameters.Add(new SQLiteParameter("@UpdatedAssetListOffset", offset));
+                query1.Parameters.Add(new SQLiteParameter("@OrganizationID", orgID));
+                query1.CommandText = @"UPDATE AssetContainerSyncInformation SET UpdatedAssetListOffset=@UpdatedAssetListOffset WHERE OrganizationID=@OrganizationID"; return query1.ExecuteNonQuery() > 0;
+            };
+
+            return QueryDatabase(cmd, query);
+        }
+
+        /// <summary>
         /// A plain INSERT, so a second row for the same key fails and the catch logs it and returns
         /// false. Use UpdateAssetRootContainerOrganizationInformation to change an existing row.
         /// </summary>
