@@ -4,6 +4,7 @@ using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using Xunit;
+using ZenmeRex.DAL.Data.Default;
 using ZenmeRex.DAL.Interface;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Assets.Defualt;
@@ -216,6 +217,21 @@ namespace ZenmeRex.DAL.Tests
 
             Assert.False(Dal.CreateUserIfNotExist(new User { UserId = id, Email = "second@example.org" }));
             Assert.Equal("first@example.org", Dal.GetUserDetailsByUserId(id).Email);
+        }
+
+        [Fact]
+        public void SeedingAnExistingUserKeepsItsOtherColumns()
+        {
+            var id = Guid.NewGuid().ToString();
+            Assert.True(Dal.CreateUserIfNotExist(new User { UserId = id, Email = "kept@example.org", OrganizationId = "org-1", Token = "token-1" }));
+
+            using (var connection = new SQLiteConnection("Data Source=" + FileUtils.DataBasePath))
+            {
+                connection.Open();
+                Assert.False(new SqliteDataManager(_db.EnumMapping).CreateUserIfNotExist(connection.CreateCommand(), id, "other@example.org", "", "", null, "secret", "Other", null, null, UserDeployment.UnKnown, "org-1", 0, null));
+            }
+
+            Assert.Equal("token-1", Dal.GetAllUsers(false).Single(u => u.Item1.UserId == id).Item1.Token);
         }
 
         [Fact]

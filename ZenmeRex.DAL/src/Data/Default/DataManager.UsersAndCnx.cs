@@ -78,9 +78,8 @@ namespace ZenmeRex.DAL.Data.Default
             );
         }
         /// <summary>
-        /// INSERT OR REPLACE means an existing row with the same key is deleted and reinserted. Any
-        /// Users column not in this column list, such as Token, UserSettings or LengthUnit, goes
-        /// back to its default. So despite the name, an existing user is overwritten, not kept.
+        /// INSERT OR IGNORE keeps an existing row with the same key as it is and returns false, so
+        /// columns not in this column list, such as Token, UserSettings or LengthUnit, are kept.
         /// </summary>
         public bool CreateUserIfNotExist(SQLiteCommand cmd, string userAccountId, string username, string roleId,
             string jobRoleId, string measurementsFolder, string password, string fullName, string phoneNumber, string countryId, UserDeployment deployment, string organizationID, int temperatureUnit, DateTime? lastSyncTime)
@@ -108,7 +107,7 @@ namespace ZenmeRex.DAL.Data.Default
                     query.Parameters.Add(new SQLiteParameter("@Deployment", (int)deployment));
                     query.Parameters.Add(new SQLiteParameter("@organizationId", organizationID));
                     query.Parameters.Add(new SQLiteParameter("@temperatureUnit", temperatureUnit));
-                    query.CommandText = @"INSERT OR REPLACE INTO Users (UserAccountId, Username, RoleId, JobRoleId, MeasurementsFolder, SyncLastRunTime,Password,FullName,PhoneNumber,CountryId, Deployment,OrganizationID,TemperatureUnit,ServicePassword)
+                    query.CommandText = @"INSERT OR IGNORE INTO Users (UserAccountId, Username, RoleId, JobRoleId, MeasurementsFolder, SyncLastRunTime,Password,FullName,PhoneNumber,CountryId, Deployment,OrganizationID,TemperatureUnit,ServicePassword)
                                     VALUES (@userAccountId, @username, @roleId, @jobRoleId, @measurementsFolder, @syncLastRunTime, @password,@fullName,@phoneNumber,@countryId,@Deployment,@organizationId,@temperatureUnit,@servicePassword)";
                     return ExecuteNonQuery(query);
                 }
