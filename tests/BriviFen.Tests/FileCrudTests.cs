@@ -1,12 +1,18 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using BriviFen.Base;
+using BriviFen.Configuration;
 using BriviFen.CustomException;
 using BriviFen.FileSystems;
 using BriviFen.Locator;
+using BriviFen.Model.DeviceSpecific;
 using BriviFen.Model.Files;
 using BriviFen.Models;
+using BriviFen.Services;
+using BriviFen.Services.Default;
 using Unity.Resolution;
 using Xunit;
 
@@ -64,6 +70,50 @@ namespace BriviFen.Tests
                 Assert.Throws<InvalidDataException>(() => crud.Delete(""));
                 Assert.True(crud.WriteToLocaloDevice(source, Path.Combine(folder, "drive.tar")));
                 Assert.False(crud.WriteToLocaloDevice(Path.Combine(folder, "missing"), Path.Combine(folder, "x")));
+            }
+        }
+
+        /// <summary>Keeps the urls asked for; lists one firmware release and fails its download.</summary>
+        sealed class UrlRecorder : SelvevoNetworkManager, INetworkManager
+        {
+            public readonly List<string> Urls = new List<string>();
+            public new string Get(string url, Dictionary<string, string> headers = null) { Urls.Add(url); return "<list><version>v2.0</version></list>"; }
+            public new bool DownloadLargeFileToTempFile(string url, int offset, int byteCount, string tempFilename, CancellationToken cancelToken,
+                Action<long, long> downloadProgressDelegate, string accept = "") { Urls.Add(url); return false; }
+        }
+
+        /// <summary>The default locator, but with the recorder as network manager.</summary>
+        sealed class RecorderLocator : IServiceLocator
+        {
+            private readonly IServiceLocator _inner = new DefaultServiceLocator();
+            public readonly UrlRecorder Recorder = new UrlRecorder();
+            public T Get<T>() where T : IBaseLocator => typeof(T) == typeof(INetworkManager) ? (T)(object)Recorder : _inner.Get<T>();
+            public T Get<T>(ParameterOverride parameterOverride) => _inner.Get<T>(parameterOverride);
+            public T Get<T>(ResolverOverride[] resolverOverride) => _inner.Get<T>(resolverOverride);
+            public T Get<T>(string id, ParameterOverride parameterOverride) => _inner.Get<T>(id, parameterOverride);
+        }
+
+        [Fact]
+        public void Rover_FirmwareListAndFilesAreFetchedOverHttps()
+        {
+            var previous = AppServiceLocator.ServiceLocator;
+            var locator = new RecorderLocator();
+            AppServiceLocator.ServiceLocator = locator;
+            try
+            {
+                var rover = new RoverDevice
+                {
+                    Model = "DS701", FirmwareVersion = "1.0", Address = "http://127.0.0.1:18765", LocalDrivePath = TempFolder(),
+                    Config = locator.Get<ISelmetraConfigurationManager>().GetConfigByIp("http://127.0.0.1:18765")
+                };
+                Assert.True(rover.CheckForFirmwareUpdates().Result);
+                Assert.Throws<AggregateException>(() => rover.UpdateFirmware(CancellationToken.None, (done, total, files) => { }).Wait());
+                Assert.EndsWith("/2.0.tar", locator.Recorder.Urls.Last());
+                Assert.All(locator.Recorder.Urls, url => Assert.StartsWith("https://", url));
+            }
+            finally
+            {
+                AppServiceLocator.ServiceLocator = previous;
             }
         }
 

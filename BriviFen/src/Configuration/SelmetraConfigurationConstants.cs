@@ -38,7 +38,7 @@ namespace BriviFen.Configuration
         internal const string UPDATE = "update";
         internal const string AUTHENTICATE = "authenticate";
         internal const string LOCK_STATUS = "lockstatus";
-        internal const string ROVER_UPADTE_BASE_URL = "http://downloads.example/SmartView/TUpdates/videoscope";
+        internal const string ROVER_UPADTE_BASE_URL = "https://downloads.example/SmartView/TUpdates/videoscope";
         internal const string BETA = "/beta";
         internal const string DS703FC = "/DS703FC.xml";
         internal const string DS701FC = "/DS701FC.xml";

@@ -175,16 +175,16 @@ namespace BriviFen.Model.DeviceSpecific
         {
             if (Model.ToLower().Contains("ds703"))
             {
-                return "http://assets.toolmaker.example/SmartView/TUpdates/videoscope/DS703FC.xml";
+                return "https://assets.toolmaker.example/SmartView/TUpdates/videoscope/DS703FC.xml";
             }
 
-            return "http://assets.toolmaker.example/SmartView/TUpdates/videoscope/DS701FC.xml";
+            return "https://assets.toolmaker.example/SmartView/TUpdates/videoscope/DS701FC.xml";
         }
 
         private string GetTargetFileUrl()
         {
             var isDS703 = Model.ToLower().Contains("ds703");
-            return "http://assets.toolmaker.example/SmartView/TUpdates/videoscope";
+            return "https://assets.toolmaker.example/SmartView/TUpdates/videoscope";
         }
 
         private void UpdateTool(CancellationToken cancelToken, Action<long, long, int> onUpdatingDelegete)
