@@ -223,6 +223,21 @@ namespace ZenmeRex.MeasurementSyncronizeService.Tests
             Assert.Equal("%PDF report", File.ReadAllText(FileUtils.GetLocalFilePath(FileUtils.GetReportLocation(user.Email), report.pdfDataFile)));
         }
 
+        [Fact]
+        public void A_report_change_kept_back_by_a_local_edit_is_not_reported_as_saved()
+        {
+            var userId = _sync.SignIn(true);
+            var client = new ReportServiceClient(new WebApiClient());
+            client.Login_SC(_sync.Dal.GetAllUsers(true).Single(x => x.Item1.UserId == userId).Item1);
+            var db = new ReportDBController();
+            var download = ((ZenmeRex.CloudSyncronizer.DevExpressReport.Interface.IReportSyncronizationHandlerFactory)new ReportSyncronizationHandlerFactory(client)).GetReportDownloadHandler(CancellationToken.None);
+            var report = new ReportDTO { reportId = Guid.NewGuid().ToString(), coverTitle = "Survey", objectStatusId = Active };
+            Assert.True(download.ProcessDownload(null, new List<ReportDTO> { report }).HandlerResults.Single().IsSuccess);
+            db.UpdateNonDevExpressReportDataStatus(LocalDataStatus.Modified, report.reportId);
+
+            Assert.False(download.ProcessDownload(null, new List<ReportDTO> { report }).HandlerResults.Single().IsSuccess);
+        }
+
         /// <summary>Asks the running sync to stop at its first wait.</summary>
         private class Stopper : ZenmeRex.Utils.Interface.IThreadSleeper
         {

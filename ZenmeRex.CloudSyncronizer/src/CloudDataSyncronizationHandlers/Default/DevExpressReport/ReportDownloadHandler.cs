@@ -26,8 +26,8 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.DevE
         #region Private Methods
         /// <summary>
         /// The record is marked DOWNLOADED before saving, so a stored copy never looks like a
-        /// pending local change. The data is returned even when the save or file download fails, so
-        /// callers see success whenever the data was not null.
+        /// pending local change. Null is returned when the save fails or is skipped; a failed file
+        /// download does not undo the save, so the data is still returned then.
         /// </summary>
         private object ProcessNonDevExpressReport(INonDevExpressReportData reportData, SaveCommandType cmdType)
         {
@@ -61,7 +61,7 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Default.DevE
                 }
                 return reportData;
             }
-            return reportData;
+            return null;
         }
 
         private bool DownloadReportFileFromAmazon(INonDevExpressReportData reportData)
