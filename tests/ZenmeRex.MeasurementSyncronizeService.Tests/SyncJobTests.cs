@@ -238,6 +238,40 @@ namespace ZenmeRex.MeasurementSyncronizeService.Tests
             Assert.False(download.ProcessDownload(null, new List<ReportDTO> { report }).HandlerResults.Single().IsSuccess);
         }
 
+        /// <summary>An acoustic survey of the user in the cloud as its file name; its .as2 is put in the store only when stored.</summary>
+        private MeasurementDto CloudSurvey(string userId, string group, string detail, string name, bool stored)
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(_sync.Folder, Guid.NewGuid().ToString())).FullName;
+            File.WriteAllText(Path.Combine(folder, "Metadata.json"), "{\"captureMode\":\"LEAQ\",\"version\":\"1.0\",\"instrument\":{\"type\":\"II900\"},\"survey\":{\"timestamp\":1700000000000},\"tags\":{}}");
+            File.WriteAllBytes(Path.Combine(folder, "Thumbnail.jpg"), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg=="));
+            var survey = folder + ".as2";
+            new ICSharpCode.SharpZipLib.Zip.FastZip().CreateZip(survey, folder, false, null);
+            if (stored)
+                Assert.True(ServiceLocator.Default.ResolveType<IAmazonS3Plugin>().UploadFile(userId, userId + "/" + name, survey));
+            var header = new MeasurementHeaderDto { measHeaderId = group, measGroupId = group, userAccountId = userId, measTypeId = "MeasurementAcoustic", objectStatusId = Active, measFileName = name, measFile = userId + "/" + name,
+                acousticMeasurementDetail = new AcousticMeasurementDetailDto { detailId = detail, headerId = group, objectStatusId = Active, measFile = userId + "/" + name, metaData = File.ReadAllText(Path.Combine(folder, "Metadata.json")) } };
+            return new MeasurementDto { measGroupId = group, objectStatusId = Active, measurementHeader = new List<MeasurementHeaderDto> { header } };
+        }
+
+        [Fact]
+        public void A_renamed_survey_whose_file_fails_to_come_down_keeps_its_old_file_when_a_later_survey_is_saved()
+        {
+            FileUtils.DocumentPath = Path.Combine(_sync.Folder, "Documents"); // as the desktop sets it at its start
+            var userId = _sync.SignIn(true);
+            var client = new AcousticZenmeRexServiceClient(new WebApiClient());
+            client.Login_SC(_sync.Dal.GetAllUsers(true).Single(x => x.Item1.UserId == userId).Item1);
+            var download = new AcousticHandlerFactory(client).CreateDownloadHandler(CancellationToken.None);
+            string group = Guid.NewGuid().ToString(), detail = Guid.NewGuid().ToString();
+            download.ProcessDownloadMeasurements(new List<MeasurementDto> { CloudSurvey(userId, group, detail, "old.as2", true) });
+            var folder = ServiceLocator.Default.ResolveType<IDatabaseAccessFactory>().GetDataAccessLayer<IFileManagementDataAccessLayer>().GetUserFolderInformation().Single(x => x.UserId == userId);
+            var old = FileUtils.GetLocalFilePath(Path.Combine(FileUtils.DocumentPath, folder.ParentFolder, folder.MailIdFolder, folder.CloudFolder), "old.as2");
+            Assert.True(File.Exists(old));
+
+            download.ProcessDownloadMeasurements(new List<MeasurementDto> { CloudSurvey(userId, group, detail, "new.as2", false), CloudSurvey(userId, Guid.NewGuid().ToString(), Guid.NewGuid().ToString(), "other.as2", true) });
+
+            Assert.True(File.Exists(old));
+        }
+
         /// <summary>Asks the running sync to stop at its first wait.</summary>
         private class Stopper : ZenmeRex.Utils.Interface.IThreadSleeper
         {

@@ -342,6 +342,9 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
                     // Delete from fswskip table based on result
                     DeleteFswSkipTableEntiresIfRequired(fswSkipTableList, deleteResult, writeResult);
 
+                    // Cleared first, so a name left by an earlier measurement whose save never
+                    // happened is not deleted after this one is saved.
+                    _oldFileNameToDelete = string.Empty;
                     if (isMeasurementAvailable)
                     {
                         // For an existing measurement the old name is kept now, while the database
@@ -924,9 +927,9 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
         #endregion Private Methods
 
         /// <summary>
-        /// This holds state between calls on the same instance. It is set only for existing
-        /// measurements that are downloaded, so a value left from an earlier measurement may still
-        /// be acted on in a later one.
+        /// This holds state between calls on the same instance. It is cleared for each measurement
+        /// whose file is downloaded and set only for existing ones, so only the measurement being
+        /// saved can act on it.
         /// </summary>
         private string _oldFileNameToDelete = string.Empty;
     }
