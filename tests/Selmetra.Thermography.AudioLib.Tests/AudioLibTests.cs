@@ -70,6 +70,15 @@ namespace Selmetra.Thermography.AudioLib.Tests
         }
 
         [Fact]
+        public void GladiatorStream_ReturnsEveryStoredByteAsByteSamples()
+        {
+            using (GladiatorAudioStream stream = new GladiatorAudioStream(new short[] { 5, -7 }, 0))
+            {
+                Assert.Equal(Pcm16(5, -7), (byte[])stream.GetHardwareCompatibleAudioData(0, typeof(byte)));
+            }
+        }
+
+        [Fact]
         public void GladiatorStream_ConvertsOtherWaveFormatsWhenImporting()
         {
             // 16 kHz 16-bit is neither device format: it is resampled to 8 kHz, every second frame kept.

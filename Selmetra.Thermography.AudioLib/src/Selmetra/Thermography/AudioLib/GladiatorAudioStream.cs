@@ -458,7 +458,7 @@ namespace Selmetra.Thermography.AudioLib {
                             readCount = (readCount >> 1) << 1;
 
                         if (sampleType == typeof(byte)) {
-                            for (int j = 0; j < readCount - 1; ++j) {
+                            for (int j = 0; j < readCount; ++j) {
                                 byteSamples[outCount] = buffer[j];
                                 ++outCount;
                             }
