@@ -74,6 +74,35 @@ namespace Selmetra.Thermography.IRAccess1.Tests
             }
         }
 
+        // A 100x100 visible image that supports PIP: its infrared field of view is 40x40 at
+        // (10, 10) full screen and at (30, 10) in PIP mode.
+        private sealed class VisibleLight : IVLData
+        {
+            public int ReadVLDataWidthField() => 100;
+            public int ReadVLDataHeightField() => 100;
+            public int ReadPIPModeAreaWidthField() => 50;
+            public int ReadPIPModeAreaHeightField() => 50;
+            public int ReadXParallaxOffsetField(bool pipMode) => 0;
+            public int ReadYParallaxOffsetField(bool pipMode) => 0;
+            public void WriteXParallaxOffsetField(bool pipMode, int offset) { }
+            public void WriteYParallaxOffsetField(bool pipMode, int offset) { }
+            public int ReadVLDataFlagsField() => IVLDataInfo.PIPModeSupportedFlag;
+            public int ReadMaxFOVRectWidthField() => 80;
+            public int ReadMaxFOVRectHeightField() => 80;
+            public System.Drawing.Image GetVLDataImage() => null;
+            public int GetFOV(bool pipMode, int fovOffsetX, int fovOffsetY, int maxFOVRectWidth, int maxFOVRectHeight, ref System.Drawing.Rectangle fovRect)
+            {
+                fovRect = new System.Drawing.Rectangle((pipMode ? 30 : 10) + fovOffsetX, 10 + fovOffsetY, 40, 40);
+                return 0;
+            }
+        }
+
+        [Fact]
+        public void FullScreenTravelLimitIsMeasuredFromTheFullScreenFieldOfView()
+        {
+            Assert.Equal(10, new VLData(new VisibleLight()).GetRemainingFOVTravelLimit(false, true, true));
+        }
+
         private static byte[] ReadAll(BufferedIO_RAM ram)
         {
             byte[] bytes = new byte[ram.GetDataSizeBytes()];

@@ -116,8 +116,8 @@ namespace Selmetra.Thermography.IRData
 			{
 				Rectangle tmp = Rectangle.Empty;
 
-				// The pipMode argument selects only which parallax offsets are read.
-				if (GetFOV(0 != ((_flags & VLPIPModeSupportedMask) >> VLPIPModeSupportedFlagIndex),
+				// The FOV and its parallax offsets are taken in the mode pipMode asks for.
+				if (GetFOV(pipMode,
 							_vlData.ReadXParallaxOffsetField(pipMode), 
 							_vlData.ReadYParallaxOffsetField(pipMode), 
 							ref tmp) != ErrorSuccess)
