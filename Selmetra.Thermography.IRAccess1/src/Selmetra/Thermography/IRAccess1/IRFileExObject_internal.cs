@@ -177,12 +177,12 @@ namespace Selmetra.Thermography.IRAccess1
                 // exception. A code with no flag set becomes a generic I/O exception.
                 if (0 != loaderErrCode)
                 {
-                    if (destination_was_media_read_only)
+                    if (destination_was_media_full)
                     {
                         LossOfIRFileException.Throw(loaderErrCode);
                     }
 
-                    if (destination_was_media_full)
+                    if (destination_was_media_read_only)
                     {
                         ReadOnlyException.ThrowReadOnlyMedia(null);
                     }

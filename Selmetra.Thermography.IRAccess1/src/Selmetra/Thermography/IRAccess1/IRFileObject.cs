@@ -380,7 +380,7 @@ namespace Selmetra.Thermography.IRAccess1
                 _irImage.PrepareForSave(true);
                 bool readOnlyMedia = false, readOnlyFile = false, postCloseState = false;
                 // The loader reports the failure cause through the three ref flags.
-                int err = _loader.Save(fileName, ref readOnlyMedia, ref readOnlyFile, ref postCloseState);
+                int err = _loader.Save(fileName, ref postCloseState, ref readOnlyFile, ref readOnlyMedia);
                 if (err != 0)
                 {
                     // The order sets precedence: a lost file wins over read-only media, and
