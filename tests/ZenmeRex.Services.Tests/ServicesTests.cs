@@ -197,5 +197,18 @@ namespace ZenmeRex.Services.Tests
             Assert.Equal(ExportDataTableResult.NullTable, result);
             Assert.False(File.Exists(path));
         }
+
+        [Fact]
+        public void Rows_appended_to_a_csv_file_come_without_the_metadata_again()
+        {
+            var path = Path.Combine(_cloud.Folder, "append.csv");
+            var metadata = new System.Collections.Generic.Dictionary<string, object> { { "Site", "Plant A" } };
+            new ZenmeRex.Services.Export.Default.CsvExporter<Tuple<string>>(new[] { Tuple.Create("one") }, metadata, ",").ExportToFile(path, false, true);
+            new ZenmeRex.Services.Export.Default.CsvExporter<Tuple<string>>(new[] { Tuple.Create("two") }, metadata, ",").ExportToFile(path, true, true);
+
+            var lines = System.Text.Encoding.Unicode.GetString(File.ReadAllBytes(path)).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+            Assert.Single(lines, line => line.StartsWith("Site,"));
+            Assert.Equal(4, lines.Length);
+        }
     }
 }

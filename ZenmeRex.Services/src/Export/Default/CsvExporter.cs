@@ -116,13 +116,13 @@ namespace ZenmeRex.Services.Export.Default
 
         public void ExportToFile(string path, bool isAppend, bool includeHeader)
         {
-            // An append to an existing file never writes the header again, so the header appears
-            // only once. Metadata rows are still written on every append.
+            // An append to an existing file writes neither the header nor the metadata rows again,
+            // so both appear only once, at the top.
             if (File.Exists(path) && isAppend)
             {
                 // Writes UTF-16 bytes without a byte-order mark, while WriteAllBytes on a new file
                 // also writes none, so readers must be told the encoding.
-                AppendAllBytes(path, Encoding.Unicode.GetBytes(Export(false)));
+                AppendAllBytes(path, Encoding.Unicode.GetBytes(new CsvExporter<T>(_objects, null, COMMA).Export(false)));
             }
             else
             {
