@@ -210,5 +210,26 @@ namespace ZenmeRex.Services.Tests
             Assert.Single(lines, line => line.StartsWith("Site,"));
             Assert.Equal(4, lines.Length);
         }
+
+        [Fact]
+        public void An_acoustic_survey_timestamp_is_stored_as_its_utc_time_in_any_time_zone()
+        {
+            var zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                var json = new ZenmeRex.ModelEntities.AcousticMeasurements.Default.AcousticMeasurementJsonData { CaptureMode = "Image", Survey = new ZenmeRex.ModelEntities.AcousticMeasurements.Default.Survey { Timestamp = 1600000000 } };
+                var detail = new ZenmeRex.Services.AcousticMeasurements.Default.AcousticMeasurementJsonToModelConverter(FileUtilInstance.Instance)
+                    .ConvertJsonObjectToDetailModel(new ZenmeRex.ModelEntities.AcousticMeasurements.Default.AcousticMeasurementDetail(), json, _cloud.Folder);
+
+                Assert.Equal(new DateTime(2020, 9, 13, 12, 26, 40), detail.AcousticMeasurementSurvey.SurveyDate);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+            }
+        }
     }
 }

@@ -58,11 +58,11 @@ namespace ZenmeRex.Services.AcousticMeasurements.Default
         /// </returns>
         private DateTime ConvertTicksToDateTime(long ticks)
         {
-            // The epoch is built as local time, so both callers call ToUniversalTime on the result
-            // before storing it.
+            // A Unix timestamp counts from the UTC epoch, so the result is already UTC and the
+            // callers' ToUniversalTime leaves it unchanged.
             var calendar = new GregorianCalendar();
 
-            var dateTime = new DateTime(1970, 1, 1, 0, 0, 0, 0, calendar, DateTimeKind.Local);
+            var dateTime = new DateTime(1970, 1, 1, 0, 0, 0, 0, calendar, DateTimeKind.Utc);
 
             try
             {
