@@ -432,11 +432,8 @@ namespace ThermalImaging.Plugin.ViewModels
                     // and an unchanged point raises nothing.
                     if (getMarker.CenterPixelPoint != points[0])
                     {
-                        // OnShapeChanged is raised before the new point is stored, so anything
-                        // handling it still reads the old position. The line, rectangle and
-                        // ellipse branches below keep the same order.
-                        getMarker.OnShapeChanged();
                         getMarker.CenterPixelPoint = points[0];
+                        getMarker.OnShapeChanged();
                     }
                 }
                 else if (Marker is LineMarker && points.Length == 2)
@@ -444,9 +441,9 @@ namespace ThermalImaging.Plugin.ViewModels
                     var getMarker = (LineMarker)Marker;
                     if (getMarker.UpperLeftPixel != points[0] || getMarker.LowerRightPixel != points[1])
                     {
-                        getMarker.OnShapeChanged();
                         getMarker.UpperLeftPixel = points[0];
                         getMarker.LowerRightPixel = points[1];
+                        getMarker.OnShapeChanged();
                     }
                 }
                 else if (Marker is RectangleMarker && points.Length == 2)
@@ -454,9 +451,9 @@ namespace ThermalImaging.Plugin.ViewModels
                     var getMarker = (RectangleMarker)Marker;
                     if (getMarker.UpperLeftPixel != points[0] || getMarker.LowerRightPixel != points[1])
                     {
-                        getMarker.OnShapeChanged();
                         getMarker.UpperLeftPixel = points[0];
                         getMarker.LowerRightPixel = points[1];
+                        getMarker.OnShapeChanged();
                     }
                 }
                 else if (Marker is EllipseMarker && points.Length == 2)
@@ -464,9 +461,9 @@ namespace ThermalImaging.Plugin.ViewModels
                     var getMarker = (EllipseMarker)Marker;
                     if (getMarker.UpperLeftPixel != points[0] || getMarker.LowerRightPixel != points[1])
                     {
-                        getMarker.OnShapeChanged();
                         getMarker.UpperLeftPixel = points[0];
                         getMarker.LowerRightPixel = points[1];
+                        getMarker.OnShapeChanged();
                     }
                 }
                 else if (Marker is PolygonMarker && points.Length > 0)
