@@ -187,7 +187,8 @@ namespace DiagnosticScope.Plugin.Default
             if (connectedTools.Any())
             {
                 _connectedTools.AddRange(connectedTools);
-                OnToolsConnect?.Invoke(connectedTools);
+                if (!_isPauseScan)
+                    OnToolsConnect?.Invoke(connectedTools);
             }
         }
 

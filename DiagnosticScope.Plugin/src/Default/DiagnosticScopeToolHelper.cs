@@ -36,7 +36,7 @@ namespace DiagnosticScope.Plugin.Default
         public event ToolsDisconnect OnToolsDisconnect;
 
         /// <summary>
-        /// While true, the flag only marks a pause; connect events still go out.
+        /// While true, newly connected tools are kept but not announced.
         /// StartToolScanAndNotify clears it and replays every connected tool.
         /// </summary>
         protected bool _isPauseScan = false;
@@ -211,7 +211,8 @@ namespace DiagnosticScope.Plugin.Default
             if (!newDevices.Any()) return;
 
             _connectedTools.AddRange(newDevices);
-            OnToolsConnect?.Invoke(newDevices, null);
+            if (!_isPauseScan)
+                OnToolsConnect?.Invoke(newDevices, null);
         }
 
         private void SelmetraDeviceScanner_OnDeviceDisConnected(object sender, IEnumerable<ISelmetraDevice> e)
