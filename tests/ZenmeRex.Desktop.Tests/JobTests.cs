@@ -4,12 +4,14 @@ using System.Linq;
 using System.Text;
 using Catel.IoC;
 using Xunit;
+using ZenmeRex.Desktop.Services.InspectionRounds.Default;
 using ZenmeRex.Desktop.ViewModels;
 using ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.AssetCrud;
 using ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.ContainerCrud;
 using ZenmeRex.Desktop.ViewModels.InspectionRounds;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.InspectionRounds;
+using ZenmeRex.ModelEntities.InspectionRounds.Default;
 using ZenmeRex.ModelEntities.Membership;
 using ZenmeRex.ModelEntities.ReportGeneration;
 using ZenmeRex.Services.Assets;
@@ -125,6 +127,19 @@ namespace ZenmeRex.Desktop.Tests
             var stored = ServiceLocator.Default.ResolveType<IFcServicesFactory>().GetFcService<IInspectionRoundService>()
                 .GetInspectionClientDetailsByInspectionId(save.InspectionId);
             Assert.Equal(new[] { "Spring round", "Acme", "North" }, new[] { stored.Name, stored.ClientName, stored.SiteName });
+        }
+
+        [Fact]
+        public void The_assets_chosen_for_a_round_are_listed_in_their_order()
+        {
+            var organizationId = _desktop.SignIn().OrganizationId;
+            var group = new AssetContainerAddGroupViewModel(null, null) { NewName = "Round" };
+            group.SaveCommand.Execute(null);
+            var ids = new[] { "Fan", "Pump", "Valve" }.Select(name => AddAsset(organizationId, group.NewNodeId, name, null).AssetId).ToList();
+
+            var chosen = InspectionRoundViewModelCreator.Instance.CreateInspectionRoundSelectedAssetsViewModel(ids.Select(id => new IRAsset(id, true)), ids);
+
+            Assert.Equal(ids, chosen.SelectedAssetsViewModelData.Select(a => a.SelectedItemId));
         }
 
         [Fact]

@@ -280,14 +280,14 @@ namespace ZenmeRex.Desktop.VirtualizationFrameworkViewModel
 		{
 			switch (dataSelection)
 			{
-				case DataSelection.InitialData:
+				case DataSelection.Current:
 				{
 					// Both prefetches must finish before clearing, or a running task could add old
 					// items to the cleared lists.
 					CheckForPreviousSetRetrivalTaskCompletion();
 					CheckForNextSetRetrivalTaskCompletion();
 					ClearCurrentData();
-					var data = _selectedDataFrameworkModel.RetrieveData(DataSelection.InitialData);
+					var data = _selectedDataFrameworkModel.RetrieveData(DataSelection.Current);
 					PrepareCurrentData(data);
 					PrepareNextDataSet();
 					IsFirstPage = true;
