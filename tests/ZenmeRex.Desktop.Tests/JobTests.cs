@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Text;
+using System.Windows.Input;
 using Catel.IoC;
 using Xunit;
 using ZenmeRex.Desktop.Services.InspectionRounds.Default;
@@ -140,6 +141,27 @@ namespace ZenmeRex.Desktop.Tests
             var chosen = InspectionRoundViewModelCreator.Instance.CreateInspectionRoundSelectedAssetsViewModel(ids.Select(id => new IRAsset(id, true)), ids);
 
             Assert.Equal(ids, chosen.SelectedAssetsViewModelData.Select(a => a.SelectedItemId));
+        }
+
+        [Fact]
+        public void An_asset_moved_after_the_first_page_left_the_list_is_stored_where_it_is_shown()
+        {
+            var organizationId = _desktop.SignIn().OrganizationId;
+            var group = new AssetContainerAddGroupViewModel(null, null) { NewName = "Long round" };
+            group.SaveCommand.Execute(null);
+            var ids = Enumerable.Range(0, 180).Select(i => AddAsset(organizationId, group.NewNodeId, "Asset " + i, null).AssetId).ToList();
+            var chosen = InspectionRoundViewModelCreator.Instance.CreateInspectionRoundSelectedAssetsViewModel(ids.Select(id => new IRAsset(id, true)), ids);
+            // The list's paging and drag-drop commands, as its view binds them.
+            var load = (ICommand)chosen.GetType().GetProperty("LoadCommand").GetValue(chosen);
+            var move = (ICommand)chosen.GetType().GetProperty("MoveCommand").GetValue(chosen);
+
+            // Five pages down the list holds six of 30, more than its five: the first page is dropped.
+            for (var page = 0; page < 5; page++)
+                load.Execute("DOWN");
+            Assert.Equal(ids[30], chosen.SelectedAssetsViewModelData[0].SelectedItemId);
+            move.Execute(new KeyValuePair<int, int>(0, 1));
+
+            Assert.Equal(chosen.SelectedAssetsViewModelData.Select(a => a.SelectedItemId), ids.Skip(30));
         }
 
         [Fact]

@@ -224,7 +224,10 @@ namespace ZenmeRex.Desktop.ViewModels.InspectionRounds
             if (oldIndex >= 0 && oldIndex < selectedAssetIdsCount && newIndex < selectedAssetIdsCount)
             {
                 var movedAsset = _selectedAssetsViewModelData[oldIndex];
-                var movedAssetId = _selectedAssetIds[oldIndex];
+                // The indexes are places in the loaded window, which starts further down the id
+                // list once earlier pages have been dropped from it.
+                var windowStart = _selectedAssetIds.IndexOf(_selectedAssetsViewModelData[0].SelectedItemId);
+                var movedAssetId = _selectedAssetIds[windowStart + oldIndex];
                 // Moving down inserts after the target first, so removing the old slot shifts the
                 // item back onto newIndex; moving 2 to 5 inserts at 6 and then removes 2.
                 if (oldIndex < newIndex)
@@ -233,8 +236,8 @@ namespace ZenmeRex.Desktop.ViewModels.InspectionRounds
                     _selectedAssetsViewModelData.Insert(newIndex + 1, movedAsset);
                     _selectedAssetsViewModelData.RemoveAt(oldIndex);
 
-                    _selectedAssetIds.Insert(newIndex + 1, movedAssetId);
-                    _selectedAssetIds.RemoveAt(oldIndex);
+                    _selectedAssetIds.Insert(windowStart + newIndex + 1, movedAssetId);
+                    _selectedAssetIds.RemoveAt(windowStart + oldIndex);
                 }
                 else
                 {
@@ -249,8 +252,8 @@ namespace ZenmeRex.Desktop.ViewModels.InspectionRounds
 
                         // The id list gets the same insert and remove so the stored order matches
                         // what is shown.
-                        _selectedAssetIds.Insert(newIndex, movedAssetId);
-                        _selectedAssetIds.RemoveAt(newIndexPlus);
+                        _selectedAssetIds.Insert(windowStart + newIndex, movedAssetId);
+                        _selectedAssetIds.RemoveAt(windowStart + newIndexPlus);
                     }
                 }
             }
