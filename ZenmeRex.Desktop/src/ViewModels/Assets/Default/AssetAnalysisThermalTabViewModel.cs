@@ -40,17 +40,17 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
             switch (_settingsManager.SpecifiedTemparatureUnit)
             {
                 case TemparatureUnit.Celsius:
-                    convert = Is2Utils.ConvertTemperatureUnits(Selmetra.Thermography.IRAccess.TemperatureUnit.Kelvin, Selmetra.Thermography.IRAccess.TemperatureUnit.Fahrenheit, temperature);
-                    convert = Math.Round(convert, 1);
+                    // The stored value is in Celsius, as the chart's, so in the Celsius setting it
+                    // is only rounded, e.g. 36.64 becomes 36.6.
+                    convert = Math.Round(temperature, 1);
                     break;
                 case TemparatureUnit.Kelvin:
-                    convert = Is2Utils.ConvertTemperatureUnits(Selmetra.Thermography.IRAccess.TemperatureUnit.Celsius, Selmetra.Thermography.IRAccess.TemperatureUnit.Fahrenheit, temperature);
+                    convert = Is2Utils.ConvertTemperatureUnits(Selmetra.Thermography.IRAccess.TemperatureUnit.Kelvin, Selmetra.Thermography.IRAccess.TemperatureUnit.Celsius, temperature);
                     convert = Math.Round(convert, 1);
                     break;
                 case TemparatureUnit.Fahrenheit:
-                    // In the Farenheit setting the stored value is only rounded, e.g. 98.64
-                    // becomes 98.6.
-                    convert = Math.Round(temperature, 1);
+                    convert = Is2Utils.ConvertTemperatureUnits(Selmetra.Thermography.IRAccess.TemperatureUnit.Fahrenheit, Selmetra.Thermography.IRAccess.TemperatureUnit.Celsius, temperature);
+                    convert = Math.Round(convert, 1);
                     break;
             }
             return convert;
