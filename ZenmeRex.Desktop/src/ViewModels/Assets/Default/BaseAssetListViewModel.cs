@@ -678,10 +678,9 @@ namespace ZenmeRex.Desktop.ViewModels.Assets.Default
         protected virtual void OnFetchMoreExecute(object obj)
         {
             string data = obj as string;
-            // The default result is FirstPage. When neither branch runs (for example "UP" while
-            // already on the first page, or an unknown argument), IsFirstPage is still set to true
-            // below.
-            Page page = Page.First;
+            // The default result is NONE. When neither branch runs (for example "DOWN" on the
+            // last page, "UP" on the first page, or an unknown argument), no flag changes below.
+            Page page = Page.NONE;
 
             // The wait cursor covers only the synchronous RetrieveData call. It is restored before
             // the page flags are updated.
