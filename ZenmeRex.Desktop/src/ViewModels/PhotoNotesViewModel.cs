@@ -638,7 +638,7 @@ namespace ZenmeRex.Desktop.ViewModels
                                 {
                                     return;
                                 }
-                                oaNemesisImage.VisibleReferenceImages.Remove(selectedImage);
+                                oaNemesisImage.InfraredReferenceImages.Remove(selectedImage);
                             }
                             else
                             {
