@@ -138,16 +138,16 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
                     var yp = (initialLeftPos / 2) * yCount + initialTopPos;
                     // Keeps the bottom edge within 835 by moving the image up rather than
                     // shrinking it.
-                    if ((yp + ir.Height) > 835)
+                    if ((yp + ir.Height - ir.Start.Y) > 835)
                     {
-                        yp = (int)(835 - ir.Height);
+                        yp = (int)(835 - (ir.Height - ir.Start.Y));
                     }
 
-                    ir.Start = new Point(xp, yp);
                     // Width and Height here hold the right and bottom edge coordinates, so the
-                    // start offset is added to the size.
-                    ir.Width = xp + ir.Width;
-                    ir.Height = yp + ir.Height;
+                    // edges move with the start and the size stays the same.
+                    ir.Width = xp + ir.Width - ir.Start.X;
+                    ir.Height = yp + ir.Height - ir.Start.Y;
+                    ir.Start = new Point(xp, yp);
                     GraphicsList.Add(ir);
 
                     if (hastitle)
@@ -156,9 +156,9 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
                         if (title != null)
                         {
                             GraphicsList.Remove(title);
+                            title.Width = xp + title.Width - title.Start.X;
+                            title.Height = (yp - 40) + title.Height - title.Start.Y;
                             title.Start = new Point(xp, yp - 40);
-                            title.Width = xp + title.Width;
-                            title.Height = (yp - 40) + title.Height;
                             GraphicsList.Add(title);
                         }
                     }
@@ -171,9 +171,9 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
                             GraphicsList.Remove(note);
                             // ir.Height is already the bottom edge after the assignment above, so
                             // the note sits below that coordinate plus 5.
+                            note.Width = xp + note.Width - note.Start.X;
+                            note.Height = (ir.Height + 5) + note.Height - note.Start.Y;
                             note.Start = new Point(xp, ir.Height + 5);
-                            note.Width = xp + note.Width;
-                            note.Height = (ir.Height + 5) + note.Height;
                             GraphicsList.Add(note);
                         }
                     }
@@ -191,9 +191,9 @@ namespace ZenmeRex.Desktop.ViewModels.Template_Creation.Default
                             xp = x * xCount + initialTopPos;
 
                             GraphicsList.Remove(vl);
+                            vl.Width = xp + vl.Width - vl.Start.X;
+                            vl.Height = yp + vl.Height - vl.Start.Y;
                             vl.Start = new Point(xp, yp);
-                            vl.Width = xp + vl.Width;
-                            vl.Height = yp + vl.Height;
                             GraphicsList.Add(vl);
                         }
                     }
