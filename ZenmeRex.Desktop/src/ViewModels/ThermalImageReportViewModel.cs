@@ -43,32 +43,39 @@ namespace ZenmeRex.Desktop.ViewModels
         #endregion
         #region InitializationMethods
         /// <summary>
-        /// The current preview is always disposed first; only the "Reset" option builds a new stack
-        /// from the arguments kept by the constructor, so the same settings give a fresh preview.
+        /// Only the "Reset" option disposes the current preview and builds a new stack from the
+        /// arguments kept by the constructor, so the same settings give a fresh preview.
         /// </summary>
         private void PreviewViewModel_OnReloadRequested(object sender, string option)
         {
-            _homeViewModel.Dispose();
             if ("Reset".Equals(option))
             {
-            // On reset only the AdvanceNTR and thermal data services are registered; the acoustic
-            // setup and MeasurementCategoryInfo from the constructor are not rebuilt here.
+            _homeViewModel.Dispose();
+            // The data services and, for acoustic reports, MeasurementCategoryInfo are set up as
+            // in the constructor.
             Dictionary<MeasurementCategory, IImageMeasurementReportDataGenerationService> measurementsDataServices = new Dictionary<MeasurementCategory, IImageMeasurementReportDataGenerationService>();
+                var thermalReportMiddlePane = new ThermalReportSettingMiddlePaneViewModel(_thermalMeasurementDetailIds, _nonThermalMeasurementDetailIds, _templateSelected, _selectedReportType, measurementsDataServices,_isForTestProcess,_reportId);
                 if (_selectedReportType == ReportType.AdvanceNTR)
                 {
                     measurementsDataServices.Add(MeasurementCategory.Image, new NonThermalMeasurementReportDataGeneration());
+                }
+                else if (_selectedReportType == ReportType.DevExpress_BASIC_ACOUSTIC)
+                {
+                    measurementsDataServices.Add(MeasurementCategory.Image, new NonThermalMeasurementReportDataGeneration());
+                    measurementsDataServices.Add(MeasurementCategory.AcousticMeasurement, new AcousticMeasurementReportDataGenerationService());
+                    thermalReportMiddlePane.MeasurementCategoryInfo = _reportService.RetreiveMeasurementCategoryForMeasurements(_thermalMeasurementDetailIds);
                 }
                 else
                 {
                     measurementsDataServices.Add(MeasurementCategory.ThermalImage, new ThermalReportDataGeneration());
                 }
-                _homeViewModel = new ThermalReportPreviewViewModel(new ThermalReportToolBarViewModel(_reportName), new ThermalReportSettingsLeftPaneViewModel(_thermalMeasurementDetailIds, _nonThermalMeasurementDetailIds, _templateSelected, _selectedReportType,_isForTestProcess), new ThermalReportSettingMiddlePaneViewModel(_thermalMeasurementDetailIds, _nonThermalMeasurementDetailIds, _templateSelected, _selectedReportType, measurementsDataServices,_isForTestProcess,_reportId), new ThermalReportSettingsRightPaneViewModel(""), _templateSelected, _isForTestProcess);
-            }
+                _homeViewModel = new ThermalReportPreviewViewModel(new ThermalReportToolBarViewModel(_reportName), new ThermalReportSettingsLeftPaneViewModel(_thermalMeasurementDetailIds, _nonThermalMeasurementDetailIds, _templateSelected, _selectedReportType,_isForTestProcess), thermalReportMiddlePane, new ThermalReportSettingsRightPaneViewModel(""), _templateSelected, _isForTestProcess);
             (_homeViewModel as ThermalReportPreviewViewModel).OnCloseViewModel += OnThermalReportCloseViewModel;
             ((ThermalReportSettingMiddlePaneViewModel)(_homeViewModel as ThermalReportPreviewViewModel).PreviewViewModel).OnReloadRequested += PreviewViewModel_OnReloadRequested;
             // Set through the property so the view gets a change notification and rebinds to the
             // new stack.
             HomeViewModel = _homeViewModel;
+            }
 
         }
 
