@@ -273,12 +273,12 @@ namespace ZenmeRex.Desktop.ViewModels
                 // After that they are split across extra table-of-contents pages.
                 PrepareTocContent();
                 PrepareAdditionalTocPages();
-                // Appendix pages are added after the table-of-contents pages, so they appear last
-                // in the preview.
-                foreach (ThermalReportPreviewContentBaseViewModel viewModel in _newPageData)
-                {
-                    _previewViewModelData.Add(viewModel);
-                }
+            }
+            // Appendix pages are added after any table-of-contents pages, so they appear last
+            // in the preview.
+            foreach (ThermalReportPreviewContentBaseViewModel viewModel in _newPageData)
+            {
+                _previewViewModelData.Add(viewModel);
             }
 
             AddPreviewViewModelData();
