@@ -211,5 +211,17 @@ namespace ZenmeRex.Desktop.Tests
             Assert.Single(Ui.Current.Messages);
             Assert.True(storing);
         }
+
+        /// <summary>A pocket imager updates its firmware only over WiFi, so not through a device of another kind.</summary>
+        [Fact]
+        public void A_pocket_imager_reached_through_another_kind_of_device_cannot_update_its_firmware()
+        {
+            _desktop.SignIn();
+            using (var screen = new ToolViewModel(new Tool(new LiveTester(), "PTi120", "123", CommunicationChannel.USB, new object(), "PTi120"), null, null))
+            {
+                Assert.False(screen.UpdateFirmwareCommand.CanExecute(null));
+            }
+        }
+
     }
 }

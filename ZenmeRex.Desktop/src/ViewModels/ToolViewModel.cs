@@ -854,7 +854,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
             else if (IsPocketThermalImager)
             {
-                if ((Tool.Device as ISelmetraDevice).ConnectionType == ConnectionType.WIFI)
+                if ((Tool.Device as ISelmetraDevice)?.ConnectionType == ConnectionType.WIFI)
                 {
                     return true;
                 }
