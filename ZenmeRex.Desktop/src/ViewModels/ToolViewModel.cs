@@ -816,7 +816,14 @@ namespace ZenmeRex.Desktop.ViewModels
             // blocked during the clear.
             Tool.IsMemoryBeingCleaned = true;
             Download.CanExecute(null);
-            await DeleteAll();
+            try
+            {
+                await DeleteAll();
+            }
+            catch (Exception ex)
+            {
+                ZenmeRexLogger.Logger.LogException(nameof(OnClearMemoryExecute), ex);
+            }
             Tool.IsMemoryBeingCleaned = false;
             Download.CanExecute(null);
         }
