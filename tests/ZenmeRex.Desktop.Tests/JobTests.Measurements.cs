@@ -8,6 +8,7 @@ using Catel.Services;
 using CnxTool.Plugin.ToolTypes.Default;
 using Xunit;
 using ZenmeRex.Desktop.Services;
+using ZenmeRex.Desktop.Services.Default;
 using ZenmeRex.Desktop.ViewModels;
 using ZenmeRex.CommonServices.EnumMapping;
 using ZenmeRex.Language;
@@ -223,5 +224,17 @@ namespace ZenmeRex.Desktop.Tests
             }
         }
 
+        /// <summary>An assignment with no download before it fails: the screen shows it ended, and not as assigned.</summary>
+        [Fact]
+        public void A_failed_asset_assignment_is_shown_as_not_assigned()
+        {
+            var progress = new DownloadAndAssetAssignProgressViewModel(new CancellationTokenSource(), new ImportService(), null, null, "", true, false);
+
+            progress.ConnectivityContinueCommand.Execute(null);
+            Ui.Until(() => progress.ShowAssetAssignMessage);
+
+            Assert.True(progress.ShowAssetAssignMessage);
+            Assert.False(progress.IsAssetsAssigned);
+        }
     }
 }

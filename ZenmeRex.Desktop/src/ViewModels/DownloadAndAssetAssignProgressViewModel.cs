@@ -498,7 +498,7 @@ namespace ZenmeRex.Desktop.ViewModels
         /// <summary>
         /// Creates and Assigns downloaded measurement to assets.
         /// </summary>
-        private void ConnectivityContinueCommandMethod()
+        private async void ConnectivityContinueCommandMethod()
         {
             // Connectivity is checked at click time on the calling thread. On failure no step flag
             // changes, so the user can press Continue again.
@@ -514,13 +514,22 @@ namespace ZenmeRex.Desktop.ViewModels
                 IsMeasurementDownloadProcess = false;
                 IsConnectivityCheckProcess = false;
                 IsAssetAssignmentProcess = true;
-                // Assignment runs on the thread pool and the task is discarded. Its completion and
-                // any exception are not observed here, so the assignment result flags are not set
-                // by this method.
-                _ = Task.Run(() =>
-                  {
-                      _importService.AssignDownloadedMesurementToAssets();
-                  });                
+                // Assignment runs on the thread pool. A failure clears the assigned flag, and the
+                // message is shown once it ends either way.
+                try
+                {
+                    await Task.Run(() =>
+                      {
+                          _importService.AssignDownloadedMesurementToAssets();
+                      });
+                }
+                catch (Exception ex)
+                {
+                    Debug.WriteLine(ex);
+                    IsAssetsAssigned = false;
+                    AssetsAssignedMessage = LanguageLookup.GetString("ERROR_IN_ASSIGNING_ASSETS");
+                }
+                ShowAssetAssignMessage = true;
             }
             else
             {
