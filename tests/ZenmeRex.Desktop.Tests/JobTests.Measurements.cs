@@ -224,6 +224,25 @@ namespace ZenmeRex.Desktop.Tests
             }
         }
 
+        /// <summary>A tool that is unplugged while its files are listed.</summary>
+        private sealed class UnpluggedTester : BaseCnxToolType
+        {
+            public override IEnumerable<IToolFile> GetDirectoryContents(ITool tool, string path = null) => throw new IOException("The tool was unplugged.");
+        }
+
+        [Fact]
+        public void A_download_from_a_tool_unplugged_while_its_files_are_listed_ends_and_frees_the_menu()
+        {
+            _desktop.SignIn();
+            using (var screen = new ToolViewModel(new Tool(new UnpluggedTester(), "Ti480", "123", CommunicationChannel.USB, new object(), "Ti480"), null, null))
+            {
+                screen.DownloadFromTool();
+                Ui.Until(() => screen.CanPerformMenuOperation);
+
+                Assert.True(screen.CanPerformMenuOperation);
+            }
+        }
+
         /// <summary>An assignment with no download before it fails: the screen shows it ended, and not as assigned.</summary>
         [Fact]
         public void A_failed_asset_assignment_is_shown_as_not_assigned()

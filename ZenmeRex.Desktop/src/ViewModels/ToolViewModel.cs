@@ -1958,6 +1958,11 @@ namespace ZenmeRex.Desktop.ViewModels
                     return;
                 }
             }
+            catch (Exception ex)
+            {
+                _messageService.HidePleaseWaitHelper();
+                ZenmeRexLogger.Logger.LogException(nameof(DownloadFromTool), ex);
+            }
             finally
             {
                 // Runs even after cancelling the first dialog, so the menu is re-enabled and the
