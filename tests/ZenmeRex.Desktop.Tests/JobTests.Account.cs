@@ -59,6 +59,18 @@ namespace ZenmeRex.Desktop.Tests
         }
 
         [Fact]
+        public void A_new_email_is_taken_only_when_its_confirmation_matches()
+        {
+            var change = new ConfirmEmailViewModel { NewEmail = "ada@example.com", ConfirmNewEmail = "ada@example.org", CurrentPassword = "Secret1!" };
+            change.ChangeEmail.Execute(null);
+            Assert.False(change.IsClosed);
+
+            change.ConfirmNewEmail = "ada@example.com";
+            change.ChangeEmail.Execute(null);
+            Assert.True(change.IsClosed);
+        }
+
+        [Fact]
         public void The_user_signs_in_with_the_password_and_out_again()
         {
             var email = _desktop.SignIn().Email;

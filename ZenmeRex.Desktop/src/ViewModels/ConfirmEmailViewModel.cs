@@ -207,8 +207,8 @@ namespace ZenmeRex.Desktop.ViewModels
                 }
             }
 
-            // Each email field is only checked on its own; the shown checks never compare the two
-            // addresses to each other.
+            // The confirmation is checked on its own first; only a valid one is then compared with
+            // the new address.
             if (_validateConfirmNewEmail == true)
             {
 
@@ -224,6 +224,10 @@ namespace ZenmeRex.Desktop.ViewModels
                         validationResults.Add(FieldValidationResult.CreateErrorWithTag(nameof(ConfirmNewEmail), LanguageLookup.GetString("ERROR_TOO_LONG"), "CreateAccountValidation"));
                     }
                     else if (!ValidationUtils.IsValidEmail(this.ConfirmNewEmail))
+                    {
+                        validationResults.Add(FieldValidationResult.CreateErrorWithTag(nameof(ConfirmNewEmail), LanguageLookup.GetString("ERROR_INVALID_EMAIL"), "CreateAccountValidation"));
+                    }
+                    else if (!string.Equals(ConfirmNewEmail, NewEmail, StringComparison.OrdinalIgnoreCase))
                     {
                         validationResults.Add(FieldValidationResult.CreateErrorWithTag(nameof(ConfirmNewEmail), LanguageLookup.GetString("ERROR_INVALID_EMAIL"), "CreateAccountValidation"));
                     }
