@@ -1,16 +1,21 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Catel.IoC;
 using Xunit;
 using ZenmeRex.CommonServices.EnumMapping;
+using ZenmeRex.Desktop.Services.InspectionRounds.Default;
 using ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.AssetCrud;
 using ZenmeRex.Desktop.ViewModels.Assets.AssetCrudOperations.ContainerCrud;
 using ZenmeRex.Desktop.ViewModels.Assets.Default;
 using ZenmeRex.Desktop.ViewModels.Assets.Helper;
+using ZenmeRex.Desktop.ViewModels.InspectionRounds.Interface;
 using ZenmeRex.Language;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.ModelEntities.Assets;
 using ZenmeRex.ModelEntities.Assets.Defualt;
+using ZenmeRex.ModelEntities.InspectionRounds;
+using ZenmeRex.ModelEntities.InspectionRounds.Default;
 using ZenmeRex.Services.Assets;
 
 namespace ZenmeRex.Desktop.Tests
@@ -59,6 +64,21 @@ namespace ZenmeRex.Desktop.Tests
             var service = ServiceLocator.Default.ResolveType<IAssetService>();
             Assert.Equal(new[] { "Pump", "Spare pump 2" }, new[] { service.GetAssetDescriptionByAssetId(pump.AssetId), service.GetAssetDescriptionByAssetId(spare.AssetId) });
             Assert.Null(service.GetAssetDetailsBasedOnSerialNumber(organizationId, "SN-3"));
+        }
+
+        [Fact]
+        public void The_assets_left_in_a_round_keep_their_test_points_after_another_is_taken_out()
+        {
+            var organizationId = _desktop.SignIn().OrganizationId;
+            var group = new AssetContainerAddGroupViewModel(null, null) { NewName = "Round" };
+            group.SaveCommand.Execute(null);
+            var ids = new[] { "Fan", "Pump" }.Select(name => AddAsset(organizationId, group.NewNodeId, name, null).AssetId).ToList();
+            var fan = new IRAsset(ids[0], true) { SelectedTestPoints = new List<IIRTestPoint> { new IRTestPoint("Bearing", "Bearing", true) } };
+            var chosen = InspectionRoundViewModelCreator.Instance.CreateInspectionRoundSelectedAssetsViewModel(new[] { fan, new IRAsset(ids[1], true) }, ids);
+
+            chosen.DeleteSelectedAssets(new List<string> { ids[1] });
+
+            Assert.True(((IInspectionRoundSelectedAssetViewModel)chosen.SelectedAssetsViewModelData.Single()).IsTestPointAvailable);
         }
     }
 }

@@ -506,8 +506,16 @@ namespace ZenmeRex.Desktop.ViewModels.InspectionRounds
                         _selectedAssets.Remove(model);
                     }
                 }
-                // Refetches the current page so the removed assets leave the loaded collection.
+                // Refetches the current page so the removed assets leave the loaded collection; the
+                // rebuilt items get their measuring points and the page flags are read again.
                 _selectedDataFrameworkViewModel.RetriveData(DataSelection.Current);
+                foreach (var viewModel in _selectedAssetsViewModelData)
+                {
+                    UpdateInitialDataTestPointAvailability(viewModel);
+                }
+
+                IsFirstPage = _selectedDataFrameworkViewModel.IsFirstPage;
+                IsLastPage = _selectedDataFrameworkViewModel.IsLastPage;
 
             }
         }
