@@ -146,8 +146,8 @@ namespace ZenmeRex.Desktop.ViewModels
         }
 
         /// <summary>
-        /// Takes its services as arguments instead of resolving them; no message service is set
-        /// here, so a failed save would throw in the catch block.
+        /// Takes its services as arguments instead of resolving them; only the message service,
+        /// which a failed save shows its error through, is resolved here.
         /// </summary>
         internal NotesViewModel(string measurementDetailId, IMeasurementService measurementService, IEnumMappingService enumMappingService, IApplicationAuthenticationProvider authenticationProvider) : base(null)
         {
@@ -155,6 +155,7 @@ namespace ZenmeRex.Desktop.ViewModels
             this._measurementService = measurementService;
             this._authProvider = authenticationProvider;
             this._measurementDetailId = measurementDetailId;
+            this._messageService = base.CatelServiceLocator.ResolveType<IApplicationMessageService>();
             NewNoteComments = null;
             SaveNoteCommentsCommand = new Command(SaveNoteCommentsMethod);
             CancelNoteCommentsCommand = new Command(CancelNoteCommentsMethod);
