@@ -152,6 +152,15 @@ namespace Selmetra.Thermography.IRAccess1.Tests
         }
 
         [Fact]
+        public void RadiometricStillImageIsAssessedAsAStillImage()
+        {
+            int err = 0;
+            var file = FileWith(SegmentType.RADIOMETRICIMAGE, new byte[4], DataSerializer.littleEndianDataSerializer, TI_FAMILY.TI_FAMILY_OMAP);
+            using (var loader = IS2Loader.LoadIS2(file, 0u, ref err))
+                Assert.Equal(ImageTypes.IR_IMAGE_TYPE_STATIC, new IRFileExObject_internal().AssessFileContents(loader));
+        }
+
+        [Fact]
         public void SegmentListStopsAtItsCap()
         {
             using (var list = new SegmentList(1, 2, 5))

@@ -280,9 +280,9 @@ namespace Selmetra.Thermography.IRAccess1
 
         #region IRAccess Helper Methods
         /// <summary>
-        /// The checks run in order and the first segment type found wins: any radiometric segment
-        /// means a movie, any isothermal one means a still image, and otherwise the type is
-        /// unknown.
+        /// The checks run in order and the first segment type found wins: a radiometric movie
+        /// segment means a movie, a radiometric image or isothermal one means a still image, and
+        /// otherwise the type is unknown.
         /// </summary>
         internal virtual ImageTypes AssessFileContents(IS2Loader loader)
         {
@@ -290,7 +290,7 @@ namespace Selmetra.Thermography.IRAccess1
             
             if (0 <= loader.FindFirstSegmentOfType(SegmentType.RADIOMETRICIMAGE))
             {
-                fileType = ImageTypes.IR_IMAGE_TYPE_MOVIE;
+                fileType = ImageTypes.IR_IMAGE_TYPE_STATIC;
             }
             // radiometric movie?
             else if (0 <= loader.FindFirstSegmentOfType(SegmentType.FRLRADIOMETRICMOVIE))
