@@ -62,6 +62,29 @@ namespace Selmetra.Thermography.IRAccess.Tests
         }
 
         [Fact]
+        public void TranslateCalibrationData_ReadsJsonDecimalsWhateverTheCulture()
+        {
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            try
+            {
+                System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                var source = new Dictionary<string, object>
+                {
+                    { ZipFileLoader.GetKeyFor("ImageInfo.json"), new Dictionary<string, string> { { "MinCalTempC", "-10.5" }, { "MaxCalTempC", "120.5" } } },
+                };
+
+                var cd = Assert.IsType<CALIBRATION_DATA_VGPB>(DictionaryBufferHelperTranslator.TranslateCalibrationData(source));
+
+                Assert.Equal(-10.5f, cd.calRangesInfo[0].calRangeMinTempC);
+                Assert.Equal(120.5f, cd.calRangesInfo[0].maxDisplayableTempC);
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void CurveSet_SpansEveryCombinationAndDumpsFixedRecords()
         {
             var helper = new GuideIS2ExportHelper();

@@ -221,7 +221,7 @@ namespace Selmetra.Thermography.IRAccess.Utilities
                     {
                         string mincaltemp = String.Empty;
                         has_CalibrationData = cameraInfo.TryGetValue("MinCalTempC", out mincaltemp);
-                        float mincal = float.Parse(mincaltemp);
+                        float mincal = float.Parse(mincaltemp, System.Globalization.CultureInfo.InvariantCulture);
                         cri.calRangeMinTempC = mincal;
                     }
                     catch { }
@@ -229,7 +229,7 @@ namespace Selmetra.Thermography.IRAccess.Utilities
                     {
                         string maxcaltemp = String.Empty;
                         has_CalibrationData = cameraInfo.TryGetValue("MaxCalTempC", out maxcaltemp);
-                        float maxcal = float.Parse(maxcaltemp);
+                        float maxcal = float.Parse(maxcaltemp, System.Globalization.CultureInfo.InvariantCulture);
                         cri.calRangeMaxTempC = maxcal;
                     }
                     catch { }
@@ -239,7 +239,7 @@ namespace Selmetra.Thermography.IRAccess.Utilities
                         // The displayable limits are read from the same MinCalTempC and
                         // MaxCalTempC keys as the calibration limits, so both pairs end up equal.
                         has_CalibrationData = cameraInfo.TryGetValue("MinCalTempC", out mindispaytemp);
-                        float mindispay = float.Parse(mindispaytemp);
+                        float mindispay = float.Parse(mindispaytemp, System.Globalization.CultureInfo.InvariantCulture);
                         cri.minDisplayableTempC = mindispay;
                     }
                     catch { }
@@ -247,7 +247,7 @@ namespace Selmetra.Thermography.IRAccess.Utilities
                     {
                         string maxdisplaytemp = String.Empty;
                         has_CalibrationData = cameraInfo.TryGetValue("MaxCalTempC", out maxdisplaytemp);
-                        float maxdisplay = float.Parse(maxdisplaytemp);
+                        float maxdisplay = float.Parse(maxdisplaytemp, System.Globalization.CultureInfo.InvariantCulture);
                         cri.maxDisplayableTempC = maxdisplay;
                     }
                     catch { }
