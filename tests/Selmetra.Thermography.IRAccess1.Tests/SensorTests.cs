@@ -74,6 +74,47 @@ namespace Selmetra.Thermography.IRAccess1.Tests
             }
         }
 
+        // A one-pixel signed pyro sensor reading -5.
+        private sealed class Pyro : IRSensorSPyroData
+        {
+            public double Offset(bool tempInDoubles)
+            {
+                var area = new Rectangle(0, 0, 1, 1);
+                int err = 0;
+                using (MemoryBlock map = BuildTempMap(0, false, tempInDoubles, ref area, null, 0, ref err))
+                    return tempInDoubles ? *(double*)map.GetMemoryPtrDirect() : *(float*)map.GetMemoryPtrDirect();
+            }
+            public override MemoryBlock GetPixelDataMap(int frameIndex, int valueByteAlignment, bool getPIPScaledData, ref Rectangle areaOfInterest, ref int err)
+            {
+                MemoryBlock map = MemoryBlock.NewZeroed((uint)valueByteAlignment);
+                *(ushort*)map.GetMemoryPtrDirect() = unchecked((ushort)-5);
+                return map;
+            }
+            public override int GetLowestPossibleSensorValue(int selectedRange) => -32767;
+            public override int GetHighestPossibleSensorValue(int selectedRange) => 0x7fff;
+            public override float GetMinCalibratedTempC(int selectedRange) => 0f;
+            public override float GetMaxCalibratedTempC(int selectedRange) => 0f;
+            public override float GetMinDisplayTempC(int selectedRange) => 0f;
+            public override float GetMaxDisplayTempC(int selectedRange) => 0f;
+            public override float GetBackgroundTemp_MinTempC(int selectedRange) => 0f;
+            public override float GetBackgroundTemp_MaxTempC(int selectedRange) => 0f;
+            public override int GetMovieTimeOffsetInMilliseconds(int frameIndex) => 0;
+            public override float GetTransmissionCorrectionCoeff() => 1f;
+            public override void SetTransmissionCorrectionCoeff(float transmissionCorrectionCoeff) { }
+            public override int ConvertTempC2SensorValue(int frameIndex, float tempC, float em, float bgTempC, float transmissionCoeff, ref float sensorValue) => 0;
+            protected override int ComputeTempConversionTableForSensorDataRange(int lowSensorValue, int highSensorValue, void* conversionTable, float em, float transmissionCoeff, float bgTempC) => 0;
+        }
+
+        [Fact]
+        public void SignedPyroReadingBelowTheTableGivesTheSameOffsetAsFloatOrDouble()
+        {
+            using (var sensor = new Pyro())
+            {
+                Assert.Equal(-5.0, sensor.Offset(false));
+                Assert.Equal(-5.0, sensor.Offset(true));
+            }
+        }
+
         [Fact]
         public void ColourArrayPaintsTheScaleAndSaturatesAboveIt()
         {

@@ -104,12 +104,6 @@ namespace Selmetra.Thermography.IRImage
                             sensorValue = rawValue;
                         }
                         int tableIndex = sensorValue - firstSensorValueInConversionTable;
-                        // Only the double path clamps negative offsets to zero; the float path
-                        // lets them reach the wrap-around steps below.
-                        if (tableIndex < 0)
-                        {
-                            tableIndex = 0;
-                        }
                         if (lowestSensorValue > tableIndex)
                         {
                             // An index below the lowest value is raised in whole steps of 0x7fff
