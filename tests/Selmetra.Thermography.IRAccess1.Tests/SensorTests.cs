@@ -115,6 +115,51 @@ namespace Selmetra.Thermography.IRAccess1.Tests
             }
         }
 
+        // A one-pixel P data sensor reading 5, with a table from 10 whose entry for each offset is the offset.
+        private sealed class PSensor : IRSensorPData
+        {
+            public double Temp(bool tempInDoubles)
+            {
+                var area = new Rectangle(0, 0, 1, 1);
+                int err = 0;
+                float[] table = new float[21];
+                for (int i = 0; i < 21; i++)
+                    table[i] = i - 10;
+                fixed (float* t = table)
+                using (MemoryBlock map = BuildTempMap(0, false, tempInDoubles, ref area, t, 10, ref err))
+                    return tempInDoubles ? *(double*)map.GetMemoryPtrDirect() : *(float*)map.GetMemoryPtrDirect();
+            }
+            public override MemoryBlock GetPixelDataMap(int frameIndex, int valueByteAlignment, bool getPIPScaledData, ref Rectangle areaOfInterest, ref int err)
+            {
+                MemoryBlock map = MemoryBlock.NewZeroed((uint)valueByteAlignment);
+                *(ushort*)map.GetMemoryPtrDirect() = 5;
+                return map;
+            }
+            public override int GetLowestPossibleSensorValue(int selectedRange) => -10;
+            public override int GetHighestPossibleSensorValue(int selectedRange) => 10;
+            public override float GetMinCalibratedTempC(int selectedRange) => 0f;
+            public override float GetMaxCalibratedTempC(int selectedRange) => 0f;
+            public override float GetMinDisplayTempC(int selectedRange) => 0f;
+            public override float GetMaxDisplayTempC(int selectedRange) => 0f;
+            public override float GetBackgroundTemp_MinTempC(int selectedRange) => 0f;
+            public override float GetBackgroundTemp_MaxTempC(int selectedRange) => 0f;
+            public override int GetMovieTimeOffsetInMilliseconds(int frameIndex) => 0;
+            public override float GetTransmissionCorrectionCoeff() => 1f;
+            public override void SetTransmissionCorrectionCoeff(float transmissionCorrectionCoeff) { }
+            public override int ConvertTempC2SensorValue(int frameIndex, float tempC, float em, float bgTempC, float transmissionCoeff, ref float sensorValue) => 0;
+            protected override int ComputeTempConversionTableForSensorDataRange(int lowSensorValue, int highSensorValue, void* conversionTable, float em, float transmissionCoeff, float bgTempC) => 0;
+        }
+
+        [Fact]
+        public void PDataReadingBelowTheTableGivesTheSameTempAsFloatOrDouble()
+        {
+            using (var sensor = new PSensor())
+            {
+                Assert.Equal(-5.0, sensor.Temp(false));
+                Assert.Equal(-5.0, sensor.Temp(true));
+            }
+        }
+
         [Fact]
         public void ColourArrayPaintsTheScaleAndSaturatesAboveIt()
         {

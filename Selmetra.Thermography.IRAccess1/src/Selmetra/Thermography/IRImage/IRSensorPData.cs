@@ -468,7 +468,6 @@ namespace Selmetra.Thermography.IRImage
                         int sensorValue32 = MakeS32(sensorValue, sensorType);
 
                         int sensorTablePosition = sensorValue32 - firstSensorValueInConversionTable;
-                        sensorTablePosition = sensorTablePosition >= 0 ? sensorTablePosition : 0;
                         if (firstValidSensorValue > sensorTablePosition)
                         {
                             // values are too low
