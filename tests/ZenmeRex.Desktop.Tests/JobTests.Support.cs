@@ -1,7 +1,10 @@
 using System.Collections.Specialized;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Text;
+using System.Xml;
 using Catel.IoC;
 using Catel.Services;
 using Xunit;
@@ -9,6 +12,7 @@ using ZenmeRex.Desktop.ViewModels;
 using ZenmeRex.ModelEntities;
 using ZenmeRex.Services.Membership;
 using ZenmeRex.Services.S3Plugin;
+using ZenmeRex.Services.SoftwareUpdate;
 using ZenmeRex.Services.WebApiClients;
 
 namespace ZenmeRex.Desktop.Tests
@@ -94,6 +98,46 @@ namespace ZenmeRex.Desktop.Tests
             settings.SaveSettings.Execute(null);
 
             Assert.Equal(folder, new SettingsViewModel().MeasurementsFolder);
+        }
+
+        /// <summary>The slim update's download: it saves the bytes given and waits to be told it is done.</summary>
+        private class SlimDownload : IBasicWebClient
+        {
+            public AsyncCompletedEventHandler Completed { get; private set; }
+            public byte[] DownloadData(string url) => Encoding.UTF8.GetBytes("<ZenmeRexRelease/>");
+            public void DownloadFileAsync(string url, string path, AsyncCompletedEventHandler onDownloadFileCompleted, DownloadProgressChangedEventHandler onDownloadProgressChanged)
+            {
+                // Under Mono the program-data folder is relative, which the view model does not create.
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                File.WriteAllText(path, "not a zip");
+                Completed = onDownloadFileCompleted;
+            }
+            public void CancelAsync() { }
+            public void Dispose() { }
+        }
+
+        [Fact]
+        public void A_downloaded_slim_update_that_does_not_extract_is_not_offered_for_install()
+        {
+            var web = ServiceLocator.Default.ResolveType<IBasicWebClient>();
+            var updates = ServiceLocator.Default.ResolveType<ISoftwareUpdateManager>();
+            var release = new XmlDocument();
+            release.LoadXml("<ZenmeRexRelease><SLIM><Version>1.0.1</Version><UpdateFile>slim.zip</UpdateFile><Size>9</Size></SLIM></ZenmeRexRelease>");
+            updates.GetType().GetProperty("SlimUpdateReleaseXml").SetValue(updates, release);
+            var download = new SlimDownload();
+            ServiceLocator.Default.RegisterInstance<IBasicWebClient>(download);
+            try
+            {
+                var slim = new SlimUpdateViewModel(null);
+                slim.Download.Execute(null);
+                download.Completed(download, new AsyncCompletedEventArgs(null, false, null));
+                Assert.Equal(SoftwareUpdateStatus.ErrorRetrievevingUpdate, slim.UpdateStatus);
+            }
+            finally
+            {
+                ServiceLocator.Default.RegisterInstance(web);
+                updates.GetType().GetProperty("SlimUpdateReleaseXml").SetValue(updates, null);
+            }
         }
     }
 }

@@ -333,8 +333,7 @@ namespace ZenmeRex.Desktop.ViewModels
                 else
                 {
                     _softwareUpdateManager.UpdateSlimUpdateStatusDetails(Version, SlimUpdateStatus.Downloaded);
-                    ExtractFromZipFolder();
-                    UpdateStatus = SoftwareUpdateStatus.UpdateDownloaded;
+                    UpdateStatus = ExtractFromZipFolder() ? SoftwareUpdateStatus.UpdateDownloaded : SoftwareUpdateStatus.ErrorRetrievevingUpdate;
                 }
             }
             catch (Exception ex)
@@ -345,7 +344,7 @@ namespace ZenmeRex.Desktop.ViewModels
             }
         }
 
-        private void ExtractFromZipFolder()
+        private bool ExtractFromZipFolder()
         {
             try
             {
@@ -356,12 +355,14 @@ namespace ZenmeRex.Desktop.ViewModels
                 string[] slimUpdatefileNames = _fileUtilInstance.GetFiles(slimUpdateFile);
                 _softwareUpdateManager.UpdateSlimUpdateStatusDetails(Version, SlimUpdateStatus.Extracted);
                 _fileUtilInstance.DeleteFile(_zipFilePath);
+                return true;
             }
             catch (Exception ex)
             {
                 ZenmeRexLogger.Logger.LogException("ExtractFromZipFolder", ex);
                 _fileUtilInstance.DeleteFolder(_fileUtilInstance.Combine(_fileUtilInstance.GetSelmetraCommonProgramDataFolder(), "SlimUpdates"), true);
                 _softwareUpdateManager.UpdateSlimUpdateStatusDetails(Version, SlimUpdateStatus.None);
+                return false;
             }
         }
 
