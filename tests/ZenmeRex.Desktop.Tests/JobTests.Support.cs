@@ -1,19 +1,28 @@
+using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Xml;
 using Catel.IoC;
 using Catel.Services;
 using Xunit;
+using ZenmeRex.Desktop.Services.Default;
 using ZenmeRex.Desktop.ViewModels;
 using ZenmeRex.ModelEntities;
+using ZenmeRex.OpenAccessWrapper.IsiImageWrapper.Default;
+using ZenmeRex.OpenAccessWrapper.IsiImageWrapper.Interface;
 using ZenmeRex.Services.Membership;
 using ZenmeRex.Services.S3Plugin;
 using ZenmeRex.Services.SoftwareUpdate;
 using ZenmeRex.Services.WebApiClients;
+using ZenmeRex.Utils.Interface;
 
 namespace ZenmeRex.Desktop.Tests
 {
@@ -137,6 +146,30 @@ namespace ZenmeRex.Desktop.Tests
             {
                 ServiceLocator.Default.RegisterInstance(web);
                 updates.GetType().GetProperty("SlimUpdateReleaseXml").SetValue(updates, null);
+            }
+        }
+
+        private class NoSleep : IThreadSleeper
+        {
+            public void Sleep(int millisecondsTimeout) { }
+        }
+
+        /// <summary>
+        /// The asset-tag server is woken (its semaphore is there) but never answers. The downloaded list is
+        /// set as a tool download sets it: downloading from a tool names WPF's Mouse, which Mono cannot load.
+        /// </summary>
+        [Fact]
+        public void Assigning_downloaded_measurements_to_assets_ends_when_the_asset_tag_server_never_answers()
+        {
+            _desktop.SignIn();
+            using (new Semaphore(0, 1, "Global\\AssetTagServerSemaphore"))
+            {
+                var import = new ImportService { ThreadSleeper = new NoSleep() };
+                typeof(ImportService).GetField("_lstDownloadedImageAssetInfo", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(import,
+                    new List<IImageAssetInfo> { new ImageAssetInfo { SerialNumber = Guid.NewGuid().ToString("N"), ModelName = "II900", MeasurementId = "m1" } });
+
+                Assert.True(Task.Run(() => import.AssignDownloadedMesurementToAssets()).Wait(10000));
+                Assert.Equal(1, import.NewAssetsCount);
             }
         }
     }

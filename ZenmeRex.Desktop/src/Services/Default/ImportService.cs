@@ -75,7 +75,7 @@ namespace ZenmeRex.Desktop.Services.Default
         private bool _isDiagnosticScopeOrPocketThermalImager;
         private bool _thumbFilesAdded = false;
         private Dictionary<string, DateTime> _filesWithCaptureDate = new Dictionary<string, DateTime>();
-        private bool _isAssignAssetInProgress;
+        private volatile bool _isAssignAssetInProgress;
         private int _totalAssetsAssignedCount;
         private int _currentAssetsCount;
         private bool _assetAssignServerConnectionSuccess;
@@ -904,12 +904,16 @@ namespace ZenmeRex.Desktop.Services.Default
                     if (_assetAssignServerConnectionSuccess)
                     {
                         OnDownloadExecuting(_currentAssetsCount, _totalAssetsAssignedCount, "Asset Assignment");
-                        // Polls every 5 seconds until the server response event clears the flag;
-                        // with no response this blocks the calling thread indefinitely.
-                        while (_isAssignAssetInProgress)
+                        // Polls every 5 seconds until the server response event clears the flag,
+                        // and stops waiting after a minute with no response or progress.
+                        int lastAssetsCount = -1, idlePolls = 0;
+                        while (_isAssignAssetInProgress && idlePolls < 12)
                         {
                             ThreadSleeper.Sleep(5000);
+                            idlePolls = _currentAssetsCount == lastAssetsCount ? idlePolls + 1 : 0;
+                            lastAssetsCount = _currentAssetsCount;
                         }
+                        _isAssignAssetInProgress = false;
                         _assetAssignServerConnectionSuccess = false;
                     }
                 }
