@@ -2,7 +2,10 @@ namespace ZenmeRex.Desktop.ViewModels
 {
     using Base.Default;
     using ModelEntities;
+    using System;
     using System.Collections.Generic;
+    using System.Net;
+    using System.Threading.Tasks;
     using System.Windows.Input;
     using Catel.Collections;
     using Catel.IoC;
@@ -17,6 +20,7 @@ namespace ZenmeRex.Desktop.ViewModels
     using ZenmeRex.Services.NetworkMonitor.InternetConnectivityService;
     using ZenmeRex.Services.SoftwareUpdate;
     using ZenmeRex.Services.WebApiClients;
+    using ZenmeRex.Logger;
     using Catel.Services;
 
     /// <summary>
@@ -299,7 +303,8 @@ namespace ZenmeRex.Desktop.ViewModels
         /// Posts Feedback Data to Service
         /// </summary>
         /// <param name="authProvider">The auth provider.</param>
-        private void ComposeEmail(IApplicationAuthenticationProvider authProvider)
+        /// <returns>The service's reply, null when the send failed.</returns>
+        private Task<FeedbackDetailsResponseDTO> ComposeEmail(IApplicationAuthenticationProvider authProvider)
         {
             var feedbackDetails = new FeedbackDetailsDTO
             {
@@ -312,15 +317,13 @@ namespace ZenmeRex.Desktop.ViewModels
                 detailInfo = AdditionalInfo,
             };
 
-            // The send is started but not awaited. Its outcome is not observed here, so the
-            // confirmation below is shown whatever the service replies.
-            _zenmeRexClient.SendFeedbackEmailAsync(feedbackDetails);
+            return _zenmeRexClient.SendFeedbackEmailAsync(feedbackDetails);
         }
 
         /// <summary>
         /// Executes on send feedback.
         /// </summary>
-        private void OnSendFeedbackExecute()
+        private async void OnSendFeedbackExecute()
         {
             // An offline state turns the click into an information message, and the dialog stays
             // open so the user can retry.
@@ -332,7 +335,24 @@ namespace ZenmeRex.Desktop.ViewModels
             }
 
             //Send feedback
-            ComposeEmail(_autherAuthenticationProvider);
+            FeedbackDetailsResponseDTO response = null;
+            try
+            {
+                response = await ComposeEmail(_autherAuthenticationProvider);
+            }
+            catch (Exception ex)
+            {
+                ZenmeRexLogger.Logger.LogException("OnSendFeedbackExecute", ex);
+            }
+
+            // A failed send shows an error, and the dialog stays open so the user can retry.
+            if (response == null || response.httpStatusCode != HttpStatusCode.OK)
+            {
+                _messageService?.ShowError(LanguageLookup.GetString("SOMETHING_WENT_WRONG_TRY_AGAIN"),
+                    LanguageLookup.GetString("STR_ERROR"));
+                return;
+            }
+
             //close the view & send confirmation message to customer
             CloseViewModel(false);
             // The confirmation is shown after the view has been asked to close.
