@@ -293,9 +293,9 @@ namespace ZenmeRex.Desktop.ViewModels
         /// </summary>
         private async void GetIssueTypes()
         {
-            // Whatever the client returns in data is assigned as is; a null list leaves the issue
-            // type choice empty.
-            IssueTypes = (await _zenmeRexClient.GetIssueTypesAsync()).data;
+            // Whatever the client returns in data is assigned as is; a null list, or no reply when
+            // offline with no fresh cache, leaves the issue type choice empty.
+            IssueTypes = (await _zenmeRexClient.GetIssueTypesAsync())?.data;
         }
 
         /// <summary>
