@@ -272,6 +272,26 @@ namespace ZenmeRex.MeasurementSyncronizeService.Tests
             Assert.True(File.Exists(old));
         }
 
+        [Fact]
+        public void A_survey_renamed_in_the_cloud_only_in_letter_case_keeps_its_file()
+        {
+            FileUtils.DocumentPath = Path.Combine(_sync.Folder, "Documents"); // as the desktop sets it at its start
+            var userId = _sync.SignIn(true);
+            var client = new AcousticZenmeRexServiceClient(new WebApiClient());
+            client.Login_SC(_sync.Dal.GetAllUsers(true).Single(x => x.Item1.UserId == userId).Item1);
+            var download = new AcousticHandlerFactory(client).CreateDownloadHandler(CancellationToken.None);
+            string group = Guid.NewGuid().ToString(), detail = Guid.NewGuid().ToString();
+            download.ProcessDownloadMeasurements(new List<MeasurementDto> { CloudSurvey(userId, group, detail, "Motor.as2", true) });
+            var folder = ServiceLocator.Default.ResolveType<IDatabaseAccessFactory>().GetDataAccessLayer<IFileManagementDataAccessLayer>().GetUserFolderInformation().Single(x => x.UserId == userId);
+            var old = FileUtils.GetLocalFilePath(Path.Combine(FileUtils.DocumentPath, folder.ParentFolder, folder.MailIdFolder, folder.CloudFolder), "Motor.as2");
+            Assert.True(File.Exists(old));
+
+            // On the desktop's case-insensitive disk the old name is the downloaded file itself.
+            download.ProcessDownloadMeasurements(new List<MeasurementDto> { CloudSurvey(userId, group, detail, "motor.as2", true) });
+
+            Assert.True(File.Exists(old));
+        }
+
         /// <summary>Asks the running sync to stop at its first wait.</summary>
         private class Stopper : ZenmeRex.Utils.Interface.IThreadSleeper
         {

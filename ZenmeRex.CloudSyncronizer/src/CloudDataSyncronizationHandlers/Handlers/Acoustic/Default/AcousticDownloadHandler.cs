@@ -637,7 +637,9 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
             if (FileUtils.DirectoryExists(localUserIdPath))
             {
                 oldFileSystemPath = FileUtils.GetLocalFilePath(Path.Combine(localUserIdPath, userInfo.CloudFolder), originalFileName);
-                if (FileUtils.FileExists(oldFileSystemPath))
+                // A rename of the letter case only names the downloaded file itself on a
+                // case-insensitive disk, so it is not deleted.
+                if (FileUtils.FileExists(oldFileSystemPath) && !string.Equals(oldFileSystemPath, detail.LocalFilePath, StringComparison.OrdinalIgnoreCase))
                 {
                     var table = FillFswTableList(oldFileSystemPath, SyncFilesListType.DeleteQueue);
                     _cloudSyncDatabaseControllor.InsertIntoFswSkipTable(table);
@@ -734,9 +736,9 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Aco
             string renamedFileName = Path.GetFileNameWithoutExtension(detail.LocalFilePath);
             string deleteFileName = string.Empty;
             // The stored original name has no extension, so it is compared with the local name
-            // minus ".as2". When they are the same, an empty string is returned and nothing is
-            // deleted.
-            if (origFileName != renamedFileName)
+            // minus ".as2". When they are the same, ignoring letter case as the disk does, an empty
+            // string is returned and nothing is deleted.
+            if (!string.Equals(origFileName, renamedFileName, StringComparison.OrdinalIgnoreCase))
             {
                 deleteFileName = Path.Combine(Path.GetDirectoryName(detail.LocalFilePath), origFileName + ".as2");
             }
