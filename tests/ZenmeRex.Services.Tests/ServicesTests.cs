@@ -231,5 +231,18 @@ namespace ZenmeRex.Services.Tests
                 TimeZoneInfo.ClearCachedData();
             }
         }
+
+        [Fact]
+        public void A_video_survey_with_an_empty_pictures_list_converts_with_its_thumbnail_as_preview()
+        {
+            var json = new ZenmeRex.ModelEntities.AcousticMeasurements.Default.AcousticMeasurementJsonData { CaptureMode = "Video", Pictures = new string[0], Videos = new[] { "Video.mp4" }, Survey = new ZenmeRex.ModelEntities.AcousticMeasurements.Default.Survey { Timestamp = 1600000000 } };
+            var thumbnail = Path.Combine(_cloud.Folder, "Thumbnail.jpg");
+            File.WriteAllBytes(thumbnail, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg=="));
+
+            var group = new ZenmeRex.Services.AcousticMeasurements.Default.AcousticMeasurementJsonToModelConverter(FileUtilInstance.Instance)
+                .ConvertJsonObjectToModel(json, _cloud.Folder, Guid.NewGuid().ToString(), "MeasurementAcoustic", thumbnail, FcCloudMeasurement.No, "user");
+
+            Assert.NotEmpty(group.AcousticMeasurementDetail.Preview);
+        }
     }
 }

@@ -1154,7 +1154,7 @@ namespace ZenmeRex.Services.AcousticMeasurements.Default
                 ModelName = acousticMeasurementInstrument != null ? acousticMeasurementInstrument.Type : "II900",
                 Version = acousticMeasurementJsonData.Version,
                 AcousticMeasurementProfile = this.CreateProfileData(acousticMeasurementJsonData.Profile),
-                Preview = acousticMeasurementJsonData.Pictures is null
+                Preview = acousticMeasurementJsonData.Pictures is null || acousticMeasurementJsonData.Pictures.Length == 0
                     ? ConvertImagePathToByteArray(_fileUtilInstance.Combine(acousticMeasurementParsePath, "Thumbnail.jpg"))
                     : ConvertImagePathToByteArray(this.CombineWithinFolder(acousticMeasurementParsePath, acousticMeasurementJsonData.Pictures[0])),
                 ImageOrVideoPath = imageOrVideoPath,
