@@ -115,12 +115,12 @@ namespace ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.The
 
         /// <summary>
         /// When the cloud renamed the file, deletes the local file under the old name. An empty
-        /// stored name or an identical one (ordinal comparison) means nothing to do.
+        /// stored name or an identical one (ignoring letter case, as the disk does) means nothing to do.
         /// </summary>
         private void CheckRenameAndDeleteOldFile(IMeasurementDetail detail, string userId)
         {
             string OriginalFileNameFromCloud = _cloudSyncDatabaseControllor.GetOriginalName(detail.MeasDetailId);
-            if (string.IsNullOrEmpty(OriginalFileNameFromCloud) || string.Equals(OriginalFileNameFromCloud, detail.OriginalFileName, StringComparison.InvariantCulture)) { return; }
+            if (string.IsNullOrEmpty(OriginalFileNameFromCloud) || string.Equals(OriginalFileNameFromCloud, detail.OriginalFileName, StringComparison.OrdinalIgnoreCase)) { return; }
             // A null folder (no entry for this user) throws here, and the whole measurement is
             // abandoned and logged upstream.
             IUserFolder userFolder = ExtractCurrentUserFromUserFolder(userId);
