@@ -238,11 +238,11 @@ namespace ZenmeRex.MeasurementSyncronizeService.Tests
             Assert.False(download.ProcessDownload(null, new List<ReportDTO> { report }).HandlerResults.Single().IsSuccess);
         }
 
-        /// <summary>An acoustic survey of the user in the cloud as its file name; its .as2 is put in the store only when stored.</summary>
-        private MeasurementDto CloudSurvey(string userId, string group, string detail, string name, bool stored)
+        /// <summary>An acoustic survey of the user in the cloud as its file name; its .as2 is put in the store only when stored, with moreMetadata among its metadata fields.</summary>
+        private MeasurementDto CloudSurvey(string userId, string group, string detail, string name, bool stored, string moreMetadata = "")
         {
             var folder = Directory.CreateDirectory(Path.Combine(_sync.Folder, Guid.NewGuid().ToString())).FullName;
-            File.WriteAllText(Path.Combine(folder, "Metadata.json"), "{\"captureMode\":\"LEAQ\",\"version\":\"1.0\",\"instrument\":{\"type\":\"II900\"},\"survey\":{\"timestamp\":1700000000000},\"tags\":{}}");
+            File.WriteAllText(Path.Combine(folder, "Metadata.json"), "{\"captureMode\":\"LEAQ\",\"version\":\"1.0\",\"instrument\":{\"type\":\"II900\"},\"survey\":{\"timestamp\":1700000000000},\"tags\":{}" + moreMetadata + "}");
             File.WriteAllBytes(Path.Combine(folder, "Thumbnail.jpg"), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg=="));
             var survey = folder + ".as2";
             new ICSharpCode.SharpZipLib.Zip.FastZip().CreateZip(survey, folder, false, null);
@@ -290,6 +290,21 @@ namespace ZenmeRex.MeasurementSyncronizeService.Tests
             download.ProcessDownloadMeasurements(new List<MeasurementDto> { CloudSurvey(userId, group, detail, "motor.as2", true) });
 
             Assert.True(File.Exists(old));
+        }
+
+        [Fact]
+        public void A_survey_with_an_empty_pictures_list_comes_down_with_its_thumbnail_as_preview()
+        {
+            FileUtils.DocumentPath = Path.Combine(_sync.Folder, "Documents"); // as the desktop sets it at its start
+            var userId = _sync.SignIn(true);
+            var client = new AcousticZenmeRexServiceClient(new WebApiClient());
+            client.Login_SC(_sync.Dal.GetAllUsers(true).Single(x => x.Item1.UserId == userId).Item1);
+            string group = Guid.NewGuid().ToString(), detail = Guid.NewGuid().ToString();
+
+            new AcousticHandlerFactory(client).CreateDownloadHandler(CancellationToken.None)
+                .ProcessDownloadMeasurements(new List<MeasurementDto> { CloudSurvey(userId, group, detail, "Pump.as2", true, ",\"pictures\":[]") });
+
+            Assert.True(new CloudSyncDatabaseControllor(_sync.Dal).IsAcousticMeasurementDetailAvailable(userId, detail));
         }
 
         /// <summary>Asks the running sync to stop at its first wait.</summary>

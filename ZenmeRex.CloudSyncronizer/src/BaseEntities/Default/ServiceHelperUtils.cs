@@ -924,9 +924,9 @@ namespace ZenmeRex.CloudSyncronizer.BaseEntities.Default
             switch (type.MeasurementCategory)
             {
                 case MeasurementCategory.AcousticMeasurement:
-                    // The first listed picture is used when the Pictures list is present.
+                    // The first listed picture is used when the Pictures list has one.
                     // Otherwise the method falls back to Thumbnail.jpg in the extracted folder.
-                    var picturePath = acMetadata.Pictures != null ? fileUtilInstance.Combine(extractLoc, acMetadata.Pictures[0]) : fileUtilInstance.Combine(extractLoc, "Thumbnail.jpg");
+                    var picturePath = acMetadata.Pictures != null && acMetadata.Pictures.Length > 0 ? fileUtilInstance.Combine(extractLoc, acMetadata.Pictures[0]) : fileUtilInstance.Combine(extractLoc, "Thumbnail.jpg");
                     // A picture path that resolves outside the extraction folder gives an empty
                     // array. That array is not null, so no error message is set for it.
                     result.Preview = IsInsideFolder(extractLoc, picturePath) ? ConvertImagePathToByteArray(picturePath) : new byte[0];
