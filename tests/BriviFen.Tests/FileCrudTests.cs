@@ -10,6 +10,7 @@ using BriviFen.FileSystems;
 using BriviFen.Locator;
 using BriviFen.Model.DeviceSpecific;
 using BriviFen.Model.Files;
+using BriviFen.Model.Response;
 using BriviFen.Models;
 using BriviFen.Services;
 using BriviFen.Services.Default;
@@ -128,6 +129,17 @@ namespace BriviFen.Tests
                 Assert.Equal("/DCIM/IMG_1.JPG", entry.Filename);
                 Assert.Equal(2048u, entry.size);
                 Assert.Equal("1/1/2018", entry.ModDate);
+            }
+        }
+
+        [Fact]
+        public void Romulus_KeepsTheTimeOfDayOfAFlashAirFile()
+        {
+            using (var dev = new FakeDevice().On("GET /list?DIR=/", "WLANSD_FILELIST\r\n/,IMG_1.JPG,2048,32,19489,26658\r\n"))
+            {
+                var creator = new FlashAirResponseCreator(dev.Address, AppServiceLocator.ServiceLocator.Get<INetworkManager>());
+                var entry = (CameraDirEntry)Assert.Single(creator.GetAllFileEntries("/list?DIR=")).Value;
+                Assert.Equal(new DateTime(2018, 1, 1, 13, 1, 4), entry.ModifiedTimestamp);
             }
         }
 

@@ -142,8 +142,7 @@ namespace BriviFen.Model.Response
 			DateTime time = FlashAirUtils.DecodeTime(encodedTime);
 
 			file.moddate = dateTime.ToString("d", CultureInfo.GetCultureInfo("en-US"));
-			// The modification time is left empty, even though it is decoded above.
-			file.modtime = "";
+			file.modtime = time.ToString("T", CultureInfo.GetCultureInfo("en-US"));
 
 			var fileSize = 0U;
 			// A size that does not parse leaves size at 0.
