@@ -133,6 +133,18 @@ namespace BriviFen.Tests
         }
 
         [Fact]
+        public void Romulus_ListsEachFlashAirCardAgainAtItsOwnAddress()
+        {
+            using (var first = new FakeDevice().On("GET /list?DIR=/", "WLANSD_FILELIST\r\n/,IMG_1.JPG,2048,32,19489,0\r\n"))
+            using (var second = new FakeDevice().On("GET /list?DIR=/", "WLANSD_FILELIST\r\n/,IMG_2.JPG,2048,32,19489,0\r\n"))
+            {
+                Assert.Single(Crud("Romulus", first.Address).GetDirectoryContents("/list?DIR=").Item1);
+                Assert.Single(Crud("Romulus", first.Address).GetDirectoryContents("/list?DIR=").Item1);
+                Assert.Equal("/IMG_2.JPG", Assert.Single(Crud("Romulus", second.Address).GetDirectoryContents("/list?DIR=").Item1).Key);
+            }
+        }
+
+        [Fact]
         public void Romulus_KeepsTheTimeOfDayOfAFlashAirFile()
         {
             using (var dev = new FakeDevice().On("GET /list?DIR=/", "WLANSD_FILELIST\r\n/,IMG_1.JPG,2048,32,19489,26658\r\n"))

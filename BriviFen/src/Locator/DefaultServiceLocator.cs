@@ -32,7 +32,7 @@ namespace BriviFen.Locator
             _container.RegisterType<IConnectionManager, ConnectionManager>(new ContainerControlledLifetimeManager());
             _container.RegisterInstance<ISelmetraConfigurationManager>(SelmetraConfigurationManager.GetInstance());
             _container.RegisterType<IConnectedDeviceManager, ConnectedDeviceManager>(new ContainerControlledLifetimeManager());
-            _container.RegisterType<IFlashAirResponseCreator, FlashAirResponseCreator>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<IFlashAirResponseCreator, FlashAirResponseCreator>();
             _container.RegisterType<INetworkManager, SelvevoNetworkManager>();
             _container.RegisterType<INetworkServiceManager, SelmetraNetworkServiceManager>();
             _container.RegisterType<ISelmetraDeviceConnectionInfo, SelmetraDeviceConnectionInfo>();
