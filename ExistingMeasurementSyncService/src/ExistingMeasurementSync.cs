@@ -55,17 +55,20 @@ namespace ExistingMeasurementSyncService
         {
             // This from the original slim action service to wait for slim process to complete, before starting fms connect service.
             string filePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), SELMETRA, ZENMEREX, SLIM_UPDATE_DAT);
-            // Blocks OnStart while the update marker file exists, checking every 30 s. Startup
-            // does not finish until the file is gone.
-            while (File.Exists(filePath))
+            // Runs the update wait, the database wait and setup off the service thread so OnStart
+            // can return.
+            _existingMeasurementSyncTask = System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
-                Thread.Sleep(30000);
-            }
+                // Waits while the update marker file exists, checking every 30 s. The sync does
+                // not start until the file is gone.
+                while (File.Exists(filePath))
+                {
+                    Thread.Sleep(30000);
+                }
 
-            ZenmeRexLogger.Logger.SetLogPath(FCLogType.FCSyncService);
-
-            // Runs the database wait and setup off the service thread so OnStart can return.
-            _existingMeasurementSyncTask = System.Threading.Tasks.Task.Factory.StartNew(() => { StartMeasurementSync(); });
+                ZenmeRexLogger.Logger.SetLogPath(FCLogType.FCSyncService);
+                StartMeasurementSync();
+            });
         }
 
         /// <summary>

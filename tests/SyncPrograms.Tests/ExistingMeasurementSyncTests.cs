@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Specialized;
 using System.Data.SQLite;
+using System.IO;
 using System.Text;
 using System.Threading;
 using Catel.IoC;
@@ -89,6 +90,23 @@ namespace SyncPrograms.Tests
             Call(service, "OnStop");
 
             Assert.Equal("asset-" + headerId, _machine.Dal.GetAssetIdFromMeasurementDetail(headerId));
+        }
+
+        [Fact]
+        public void Starting_during_an_update_returns_at_once_and_syncs_once_the_update_is_done()
+        {
+            var marker = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), "Selmetra", "ZenmeRex", "slimupdate.dat");
+            Directory.CreateDirectory(Path.GetDirectoryName(marker));
+            File.WriteAllText(marker, "");
+            var service = new ExistingMeasurementSync();
+            var start = new Thread(() => Call(service, "OnStart", new object[] { new string[0] }));
+            start.Start();
+            var returned = start.Join(5000);
+            File.Delete(marker);
+
+            Assert.True(returned);
+            Assert.True(SpinWait.SpinUntil(() => Field<ExistingMeasurementSyncWrapper>(service, "_wrapper") != null, 60000));
+            Call(service, "OnStop");
         }
 
         [Fact]
