@@ -281,7 +281,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
 
                     using (Graphics imgBufferGraph = Graphics.FromImage(buffer))
                     {
-                        lock (OsdImage)
+                        lock (MyBitmapPool)
                         {
                             // The source is stretched to the fixed 640x480 buffer, whatever size
                             // each frame arrives in.
@@ -290,7 +290,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
 
                         if (onScreenDisplayCheckBox.Checked && OsdText != null)
                         {
-                            lock (OsdText)
+                            lock (MyBitmapPool)
                             {
                                 imgBufferGraph.DrawImage(OsdText, 0, 0, buffer.Width, buffer.Height);
                             }
@@ -626,7 +626,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
 
         /// <summary>
         /// Runs on the listener thread. Each received bitmap replaces the current frame of its type
-        /// under that bitmap's lock, and the replaced bitmap goes back to the pool. While paused,
+        /// under the pool's lock, and the replaced bitmap goes back to the pool. While paused,
         /// incoming frames are dropped, so the last shown frame stays on screen and can still be
         /// saved.
         /// </summary>
@@ -643,10 +643,10 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                 switch (imageType)
                 {
                     case 0: // image NO OVERLAY
-                        // The lock is taken on the bitmap being replaced, and RedrawScreen locks
-                        // the same object before drawing it. The swap therefore cannot happen
-                        // while that bitmap is being drawn.
-                        lock (OsdImage)
+                        // The lock is taken on the pool, and RedrawScreen locks the same object
+                        // before drawing. The swap therefore cannot happen while the current
+                        // bitmap is being drawn.
+                        lock (MyBitmapPool)
                         {
                             Bitmap imgNotNeeded = OsdImage;
 
@@ -661,7 +661,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
 
                         break;
                     case 1: // image WITH OVERLAY
-                        lock ((object)OsdText ?? MyBitmapPool)
+                        lock (MyBitmapPool)
                         {
                             Bitmap imgNotNeeded = OsdText;
 
