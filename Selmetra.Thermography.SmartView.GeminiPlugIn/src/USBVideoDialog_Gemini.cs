@@ -614,10 +614,10 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
                 {
                     case 0: // thermal
                         {
-                            // The lock is on the bitmap being replaced, which is the same object
-                            // RedrawScreen locks while drawing. Swapping under it keeps a frame
-                            // from being handed back to the pool while it is still being painted.
-                            lock (OsdImage)
+                            // The lock is on the pool, which RedrawScreen holds while drawing.
+                            // Swapping under it keeps a frame from being handed back to the pool
+                            // while it is still being painted.
+                            lock (MyBitmapPool)
                             {
                                 Bitmap oldImage = OsdImage;
                                 OsdImage = image;
@@ -632,7 +632,7 @@ namespace Selmetra.Thermography.SmartView.GeminiPlugIn
 
                     case 1: // osd
                         {
-                            lock ((object)OsdText ?? MyBitmapPool)
+                            lock (MyBitmapPool)
                             {
                                 Bitmap oldImage = OsdText;
                                 OsdText = image;
