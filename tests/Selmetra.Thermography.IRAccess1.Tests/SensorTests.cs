@@ -115,8 +115,8 @@ namespace Selmetra.Thermography.IRAccess1.Tests
             }
         }
 
-        // A one-pixel P data sensor reading 5, with a table from 10 whose entry for each offset is the offset.
-        private sealed class PSensor : IRSensorPData
+        // A one-pixel Gladiator sensor reading 5, with a table from 10 whose entry for each offset is the offset.
+        private sealed class PSensor : IRSensorGladiator
         {
             public double Temp(bool tempInDoubles)
             {
@@ -139,15 +139,6 @@ namespace Selmetra.Thermography.IRAccess1.Tests
             public override int GetHighestPossibleSensorValue(int selectedRange) => 10;
             public override float GetMinCalibratedTempC(int selectedRange) => 0f;
             public override float GetMaxCalibratedTempC(int selectedRange) => 0f;
-            public override float GetMinDisplayTempC(int selectedRange) => 0f;
-            public override float GetMaxDisplayTempC(int selectedRange) => 0f;
-            public override float GetBackgroundTemp_MinTempC(int selectedRange) => 0f;
-            public override float GetBackgroundTemp_MaxTempC(int selectedRange) => 0f;
-            public override int GetMovieTimeOffsetInMilliseconds(int frameIndex) => 0;
-            public override float GetTransmissionCorrectionCoeff() => 1f;
-            public override void SetTransmissionCorrectionCoeff(float transmissionCorrectionCoeff) { }
-            public override int ConvertTempC2SensorValue(int frameIndex, float tempC, float em, float bgTempC, float transmissionCoeff, ref float sensorValue) => 0;
-            protected override int ComputeTempConversionTableForSensorDataRange(int lowSensorValue, int highSensorValue, void* conversionTable, float em, float transmissionCoeff, float bgTempC) => 0;
         }
 
         [Fact]

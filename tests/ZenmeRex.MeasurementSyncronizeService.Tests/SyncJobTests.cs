@@ -7,6 +7,7 @@ using System.Threading;
 using Catel.IoC;
 using Xunit;
 using ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Acoustic.Default;
+using ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Base.Interface;
 using ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Cnx.Default;
 using ZenmeRex.CloudSyncronizer.CloudDataSyncronizationHandlers.Handlers.Thermal.Default;
 using ZenmeRex.CloudSyncronizer.Assets.Default;
@@ -253,18 +254,30 @@ namespace ZenmeRex.MeasurementSyncronizeService.Tests
             return new MeasurementDto { measGroupId = group, objectStatusId = Active, measurementHeader = new List<MeasurementHeaderDto> { header } };
         }
 
+        /// <summary>A download handler for acoustic surveys of a newly signed-in user, with the documents folder set as the desktop sets it at its start.</summary>
+        private IBaseDownloadHandler SignedInSurveyDownload(out string userId)
+        {
+            FileUtils.DocumentPath = Path.Combine(_sync.Folder, "Documents");
+            var id = userId = _sync.SignIn(true);
+            var client = new AcousticZenmeRexServiceClient(new WebApiClient());
+            client.Login_SC(_sync.Dal.GetAllUsers(true).Single(x => x.Item1.UserId == id).Item1);
+            return new AcousticHandlerFactory(client).CreateDownloadHandler(CancellationToken.None);
+        }
+
+        /// <summary>The local path of a file in the user's cloud folder.</summary>
+        private static string CloudFolderFile(string userId, string name)
+        {
+            var folder = ServiceLocator.Default.ResolveType<IDatabaseAccessFactory>().GetDataAccessLayer<IFileManagementDataAccessLayer>().GetUserFolderInformation().Single(x => x.UserId == userId);
+            return FileUtils.GetLocalFilePath(Path.Combine(FileUtils.DocumentPath, folder.ParentFolder, folder.MailIdFolder, folder.CloudFolder), name);
+        }
+
         [Fact]
         public void A_renamed_survey_whose_file_fails_to_come_down_keeps_its_old_file_when_a_later_survey_is_saved()
         {
-            FileUtils.DocumentPath = Path.Combine(_sync.Folder, "Documents"); // as the desktop sets it at its start
-            var userId = _sync.SignIn(true);
-            var client = new AcousticZenmeRexServiceClient(new WebApiClient());
-            client.Login_SC(_sync.Dal.GetAllUsers(true).Single(x => x.Item1.UserId == userId).Item1);
-            var download = new AcousticHandlerFactory(client).CreateDownloadHandler(CancellationToken.None);
+            var download = SignedInSurveyDownload(out var userId);
             string group = Guid.NewGuid().ToString(), detail = Guid.NewGuid().ToString();
             download.ProcessDownloadMeasurements(new List<MeasurementDto> { CloudSurvey(userId, group, detail, "old.as2", true) });
-            var folder = ServiceLocator.Default.ResolveType<IDatabaseAccessFactory>().GetDataAccessLayer<IFileManagementDataAccessLayer>().GetUserFolderInformation().Single(x => x.UserId == userId);
-            var old = FileUtils.GetLocalFilePath(Path.Combine(FileUtils.DocumentPath, folder.ParentFolder, folder.MailIdFolder, folder.CloudFolder), "old.as2");
+            var old = CloudFolderFile(userId, "old.as2");
             Assert.True(File.Exists(old));
 
             download.ProcessDownloadMeasurements(new List<MeasurementDto> { CloudSurvey(userId, group, detail, "new.as2", false), CloudSurvey(userId, Guid.NewGuid().ToString(), Guid.NewGuid().ToString(), "other.as2", true) });
@@ -275,15 +288,10 @@ namespace ZenmeRex.MeasurementSyncronizeService.Tests
         [Fact]
         public void A_survey_renamed_in_the_cloud_only_in_letter_case_keeps_its_file()
         {
-            FileUtils.DocumentPath = Path.Combine(_sync.Folder, "Documents"); // as the desktop sets it at its start
-            var userId = _sync.SignIn(true);
-            var client = new AcousticZenmeRexServiceClient(new WebApiClient());
-            client.Login_SC(_sync.Dal.GetAllUsers(true).Single(x => x.Item1.UserId == userId).Item1);
-            var download = new AcousticHandlerFactory(client).CreateDownloadHandler(CancellationToken.None);
+            var download = SignedInSurveyDownload(out var userId);
             string group = Guid.NewGuid().ToString(), detail = Guid.NewGuid().ToString();
             download.ProcessDownloadMeasurements(new List<MeasurementDto> { CloudSurvey(userId, group, detail, "Motor.as2", true) });
-            var folder = ServiceLocator.Default.ResolveType<IDatabaseAccessFactory>().GetDataAccessLayer<IFileManagementDataAccessLayer>().GetUserFolderInformation().Single(x => x.UserId == userId);
-            var old = FileUtils.GetLocalFilePath(Path.Combine(FileUtils.DocumentPath, folder.ParentFolder, folder.MailIdFolder, folder.CloudFolder), "Motor.as2");
+            var old = CloudFolderFile(userId, "Motor.as2");
             Assert.True(File.Exists(old));
 
             // On the desktop's case-insensitive disk the old name is the downloaded file itself.
@@ -295,14 +303,10 @@ namespace ZenmeRex.MeasurementSyncronizeService.Tests
         [Fact]
         public void A_survey_with_an_empty_pictures_list_comes_down_with_its_thumbnail_as_preview()
         {
-            FileUtils.DocumentPath = Path.Combine(_sync.Folder, "Documents"); // as the desktop sets it at its start
-            var userId = _sync.SignIn(true);
-            var client = new AcousticZenmeRexServiceClient(new WebApiClient());
-            client.Login_SC(_sync.Dal.GetAllUsers(true).Single(x => x.Item1.UserId == userId).Item1);
+            var download = SignedInSurveyDownload(out var userId);
             string group = Guid.NewGuid().ToString(), detail = Guid.NewGuid().ToString();
 
-            new AcousticHandlerFactory(client).CreateDownloadHandler(CancellationToken.None)
-                .ProcessDownloadMeasurements(new List<MeasurementDto> { CloudSurvey(userId, group, detail, "Pump.as2", true, ",\"pictures\":[]") });
+            download.ProcessDownloadMeasurements(new List<MeasurementDto> { CloudSurvey(userId, group, detail, "Pump.as2", true, ",\"pictures\":[]") });
 
             Assert.True(new CloudSyncDatabaseControllor(_sync.Dal).IsAcousticMeasurementDetailAvailable(userId, detail));
         }
