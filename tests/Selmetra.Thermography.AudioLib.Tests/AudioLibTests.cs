@@ -79,6 +79,15 @@ namespace Selmetra.Thermography.AudioLib.Tests
         }
 
         [Fact]
+        public void GladiatorStream_ReturnsEveryStoredByteAsOneShortFromTheByteMethod()
+        {
+            using (GladiatorAudioStream stream = new GladiatorAudioStream(new short[] { 5, -7 }, 0))
+            {
+                Assert.Equal(new short[] { 5, 0, 249, 255 }, (short[])stream.GetHardwareCompatibleAudioDataFromBytes(0, typeof(short)));
+            }
+        }
+
+        [Fact]
         public void GladiatorStream_ConvertsOtherWaveFormatsWhenImporting()
         {
             // 16 kHz 16-bit is neither device format: it is resampled to 8 kHz, every second frame kept.

@@ -436,7 +436,7 @@ namespace Selmetra.Thermography.AudioLib {
 
                 } else {
                     int blockSize = AudioDataFormat.BlockAlignment;
-                    shortSamples = new short[(int)srcWaveStream.Length / blockSize];
+                    shortSamples = new short[blockSize * ((int)srcWaveStream.Length / blockSize)];
                 }
 
                 if (prevStreamType != AudioStreamType.AudioDataSource)
@@ -463,7 +463,7 @@ namespace Selmetra.Thermography.AudioLib {
                                 ++outCount;
                             }
                         } else {
-                            for (int j = 0; j < readCount - 1; ++j) {
+                            for (int j = 0; j < readCount; ++j) {
                                 short sample = buffer[j];
                                 shortSamples[outCount] = sample;
                                 ++outCount;
