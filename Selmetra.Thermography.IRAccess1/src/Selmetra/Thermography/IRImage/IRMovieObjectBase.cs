@@ -878,11 +878,9 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
     }
 
     /// <summary>
-    /// Requests that the shown rules do not allow are ignored silently. Turning PIP off goes ahead
-    /// only when IsPIPModeRequired is true, and turning it on only when IsFSModeRequired is true.
-    /// With the base defaults both return false, so a subclass must override them before anything
-    /// changes. The file value is written only when adjustPIPModeOnFile is set, but the mapper is
-    /// always updated.
+    /// Requests that the shown rules do not allow are ignored silently: turning PIP off when
+    /// IsPIPModeRequired is true, and turning it on when IsFSModeRequired is true. The file value
+    /// is written only when adjustPIPModeOnFile is set, but the mapper is always updated.
     /// </summary>
     public virtual void SetPIPMode( bool pipModeOn, bool adjustPIPModeOnFile )
     {
@@ -890,11 +888,11 @@ unsafe abstract partial class IRMovieObjectBase : IRImageBase_WithProperties
             return;
         }
 
-        if(( this.IsPIPModeRequired() == false) && (pipModeOn == false )) {
+        if(( this.IsPIPModeRequired() == true) && (pipModeOn == false )) {
             return;
         }
 
-        if(( this.IsFSModeRequired() == false) && (pipModeOn == true)) {
+        if(( this.IsFSModeRequired() == true) && (pipModeOn == true)) {
             return;
         }
 
