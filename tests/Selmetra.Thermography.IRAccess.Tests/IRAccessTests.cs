@@ -137,5 +137,12 @@ namespace Selmetra.Thermography.IRAccess.Tests
             Assert.True(StringUtilities.StringMatchesRegularExpression("TIX560-1", "T.X520\\-.*", "T.X560\\-.*"));
             Assert.False(StringUtilities.StringMatchesRegularExpression("TIS60-1", "T.X520\\-.*", "T.X560\\-.*"));
         }
+
+        [Fact]
+        public void StringUtilities_JsonDequoteGivesBackWhatJsonEnquoteQuoted()
+        {
+            const string text = "Lens \"25\"\tC:\\Temp";
+            Assert.Equal(text, StringUtilities.JsonDequote(StringUtilities.JsonEnquote(text)));
+        }
     }
 }

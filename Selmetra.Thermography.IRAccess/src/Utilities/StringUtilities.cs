@@ -156,14 +156,17 @@ namespace Selmetra.Thermography.IRAccess.Utilities
 		{
 			if (s == null || s.Length == 0)
 			{
-				return "\"\"";
+				return string.Empty;
 			}
 
 			char c, d;
 			int i;
+			if (s.Length >= 2 && s[0] == '"' && s[s.Length - 1] == '"')
+			{
+				s = s.Substring(1, s.Length - 2);
+			}
 			int len = s.Length;
 			StringBuilder sb = new StringBuilder(len + 4);
-			sb.Append('"');
 
 			for (i = 0; i < len; i += 1)
 			{
@@ -205,7 +208,6 @@ namespace Selmetra.Thermography.IRAccess.Utilities
 					sb.Append(c);
 				}
 			}
-			sb.Append('"');
 			return sb.ToString();
 		}
 
