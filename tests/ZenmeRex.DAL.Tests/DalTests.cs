@@ -17,6 +17,7 @@ using ZenmeRex.ModelEntities.CnxModelEntities.Interface;
 using ZenmeRex.ModelEntities.Measurements.Default;
 using ZenmeRex.ModelEntities.Membership.Default;
 using ZenmeRex.ModelEntities.ReportGeneration;
+using ZenmeRex.ModelEntities.VirtualizationFramework.Default;
 using ZenmeRex.Utils;
 using MeasurementCategory = ZenmeRex.ModelEntities.MeasurementCategory;
 using ObjectStatus = ZenmeRex.ModelEntities.ObjectStatus;
@@ -238,6 +239,25 @@ namespace ZenmeRex.DAL.Tests
         public void ARowWithoutDataIsRefused()
         {
             Assert.Equal(-1, Dal.InsertData("Reports", null));
+        }
+
+        [Fact]
+        public void TheListingWithoutAUserKeepsOutDeletedDetailsAndRowsThatDoNotMatchTheSearch()
+        {
+            var search = Guid.NewGuid().ToString("N");
+            var header = Guid.NewGuid().ToString();
+            var kept = Guid.NewGuid().ToString();
+            var deleted = Guid.NewGuid().ToString();
+            var insulation = Guid.NewGuid().ToString();
+            Dal.InsertData("MeasurementHeaders", new Dictionary<string, object> { { "MeasurementHeaderId", header }, { "UserAccountId", "user-1" }, { "MeasurementTypeId", "MeasurementThermal" }, { "ObjectStatusId", Active }, { "CreatedDate", DateTime.UtcNow } });
+            Dal.InsertData("MeasurementDetails", new Dictionary<string, object> { { "MeasurementDetailId", kept }, { "MeasurementHeaderId", header }, { "OriginalName", search + "_IR_1.is2" }, { "ObjectStatusId", Active } });
+            Dal.InsertData("MeasurementDetails", new Dictionary<string, object> { { "MeasurementDetailId", deleted }, { "MeasurementHeaderId", header }, { "OriginalName", search + "_IR_2.is2" }, { "ObjectStatusId", _db.EnumMapping.GetObjectStatusIdFromObjectStatus(ObjectStatus.Deleted) } });
+            Dal.CreateEeVeeMeasurement(NewCnxMeasurement(insulation));
+            Dal.InsertData("AcousticMeasurementDetail", new Dictionary<string, object> { { "AcousticMeasurementDetailId", Guid.NewGuid().ToString() }, { "Filename", "leak.AS2" }, { "FcCloudMeasurement", 0 } });
+
+            var listed = ((IFrameworkReadDataAccessLayer)Dal).RetrieveData<IMeasurementBaseData>(new MeasurementReportVirtualizationFrameworkModelEntity("", search, SortType.NewestToOldest, null, TemparatureUnit.CELSIUS), 0, 30);
+
+            Assert.Equal(new[] { kept }, listed.Select(m => m.MeasurementDetailId));
         }
     }
 }

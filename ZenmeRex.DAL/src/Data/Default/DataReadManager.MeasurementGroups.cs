@@ -329,7 +329,7 @@ namespace ZenmeRex.DAL.Data.Default
                                                             MD.OriginalName,MD.Comment,MD.ProcessingStatusId,
                                         MS.Style as MeasurementStyle 
                                     FROM MeasurementDetails MD
-                                    LEFT JOIN MeasurementHeaders MH 
+                                    JOIN MeasurementHeaders MH 
                                         ON MH.MeasurementHeaderId = MD.MeasurementHeaderId and MH.ObjectStatusId = @ObjectStatusId and MD.ObjectStatusId = @ObjectStatusId
                                     LEFT JOIN MeasurementSeverity MS 
                                         ON MD.Severity = MS.SeverityId and MS.ObjectStatusId = @ObjectStatusId
@@ -399,10 +399,10 @@ namespace ZenmeRex.DAL.Data.Default
                                         LEFT JOIN(SELECT UserAccountId, RoleId FROM Users) R
                                             ON IMH.UserAccountId = R.UserAccountId
                                          LEFT JOIN MeasurementSeverity MS 
-                                         ON IMD.Severity = MS.SeverityId and MS.ObjectStatusId = @ObjectStatusId ");
+                                         ON IMD.Severity = MS.SeverityId and MS.ObjectStatusId = @ObjectStatusId WHERE 1 = 1 ");
                     if (!String.IsNullOrEmpty(userAccountId))
                     {
-                        sb.Append(" WHERE IMH.UserAccountId = @userId ");
+                        sb.Append(" AND IMH.UserAccountId = @userId ");
                     }
                     if (!String.IsNullOrEmpty(searchText))
                     {
@@ -443,11 +443,11 @@ namespace ZenmeRex.DAL.Data.Default
                                                                 LEFT JOIN AcousticMeasurementGroup AMG
                                                                     ON AMG.AcousticMeasurementGroupId = AMD.AcousticMeasurementGroupId
                                                                 LEFT JOIN(SELECT UserAccountId, RoleId FROM Users) R
-                                                                    ON AMG.UserAccountId = R.UserAccountId ");
+                                                                    ON AMG.UserAccountId = R.UserAccountId WHERE 1 = 1 ");
 
                     if (!String.IsNullOrEmpty(userAccountId))
                     {
-                        sb.Append(" WHERE AMG.UserAccountId = @userId ");
+                        sb.Append(" AND AMG.UserAccountId = @userId ");
                     }
 
                     if (!String.IsNullOrEmpty(searchText))
