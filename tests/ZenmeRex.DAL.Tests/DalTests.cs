@@ -259,5 +259,25 @@ namespace ZenmeRex.DAL.Tests
 
             Assert.Equal(new[] { kept }, listed.Select(m => m.MeasurementDetailId));
         }
+
+        [Fact]
+        public void DetailIdsByModifiedDateFilterAcousticDetailsByTheSearchText()
+        {
+            var user = Guid.NewGuid().ToString();
+            var group = Guid.NewGuid().ToString();
+            var modified = new DateTime(2021, 3, 4, 12, 0, 0, DateTimeKind.Utc);
+            Dal.InsertData("AcousticMeasurementGroup", new Dictionary<string, object> { { "AcousticMeasurementGroupId", group }, { "UserAccountId", user }, { "MeasurementTypeId", "MeasurementAcoustic" }, { "ObjectStatusId", Active }, { "ModifiedDate", modified.ToString("yyyy-MM-dd HH:mm:ss") }, { "DataStatusId", 0 } });
+            var ids = new[] { "leak", "valve" }.Select(name =>
+            {
+                var id = Guid.NewGuid().ToString();
+                Dal.InsertData("AcousticMeasurementDetail", new Dictionary<string, object> { { "AcousticMeasurementDetailId", id }, { "AcousticMeasurementGroupId", group }, { "FcCloudMeasurement", 0 } });
+                Dal.InsertData("AcousticMeasurementSurvey", new Dictionary<string, object> { { "SurveyId", Guid.NewGuid().ToString() }, { "AcousticMeasurementDetailId", id }, { "MeasurementName", name + " 1" } });
+                return id;
+            }).ToArray();
+
+            var found = ((IReadDataAccessLayer)Dal).RetrieveMeasurementDetailIdsByModifiedDate(user, modified.ToLocalTime().ToString("yyyy-MM-dd"), "leak", new List<string> { "MeasurementAcoustic" }, MeasurementCategory.All);
+
+            Assert.Equal(new[] { ids[0] }, found);
+        }
     }
 }

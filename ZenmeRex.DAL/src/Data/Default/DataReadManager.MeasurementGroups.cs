@@ -698,6 +698,7 @@ namespace ZenmeRex.DAL.Data.Default
                 sb.Append(@"SELECT AMD.AcousticMeasurementDetailId as MeasurementDetailId 
                         FROM AcousticMeasurementDetail AMD 
                         JOIN AcousticMeasurementGroup AMG ON AMG.AcousticMeasurementGroupId = AMD.AcousticMeasurementGroupId
+                        LEFT JOIN AcousticMeasurementSurvey AMS ON AMS.AcousticMeasurementDetailId = AMD.AcousticMeasurementDetailId
                         where datetime(AMG.ModifiedDate,'localtime') like (@modifiedDate");
                 // The acoustic arm filters on the group's ModifiedDate rather than the detail's,
                 // and it does not check object status.
