@@ -2224,14 +2224,15 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
         {
             const int expectedFrameCount = 60;
             // Installing this queue diverts every incoming IR frame away from normal processing
-            // until the 60 frames are taken.
+            // until the 60 frames are taken or the wait ends.
             _queuedUpMultiSharpFrames = new ConcurrentQueue<IRDataFrame_Streaming>();
             // Parameters for the sweep are acceleration and velocity 10, near focus 150 and far
             // focus 20000. The reply is not checked.
             SweepMotor(10, 10, 150, 20000);
             Thread.Sleep(300);
-            // There is no timeout. If the camera stops sending frames, this loop blocks forever.
-            while (_queuedUpMultiSharpFrames.Count < expectedFrameCount)
+            // The wait ends after 10 s, so a camera that stops sending frames cannot block it.
+            var finalTime = DateTime.Now.AddMilliseconds(10000);
+            while (_queuedUpMultiSharpFrames.Count < expectedFrameCount && DateTime.Compare(DateTime.Now, finalTime) < 0)
             {
                 Thread.Sleep(10);
             }
@@ -2239,6 +2240,11 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin.Models
             // Clearing the field returns frame routing to _queuedUpFrames. Frames arriving between
             // the count check and this line still land in collectedFrames.
             _queuedUpMultiSharpFrames = null;
+            // Too few frames came in time: nothing is captured, as when no frame was saved.
+            if (collectedFrames.Count < expectedFrameCount)
+            {
+                return null;
+            }
             var returnArray = new List<IRDataFrame>();
             foreach (var frame in collectedFrames)
             {
