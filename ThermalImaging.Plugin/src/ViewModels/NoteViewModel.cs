@@ -177,16 +177,19 @@ namespace ThermalImaging.Plugin.ViewModels
         public NoteViewModel(string measurementDetailId, string measurementGroupId,
             MeasurementCategory measurementCategory) : this()
         {
-            // The acoustic service is resolved for every category, but notes are loaded only for
-            // Acoustic. For any other category NotesList and NotesListToSave stay null, and
-            // MeasurementCategory keeps its default value.
+            // The acoustic service is resolved for every category. Acoustic notes are loaded
+            // through it, and those of any other category by the measurement group.
             _acousticMeasurementService = this.GetServiceLocator().ResolveType<IFcServicesFactory>().GetFcService<IAcousticMeasurementService>();
             _measurementDetailId = measurementDetailId;
             _measurementGroupId = measurementGroupId;
+            MeasurementCategory = measurementCategory;
             if (measurementCategory == MeasurementCategory.AcousticMeasurement)
             {
-                MeasurementCategory = measurementCategory;
                 GetDisplayAcousticTextNotes(measurementDetailId);
+            }
+            else
+            {
+                GetDisplayTextNotesByGroup();
             }
         }
 
