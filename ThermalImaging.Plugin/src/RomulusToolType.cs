@@ -511,9 +511,9 @@ namespace ThermalImaging.Plugin {
         new LanguageID_Filename_MapEntry(0x000D,"Russian.lng" ),
         new LanguageID_Filename_MapEntry(0x000E,"Korean.lng" ),
         new LanguageID_Filename_MapEntry(0x000F,"SimplifiedChinese.lng" ),
-        new LanguageID_Filename_MapEntry(16,"TraditionalChinese.lng" ),
-        new LanguageID_Filename_MapEntry(0x0010,"Spanish.lng" ),
-        new LanguageID_Filename_MapEntry(0x0011,"Catalan.lng" )
+        new LanguageID_Filename_MapEntry(0x0010,"TraditionalChinese.lng" ),
+        new LanguageID_Filename_MapEntry(0x0011,"Spanish.lng" ),
+        new LanguageID_Filename_MapEntry(0x0012,"Catalan.lng" )
 
         };
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -115,6 +116,14 @@ namespace ThermalImaging.Plugin.Tests
 
             Assert.NotNull(Wait(() => found));
             toolType.Unload();
+        }
+
+        [Fact]
+        public void Each_language_of_the_imager_gets_its_own_language_file()
+        {
+            var toolType = new RomulusToolType(new Camera(), new NoUiThread(), 20);
+            Assert.Equal(new[] { "English.lng", "SimplifiedChinese.lng", "TraditionalChinese.lng", "Spanish.lng" },
+                toolType.GetLanguageFilenames(new ArrayList { (byte)0, (byte)15, (byte)16, (byte)17 }));
         }
     }
 }
