@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using Catel.IoC;
 using Xunit;
@@ -239,6 +241,23 @@ namespace ZenmeRex.MeasurementSyncronizeService.Tests
             Assert.False(download.ProcessDownload(null, new List<ReportDTO> { report }).HandlerResults.Single().IsSuccess);
         }
 
+        [Fact]
+        public void The_background_asset_sync_runs_in_a_facade_given_its_collaborators()
+        {
+            var userId = _sync.SignIn(true);
+            var token = _sync.Dal.GetAllUsers(true).Single(x => x.Item1.UserId == userId).Item1.Token;
+            _sync.Server.Api.Handle("PUT", "featuretoggles", new NameValueCollection(), token, Encoding.UTF8.GetBytes("{\"feature\":\"BackgroundAssetSync\",\"isVisible\":true}"));
+            var client = new AssetZenmeRexServiceClient(new WebApiClient());
+            var waits = new Waits();
+            var facade = new AssetFacade(client, new AssetDBController(), new AssetSyncronizationHandlerFactory(client), new AssetDataService(client)) { ThreadSleeper = waits };
+
+            facade.SyncronizeData();
+
+            // Only the background asset sync waits through ThreadSleeper, after each of its passes.
+            Assert.True(waits.First.Wait(TimeSpan.FromSeconds(20)));
+            // Not disposed: that would wait out the other tasks' one-minute sleeps; they end with the run.
+        }
+
         /// <summary>An acoustic survey of the user in the cloud as its file name; its .as2 is put in the store only when stored, with moreMetadata among its metadata fields.</summary>
         private MeasurementDto CloudSurvey(string userId, string group, string detail, string name, bool stored, string moreMetadata = "")
         {
@@ -309,6 +328,18 @@ namespace ZenmeRex.MeasurementSyncronizeService.Tests
             download.ProcessDownloadMeasurements(new List<MeasurementDto> { CloudSurvey(userId, group, detail, "Pump.as2", true, ",\"pictures\":[]") });
 
             Assert.True(new CloudSyncDatabaseControllor(_sync.Dal).IsAcousticMeasurementDetailAvailable(userId, detail));
+        }
+
+        /// <summary>Marks the first wait, then waits the full time as the service does.</summary>
+        private class Waits : ZenmeRex.Utils.Interface.IThreadSleeper
+        {
+            public ManualResetEventSlim First { get; } = new ManualResetEventSlim();
+
+            public void Sleep(int millisecondsTimeout)
+            {
+                First.Set();
+                Thread.Sleep(millisecondsTimeout);
+            }
         }
 
         /// <summary>Asks the running sync to stop at its first wait.</summary>

@@ -42,9 +42,11 @@ namespace ZenmeRex.MeasurementSyncronizeService.Assets.Default
 
         public AssetFacade(IAssetZenmeRexServiceClient client, IAssetDBController controller, IAssetSyncronizationHandlerFactory assetSyncronizationHandlerFactory, IAssetDataService assetDataService) : base(client, controller, assetSyncronizationHandlerFactory, assetDataService)
         {
+            ThreadSleeper = new ThreadSleeper();
+            _zenmeRexServiceClient = new ZenmeRexServiceClient(new WebApiClient());
         }
         /// <summary>
-        /// Only this constructor sets ThreadSleeper and the feature-toggle client used by the
+        /// Both constructors set ThreadSleeper and the feature-toggle client used by the
         /// background download task.
         /// </summary>
         public AssetFacade()
