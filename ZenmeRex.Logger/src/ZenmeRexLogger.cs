@@ -172,10 +172,12 @@ namespace ZenmeRex.Logger
             var strLogFileFullName = strLogFileName + LoggerConstants.JSON;
 
             var strZenmeRexFolderPath = Path.Combine(strUserRoamingAppDataDir, LoggerConstants.SELMETRA_FOLDER, LoggerConstants.ZENMEREX_FOLDER, LoggerConstants.LOGS);
-            // FCApp has no case, leaving strAppDir empty so the file name is combined with an
-            // empty folder.
+            // FCApp writes straight into the logs folder, where the crash report collects it.
             switch (logType)
             {
+                case FCLogType.FCApp:
+                    strAppDir = strZenmeRexFolderPath;
+                    break;
                 case FCLogType.FCPatchService:
                     strAppDir = Path.Combine(strZenmeRexFolderPath, LoggerConstants.PATCHSERVICE);
                     break;
