@@ -898,7 +898,7 @@ namespace ZenmeRex.Language
 
         public const string CUSTOM_TEXT = "CUSTOM_TEXT";
 
-        public const string NO_AUDIO_PLAYBACK_DEVICE_AVAILABLE = "No open files can be edited.";
+        public const string NO_AUDIO_PLAYBACK_DEVICE_AVAILABLE = "NO_AUDIO_PLAYBACK_DEVICE_AVAILABLE";
 
         public const string DELETE_DOWNLOADED_FILES = "DELETE_DOWNLOADED_FILES";
 
