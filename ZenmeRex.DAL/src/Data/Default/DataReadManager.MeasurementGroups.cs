@@ -510,7 +510,7 @@ namespace ZenmeRex.DAL.Data.Default
                                          WHERE SR.ReportStatusId <> 'StatusDeleted' AND (SR.GenerateType IS NULL OR SR.GenerateType <> 'ReportPreview')) srm
                                          ON DTR.MeasurementGroupId = srm.MeasurementGroupId) rh on rh.MeasurementGroupId = MG.MeasurementGroupId 
                                 WHERE (MH.MeasurementHeaderId IN (SELECT MeasurementHeaderId FROM MeasurementHeaders WHERE MeasurementTypeId <> 'MeasurementBearingCondition') 
-                                or MG.MeasurementGroupId IN (SELECT MeasurementGroupId FROM InsulationMeasurementDetail WHERE MeasurementHeaderId in (SELECT MeasurementHeaderId FROM MeasurementHeaders WHERE MeasurementTypeId <> 'MeasurementBearingCondition')) or MG.MeasurementGroupId in (SELECT AcousticMeasurementGroupId FROM AcousticMeasurementDetail  WHERE MeasurementTypeId <> 'MeasurementBearingCondition')) ");
+                                or MG.MeasurementGroupId IN (SELECT IMH.MeasurementGroupId FROM InsulationMeasurementDetail IMD JOIN MeasurementHeaders IMH ON IMH.MeasurementHeaderId = IMD.MeasurementHeaderId WHERE IMH.MeasurementTypeId <> 'MeasurementBearingCondition') or MG.MeasurementGroupId in (SELECT AMD.AcousticMeasurementGroupId FROM AcousticMeasurementDetail AMD JOIN AcousticMeasurementGroup AMG ON AMG.AcousticMeasurementGroupId = AMD.AcousticMeasurementGroupId WHERE AMG.MeasurementTypeId <> 'MeasurementBearingCondition')) ");
                     if (!String.IsNullOrEmpty(userAccountId))
                     {
                         query.Parameters.Add(new SQLiteParameter("@userId", userAccountId));
@@ -584,19 +584,15 @@ namespace ZenmeRex.DAL.Data.Default
                     {
                         sb.AppendFormat(" AND (MG.Name LIKE @searchText) ");
                     }
-                    // Here only MinValue and MaxValue mean "no date", and the dates are written
-                    // into the SQL as text using the current culture's DateTime.ToString format.
-                    if (startDate != DateTime.MinValue && startDate != DateTime.MaxValue)
+                    // The acoustic groups take the same date bounds as the first arm, when it set them.
+                    if (query.Parameters.Contains("@startDate"))
                     {
-                        sb.AppendFormat(" AND MG.CreatedDate >= '"+startDate+"'");
+                        sb.AppendFormat(" AND MG.CreatedDate >= @startDate");
 
                     }
-                    if (endDate != DateTime.MinValue && endDate != DateTime.MaxValue)
+                    if (query.Parameters.Contains("@endDate"))
                     {
-                        // endDate is the variable captured from the first arm, so this AddDays
-                        // applies on top of any day already added there.
-                        endDate = endDate.AddDays(1);
-                        sb.AppendFormat(" AND MG.CreatedDate <= '" + endDate + "'");
+                        sb.AppendFormat(" AND MG.CreatedDate <= @endDate");
                     }
 
                     query.CommandText = sb.ToString();

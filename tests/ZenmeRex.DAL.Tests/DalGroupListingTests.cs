@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using Xunit;
+using ZenmeRex.DAL.Interface;
+using ZenmeRex.ModelEntities;
+using ZenmeRex.ModelEntities.ReportGeneration.MeasurementSelectionForReportGeneration.Default;
+using ZenmeRex.ModelEntities.VirtualizationFramework.Default;
+
+namespace ZenmeRex.DAL.Tests
+{
+    [Collection("dal")]
+    public class DalGroupListingTests
+    {
+        private readonly DalFixture _db;
+        private IDataAccessLayer Dal => _db.Dal;
+
+        public DalGroupListingTests(DalFixture db)
+        {
+            _db = db;
+        }
+
+        private string Status(ObjectStatus status) => _db.EnumMapping.GetObjectStatusIdFromObjectStatus(status);
+
+        private void AddAcousticGroup(string userId, string name, DateTime created)
+        {
+            Dal.InsertData("AcousticMeasurementGroup", new Dictionary<string, object> { { "AcousticMeasurementGroupId", Guid.NewGuid().ToString() }, { "UserAccountId", userId }, { "Name", name }, { "MeasurementTypeId", "MeasurementAcoustic" }, { "CreatedDate", created }, { "ObjectStatusId", Status(ObjectStatus.Active) }, { "DataStatusId", 0 } });
+        }
+
+        private string[] ReportGroups(string userId, string startDate, string endDate, string culture)
+        {
+            var before = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo(culture);
+            try
+            {
+                var model = new MeasurementReportVirtualizationFrameworkModelEntity(userId, "", SortType.NewestToOldest, null, TemparatureUnit.N_A, startDate, endDate);
+                return ((IFrameworkReadDataAccessLayer)Dal).RetrieveData<IReportMeasurementsBaseData>(model, 0, 30).Select(g => g.OriginalName).ToArray();
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = before;
+            }
+        }
+
+        [Fact]
+        public void AnAcousticGroupIsListedForAReportUpToTheEndOfTheEndDay()
+        {
+            var user = Guid.NewGuid().ToString();
+            AddAcousticGroup(user, "end day", new DateTime(2024, 1, 10, 12, 0, 0));
+            AddAcousticGroup(user, "day after", new DateTime(2024, 1, 11, 12, 0, 0));
+
+            Assert.Equal(new[] { "end day" }, ReportGroups(user, "", "2024-01-10", "sv-SE"));
+        }
+
+        [Fact]
+        public void AnAcousticGroupIsListedForAReportFromTheStartDateWhateverTheCulture()
+        {
+            var user = Guid.NewGuid().ToString();
+            AddAcousticGroup(user, "before", new DateTime(2024, 1, 10, 12, 0, 0));
+            AddAcousticGroup(user, "after", new DateTime(2024, 1, 20, 12, 0, 0));
+
+            Assert.Equal(new[] { "after" }, ReportGroups(user, "2024-01-15", "", "en-US"));
+        }
+    }
+}
