@@ -24,6 +24,15 @@ namespace ZenmeRex.DAL.Tests
 
         private string Status(ObjectStatus status) => _db.EnumMapping.GetObjectStatusIdFromObjectStatus(status);
 
+        /// <summary>A group with one header of the given type; returns the header id.</summary>
+        private string AddGroup(string groupId, string userId, string type, string status)
+        {
+            var header = Guid.NewGuid().ToString();
+            Dal.InsertData("MeasurementGroups", new Dictionary<string, object> { { "MeasurementGroupId", groupId }, { "ObjectStatusId", status } });
+            Dal.InsertData("MeasurementHeaders", new Dictionary<string, object> { { "MeasurementHeaderId", header }, { "MeasurementGroupId", groupId }, { "UserAccountId", userId }, { "MeasurementTypeId", type }, { "ObjectStatusId", status } });
+            return header;
+        }
+
         private void AddAcousticGroup(string userId, string name, DateTime created)
         {
             Dal.InsertData("AcousticMeasurementGroup", new Dictionary<string, object> { { "AcousticMeasurementGroupId", Guid.NewGuid().ToString() }, { "UserAccountId", userId }, { "Name", name }, { "MeasurementTypeId", "MeasurementAcoustic" }, { "CreatedDate", created }, { "ObjectStatusId", Status(ObjectStatus.Active) }, { "DataStatusId", 0 } });
@@ -42,6 +51,19 @@ namespace ZenmeRex.DAL.Tests
             {
                 Thread.CurrentThread.CurrentCulture = before;
             }
+        }
+
+        [Fact]
+        public void ASearchOfTheUsersGroupsKeepsToThatUser()
+        {
+            var user = Guid.NewGuid().ToString();
+            var active = Status(ObjectStatus.Active);
+            var pump = Guid.NewGuid().ToString();
+            var other = Guid.NewGuid().ToString();
+            Dal.InsertData("MeasurementDetails", new Dictionary<string, object> { { "MeasurementDetailId", Guid.NewGuid().ToString() }, { "MeasurementHeaderId", AddGroup(pump, user, "MeasurementThermal", active) }, { "OriginalName", "pump_1.is2" }, { "ObjectStatusId", active } });
+            Dal.InsertData("MeasurementDetails", new Dictionary<string, object> { { "MeasurementDetailId", Guid.NewGuid().ToString() }, { "MeasurementHeaderId", AddGroup(other, Guid.NewGuid().ToString(), "MeasurementThermal", active) }, { "OriginalName", "fan.is2" }, { "Severity", 1 }, { "ObjectStatusId", active } });
+
+            Assert.Equal(new[] { pump }, Dal.RetriveAllMeasurementGroupsByUserId(user, true, SortType.NewestToOldest, "1", 0, 30).Select(g => g.MeasGroupId));
         }
 
         [Fact]

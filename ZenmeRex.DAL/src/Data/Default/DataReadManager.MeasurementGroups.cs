@@ -892,10 +892,7 @@ namespace ZenmeRex.DAL.Data.Default
                 }
                 if (!String.IsNullOrEmpty(searchText))
                 {
-                    // The OR is not parenthesised. Because SQL gives AND higher precedence than
-                    // OR, a row whose Severity matches the search passes regardless of the other
-                    // conditions.
-                    sb.AppendFormat(" AND MD.OriginalName like @searchText or MD.Severity like @searchText");
+                    sb.AppendFormat(" AND (MD.OriginalName like @searchText or MD.Severity like @searchText)");
                 }
                 sb.Append(" GROUP BY MG.MeasurementGroupId");
                 // SortType.OldestToNewest and the default both order newest first. Descending orders
