@@ -54,6 +54,21 @@ namespace ZenmeRex.DAL.Tests
         }
 
         [Fact]
+        public void InsulationReadingsAreCountedOnlyWhenTheirTagMatchesTheSearch()
+        {
+            var user = Guid.NewGuid().ToString();
+            var pending = Status(ObjectStatus.Pending);
+            var header = AddGroup(Guid.NewGuid().ToString(), user, "MeasurementInsulation", pending);
+            foreach (var tag in new[] { "Motor A", "Pump B" })
+            {
+                Dal.InsertData("InsulationMeasurementDetail", new Dictionary<string, object> { { "Id", Guid.NewGuid().ToString() }, { "MeasurementHeaderId", header }, { "ReadingTag", tag }, { "ObjectStatusId", pending } });
+            }
+
+            Assert.Equal(2, Dal.RetrieveAvailableMeasurementCount("", user, null));
+            Assert.Equal(1, Dal.RetrieveAvailableMeasurementCount("Motor", user, null));
+        }
+
+        [Fact]
         public void ASearchOfTheUsersGroupsKeepsToThatUser()
         {
             var user = Guid.NewGuid().ToString();

@@ -606,6 +606,11 @@ SELECT Assets.AssetId,Assets.AdminDesc FROM ancestor_of_container, Assets
 
                 selectQueryStr.Append(" MH.ObjectStatusId=@ObjectStatusId AND IMD.ObjectStatusId=@ObjectStatusId AND MG.ObjectStatusId=@ObjectStatusId");
 
+                if (!string.IsNullOrEmpty(searchText))
+                {
+                    selectQueryStr.Append(searchText == "_" ? " AND (IMD.ReadingTag like '%/_%' ESCAPE '/')" : " AND (IMD.ReadingTag like @searchText)");
+                }
+
                 // measurement types
                 if (measurementTypes != null && measurementTypes.Count > 0)
                 {
