@@ -187,7 +187,7 @@ namespace ZenmeRex.ModelEntities.ThermalImaging.Plugin
                 StopPlayback();
                 if (AudioAPI.NumWaveOutDevices == 0)
                 {
-                   _statusMessage = LanguageLookup.GetString("No open files can be edited.");
+                   _statusMessage = LanguageLookup.GetString(LanguageLookup.NO_AUDIO_PLAYBACK_DEVICE_AVAILABLE);
                 }
                 UpdateDurationAndPosInfo(value);
                 return value;
