@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using Catel.IoC;
 using Selmetra.Thermography.SmartView.OpenAccessPlugIn;
 using ThermalImaging.Plugin.ViewModels;
+using ToolPlugins.Tests;
 using Xunit;
 using ZenmeRex.CommonServices.EnumMapping;
 using ZenmeRex.CommonServices.EnumMapping.Default;
@@ -23,23 +21,6 @@ using ZenmeRex.Utils;
 
 namespace ThermalImaging.Plugin.Tests
 {
-    /// <summary>A service with no store behind it: it notes each call and answers from its table, else with an empty value.</summary>
-    sealed class Service<T> : RealProxy
-    {
-        public readonly List<string> Calls = new List<string>();
-        readonly Dictionary<string, object> _answers;
-        public Service(Dictionary<string, object> answers = null) : base(typeof(T)) { _answers = answers ?? new Dictionary<string, object>(); }
-        public T Instance => (T)GetTransparentProxy();
-        public override IMessage Invoke(IMessage msg)
-        {
-            var call = (IMethodCallMessage)msg;
-            var returnType = ((MethodInfo)call.MethodBase).ReturnType;
-            Calls.Add(call.MethodName);
-            _answers.TryGetValue(call.MethodName, out var answer);
-            return new ReturnMessage(answer ?? (returnType.IsValueType && returnType != typeof(void) ? Activator.CreateInstance(returnType) : null), null, 0, call.LogicalCallContext, call);
-        }
-    }
-
     public class ViewModelTests
     {
         [Fact]
@@ -119,18 +100,18 @@ namespace ThermalImaging.Plugin.Tests
         [Fact]
         public void Notes_opened_for_a_measurement_category_are_listed_added_and_saved()
         {
-            var measurements = new Service<IMeasurementService>(new Dictionary<string, object> { { "GetDisplayTextNotesByGroup", new List<ITextNoteData>() } });
-            ServiceLocator.Default.RegisterInstance(measurements.Instance);
-            ServiceLocator.Default.RegisterInstance(new Service<IApplicationAuthenticationProvider>(new Dictionary<string, object> { { "get_CurrentUser", new User { UserId = "u1" } } }).Instance);
+            var calls = new List<string>();
+            ServiceLocator.Default.RegisterInstance(Fake<IMeasurementService>.Of((name, args) => { calls.Add(name); return name == "GetDisplayTextNotesByGroup" ? new List<ITextNoteData>() : null; }));
+            ServiceLocator.Default.RegisterInstance(Fake<IApplicationAuthenticationProvider>.Of((name, args) => name == "get_CurrentUser" ? new User { UserId = "u1" } : null));
             ServiceLocator.Default.RegisterInstance<IEnumMappingService>(new EnumMappingService());
-            ServiceLocator.Default.RegisterInstance(new Service<IFcServicesFactory>().Instance);
+            ServiceLocator.Default.RegisterInstance(Fake<IFcServicesFactory>.Of());
 
             var vm = new NoteViewModel("detail", "group", MeasurementCategory.Thermography) { NewNoteComments = "Loose fuse" };
             vm.AddNoteCommentsCommand.Execute(null);
             vm.SavePendingChangesForTextNotes();
 
             Assert.Equal("Loose fuse", vm.NotesList.Single().Note);
-            Assert.Equal(new[] { "GetDisplayTextNotesByGroup", "AddOrUpdateTextNotesForMeasurementGroup" }, measurements.Calls);
+            Assert.Equal(new[] { "GetDisplayTextNotesByGroup", "AddOrUpdateTextNotesForMeasurementGroup" }, calls);
         }
     }
 }

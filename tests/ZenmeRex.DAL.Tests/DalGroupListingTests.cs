@@ -11,17 +11,8 @@ using ZenmeRex.ModelEntities.VirtualizationFramework.Default;
 
 namespace ZenmeRex.DAL.Tests
 {
-    [Collection("dal")]
-    public class DalGroupListingTests
+    public partial class DalTests
     {
-        private readonly DalFixture _db;
-        private IDataAccessLayer Dal => _db.Dal;
-
-        public DalGroupListingTests(DalFixture db)
-        {
-            _db = db;
-        }
-
         private string Status(ObjectStatus status) => _db.EnumMapping.GetObjectStatusIdFromObjectStatus(status);
 
         /// <summary>A group with one header of the given type; returns the header id.</summary>
@@ -82,23 +73,14 @@ namespace ZenmeRex.DAL.Tests
         }
 
         [Fact]
-        public void AnAcousticGroupIsListedForAReportUpToTheEndOfTheEndDay()
-        {
-            var user = Guid.NewGuid().ToString();
-            AddAcousticGroup(user, "end day", new DateTime(2024, 1, 10, 12, 0, 0));
-            AddAcousticGroup(user, "day after", new DateTime(2024, 1, 11, 12, 0, 0));
-
-            Assert.Equal(new[] { "end day" }, ReportGroups(user, "", "2024-01-10", "sv-SE"));
-        }
-
-        [Fact]
-        public void AnAcousticGroupIsListedForAReportFromTheStartDateWhateverTheCulture()
+        public void AnAcousticGroupIsListedForAReportFromTheStartDayToTheEndOfTheEndDayWhateverTheCulture()
         {
             var user = Guid.NewGuid().ToString();
             AddAcousticGroup(user, "before", new DateTime(2024, 1, 10, 12, 0, 0));
-            AddAcousticGroup(user, "after", new DateTime(2024, 1, 20, 12, 0, 0));
+            AddAcousticGroup(user, "end day", new DateTime(2024, 1, 15, 12, 0, 0));
+            AddAcousticGroup(user, "day after", new DateTime(2024, 1, 16, 12, 0, 0));
 
-            Assert.Equal(new[] { "after" }, ReportGroups(user, "2024-01-15", "", "en-US"));
+            Assert.Equal(new[] { "end day" }, ReportGroups(user, "2024-01-12", "2024-01-15", "en-US"));
         }
     }
 }

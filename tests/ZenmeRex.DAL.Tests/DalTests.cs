@@ -25,7 +25,7 @@ using ObjectStatus = ZenmeRex.ModelEntities.ObjectStatus;
 namespace ZenmeRex.DAL.Tests
 {
     [Collection("dal")]
-    public class DalTests
+    public partial class DalTests
     {
         private readonly DalFixture _db;
         private IDataAccessLayer Dal => _db.Dal;
